@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using ZaldaDor;
+using ZaldaDor.Framework.Misc;
+using ZaldaDor.Logic;
+using UnityEngine;
+
+public class QuailfingAwardItem : MonoBehaviour
+{
+    UITexture m_titleTex;
+    UILabel uiLabel;
+    List<QuailfingAwardCell> m_awardItemList;
+
+    /// <summary>
+    /// A constructor runs when AddComponent is called, and it expects children named titlepic,
+    /// Label_Context and Cell0 to Cell2.
+    /// </summary>
+    public QuailfingAwardItem()
+    {
+        m_titleTex = CMiscHelp.GetChildComponent<UITexture>(transform, "titlepic");
+        uiLabel = transform.Find("Label_Context").GetComponent<UILabel>();
+        m_awardItemList = new List<QuailfingAwardCell>();
+        for (int i = 0; i < 3; ++i)
+        {
+            var cell = transform.Find("Cell" + i).gameObject.AddComponent<QuailfingAwardCell>();
+            m_awardItemList.Add(cell);
+        }
+    }
+
+    public void OnInit(QuailfingAwardItemData itemData)
+    {
+        // The title picture stays hidden unless its texture really loads.
+        CMiscHelp.SetActive(m_titleTex, false);
+
+        if (m_titleTex != null && itemData.TitleId > 0)
+        {
+            var data = CTitleManager.GetInstance().GetTitleDescById(itemData.TitleId);
+            if (data != null && data.m_specificTitleTexID > 0)
+            {
+                var tex = CMiscHelp.GetDestinationRes("ui/chenghaoICON/cht0" + data.m_specificTitleTexID) as Texture;
+                if (tex != null)
+                {
+                    m_titleTex.mainTexture = tex;
+                    CMiscHelp.SetActive(m_titleTex, true);
+                }                
+            }
+        }       
+        uiLabel.text = itemData.ItemContext;
+
+        for (int i = 0; i < itemData.CellListData.Count; i++)
+        {
+            // Sex 2 is kept for everyone. Any other value must match the player, and rewards that
+            // do not match are removed from the shared data list itself.
+            if (itemData.CellListData[i] != null && itemData.CellListData[i].Sex != 2 && IHelp.GetMainRole().GetSex() != itemData.CellListData[i].Sex)
+            {
+                itemData.CellListData.RemoveAt(i);
+                // The index is stepped back after RemoveAt, so the entry that moves into this slot
+                // is still checked.
+                i--;
+            }
+        }
+
+        // Only three cells exist, so more than three rewards left after filtering will throw.
+        for (int i = 0; i < itemData.CellListData.Count; ++i)
+        {
+            m_awardItemList[i].OnInit(itemData.CellListData[i]);
+            CMiscHelp.SetActive(m_awardItemList[i], true); ;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using ZaldaDor.Framework;
+using ZaldaDor.Framework.Net;
+namespace ZaldaDor.Logic
+{
+    /// <summary>
+    /// Uses the single-level parsing and claim behaviour unchanged.
+    /// </summary>
+    public class CActivityNewPlayerAward : CActivityAwardSingleLevel
+    {
+       public CActivityNewPlayerAward()
+       {
+ 
+       }
+    }
+}

@@ -1,0 +1,27 @@
+using ZaldaDor.Framework.Level;
+
+namespace ZaldaDor.Logic
+{
+    /// <summary>
+    /// Task link to the friend page; outside "personal" the page is only recorded with SetOpenPage.
+    /// </summary>
+    public class CNavigatorItem_16 : ITaskNavigatorBase
+    {
+        public override bool OnlyPersonalLevel()
+        {
+            return true;
+        }
+
+        public override void OnTaskNavigator()
+        {
+            if (CLevelManager.GetInstance().IsLevel("personal"))
+            {
+                ShowTargetUI(enumPersonPage.PersonPage_Friend);
+            }
+            else
+            {
+                CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Friend);
+            }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using ZaldaDor.Framework.Level;
+
+namespace ZaldaDor.Logic
+{
+    /// <summary>
+    /// Task link to the PVE page; outside "personal" the page is only recorded with SetOpenPage.
+    /// </summary>
+    public class CNavigatorItem_8 : ITaskNavigatorBase
+    {
+        public override bool OnlyPersonalLevel()
+        {
+            return true;
+        }
+
+        public override void OnTaskNavigator()
+        {
+            if (CLevelManager.GetInstance().IsLevel("personal"))
+            {
+                ShowTargetUI(enumPersonPage.PersonPage_PVE);
+            }
+            else
+            {
+                CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_PVE);
+            }
+        }
+    }
+}
