@@ -122,6 +122,8 @@ namespace ZaldaDor.Logic
         enumChatMessageState_History = 2,//加载历史
         enumChatMessageState_HistoryReady = 3,//历史聊天消息，数据可用状态
         enumChatMessageState_Read = 4,//已读消息
+        enumChatMessageState_Sending = 5,
+        enumChatMessageState_Success = 6,
         enumChatMessageState_Count,
     }
     public delegate void privateMsgArriva(CChatInfo info, long conversationKey);

@@ -3,26 +3,6 @@ using System.Collections.Generic;
 using ZaldaDor.Framework.Misc;
 namespace ZaldaDor.Logic
 {
-    /// <summary>
-    /// Sort order follows declaration order: HIGH sorts first, and MAX sorts last. MAX is the state
-    /// a server has until DeserialServerStateInfo reports one.
-    /// </summary>
-    public enum ServerState
-    {
-        HIGH,
-        NORMAL,
-        BUSY,
-        FULL,
-        MAX
-    };
-    /// <summary>
-    /// NEW sorts ahead of MAX. _GetServerInfoByLabel treats MAX as "take the first server".
-    /// </summary>
-    public enum ServerLabel
-    {
-        NEW,
-        MAX
-    };
     public class ServerInfo
     {
         public string ID;
