@@ -1,0 +1,203 @@
+// Stand-in for the Unity engine: assets (text from data/, blank art), asset bundles, async loads and WWW.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] m_bytes;
+        public TextAsset() : this(new byte[0]) { }
+        internal TextAsset(byte[] bytes) { m_bytes = bytes; }
+        public byte[] bytes { get { return m_bytes; } }
+        public string text { get { return new UTF8Encoding(false).GetString(m_bytes).TrimStart('\uFEFF'); } }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; } = 1;
+        public virtual int height { get; set; } = 1;
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D() { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
+        public void Apply() { }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length { get { return 0f; } }
+    }
+
+    public class Font : Object
+    {
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+
+    public class Material : Object
+    {
+        public Material() { }
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
+        public Shader shader { get; set; }
+        public Color color { get; set; } = Color.white;
+        public Texture mainTexture { get; set; }
+        public int renderQueue { get; set; }
+    }
+
+    public class Mesh : Object
+    {
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        internal bool m_done;
+        public bool isDone { get { return m_done; } }
+        public float progress { get { return m_done ? 1f : 0f; } }
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        internal Object m_asset;
+        internal ResourceRequest() { m_done = true; }
+        public Object asset { get { return m_asset; } }
+    }
+
+    public class AssetBundleRequest : AsyncOperation
+    {
+        internal Object m_asset;
+        internal AssetBundleRequest() { m_done = true; }
+        public Object asset { get { return m_asset; } }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        internal AssetBundle m_bundle;
+        internal AssetBundleCreateRequest() { m_done = true; }
+        public AssetBundle assetBundle { get { return m_bundle; } }
+    }
+
+    // A bundle's assets are found the way Resources finds them (art is blank).
+    public class AssetBundle : Object
+    {
+        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest { m_bundle = new AssetBundle() }; }
+        public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle(); }
+        public static AssetBundle CreateFromFile(string path) { return new AssetBundle { name = Path.GetFileNameWithoutExtension(path) }; }
+        public Object mainAsset { get { return EngineHost.LoadAsset(name, null); } }
+        public Object Load(string name) { return EngineHost.LoadAsset(name, null); }
+        public Object Load(string name, Type type) { return EngineHost.LoadAsset(name, type); }
+        public Object LoadAsset(string name) { return Load(name); }
+        public Object LoadAsset(string name, Type type) { return Load(name, type); }
+        public T LoadAsset<T>(string name) where T : Object { return (T)Load(name, typeof(T)); }
+        public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { m_asset = Load(name, type) }; }
+        public AssetBundleRequest LoadAssetAsync(string name, Type type) { return LoadAsync(name, type); }
+        public bool Contains(string name) { return true; }
+        public void Unload(bool unloadAllLoadedObjects) { }
+    }
+
+    public sealed class WWWForm
+    {
+        readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
+        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+        public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
+        public byte[] data
+        {
+            get
+            {
+                List<string> parts = m_fields.ConvertAll(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value));
+                return Encoding.UTF8.GetBytes(string.Join("&", parts));
+            }
+        }
+    }
+
+    // Real HTTP (GET, or POST with data) and file:// reads; the result is waited for when first read.
+    public class WWW : YieldInstruction, IDisposable
+    {
+        static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        readonly Task m_task;
+        byte[] m_bytes = new byte[0];
+        string m_error;
+
+        public WWW(string url) : this(url, null, null) { }
+        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+        public WWW(string url, byte[] postData) : this(url, postData, null) { }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            this.url = url;
+            m_task = Task.Run(() => Fetch(postData, headers));
+        }
+
+        async Task Fetch(byte[] postData, Dictionary<string, string> headers)
+        {
+            try
+            {
+                if (url.StartsWith("file://"))
+                {
+                    m_bytes = File.ReadAllBytes(new Uri(url).LocalPath);
+                    return;
+                }
+                HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+                if (postData != null)
+                {
+                    req.Content = new ByteArrayContent(postData);
+                    req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+                }
+                if (headers != null)
+                {
+                    foreach (KeyValuePair<string, string> h in headers)
+                    {
+                        if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
+                        {
+                            req.Content.Headers.Remove(h.Key);
+                            req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                        }
+                    }
+                }
+                HttpResponseMessage resp = await s_client.SendAsync(req);
+                m_bytes = await resp.Content.ReadAsByteArrayAsync();
+                if (!resp.IsSuccessStatusCode)
+                {
+                    m_error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
+                }
+            }
+            catch (Exception e)
+            {
+                m_error = e.InnerException != null ? e.InnerException.Message : e.Message;
+            }
+        }
+
+        void Wait() { m_task.Wait(); }
+        public string url { get; private set; }
+        public bool isDone { get { Wait(); return true; } }
+        public float progress { get { return isDone ? 1f : 0f; } }
+        public string error { get { Wait(); return m_error; } }
+        public byte[] bytes { get { Wait(); return m_bytes; } }
+        public string text { get { Wait(); return new UTF8Encoding(false).GetString(m_bytes).TrimStart('\uFEFF'); } }
+        public AssetBundle assetBundle { get { Wait(); return new AssetBundle { name = Path.GetFileNameWithoutExtension(new Uri(url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(url).LocalPath : url) }; } }
+        public Texture2D texture { get { Wait(); return new Texture2D(); } }
+        public AudioClip audioClip { get { Wait(); return new AudioClip(); } }
+        public void Dispose() { }
+        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
+        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
+    }
+}

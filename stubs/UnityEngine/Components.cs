@@ -1,0 +1,145 @@
+// Stand-in for the Unity engine: built-in components (camera, audio, animation, colliders, renderers).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main { get { return FindObjectOfType<Camera>(); } }
+        public float orthographicSize { get; set; } = 1f;
+        public bool orthographic { get; set; }
+        public float fieldOfView { get; set; } = 60f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public Color backgroundColor { get; set; }
+        public CameraClearFlags clearFlags { get; set; }
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+        public Vector3 WorldToScreenPoint(Vector3 p) { return new Vector3(p.x + Screen.width / 2f, p.y + Screen.height / 2f, p.z); }
+        public Vector3 ScreenToWorldPoint(Vector3 p) { return new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, p.z); }
+        public Vector3 WorldToViewportPoint(Vector3 p) { Vector3 s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
+        public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
+        public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), Vector3.forward); }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        bool m_playing;
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; }
+        public float time { get; set; }
+        public bool isPlaying { get { return m_playing && clip != null && (loop || clip.length > 0f); } }
+        public void Play() { m_playing = true; }
+        public void Stop() { m_playing = false; }
+        public void Pause() { m_playing = false; }
+        public void PlayOneShot(AudioClip c) { }
+        public void PlayOneShot(AudioClip c, float volumeScale) { }
+    }
+
+    public class AnimationState
+    {
+        public string name { get; internal set; }
+        public AnimationClip clip { get; internal set; }
+        public float speed { get; set; } = 1f;
+        public float time { get; set; }
+        public float normalizedTime { get; set; }
+        public float length { get { return clip == null ? 0f : clip.length; } }
+        public WrapMode wrapMode { get; set; }
+        public bool enabled { get; set; }
+        public float weight { get; set; }
+    }
+
+    // Clips are blank; playing one ends at once unless it loops.
+    public class Animation : Behaviour, IEnumerable
+    {
+        readonly Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
+        string m_playing;
+        public AnimationClip clip { get; set; }
+        public WrapMode wrapMode { get; set; }
+        public bool playAutomatically { get; set; } = true;
+        public AnimationState this[string name]
+        {
+            get
+            {
+                AnimationState s;
+                if (!m_states.TryGetValue(name, out s))
+                {
+                    m_states[name] = s = new AnimationState { name = name, clip = new AnimationClip { name = name } };
+                }
+                return s;
+            }
+        }
+        public bool isPlaying { get { return m_playing != null && this[m_playing].wrapMode == WrapMode.Loop; } }
+        public bool IsPlaying(string name) { return m_playing == name && isPlaying; }
+        public bool Play() { return Play(clip != null ? clip.name : "default"); }
+        public bool Play(string name) { m_playing = name; return true; }
+        public void CrossFade(string name) { Play(name); }
+        public void CrossFade(string name, float fadeLength) { Play(name); }
+        public void Stop() { m_playing = null; }
+        public void Stop(string name) { if (m_playing == name) m_playing = null; }
+        public void AddClip(AnimationClip c, string name) { this[name].clip = c; }
+        public AnimationClip GetClip(string name) { return this[name].clip; }
+        public void Sample() { }
+        public int GetClipCount() { return m_states.Count; }
+        public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states.Values).GetEnumerator(); }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+    }
+
+    public class Renderer : Component
+    {
+        Material m_material;
+        public bool enabled { get; set; } = true;
+        public Material material { get { return m_material ?? (m_material = new Material()); } set { m_material = value; } }
+        public Material sharedMaterial { get { return material; } set { material = value; } }
+        public Material[] materials { get { return new Material[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
+        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
+        public int sortingOrder { get; set; }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh { get; set; }
+        public Transform[] bones { get; set; } = new Transform[0];
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh mesh { get; set; }
+        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+    }
+
+    public class ParticleSystem : Component
+    {
+        bool m_playing;
+        public bool isPlaying { get { return m_playing; } }
+        public bool loop { get; set; }
+        public void Play() { m_playing = true; }
+        public void Play(bool withChildren) { m_playing = true; }
+        public void Stop() { m_playing = false; }
+        public void Stop(bool withChildren) { m_playing = false; }
+        public void Clear() { }
+    }
+}
