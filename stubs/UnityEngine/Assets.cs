@@ -27,6 +27,7 @@ namespace UnityEngine
     {
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
         public void Apply() { }
     }
@@ -36,8 +37,23 @@ namespace UnityEngine
         public float length { get { return 0f; } }
     }
 
+    public enum TextureFormat { ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+    public struct CharacterInfo
+    {
+        public int advance;
+    }
+
+    // A blank font: wide (CJK) characters are as wide as the size, others half.
     public class Font : Object
     {
+        public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
+        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size)
+        {
+            info = new CharacterInfo { advance = ch >= '\u2E80' ? size : size / 2 };
+            return true;
+        }
     }
 
     public class Shader : Object
@@ -54,10 +70,38 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         public int renderQueue { get; set; }
+        readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
+        public void SetFloat(string name, float value) { m_floats[name] = value; }
+        public float GetFloat(string name) { float v; m_floats.TryGetValue(name, out v); return v; }
+        public bool HasProperty(string name) { return name == "_Color" || name == "_MainTex" || m_floats.ContainsKey(name); }
+        public void CopyPropertiesFromMaterial(Material m)
+        {
+            color = m.color;
+            mainTexture = m.mainTexture;
+            foreach (KeyValuePair<string, float> kv in m.m_floats)
+            {
+                m_floats[kv.Key] = kv.Value;
+            }
+        }
     }
 
     public class Mesh : Object
     {
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public Vector2[] uv { get; set; } = new Vector2[0];
+        public int[] triangles { get; set; } = new int[0];
+        public Color[] colors { get; set; } = new Color[0];
+        public Color32[] colors32 { get; set; } = new Color32[0];
+        public void Clear()
+        {
+            vertices = new Vector3[0];
+            uv = new Vector2[0];
+            triangles = new int[0];
+            colors = new Color[0];
+            colors32 = new Color32[0];
+        }
+        public void RecalculateBounds() { }
+        public void MarkDynamic() { }
     }
 
     public class AnimationClip : Object
@@ -110,6 +154,7 @@ namespace UnityEngine
         public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { m_asset = Load(name, type) }; }
         public AssetBundleRequest LoadAssetAsync(string name, Type type) { return LoadAsync(name, type); }
         public bool Contains(string name) { return true; }
+        public Object[] LoadAllAssets() { return new Object[] { mainAsset }; }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 

@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: built-in components (camera, audio, animation, colliders, renderers).
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -6,6 +7,24 @@ namespace UnityEngine
 {
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum RenderingPath { VertexLit = 0, Forward = 1, DeferredLighting = 2 }
+
+    public static class LayerMask
+    {
+        static readonly string[] s_layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public static int NameToLayer(string name)
+        {
+            int i = Array.IndexOf(s_layers, name);
+            return i >= 0 ? i : name == "ui" ? 5 : -1;
+        }
+        public static string LayerToName(int layer) { return layer >= 0 && layer < s_layers.Length ? s_layers[layer] : ""; }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point;
+        public float distance;
+    }
 
     public class Camera : Behaviour
     {
@@ -20,6 +39,7 @@ namespace UnityEngine
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+        public RenderingPath renderingPath { get; set; } = RenderingPath.Forward;
         public Vector3 WorldToScreenPoint(Vector3 p) { return new Vector3(p.x + Screen.width / 2f, p.y + Screen.height / 2f, p.z); }
         public Vector3 ScreenToWorldPoint(Vector3 p) { return new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, p.z); }
         public Vector3 WorldToViewportPoint(Vector3 p) { Vector3 s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
@@ -87,6 +107,17 @@ namespace UnityEngine
         public void Stop() { m_playing = null; }
         public void Stop(string name) { if (m_playing == name) m_playing = null; }
         public void AddClip(AnimationClip c, string name) { this[name].clip = c; }
+        public void RemoveClip(AnimationClip c)
+        {
+            foreach (AnimationState s in new List<AnimationState>(m_states.Values))
+            {
+                if (s.clip == c)
+                {
+                    m_states.Remove(s.name);
+                }
+            }
+        }
+        public void RemoveClip(string name) { m_states.Remove(name); }
         public AnimationClip GetClip(string name) { return this[name].clip; }
         public void Sample() { }
         public int GetClipCount() { return m_states.Count; }
@@ -96,12 +127,50 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public virtual bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+        {
+            hit = new RaycastHit();
+            return false;
+        }
     }
 
     public class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
+
+        // Ray against the box in the object's own space (slab test).
+        public override bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+        {
+            hit = new RaycastHit();
+            Vector3 o = transform.InverseTransformPoint(ray.origin) - center;
+            Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - center - o;
+            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                float h = size[i] / 2f;
+                if (Math.Abs(d[i]) < 1e-7f)
+                {
+                    if (o[i] < -h || o[i] > h)
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (-h - o[i]) / d[i], t2 = (h - o[i]) / d[i];
+                tmin = Math.Max(tmin, Math.Min(t1, t2));
+                tmax = Math.Min(tmax, Math.Max(t1, t2));
+            }
+            float t = tmin >= 0f ? tmin : tmax;
+            if (tmax < tmin || t < 0f || t > maxDistance || !enabled)
+            {
+                return false;
+            }
+            hit.distance = t;
+            hit.point = ray.GetPoint(t);
+            return true;
+        }
     }
 
     public class Renderer : Component
@@ -113,6 +182,10 @@ namespace UnityEngine
         public Material[] materials { get { return new Material[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
         public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
         public int sortingOrder { get; set; }
+        public bool useLightProbes { get; set; }
+        public bool receiveShadows { get; set; }
+        public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
+        public Rendering.ReflectionProbeUsage reflectionProbeUsage { get; set; }
     }
 
     public class MeshRenderer : Renderer
@@ -136,10 +209,21 @@ namespace UnityEngine
         bool m_playing;
         public bool isPlaying { get { return m_playing; } }
         public bool loop { get; set; }
+        public float duration { get; set; }
+        public bool enableEmission { get; set; } = true;
+        public float emissionRate { get; set; }
+        public float startDelay { get; set; }
+        public float startLifetime { get; set; }
         public void Play() { m_playing = true; }
         public void Play(bool withChildren) { m_playing = true; }
         public void Stop() { m_playing = false; }
         public void Stop(bool withChildren) { m_playing = false; }
         public void Clear() { }
     }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ReflectionProbeUsage { Off, BlendProbes, BlendProbesAndSkybox, Simple }
 }

@@ -224,6 +224,15 @@ namespace UnityEngine
         public Vector3 GetPoint(float d) { return origin + direction * d; }
     }
 
+    public struct Matrix4x4
+    {
+        Vector3 m_pos, m_scale;
+        Quaternion m_rot;
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) { return new Matrix4x4 { m_pos = pos, m_rot = q, m_scale = s }; }
+        public Vector3 MultiplyPoint3x4(Vector3 p) { return m_rot * Vector3.Scale(m_scale, p) + m_pos; }
+        public Vector3 MultiplyPoint(Vector3 p) { return MultiplyPoint3x4(p); }
+    }
+
     public static class Mathf
     {
         public const float PI = (float)Math.PI;

@@ -442,7 +442,11 @@ namespace UnityEngine
             set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
         }
         public Vector3 lossyScale { get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 forward
+        {
+            get { return rotation * Vector3.forward; }
+            set { Vector3 d = Vector3.Normalize(value); rotation = Quaternion.Euler(-Mathf.Asin(d.y) * Mathf.Rad2Deg, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, 0f); }
+        }
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
 
@@ -479,11 +483,7 @@ namespace UnityEngine
             }
         }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void LookAt(Vector3 target)
-        {
-            Vector3 d = Vector3.Normalize(target - position);
-            rotation = Quaternion.Euler(-Mathf.Asin(d.y) * Mathf.Rad2Deg, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, 0f);
-        }
+        public void LookAt(Vector3 target) { forward = target - position; }
         public void LookAt(Transform target) { LookAt(target.position); }
 
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
