@@ -1,0 +1,189 @@
+// Replacement of NGUI's input side: the camera's click, the event listener, buttons, check boxes,
+// inputs and pop-up lists. A click goes to the object as NGUI sends it: press, release, click.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+    public static GameObject hoveredObject;
+
+    // What NGUI's camera does when the user clicks the object: a disabled button takes no click.
+    public static void Click(GameObject go)
+    {
+        if (null == go || !go.activeInHierarchy)
+        {
+            return;
+        }
+        foreach (UIButton button in go.GetComponents<UIButton>())
+        {
+            if (!button.isEnabled)
+            {
+                return;
+            }
+        }
+        hoveredObject = go;
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        hoveredObject = null;
+    }
+}
+
+public class UIEventListener : MonoBehaviour
+{
+    public delegate void VoidDelegate(GameObject go);
+    public delegate void BoolDelegate(GameObject go, bool state);
+
+    public VoidDelegate onClick;
+    public BoolDelegate onPress;
+
+    void OnClick()
+    {
+        if (null != onClick)
+        {
+            onClick(gameObject);
+        }
+    }
+
+    void OnPress(bool isPressed)
+    {
+        if (null != onPress)
+        {
+            onPress(gameObject, isPressed);
+        }
+    }
+
+    public static UIEventListener Get(GameObject go)
+    {
+        UIEventListener listener = go.GetComponent<UIEventListener>();
+        if (null == listener)
+        {
+            listener = go.AddComponent<UIEventListener>();
+        }
+        return listener;
+    }
+}
+
+public class UIButton : MonoBehaviour
+{
+    public bool isEnabled = true;
+    public UIEventListener.VoidDelegate onClick;
+
+    void OnClick()
+    {
+        if (null != onClick)
+        {
+            onClick(gameObject);
+        }
+    }
+}
+
+public class UIButtonMessage : MonoBehaviour
+{
+    public enum Trigger { OnClick, OnPress, OnRelease }
+
+    public GameObject target;
+    public string functionName;
+    public Trigger trigger = Trigger.OnClick;
+
+    void OnClick()
+    {
+        if (enabled && Trigger.OnClick == trigger)
+        {
+            Send();
+        }
+    }
+
+    void OnPress(bool isPressed)
+    {
+        if (enabled && (isPressed ? Trigger.OnPress : Trigger.OnRelease) == trigger)
+        {
+            Send();
+        }
+    }
+
+    void Send()
+    {
+        if (string.IsNullOrEmpty(functionName))
+        {
+            return;
+        }
+        if (null == target)
+        {
+            target = gameObject;
+        }
+        target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+    }
+}
+
+public class UIButtonScale : MonoBehaviour
+{
+}
+
+public class UICheckbox : MonoBehaviour
+{
+    public bool isChecked;
+
+    protected void OnClick()
+    {
+        if (enabled)
+        {
+            isChecked = !isChecked;
+        }
+    }
+}
+
+// The project's name for the same check box.
+public class UICheckButton : UICheckbox
+{
+}
+
+public class UIPopupList : MonoBehaviour
+{
+    public List<string> items = new List<string>();
+    public string selection;
+}
+
+public class UIInput : MonoBehaviour
+{
+    string m_text = "";
+    public UILabel label;
+    public string defaultText = "";
+    public string caratChar = "|";
+    public Color activeColor = Color.white;
+    public int maxChars;
+    public bool isNumber;
+    public bool showDefaultValueWhenEmpty;
+
+    public string text
+    {
+        get { return m_text; }
+        set
+        {
+            m_text = value ?? "";
+            if (null != label)
+            {
+                label.text = (0 == m_text.Length && showDefaultValueWhenEmpty) ? defaultText : m_text;
+            }
+        }
+    }
+
+    // What the user types: digits only for a number field, cut at maxChars.
+    public string value
+    {
+        get { return m_text; }
+        set
+        {
+            string typed = value ?? "";
+            if (isNumber)
+            {
+                typed = string.Concat(System.Linq.Enumerable.Where(typed, char.IsDigit));
+            }
+            if (maxChars > 0 && typed.Length > maxChars)
+            {
+                typed = typed.Substring(0, maxChars);
+            }
+            text = typed;
+        }
+    }
+}

@@ -1,0 +1,160 @@
+// Replacement of NGUI's widgets (labels, sprites, textures), atlas, font and panel: they keep the
+// values the scripts set and read; nothing is drawn.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIWidget : MonoBehaviour
+{
+    public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+
+    public Color color = Color.white;
+    public Pivot pivot = Pivot.Center;
+
+    public float alpha
+    {
+        get { return color.a; }
+        set { color.a = value; }
+    }
+}
+
+public class UILabel : UIWidget
+{
+    public enum Effect { None, Shadow, Outline }
+    public enum InsideEffect { Normal, Outline }
+
+    string m_text = "";
+    public UIFont font;
+    public int lineWidth;
+    public int maxLineCount;
+    public int spacingX;
+    public int spacingY;
+    public bool supportEncoding = true;
+    public bool isApplyAlignment = true;
+    public Effect effectStyle;
+    public Color effectColor = Color.black;
+    public Vector2 effectDistance = Vector2.one;
+    public InsideEffect insideEffectStyle;
+    public Color insideEffectColor = Color.black;
+
+    public string text
+    {
+        get { return m_text; }
+        set { m_text = value ?? ""; }
+    }
+}
+
+public class UISprite : UIWidget
+{
+    public UIAtlas atlas;
+    public string spriteName;
+    public bool holdScale;
+    float m_fillAmount = 1f;
+
+    public float fillAmount
+    {
+        get { return m_fillAmount; }
+        set { m_fillAmount = Mathf.Clamp01(value); }
+    }
+
+    UIAtlas.Sprite sprite
+    {
+        get { return null == atlas ? null : atlas.GetSprite(spriteName); }
+    }
+
+    public Texture mainTexture
+    {
+        get { return null == atlas ? null : atlas.texture; }
+    }
+
+    // The sprite's inner rect in texture coordinates (atlas rects are in pixels).
+    public Rect innerUV
+    {
+        get
+        {
+            UIAtlas.Sprite sp = sprite;
+            Texture tex = mainTexture;
+            if (null == sp || null == tex)
+            {
+                return new Rect();
+            }
+            return new Rect(sp.inner.x / tex.width, 1f - sp.inner.yMax / tex.height, sp.inner.width / tex.width, sp.inner.height / tex.height);
+        }
+    }
+
+    public Vector4 border
+    {
+        get
+        {
+            UIAtlas.Sprite sp = sprite;
+            if (null == sp)
+            {
+                return Vector4.zero;
+            }
+            return new Vector4(sp.inner.xMin - sp.outer.xMin, sp.inner.yMin - sp.outer.yMin, sp.outer.xMax - sp.inner.xMax, sp.outer.yMax - sp.inner.yMax);
+        }
+    }
+
+    public void MakePixelPerfect()
+    {
+        UIAtlas.Sprite sp = sprite;
+        if (null != sp)
+        {
+            transform.localScale = new Vector3(Mathf.Round(sp.outer.width), Mathf.Round(sp.outer.height), 1f);
+        }
+    }
+}
+
+public class UITexture : UIWidget
+{
+    public Texture mainTexture;
+    public Material material;
+    public Shader shader;
+    public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
+    public bool holdScale;
+}
+
+public class UIFont : MonoBehaviour
+{
+    public Font dynamicFont;
+    public int dynamicFontSize = 16;
+}
+
+public class UIAtlas : MonoBehaviour
+{
+    public class Sprite
+    {
+        public string name;
+        public Rect outer = new Rect(0f, 0f, 1f, 1f);
+        public Rect inner = new Rect(0f, 0f, 1f, 1f);
+    }
+
+    public List<Sprite> spriteList = new List<Sprite>();
+    public Material spriteMaterial;
+
+    public Texture texture
+    {
+        get { return null == spriteMaterial ? null : spriteMaterial.mainTexture; }
+    }
+
+    public Sprite GetSprite(string name)
+    {
+        return spriteList.Find(s => s.name == name);
+    }
+
+    public void SetRuntimeMat(Material mat)
+    {
+        spriteMaterial = mat;
+    }
+}
+
+public class UIDrawCall
+{
+    public enum Clipping { None, SoftClip }
+}
+
+public class UIPanel : MonoBehaviour
+{
+    public UIDrawCall.Clipping clipping;
+    public Vector4 clipRange;
+    public Vector2 clipSoftness = new Vector2(40f, 40f);
+}
