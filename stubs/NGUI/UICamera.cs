@@ -147,7 +147,7 @@ public class UIPopupList : MonoBehaviour
 public class UIInput : MonoBehaviour
 {
     string m_text = "";
-    public UILabel label;
+    UILabel m_label;
     public string defaultText = "";
     public string caratChar = "|";
     public Color activeColor = Color.white;
@@ -155,16 +155,27 @@ public class UIInput : MonoBehaviour
     public bool isNumber;
     public bool showDefaultValueWhenEmpty;
 
+    // As NGUI: the label is the one under the input (a blank prefab gets its "Label" child).
+    public UILabel label
+    {
+        get
+        {
+            if (null == m_label)
+            {
+                m_label = GetComponentInChildren<UILabel>() ?? transform.Find("Label").GetComponent<UILabel>();
+            }
+            return m_label;
+        }
+        set { m_label = value; }
+    }
+
     public string text
     {
         get { return m_text; }
         set
         {
             m_text = value ?? "";
-            if (null != label)
-            {
-                label.text = (0 == m_text.Length && showDefaultValueWhenEmpty) ? defaultText : m_text;
-            }
+            label.text = (0 == m_text.Length && showDefaultValueWhenEmpty) ? defaultText : m_text;
         }
     }
 

@@ -49,6 +49,7 @@ public class UISprite : UIWidget
     public string spriteName;
     public bool holdScale;
     float m_fillAmount = 1f;
+    Texture m_texture;
 
     public float fillAmount
     {
@@ -61,9 +62,11 @@ public class UISprite : UIWidget
         get { return null == atlas ? null : atlas.GetSprite(spriteName); }
     }
 
+    // A texture set on the sprite stands in front of its atlas's.
     public Texture mainTexture
     {
-        get { return null == atlas ? null : atlas.texture; }
+        get { return null != m_texture ? m_texture : null == atlas ? null : atlas.texture; }
+        set { m_texture = value; }
     }
 
     // The sprite's inner rect in texture coordinates (atlas rects are in pixels).
