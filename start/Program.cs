@@ -1,7 +1,111 @@
-// The start: does the engine's part and no more (filled by the skeleton work).
+// The start: does the engine's part and no more. Opens the first scene, runs frames (one each
+// 50 ms while no command waits) and reads commands from standard input:
+//   tree [PATH] | click PATH | type PATH TEXT | frames N | quit   (input's end also quits)
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
 public static class Program
 {
     public static void Main(string[] args)
     {
+        Assembly.Load("ZaldaDor");
+        CScenes.Register();
+        List<string> missing = EngineHost.LoadScene("start");
+        Console.WriteLine(missing.Count == 0 ? "scene start opened" : "scene start opened without (not in the build yet): " + string.Join(", ", missing));
+        EngineHost.Frames(10);
+        BlockingCollection<string> lines = new BlockingCollection<string>();
+        Thread reader = new Thread(() =>
+        {
+            string l;
+            while ((l = Console.ReadLine()) != null)
+            {
+                lines.Add(l);
+            }
+            lines.Add(null);
+        });
+        reader.IsBackground = true;
+        reader.Start();
+        while (!Application.quitRequested)
+        {
+            string line;
+            if (!lines.TryTake(out line, (int)(EngineHost.FrameStep * 1000)))
+            {
+                EngineHost.Frame();
+                continue;
+            }
+            if (line == null || !Run(line.Trim()))
+            {
+                break;
+            }
+        }
+    }
+
+    // Runs one command; false ends the program.
+    static bool Run(string line)
+    {
+        string[] w = line.Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0)
+        {
+            return true;
+        }
+        GameObject go = w.Length > 1 ? EngineHost.Find(w[1]) : null;
+        switch (w[0])
+        {
+            case "quit":
+                return false;
+            case "tree":
+                if (w.Length > 1 && go == null)
+                {
+                    Console.WriteLine("no object " + w[1]);
+                }
+                else
+                {
+                    Console.Write(EngineHost.Tree(w.Length > 1 ? w[1] : null));
+                }
+                return true;
+            case "frames":
+                int n;
+                EngineHost.Frames(w.Length > 1 && int.TryParse(w[1], out n) ? n : 1);
+                return true;
+            case "click":
+            case "type":
+                if (go == null)
+                {
+                    Console.WriteLine(w.Length > 1 ? "no object " + w[1] : "usage: " + w[0] + " PATH" + (w[0] == "type" ? " TEXT" : ""));
+                }
+                else if (w[0] == "click")
+                {
+                    go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                }
+                else
+                {
+                    Type(go, w.Length > 2 ? w[2] : "");
+                }
+                return true;
+        }
+        Console.WriteLine("commands: tree [PATH], click PATH, type PATH TEXT, frames N, quit");
+        return true;
+    }
+
+    // Sets the `value` of an input on the object, else the `text` of a label.
+    static void Type(GameObject go, string text)
+    {
+        foreach (string name in new string[] { "value", "text" })
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                PropertyInfo p = c.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+                if (p != null && p.PropertyType == typeof(string) && p.CanWrite)
+                {
+                    p.SetValue(c, text);
+                    return;
+                }
+            }
+        }
+        Console.WriteLine("nothing to type into on " + go.name);
     }
 }

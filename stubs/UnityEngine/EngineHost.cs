@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine: the host that drives it (the start and the tests use it).
-// RegisterScene(scene, scripts...) names the script types (resolved by reflection) that a scene
-// creates; LoadScene(scene) opens it; Frame()/Frames(n) run frames; Find(path) looks an object up
-// by its names joined with '/'; Tree(path) prints objects and the text of their `text` components;
-// Reset() clears objects, scenes, time and prefs (tests).
+// RegisterScene(scene, scripts...) names the scripts a scene creates, by type name (resolved by
+// reflection), each on an object named after it or on the object path before a ':'
+// ("logicRoot:logoState"); LoadScene(scene) opens it and returns the scripts not found;
+// Frame()/Frames(n) run frames; Find(path) looks an object up by its names joined with '/';
+// Tree(path) prints objects and the text of their `text` components; Reset() clears objects,
+// scenes, time and prefs (tests).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -77,15 +79,17 @@ namespace UnityEngine
             s_scenes.TryGetValue(name, out scripts);
             foreach (string s in scripts ?? new string[0])
             {
-                Type t = ResolveType(s);
+                int colon = s.IndexOf(':');
+                string type = s.Substring(colon + 1), path = colon < 0 ? type : s.Substring(0, colon);
+                Type t = ResolveType(type);
                 if (t == null)
                 {
-                    missing.Add(s);
+                    missing.Add(type);
+                    continue;
                 }
-                else
-                {
-                    new GameObject(s).AddComponent(t);
-                }
+                string[] parts = path.Split(new char[] { '/' }, 2);
+                GameObject go = s_objects.Find(g => g.name == parts[0] && g.transform.m_parent == null && !g.m_asset && !g.m_dead) ?? new GameObject(parts[0]);
+                (parts.Length > 1 ? go.transform.Find(parts[1]).gameObject : go).AddComponent(t);
             }
             if (op != null)
             {
