@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using ZaldaDor.Framework.Movie;
 using ZaldaDor.Framework.Scene;
-using ZaldaDor.Framework.Sound;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.DanceMode;

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.GFX;
 using ZaldaDor.Framework.Plugin;
 
 /// <summary>

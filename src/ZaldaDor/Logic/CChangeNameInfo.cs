@@ -1,10 +1,8 @@
-using ZaldaDor.Layers;
 using ZaldaDor.Framework;
 using UnityEngine;
 using ZaldaDor.Framework.Ini;
 using ZaldaDor.Framework.Localization;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Logic.TextDesigner;
 using ZaldaDor.Framework.Resource;
 
 namespace ZaldaDor.Logic

@@ -2,7 +2,6 @@ using UnityEngine;
 using ZaldaDor.Framework.Task;
 using ZaldaDor.Framework.Misc;
 using System.Collections.Generic;
-using ValtaFen.Serialization;
 
 namespace ZaldaDor.Logic
 {

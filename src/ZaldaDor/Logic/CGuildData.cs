@@ -1,5 +1,4 @@
 using System;
-using ZaldaDor.Framework.Locale;
 
 namespace ZaldaDor.Logic
 {

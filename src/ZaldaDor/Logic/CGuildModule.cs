@@ -1,7 +1,4 @@
-using ZaldaDor.PacketCommand.Packets;
-using ZaldaDor.TimeLibrary;
 using ZaldaDor.Logic;
-using ZaldaDor.DB;
 
 namespace ZaldaDor.Logic
 {

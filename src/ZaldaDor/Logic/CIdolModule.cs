@@ -1,4 +1,3 @@
-using ZaldaDor.PacketCommand.Packets;
 
 namespace ZaldaDor.Logic
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ZaldaDor.Framework.Level;
-using ZaldaDor.Framework.Procedure;
 using ZaldaDor.Framework;
 using UnityEngineInternal;
 

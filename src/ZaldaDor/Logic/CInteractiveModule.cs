@@ -1,6 +1,4 @@
-using ZaldaDor.SPluck;
 using ZaldaDor.Net;
-using ZaldaDor.DB;
 
 namespace ZaldaDor.Logic
 {

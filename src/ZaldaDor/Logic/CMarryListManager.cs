@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZaldaDor.Framework.Net;
 using ZaldaDor.Net.Protocol;
 using UnityEngine;
 

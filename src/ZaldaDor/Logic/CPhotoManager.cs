@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using ZaldaDor.Framework;
 using ZaldaDor.Net.Protocol;
-using ZaldaDor.Net.Protocol.Gateway;
 using ZaldaDor.Framework.URL;
-using ZaldaDor.Framework.UI;
 
 namespace ZaldaDor.Logic
 {

@@ -4,8 +4,6 @@ using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.URL;
 using ZaldaDor.Net.Protocol;
-using ZaldaDor.Net.Protocol.Gateway;
-using ZaldaDor.Framework.UI;
 
 namespace ZaldaDor.Logic
 {

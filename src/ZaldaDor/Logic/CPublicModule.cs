@@ -1,7 +1,4 @@
-using ZaldaDor.DB;
-using ZaldaDor.PacketCommand.Packets;
 using ZaldaDor.Net;
-using ZaldaDor.SPluck;
 using System.Web;
 
 namespace ZaldaDor.Logic

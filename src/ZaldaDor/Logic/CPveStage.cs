@@ -7,7 +7,6 @@ using ZaldaDor.Net.Protocol;
 using ZaldaDor.Net;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.SortTemplate;
 using ZaldaDor.Framework.Resource;
 
 

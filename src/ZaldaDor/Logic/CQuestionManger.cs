@@ -10,7 +10,6 @@ using System.Web;
 using System.Web.Security;
 using System.Security.Cryptography;
 using ZaldaDor.Framework;
-using game_tdr;
 using S_VALUE_TYPE = System.Int32;
 
 

@@ -5,10 +5,7 @@ using ZaldaDor.Framework;
 using ZaldaDor.Net.Protocol;
 using UnityEngine;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Interface;
-using ZaldaDor.misc;
 using ZaldaDor.Logic;
-using ZaldaDor.Asset;
 
 namespace ZaldaDor.Logic
 {

@@ -1,8 +1,5 @@
 using ZaldaDor.Net;
-using ZaldaDor.DB;
 using ZaldaDor.Logic;
-using ZaldaDor.SPluck;
-using ZaldaDor.PacketCommand.Packets;
 
 namespace ZaldaDor.Logic
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ZaldaDor.Framework.Net;
-using ZaldaDor.DecaData;
 using ZaldaDor.DanceMode;
-using NetMessages;
 
 namespace ZaldaDor.Logic
 {

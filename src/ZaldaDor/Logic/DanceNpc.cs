@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
-using ZaldaDor.GlobalDefine;
 using ZaldaDor.Net.Protocol;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.UI;
 
 namespace ZaldaDor.Logic
 {

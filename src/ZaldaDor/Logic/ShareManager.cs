@@ -1,9 +1,5 @@
 using UnityEngine;
 using Timer = System.Timers.Timer;
-using Game.Message.Response;
-using ZaldaDor.Lobby.Message;
-using ZaldaDor.Framework.Define;
-using ZaldaDor.Framework.Object_;
 using ZaldaDor.Framework.Thread;
 namespace ZaldaDor.Logic
 {

@@ -5,7 +5,6 @@ using ZaldaDor.Framework.Scene;
 using System.Collections.Generic;
 using ZaldaDor;
 using ZaldaDor.DanceMode;
-using ZaldaDor.Framework.Flux.Action;
 
 namespace ZaldaDor.Logic
 {

@@ -1,9 +1,7 @@
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Config;
 using ZaldaDor.Framework.Localization;
 
 
-using ZaldaDor.Logic.FSM;
 using ZaldaDor.Logic;
 namespace ZaldaDor.Logic
 {

@@ -1,6 +1,3 @@
-using ZaldaDor.PacketCommand.Packets;
-using ZaldaDor.TimeLibrary;
-using ZaldaDor.DB;
 
 namespace ZaldaDor.Logic
 {
