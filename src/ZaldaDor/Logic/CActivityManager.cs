@@ -744,8 +744,7 @@ namespace ZaldaDor.Logic
 		public bool SetButtonState(enumAwardState state, UILabel desc, UISprite image, Transform btnRoot)
 		{
 			// Returns false when nothing was applied, either because the state is Invalid or
-			// because the config sets "hide_button". The All state applies nothing but still
-			// returns true.
+			// because the config sets "hide_button".
 			if (enumAwardState.Invalid == state)
 			{
 				return false;

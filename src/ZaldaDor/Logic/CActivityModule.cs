@@ -97,6 +97,7 @@ namespace ZaldaDor.Logic
         Invalid = -1,                               // 无效
         Accepted = 0,                               // 已领取
         EnableAccept = 1,                           // 可领取
+        AcceptNow = EnableAccept,
         DisableAccept = 2,                          // 不可领取
     }
 

@@ -217,16 +217,6 @@ namespace ZaldaDor.Logic
 		}
 	}
 
-    //条件达成状态
-	public enum enumAwardState
-	{
-		Accepted = 1,		//已领取
-		EnableAccept = 2,	//有效领取
-		DisableAccept = 3,	//无效领取
-		All = 4,			//全部任务
-		Invalid = 5,		//无效状态
-	}
-
 	public class CAwardInfo<T> where T : IComparable<T>  
 	{
 		private T m_currentValue;
@@ -237,7 +227,7 @@ namespace ZaldaDor.Logic
 
 		/// <summary>
 		/// This constructor leaves the values at their defaults, and AwardState ends up as enum
-		/// value 0, which no member names, rather than DisableAccept.
+		/// value 0, Accepted, rather than DisableAccept.
 		/// </summary>
 		public CAwardInfo( bool is_accepted )
 		{

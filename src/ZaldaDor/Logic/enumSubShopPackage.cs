@@ -1,0 +1,42 @@
+using ZaldaDor.Framework.Scene;
+
+namespace ZaldaDor.Logic
+{
+    /// <summary>
+    /// Shop tabs: the role-item main tab, and the model categories that try-on treats apart.
+    /// </summary>
+    public enum enumSubShopPackage
+    {
+        enumSubShopPackage_Roleitem = 2,
+        enumSubShopPackage_MagicStaff = enumModelCategory.CategoryVehicle,
+        enumSubShopPackage_Suit = enumModelCategory.CategorySuitDefault,
+        enumSubShopPackage_MagicSuit = enumModelCategory.CategorySuitDress,
+    }
+
+    /// <summary>
+    /// Main pages of the package, compared with CMyPackageManager.MainType.
+    /// </summary>
+    public static class enumPackageMainPage
+    {
+        public const int Package_Page_Props = 2;
+        public const int Package_Page_Class = 4;
+    }
+
+    /// <summary>
+    /// Sex an award is meant for, as the role's sex value: 0 male, 1 female.
+    /// </summary>
+    public enum enumSexNeed
+    {
+        enumSexNeed_Male = 0,
+        enumAexNeed_Famal = 1,
+    }
+
+    /// <summary>
+    /// Customization equip request: 1 equip, 2 take off.
+    /// </summary>
+    public enum enumCustomizationOption
+    {
+        Equip = 1,
+        Unequip = 2,
+    }
+}
