@@ -1,7 +1,6 @@
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Level;
 
-using DMGameInterface;
 namespace ZaldaDor.Logic
 {
     public class BigWinnerData

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Timer = System.Timers.Timer;
-using ZaldaDor.Lobby.Message;
-using ZaldaDor.Framework.Define;
-using ZaldaDor.Framework.Object_;
 using ZaldaDor.Framework.Thread;
 namespace ZaldaDor.Logic
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Timers;
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Net;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Module;
 using ZaldaDor.Logic;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using System.Xml;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
 using UnityEngine;
-using ZaldaDor.Framework.Module;
 
 
 namespace ZaldaDor.Logic

@@ -1,9 +1,6 @@
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Net;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Module;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Client;
 
 namespace ZaldaDor.Logic
 {

@@ -1,7 +1,5 @@
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Net;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Module;
 using ZaldaDor.Logic;
 using UnityEngine;
 

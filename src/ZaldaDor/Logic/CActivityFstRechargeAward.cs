@@ -1,10 +1,7 @@
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Net;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Module;
 using ZaldaDor.Logic;
 using UnityEngine;
-using ZaldaDor.Utilities;
 using System.Timers;
 
 namespace ZaldaDor.Logic

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Net;
 
 namespace ZaldaDor.Logic
 {

@@ -1,6 +1,4 @@
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Net;
-using ZaldaDor.Framework.Module;
 
 namespace ZaldaDor.Logic
 {

@@ -1,4 +1,3 @@
-using ZaldaDor.PacketCommand.Packets;
 using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic

@@ -1,5 +1,4 @@
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Net;
 
 namespace ZaldaDor.Logic
 {

@@ -1,6 +1,4 @@
 using ZaldaDor.Framework.Level;
-using ZaldaDor.Framework.Slate;
-using ZaldaDor.Framework.Procedure;
 using UnityEngine;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Resource;

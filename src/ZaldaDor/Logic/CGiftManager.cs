@@ -3,7 +3,6 @@ using System.Xml;
 using UnityEngine;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Level;
-using ZaldaDor.Framework.Procedure;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.Localization;
 using ZaldaDor.Framework.XML;

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.Xml;
 using ZaldaDor.Framework;
-using ZaldaDor.Text;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Plugin;
 using ZaldaDor.Logic;
 using UnityEngine;
-using ZaldaDor.Framework.Module;
 
 
 namespace ZaldaDor.Logic

@@ -1,6 +1,4 @@
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Module;
-using ZaldaDor.Framework.Net;
 namespace ZaldaDor.Logic
 {
     /// <summary>

@@ -1,7 +1,4 @@
-using ZaldaDor.DB;
 using ZaldaDor.Net;
-using ZaldaDor.SPluck;
-using ZaldaDor.PacketCommand.Packets;
 
 namespace ZaldaDor.Logic
 {

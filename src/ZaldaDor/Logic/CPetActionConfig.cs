@@ -4,9 +4,7 @@ using System.Xml;
 using UnityEngine;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Timer;
 using ZaldaDor.Framework.Scene;
-using ZaldaDor.Framework.Data;
 
 namespace ZaldaDor.Logic
 {

@@ -4,10 +4,6 @@ using System.Xml;
 using UnityEngine;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Timer;
-using ZaldaDor.Framework.Event;
-using ZaldaDor.Framework.IO;
-using ZaldaDor.Framework.Data;
 
 
 namespace ZaldaDor.Logic

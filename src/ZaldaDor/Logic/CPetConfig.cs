@@ -1,13 +1,7 @@
 /***************************config表**********************************/
 using System.Collections.Generic;
 using UnityEngine;
-using ZaldaDor.Framework.NetWork;
-using ZaldaDor.Framework.UI;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Timer;
-using ZaldaDor.Framework.Event;
-using ZaldaDor.Framework.IO;
-using ZaldaDor.Framework.Data;
 
 namespace ZaldaDor.Logic
 {

@@ -3,9 +3,6 @@ using System.Xml;
 using UnityEngine;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Timer;
-using ZaldaDor.Framework.IO;
-using ZaldaDor.Framework.Data;
 
 
 namespace ZaldaDor.Logic

@@ -3,8 +3,6 @@ using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 using ZaldaDor.Logic;
 using UnityEngine;
-using ZaldaDor.GlobalDefine;
-using ZaldaDor.Framework.UI;
 
 namespace ZaldaDor.Logic
 {

@@ -1,7 +1,5 @@
-using ZaldaDor.Framework.Event;
 using ZaldaDor.Framework.Task;
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Xml;
 using ZaldaDor.Framework.Misc;
 
 namespace ZaldaDor.Logic

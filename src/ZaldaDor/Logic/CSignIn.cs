@@ -1,7 +1,6 @@
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.Framework.Level;
-using ZaldaDor.Framework.UI;
 using ZaldaDor.Framework.Misc;
 
 namespace ZaldaDor.Logic

@@ -4,7 +4,6 @@ using ZaldaDor.Framework;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Net;
-using ZaldaDor.DataCenter;
 
 
 namespace ZaldaDor.Logic

@@ -6,7 +6,6 @@ using ZaldaDor.Framework;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Net;
-using ZaldaDor.DataCenter;
 using UnityEngine;
 
 namespace ZaldaDor.Logic

@@ -6,7 +6,6 @@ using ZaldaDor.Logic;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
-using DMGameInterface;
 using ZaldaDor.Framework.Localization;
 
 namespace ZaldaDor.Logic

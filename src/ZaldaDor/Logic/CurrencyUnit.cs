@@ -1,7 +1,6 @@
 using System;
 using ZaldaDor.Framework.Misc;
 using UnityEngine;
-using ZaldaDor.Asset;
 using ZaldaDor.Framework;
 using ZaldaDor.Logic;
 

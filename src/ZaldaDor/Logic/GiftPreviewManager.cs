@@ -1,7 +1,6 @@
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Localization;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Procedure;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.Logic;
 using ZaldaDor.Net;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using ZaldaDor.Framework.Base;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Object_;
 namespace ZaldaDor.Logic
 {
     /// <summary>

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Net;
-using ZaldaDor.Framework.Client;
-using ZaldaDor.Http.Core;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Module;
 using ZaldaDor.Logic;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
 using System.Collections.Generic;
 using System.Xml;
-using game_tdr;
 
 namespace ZaldaDor.Logic
 {

@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Flux.Action;
 
 namespace ZaldaDor.Logic
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ZaldaDor.Framework.Thread;
 using ZaldaDor.Net;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.IO;
 using ZaldaDor.Framework.Level;
 
 namespace ZaldaDor.Logic
