@@ -1,16 +1,15 @@
-using ZaldaDor.Framework.Scene;
-
 namespace ZaldaDor.Logic
 {
     /// <summary>
-    /// Shop tabs: the role-item main tab, and the model categories that try-on treats apart.
+    /// Shop tabs: the role-item main tab, and the model categories (enumModelCategory vehicle,
+    /// suit, dress suit) that try-on treats apart.
     /// </summary>
     public enum enumSubShopPackage
     {
         enumSubShopPackage_Roleitem = 2,
-        enumSubShopPackage_MagicStaff = enumModelCategory.CategoryVehicle,
-        enumSubShopPackage_Suit = enumModelCategory.CategorySuitDefault,
-        enumSubShopPackage_MagicSuit = enumModelCategory.CategorySuitDress,
+        enumSubShopPackage_MagicStaff = 30,
+        enumSubShopPackage_Suit = 80,
+        enumSubShopPackage_MagicSuit = 81,
     }
 
     /// <summary>
