@@ -79,7 +79,7 @@ public static class Program
                 }
                 else if (w[0] == "click")
                 {
-                    go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                    UICamera.Click(go);
                 }
                 else
                 {
