@@ -410,7 +410,7 @@ public class CGameMain : MonoBehaviour {
             0==IHelp.GetMainRole().GetUserProperty().GetInt("SendReady", 0)  )
         {
             CDataArray msg = new CDataArray( );
-            msg.Push( (ushort)enumMessageCommand.MC_PlayerReady );
+            msg.Push( (ushort)CustomClient.CLIENT_CUSTOMMSG_LOAD_COMPLETE );
             msg.Push( userId );
             msg.Flush();
             IHelp.GetMainRole().GetUserProperty().Add("SendReady", 1);
@@ -459,7 +459,7 @@ public class CGameMain : MonoBehaviour {
                         continue;
                     }
                     CDataArray msg = new CDataArray();
-                    msg.Push((ushort)enumMessageCommand.MC_PlayerReady);
+                    msg.Push((ushort)CustomClient.CLIENT_CUSTOMMSG_LOAD_COMPLETE);
                     msg.Push(sceneObj.GetUserId());
                     msg.Flush();
                     sceneObj.GetUserProperty().Add("SendReady", 1);
@@ -478,7 +478,7 @@ public class CGameMain : MonoBehaviour {
 
                 CDataArray allData = new CDataArray();
 
-                allData.Push((ushort)enumMessageCommand.MC_PlayerReady);
+                allData.Push((ushort)CustomClient.CLIENT_CUSTOMMSG_LOAD_COMPLETE);
                 allData.Push(IHelp.GetMainRole().GetUserId());
                 allData.Flush();
 
@@ -502,7 +502,7 @@ public class CGameMain : MonoBehaviour {
 
             // 风险可能导致其它人，没收到进歌消息
             CDataArray allData = new CDataArray();
-            allData.Push((ushort)enumMessageCommand.MC_PlayerReady);
+            allData.Push((ushort)CustomClient.CLIENT_CUSTOMMSG_LOAD_COMPLETE);
             allData.Push( userId );
             allData.Flush();
         }
