@@ -2,7 +2,7 @@ using System;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Plugin.CYunvaSDK;
+using static ZaldaDor.Framework.Plugin.CYunvaSDK;
 namespace ZaldaDor.Net
 {
     public static class CCustomMsgProcChat

@@ -34,7 +34,7 @@ namespace ZaldaDor.Net.Protocol
 	//	/// </summary>
 	public class CMsgPrironorAcc : INetMsgBaseC2S
 	{
-		public override enumC2S GetC2SMsgID() { return enumC2S.CLIENT_LOGIN_DRAROLIX; }
+		public override enumC2S GetC2SMsgID() { return enumC2S.CLIENT_LOGIN_DSKY; }
 		/// <summary>
 		/// Layout depends on the current language: the THAI build sends the same fixed-width fields
 		/// but leaves out the trailing userId.
