@@ -1,7 +1,13 @@
-// Stand-in for the game's servers (filled by the net part): serves 127.0.0.1 only.
+// Stand-in for the game's servers: serves 127.0.0.1 only. Usage: GameServer [tcpPort] [httpPort]
 public static class Program
 {
     public static void Main(string[] args)
     {
+        int tcpPort = args.Length > 0 ? int.Parse(args[0]) : 2001;
+        int httpPort = args.Length > 1 ? int.Parse(args[1]) : 8080;
+        CGameServer server = new CGameServer();
+        server.Start(tcpPort, httpPort);
+        System.Console.WriteLine("Stand-in game server: game protocol on 127.0.0.1:{0}, web on 127.0.0.1:{1}. Ctrl+C quits.", server.TcpPort, server.HttpPort);
+        System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
     }
 }

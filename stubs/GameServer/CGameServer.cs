@@ -1,0 +1,485 @@
+// Stand-in for the game's servers, not the real ones: on 127.0.0.1 only, it answers the client's
+// web look-ups over HTTP and the game protocol over TCP, each reply built from the request and
+// the small in-memory state below. It never charges: store and billing answers are unpaid.
+// To answer another message, add a method and register it in the constructor.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+
+public class CGameServer
+{
+    public class CAccount
+    {
+        public string Secret;
+        public long UserID;
+        public string Name;
+        public short Sex;
+    }
+
+    public class CQuestion
+    {
+        public int id;
+        public string openId;
+        public int type;
+        public string content;
+        public string createTime;
+        public int status;
+        public int isRead;
+        public List<Dictionary<string, string>> chats = new List<Dictionary<string, string>>();
+    }
+
+    // Properties the server sends its objects with: index in this table, name, unit type.
+    static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip" };
+    static readonly byte[] s_PropTypes = { 5, 2, 2, 2 };
+
+    TcpListener m_Tcp;
+    TcpListener m_Http;
+    Dictionary<short, Action<CServerLink, CWireReader>> m_Handlers = new Dictionary<short, Action<CServerLink, CWireReader>>();
+    Dictionary<int, Action<CServerLink, List<object>>> m_CustomHandlers = new Dictionary<int, Action<CServerLink, List<object>>>();
+    Dictionary<string, Func<Dictionary<string, string>, string>> m_WebHandlers = new Dictionary<string, Func<Dictionary<string, string>, string>>();
+
+    Dictionary<string, CAccount> m_Accounts = new Dictionary<string, CAccount>();
+    List<CServerLink> m_Links = new List<CServerLink>();
+    List<CQuestion> m_Questions = new List<CQuestion>();
+    string m_AppVersion = "1.0.0";
+    string m_Notice = "Welcome to the stand-in server.";
+    long m_NextUserID = 10001;
+    int m_NextQuestionID = 1;
+
+    public int TcpPort { get; private set; }
+    public int HttpPort { get; private set; }
+
+    public CGameServer()
+    {
+        m_Handlers[(short)enumC2S.CLIENT_REGISTER] = OnRegister;
+        m_Handlers[(short)enumC2S.CLIENT_VALID_ACC] = OnValidAcc;
+        m_Handlers[(short)enumC2S.CLIENT_LOGIN] = OnLogin;
+        m_Handlers[(short)enumC2S.CLIENT_LOGIN_LOBBY] = OnLoginLobby;
+        m_Handlers[(short)enumC2S.CLIENT_CREATE_ROLE] = OnCreateRole;
+        m_Handlers[(short)enumC2S.CLIENT_RELINK] = OnRelink;
+        m_Handlers[(short)enumC2S.CLIENT_BEAT_HEART] = (link, r) => { };
+        m_Handlers[(short)enumC2S.CLIENT_CUSTOM] = OnCustom;
+
+        m_CustomHandlers[1016] = OnChatPublic;
+        m_CustomHandlers[1021] = OnChatPublic;
+
+        m_WebHandlers["/version"] = q => m_AppVersion;
+        m_WebHandlers["/broadcast"] = q => "notice.txt";
+        m_WebHandlers["/broadcast/notice.txt"] = q => m_Notice;
+        m_WebHandlers["/serverlist"] = q => "list\n1;stand-in;0;127.0.0.1:" + TcpPort + ";127.0.0.1:" + HttpPort + ";t\n";
+        m_WebHandlers["/serverstate"] = q => "state\n1;1\n";
+        m_WebHandlers["/question/list"] = OnQuestionList;
+        m_WebHandlers["/question/detail"] = OnQuestionDetail;
+        m_WebHandlers["/question/add"] = OnQuestionAdd;
+        m_WebHandlers["/question/reply"] = OnQuestionReply;
+        m_WebHandlers["/question/delete"] = q => Result(1 == m_Questions.RemoveAll(x => x.id.ToString() == Get(q, "id")));
+        m_WebHandlers["/question/signs"] = q => m_Questions.Exists(x => 1 == x.isRead) ? "1" : "0";
+        m_WebHandlers["/question/signsremove"] = OnQuestionSignsRemove;
+    }
+
+    /// <summary>
+    /// Listens on 127.0.0.1; a port of 0 takes a free one (see TcpPort and HttpPort).
+    /// </summary>
+    public void Start(int tcpPort, int httpPort)
+    {
+        m_Tcp = new TcpListener(IPAddress.Loopback, tcpPort);
+        m_Tcp.Start();
+        TcpPort = ((IPEndPoint)m_Tcp.LocalEndpoint).Port;
+        m_Http = new TcpListener(IPAddress.Loopback, httpPort);
+        m_Http.Start();
+        HttpPort = ((IPEndPoint)m_Http.LocalEndpoint).Port;
+        Accept(m_Tcp, client =>
+        {
+            CServerLink link = new CServerLink(client);
+            lock (this) { m_Links.Add(link); }
+            link.Run(OnMessage);
+            lock (this) { m_Links.Remove(link); }
+        });
+        Accept(m_Http, ServeHttp);
+    }
+
+    public void Stop()
+    {
+        m_Tcp.Stop();
+        m_Http.Stop();
+        CloseLinks();
+    }
+
+    /// <summary>
+    /// Drops every client link, as a server does when it kicks or loses its players.
+    /// </summary>
+    public void CloseLinks()
+    {
+        lock (this)
+        {
+            foreach (CServerLink link in m_Links.ToArray())
+            {
+                link.Close();
+            }
+        }
+    }
+
+    static void Accept(TcpListener listener, Action<TcpClient> serve)
+    {
+        new Thread(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    new Thread(() => serve(client)) { IsBackground = true }.Start();
+                }
+            }
+            catch (SocketException)
+            {
+            }
+        }) { IsBackground = true }.Start();
+    }
+
+    void OnMessage(CServerLink link, byte[] body)
+    {
+        CWireReader r = new CWireReader(body);
+        short id = r.Short();
+        Action<CServerLink, CWireReader> handler;
+        lock (this)
+        {
+            if (m_Handlers.TryGetValue(id, out handler))
+            {
+                handler(link, r);
+            }
+            else
+            {
+                Console.WriteLine("[GameServer] no handler for message " + id);
+            }
+        }
+    }
+
+    static CWireWriter Msg(enumS2C id)
+    {
+        return new CWireWriter((short)id);
+    }
+
+    #region game protocol
+    void OnRegister(CServerLink link, CWireReader r)
+    {
+        string account = r.Str();
+        string secret = r.Str();
+        bool bFree = !m_Accounts.ContainsKey(account);
+        if (bFree)
+        {
+            m_Accounts[account] = new CAccount { Secret = secret, UserID = m_NextUserID++ };
+        }
+        link.Send(Msg(enumS2C.SERVER_REGISTER).Byte((byte)(bFree ? 0 : 1)));
+    }
+
+    /// <summary>
+    /// Result 0 accepts; 1 is a wrong secret, 2 an unknown account.
+    /// </summary>
+    void OnValidAcc(CServerLink link, CWireReader r)
+    {
+        r.Int();
+        string account = r.Str();
+        string secret = r.Str();
+        CAccount acc;
+        byte result = !m_Accounts.TryGetValue(account, out acc) ? (byte)2 : acc.Secret != secret ? (byte)1 : (byte)0;
+        link.Account = 0 == result ? account : null;
+        link.Send(Msg(enumS2C.SERVER_VALID_ACC).Byte(result));
+    }
+
+    void OnLogin(CServerLink link, CWireReader r)
+    {
+        if (null == link.Account)
+        {
+            link.Send(Msg(enumS2C.SERVER_LOGIN).Byte(1).Long(0));
+            return;
+        }
+        link.UserID = m_Accounts[link.Account].UserID;
+        link.Send(Msg(enumS2C.SERVER_LOGIN).Byte(0).Long(link.UserID));
+    }
+
+    void OnLoginLobby(CServerLink link, CWireReader r)
+    {
+        CAccount acc = FindUser(r.Long());
+        if (null == acc || acc.UserID != link.UserID)
+        {
+            link.Send(Msg(enumS2C.SERVER_ERROR_CODE).Int(1));
+        }
+        else if (null == acc.Name)
+        {
+            link.Send(Msg(enumS2C.SERVER_FIRST_ENTRY));
+        }
+        else
+        {
+            EnterLobby(link, acc);
+        }
+    }
+
+    void OnCreateRole(CServerLink link, CWireReader r)
+    {
+        CAccount acc = FindUser(r.Long());
+        short sex = r.Short();
+        r.Int();
+        string name = r.Str();
+        bool bTaken = null == acc || string.IsNullOrEmpty(name) || null != acc.Name || FindName(name);
+        link.Send(Msg(enumS2C.SERVER_CREATE_ROLE).Byte((byte)(bTaken ? 1 : 0)));
+        if (!bTaken)
+        {
+            acc.Name = name;
+            acc.Sex = sex;
+            EnterLobby(link, acc);
+        }
+    }
+
+    void OnRelink(CServerLink link, CWireReader r)
+    {
+        CAccount acc = FindUser(r.Long());
+        if (null == acc)
+        {
+            link.Send(Msg(enumS2C.SERVER_ERROR_CODE).Int(1));
+            return;
+        }
+        link.UserID = acc.UserID;
+        link.Account = FindAccountName(acc);
+        link.Send(Msg(enumS2C.SERVER_ITEM_RELINK).Int(0));
+    }
+
+    /// <summary>
+    /// Property table, the player's own object, then the lobby entry.
+    /// </summary>
+    void EnterLobby(CServerLink link, CAccount acc)
+    {
+        CWireWriter table = Msg(enumS2C.SERVER_PROPERTY_TABLE).Short((short)s_PropNames.Length);
+        for (int i = 0; i < s_PropNames.Length; ++i)
+        {
+            table.Str(s_PropNames[i]).Byte(s_PropTypes[i]);
+        }
+        link.Send(table);
+        link.Send(Msg(enumS2C.SERVER_ADD_OBJECT).Long(acc.UserID).Short(1).Int(0)
+            .Short(4).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(1).Short(3).Int(0));
+        link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
+    }
+
+    void OnCustom(CServerLink link, CWireReader r)
+    {
+        List<object> units = r.Units();
+        Action<CServerLink, List<object>> handler;
+        if (units.Count > 0 && units[0] is int && m_CustomHandlers.TryGetValue((int)units[0], out handler))
+        {
+            handler(link, units);
+        }
+        else
+        {
+            Console.WriteLine("[GameServer] no handler for custom message " + (units.Count > 0 ? units[0] : "-"));
+        }
+    }
+
+    /// <summary>
+    /// Public and world chat: the text goes to every player online, the sender also gets the result.
+    /// </summary>
+    void OnChatPublic(CServerLink link, List<object> units)
+    {
+        CAccount acc = FindUser(link.UserID);
+        if (null == acc || units.Count < 2 || !(units[1] is string))
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC_RESULT, 1));
+            return;
+        }
+        CWireWriter chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC,
+            0, 0L, acc.Name, (int)acc.Sex, 0, acc.UserID, 1, 0, (string)units[1], 0, 0);
+        foreach (CServerLink other in m_Links.ToArray())
+        {
+            if (0 != other.UserID)
+            {
+                other.Send(chat);
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC_RESULT, 0));
+    }
+
+    CAccount FindUser(long userID)
+    {
+        foreach (CAccount acc in m_Accounts.Values)
+        {
+            if (acc.UserID == userID)
+            {
+                return acc;
+            }
+        }
+        return null;
+    }
+
+    string FindAccountName(CAccount acc)
+    {
+        foreach (KeyValuePair<string, CAccount> kv in m_Accounts)
+        {
+            if (kv.Value == acc)
+            {
+                return kv.Key;
+            }
+        }
+        return null;
+    }
+
+    bool FindName(string name)
+    {
+        foreach (CAccount acc in m_Accounts.Values)
+        {
+            if (acc.Name == name)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+    #endregion
+
+    #region web look-ups
+    /// <summary>
+    /// One plain HTTP/1.1 request per connection; query and form fields go to the path's handler.
+    /// </summary>
+    void ServeHttp(TcpClient client)
+    {
+        using (client)
+        {
+            try
+            {
+                StreamReader reader = new StreamReader(client.GetStream(), Encoding.UTF8);
+                string[] request = reader.ReadLine().Split(' ');
+                int length = 0;
+                string line;
+                while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+                {
+                    if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                    {
+                        length = int.Parse(line.Substring(15).Trim());
+                    }
+                }
+                char[] body = new char[length];
+                int read = 0;
+                while (read < length)
+                {
+                    read += reader.Read(body, read, length - read);
+                }
+                string[] url = request[1].Split(new char[] { '?' }, 2);
+                Dictionary<string, string> fields = new Dictionary<string, string>();
+                ParseFields(fields, url.Length > 1 ? url[1] : "");
+                ParseFields(fields, new string(body));
+                Func<Dictionary<string, string>, string> handler;
+                string answer;
+                bool bFound;
+                lock (this)
+                {
+                    bFound = m_WebHandlers.TryGetValue(url[0].ToLower(), out handler);
+                    answer = bFound ? handler(fields) : "";
+                }
+                byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                string head = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
+                    bFound ? "200 OK" : "404 Not Found", bytes.Length);
+                Stream stream = client.GetStream();
+                stream.Write(Encoding.ASCII.GetBytes(head));
+                stream.Write(bytes);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("[GameServer] web: " + e.Message);
+            }
+        }
+    }
+
+    static void ParseFields(Dictionary<string, string> fields, string text)
+    {
+        foreach (string pair in text.Split('&'))
+        {
+            string[] kv = pair.Split(new char[] { '=' }, 2);
+            if (kv[0].Length > 0)
+            {
+                fields[kv[0]] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : "";
+            }
+        }
+    }
+
+    static string Get(Dictionary<string, string> q, string key)
+    {
+        string v;
+        return q.TryGetValue(key, out v) ? v : "";
+    }
+
+    static string Result(bool bOk)
+    {
+        return bOk ? "{\"code\":1}" : "{\"code\":0,\"msg\":\"\"}";
+    }
+
+    static string Now()
+    {
+        return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+    }
+
+    CQuestion FindQuestion(string id)
+    {
+        return m_Questions.Find(x => x.id.ToString() == id);
+    }
+
+    string OnQuestionList(Dictionary<string, string> q)
+    {
+        List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+        foreach (CQuestion x in m_Questions.FindAll(x => x.openId == Get(q, "openid")))
+        {
+            list.Add(new Dictionary<string, object> { { "id", x.id }, { "content", x.content }, { "createTime", x.createTime },
+                { "status", x.status }, { "type", x.type }, { "isRead", x.isRead } });
+        }
+        return JsonSerializer.Serialize(new Dictionary<string, object> { { "code", 1 }, { "data", list } });
+    }
+
+    string OnQuestionDetail(Dictionary<string, string> q)
+    {
+        CQuestion x = FindQuestion(Get(q, "fid"));
+        if (null == x)
+        {
+            return Result(false);
+        }
+        return JsonSerializer.Serialize(new Dictionary<string, object> { { "code", 1 }, { "data", x.chats } });
+    }
+
+    string OnQuestionAdd(Dictionary<string, string> q)
+    {
+        if (string.IsNullOrEmpty(Get(q, "content")))
+        {
+            return Result(false);
+        }
+        CQuestion x = new CQuestion { id = m_NextQuestionID++, openId = Get(q, "openid"), content = Get(q, "content"), createTime = Now() };
+        int.TryParse(Get(q, "type"), out x.type);
+        x.chats.Add(new Dictionary<string, string> { { "fUser", "1" }, { "content", x.content }, { "createTime", x.createTime } });
+        m_Questions.Add(x);
+        return Result(true);
+    }
+
+    string OnQuestionReply(Dictionary<string, string> q)
+    {
+        CQuestion x = FindQuestion(Get(q, "fid"));
+        if (null == x || string.IsNullOrEmpty(Get(q, "content")))
+        {
+            return Result(false);
+        }
+        x.chats.Add(new Dictionary<string, string> { { "fUser", "1" }, { "content", Get(q, "content") }, { "createTime", Now() } });
+        return Result(true);
+    }
+
+    string OnQuestionSignsRemove(Dictionary<string, string> q)
+    {
+        CQuestion x = FindQuestion(Get(q, "fid"));
+        if (null != x)
+        {
+            x.isRead = 0;
+        }
+        return Result(null != x);
+    }
+    #endregion
+}
