@@ -53,6 +53,20 @@ namespace ZaldaDor.Framework.Plugin
         public void ShowGoogleGameService() { Log("ShowGoogleGameService: not available here"); }
     }
 
+    // The platform package's own settings: none here, so every key keeps the game's value.
+    public class CPluginConfig
+    {
+        static CPluginConfig s_instance;
+
+        public static CPluginConfig getInstance()
+        {
+            return s_instance ??= new CPluginConfig();
+        }
+
+        public string GetConfigString(string key, string defaultVal) { return defaultVal; }
+        public int GetConfigInt(string key, int defaultVal) { return defaultVal; }
+    }
+
     public class CShareApi
     {
         static CShareApi s_instance;
