@@ -13,7 +13,7 @@ using System.Threading;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
-public class CGameServer
+public partial class CGameServer
 {
     public class CAccount
     {
@@ -69,6 +69,7 @@ public class CGameServer
 
         m_CustomHandlers[1016] = OnChatPublic;
         m_CustomHandlers[1021] = OnChatPublic;
+        RegisterActivities();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
