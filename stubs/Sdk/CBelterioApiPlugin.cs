@@ -85,14 +85,13 @@ namespace ZaldaDor.Framework.Plugin
     public class CUserInfoApi
     {
         static CUserInfoApi s_instance;
-        public string m_RoleName;
 
         public static CUserInfoApi GetInstance()
         {
             return s_instance ??= new CUserInfoApi();
         }
 
-        public void SetRoleName(string roleName) { m_RoleName = roleName; }
+        public void SetRoleName(string roleName) { Debug.Log("[platform stand-in] SetRoleName " + roleName); }
     }
 
     public class CAutoUpdatePlugin

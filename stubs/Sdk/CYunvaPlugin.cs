@@ -1,5 +1,5 @@
 // Stand-in for the voice-chat SDK's native plugin: voice is not available here. Nothing is recorded,
-// sent or played; a playback ends at once through the callback the native side would send.
+// sent or played; a playback ends on the next frame through the callback the native side sends.
 using UnityEngine;
 
 namespace ZaldaDor.Framework.Plugin
@@ -37,7 +37,10 @@ namespace ZaldaDor.Framework.Plugin
             GameObject api = GameObject.Find("YunvaApi");
             if (null != api)
             {
-                api.SendMessage("PlayAudioCallback", SendMessageOptions.DontRequireReceiver);
+                foreach (MonoBehaviour script in api.GetComponents<MonoBehaviour>())
+                {
+                    script.Invoke("PlayAudioCallback", 0f);
+                }
             }
         }
 
