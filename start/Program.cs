@@ -1,6 +1,7 @@
 // The start: does the engine's part and no more. Opens the first scene, runs frames (one each
 // 50 ms while no command waits) and reads commands from standard input:
 //   tree [PATH] | click PATH | type PATH TEXT | frames N | quit   (input's end also quits)
+// PATH is object names joined with '/'; for `type` a PATH with spaces is put in quotes.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -47,7 +48,7 @@ public static class Program
     // Runs one command; false ends the program.
     static bool Run(string line)
     {
-        string[] w = line.Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        string[] w = Words(line);
         if (w.Length == 0)
         {
             return true;
@@ -89,6 +90,23 @@ public static class Program
         }
         Console.WriteLine("commands: tree [PATH], click PATH, type PATH TEXT, frames N, quit");
         return true;
+    }
+
+    // The command, then the path (the rest of the line, or for `type` one word or a "quoted" path), then the text.
+    static string[] Words(string line)
+    {
+        string[] w = line.Split(new char[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length < 2 || w[0] != "type")
+        {
+            return w;
+        }
+        string rest = w[1].TrimStart();
+        int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
+        if (end < 0)
+        {
+            return new string[] { w[0], rest.Trim('"') };
+        }
+        return new string[] { w[0], rest.Substring(0, end).Trim('"'), rest.Substring(end + 1).TrimStart() };
     }
 
     // Sets the `value` of an input on the object, else the `text` of a label.
