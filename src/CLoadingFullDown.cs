@@ -5,7 +5,6 @@ using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Logic;
 using UnityEngine;
-using ZaldaDor.Framework.Pattern;
 
 /// <summary>
 /// Shows the gifts that can be earned for a full resource download, loads their icons, and lets the

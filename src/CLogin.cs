@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using UnityEngine;
 
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.String;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.Framework.Resource;
 

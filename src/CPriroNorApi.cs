@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Text;
 using ZaldaDor;
-using ZaldaDor.Framework.View;
-using ZaldaDor.Math;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 using ZaldaDor.Framework.Misc;

@@ -4,8 +4,6 @@
 using UnityEngine;
 
 using ZaldaDor;
-using ZaldaDor.Framework.View;
-using ZaldaDor.Math;
 using ZaldaDor.Net;
 
 

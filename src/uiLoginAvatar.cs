@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Security.Cryptography;
 using ZaldaDor;
-using ZaldaDor.Framework.View;
-using ZaldaDor.Math;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 using ZaldaDor.Framework.Misc;
