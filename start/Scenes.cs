@@ -1,13 +1,82 @@
 // Which scripts each scene name creates (scenes themselves are not written): "object path:script type",
-// or the script type alone for an object named after it. Found from what the scripts load.
+// or the script type alone for an object named after it; "path:type.field=value" sets a field as the scene
+// does (an object path or text). Found from what the scripts load and find.
 using UnityEngine;
 
 public static class CScenes
 {
     public static void Register()
     {
-        EngineHost.RegisterScene("start", "logicRoot:logoState", "prironorApi:CPriroNorApi");
-        EngineHost.RegisterScene("login", "CLogin");
-        EngineHost.RegisterScene("loading", "CLoadingWatch");
+        EngineHost.RegisterScene("start", "logicRoot:logoState", "versionRoot:CAutoUpdate", "versionRoot:CVersionWWW",
+            "versionRoot:CVersionWWW.m_AutoUpdate=versionRoot");
+        EngineHost.RegisterScene("login", Join(
+            Scripts(Root, "UIRoot"),
+            Scripts(Root + "/Camera", "UICamera"),
+            Scripts(Root, "CLogin", "m_logicMainPage=" + Panel, "m_btnLoginStart=" + Panel + "/main/otherRoot/GroupBottom/btn_start",
+                "m_btnLoginManager=" + Panel + "/main/otherRoot/GroupRight/btn_account"),
+            Scripts(Panel, "logicLogin_main_page", "m_pageMain=" + Panel + "/main", "m_pageAccount=" + Panel + "/account",
+                "m_pageRegister=" + Panel + "/register", "m_pageActivation=" + Panel + "/activation",
+                "m_pageServerChoice=" + Panel + "/serverChoice", "m_effectRoot=" + Panel + "/effect"),
+            Scripts(Panel + "/main", "uiLoginMain"),
+            Scripts(Panel + "/account", "uiWndLoginAcc", "m_Account=" + Panel + "/account/input_account/Label",
+                "m_Secret=" + Panel + "/account/input_secret/Label"),
+            Scripts(Panel + "/register", "uiWndRegister", "m_Account=" + Panel + "/register/input_account/Label",
+                "m_Secret0=" + Panel + "/register/input_secret0/Label", "m_Secret1=" + Panel + "/register/input_secret1/Label"),
+            Scripts(Panel + "/activation", "uiWndActivation"),
+            Scripts(Panel + "/serverChoice", "uiServerChoice"),
+            Button("main/otherRoot/GroupBottom/btn_start", "/main", "OnClickGoLoginInGame"),
+            Button("main/otherRoot/GroupRight/btn_account", "/main", "OnClkOpenAccPage"),
+            Button("main/otherRoot/GroupBottom/btn_Server", "/main", "OnClickServerList"),
+            Button("account/btn_login", "/account", "OnClickLonginAcc"),
+            Button("account/btn_register", "", "OnReturnRegister"),
+            Button("account/btn_close", "", "OnReturnMainPage"),
+            Button("register/btn_register", "/register", "OnClkRegister"),
+            Button("register/btn_back", "", "OnReturnLogin"),
+            Button("activation/btnOK", "/activation", "OnBtnClickProc"),
+            Button("activation/btnClose", "/activation", "OnBtnClickProc"),
+            Button("serverChoice/btn_ok", "/serverChoice", "OnClkOk"),
+            Button("serverChoice/btn_close", "/serverChoice", "OnClkClose")));
+        EngineHost.RegisterScene("loading", Join(
+            Scripts(Root + "/Camera", "UICamera"),
+            Scripts(Root + "/Camera", "CLoadingWatch", "m_LBTips=" + Panel + "/tips", "m_panelClipStep=" + Panel + "/step",
+                "m_labelTotalTips=" + Panel + "/step/tips", "m_stepObj=" + Panel + "/step/bar", "m_spriteStep=" + Panel + "/step/bar/sprite",
+                "m_bg1=" + Panel + "/step/bg", "m_FullDownRoot=" + Panel + "/fullDown", "background=" + Panel + "/background")));
+        EngineHost.RegisterScene("createrole", Join(
+            Scripts(Root, "UIRoot"),
+            Scripts(Root + "/Camera", "UICamera"),
+            Scripts(Panel, "uiLoginAvatar", "LabelName=" + Panel + "/inputName/Label", "Obj3DRoot=" + Root + "/Camera3D",
+                "BtnRandomName=" + Panel + "/btn_random"),
+            Scripts(Root + "/Camera3D", "uiLogin3DAvatar", "m_TransMale=" + Root + "/Camera3D/male",
+                "m_TransFemale=" + Root + "/Camera3D/female", "m_EffectMale=" + Root + "/Camera3D/male/effect",
+                "m_EffectFemale=" + Root + "/Camera3D/female/effect"),
+            Button("btn_male", "", "OnClkChooseMale"),
+            Button("btn_female", "", "OnClkChooseFemale"),
+            Button("btn_random", "", "OnClkRandom"),
+            Button("btn_submit", "", "OnClkSubmit")));
+    }
+
+    const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel";
+
+    // A script on an object, then its fields as the scene sets them ("field=object path or text").
+    static string[] Scripts(string path, string type, params string[] fields)
+    {
+        string[] list = new string[fields.Length + 1];
+        list[0] = path + ":" + type;
+        for (int i = 0; i < fields.Length; i++)
+        {
+            list[i + 1] = list[0] + "." + fields[i];
+        }
+        return list;
+    }
+
+    // A button under the panel whose click sends a message to the panel's page (target under the panel).
+    static string[] Button(string path, string target, string message)
+    {
+        return Scripts(Panel + "/" + path, "UIButtonMessage", "target=" + Panel + target, "functionName=" + message);
+    }
+
+    static string[] Join(params string[][] lists)
+    {
+        return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(lists, l => l));
     }
 }

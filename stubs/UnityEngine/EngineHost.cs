@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine: the host that drives it (the start and the tests use it).
 // RegisterScene(scene, scripts...) names the scripts a scene creates, by type name (resolved by
 // reflection), each on an object named after it or on the object path before a ':'
-// ("logicRoot:logoState"); LoadScene(scene) opens it and returns the scripts not found;
+// ("logicRoot:logoState"); "path:type.field=value" sets a field as the scene holds it (value: an
+// object path, for an object or its component, else the text); the scene's scripts wake after its
+// fields are set. LoadScene(scene) opens it and returns the scripts not found;
 // Frame()/Frames(n) run frames; Find(path) looks an object up by its names joined with '/';
 // Tree(path) prints objects and the text of their `text` components; Reset() clears objects,
 // scenes, time and prefs (tests).
@@ -27,6 +29,7 @@ namespace UnityEngine
         static readonly Dictionary<string, string[]> s_scenes = new Dictionary<string, string[]>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static bool s_inFrame;
+        static List<MonoBehaviour> s_waking;
         static string s_pendingScene;
         static AsyncOperation s_pendingOp;
         internal static float s_time, s_levelTime;
@@ -77,19 +80,34 @@ namespace UnityEngine
             List<string> missing = new List<string>();
             string[] scripts;
             s_scenes.TryGetValue(name, out scripts);
+            s_waking = new List<MonoBehaviour>();
             foreach (string s in scripts ?? new string[0])
             {
-                int colon = s.IndexOf(':');
-                string type = s.Substring(colon + 1), path = colon < 0 ? type : s.Substring(0, colon);
+                int colon = s.IndexOf(':'), eq = s.IndexOf('=');
+                string type = eq < 0 ? s.Substring(colon + 1) : s.Substring(colon + 1, s.LastIndexOf('.', eq) - colon - 1);
+                string path = colon < 0 ? type : s.Substring(0, colon);
                 Type t = ResolveType(type);
                 if (t == null)
                 {
                     missing.Add(type);
                     continue;
                 }
-                string[] parts = path.Split(new char[] { '/' }, 2);
-                GameObject go = s_objects.Find(g => g.name == parts[0] && g.transform.m_parent == null && !g.m_asset && !g.m_dead) ?? new GameObject(parts[0]);
-                (parts.Length > 1 ? go.transform.Find(parts[1]).gameObject : go).AddComponent(t);
+                GameObject go = ScenePath(path);
+                if (eq < 0)
+                {
+                    go.AddComponent(t);
+                    continue;
+                }
+                string value = s.Substring(eq + 1);
+                FieldInfo f = t.GetField(s.Substring(colon + type.Length + 2, eq - colon - type.Length - 2), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                GameObject v = f.FieldType == typeof(string) ? null : ScenePath(value);
+                f.SetValue(go.GetComponent(t), v == null ? value : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
+            }
+            List<MonoBehaviour> waking = s_waking;
+            s_waking = null;
+            foreach (MonoBehaviour b in waking)
+            {
+                Wake(b);
             }
             if (op != null)
             {
@@ -341,11 +359,29 @@ namespace UnityEngine
                 return;
             }
             s_scripts.Add(b);
+            if (s_waking != null)
+            {
+                s_waking.Add(b);
+                return;
+            }
+            Wake(b);
+        }
+
+        static void Wake(MonoBehaviour b)
+        {
             Call(b, "Awake");
             if (b.isActiveAndEnabled)
             {
                 Call(b, "OnEnable");
             }
+        }
+
+        // A scene object by path: the root of that name, else a new one; its children as Transform.Find.
+        static GameObject ScenePath(string path)
+        {
+            string[] parts = path.Split(new char[] { '/' }, 2);
+            GameObject go = s_objects.Find(g => g.name == parts[0] && g.transform.m_parent == null && !g.m_asset && !g.m_dead) ?? new GameObject(parts[0]);
+            return parts.Length > 1 ? go.transform.Find(parts[1]).gameObject : go;
         }
 
         internal static void ActiveChanged(GameObject go, bool on)
