@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework;
-using UnityEngineInternal;
 
 namespace ZaldaDor.Logic
 {
