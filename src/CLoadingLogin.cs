@@ -27,8 +27,8 @@ public class CLoadingLogin : MonoBehaviour
         CRoot.GetInstance().OnTick(Time.deltaTime);
         IResourceManager.GetInstance().PopAsyncTask();
         enumNetState state = CRoot.GetInstance().GetNetControl().GetNetState();
-        // Nothing happens until the net state reaches at least WaitNet.
-        if (enumNetState.enumNetStateWaitNet > state)
+        // Nothing happens until the net state reaches at least WaittingLink.
+        if (enumNetState.enumNetStateWaittingLink > state)
         {    // 大于免费等待连接状态
             return;
         }

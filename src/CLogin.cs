@@ -449,7 +449,7 @@ public class CLogin : MonoBehaviour
 
 		// 当连接完成时，立即进行登录操作
         if (CServerChoice.GetInstance().IsFirstTimeLinked &&
-            enumNetState.enumNetStateFree <= eLinkState)
+            enumNetState.enumNetStateLinked <= eLinkState)
         {
             // Cleared first so the replay runs only once per link.
             CServerChoice.GetInstance().IsFirstTimeLinked = false;

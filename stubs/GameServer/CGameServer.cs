@@ -292,8 +292,10 @@ public class CGameServer
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC_RESULT, 1));
             return;
         }
+        // Slots as CCustomMsgProcChat.OnChatPublic stores them: red bag, sender id, name, sex,
+        // level, photo, status, member level, text, idol, robot.
         CWireWriter chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC,
-            0, 0L, acc.Name, (int)acc.Sex, 0, acc.UserID, 1, 0, (string)units[1], 0, 0);
+            0, acc.UserID, acc.Name, (int)acc.Sex, 1, 0L, 0, 0, (string)units[1], 0, 0);
         foreach (CServerLink other in m_Links.ToArray())
         {
             if (0 != other.UserID)

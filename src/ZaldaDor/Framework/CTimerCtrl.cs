@@ -40,11 +40,11 @@ namespace ZaldaDor.Framework
 
             //////////////////////////////////////////////////////////////////////////
             //keep heartbeating every 10 seconds while connected
-            if (InterfaceDefines.ConnectionStatus.Connected <= CRoot.GetInstance().GetNetControl().GetNetState())
+            if (ZaldaDor.Net.enumNetState.enumNetStateLinked <= CRoot.GetInstance().GetNetControl().GetNetState())
             {
                 // Only time spent connected counts, and it is not cleared on disconnect. After a
                 // reconnect the next beat can come in under 10 s. The <= test treats every state
-                // ordered after Connected as connected.
+                // ordered after Linked as connected.
                 m_fTimeLinkBeatHeart += fDeltaTime;
 				if (10.0F <= m_fTimeLinkBeatHeart)
                 {

@@ -99,7 +99,7 @@ namespace ZaldaDor.Framework.Location
                 return false;
 
             // 定位成功且网络已连接时才发送
-            if (m_bSuccess && CRoot.GetInstance().GetNetControl().GetNetState() >= ENetState.enumNetState_WorldConnected)
+            if (m_bSuccess && CRoot.GetInstance().GetNetControl().GetNetState() >= ZaldaDor.Net.enumNetState.enumNetStateLogonLobby)
             {
                 this.m_bSendMyLocation = true;
                 // 定位成功后停止
