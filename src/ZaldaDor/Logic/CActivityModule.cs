@@ -1,4 +1,3 @@
-using ZaldaDor.PacketCommand.Packets;
 using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
@@ -97,6 +96,7 @@ namespace ZaldaDor.Logic
         Invalid = -1,                               // 无效
         Accepted = 0,                               // 已领取
         EnableAccept = 1,                           // 可领取
+        AcceptNow = EnableAccept,
         DisableAccept = 2,                          // 不可领取
     }
 
