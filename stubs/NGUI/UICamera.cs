@@ -141,7 +141,34 @@ public class UICheckButton : UICheckbox
 public class UIPopupList : MonoBehaviour
 {
     public List<string> items = new List<string>();
-    public string selection;
+    string m_selection;
+
+    // A changed choice goes to "OnSelectionChange" of the window above, as the prefabs wire it.
+    public string selection
+    {
+        get { return m_selection; }
+        set
+        {
+            if (m_selection != value)
+            {
+                m_selection = value;
+                SendMessageUpwards("OnSelectionChange", value, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+    }
+
+    // What the user picks (the start's `type`): one of the items.
+    public string value
+    {
+        get { return m_selection; }
+        set
+        {
+            if (items.Contains(value))
+            {
+                selection = value;
+            }
+        }
+    }
 }
 
 public class UIInput : MonoBehaviour
