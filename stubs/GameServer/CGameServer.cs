@@ -21,6 +21,9 @@ public class CGameServer
         public long UserID;
         public string Name;
         public short Sex;
+        // A new role starts with this gold and no diamonds.
+        public long Gold = 1000;
+        public int Diamond;
     }
 
     public class CQuestion
@@ -36,8 +39,8 @@ public class CGameServer
     }
 
     // Properties the server sends its objects with: index in this table, name, unit type.
-    static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip" };
-    static readonly byte[] s_PropTypes = { 5, 2, 2, 2 };
+    static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip", "GCash", "DCash" };
+    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2 };
 
     TcpListener m_Tcp;
     TcpListener m_Http;
@@ -263,7 +266,7 @@ public class CGameServer
         }
         link.Send(table);
         link.Send(Msg(enumS2C.SERVER_ADD_OBJECT).Long(acc.UserID).Short(1).Int(0)
-            .Short(4).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(1).Short(3).Int(0));
+            .Short(6).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(1).Short(3).Int(0).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond));
         link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
     }
 
