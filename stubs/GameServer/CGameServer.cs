@@ -66,6 +66,7 @@ public class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_LOGIN] = OnLogin;
         m_Handlers[(short)enumC2S.CLIENT_LOGIN_LOBBY] = OnLoginLobby;
         m_Handlers[(short)enumC2S.CLIENT_CREATE_ROLE] = OnCreateRole;
+        m_Handlers[(short)enumC2S.CLIENT_Check_Name] = OnCheckName;
         m_Handlers[(short)enumC2S.CLIENT_RELINK] = OnRelink;
         m_Handlers[(short)enumC2S.CLIENT_BEAT_HEART] = (link, r) => { };
         m_Handlers[(short)enumC2S.CLIENT_CUSTOM] = OnCustom;
@@ -239,6 +240,20 @@ public class CGameServer
             acc.Sex = sex;
             EnterLobby(link, acc);
         }
+    }
+
+    /// <summary>
+    /// Result 0 with the name when no role has it yet, 1 when it is taken or empty.
+    /// </summary>
+    void OnCheckName(CServerLink link, CWireReader r)
+    {
+        string name = r.Str();
+        if (string.IsNullOrEmpty(name) || FindName(name))
+        {
+            link.Send(Msg(enumS2C.SERVER_Check_Name).Byte(1));
+            return;
+        }
+        link.Send(Msg(enumS2C.SERVER_Check_Name).Byte(0).Str(name));
     }
 
     void OnRelink(CServerLink link, CWireReader r)
