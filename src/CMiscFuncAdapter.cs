@@ -3,7 +3,6 @@ using UnityEngine.Scripting;
 using System;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.IO;
 using ZaldaDor.Framework.Misc;
 
 /// <summary>

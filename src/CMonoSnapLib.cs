@@ -4,7 +4,6 @@ using ZaldaDor.Framework.Plugin;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 
-using LibStorage;
 
 /// <summary>
 /// Wraps camera and photo-library capture. It keeps one pair of callbacks at a time, and a new

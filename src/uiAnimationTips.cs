@@ -1,5 +1,4 @@
 using ZaldaDor;
-using ZaldaDor.AssetDetail;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 using System.Security.Cryptography;
@@ -11,7 +10,6 @@ using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework;
 using ZaldaDor.Net;
 using ZaldaDor.Framework.Plugin;
-using ZaldaDor.Framework.IO;
 using ZaldaDor.Framework.Thread;
 
 /// <summary>

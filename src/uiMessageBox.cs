@@ -2,10 +2,8 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Level;
-using ZaldaDor.Framework.GameRuntime;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.PropertySystem;
 
 /// <summary>
 /// Message box page driven by CMsgBoxControl: shows the head entry of its queue, counts down an

@@ -4,7 +4,6 @@ using ZaldaDor.Logic;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.PropertySystem;
 /// <summary>
 /// Short toast hint: shows one text for 1.8 seconds and tells CMsgManager when the hint slot may
 /// move on.

@@ -2,10 +2,7 @@ using UnityEngine;
 using ZaldaDor.Logic;
 using ZaldaDor;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.CSV.Table;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Sound;
-using ZaldaDor.Logic.Common;
 
 /// <summary>
 /// Renew dialog for an owned item. Update keeps retrying the icon and the renew price until each

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Network;
 
 /// <summary>
 /// Placeholder page that only shows the shared description text of the current activity.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Text;
-using ZaldaDor.Framework.Config;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Task;
 using ZaldaDor.Framework.XML;

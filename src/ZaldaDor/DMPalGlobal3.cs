@@ -181,13 +181,6 @@ namespace ZaldaDor.Framework.Movie
 
 namespace ZaldaDor.Framework.Misc
 {
-	public interface CTimeStamp
-	{
-		float Reset();
-
-		float Delta();
-	}
-
 	public enum enumLogColor
 	{
 		aqua,
@@ -310,7 +303,10 @@ namespace ZaldaDor.Framework.Resource
 		enumResState_WaitToLoad,
 		enumResState_Loading,
 		enumResState_InMemory,
-		enumResState_NotExist
+		enumResState_NotExist,
+		// Names the local loader uses for the same states.
+		enumResState_Finish = enumResState_InMemory,
+		enumResState_Failed = enumResState_NotExist
 	}
 
 	/// <summary>

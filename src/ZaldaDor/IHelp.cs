@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using ZaldaDor;
-using ZaldaDor.Framework.Sound;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Movie;
 using ZaldaDor.Framework.Scene;
@@ -10,7 +9,6 @@ using ZaldaDor.Framework.Location;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.DanceMode;
 using ZaldaDor.Net;
-using ICCom;
 
 
 namespace ZaldaDor

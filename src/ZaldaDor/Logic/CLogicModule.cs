@@ -1,7 +1,4 @@
-using ZaldaDor.DB;
-using ZaldaDor.TimeLibrary;
 using ZaldaDor.Net;
-using ZaldaDor.PacketCommand.Packets;
 
 namespace ZaldaDor.Logic
 {

@@ -1,4 +1,3 @@
-using ZaldaDor.DB;
 
 namespace ZaldaDor.Logic
 {

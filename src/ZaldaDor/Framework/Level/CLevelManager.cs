@@ -38,14 +38,11 @@ namespace ZaldaDor.Framework.Level
 
         public void LoadLevel(string levelName)
         {
-            CGameFuncAdapter.OnLevelLoadBefore(levelName);
             Application.LoadLevel(levelName);
-            CGameFuncAdapter.OnLevelLoadEnd(levelName, true);
         }
 
         public AsyncOperation LoadLevelAsync(string levelName)
         {
-            CGameFuncAdapter.OnLevelLoadBefore(levelName);
             return Application.LoadLevelAsync(levelName);
         }
     }

@@ -1,4 +1,3 @@
-using ZaldaDor.Framework.IO;
 using ZaldaDor.Framework.Misc;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using ZaldaDor.Framework.IO;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.XML;
 using System;

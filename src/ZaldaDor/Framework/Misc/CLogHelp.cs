@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using ZaldaDor.Framework.IO;
 using System.IO;
 using UnityEngine;
 

@@ -4,9 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.Effect;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Storage;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Localization;
 namespace ZaldaDor.Framework.Misc

@@ -3,9 +3,7 @@ using ZaldaDor;
 using System.Collections.Generic;
 
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.Effect;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Storage;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Localization;
 

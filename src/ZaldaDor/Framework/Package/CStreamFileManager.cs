@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml;
 using ZaldaDor;
-using ZaldaDor.Framework.IO;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.Version;

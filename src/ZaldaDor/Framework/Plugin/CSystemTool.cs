@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZaldaDor.Framework.IO;
 
 using ZaldaDor.Framework.Misc;
 

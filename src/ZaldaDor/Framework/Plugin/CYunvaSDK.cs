@@ -1,4 +1,3 @@
-using ZaldaDor.Framework.IO;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -6,16 +6,6 @@ using System.Collections.Generic;
 
 namespace ZaldaDor.Framework.Resource
 {
-    public enum enumResState
-    {
-        enumResState_UnKnow = 0,//未知
-        enumResState_Running = 1,//正在加载中
-        enumResState_Finish = 2,//加载完毕
-        enumResState_Failed = 3,//加载失败
-    }
-
-
-
     //描述：原文件包与WWW加载包的适配器类
     public class CResourceAdapter
     {
