@@ -53,6 +53,20 @@ namespace ZaldaDor.Framework.Plugin
         public void ShowGoogleGameService() { Log("ShowGoogleGameService: not available here"); }
     }
 
+    // The platform package's own settings: none here, so every key keeps the game's value.
+    public class CPluginConfig
+    {
+        static CPluginConfig s_instance;
+
+        public static CPluginConfig getInstance()
+        {
+            return s_instance ??= new CPluginConfig();
+        }
+
+        public string GetConfigString(string key, string defaultVal) { return defaultVal; }
+        public int GetConfigInt(string key, int defaultVal) { return defaultVal; }
+    }
+
     public class CShareApi
     {
         static CShareApi s_instance;
@@ -71,14 +85,13 @@ namespace ZaldaDor.Framework.Plugin
     public class CUserInfoApi
     {
         static CUserInfoApi s_instance;
-        public string m_RoleName;
 
         public static CUserInfoApi GetInstance()
         {
             return s_instance ??= new CUserInfoApi();
         }
 
-        public void SetRoleName(string roleName) { m_RoleName = roleName; }
+        public void SetRoleName(string roleName) { Debug.Log("[platform stand-in] SetRoleName " + roleName); }
     }
 
     public class CAutoUpdatePlugin
