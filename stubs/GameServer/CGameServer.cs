@@ -13,7 +13,7 @@ using System.Threading;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
-public class CGameServer
+public partial class CGameServer
 {
     public class CAccount
     {
@@ -21,6 +21,9 @@ public class CGameServer
         public long UserID;
         public string Name;
         public short Sex;
+        // A new role starts with this gold and no diamonds.
+        public long Gold = 1000;
+        public int Diamond;
     }
 
     public class CQuestion
@@ -36,8 +39,8 @@ public class CGameServer
     }
 
     // Properties the server sends its objects with: index in this table, name, unit type.
-    static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip" };
-    static readonly byte[] s_PropTypes = { 5, 2, 2, 2 };
+    static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip", "GCash", "DCash" };
+    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2 };
 
     TcpListener m_Tcp;
     TcpListener m_Http;
@@ -63,12 +66,14 @@ public class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_LOGIN] = OnLogin;
         m_Handlers[(short)enumC2S.CLIENT_LOGIN_LOBBY] = OnLoginLobby;
         m_Handlers[(short)enumC2S.CLIENT_CREATE_ROLE] = OnCreateRole;
+        m_Handlers[(short)enumC2S.CLIENT_Check_Name] = OnCheckName;
         m_Handlers[(short)enumC2S.CLIENT_RELINK] = OnRelink;
         m_Handlers[(short)enumC2S.CLIENT_BEAT_HEART] = (link, r) => { };
         m_Handlers[(short)enumC2S.CLIENT_CUSTOM] = OnCustom;
 
         m_CustomHandlers[1016] = OnChatPublic;
         m_CustomHandlers[1021] = OnChatPublic;
+        RegisterActivities();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
@@ -238,6 +243,20 @@ public class CGameServer
         }
     }
 
+    /// <summary>
+    /// Result 0 with the name when no role has it yet, 1 when it is taken or empty.
+    /// </summary>
+    void OnCheckName(CServerLink link, CWireReader r)
+    {
+        string name = r.Str();
+        if (string.IsNullOrEmpty(name) || FindName(name))
+        {
+            link.Send(Msg(enumS2C.SERVER_Check_Name).Byte(1));
+            return;
+        }
+        link.Send(Msg(enumS2C.SERVER_Check_Name).Byte(0).Str(name));
+    }
+
     void OnRelink(CServerLink link, CWireReader r)
     {
         CAccount acc = FindUser(r.Long());
@@ -263,7 +282,7 @@ public class CGameServer
         }
         link.Send(table);
         link.Send(Msg(enumS2C.SERVER_ADD_OBJECT).Long(acc.UserID).Short(1).Int(0)
-            .Short(4).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(1).Short(3).Int(0));
+            .Short(6).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(1).Short(3).Int(0).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond));
         link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
     }
 
@@ -292,8 +311,10 @@ public class CGameServer
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC_RESULT, 1));
             return;
         }
+        // Slots as CCustomMsgProcChat.OnChatPublic stores them: red bag, sender id, name, sex,
+        // level, photo, status, member level, text, idol, robot.
         CWireWriter chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC,
-            0, 0L, acc.Name, (int)acc.Sex, 0, acc.UserID, 1, 0, (string)units[1], 0, 0);
+            0, acc.UserID, acc.Name, (int)acc.Sex, 1, 0L, 0, 0, (string)units[1], 0, 0);
         foreach (CServerLink other in m_Links.ToArray())
         {
             if (0 != other.UserID)
