@@ -23,7 +23,7 @@ public class UILabel : UIWidget
     public enum InsideEffect { Normal, Outline }
 
     string m_text = "";
-    public UIFont font;
+    UIFont m_font;
     public int lineWidth;
     public int maxLineCount;
     public int spacingX;
@@ -40,6 +40,13 @@ public class UILabel : UIWidget
     {
         get { return m_text; }
         set { m_text = value ?? ""; }
+    }
+
+    // A label of a blank prefab gets a blank placeholder font.
+    public UIFont font
+    {
+        get { return null != m_font ? m_font : m_font = Resources.Load<UIFont>("font"); }
+        set { m_font = value; }
     }
 }
 
@@ -118,7 +125,7 @@ public class UITexture : UIWidget
 
 public class UIFont : MonoBehaviour
 {
-    public Font dynamicFont;
+    public Font dynamicFont = new Font();
     public int dynamicFontSize = 16;
 }
 
