@@ -107,6 +107,7 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; }
+        public WrapMode wrapMode { get; set; }
     }
 
     public class AsyncOperation : YieldInstruction

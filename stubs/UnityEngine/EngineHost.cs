@@ -240,7 +240,7 @@ namespace UnityEngine
                 {
                     return go;
                 }
-                if (go.transform.m_parent != null)
+                if (go.transform.m_parent != null && path.StartsWith("/"))
                 {
                     continue;
                 }
