@@ -60,6 +60,8 @@ public partial class CGameServer
     {
         m_Handlers[(short)enumC2S.CLIENT_REGISTER] = OnRegister;
         m_Handlers[(short)enumC2S.CLIENT_VALID_ACC] = OnValidAcc;
+        m_Handlers[(short)enumC2S.CLIENT_LOGIN_DSKY] = OnValidPlatformAcc;
+        m_Handlers[(short)enumC2S.CLIENT_LOGIN_GUEST] = OnValidPlatformAcc;
         m_Handlers[(short)enumC2S.CLIENT_LOGIN] = OnLogin;
         m_Handlers[(short)enumC2S.CLIENT_LOGIN_LOBBY] = OnLoginLobby;
         m_Handlers[(short)enumC2S.CLIENT_CREATE_ROLE] = OnCreateRole;
@@ -193,6 +195,24 @@ public partial class CGameServer
         byte result = !m_Accounts.TryGetValue(account, out acc) ? (byte)2 : acc.Secret != secret ? (byte)1 : (byte)0;
         link.Account = 0 == result ? account : null;
         link.Send(Msg(enumS2C.SERVER_VALID_ACC).Byte(result));
+    }
+
+    /// <summary>
+    /// Platform and guest sign-in: the account is the platform's open id, made on first use;
+    /// a sign-in without a session is refused (1).
+    /// </summary>
+    void OnValidPlatformAcc(CServerLink link, CWireReader r)
+    {
+        r.Int();
+        string account = "open:" + r.Str();
+        r.Str();
+        bool bOk = r.Str().Length > 0;
+        if (bOk && !m_Accounts.ContainsKey(account))
+        {
+            m_Accounts[account] = new CAccount { Secret = "", UserID = m_NextUserID++ };
+        }
+        link.Account = bOk ? account : null;
+        link.Send(Msg(enumS2C.SERVER_VALID_ACC).Byte((byte)(bOk ? 0 : 1)));
     }
 
     void OnLogin(CServerLink link, CWireReader r)

@@ -127,7 +127,7 @@ namespace ZaldaDor.Net
             {
                 m_beforeClose = true;
 
-                if(null != m_TcpClient.GetStream())
+                if(m_TcpClient.Connected)
                 {
                     m_TcpClient.GetStream().Dispose();
                 }
@@ -206,7 +206,7 @@ namespace ZaldaDor.Net
                     m_TcpClient = tcpClient;
 
                     tcpClient.EndConnect(ar);
-                    m_TcpClient.GetStream().BeginRead(m_Buffer, 0, BUFFER_LEN, new AsyncCallback(OnEndReadBytes), null);
+                    m_TcpClient.GetStream().BeginRead(m_Buffer, 0, BUFFER_LEN, new AsyncCallback(OnEndReadBytes), m_TcpClient);
                 }
 
             }
@@ -219,7 +219,7 @@ namespace ZaldaDor.Net
 
         void OnEndReadBytes(IAsyncResult ar)
         {
-            if (!IsValid())
+            if (!IsValid() || ar.AsyncState != m_TcpClient)
             {
                 return ;
             }
@@ -244,7 +244,7 @@ namespace ZaldaDor.Net
                     return;
                 }
                 m_Receiver.OnGetStream(m_Buffer, 0, bytesRedLen); // 得到数据分发
-                m_TcpClient.GetStream().BeginRead(m_Buffer, 0, BUFFER_LEN, new AsyncCallback(OnEndReadBytes), null);
+                m_TcpClient.GetStream().BeginRead(m_Buffer, 0, BUFFER_LEN, new AsyncCallback(OnEndReadBytes), m_TcpClient);
 
                 return;
             }
