@@ -140,11 +140,12 @@ namespace UnityEngine
         public AssetBundle assetBundle { get { return m_bundle; } }
     }
 
-    // A bundle's assets are found the way Resources finds them (art is blank).
+    // A bundle's assets are found the way Resources finds them (art is blank). A bundle is named
+    // after its file; one made from bytes (a bundle file in data/) is named by the text they hold.
     public class AssetBundle : Object
     {
-        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest { m_bundle = new AssetBundle() }; }
-        public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle(); }
+        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest { m_bundle = CreateFromMemoryImmediate(binary) }; }
+        public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle { name = Encoding.UTF8.GetString(binary).Trim() }; }
         public static AssetBundle CreateFromFile(string path) { return new AssetBundle { name = Path.GetFileNameWithoutExtension(path) }; }
         public Object mainAsset { get { return EngineHost.LoadAsset(name, null); } }
         public Object Load(string name) { return EngineHost.LoadAsset(name, null); }
