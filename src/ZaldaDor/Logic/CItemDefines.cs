@@ -38,4 +38,19 @@ namespace ZaldaDor.Logic
         Equip = 1,
         Unequip = 2,
     }
+
+    /// <summary>
+    /// Slots of the data a pop-up menu is opened with, in the order its callers push them.
+    /// </summary>
+    public enum enumMainMenuParam
+    {
+        MAIN_MENU_PARAM_USERID = 0,
+        MAIN_MENU_PARAM_FRIENDPAGETYPE = 2,
+        MAIN_MENU_PARAM_FRIENDTYPE = 3,
+        MAIN_MENU_PARAM_ISADAPTIVETEACHER = 4,
+        MAIN_MENU_PARAM_ISSPECIALFRIEND = 5,
+        MAIN_MENU_PARAM_TARGETGUILDINDENTITY = 2,
+        MAIN_MENU_PARAM_NATIVEGUILDINDENTITY = 3,
+        MAIN_MENU_PARAM_TOP_LIST_TYPE = 2,
+    }
 }
