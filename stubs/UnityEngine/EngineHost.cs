@@ -389,7 +389,12 @@ namespace UnityEngine
             foreach (Component c in go.GetComponentsInChildren<Behaviour>(true))
             {
                 Behaviour b = (Behaviour)c;
-                if (b.enabled && (b.gameObject == go || b.gameObject.activeSelf) && b.isActiveAndEnabled == on)
+                Transform t = b.transform;
+                while (t != go.transform && t.gameObject.activeSelf)
+                {
+                    t = t.m_parent;
+                }
+                if (b.enabled && t == go.transform)
                 {
                     Call(b, on ? "OnEnable" : "OnDisable");
                 }
