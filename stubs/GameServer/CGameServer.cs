@@ -392,27 +392,31 @@ public partial class CGameServer
         {
             try
             {
-                StreamReader reader = new StreamReader(client.GetStream(), Encoding.UTF8);
-                string[] request = reader.ReadLine().Split(' ');
+                Stream stream = client.GetStream();
+                string[] head = ReadHead(stream).Split("\r\n");
+                string[] request = head[0].Split(' ');
                 int length = 0;
-                string line;
-                while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+                foreach (string line in head)
                 {
                     if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
                     {
                         length = int.Parse(line.Substring(15).Trim());
                     }
+                    else if (line.StartsWith("Expect:", StringComparison.OrdinalIgnoreCase))
+                    {
+                        stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
+                    }
                 }
-                char[] body = new char[length];
-                int read = 0;
-                while (read < length)
+                byte[] body = new byte[length];
+                for (int read = 0; read < length; )
                 {
-                    read += reader.Read(body, read, length - read);
+                    int n = stream.Read(body, read, length - read);
+                    read += n > 0 ? n : length;
                 }
                 string[] url = request[1].Split(new char[] { '?' }, 2);
                 Dictionary<string, string> fields = new Dictionary<string, string>();
                 ParseFields(fields, url.Length > 1 ? url[1] : "");
-                ParseFields(fields, new string(body));
+                ParseFields(fields, Encoding.UTF8.GetString(body));
                 Func<Dictionary<string, string>, string> handler;
                 string answer;
                 bool bFound;
@@ -422,10 +426,9 @@ public partial class CGameServer
                     answer = bFound ? handler(fields) : "";
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
-                string head = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
+                string answerHead = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
                     bFound ? "200 OK" : "404 Not Found", bytes.Length);
-                Stream stream = client.GetStream();
-                stream.Write(Encoding.ASCII.GetBytes(head));
+                stream.Write(Encoding.ASCII.GetBytes(answerHead));
                 stream.Write(bytes);
             }
             catch (Exception e)
@@ -435,6 +438,23 @@ public partial class CGameServer
         }
     }
 
+    // The request line and headers, up to the empty line.
+    static string ReadHead(Stream stream)
+    {
+        List<byte> head = new List<byte>();
+        int b;
+        while ((b = stream.ReadByte()) >= 0)
+        {
+            head.Add((byte)b);
+            int c = head.Count;
+            if (c >= 4 && '\n' == head[c - 1] && '\r' == head[c - 2] && '\n' == head[c - 3])
+            {
+                return Encoding.UTF8.GetString(head.ToArray(), 0, c - 4);
+            }
+        }
+        return Encoding.UTF8.GetString(head.ToArray());
+    }
+
     static void ParseFields(Dictionary<string, string> fields, string text)
     {
         foreach (string pair in text.Split('&'))
@@ -442,7 +462,7 @@ public partial class CGameServer
             string[] kv = pair.Split(new char[] { '=' }, 2);
             if (kv[0].Length > 0)
             {
-                fields[kv[0]] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : "";
+                fields[kv[0]] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
             }
         }
     }
