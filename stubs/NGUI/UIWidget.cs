@@ -52,7 +52,7 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
-    public UIAtlas atlas;
+    UIAtlas m_atlas;
     public string spriteName;
     public bool holdScale;
     float m_fillAmount = 1f;
@@ -64,15 +64,22 @@ public class UISprite : UIWidget
         set { m_fillAmount = Mathf.Clamp01(value); }
     }
 
+    // A sprite of a blank prefab gets a blank placeholder atlas.
+    public UIAtlas atlas
+    {
+        get { return null != m_atlas ? m_atlas : m_atlas = Resources.Load<UIAtlas>("atlas"); }
+        set { m_atlas = value; }
+    }
+
     UIAtlas.Sprite sprite
     {
-        get { return null == atlas ? null : atlas.GetSprite(spriteName); }
+        get { return atlas.GetSprite(spriteName); }
     }
 
     // A texture set on the sprite stands in front of its atlas's.
     public Texture mainTexture
     {
-        get { return null != m_texture ? m_texture : null == atlas ? null : atlas.texture; }
+        get { return null != m_texture ? m_texture : atlas.texture; }
         set { m_texture = value; }
     }
 
@@ -139,7 +146,7 @@ public class UIAtlas : MonoBehaviour
     }
 
     public List<Sprite> spriteList = new List<Sprite>();
-    public Material spriteMaterial;
+    public Material spriteMaterial = new Material(Shader.Find("Unlit/Transparent Colored")) { mainTexture = new Texture2D() };
 
     public Texture texture
     {
