@@ -39,23 +39,23 @@ namespace ZaldaDor.Logic
         /// <returns></returns>
         public bool CheckRight(enumGuildRight right)
         {
-            // A member with no data, or a right outside the range between None and Count, never
+            // A member with no data, or a right outside the range between Invalid and Count, never
             // has a right.
             if (m_Data == null)
             {
                 return false;
             }
-            if (right <= enumGuildRight.enumGuildRight_None || right >= enumGuildRight.enumGuildRight_Count)
+            if (right <= enumGuildRight.enumGuildRight_Invalid || right >= enumGuildRight.enumGuildRight_Count)
             {
                 return false;
             }
 
-            // The rights enum is ordered by rank. A member has the rights up to Decline, a vice
+            // The rights enum is ordered by rank. A member has the rights up to Quit, a vice
             // president up to Dissolve, and the president has every right except Quit.
             switch ((enumGuildIndentity)m_Data.Duty)
             {
                 case enumGuildIndentity.enumGuildIndentity_Member:
-                    return right <= enumGuildRight.enumGuildRight_Decline;
+                    return right <= enumGuildRight.enumGuildRight_Quit;
                 case enumGuildIndentity.enumGuildIndentity_VicePresident:
                     return right <= enumGuildRight.enumGuildRight_Dissolve;
                 case enumGuildIndentity.enumGuildIndentity_President:

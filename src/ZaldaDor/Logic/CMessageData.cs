@@ -130,7 +130,7 @@ namespace ZaldaDor.Logic
                 {
                     description = CTextHelp.GetInstance().GetText("messagebox_player_be_friend");
                 }
-                else if (subType == enumPlayerMessageType.PlayerMsgType_Unknown) 
+                else if (subType == enumPlayerMessageType.PlyaerMsgType_Commaon) 
                 {
                     return content;
                 }

@@ -187,7 +187,7 @@ namespace ZaldaDor.Logic
 
         /// <summary>
         /// Builds six groups whose array index equals their id, so m_groupArr is indexed by casting
-        /// enumSongGroup; the group lookups bound-check against enumSongGroup_Total, which must not
+        /// enumSongGroup; the group lookups bound-check against enumSongGroup_Count, which must not
         /// exceed 6.
         /// </summary>
         private CSongManager()
@@ -409,7 +409,7 @@ namespace ZaldaDor.Logic
         #region Data Access
         public int GetGroupSize(int groupIdx)
         {
-            if (groupIdx < 0 || groupIdx >= (int)enumSongGroup.enumSongGroup_Total)
+            if (groupIdx < 0 || groupIdx >= (int)enumSongGroup.enumSongGroup_Count)
             {
                 return 0;
             }
@@ -433,7 +433,7 @@ namespace ZaldaDor.Logic
 
         public int GetSongIndex(int catalogue, int songId)
         {
-            if (catalogue < 0 || catalogue >= (int)enumSongGroup.enumSongGroup_Total)
+            if (catalogue < 0 || catalogue >= (int)enumSongGroup.enumSongGroup_Count)
             {
                 return -1;
             }

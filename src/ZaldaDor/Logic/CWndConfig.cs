@@ -39,8 +39,8 @@ namespace ZaldaDor.Logic
             pageDesc.isShowReturnBtn = (cDataProperty.GetInt("showReturnButton", 1) != 0);
             pageDesc.maskType = (EnumMaskType)cDataProperty.GetInt("maskType", 0);
             pageDesc.maskName = cDataProperty.GetWideStr("maskRes", "normal");
-            // Set by page ID and not read from settings, so only person_page_main gets this flag.
-            pageDesc.NeedHoldType = (enumPersonPage.person_page_main == pageID);
+            // Set by page ID and not read from settings, so only PersonPage_Main gets this flag.
+            pageDesc.NeedHoldType = (enumPersonPage.PersonPage_Main == pageID);
             return true;
         }
 
