@@ -1363,7 +1363,7 @@ namespace ZaldaDor.Logic
                 info.CustomParams.Push((int)info.CardID);
                 // Simplified Chinese uses "GuildNameMaxCharCount" (default "6,0"). Every other
                 // language uses the EN key (default "14,0").
-                if (string.Compare("CN_SIMPLIFIED", ValtaFenInterface.GetCurrentLanguage()) == 0)
+                if (string.Compare("CN_SIMPLIFIED", ZaldaDor.Framework.Localization.CLocalizationManager.currentLanguage) == 0)
                 {
                     info.MaxCharNum = CMiscConfig.GetInstance().GetValue("GuildNameMaxCharCount", "6,0");
                 }
