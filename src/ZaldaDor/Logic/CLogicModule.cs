@@ -394,13 +394,14 @@ namespace ZaldaDor.Logic
     public enum enumTaskType
     {
         /// <summary>
-        /// Main is 1, and Max is 5, one above the highest type.
+        /// Main is 1, and Max is 6, one above the highest type.
         /// </summary>
         enumTaskType_None = 0,
         enumTaskType_Main,
         enumTaskType_Daily,
         enumTaskType_Weekly,
         enumTaskType_Couple,
+        enumTaskType_MarriageDancer,
         Max,
     }
 

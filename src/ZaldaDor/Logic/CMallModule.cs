@@ -47,6 +47,7 @@ namespace ZaldaDor.Logic
         EquipFace = 15,	    //脸谱
         EquipJeweler = 16,	//首饰
         Equip_Max = 17,
+        enumShopClothingType_activity,
     }
 
     public enum enumMainType

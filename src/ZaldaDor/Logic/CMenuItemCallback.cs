@@ -375,7 +375,7 @@ namespace ZaldaDor.Logic
 
             if ((int)need_level <= level)
             {
-                CInteractiveManager.GetInstance().OnSendInteractionMsg(((int)_item_ID).ToString());
+                CInteractiveManager.GetInstance().OnSendInteractionMsg(((int)_item_ID).ToString(), 0);
             }
             else
             {

@@ -103,7 +103,7 @@ namespace ZaldaDor.Logic
         {
             // Renewal needs a cloth item or a config ID in the 60000 to 69999 range, a finite
             // validity from 0 to 998 days, and a non-zero canRenew.
-            if (item.type != PackageItemType.item_cloth && item.configID / 10000 != 6)
+            if (item.type != PackageItemType.Clothing && item.configID / 10000 != 6)
                 return false;
             if ((item.validation >= 999 || item.validation < 0))
                 return false;

@@ -42,7 +42,7 @@ namespace ZaldaDor.Logic
         /// </summary>
         public CPropGroup GetGroup(int type, CheckPropByProperty func, CDataArray cd)
         {
-            if (type < 0 || type >= (int)enumPropType.enumPropType_Count)
+            if (type < 0 || type >= (int)enumPropType.enumPropType_Max)
             {
                 return null;
             }
@@ -61,7 +61,7 @@ namespace ZaldaDor.Logic
         }
         public void ClearAll()
         {
-            for (int i = 0; i < (int)enumPropType.enumPropType_Count; i++)
+            for (int i = 0; i < (int)enumPropType.enumPropType_Max; i++)
             {
                 CPropGroup group = m_groupArr[i];
                 if (group != null)
@@ -71,7 +71,7 @@ namespace ZaldaDor.Logic
         }
         public CPropGroup GetGroup(int type)
         {
-            if (type < 0 || type >= (int)enumPropType.enumPropType_Count)
+            if (type < 0 || type >= (int)enumPropType.enumPropType_Max)
             {
                 return null;
             }
@@ -162,7 +162,7 @@ namespace ZaldaDor.Logic
         }
         public void CPropSortByBuyTime()
         {
-            for (int i = 0; i < (int)enumPropType.enumPropType_Count; i++)
+            for (int i = 0; i < (int)enumPropType.enumPropType_Max; i++)
             {
                 CPropGroup group = m_groupArr[i];
                 // Group 0 is rebuilt from the whole pool; the others are only reordered in place.
@@ -366,8 +366,8 @@ namespace ZaldaDor.Logic
 
         private CPropManager()
         {
-            m_groupArr = new CPropGroup[(int)enumPropType.enumPropType_Count];
-            for (int i = 0; i < (int)enumPropType.enumPropType_Count; i++)
+            m_groupArr = new CPropGroup[(int)enumPropType.enumPropType_Max];
+            for (int i = 0; i < (int)enumPropType.enumPropType_Max; i++)
             {
                 m_groupArr[i] = new CPropGroup();
             }

@@ -150,7 +150,7 @@ namespace ZaldaDor.Logic {
         /// </summary>
         public static CRechargeUnit GetUnitByMemberLevel(enumMemberLevel memberLevel)
         {
-            if (enumMemberLevel.NON == memberLevel)
+            if (enumMemberLevel.None == memberLevel)
             {
 			    return null;
 		    }

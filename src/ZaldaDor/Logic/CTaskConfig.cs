@@ -127,7 +127,7 @@ namespace ZaldaDor.Logic
             }
             catch (Exception ex)
             {
-                ICLog logHandler = IHelp.GetLogManager();
+                CLogHelp logHandler = IHelp.GetLogManager();
                 logHandler.LogFile(ex.ToString());
             }
 

@@ -623,9 +623,9 @@ namespace ZaldaDor.Logic
         /// <returns>对应品阶的资源</returns>
         public string SafeGetQualityResName(ItemQuality quality)
         {
-            // Quality is clamped to the GREEN..ORANGE range so that an out-of-range value still
+            // Quality is clamped to the DEFAULT..SPECIAL range so that an out-of-range value still
             // produces an existing frame sprite name.
-            int qualityT = (int)Mathf.Clamp((int)quality, (int)ItemQuality.GREEN, (int)ItemQuality.ORANGE);
+            int qualityT = (int)Mathf.Clamp((int)quality, (int)ItemQuality.DEFAULT, (int)ItemQuality.SPECIAL);
             return "dengjikuang0" + qualityT;
         }
 

@@ -114,7 +114,7 @@ public class CWishFountainMgr
             }
 
             // Passes the current balance plus one to the currency check.
-            CurrencyGetManager.CheckCurrencyState((itemId == 1 ? enumCurrencyType.Gold : enumCurrencyType.Diamond), moneyNum + 1);
+            CurrencyGetManager.CheckCurrencyState((itemId == 1 ? enumCurrencyType.GOLD : enumCurrencyType.DIAMOND), moneyNum + 1);
             return;
         }
 
