@@ -17,8 +17,8 @@ namespace ZaldaDor.Logic
     /// </summary>
     public static class enumPackageMainPage
     {
-        public const int Package_Page_Props = 2;
-        public const int Package_Page_Class = 4;
+        public const int Package_Page_Props = 4;
+        public const int Package_Page_Class = 5;
     }
 
     /// <summary>
@@ -52,5 +52,18 @@ namespace ZaldaDor.Logic
         MAIN_MENU_PARAM_TARGETGUILDINDENTITY = 2,
         MAIN_MENU_PARAM_NATIVEGUILDINDENTITY = 3,
         MAIN_MENU_PARAM_TOP_LIST_TYPE = 2,
+    }
+
+    /// <summary>
+    /// Pages and kinds of goods: the shop tab whose list scrolls, the package page of the shop
+    /// cart, and the kinds of coupon by config id / 1000.
+    /// </summary>
+    public enum PackType
+    {
+        SCROLL = 1,
+        CAR = 3,
+        EM_GOODTYPE_COUPON = 15,
+        EM_GOODTYPE_JIFENQUAN_CHARGEBACK = 16,
+        EM_GOODTYPE_JIFENQUAN_NOCHARGEBACK = 17,
     }
 }

@@ -12,4 +12,12 @@ namespace ZaldaDor.Logic
         CMDTYPE_RECYCLE_PROP = CustomClient.CustomClient_CUSTOMMSG_Recycle_ITEM,
         CMDTYPE_COMPOSE_CLOTHES = CustomClient.CustomClient_REQUEST_COMPOSE,
     }
+
+    /// <summary>
+    /// Pet requests the client sends, under the codes of CustomClient.
+    /// </summary>
+    public enum OPCODE
+    {
+        CODE_PETCONFIG_REQUEST = CustomClient.Client_CustomMsg_Pet_Config,
+    }
 }
