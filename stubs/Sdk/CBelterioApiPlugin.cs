@@ -30,7 +30,16 @@ namespace ZaldaDor.Framework.Plugin
         public string GetSecret() { return string.Empty; }
         public void JumpWebURL(string url) { Log("JumpWebURL " + url); }
         public void ShowLogin(string extraInfo) { Log("ShowLogin: no platform account here"); }
-        public void SwitchAccount(string extraInfo) { Log("SwitchAccount: no platform account here"); }
+        // The platform logs its account out and tells the game so; with no account logged in here, "0".
+        public void SwitchAccount(string extraInfo)
+        {
+            Log("SwitchAccount: no platform account here");
+            GameObject api = GameObject.Find("prironorApi");
+            if (null != api)
+            {
+                api.SendMessage("OnLogoutGame", "0", SendMessageOptions.DontRequireReceiver);
+            }
+        }
 
         public void ShowChargeWithPrice(string price, string desc, string extraInfo, string productid)
         {
