@@ -63,6 +63,8 @@ public partial class CGameServer
     {
         m_Handlers[(short)enumC2S.CLIENT_REGISTER] = OnRegister;
         m_Handlers[(short)enumC2S.CLIENT_VALID_ACC] = OnValidAcc;
+        m_Handlers[(short)enumC2S.CLIENT_LOGIN_DSKY] = OnValidPlatformAcc;
+        m_Handlers[(short)enumC2S.CLIENT_LOGIN_GUEST] = OnValidPlatformAcc;
         m_Handlers[(short)enumC2S.CLIENT_LOGIN] = OnLogin;
         m_Handlers[(short)enumC2S.CLIENT_LOGIN_LOBBY] = OnLoginLobby;
         m_Handlers[(short)enumC2S.CLIENT_CREATE_ROLE] = OnCreateRole;
@@ -197,6 +199,24 @@ public partial class CGameServer
         byte result = !m_Accounts.TryGetValue(account, out acc) ? (byte)2 : acc.Secret != secret ? (byte)1 : (byte)0;
         link.Account = 0 == result ? account : null;
         link.Send(Msg(enumS2C.SERVER_VALID_ACC).Byte(result));
+    }
+
+    /// <summary>
+    /// Platform and guest sign-in: the account is the platform's open id, made on first use;
+    /// a sign-in without a session is refused (1).
+    /// </summary>
+    void OnValidPlatformAcc(CServerLink link, CWireReader r)
+    {
+        r.Int();
+        string account = "open:" + r.Str();
+        r.Str();
+        bool bOk = r.Str().Length > 0;
+        if (bOk && !m_Accounts.ContainsKey(account))
+        {
+            m_Accounts[account] = new CAccount { Secret = "", UserID = m_NextUserID++ };
+        }
+        link.Account = bOk ? account : null;
+        link.Send(Msg(enumS2C.SERVER_VALID_ACC).Byte((byte)(bOk ? 0 : 1)));
     }
 
     void OnLogin(CServerLink link, CWireReader r)
@@ -372,27 +392,31 @@ public partial class CGameServer
         {
             try
             {
-                StreamReader reader = new StreamReader(client.GetStream(), Encoding.UTF8);
-                string[] request = reader.ReadLine().Split(' ');
+                Stream stream = client.GetStream();
+                string[] head = ReadHead(stream).Split("\r\n");
+                string[] request = head[0].Split(' ');
                 int length = 0;
-                string line;
-                while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+                foreach (string line in head)
                 {
                     if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
                     {
                         length = int.Parse(line.Substring(15).Trim());
                     }
+                    else if (line.StartsWith("Expect:", StringComparison.OrdinalIgnoreCase))
+                    {
+                        stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
+                    }
                 }
-                char[] body = new char[length];
-                int read = 0;
-                while (read < length)
+                byte[] body = new byte[length];
+                for (int read = 0; read < length; )
                 {
-                    read += reader.Read(body, read, length - read);
+                    int n = stream.Read(body, read, length - read);
+                    read += n > 0 ? n : length;
                 }
                 string[] url = request[1].Split(new char[] { '?' }, 2);
                 Dictionary<string, string> fields = new Dictionary<string, string>();
                 ParseFields(fields, url.Length > 1 ? url[1] : "");
-                ParseFields(fields, new string(body));
+                ParseFields(fields, Encoding.UTF8.GetString(body));
                 Func<Dictionary<string, string>, string> handler;
                 string answer;
                 bool bFound;
@@ -402,10 +426,9 @@ public partial class CGameServer
                     answer = bFound ? handler(fields) : "";
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
-                string head = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
+                string answerHead = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
                     bFound ? "200 OK" : "404 Not Found", bytes.Length);
-                Stream stream = client.GetStream();
-                stream.Write(Encoding.ASCII.GetBytes(head));
+                stream.Write(Encoding.ASCII.GetBytes(answerHead));
                 stream.Write(bytes);
             }
             catch (Exception e)
@@ -415,6 +438,23 @@ public partial class CGameServer
         }
     }
 
+    // The request line and headers, up to the empty line.
+    static string ReadHead(Stream stream)
+    {
+        List<byte> head = new List<byte>();
+        int b;
+        while ((b = stream.ReadByte()) >= 0)
+        {
+            head.Add((byte)b);
+            int c = head.Count;
+            if (c >= 4 && '\n' == head[c - 1] && '\r' == head[c - 2] && '\n' == head[c - 3])
+            {
+                return Encoding.UTF8.GetString(head.ToArray(), 0, c - 4);
+            }
+        }
+        return Encoding.UTF8.GetString(head.ToArray());
+    }
+
     static void ParseFields(Dictionary<string, string> fields, string text)
     {
         foreach (string pair in text.Split('&'))
@@ -422,7 +462,7 @@ public partial class CGameServer
             string[] kv = pair.Split(new char[] { '=' }, 2);
             if (kv[0].Length > 0)
             {
-                fields[kv[0]] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : "";
+                fields[kv[0]] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
             }
         }
     }
