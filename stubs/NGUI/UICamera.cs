@@ -7,10 +7,12 @@ public class UICamera : MonoBehaviour
 {
     public static GameObject hoveredObject;
 
-    // What NGUI's camera does when the user clicks the object: a disabled button takes no click.
+    // What NGUI's camera does when the user clicks the object: a disabled button takes no click,
+    // and UI cameras that are all disabled take no input.
     public static void Click(GameObject go)
     {
-        if (null == go || !go.activeInHierarchy)
+        UICamera[] cameras = FindObjectsOfType<UICamera>();
+        if (null == go || !go.activeInHierarchy || (cameras.Length > 0 && !System.Array.Exists(cameras, c => c.enabled)))
         {
             return;
         }
