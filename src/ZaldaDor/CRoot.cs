@@ -5,7 +5,6 @@ using ZaldaDor.Framework.Scene;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.DanceMode;
-using ZaldaDor.Camera;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Location;
