@@ -277,15 +277,15 @@ namespace ZaldaDor.Logic
 
         public void Add(CIdolInfo idolInfo, enumIdolShowPage type)
         {
-            if (!s_listIdols.ContainsKey(type))
+            enumIdolShowPage listKey = type == enumIdolShowPage.enumIdowShowPageHitRank ? enumIdolShowPage.enumIdolShowPageHitRankList
+                : (type == enumIdolShowPage.enumIdolShowPageTop10 ? type : enumIdolShowPage.enumIdolShowPageCollect);
+            if (!s_listIdols.ContainsKey(listKey))
             {
-                s_listIdols.Add(type, new List<CIdolInfo>());
+                s_listIdols.Add(listKey, new List<CIdolInfo>());
             }
             if (type == enumIdolShowPage.enumIdowShowPageHitRank)
             {
-                // Lists filed under HitRank are stored under the HitRankList key, but only the
-                // Top10 and Collect keys are created above, so this key must already exist before
-                // the first hit-rank Add or the indexer throws KeyNotFoundException.
+                // Lists filed under HitRank are stored under the HitRankList key.
                 s_listIdols[enumIdolShowPage.enumIdolShowPageHitRankList].Add(idolInfo);
             }
             else if (type == enumIdolShowPage.enumIdolShowPageTop10)
