@@ -76,6 +76,7 @@ public partial class CGameServer
         m_CustomHandlers[1016] = OnChatPublic;
         m_CustomHandlers[1021] = OnChatPublic;
         RegisterActivities();
+        RegisterRewards();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
