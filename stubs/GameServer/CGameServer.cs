@@ -77,6 +77,7 @@ public partial class CGameServer
         m_CustomHandlers[1021] = OnChatPublic;
         RegisterActivities();
         RegisterRewards();
+        RegisterItems();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";

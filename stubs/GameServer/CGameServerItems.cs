@@ -1,0 +1,209 @@
+// Stand-in for the game's servers: the shop, the role's bag, gifts and the fruit machine (see
+// CGameServer). Goods are paid with the role's gold or diamonds; nothing is charged for real.
+using System.Collections.Generic;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+
+public partial class CGameServer
+{
+    // Goods on sale: server id, config id, equip type (the shop page), gold price, diamond price,
+    // tag (2 normal, 4 hot), quality. Clothes from 10000000 up are for women, props (below 100000)
+    // for both.
+    static readonly int[][] s_Goods =
+    {
+        new int[] { 1, 700001, 3, 300, 0, 2, 2 },
+        new int[] { 2, 1300001, 4, 200, 0, 4, 1 },
+        new int[] { 3, 10700001, 3, 0, 50, 2, 3 },
+        new int[] { 4, 30001, 0, 0, 5, 2, 1 },
+        new int[] { 5, 10001, 0, 100, 0, 2, 1 },
+    };
+    const int GIFT_TYPE_SENT = 0;
+    const int GIFT_TYPE_RECEIVED = 1;
+    // Fruit machine results in turn: fruit and how many times its bet is paid.
+    static readonly int[] s_FruitResults = { 0, 1, 2 };
+    static readonly int[] s_FruitRates = { 5, 10, 20 };
+
+    // Per role: config id -> count in the bag; fruit machine draws made and score.
+    Dictionary<long, Dictionary<int, int>> m_Bags = new Dictionary<long, Dictionary<int, int>>();
+    Dictionary<long, int> m_FruitDraws = new Dictionary<long, int>();
+    Dictionary<long, long> m_FruitScores = new Dictionary<long, long>();
+
+    void RegisterItems()
+    {
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_SHOP_DATA] = OnShopPage;
+        m_CustomHandlers[(int)CustomClient.CustomClient_BUY_SHOP_ITEM] = OnShopBuy;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Give_Gift] = OnGiveGift;
+        m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_IS_OPEN] = OnFruitOpen;
+        m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_SET_ENABLE] = OnFruitOpen;
+        m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_LOTTERY_DRAW] = OnFruitDraw;
+        m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_CLOSE_FORCE] = OnFruitClose;
+    }
+
+    Dictionary<int, int> Bag(long userID)
+    {
+        Dictionary<int, int> bag;
+        if (!m_Bags.TryGetValue(userID, out bag))
+        {
+            m_Bags[userID] = bag = new Dictionary<int, int>();
+        }
+        return bag;
+    }
+
+    static int Arg(List<object> units, int index)
+    {
+        return units.Count > index && units[index] is int ? (int)units[index] : 0;
+    }
+
+    /// <summary>
+    /// Request: sex, equip type, first, last. Answer: sex, equip type, goods on that page in all,
+    /// count, then for each: server id, config id, gold, diamonds, days valid (0 for ever), tag,
+    /// quality, owned.
+    /// </summary>
+    void OnShopPage(CServerLink link, List<object> units)
+    {
+        int sex = Arg(units, 1);
+        int equipType = Arg(units, 2);
+        int first = Arg(units, 3);
+        int last = Arg(units, 4);
+        List<int[]> page = new List<int[]>();
+        foreach (int[] goods in s_Goods)
+        {
+            if (goods[2] == equipType && (goods[1] < 100000 || (goods[1] >= 10000000) == (1 == sex)))
+            {
+                page.Add(goods);
+            }
+        }
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_SHOP_PAGE_DATA_RESULT, sex, equipType, page.Count };
+        List<object> items = new List<object>();
+        int count = 0;
+        for (int i = first; i <= last && i < page.Count; ++i, ++count)
+        {
+            int[] g = page[i];
+            items.AddRange(new object[] { g[0], g[1], g[3], g[4], 0, g[5], g[6], Bag(link.UserID).ContainsKey(g[1]) ? 1 : 0 });
+        }
+        reply.Add(count);
+        reply.AddRange(items);
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: page, wear, keep, 1 (by config id), config id, amount, days, cash type, coupon.
+    /// Answer: result (1 bought, 2 not enough money, 3 no such goods), config id, amount, gold and
+    /// diamonds left.
+    /// </summary>
+    void OnShopBuy(CServerLink link, List<object> units)
+    {
+        int configID = Arg(units, 5);
+        int amount = System.Math.Max(1, Arg(units, 6));
+        CAccount acc = FindUser(link.UserID);
+        int[] goods = System.Array.Find(s_Goods, g => g[1] == configID);
+        int result = 3;
+        if (null != acc && null != goods)
+        {
+            result = acc.Gold < (long)goods[3] * amount || acc.Diamond < goods[4] * amount ? 2 : 1;
+        }
+        if (1 == result)
+        {
+            acc.Gold -= (long)goods[3] * amount;
+            acc.Diamond -= goods[4] * amount;
+            AddToBag(link.UserID, configID, amount);
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SHOP_BUY_RESULT,
+            result, configID, amount, null != acc ? acc.Gold : 0L, null != acc ? acc.Diamond : 0));
+    }
+
+    void AddToBag(long userID, int configID, int amount)
+    {
+        Dictionary<int, int> bag = Bag(userID);
+        int owned;
+        bag.TryGetValue(configID, out owned);
+        bag[configID] = owned + amount;
+    }
+
+    /// <summary>
+    /// Request: friend, gift, count. Gifts the sender lacks are bought with diamonds at the shop
+    /// price. Both sides are told: sent or received, the other role, its name, gift, count.
+    /// </summary>
+    void OnGiveGift(CServerLink link, List<object> units)
+    {
+        long target = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
+        int gift = Arg(units, 2);
+        int count = Arg(units, 3);
+        CAccount acc = FindUser(link.UserID);
+        CAccount friend = FindUser(target);
+        int[] goods = System.Array.Find(s_Goods, g => g[1] == gift);
+        if (null == acc || null == friend || null == goods || count <= 0 || target == link.UserID)
+        {
+            return;
+        }
+        Dictionary<int, int> bag = Bag(link.UserID);
+        int owned;
+        bag.TryGetValue(gift, out owned);
+        int toBuy = System.Math.Max(0, count - owned);
+        if (acc.Diamond < goods[4] * toBuy)
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SHOP_BUY_RESULT, 2, gift, toBuy, acc.Gold, acc.Diamond));
+            return;
+        }
+        acc.Diamond -= goods[4] * toBuy;
+        bag[gift] = owned + toBuy - count;
+        AddToBag(target, gift, count);
+        int ack = (int)CustomServer.CustomServer_GIVE_ITEM_GLAMOUR;
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, GIFT_TYPE_SENT, friend.UserID, friend.Name ?? "", gift, count));
+        foreach (CServerLink other in m_Links.ToArray())
+        {
+            if (other.UserID == target)
+            {
+                other.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, GIFT_TYPE_RECEIVED, acc.UserID, acc.Name ?? "", gift, count));
+            }
+        }
+    }
+
+    /// <summary>
+    /// Open asks whether the machine runs, join (1) and leave (0) enter and leave it: the answer is
+    /// 1 while the role is in.
+    /// </summary>
+    void OnFruitOpen(CServerLink link, List<object> units)
+    {
+        bool bJoin = (int)units[0] == (int)CustomClient.CustomClient_FRUIT_IS_OPEN || 1 == Arg(units, 1);
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_FRUIT_IS_OPEN, bJoin ? 1 : 0));
+    }
+
+    void OnFruitClose(CServerLink link, List<object> units)
+    {
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_FRUIT_IS_FINISHED));
+    }
+
+    /// <summary>
+    /// Request: the gold bet on each of the eight fruits. The results come in turn; the bet on the
+    /// winning fruit is paid at its rate, and one point of score goes with every 100 gold bet.
+    /// Answer: type (1 one line, 0 refused), the line won as a bit (bit 21 is line 0), rate, gold
+    /// won, score won, gold and score now.
+    /// </summary>
+    void OnFruitDraw(CServerLink link, List<object> units)
+    {
+        CAccount acc = FindUser(link.UserID);
+        long bet = 0;
+        for (int i = 1; i < units.Count; ++i)
+        {
+            bet += Arg(units, i);
+        }
+        long score;
+        m_FruitScores.TryGetValue(link.UserID, out score);
+        int ack = (int)CustomServer.CustomServer_FRUIT_LOTTERY_DRAW_RESULT;
+        if (null == acc || bet <= 0 || bet > acc.Gold)
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, 0, 0, 0, 0, 0, null != acc ? acc.Gold : 0L, score));
+            return;
+        }
+        int draw;
+        m_FruitDraws.TryGetValue(link.UserID, out draw);
+        m_FruitDraws[link.UserID] = draw + 1;
+        int line = draw % s_FruitResults.Length;
+        int won = Arg(units, 1 + s_FruitResults[line]) * s_FruitRates[line];
+        int scoreWon = (int)(bet / 100);
+        acc.Gold += won - bet;
+        m_FruitScores[link.UserID] = score += scoreWon;
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, 1, 1 << (21 - line), s_FruitRates[line], won, scoreWon, acc.Gold, score));
+    }
+}
