@@ -3,6 +3,7 @@ using UnityEngine.Scripting;
 using System;
 using ZaldaDor;
 using ZaldaDor.Logic;
+using ZaldaDor.Framework.IO;
 using ZaldaDor.Framework.Misc;
 
 /// <summary>

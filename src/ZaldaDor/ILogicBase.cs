@@ -9,6 +9,13 @@ namespace ZaldaDor
     public class ILogicBase
     {
         List<ILogicBase> m_Children = new List<ILogicBase>();
+        float m_fTime = 0f;
+
+        // Seconds this node has been updated for.
+        public float Tell()
+        {
+            return m_fTime;
+        }
 
         public void AddChild(ILogicBase child)
         {
@@ -31,6 +38,7 @@ namespace ZaldaDor
         // Children may add or remove nodes while they run, so each pass walks a copy.
         public void Update(float fDeltaTime)
         {
+            m_fTime += fDeltaTime;
             OnUpdate();
             foreach (ILogicBase child in m_Children.ToArray())
             {

@@ -105,6 +105,8 @@ namespace UnityEngine
         public bool Play(string name) { m_playing = name; return true; }
         public void CrossFade(string name) { Play(name); }
         public void CrossFade(string name, float fadeLength) { Play(name); }
+        // Clips here last no time, so a queued clip starts at once.
+        public AnimationState PlayQueued(string name) { Play(name); return this[name]; }
         public void Stop() { m_playing = null; }
         public void Stop(string name) { if (m_playing == name) m_playing = null; }
         public void AddClip(AnimationClip c, string name) { this[name].clip = c; }

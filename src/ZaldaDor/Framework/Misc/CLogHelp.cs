@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using ZaldaDor.Framework.IO;
 using System.IO;
 using UnityEngine;
 

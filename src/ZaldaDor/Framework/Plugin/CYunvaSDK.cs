@@ -1,3 +1,4 @@
+using ZaldaDor.Framework.IO;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

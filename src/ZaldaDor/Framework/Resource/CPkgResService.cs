@@ -5,6 +5,7 @@ using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.Package;
 using ZaldaDor.Framework.Version;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Framework.IO;
 
 namespace ZaldaDor.Framework.Resource
 {

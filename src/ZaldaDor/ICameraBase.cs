@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace ZaldaDor.Camera
+namespace ZaldaDor
 {
     /// <summary>
     /// Finds the NGUI camera and the 3D scene camera, and turns the scene camera to a watched
