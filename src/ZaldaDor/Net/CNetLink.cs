@@ -123,17 +123,18 @@ namespace ZaldaDor.Net
         /// </summary>
         public override void Close()
         {
-            if (null != m_TcpClient)
+            // Taken at once, so the read thread and the caller cannot both close one client.
+            TcpClient tcpClient = System.Threading.Interlocked.Exchange(ref m_TcpClient, null);
+            if (null != tcpClient)
             {
                 m_beforeClose = true;
 
-                if(m_TcpClient.Connected)
+                if(tcpClient.Connected)
                 {
-                    m_TcpClient.GetStream().Dispose();
+                    tcpClient.GetStream().Dispose();
                 }
 
-                m_TcpClient.Close();
-                m_TcpClient = null;
+                tcpClient.Close();
 
                 m_beforeClose = false;
 
