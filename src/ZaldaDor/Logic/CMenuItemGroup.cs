@@ -193,7 +193,7 @@ namespace ZaldaDor.Logic
             CheckIsShowGuildButton(userID);
             CheckIsShowBlackButton(userID);
 
-            if (friendPage == enumFriendPage.enumFriendPage_Friend)
+            if (friendPage == enumFriendPage.enumPageList)
             {
                 switch (friendType)
                 {
