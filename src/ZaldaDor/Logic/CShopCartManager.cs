@@ -47,7 +47,7 @@ namespace ZaldaDor.Logic
 
         public int GetTotalDiamond()
         {
-            return 0;
+            return m_TotalDiamond;
         }
 
         public int GetCount()
