@@ -1,6 +1,5 @@
 namespace ZaldaDor.DanceMode
 {
-    using ZaldaDor.DanceLogicModule;
     using ZaldaDor.Framework.Misc;
     using ZaldaDor.Framework.Movie;
     using ZaldaDor.Framework.Resource;

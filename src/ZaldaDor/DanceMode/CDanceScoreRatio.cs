@@ -181,8 +181,8 @@ namespace ZaldaDor.DanceMode
 				for (int i = 0, j = lstXmlNode.Count; i < j; ++i)
 				{
 					XmlNodeList lstScoreRatio = lstXmlNode.Item(i).ChildNodes;
-					// A section without a "value" attribute is treated as KEY_MODE_THREE.
-					ENUM_KEY_MODE keymode = (ENUM_KEY_MODE)CMiscHelp.GetXmlElemInt(lstXmlNode.Item(i) as XmlElement, "value", (int)ENUM_KEY_MODE.KEY_MODE_THREE);
+					// A section without a "value" attribute is treated as KEY_MODE_PAOPAO.
+					ENUM_KEY_MODE keymode = (ENUM_KEY_MODE)CMiscHelp.GetXmlElemInt(lstXmlNode.Item(i) as XmlElement, "value", (int)ENUM_KEY_MODE.KEY_MODE_PAOPAO);
 					if (ENUM_KEY_MODE.KEY_MODE_MAX == keymode)
 						continue;
 					var list = new List<ScoreRatioUnit>();
