@@ -234,7 +234,7 @@ public class CLoadingWatch : MonoBehaviour
         else
         {
             SetWidgetImage(true);
-            m_LBTips.text = CLoadingTipsHelp.GetInstance().GetTip();
+            m_LBTips.text = CLoadingTipManager.GetInstance().GetTip();
         }
 
         SetBackgroundImage();
@@ -277,7 +277,7 @@ public class CLoadingWatch : MonoBehaviour
                 // Once the service leaves full-download mode, the countdown stops for good and a
                 // normal tip is shown.
                 m_bFullDownloadMode = false;
-                m_LBTips.text = CLoadingTipsHelp.GetInstance().GetTip();
+                m_LBTips.text = CLoadingTipManager.GetInstance().GetTip();
             }
         }
 
