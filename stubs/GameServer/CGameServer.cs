@@ -78,6 +78,7 @@ public partial class CGameServer
         RegisterActivities();
         RegisterRewards();
         RegisterItems();
+        RegisterTasks();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
@@ -306,6 +307,7 @@ public partial class CGameServer
         link.Send(Msg(enumS2C.SERVER_ADD_OBJECT).Long(acc.UserID).Short(1).Int(0)
             .Short(6).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(1).Short(3).Int(0).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond));
         link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
+        SendTasks(link);
     }
 
     void OnCustom(CServerLink link, CWireReader r)

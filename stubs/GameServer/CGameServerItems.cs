@@ -107,9 +107,19 @@ public partial class CGameServer
             acc.Gold -= (long)goods[3] * amount;
             acc.Diamond -= goods[4] * amount;
             AddToBag(link.UserID, configID, amount);
+            SendMoney(link, acc);
+            AdvanceTask(link, TASK_BUY);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SHOP_BUY_RESULT,
             result, configID, amount, null != acc ? acc.Gold : 0L, null != acc ? acc.Diamond : 0));
+    }
+
+    /// <summary>
+    /// The role's gold and diamonds as they are now (properties 4 and 5 of its object).
+    /// </summary>
+    void SendMoney(CServerLink link, CAccount acc)
+    {
+        link.Send(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(acc.UserID).Short(2).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond));
     }
 
     void AddToBag(long userID, int configID, int amount)
@@ -146,6 +156,7 @@ public partial class CGameServer
             return;
         }
         acc.Diamond -= goods[4] * toBuy;
+        SendMoney(link, acc);
         bag[gift] = owned + toBuy - count;
         AddToBag(target, gift, count);
         int ack = (int)CustomServer.CustomServer_GIVE_ITEM_GLAMOUR;
@@ -204,6 +215,7 @@ public partial class CGameServer
         int scoreWon = (int)(bet / 100);
         acc.Gold += won - bet;
         m_FruitScores[link.UserID] = score += scoreWon;
+        SendMoney(link, acc);
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, 1, 1 << (21 - line), s_FruitRates[line], won, scoreWon, acc.Gold, score));
     }
 }

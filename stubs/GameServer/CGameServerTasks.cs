@@ -1,0 +1,134 @@
+// Stand-in for the game's servers: the role's tasks and the daily activity awards (see CGameServer).
+using System.Collections.Generic;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+
+public partial class CGameServer
+{
+    // Tasks: id, type (1 main, 2 daily), steps to finish, activity value it gives.
+    static readonly int[][] s_Tasks = { new int[] { 101, 2, 1, 20 }, new int[] { 102, 1, 1, 0 } };
+    const int TASK_BUY = 102;
+    const int TASK_NOT_DONE = 2;
+    const int TASK_AWARDED = 3;
+    // Daily activity tiers: level, activity value needed, gift.
+    static readonly int[] s_ActiveNeeds = { 20, 50 };
+    static readonly string[] s_ActiveGifts = { "30001", "30002" };
+
+    // Per role and task: steps taken and whether the award was taken; activity tiers taken.
+    Dictionary<long, Dictionary<int, int[]>> m_TaskStates = new Dictionary<long, Dictionary<int, int[]>>();
+    Dictionary<long, HashSet<int>> m_ActiveTaken = new Dictionary<long, HashSet<int>>();
+
+    void RegisterTasks()
+    {
+        m_CustomHandlers[(int)CustomClient.CustomClient_QUERY_TASK_AWARD] = OnTaskAward;
+        m_CustomHandlers[(int)CustomClient.CustomClient_GET_VITALITY_DATA] = OnActiveData;
+        m_CustomHandlers[(int)CustomClient.CustomClient_GET_VITALITY_AWARD] = OnActiveAward;
+    }
+
+    int[] TaskState(long userID, int taskID)
+    {
+        Dictionary<int, int[]> states;
+        if (!m_TaskStates.TryGetValue(userID, out states))
+        {
+            m_TaskStates[userID] = states = new Dictionary<int, int[]>();
+            m_ActiveTaken[userID] = new HashSet<int>();
+        }
+        int[] state;
+        if (!states.TryGetValue(taskID, out state))
+        {
+            states[taskID] = state = new int[] { 0, TASK_NOT_DONE };
+        }
+        return state;
+    }
+
+    /// <summary>
+    /// A task: type, id, steps needed, steps taken, state (2 not done, 3 awarded), order, where to
+    /// go, activity value, task it replaces.
+    /// </summary>
+    object[] TaskUnits(long userID, int[] task)
+    {
+        int[] state = TaskState(userID, task[0]);
+        return new object[] { task[1], task[0], task[2], state[0], state[1], 0, 0, task[3], 0 };
+    }
+
+    /// <summary>
+    /// Count, then each task as TaskUnits writes it.
+    /// </summary>
+    void SendTasks(CServerLink link)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_TASK_LIST, s_Tasks.Length };
+        foreach (int[] task in s_Tasks)
+        {
+            reply.AddRange(TaskUnits(link.UserID, task));
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    void AdvanceTask(CServerLink link, int taskID)
+    {
+        int[] task = System.Array.Find(s_Tasks, t => t[0] == taskID);
+        int[] state = TaskState(link.UserID, taskID);
+        if (state[0] < task[2])
+        {
+            ++state[0];
+            List<object> reply = new List<object> { (int)CustomServer.CustomServer_TASK_ITEM_FRESH };
+            reply.AddRange(TaskUnits(link.UserID, task));
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+        }
+    }
+
+    /// <summary>
+    /// Request: task, chosen award. A finished task not yet awarded gets its award; the task is
+    /// sent back as it is now.
+    /// </summary>
+    void OnTaskAward(CServerLink link, List<object> units)
+    {
+        int[] task = System.Array.Find(s_Tasks, t => t[0] == Arg(units, 1));
+        if (null == task)
+        {
+            return;
+        }
+        int[] state = TaskState(link.UserID, task[0]);
+        if (state[0] >= task[2])
+        {
+            state[1] = TASK_AWARDED;
+        }
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_TASK_ITEM_FRESH };
+        reply.AddRange(TaskUnits(link.UserID, task));
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Activity value of the awarded tasks, tier count, then level, value needed, taken (1) and
+    /// gift for each tier.
+    /// </summary>
+    void OnActiveData(CServerLink link, List<object> units)
+    {
+        int value = 0;
+        foreach (int[] task in s_Tasks)
+        {
+            value += TASK_AWARDED == TaskState(link.UserID, task[0])[1] ? task[3] : 0;
+        }
+        List<object> reply = new List<object> { (int)CustomServer.CutomServer_GET_VITALITY_DATA_ACK, value, s_ActiveNeeds.Length };
+        for (int i = 0; i < s_ActiveNeeds.Length; ++i)
+        {
+            reply.AddRange(new object[] { i + 1, s_ActiveNeeds[i], m_ActiveTaken[link.UserID].Contains(i + 1) ? 1 : 0, s_ActiveGifts[i] });
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: tier level. Answer: 0 given, 1 not reached or already taken.
+    /// </summary>
+    void OnActiveAward(CServerLink link, List<object> units)
+    {
+        int level = Arg(units, 1);
+        int value = 0;
+        foreach (int[] task in s_Tasks)
+        {
+            value += TASK_AWARDED == TaskState(link.UserID, task[0])[1] ? task[3] : 0;
+        }
+        bool bGiven = level >= 1 && level <= s_ActiveNeeds.Length && value >= s_ActiveNeeds[level - 1] && m_ActiveTaken[link.UserID].Add(level);
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CutomServer_GET_VITALITY_AWARD_ACK, bGiven ? 0 : 1));
+    }
+}
