@@ -29,7 +29,6 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-        public void Apply() { }
     }
 
     public class AudioClip : Object
@@ -37,8 +36,8 @@ namespace UnityEngine
         public float length { get { return 0f; } }
     }
 
-    public enum TextureFormat { ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum TextureFormat { ARGB32 = 5, RGB24 = 3 }
+    public enum FontStyle { Normal, Bold }
 
     public struct CharacterInfo
     {
@@ -69,7 +68,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
-        public int renderQueue { get; set; }
         readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
         public void SetFloat(string name, float value) { m_floats[name] = value; }
         public float GetFloat(string name) { float v; m_floats.TryGetValue(name, out v); return v; }
@@ -115,22 +113,6 @@ namespace UnityEngine
         internal bool m_done;
         public bool isDone { get { return m_done; } }
         public float progress { get { return m_done ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_asset;
-        internal ResourceRequest() { m_done = true; }
-        public Object asset { get { return m_asset; } }
-    }
-
-    public class AssetBundleRequest : AsyncOperation
-    {
-        internal Object m_asset;
-        internal AssetBundleRequest() { m_done = true; }
-        public Object asset { get { return m_asset; } }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -146,37 +128,14 @@ namespace UnityEngine
     {
         public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest { m_bundle = CreateFromMemoryImmediate(binary) }; }
         public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle { name = Encoding.UTF8.GetString(binary).Trim() }; }
-        public static AssetBundle CreateFromFile(string path) { return new AssetBundle { name = Path.GetFileNameWithoutExtension(path) }; }
         public Object mainAsset { get { return EngineHost.LoadAsset(name, null); } }
         public Object Load(string name) { return EngineHost.LoadAsset(name, null); }
         public Object Load(string name, Type type) { return EngineHost.LoadAsset(name, type); }
-        public Object LoadAsset(string name) { return Load(name); }
-        public Object LoadAsset(string name, Type type) { return Load(name, type); }
-        public T LoadAsset<T>(string name) where T : Object { return (T)Load(name, typeof(T)); }
-        public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { m_asset = Load(name, type) }; }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) { return LoadAsync(name, type); }
-        public bool Contains(string name) { return true; }
         public Object[] LoadAllAssets() { return new Object[] { mainAsset }; }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 
-    public sealed class WWWForm
-    {
-        readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
-        public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
-        public byte[] data
-        {
-            get
-            {
-                List<string> parts = m_fields.ConvertAll(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value));
-                return Encoding.UTF8.GetBytes(string.Join("&", parts));
-            }
-        }
-    }
-
-    // Real HTTP (GET, or POST with data) and file:// reads; the result is waited for when first read.
+    // Real HTTP (GET, or POST with data), file:// and jar:file:// reads; the result is waited for when first read.
     public class WWW : YieldInstruction, IDisposable
     {
         static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -185,7 +144,6 @@ namespace UnityEngine
         string m_error;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -200,6 +158,13 @@ namespace UnityEngine
                 if (url.StartsWith("file://"))
                 {
                     m_bytes = File.ReadAllBytes(new Uri(url).LocalPath);
+                    return;
+                }
+                if (url.StartsWith("jar:file://"))
+                {
+                    // The app's archive is the data folder: its assets are the folder's files.
+                    string[] p = url.Substring(11).Split(new string[] { "!/assets/" }, 2, StringSplitOptions.None);
+                    m_bytes = File.ReadAllBytes(Path.Combine(p[0], p[1]));
                     return;
                 }
                 HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
@@ -243,8 +208,5 @@ namespace UnityEngine
         public Texture2D texture { get { Wait(); return new Texture2D(); } }
         public AudioClip audioClip { get { Wait(); return new AudioClip(); } }
         public void Dispose() { }
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
     }
 }

@@ -5,9 +5,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum RenderingPath { VertexLit = 0, Forward = 1, DeferredLighting = 2 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
+    public enum RenderingPath { VertexLit = 0, Forward = 1 }
 
     public static class LayerMask
     {
@@ -17,7 +16,6 @@ namespace UnityEngine
             int i = Array.IndexOf(s_layers, name);
             return i >= 0 ? i : name == "ui" ? 5 : -1;
         }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_layers.Length ? s_layers[layer] : ""; }
     }
 
     public struct RaycastHit
@@ -28,24 +26,13 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public static Camera main { get { return FindObjectOfType<Camera>(); } }
-        public float orthographicSize { get; set; } = 1f;
-        public bool orthographic { get; set; }
-        public float fieldOfView { get; set; } = 60f;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
         public RenderingPath renderingPath { get; set; } = RenderingPath.Forward;
         public Vector3 WorldToScreenPoint(Vector3 p) { return new Vector3(p.x + Screen.width / 2f, p.y + Screen.height / 2f, p.z); }
         public Vector3 ScreenToWorldPoint(Vector3 p) { return new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, p.z); }
-        public Vector3 WorldToViewportPoint(Vector3 p) { Vector3 s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
-        public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), Vector3.forward); }
     }
 
     public class AudioSource : Behaviour
@@ -53,9 +40,7 @@ namespace UnityEngine
         bool m_playing;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; }
         public float time { get; set; }
         public bool isPlaying { get { return m_playing && clip != null && (loop || clip.length > 0f); } }
@@ -63,7 +48,6 @@ namespace UnityEngine
         public void Stop() { m_playing = false; }
         public void Pause() { m_playing = false; }
         public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
 
     public class AnimationState
@@ -72,11 +56,8 @@ namespace UnityEngine
         public AnimationClip clip { get; internal set; }
         public float speed { get; set; } = 1f;
         public float time { get; set; }
-        public float normalizedTime { get; set; }
         public float length { get { return clip == null ? 0f : clip.length; } }
         public WrapMode wrapMode { get; set; }
-        public bool enabled { get; set; }
-        public float weight { get; set; }
     }
 
     // Clips are blank; playing one ends at once unless it loops.
@@ -120,8 +101,6 @@ namespace UnityEngine
         }
         public void RemoveClip(string name) { m_states.Remove(name); }
         public AnimationClip GetClip(string name) { return this[name].clip; }
-        public void Sample() { }
-        public int GetClipCount() { return m_states.Count; }
         public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states.Values).GetEnumerator(); }
     }
 
@@ -181,8 +160,6 @@ namespace UnityEngine
         public Material material { get { return m_material ?? (m_material = new Material()); } set { m_material = value; } }
         public Material sharedMaterial { get { return material; } set { material = value; } }
         public Material[] materials { get { return new Material[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
-        public int sortingOrder { get; set; }
         public bool useLightProbes { get; set; }
         public bool receiveShadows { get; set; }
         public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
@@ -195,14 +172,12 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
     }
 
     public class MeshFilter : Component
     {
         public Mesh mesh { get; set; }
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
     }
 
     public class ParticleSystem : Component
@@ -225,6 +200,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
-    public enum ReflectionProbeUsage { Off, BlendProbes, BlendProbesAndSkybox, Simple }
+    public enum ShadowCastingMode { Off, On }
+    public enum ReflectionProbeUsage { Off }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine
     {
         public static float time { get { return EngineHost.s_time; } }
         public static float deltaTime { get { return EngineHost.FrameStep * timeScale; } }
-        public static float unscaledDeltaTime { get { return EngineHost.FrameStep; } }
-        public static float fixedDeltaTime { get { return EngineHost.FrameStep; } set { } }
         public static float timeSinceLevelLoad { get { return EngineHost.s_time - EngineHost.s_levelTime; } }
         public static float realtimeSinceStartup { get { return EngineHost.s_frame * EngineHost.FrameStep; } }
         public static float timeScale { get; set; } = 1f;
@@ -22,12 +20,10 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
     }
 
@@ -36,36 +32,27 @@ namespace UnityEngine
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
         public static int sleepTimeout { get; set; }
-        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+    public enum KeyCode { Escape = 27, Menu = 319 }
 
     public static class Input
     {
         public static Vector3 mousePosition { get; set; }
         public static Gyroscope gyro { get; } = new Gyroscope();
-        public static int touchCount { get { return 0; } }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
         public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
     }
 
     public class Gyroscope
     {
         public bool enabled { get; set; }
         public Quaternion attitude { get { return Quaternion.identity; } }
-        public Vector3 gravity { get { return new Vector3(0f, -1f, 0f); } }
     }
 
     public static class Handheld
@@ -73,16 +60,15 @@ namespace UnityEngine
         public static void Vibrate() { }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum ThreadPriority { Low = 0, Normal = 2, High = 4 }
 
     public static class Application
     {
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string dataPath { get { return EngineHost.DataPath; } }
-        public static string streamingAssetsPath { get { return EngineHost.DataPath; } }
         public static string persistentDataPath
         {
             get
@@ -92,15 +78,11 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string temporaryCachePath { get { return persistentDataPath; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; }
         public static ThreadPriority backgroundLoadingPriority { get; set; }
         public static string version { get { return "1.0"; } }
         public static string loadedLevelName { get { return EngineHost.s_level; } }
-        public static int loadedLevel { get { return EngineHost.SceneIndex(EngineHost.s_level); } }
         // Set by Quit; the start ends when it sees it.
         public static bool quitRequested { get; internal set; }
         public static void Quit() { quitRequested = true; }
@@ -114,15 +96,12 @@ namespace UnityEngine
         public static Object Load(string path) { return EngineHost.LoadAsset(path, null); }
         public static Object Load(string path, Type type) { return EngineHost.LoadAsset(path, type); }
         public static T Load<T>(string path) where T : Object { return (T)EngineHost.LoadAsset(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { m_asset = Load(path) }; }
         public static void UnloadAsset(Object o) { }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_done = true }; }
     }
 
     public static class SystemInfo
     {
         public static string deviceModel { get { return "stand-in"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
         public static string deviceUniqueIdentifier { get { return "stand-in-" + Environment.MachineName; } }
         public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
         public static int systemMemorySize { get { return 4096; } }
@@ -181,7 +160,6 @@ namespace UnityEngine
         public static void SetInt(string key, int v) { Set(key, v); }
         public static void SetFloat(string key, float v) { Set(key, v); }
         public static void SetString(string key, string v) { Set(key, v); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key)
         {
             Values.Remove(key);
@@ -205,7 +183,7 @@ namespace UnityEngine
         }
     }
 
-    public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
+    public enum AnisotropicFiltering { Disable, Enable }
 
     public static class QualitySettings
     {
@@ -223,11 +201,6 @@ namespace UnityEngine
     {
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
-    {
-    }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
@@ -236,16 +209,6 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string menuName) { }
-    }
 }
 
 namespace UnityEngine.Scripting

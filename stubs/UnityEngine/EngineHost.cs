@@ -40,7 +40,7 @@ namespace UnityEngine
         {
             public MonoBehaviour m_owner;
             public string m_method;
-            public float m_time, m_rate;
+            public float m_time;
         }
 
         public static void RegisterScene(string sceneName, params string[] scriptTypeNames)
@@ -175,16 +175,8 @@ namespace UnityEngine
                 }
                 foreach (CInvoke i in s_invokes.ToArray())
                 {
-                    if (i.m_time <= s_time && s_invokes.Contains(i))
+                    if (i.m_time <= s_time && s_invokes.Remove(i))
                     {
-                        if (i.m_rate < 0)
-                        {
-                            s_invokes.Remove(i);
-                        }
-                        else
-                        {
-                            i.m_time += Math.Max(i.m_rate, FrameStep);
-                        }
                         if (!i.m_owner.Dead)
                         {
                             Call(i.m_owner, i.m_method);
@@ -468,23 +460,10 @@ namespace UnityEngine
         {
             Coroutine c = new Coroutine();
             c.m_owner = owner;
-            c.m_root = routine;
             c.m_stack.Push(routine);
             s_coroutines.Add(c);
             Step(c);
             return c;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
-        {
-            foreach (Coroutine c in s_coroutines.ToArray())
-            {
-                if (c.m_owner == owner && match(c))
-                {
-                    c.m_done = true;
-                    s_coroutines.Remove(c);
-                }
-            }
         }
 
         static bool Ready(Coroutine c)
@@ -563,19 +542,14 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            s_invokes.Add(new CInvoke { m_owner = owner, m_method = method, m_time = s_time + time, m_rate = rate });
+            s_invokes.Add(new CInvoke { m_owner = owner, m_method = method, m_time = s_time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            s_invokes.RemoveAll(i => i.m_owner == owner && (method == null || i.m_method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_invokes.Exists(i => i.m_owner == owner && (method == null || i.m_method == method));
+            s_invokes.RemoveAll(i => i.m_owner == owner && i.m_method == method);
         }
 
         internal static void Destroy(Object o, float t)

@@ -7,7 +7,7 @@ using System.Reflection;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
+    public enum HideFlags { HideAndDontSave = 61, DontSave = 52 }
 
     public class Object
     {
@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return m_id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && m_dead); }
         public override int GetHashCode() { return m_id; }
@@ -37,7 +36,6 @@ namespace UnityEngine
         public static void Destroy(Object o, float t) { EngineHost.Destroy(o, t); }
         public static void DestroyImmediate(Object o) { EngineHost.DestroyNow(o); }
         public static void DestroyImmediate(Object o, bool allowDestroyingAssets) { EngineHost.DestroyNow(o); }
-        public static void DestroyObject(Object o) { EngineHost.Destroy(o, 0f); }
         public static void DontDestroyOnLoad(Object o)
         {
             GameObject go = o is Component ? ((Component)o).gameObject : o as GameObject;
@@ -48,27 +46,6 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) { return EngineHost.Clone(original); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = EngineHost.Clone(original);
-            GameObject go = o is Component ? ((Component)o).gameObject : o as GameObject;
-            if (go != null)
-            {
-                go.transform.position = position;
-                go.transform.rotation = rotation;
-            }
-            return o;
-        }
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            Object o = EngineHost.Clone(original);
-            GameObject go = o is Component ? ((Component)o).gameObject : o as GameObject;
-            if (go != null)
-            {
-                go.transform.SetParent(parent, false);
-            }
-            return o;
-        }
         public static T Instantiate<T>(T original) where T : Object { return (T)EngineHost.Clone(original); }
 
         public static Object FindObjectOfType(Type t)
@@ -117,7 +94,6 @@ namespace UnityEngine
         public bool activeSelf { get { return m_active; } }
         public bool activeInHierarchy { get { return m_active && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy); } }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -131,14 +107,6 @@ namespace UnityEngine
             {
                 EngineHost.ActiveChanged(this, value);
             }
-        }
-        public void SetActiveRecursively(bool value)
-        {
-            foreach (Transform c in m_transform.m_children.ToArray())
-            {
-                c.gameObject.SetActiveRecursively(value);
-            }
-            SetActive(value);
         }
 
         public Component AddComponent(Type t)
@@ -225,7 +193,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
     }
 
     public class Component : Object
@@ -237,7 +204,6 @@ namespace UnityEngine
         public Transform transform { get { return m_go.transform; } }
         public override string name { get { return m_go.name; } set { m_go.name = value; } }
         public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
-        public bool CompareTag(string t) { return m_go.tag == t; }
 
         public Component GetComponent(Type t) { return m_go.GetComponent(t); }
         public T GetComponent<T>() { return m_go.GetComponent<T>(); }
@@ -356,7 +322,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_started;
-        public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
@@ -365,18 +330,9 @@ namespace UnityEngine
             MethodInfo m = EngineHost.Method(GetType(), method, value != null);
             return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, value != null ? new object[] { value } : null));
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-        public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, c => c.m_root == routine); }
-        public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutines(this, c => c == routine); }
-        public void StopCoroutine(string method) { EngineHost.StopCoroutines(this, c => c.m_method == method); }
-        public void StopAllCoroutines() { EngineHost.StopCoroutines(this, c => true); }
 
-        public void Invoke(string method, float time) { EngineHost.AddInvoke(this, method, time, -1f); }
-        public void InvokeRepeating(string method, float time, float rate) { EngineHost.AddInvoke(this, method, time, rate); }
-        public void CancelInvoke() { EngineHost.CancelInvoke(this, null); }
+        public void Invoke(string method, float time) { EngineHost.AddInvoke(this, method, time); }
         public void CancelInvoke(string method) { EngineHost.CancelInvoke(this, method); }
-        public bool IsInvoking(string method) { return EngineHost.IsInvoking(this, method); }
-        public bool IsInvoking() { return EngineHost.IsInvoking(this, null); }
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -387,8 +343,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_owner;
-        internal IEnumerator m_root;
-        internal string m_method;
         internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal object m_wait;
         internal float m_until;
@@ -400,22 +354,6 @@ namespace UnityEngine
     {
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
     }
 
     public class Transform : Component, IEnumerable
@@ -466,23 +404,8 @@ namespace UnityEngine
         }
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public void Translate(Vector3 d) { Translate(d, Space.Self); }
-        public void Translate(Vector3 d, Space space) { position += space == Space.Self ? TransformDirection(d) : d; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-        public void Rotate(Vector3 euler, Space space)
-        {
-            if (space == Space.Self)
-            {
-                m_localRotation = m_localRotation * Quaternion.Euler(euler);
-            }
-            else
-            {
-                rotation = Quaternion.Euler(euler) * rotation;
-            }
-        }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+        public void Translate(Vector3 d) { position += TransformDirection(d); }
+        public void Rotate(Vector3 euler) { m_localRotation = m_localRotation * Quaternion.Euler(euler); }
         public void LookAt(Vector3 target) { forward = target - position; }
         public void LookAt(Transform target) { LookAt(target.position); }
 
@@ -522,35 +445,6 @@ namespace UnityEngine
             }
         }
         public Transform GetChild(int i) { return m_children[i]; }
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-        public void SetSiblingIndex(int i)
-        {
-            if (m_parent != null)
-            {
-                m_parent.m_children.Remove(this);
-                m_parent.m_children.Insert(Mathf.Clamp(i, 0, m_parent.m_children.Count), this);
-            }
-        }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_parent)
-            {
-                if (ReferenceEquals(t, p))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-        public void DetachChildren()
-        {
-            foreach (Transform c in m_children.ToArray())
-            {
-                c.SetParent(null);
-            }
-        }
 
         // A child path that is not there is created (prefabs are missing).
         public Transform Find(string path)
@@ -586,6 +480,4 @@ namespace UnityEngine
         }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
     }
-
-    public enum Space { World, Self }
 }
