@@ -15,7 +15,7 @@ using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    public class CAccount
+    class CAccount
     {
         public string Secret;
         public long UserID;
@@ -26,7 +26,7 @@ public partial class CGameServer
         public int Diamond;
     }
 
-    public class CQuestion
+    class CQuestion
     {
         public int id;
         public string openId;
