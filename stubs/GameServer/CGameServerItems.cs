@@ -7,13 +7,13 @@ using ZaldaDor.Net.Protocol;
 public partial class CGameServer
 {
     // Goods on sale: server id, config id, equip type (the shop page), gold price, diamond price,
-    // tag (2 normal, 4 hot), quality. Clothes from 10000000 up are for women, props (below 100000)
+    // tag (2 normal, 4 hot), quality. Clothes of 2xxxxxxx are for women, 1xxxxxxx for men, props
     // for both.
     static readonly int[][] s_Goods =
     {
-        new int[] { 1, 700001, 3, 300, 0, 2, 2 },
-        new int[] { 2, 1300001, 4, 200, 0, 4, 1 },
-        new int[] { 3, 10700001, 3, 0, 50, 2, 3 },
+        new int[] { 1, 10700001, 3, 300, 0, 2, 2 },
+        new int[] { 2, 11300001, 4, 200, 0, 4, 1 },
+        new int[] { 3, 20700001, 3, 0, 50, 2, 3 },
         new int[] { 4, 30001, 0, 0, 5, 2, 1 },
         new int[] { 5, 10001, 0, 100, 0, 2, 1 },
     };
@@ -68,7 +68,7 @@ public partial class CGameServer
         List<int[]> page = new List<int[]>();
         foreach (int[] goods in s_Goods)
         {
-            if (goods[2] == equipType && (goods[1] < 100000 || (goods[1] >= 10000000) == (1 == sex)))
+            if (goods[2] == equipType && (goods[1] < 100000 || (goods[1] >= 20000000) == (1 == sex)))
             {
                 page.Add(goods);
             }

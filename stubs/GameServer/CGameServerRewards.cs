@@ -6,7 +6,7 @@ using ZaldaDor.Net.Protocol;
 public partial class CGameServer
 {
     // The wheel's prizes, slot by slot: goods, count, name.
-    static readonly int[] s_PrizeGoods = { 10001, 30001, 10002, 700001 };
+    static readonly int[] s_PrizeGoods = { 10001, 30001, 10002, 10700001 };
     static readonly int[] s_PrizeCounts = { 2, 1, 1, 1 };
     static readonly string[] s_PrizeNames = { "Small Horn", "Rose", "Double Experience Card", "Blue Coat" };
 
