@@ -75,6 +75,7 @@ public partial class CGameServer
 
         m_CustomHandlers[1016] = OnChatPublic;
         m_CustomHandlers[1021] = OnChatPublic;
+        m_CustomHandlers[1022] = OnChatPrivate;
         RegisterActivities();
         RegisterRewards();
         RegisterItems();
@@ -347,6 +348,26 @@ public partial class CGameServer
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC_RESULT, 0));
+    }
+
+    /// <summary>
+    /// Private chat: receiver id, its text, the serialised chat content. The receiver gets it if
+    /// online, the sender gets its copy.
+    /// </summary>
+    void OnChatPrivate(CServerLink link, List<object> units)
+    {
+        if (units.Count < 4 || !(units[1] is long) || !(units[3] is string))
+        {
+            return;
+        }
+        foreach (CServerLink other in m_Links.ToArray())
+        {
+            if (other.UserID == (long)units[1])
+            {
+                other.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PRIVATE_CALL, link.UserID, (string)units[3]));
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PRIVATE_ME, (long)units[1], (string)units[3]));
     }
 
     CAccount FindUser(long userID)
