@@ -46,6 +46,7 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static Gyroscope gyro { get; } = new Gyroscope();
         public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
     }
 
