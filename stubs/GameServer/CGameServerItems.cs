@@ -7,13 +7,13 @@ using ZaldaDor.Net.Protocol;
 public partial class CGameServer
 {
     // Goods on sale: server id, config id, equip type (the shop page), gold price, diamond price,
-    // tag (2 normal, 4 hot), quality. Clothes from 10000000 up are for women, props (below 100000)
+    // tag (2 normal, 4 hot), quality. Clothes of 2xxxxxxx are for women, 1xxxxxxx for men, props
     // for both.
     static readonly int[][] s_Goods =
     {
-        new int[] { 1, 700001, 3, 300, 0, 2, 2 },
-        new int[] { 2, 1300001, 4, 200, 0, 4, 1 },
-        new int[] { 3, 10700001, 3, 0, 50, 2, 3 },
+        new int[] { 1, 10700001, 3, 300, 0, 2, 2 },
+        new int[] { 2, 11300001, 4, 200, 0, 4, 1 },
+        new int[] { 3, 20700001, 3, 0, 50, 2, 3 },
         new int[] { 4, 30001, 0, 0, 5, 2, 1 },
         new int[] { 5, 10001, 0, 100, 0, 2, 1 },
     };
@@ -68,7 +68,7 @@ public partial class CGameServer
         List<int[]> page = new List<int[]>();
         foreach (int[] goods in s_Goods)
         {
-            if (goods[2] == equipType && (goods[1] < 100000 || (goods[1] >= 10000000) == (1 == sex)))
+            if (goods[2] == equipType && (goods[1] < 100000 || (goods[1] >= 20000000) == (1 == sex)))
             {
                 page.Add(goods);
             }
@@ -107,9 +107,19 @@ public partial class CGameServer
             acc.Gold -= (long)goods[3] * amount;
             acc.Diamond -= goods[4] * amount;
             AddToBag(link.UserID, configID, amount);
+            SendMoney(link, acc);
+            AdvanceTask(link, TASK_BUY);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SHOP_BUY_RESULT,
             result, configID, amount, null != acc ? acc.Gold : 0L, null != acc ? acc.Diamond : 0));
+    }
+
+    /// <summary>
+    /// The role's gold and diamonds as they are now (properties 4 and 5 of its object).
+    /// </summary>
+    void SendMoney(CServerLink link, CAccount acc)
+    {
+        link.Send(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(acc.UserID).Short(2).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond));
     }
 
     void AddToBag(long userID, int configID, int amount)
@@ -146,6 +156,7 @@ public partial class CGameServer
             return;
         }
         acc.Diamond -= goods[4] * toBuy;
+        SendMoney(link, acc);
         bag[gift] = owned + toBuy - count;
         AddToBag(target, gift, count);
         int ack = (int)CustomServer.CustomServer_GIVE_ITEM_GLAMOUR;
@@ -204,6 +215,7 @@ public partial class CGameServer
         int scoreWon = (int)(bet / 100);
         acc.Gold += won - bet;
         m_FruitScores[link.UserID] = score += scoreWon;
+        SendMoney(link, acc);
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, 1, 1 << (21 - line), s_FruitRates[line], won, scoreWon, acc.Gold, score));
     }
 }
