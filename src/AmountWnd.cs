@@ -4,7 +4,6 @@ using ZaldaDor.Logic;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.Level;
-using ZaldaDor.Framework.GameRuntime;
 using ZaldaDor.Framework.Misc;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Protocol;
-using ZaldaDor.Framework.Message;
 using ZaldaDor.Framework.Misc;
 
 /// <summary>

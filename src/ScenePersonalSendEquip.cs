@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Event;
-using ZaldaDor.Framework.Service;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.CSV.Table;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 using ZaldaDor;

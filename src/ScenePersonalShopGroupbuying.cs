@@ -1,10 +1,8 @@
 using UnityEngine;
-using ManagedMemoryTest;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.UI;
 using System;
 /// <summary>
 /// 个人场景团购UI（商城替代团购）

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Event;
-using ZaldaDor.Framework.Service;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
 

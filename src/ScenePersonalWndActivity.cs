@@ -4,7 +4,6 @@ using ZaldaDor;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.EffectUI;
 using ZaldaDor.Logic;
 
 using System.Collections.Generic;

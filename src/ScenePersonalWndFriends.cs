@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.System;
-using ZaldaDor.Logic.PlatformSystem2;
 using ZaldaDor.Framework.Misc;
 
 

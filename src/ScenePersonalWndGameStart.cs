@@ -7,7 +7,6 @@ using ZaldaDor.Net;
 using System;
 using UnityEngine;
 using ZaldaDor;
-using dmSDK;
 
 /// <summary>
 /// Lobby window behind the game start screen. OnPageInit must run before the other members touch

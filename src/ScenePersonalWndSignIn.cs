@@ -4,7 +4,6 @@ using ZaldaDor;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.Text;
 using Object = UnityEngine.Object;
 using UnityEngine;
 using ZaldaDor.Logic;

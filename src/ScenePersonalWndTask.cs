@@ -1,6 +1,5 @@
 using UnityEngine;
 using ZaldaDor;
-using ZaldaDor.Event;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Level;

@@ -2,7 +2,6 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Net;
 using ZaldaDor.Logic;
 using Object = UnityEngine.Object;
 

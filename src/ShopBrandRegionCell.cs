@@ -2,10 +2,7 @@ using ZaldaDor.Logic;
 using ZaldaDor;
 using UnityEngine;
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Buffer;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Net;
-using ZaldaDor.CommunitySyatem;
 
 
 /// <summary>

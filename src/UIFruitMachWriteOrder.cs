@@ -4,7 +4,6 @@ using System;
 using ZaldaDor.Logic;
 using ZaldaDor;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Model;
 using ZaldaDor.Framework.Resource;
 
 /// <summary>

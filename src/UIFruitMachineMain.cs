@@ -4,8 +4,6 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Net.CMD;
-using ZaldaDor.Framework.Protocol;
 
 /// <summary>
 /// 主界面

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Model;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
 

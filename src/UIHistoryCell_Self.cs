@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Model;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
 

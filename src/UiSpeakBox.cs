@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Data;
-using ZaldaDor.Framework.File;
 using ZaldaDor.Framework.Misc;
 
 /// <summary>

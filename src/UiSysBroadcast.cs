@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using ZaldaDor;
-using ZaldaDor.Data;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.File;
 using ZaldaDor.Framework.Misc;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using ZaldaDor;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.ObjectPool;
 using ZaldaDor.Logic;
-using FrameWork.GameLogic;
 using System.Collections.Generic;
 using UnityEngine;
 

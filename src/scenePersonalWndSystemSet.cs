@@ -1,14 +1,10 @@
 using UnityEngine;
 using ZaldaDor;
-using ZaldaDor.Framework.Base;
 using ZaldaDor.Framework.Scene;
-using ZaldaDor.Framework.Component;
 using ZaldaDor.Net;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Config;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Data;
 using ZaldaDor.Framework.Version;
 
 /// <summary>

@@ -1,10 +1,7 @@
 using UnityEngine;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Timer;
 using ZaldaDor.Logic;
 using ZaldaDor;
-using ZaldaDor.Event;
-using ZaldaDor.Event.Helper;
 /// <summary>
 /// One reward cell: a count label and an item icon loaded lazily in Update until it succeeds.
 /// </summary>

@@ -3,7 +3,6 @@ using ZaldaDor.Logic;
 using ZaldaDor;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Window;
 
 /// <summary>
 /// List of recent big winners, with rows refreshed from BigWinnerManager's list through a watcher.

@@ -2,7 +2,6 @@ using ZaldaDor;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Net;
 using ZaldaDor.Logic;
 using ZaldaDor.Net;
 using System;

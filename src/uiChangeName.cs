@@ -3,7 +3,6 @@ using UnityEngine;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor;
-using ZaldaDor.Framework.Gui;
 
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZaldaDor.Protocol;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
 

@@ -3,7 +3,6 @@ using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Network;
 
 /// <summary>
 /// Contact row that fills itself in over several frames: user info first, then the avatar, polled

@@ -6,9 +6,7 @@ using ZaldaDor.Framework;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Net;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Assets;
 using ZaldaDor.Net.Protocol;
-using ZaldaDor.DataCenter;
 
 /// <summary>
 /// Guild shop page. Shows items two per list row, loads more while scrolling near the end, and buys

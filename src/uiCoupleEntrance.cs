@@ -2,7 +2,6 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Net.Protocol;
-using ZaldaDor.DataCenter;
 
 /// <summary>
 /// Couples entrance. Leads to the message wall or to the wedding list.

@@ -2,7 +2,6 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Framework;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Network;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Plugin;
 

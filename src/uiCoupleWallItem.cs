@@ -2,9 +2,7 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Framework;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Network;
 using ZaldaDor.Framework.Misc;
-using ProtoBuf;
 using ZaldaDor.Framework.Plugin;
 
 /// <summary>

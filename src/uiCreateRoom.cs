@@ -4,8 +4,6 @@ using ZaldaDor.Framework;
 using ZaldaDor.Framework.UIHelp;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
-using UIHelper;
-using ZaldaDor.Framework.FSM;
 
 /// <summary>
 /// Room creation dialog: name, password of at most 4 characters, a scene carousel and the

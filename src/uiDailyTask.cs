@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using ZaldaDor.Logic;
 using ZaldaDor;
-using ZaldaDor.Framework.Timer;
-using ZaldaDor.Event;
 using ZaldaDor.Framework.Misc;
 
 /// <summary>

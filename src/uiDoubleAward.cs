@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using ZaldaDor.Framework.Notification;
-using ZaldaDor.Framework.UIAction;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Resource;

@@ -1,8 +1,6 @@
 using System;
 using ZaldaDor;
-using ZaldaDor.Framework.Protocol;
 using ZaldaDor.Framework.Misc;
-using Protobuf;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using ZaldaDor;
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Notification;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 

@@ -4,7 +4,6 @@ using ZaldaDor;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Notification;
 
 /// <summary>
 /// First-win reward page for activity 6: one award icon and count, plus a claim button whose state

@@ -3,7 +3,6 @@ using ZaldaDor;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.UIDynamic;
 using UnityEngine;
 
 public class uiGuideAwardCell : MonoBehaviour

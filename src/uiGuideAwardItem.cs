@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ZaldaDor;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.UIDynamic;
 using UnityEngine;
 
 public class uiGuideAwardItem : MonoBehaviour

@@ -3,7 +3,6 @@ using ZaldaDor;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.UIDynamic;
 using UnityEngine;
 
 

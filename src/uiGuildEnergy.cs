@@ -1,5 +1,4 @@
 using ZaldaDor;
-using ZaldaDor.Framework.GUI;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
 using UnityEngine;

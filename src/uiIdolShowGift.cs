@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using ZaldaDor;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.BaseUIWnd;
 using ZaldaDor.Logic;
 
 public class uiIdolShowGift : MonoBehaviour

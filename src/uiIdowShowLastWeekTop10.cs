@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ZaldaDor.Framework.BaseUIWnd;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZaldaDor.Framework.BaseUIWnd;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using ZaldaDor;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.Action;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 

@@ -3,8 +3,6 @@ using System;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 using ZaldaDor;
-using ZaldaDor.Framework.Event;
-using ZaldaDor.MessageCS;
 
 /// <summary>
 /// Level-up reward popup: fills the level and member reward lists on show, and switches the member

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Security;
 using ZaldaDor;
-using DM;
-using DM.Framework.UI;
-using DM.Logic;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
 

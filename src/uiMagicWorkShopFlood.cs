@@ -2,16 +2,8 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.UI;
-using ZaldaDor.Framework.LevelSystem;
-using ZaldaDor.Framework.Network;
-using ZaldaDor.Framework.Common;
-using ZaldaDor.Xml;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Logic.DataCenter;
-using ZaldaDor.Framework.GameManager;
-using fit2dance.accessory.effect;
 
 using System.Xml.Serialization;
 

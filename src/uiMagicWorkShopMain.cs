@@ -2,7 +2,6 @@ using ZaldaDor;
 using UnityEngine;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.BattleFormation;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.Scene;
 

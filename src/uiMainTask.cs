@@ -4,14 +4,6 @@ using ZaldaDor.Logic;
 using ZaldaDor;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.UI;
-using ZaldaDor.Framework.Effect;
-using ZaldaDor.Framework.UI.Extends;
-using ZaldaDor.Framework.UI.Behaviour;
-using ZaldaDor.Framework.Core;
-using ZaldaDor.Framework.Audio;
-using ZaldaDor.Framework.PathDrag2D;
-using ZaldaDor.Framework.Resource.Interface;
 
 /// <summary>
 /// Main quest page. It shows the active main task's description, progress and claim button, plus a

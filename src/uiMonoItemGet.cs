@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Net;
 using ZaldaDor.Framework.Localization;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;

@@ -2,7 +2,6 @@ using ZaldaDor;
 using System.Collections.Generic;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.BaseUIWnd;
 using UnityEngine;
 
 public class uiMonoMenu : MonoBehaviour

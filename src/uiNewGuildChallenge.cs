@@ -1,13 +1,11 @@
 #region
 
 using ZaldaDor;
-using ZaldaDor.Framework.GUI;
 using ZaldaDor.Logic;
 using UnityEngine;
 using Setting = ZaldaDor.DanceMode.Setting;
 using Object = UnityEngine.Object;
 using ZaldaDor.DanceMode;
-using ZaldaDor.Framework.Event;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
 

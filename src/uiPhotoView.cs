@@ -4,14 +4,8 @@ using UnityEngine;
 
 using ZaldaDor;
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.StateMachine;
-using ZaldaDor.Framework.Network;
-using ZaldaDor.Framework.GameTime;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
-using ZaldaDor.Logic.Map;
-using ZaldaDor.Mgr;
-using ZaldaDor.Logic.Yunying;
 
 public class uiPhotoView : MonoBehaviour
 {

@@ -3,11 +3,8 @@ using System;
 using System.Collections.Generic;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Logic.Common;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Res;
-using ZaldaDor.Framework.UI;
 
 /// <summary>
 /// Popularity screen with two pages: a grid of received gift totals and a detail list of senders.

@@ -1,12 +1,8 @@
 using ZaldaDor.Logic;
-using ZaldaDor.Logic.Common;
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.UI;
 using ZaldaDor;
 using ZaldaDor.Framework.Sound;
 using UnityEngine;
-using ZaldaDor.Framework.Res;
-using ZaldaDor.Logic.MassImproveSys;
 using ZaldaDor.Framework.Misc;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PD.SDK;
 
 /// <summary>
 /// One row of the privilege list. It shows a single description string.

@@ -2,7 +2,6 @@ using UnityEngine;
 using ZaldaDor.Logic;
 using System.Collections.Generic;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Asset;
 
 public class uiProfess : MonoBehaviour
 {

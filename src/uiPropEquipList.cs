@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZaldaDor.Framework.CData;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor;
 using ZaldaDor.Logic;

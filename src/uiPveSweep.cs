@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using ZaldaDor;
 using ZaldaDor.Framework;
-using ZaldaDor.Framework.Event;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Input;
 using ZaldaDor.Framework.Misc;
 
 /// <summary>

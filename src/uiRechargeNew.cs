@@ -5,11 +5,6 @@ using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.Logic;
 using ZaldaDor.Net;
-using ZaldaDor.Logic.RankReward;
-using ZaldaDor.Framework.Guidance;
-using ZaldaDor.Framework.Timer;
-using ZaldaDor.Logic.Message;
-using ZaldaDor.Framework.SequenceAction;
 
 using DMResourceInterface = ZaldaDor.Logic.DMResourceInterface;
 using DMSoundInterface = ZaldaDor.Logic.DMSoundInterface;
@@ -18,7 +13,6 @@ using ComFootmanPara = ZaldaDor.Logic.InitFootmanManager.ComFootmanPara;
 using ZaldaDor;
 using CMessage = ZaldaDor.Net.IMessage;
 using IMessage_EzPool = ZaldaDor.Framework.IMessage_EzPool;
-using ZaldaDor.Logic.PlayerlayController;
 
 
 using System;

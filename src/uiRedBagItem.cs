@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Config;
 using ZaldaDor.Logic;
 
 /// <summary>

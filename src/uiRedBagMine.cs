@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Config;
 using ZaldaDor.Logic;
 using System.Security.Cryptography;
 using System.Web;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using ZaldaDor;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Config;
 using ZaldaDor.Logic;
 using System.Security.Cryptography;
 using System.Web;

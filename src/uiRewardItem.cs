@@ -1,5 +1,4 @@
 using UnityEngine;
-using FrameWork.GameLogic;
 using ZaldaDor;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Logic;

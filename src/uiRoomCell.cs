@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZaldaDor.Logic;
 using ZaldaDor;
-using ZaldaDor.DM_Event;
 using ZaldaDor.DanceMode;
 using ZaldaDor.Framework.Misc;
 

@@ -1,15 +1,7 @@
 using UnityEngine;
 using ZaldaDor.Logic;
 using ZaldaDor;
-using ZaldaDor.Framework.Effect;
-using ZaldaDor.Framework.PathDrag2D;
-using ZaldaDor.Framework.UI.Extends;
-using ZaldaDor.Framework.UI.Behaviour;
-using ZaldaDor.Framework.Core;
-using ZaldaDor.Framework.Audio;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.UI;
-using ZaldaDor.Framework.UV;
 
 /// <summary>
 /// One selectable reward in the chooser. It shows the item's name, icon and count, and tries it on

@@ -1,15 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ZaldaDor.Framework.Effect;
-using ZaldaDor.Framework.PathDrag2D;
-using ZaldaDor.Framework.UI.Extends;
-using ZaldaDor.Framework.UI.Behaviour;
-using ZaldaDor.Framework.Core;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.UI;
 using ZaldaDor.Logic;
 
-using ZaldaDor.Framework.UV;
 
 /// <summary>
 /// Reward chooser window. The player picks one choosable reward for the active main task and claims

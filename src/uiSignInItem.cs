@@ -3,7 +3,6 @@ using ZaldaDor;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.Text;
 using ZaldaDor.Logic;
 using Object = UnityEngine.Object;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Buffer;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Logic;
 using ZaldaDor;

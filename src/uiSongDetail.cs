@@ -2,7 +2,6 @@ using ZaldaDor;
 using ZaldaDor.DanceMode;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.IO;
 using UnityEngine;
 using ZaldaDor.Logic;
 

@@ -1,14 +1,7 @@
 using UnityEngine;
 using ZaldaDor.Logic;
 using ZaldaDor;
-using ZaldaDor.Framework.Effect;
-using ZaldaDor.Framework.UI.Extends;
-using ZaldaDor.Framework.UI.Behaviour;
-using ZaldaDor.Framework.Core;
-using ZaldaDor.Framework.Audio;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.UI;
-using ZaldaDor.Framework.PathDrag2D;
 
 /// <summary>
 /// A row for one daily, weekly or pair task. It shows the description, activity value, progress, up

@@ -1,9 +1,7 @@
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Logic.Common;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.UI;
 
 
 /// <summary>

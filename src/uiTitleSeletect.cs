@@ -1,5 +1,4 @@
 using System;
-using UIHelper;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;

@@ -1,9 +1,7 @@
 using UnityEngine;
-using Engine;
 using ZaldaDor.Logic;
 using ZaldaDor;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.UI.Behaviour;
 
 /// <summary>
 /// Details for a guild picked from the ranking, with a join request button.

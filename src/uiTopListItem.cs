@@ -1,7 +1,6 @@
 using ZaldaDor;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
-using ZaldaDor.Net.Http;
 
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.ObjectInPool;
 using ZaldaDor.Framework.Misc;
 
 /// <summary>

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.File;
-using ZaldaDor.Framework.Network;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Audio;
 
 public class uiTopRewardItem : MonoBehaviour
 {

@@ -3,10 +3,7 @@ using System;
 
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.File;
-using ZaldaDor.Framework.Network;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Audio;
 public class uiTopRewardWnd : MonoBehaviour
 {
     private DMListView m_RewardList;

@@ -1,14 +1,10 @@
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Network.protocol;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Utils;
 using ZaldaDor.Framework.UIHelp;
-using ZaldaDor.Framework.Network;
 using ZaldaDor.Framework.Scene;
-using ZaldaDor.Framework.Action;
 using ZaldaDor.Framework.Level;
 
 public class uiWaitingRoom : MonoBehaviour 

@@ -5,7 +5,6 @@ using ZaldaDor;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.UIAL;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Level;

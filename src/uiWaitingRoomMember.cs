@@ -7,9 +7,6 @@ using ZaldaDor.Logic;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.UIHelp;
 using ZaldaDor.Framework.Scene;
-using ZaldaDor.Framework.UIAL;
-using ZaldaDor.Framework.Time;
-using ZaldaDor.Framework.CooperativeMission;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework.Localization;
 
