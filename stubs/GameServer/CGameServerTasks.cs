@@ -42,13 +42,13 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// A task: type, id, steps needed, steps taken, state (2 not done, 3 awarded), order, where to
+    /// A task: id, type, steps needed, steps taken, state (2 not done, 3 awarded), order, where to
     /// go, activity value, task it replaces.
     /// </summary>
     object[] TaskUnits(long userID, int[] task)
     {
         int[] state = TaskState(userID, task[0]);
-        return new object[] { task[1], task[0], task[2], state[0], state[1], 0, 0, task[3], 0 };
+        return new object[] { task[0], task[1], task[2], state[0], state[1], 0, 0, task[3], 0 };
     }
 
     /// <summary>
