@@ -17,8 +17,6 @@ public partial class CGameServer
         new int[] { 4, 30001, 0, 0, 5, 2, 1 },
         new int[] { 5, 10001, 0, 100, 0, 2, 1 },
     };
-    const int GIFT_TYPE_SENT = 0;
-    const int GIFT_TYPE_RECEIVED = 1;
     // Fruit machine results in turn: fruit and how many times its bet is paid.
     static readonly int[] s_FruitResults = { 0, 1, 2 };
     static readonly int[] s_FruitRates = { 5, 10, 20 };
@@ -132,7 +130,8 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: friend, gift, count. Gifts the sender lacks are bought with diamonds at the shop
-    /// price. Both sides are told: sent or received, the other role, its name, gift, count.
+    /// price. The sender gets the result (0 given, 1 no such friend or gift, 2 not enough
+    /// diamonds); the friend, when online, is told of the gift.
     /// </summary>
     void OnGiveGift(CServerLink link, List<object> units)
     {
@@ -142,32 +141,30 @@ public partial class CGameServer
         CAccount acc = FindUser(link.UserID);
         CAccount friend = FindUser(target);
         int[] goods = System.Array.Find(s_Goods, g => g[1] == gift);
-        if (null == acc || null == friend || null == goods || count <= 0 || target == link.UserID)
-        {
-            return;
-        }
+        int result = null == acc || null == friend || null == goods || count <= 0 || target == link.UserID ? 1 : 0;
         Dictionary<int, int> bag = Bag(link.UserID);
         int owned;
         bag.TryGetValue(gift, out owned);
         int toBuy = System.Math.Max(0, count - owned);
-        if (acc.Diamond < goods[4] * toBuy)
+        if (0 == result && acc.Diamond < goods[4] * toBuy)
         {
-            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SHOP_BUY_RESULT, 2, gift, toBuy, acc.Gold, acc.Diamond));
-            return;
+            result = 2;
         }
-        acc.Diamond -= goods[4] * toBuy;
-        SendMoney(link, acc);
-        bag[gift] = owned + toBuy - count;
-        AddToBag(target, gift, count);
-        int ack = (int)CustomServer.CustomServer_GIVE_ITEM_GLAMOUR;
-        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, GIFT_TYPE_SENT, friend.UserID, friend.Name ?? "", gift, count));
-        foreach (CServerLink other in m_Links.ToArray())
+        if (0 == result)
         {
-            if (other.UserID == target)
+            acc.Diamond -= goods[4] * toBuy;
+            SendMoney(link, acc);
+            bag[gift] = owned + toBuy - count;
+            AddToBag(target, gift, count);
+            foreach (CServerLink other in m_Links.ToArray())
             {
-                other.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, GIFT_TYPE_RECEIVED, acc.UserID, acc.Name ?? "", gift, count));
+                if (other.UserID == target)
+                {
+                    other.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GIVE_ITEM_GLAMOUR, 0));
+                }
             }
         }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GIVE_GIFT_RESULT, result));
     }
 
     /// <summary>
