@@ -73,8 +73,8 @@ public partial class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_BEAT_HEART] = (link, r) => { };
         m_Handlers[(short)enumC2S.CLIENT_CUSTOM] = OnCustom;
 
-        m_CustomHandlers[1016] = OnChatPublic;
-        m_CustomHandlers[1021] = OnChatPublic;
+        m_CustomHandlers[1016] = (link, units) => OnChatPublic(link, units, CustomServer.CustomServer_CHAT_PUBLIC_RESULT);
+        m_CustomHandlers[1021] = (link, units) => OnChatPublic(link, units, CustomServer.CustomServer_TRUMPET_CHAT_RESULT);
         m_CustomHandlers[1022] = OnChatPrivate;
         RegisterActivities();
         RegisterRewards();
@@ -326,14 +326,15 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Public and world chat: the text goes to every player online, the sender also gets the result.
+    /// Public chat and the world trumpet: the text goes to every player online, the sender also
+    /// gets the result.
     /// </summary>
-    void OnChatPublic(CServerLink link, List<object> units)
+    void OnChatPublic(CServerLink link, List<object> units, CustomServer resultID)
     {
         CAccount acc = FindUser(link.UserID);
         if (null == acc || units.Count < 2 || !(units[1] is string))
         {
-            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC_RESULT, 1));
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)resultID, 1));
             return;
         }
         // Slots as CCustomMsgProcChat.OnChatPublic stores them: red bag, sender id, name, sex,
@@ -347,7 +348,7 @@ public partial class CGameServer
                 other.Send(chat);
             }
         }
-        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC_RESULT, 0));
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)resultID, 0));
     }
 
     /// <summary>
