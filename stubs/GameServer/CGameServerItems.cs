@@ -21,8 +21,17 @@ public partial class CGameServer
     static readonly int[] s_FruitResults = { 0, 1, 2 };
     static readonly int[] s_FruitRates = { 5, 10, 20 };
 
-    // Per role: config id -> count in the bag; fruit machine draws made and score.
+    // Item properties in the property table: config id, amount, worn or put to use.
+    const short PROP_CONFIG_ID = 6;
+    const short PROP_AMOUNT = 7;
+    const short PROP_EQUIP_STATE = 8;
+
+    // Per role: config id -> count in the bag, config id -> the item's server id, the items worn;
+    // fruit machine draws made and score.
     Dictionary<long, Dictionary<int, int>> m_Bags = new Dictionary<long, Dictionary<int, int>>();
+    Dictionary<long, Dictionary<int, int>> m_ItemIDs = new Dictionary<long, Dictionary<int, int>>();
+    Dictionary<long, HashSet<int>> m_Worn = new Dictionary<long, HashSet<int>>();
+    int m_NextItemID = 1001;
     Dictionary<long, int> m_FruitDraws = new Dictionary<long, int>();
     Dictionary<long, long> m_FruitScores = new Dictionary<long, long>();
 
@@ -31,6 +40,9 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_SHOP_DATA] = OnShopPage;
         m_CustomHandlers[(int)CustomClient.CustomClient_BUY_SHOP_ITEM] = OnShopBuy;
         m_CustomHandlers[(int)CustomClient.CustomClient_Give_Gift] = OnGiveGift;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_ITEM_EQUIP_DATA] = OnBagList;
+        m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_Equip_ITEM] = OnItemEquip;
+        m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_USE_ITEM] = OnItemUse;
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_IS_OPEN] = OnFruitOpen;
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_SET_ENABLE] = OnFruitOpen;
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_LOTTERY_DRAW] = OnFruitDraw;
@@ -43,8 +55,98 @@ public partial class CGameServer
         if (!m_Bags.TryGetValue(userID, out bag))
         {
             m_Bags[userID] = bag = new Dictionary<int, int>();
+            m_ItemIDs[userID] = new Dictionary<int, int>();
+            m_Worn[userID] = new HashSet<int>();
         }
         return bag;
+    }
+
+    /// <summary>
+    /// An item of the bag as its properties: server id, then config id, amount and whether it is
+    /// worn.
+    /// </summary>
+    void SendItem(CServerLink link, int configID)
+    {
+        int amount;
+        Bag(link.UserID).TryGetValue(configID, out amount);
+        int serverID = m_ItemIDs[link.UserID][configID];
+        link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(3).Short(PROP_CONFIG_ID).Int(configID)
+            .Short(PROP_AMOUNT).Int(amount).Short(PROP_EQUIP_STATE).Int(m_Worn[link.UserID].Contains(serverID) ? 1 : 0));
+    }
+
+    int FindItem(long userID, int serverID)
+    {
+        Bag(userID);
+        foreach (KeyValuePair<int, int> kv in m_ItemIDs[userID])
+        {
+            if (kv.Value == serverID)
+            {
+                return kv.Key;
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Every item in the bag.
+    /// </summary>
+    void OnBagList(CServerLink link, List<object> units)
+    {
+        foreach (int configID in new List<int>(Bag(link.UserID).Keys))
+        {
+            SendItem(link, configID);
+        }
+    }
+
+    /// <summary>
+    /// Request: item, 1 wear or 2 take off. Answer: the item as it is now, then the result (0 done,
+    /// 1 no such item).
+    /// </summary>
+    void OnItemEquip(CServerLink link, List<object> units)
+    {
+        int serverID = Arg(units, 1);
+        int configID = FindItem(link.UserID, serverID);
+        if (0 != configID)
+        {
+            if (1 == Arg(units, 2))
+            {
+                m_Worn[link.UserID].Add(serverID);
+            }
+            else
+            {
+                m_Worn[link.UserID].Remove(serverID);
+            }
+            SendItem(link, configID);
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ITEM_EQUIP_RESULT, 0 != configID ? 0 : 1));
+    }
+
+    /// <summary>
+    /// Request: paid, item, count. The count is taken from the item; one used up leaves the bag.
+    /// Answer: the item as it is now or its deletion, then the result (0 used, 1 not enough).
+    /// </summary>
+    void OnItemUse(CServerLink link, List<object> units)
+    {
+        int serverID = Arg(units, 2);
+        int count = Arg(units, 3);
+        int configID = FindItem(link.UserID, serverID);
+        Dictionary<int, int> bag = Bag(link.UserID);
+        int amount;
+        bag.TryGetValue(configID, out amount);
+        bool bUsed = 0 != configID && count > 0 && count <= amount;
+        if (bUsed && count == amount)
+        {
+            bag.Remove(configID);
+            m_ItemIDs[link.UserID].Remove(configID);
+            m_Worn[link.UserID].Remove(serverID);
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ITEM_DELETE, serverID));
+        }
+        else if (bUsed)
+        {
+            bag[configID] = amount - count;
+            SendItem(link, configID);
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ITEM_EQUIP_RESULT, bUsed ? 0 : 1));
     }
 
     static int Arg(List<object> units, int index)
@@ -105,6 +207,7 @@ public partial class CGameServer
             acc.Gold -= (long)goods[3] * amount;
             acc.Diamond -= goods[4] * amount;
             AddToBag(link.UserID, configID, amount);
+            SendItem(link, configID);
             SendMoney(link, acc);
             AdvanceTask(link, TASK_BUY);
         }
@@ -126,6 +229,10 @@ public partial class CGameServer
         int owned;
         bag.TryGetValue(configID, out owned);
         bag[configID] = owned + amount;
+        if (!m_ItemIDs[userID].ContainsKey(configID))
+        {
+            m_ItemIDs[userID][configID] = m_NextItemID++;
+        }
     }
 
     /// <summary>
@@ -154,13 +261,24 @@ public partial class CGameServer
         {
             acc.Diamond -= goods[4] * toBuy;
             SendMoney(link, acc);
-            bag[gift] = owned + toBuy - count;
+            if (owned > count)
+            {
+                bag[gift] = owned - count;
+                SendItem(link, gift);
+            }
+            else if (owned > 0)
+            {
+                link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ITEM_DELETE, m_ItemIDs[link.UserID][gift]));
+                bag.Remove(gift);
+                m_ItemIDs[link.UserID].Remove(gift);
+            }
             AddToBag(target, gift, count);
             foreach (CServerLink other in m_Links.ToArray())
             {
                 if (other.UserID == target)
                 {
                     other.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GIVE_ITEM_GLAMOUR, 0));
+                    SendItem(other, gift);
                 }
             }
         }
