@@ -1,0 +1,130 @@
+using UnityEngine;
+using ZaldaDor.Framework.Misc;
+
+namespace ZaldaDor.Framework.Scene
+{
+    /// <summary>
+    /// An item a role wears: its model ("modelitems/" + id) hangs on the role's model.
+    /// </summary>
+    public class CRoleModelItem
+    {
+        int m_ItemID;
+        GameObject m_Model;
+        bool m_bEnable = true;
+
+        public CRoleModelItem(int itemID)
+        {
+            m_ItemID = itemID;
+        }
+
+        public int GetFullItemID()
+        {
+            return m_ItemID;
+        }
+
+        public int GetCategory()
+        {
+            return (m_ItemID / 100000) % 100;
+        }
+
+        public bool IsEnable()
+        {
+            return m_bEnable;
+        }
+
+        public void SetEnable(bool bEnable)
+        {
+            m_bEnable = bEnable;
+            if (null != m_Model)
+            {
+                m_Model.SetActive(bEnable);
+            }
+        }
+
+        // Bound to a bone the item follows the skeleton, else it hangs on the role's root.
+        public void Load(Transform role, bool bBindBone)
+        {
+            if (null != m_Model || null == role)
+            {
+                return;
+            }
+            m_Model = CMiscHelp.Instantiate("modelitems/" + m_ItemID) as GameObject;
+            if (null == m_Model)
+            {
+                return;
+            }
+            Transform bone = bBindBone ? role.Find("Bip01") : null;
+            m_Model.transform.parent = null != bone ? bone : role;
+            m_Model.transform.localPosition = Vector3.zero;
+            m_Model.SetActive(m_bEnable);
+        }
+
+        public void Unload()
+        {
+            if (null != m_Model)
+            {
+                CMiscHelp.Destroy(m_Model);
+                m_Model = null;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Effects playing on a role by id; the newest is kept apart.
+    /// </summary>
+    public class CRoleEffect
+    {
+        System.Collections.Generic.Dictionary<string, GameObject> m_Effects = new System.Collections.Generic.Dictionary<string, GameObject>();
+        GameObject m_NewEffect;
+
+        public GameObject GetNewEffect()
+        {
+            return m_NewEffect;
+        }
+
+        public void Add(string effectID, GameObject effect)
+        {
+            Remove(effectID);
+            m_Effects[effectID] = effect;
+            m_NewEffect = effect;
+        }
+
+        public void Remove(string effectID)
+        {
+            GameObject effect = null;
+            if (m_Effects.TryGetValue(effectID, out effect))
+            {
+                m_Effects.Remove(effectID);
+                CMiscHelp.Destroy(effect);
+            }
+        }
+
+        public void ClearAll()
+        {
+            foreach (GameObject effect in m_Effects.Values)
+            {
+                CMiscHelp.Destroy(effect);
+            }
+            m_Effects.Clear();
+            m_NewEffect = null;
+        }
+    }
+
+    /// <summary>
+    /// Animation clips of the roles, under "Model/skeleton/".
+    /// </summary>
+    public static class CAnimManager
+    {
+        public static AnimationClip GetAnimClip(string animName)
+        {
+            return string.IsNullOrEmpty(animName) ? null : Resource.IResourceManager.GetInstance().GetAnimationClip("Model/skeleton/" + animName);
+        }
+
+        // Only a clip already loaded; nothing is loaded here.
+        public static AnimationClip GetAnimClipCache(string animName)
+        {
+            Resource.enumResState state = Resource.IResourceManager.GetInstance().GetResState("Model/skeleton/" + animName);
+            return Resource.enumResState.enumResState_InMemory == state ? GetAnimClip(animName) : null;
+        }
+    }
+}

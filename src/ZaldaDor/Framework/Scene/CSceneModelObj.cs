@@ -1,0 +1,35 @@
+using ZaldaDor.Framework.Resource;
+
+namespace ZaldaDor.Framework.Scene
+{
+    /// <summary>
+    /// The scene model the dance takes place in, and the music config of the song played there.
+    /// </summary>
+    public class CSceneModelObj : ISceneBaseObj
+    {
+        public static string GetSceneModelPath(int sceneID)
+        {
+            return string.Format("Scene/{0}/S{0}", sceneID);
+        }
+
+        public override enumSceneObjType GetObjType()
+        {
+            return enumSceneObjType.SCENE_OBJ_SCENE;
+        }
+
+        string GetMusicCfgPath()
+        {
+            return string.Format("SoundInfo/{0:D}", GetNetProperty().GetInt("MusicId", 0));
+        }
+
+        public void PreLoadMusic()
+        {
+            IResourceManager.GetInstance().CreateResource(GetMusicCfgPath(), true);
+        }
+
+        public bool IsMusicReady()
+        {
+            return enumResState.enumResState_InMemory == IResourceManager.GetInstance().GetResState(GetMusicCfgPath());
+        }
+    }
+}
