@@ -21,6 +21,9 @@ public partial class CGameServer
         public long UserID;
         public string Name;
         public short Sex;
+        // A new role starts with this gold and no diamonds.
+        public long Gold = 1000;
+        public int Diamond;
     }
 
     public class CQuestion
@@ -36,8 +39,8 @@ public partial class CGameServer
     }
 
     // Properties the server sends its objects with: index in this table, name, unit type.
-    static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip" };
-    static readonly byte[] s_PropTypes = { 5, 2, 2, 2 };
+    static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip", "GCash", "DCash" };
+    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2 };
 
     TcpListener m_Tcp;
     TcpListener m_Http;
@@ -60,9 +63,12 @@ public partial class CGameServer
     {
         m_Handlers[(short)enumC2S.CLIENT_REGISTER] = OnRegister;
         m_Handlers[(short)enumC2S.CLIENT_VALID_ACC] = OnValidAcc;
+        m_Handlers[(short)enumC2S.CLIENT_LOGIN_DSKY] = OnValidPlatformAcc;
+        m_Handlers[(short)enumC2S.CLIENT_LOGIN_GUEST] = OnValidPlatformAcc;
         m_Handlers[(short)enumC2S.CLIENT_LOGIN] = OnLogin;
         m_Handlers[(short)enumC2S.CLIENT_LOGIN_LOBBY] = OnLoginLobby;
         m_Handlers[(short)enumC2S.CLIENT_CREATE_ROLE] = OnCreateRole;
+        m_Handlers[(short)enumC2S.CLIENT_Check_Name] = OnCheckName;
         m_Handlers[(short)enumC2S.CLIENT_RELINK] = OnRelink;
         m_Handlers[(short)enumC2S.CLIENT_BEAT_HEART] = (link, r) => { };
         m_Handlers[(short)enumC2S.CLIENT_CUSTOM] = OnCustom;
@@ -195,6 +201,24 @@ public partial class CGameServer
         link.Send(Msg(enumS2C.SERVER_VALID_ACC).Byte(result));
     }
 
+    /// <summary>
+    /// Platform and guest sign-in: the account is the platform's open id, made on first use;
+    /// a sign-in without a session is refused (1).
+    /// </summary>
+    void OnValidPlatformAcc(CServerLink link, CWireReader r)
+    {
+        r.Int();
+        string account = "open:" + r.Str();
+        r.Str();
+        bool bOk = r.Str().Length > 0;
+        if (bOk && !m_Accounts.ContainsKey(account))
+        {
+            m_Accounts[account] = new CAccount { Secret = "", UserID = m_NextUserID++ };
+        }
+        link.Account = bOk ? account : null;
+        link.Send(Msg(enumS2C.SERVER_VALID_ACC).Byte((byte)(bOk ? 0 : 1)));
+    }
+
     void OnLogin(CServerLink link, CWireReader r)
     {
         if (null == link.Account)
@@ -239,6 +263,20 @@ public partial class CGameServer
         }
     }
 
+    /// <summary>
+    /// Result 0 with the name when no role has it yet, 1 when it is taken or empty.
+    /// </summary>
+    void OnCheckName(CServerLink link, CWireReader r)
+    {
+        string name = r.Str();
+        if (string.IsNullOrEmpty(name) || FindName(name))
+        {
+            link.Send(Msg(enumS2C.SERVER_Check_Name).Byte(1));
+            return;
+        }
+        link.Send(Msg(enumS2C.SERVER_Check_Name).Byte(0).Str(name));
+    }
+
     void OnRelink(CServerLink link, CWireReader r)
     {
         CAccount acc = FindUser(r.Long());
@@ -264,7 +302,7 @@ public partial class CGameServer
         }
         link.Send(table);
         link.Send(Msg(enumS2C.SERVER_ADD_OBJECT).Long(acc.UserID).Short(1).Int(0)
-            .Short(4).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(1).Short(3).Int(0));
+            .Short(6).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(1).Short(3).Int(0).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond));
         link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
     }
 
