@@ -146,20 +146,22 @@ namespace ZaldaDor.Net
         }
 
         /// <summary>
-        /// Sends the lobby login with the device's binding fields.
+        /// Sends the lobby login with the device's binding fields, as role creation does.
         /// </summary>
         void LoginLobby()
         {
             CMsgLoginLobby msg = new CMsgLoginLobby();
             msg.UserID = m_UserID;
-            msg.MobilePlatform = (int)Application.platform;
-            msg.PrironorChannelId = "";
-            msg.GameVersion = CSystemTool.GetInstance().GetAppVersion();
-            msg.DevicesId = SystemInfo.deviceUniqueIdentifier;
-            msg.OSVersion = SystemInfo.operatingSystem;
-            msg.MobileModel = SystemInfo.deviceModel;
-            msg.ServiceProvider = "";
-            msg.NetType = CNetService.GetNetWorkMode().ToString();
+            CSystemTool tool = CSystemTool.GetInstance();
+            CPriroNorApi api = CPriroNorApi.GetInstance();
+            msg.MobilePlatform = tool.GetMobilePlatform();
+            msg.PrironorChannelId = null != api ? api.GetChannelId() : "";
+            msg.GameVersion = tool.GetAppVersion();
+            msg.DevicesId = tool.GetDeviceId();
+            msg.OSVersion = tool.GetOSVersion();
+            msg.MobileModel = tool.GetMobileModel();
+            msg.ServiceProvider = tool.GetProviderName();
+            msg.NetType = tool.GetNetType();
             Send(msg, enumNetState.enumNetStateWaittingLoginLobby);
         }
 
