@@ -361,7 +361,19 @@ namespace ZaldaDor.Net
                     }
                     break;
                 case enumS2C.SERVER_ERROR_CODE:
-                    CMsgManager.GetInstance().PushHintUseTextHelp(String.Concat("error_code_", ((SMsgErrorCode)msgFromS).errorcode), true);
+                    {
+                        // Server error texts are keyed by the code; one marked quit ends the session.
+                        string code = ((SMsgErrorCode)msgFromS).errorcode.ToString();
+                        if (CTextHelp.GetInstance().IfErrorCodeNeedQuit(code))
+                        {
+                            Close();
+                            CMsgBoxControl.GetInstance().Push(enumMsgBoxType.enumMsgBox_Confirm, CTextHelp.GetInstance().GetText(code), null, null);
+                        }
+                        else
+                        {
+                            CMsgManager.GetInstance().PushHintUseTextHelp(code, true);
+                        }
+                    }
                     break;
                 case enumS2C.SERVER_ROOM_LIST:
                     CRoomMananger.GetInstance().OnFreshRoomList((SMsgRoomList)msgFromS);
