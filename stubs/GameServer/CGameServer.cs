@@ -15,7 +15,7 @@ using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    public class CAccount
+    class CAccount
     {
         public string Secret;
         public long UserID;
@@ -26,7 +26,7 @@ public partial class CGameServer
         public int Diamond;
     }
 
-    public class CQuestion
+    class CQuestion
     {
         public int id;
         public string openId;
@@ -75,9 +75,11 @@ public partial class CGameServer
 
         m_CustomHandlers[1016] = OnChatPublic;
         m_CustomHandlers[1021] = OnChatPublic;
+        m_CustomHandlers[1022] = OnChatPrivate;
         RegisterActivities();
         RegisterRewards();
         RegisterItems();
+        RegisterTasks();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
@@ -306,6 +308,7 @@ public partial class CGameServer
         link.Send(Msg(enumS2C.SERVER_ADD_OBJECT).Long(acc.UserID).Short(1).Int(0)
             .Short(6).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(1).Short(3).Int(0).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond));
         link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
+        SendTasks(link);
     }
 
     void OnCustom(CServerLink link, CWireReader r)
@@ -345,6 +348,26 @@ public partial class CGameServer
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC_RESULT, 0));
+    }
+
+    /// <summary>
+    /// Private chat: receiver id, its text, the serialised chat content. The receiver gets it if
+    /// online, the sender gets its copy.
+    /// </summary>
+    void OnChatPrivate(CServerLink link, List<object> units)
+    {
+        if (units.Count < 4 || !(units[1] is long) || !(units[3] is string))
+        {
+            return;
+        }
+        foreach (CServerLink other in m_Links.ToArray())
+        {
+            if (other.UserID == (long)units[1])
+            {
+                other.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PRIVATE_CALL, link.UserID, (string)units[3]));
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PRIVATE_ME, (long)units[1], (string)units[3]));
     }
 
     CAccount FindUser(long userID)
