@@ -335,6 +335,19 @@ namespace ZaldaDor.Net
                         }
                     }
                     break;
+                case enumS2C.SERVER_ITEM_PROPERTY:
+                    {
+                        // A clothing item held in the bag, else a prop.
+                        SMsgItemPropertyChange msg = (SMsgItemPropertyChange)msgFromS;
+                        CProperty prop = new CProperty();
+                        ApplyProperty(prop, null, msg.m_PropBuf);
+                        CDataProperty data = prop.ToUserProperty();
+                        if (!CItemManager.GetInstance().ChangeItemProperty(msg.m_nItemServerID, data))
+                        {
+                            CPropManager.GetInstance().FreshPropItem(msg.m_nItemServerID, data);
+                        }
+                    }
+                    break;
                 case enumS2C.SERVER_CUSTOM:
                     if (null == m_Hooker)
                     {
