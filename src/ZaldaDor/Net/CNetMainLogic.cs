@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Scene;
@@ -400,10 +401,67 @@ namespace ZaldaDor.Net
                 case enumS2C.SERVER_ENTRY_ROOM:
                     CRoomMananger.GetInstance().OnEntryResult(((SMsgEntryRoom)msgFromS).nResult);
                     break;
+                case enumS2C.SERVER_MARRYLIST:
+                    OnMarryList((SMsgMarryList)msgFromS);
+                    break;
+                case enumS2C.SERVER_ENTRY_MARRYROOM:
+                    {
+                        int result = ((SMsgEntryMARRYRoom)msgFromS).nResult;
+                        if (0 != result)
+                        {
+                            CMsgManager.GetInstance().PushHintUseTextHelp(String.Concat("marry_entry_result_", result), true);
+                        }
+                    }
+                    break;
                 default:
                     IHelp.GetLogManager().LogAuto("[Net] No handler for " + msgFromS.GetS2CMsgID().ToString());
                     break;
             }
+        }
+
+        /// <summary>
+        /// One page of wedding rooms; the room the player is in goes first.
+        /// </summary>
+        static void OnMarryList(SMsgMarryList msg)
+        {
+            long userID = IHelp.GetMainRole().GetUserId();
+            MarryListItemData myData = null;
+            List<MarryListItemData> others = new List<MarryListItemData>();
+            for (int i = 0; i < msg.arrMarryInfo.Length; ++i)
+            {
+                SMsgMarryList.MarryInfo info = msg.arrMarryInfo[i];
+                MarryListItemData data = new MarryListItemData();
+                data.roomId = info.roomId;
+                data.roomNo = i + 1;
+                data.roomState = info.roomState;
+                data.createTime = info.createTime;
+                data.time = info.leftTime;
+                data.lookNumCur = info.lookCur;
+                data.lookNumMax = info.lookMax;
+                data.userId1 = info.userId1;
+                data.userName1 = info.userName1;
+                data.sex1 = info.sex1;
+                data.userPhoto1 = info.userPhoto1;
+                data.userVip1 = info.vip1;
+                data.headBox1 = info.headBox1;
+                data.userId2 = info.userId2;
+                data.userName2 = info.userName2;
+                data.sex2 = info.sex2;
+                data.userPhoto2 = info.userPhoto2;
+                data.userVip2 = info.vip2;
+                data.headBox2 = info.headBox2;
+                if (userID == info.userId1 || userID == info.userId2)
+                {
+                    myData = data;
+                }
+                else
+                {
+                    others.Add(data);
+                }
+            }
+            CMarryListManager.GetInstance().MaxPage = msg.nTotalPage;
+            CMarryListManager.GetInstance().CurPage = msg.nCurPage;
+            CMarryListManager.GetInstance().InitMarryData(myData, others);
         }
 
         /// <summary>
