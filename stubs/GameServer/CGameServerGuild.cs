@@ -1,0 +1,129 @@
+// Stand-in for the game's servers: guilds, listed, founded and applied to (see CGameServer).
+using System;
+using System.Collections.Generic;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+
+public partial class CGameServer
+{
+    class CGuildState
+    {
+        public int ID;
+        public string Name;
+        public string Owner;
+        public int District;
+        public string CreateDate;
+        public List<long> Members = new List<long>();
+        public HashSet<long> Applicants = new HashSet<long>();
+    }
+
+    const int GUILD_MAX_MEMBERS = 30;
+    List<CGuildState> m_Guilds = new List<CGuildState>();
+    int m_NextGuildID = 1;
+
+    void RegisterGuilds()
+    {
+        m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_List_Data] = OnGuildList;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Request_Create_Guild] = OnGuildCreate;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Request_JoinIn_Guild] = OnGuildApply;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Base_Info] = OnGuildBaseInfo;
+    }
+
+    /// <summary>
+    /// Request: page (from 1), page size. Answer: page, pages, count, then for each guild: id,
+    /// photo, name, level, owner, district, members, member limit, applied by the asker, founded.
+    /// </summary>
+    void OnGuildList(CServerLink link, List<object> units)
+    {
+        int page = Math.Max(1, Arg(units, 1));
+        int size = Math.Max(1, Arg(units, 2));
+        List<object> reply;
+        lock (m_Guilds)
+        {
+            int first = (page - 1) * size;
+            int count = Math.Max(0, Math.Min(size, m_Guilds.Count - first));
+            reply = new List<object> { (int)CustomServer.CustomServer_REPONSE_GUILD_LIST, page, (m_Guilds.Count + size - 1) / size, count };
+            foreach (CGuildState g in m_Guilds.GetRange(first, count))
+            {
+                reply.AddRange(new object[] { g.ID, 0L, g.Name, 1, g.Owner, g.District, g.Members.Count, GUILD_MAX_MEMBERS,
+                    g.Applicants.Contains(link.UserID) ? 1 : 0, g.CreateDate });
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: name, district. Answer: result (0 founded, 1 name taken, 2 already in a guild),
+    /// the new guild's id. The founder is its first member.
+    /// </summary>
+    void OnGuildCreate(CServerLink link, List<object> units)
+    {
+        string name = units.Count > 1 ? units[1] as string : null;
+        CAccount acc = FindUser(link.UserID);
+        int result = 0;
+        int id = 0;
+        lock (m_Guilds)
+        {
+            if (null == acc || string.IsNullOrEmpty(name) || m_Guilds.Exists(g => g.Name == name))
+            {
+                result = 1;
+            }
+            else if (m_Guilds.Exists(g => g.Members.Contains(link.UserID)))
+            {
+                result = 2;
+            }
+            else
+            {
+                CGuildState guild = new CGuildState { ID = m_NextGuildID++, Name = name, Owner = acc.Name, District = Arg(units, 2), CreateDate = DateTime.Now.ToString("yyyy-MM-dd") };
+                guild.Members.Add(link.UserID);
+                m_Guilds.Add(guild);
+                id = guild.ID;
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CREATE_GUILD_RESULT, result, id));
+    }
+
+    /// <summary>
+    /// Request: guild id. Answer: result (0 applied, 1 no such guild), guild id. The stand-in's
+    /// guilds take every applicant in at once.
+    /// </summary>
+    void OnGuildApply(CServerLink link, List<object> units)
+    {
+        int id = Arg(units, 1);
+        int result = 1;
+        lock (m_Guilds)
+        {
+            CGuildState guild = m_Guilds.Find(g => g.ID == id);
+            if (null != guild)
+            {
+                result = 0;
+                guild.Applicants.Add(link.UserID);
+                if (!guild.Members.Contains(link.UserID))
+                {
+                    guild.Members.Add(link.UserID);
+                }
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_REQUEST_JOININ_RESULT, result, id));
+    }
+
+    /// <summary>
+    /// Request: guild id, or none for the asker's own. Answer: id, photo, name, level, its
+    /// experience and the next level's, owner, district, members, limit, founded, signature,
+    /// notice, dissolve time, server time.
+    /// </summary>
+    void OnGuildBaseInfo(CServerLink link, List<object> units)
+    {
+        int id = Arg(units, 1);
+        CGuildState g;
+        lock (m_Guilds)
+        {
+            g = m_Guilds.Find(x => 0 == id ? x.Members.Contains(link.UserID) : x.ID == id);
+        }
+        if (null != g)
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SELF_GUILD_BASE_INFO, g.ID, 0L, g.Name, 1, 0, 100,
+                g.Owner, g.District, g.Members.Count, GUILD_MAX_MEMBERS, g.CreateDate, "", "", "", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
+        }
+    }
+}
