@@ -73,7 +73,7 @@ public static class CSceneFuncAdapter
             return null;
         }
         // Normal models return their own transform and ignore boneName.
-        if (ENUM_ROLEMODELTYPE.ROLEMODELTYPE_NORMAL == obj.GetObjType())
+        if (enumSceneObjType.SCENE_OBJ_BASE == obj.GetObjType())
         {
             return obj.GetTransform();
         }

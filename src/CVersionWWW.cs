@@ -351,7 +351,7 @@ public class CVersionWWW : MonoBehaviour
         }
         else if (true == IfCheckState(CVersionWWW.enumVersionState.enumVersionState_Movie_End))
         {
-			bool bConnected = enumNetworkReachability.NetworkReachability_NotReachable != CNetService.GetNetWorkMode();
+			bool bConnected = enumNetWorkMode.enumNetWork_None != CNetService.GetNetWorkMode();
             // Stays in Movie_End, rechecking every frame, until the network is reachable.
             if (bConnected)
             {

@@ -18,6 +18,18 @@ namespace ZaldaDor.Framework
             return s_Instance;
         }
 
+        // Where the app's own resources lie.
+        public static string GetBelterioResPath()
+        {
+            return UnityEngine.Application.streamingAssetsPath;
+        }
+
+        // UI packages are used when the resources hold a UI folder of bundles.
+        public bool IfUIPkgMode()
+        {
+            return System.IO.Directory.Exists(GetBelterioResPath() + "/UI");
+        }
+
         public object CreateInstance(string className)
         {
             Type type = typeof(CModuleManager).Assembly.GetType(className);

@@ -3,7 +3,7 @@ namespace ZaldaDor.Framework.Misc
     /// <summary>
     /// Resource id read from the resource lists; the empty id marks an unknown resource.
     /// </summary>
-    public struct CGUID
+    public class CGUID
     {
         public static readonly CGUID Empty = new CGUID("");
 
@@ -16,7 +16,18 @@ namespace ZaldaDor.Framework.Misc
 
         public static bool IsValid(CGUID guid)
         {
-            return !string.IsNullOrEmpty(guid.m_Value);
+            return null != guid && !string.IsNullOrEmpty(guid.m_Value);
+        }
+
+        public override bool Equals(object other)
+        {
+            CGUID guid = other as CGUID;
+            return null != guid && guid.m_Value == m_Value;
+        }
+
+        public override int GetHashCode()
+        {
+            return null != m_Value ? m_Value.GetHashCode() : 0;
         }
 
         public override string ToString()

@@ -239,6 +239,12 @@ namespace ZaldaDor.Framework.Misc {
 			return GetXmlElemString(elemNode, key, "");
 		}
 		
+		// The first element the path selects, or null.
+		public static XmlElement GetXmlNodeByXpath(this XmlDocument doc, string xpath)
+		{
+			return doc.SelectSingleNode(xpath) as XmlElement;
+		}
+
 		/// <summary>
 		/// 获取元素内容
 		/// </summary>
@@ -246,7 +252,7 @@ namespace ZaldaDor.Framework.Misc {
 		/// <param name="key"></param>
 		/// <param name="defaultVal"></param>
 		/// <returns></returns>
-		public static string GetXmlElemString(XmlElement elemNode, string key, string defaultVal )
+		public static string GetXmlElemString(this XmlElement elemNode, string key, string defaultVal )
 		{
 			// HasAttribute is checked first because GetAttribute returns an empty string for a
 			// missing attribute, which would be indistinguishable from a present empty one.
@@ -1627,7 +1633,7 @@ namespace ZaldaDor.Framework.Misc {
 			return AdjustObjectPositionX(destObj, offsetX) && AdjustObjectPositionY(destObj, offsetY);
 		}
 		
-		public static bool AdjustObjectPositionX( GameObject destObj, float offsetX )
+		public static bool AdjustObjectPositionX( this GameObject destObj, float offsetX )
 		{
 			if( null == destObj)
 				return false;
@@ -1639,7 +1645,7 @@ namespace ZaldaDor.Framework.Misc {
 			return true;
 		}
 		
-		public static bool AdjustObjectPositionY( GameObject destObj, float offsetY )
+		public static bool AdjustObjectPositionY( this GameObject destObj, float offsetY )
 		{
 			if( null == destObj)
 				return false;
@@ -1651,7 +1657,7 @@ namespace ZaldaDor.Framework.Misc {
 			return true;
 		}
 		
-		public static bool AdjustObjectPositionZ( GameObject destObj, float offsetZ )
+		public static bool AdjustObjectPositionZ( this GameObject destObj, float offsetZ )
 		{
 			if( null == destObj)
 				return false;
@@ -1718,7 +1724,7 @@ namespace ZaldaDor.Framework.Misc {
 			return CMiscHelp.SetObjectScaleX(destObj, newScaleX) && CMiscHelp.SetObjectScaleY(destObj, newScaleY);
 		}
 		
-		public static bool SetObjectScaleX(GameObject destObj, float newScaleX)
+		public static bool SetObjectScaleX(this GameObject destObj, float newScaleX)
 		{
 			if( null == destObj)
 				return false;
@@ -1730,7 +1736,7 @@ namespace ZaldaDor.Framework.Misc {
 			return true;
 		}
 		
-		public static bool SetObjectScaleY(GameObject destObj, float newScaleY)
+		public static bool SetObjectScaleY(this GameObject destObj, float newScaleY)
 		{
 			if( null == destObj)
 				return false;

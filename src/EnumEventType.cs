@@ -1,0 +1,31 @@
+/// <summary>
+/// Root kinds of events; the same values as EVENT_ROOT.
+/// </summary>
+public enum EnumEventType
+{
+    DataEvent = EVENT_ROOT.EVENT_DATA,
+    UIEvent = EVENT_ROOT.EVENT_UI,
+    UserEvent = EVENT_ROOT.EVENT_USER,
+}
+
+public enum EnumDataEventType
+{
+    Add,
+    Change,
+    AddRange,
+    ChangeAll,
+    RemoveAll,
+}
+
+/// <summary>
+/// Main types of the shop and package pages, in the order of their tabs.
+/// </summary>
+public enum ShoworInvn
+{
+    ACTIVIYT,
+    VIP,
+    EQUIP,
+    JEWELER,
+    PROP,
+    PERSONAL,
+}
