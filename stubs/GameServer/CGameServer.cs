@@ -81,6 +81,7 @@ public partial class CGameServer
         RegisterItems();
         RegisterTasks();
         RegisterGuilds();
+        RegisterRooms();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
