@@ -80,6 +80,7 @@ public partial class CGameServer
         RegisterRewards();
         RegisterItems();
         RegisterTasks();
+        RegisterWorkshop();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";

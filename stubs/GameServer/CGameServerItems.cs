@@ -16,6 +16,8 @@ public partial class CGameServer
         new int[] { 3, 20700001, 3, 0, 50, 2, 3 },
         new int[] { 4, 30001, 0, 0, 5, 2, 1 },
         new int[] { 5, 10001, 0, 100, 0, 2, 1 },
+        new int[] { 6, 80001, 0, 50, 0, 2, 1 },
+        new int[] { 7, 80101, 0, 10, 0, 2, 1 },
     };
     // Fruit machine results in turn: fruit and how many times its bet is paid.
     static readonly int[] s_FruitResults = { 0, 1, 2 };
@@ -130,21 +132,10 @@ public partial class CGameServer
         int serverID = Arg(units, 2);
         int count = Arg(units, 3);
         int configID = FindItem(link.UserID, serverID);
-        Dictionary<int, int> bag = Bag(link.UserID);
-        int amount;
-        bag.TryGetValue(configID, out amount);
-        bool bUsed = 0 != configID && count > 0 && count <= amount;
-        if (bUsed && count == amount)
+        bool bUsed = 0 != configID && count > 0 && count <= Owned(link.UserID, configID);
+        if (bUsed)
         {
-            bag.Remove(configID);
-            m_ItemIDs[link.UserID].Remove(configID);
-            m_Worn[link.UserID].Remove(serverID);
-            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ITEM_DELETE, serverID));
-        }
-        else if (bUsed)
-        {
-            bag[configID] = amount - count;
-            SendItem(link, configID);
+            TakeFromBag(link, configID, count);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ITEM_EQUIP_RESULT, bUsed ? 0 : 1));
     }

@@ -1,0 +1,137 @@
+// Stand-in for the game's servers: the workshop, where fragments are composed into clothes and
+// clothes taken apart into fragments (see CGameServer).
+using System.Collections.Generic;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+
+public partial class CGameServer
+{
+    // The one formula: with the blueprint, the fragments and the gold fee it makes the coat; the
+    // coat taken apart gives the fragments back.
+    const int BLUEPRINT_COAT = 80001;
+    const int FRAGMENT_COAT = 80101;
+    const int FRAGMENTS_FOR_COAT = 3;
+    const int CLOTH_COAT = 10700001;
+    const int COMPOSE_FEE_GOLD = 100;
+    const int FEE_TYPE_GOLD = 0;
+
+    void RegisterWorkshop()
+    {
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_COMPOSE_MULTI_FORMULA] = OnFragmentTargets;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_COMPOSE_FORMULA] = OnComposeFormula;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_DECOMPOSE_FORMULA] = OnDecomposeFormula;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_COMPOSE] = OnCompose;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_DECOMPOSE] = OnDecompose;
+    }
+
+    /// <summary>
+    /// Count, then each asked fragment with the clothing it makes.
+    /// </summary>
+    void OnFragmentTargets(CServerLink link, List<object> units)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_RESPONSE_COMPOSE_MULTI_FORMULA, 0 };
+        for (int i = 1; i < units.Count; ++i)
+        {
+            if (FRAGMENT_COAT == Arg(units, i))
+            {
+                reply.Add(FRAGMENT_COAT);
+                reply.Add(CLOTH_COAT);
+                reply[1] = (int)reply[1] + 1;
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// The formula of what it is for: that id, one formula, fee type and fee, one fragment and
+    /// how many; no formula for anything else.
+    /// </summary>
+    void SendFormula(CServerLink link, CustomServer ack, int destID, bool bKnown, int fee)
+    {
+        if (bKnown)
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)ack, destID, 1, FEE_TYPE_GOLD, fee, 1, FRAGMENT_COAT, FRAGMENTS_FOR_COAT));
+        }
+        else
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)ack, destID, 0));
+        }
+    }
+
+    void OnComposeFormula(CServerLink link, List<object> units)
+    {
+        int blueprint = Arg(units, 1);
+        SendFormula(link, CustomServer.CustomServer_RESPONSE_COMPOSE_FORMULA, blueprint, BLUEPRINT_COAT == blueprint, COMPOSE_FEE_GOLD);
+    }
+
+    /// <summary>
+    /// Asked by the bag item's server id, answered for its config id.
+    /// </summary>
+    void OnDecomposeFormula(CServerLink link, List<object> units)
+    {
+        int configID = FindItem(link.UserID, Arg(units, 1));
+        SendFormula(link, CustomServer.CustomServer_RESPONSE_DECOMPOSE_FORMULA, configID, CLOTH_COAT == configID, 0);
+    }
+
+    int Owned(long userID, int configID)
+    {
+        int amount;
+        Bag(userID).TryGetValue(configID, out amount);
+        return amount;
+    }
+
+    /// <summary>
+    /// Takes count of an item from the bag and tells the client.
+    /// </summary>
+    void TakeFromBag(CServerLink link, int configID, int count)
+    {
+        Dictionary<int, int> bag = Bag(link.UserID);
+        if (bag[configID] > count)
+        {
+            bag[configID] -= count;
+            SendItem(link, configID);
+            return;
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ITEM_DELETE, m_ItemIDs[link.UserID][configID]));
+        bag.Remove(configID);
+        m_Worn[link.UserID].Remove(m_ItemIDs[link.UserID][configID]);
+        m_ItemIDs[link.UserID].Remove(configID);
+    }
+
+    /// <summary>
+    /// Request: blueprint, count. Result: 0 made, 1 no such formula or not enough fragments,
+    /// 2 not enough gold. The blueprint is kept.
+    /// </summary>
+    void OnCompose(CServerLink link, List<object> units)
+    {
+        int count = Arg(units, 2);
+        CAccount acc = FindUser(link.UserID);
+        int result = null == acc || BLUEPRINT_COAT != Arg(units, 1) || count <= 0 || Owned(link.UserID, BLUEPRINT_COAT) <= 0
+            || Owned(link.UserID, FRAGMENT_COAT) < FRAGMENTS_FOR_COAT * count ? 1 : acc.Gold < COMPOSE_FEE_GOLD * count ? 2 : 0;
+        if (0 == result)
+        {
+            acc.Gold -= COMPOSE_FEE_GOLD * count;
+            SendMoney(link, acc);
+            TakeFromBag(link, FRAGMENT_COAT, FRAGMENTS_FOR_COAT * count);
+            AddToBag(link.UserID, CLOTH_COAT, count);
+            SendItem(link, CLOTH_COAT);
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_RESPONSE_COMPOSE, result));
+    }
+
+    /// <summary>
+    /// Request: the bag item's server id. Result: 0 taken apart, 1 it cannot be.
+    /// </summary>
+    void OnDecompose(CServerLink link, List<object> units)
+    {
+        int configID = FindItem(link.UserID, Arg(units, 1));
+        int result = CLOTH_COAT == configID ? 0 : 1;
+        if (0 == result)
+        {
+            TakeFromBag(link, CLOTH_COAT, 1);
+            AddToBag(link.UserID, FRAGMENT_COAT, FRAGMENTS_FOR_COAT);
+            SendItem(link, FRAGMENT_COAT);
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_RESPONSE_DECOMPOSE, result));
+    }
+}
