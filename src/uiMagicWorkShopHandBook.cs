@@ -2,6 +2,7 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Framework.Scene;
 
 /// <summary>
 /// Handbook page: jewel list on the right with scroll arrows, level list on the left, and a preview

@@ -3,7 +3,6 @@ using ZaldaDor.Framework.Resource;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Camera;
 
 public class uiPropEquipList : MonoBehaviour
 {
