@@ -82,6 +82,7 @@ public partial class CGameServer
         RegisterTasks();
         RegisterWorkshop();
         RegisterGuilds();
+        RegisterRooms();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
