@@ -338,14 +338,30 @@ namespace ZaldaDor.Net
                     break;
                 case enumS2C.SERVER_ITEM_PROPERTY:
                     {
-                        // A clothing item held in the bag, else a prop.
+                        // A clothing item held in the bag, else a prop; one the bag lacks is added by its
+                        // config id.
                         SMsgItemPropertyChange msg = (SMsgItemPropertyChange)msgFromS;
                         CProperty prop = new CProperty();
                         ApplyProperty(prop, null, msg.m_PropBuf);
                         CDataProperty data = prop.ToUserProperty();
-                        if (!CItemManager.GetInstance().ChangeItemProperty(msg.m_nItemServerID, data))
+                        int serverID = msg.m_nItemServerID;
+                        int configID = data.GetInt("ConfigID", 0);
+                        if (CItemManager.GetInstance().ChangeItemProperty(serverID, data))
                         {
-                            CPropManager.GetInstance().FreshPropItem(msg.m_nItemServerID, data);
+                            break;
+                        }
+                        if (null != CPropManager.GetInstance().GetPropItem(serverID))
+                        {
+                            CPropManager.GetInstance().FreshPropItem(serverID, data);
+                        }
+                        else if (CShopManager.IsClothing(configID))
+                        {
+                            CItemManager.GetInstance().AddGroupItem(new CItemData(configID, serverID, CShopConfig.GetInstance().GetFashionStarValue(configID),
+                                CShopConfig.GetInstance().GetQualityLevel(configID), data, PackageItemType.Clothing, 1, 1));
+                        }
+                        else
+                        {
+                            CPropManager.GetInstance().AddPropItem(CPropItem.Create(configID, serverID, 0, ItemQuality.DEFAULT, data, PackageItemType.Props, 1));
                         }
                     }
                     break;
