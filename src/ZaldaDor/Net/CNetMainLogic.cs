@@ -270,6 +270,9 @@ namespace ZaldaDor.Net
                         }
                     }
                     break;
+                case enumS2C.SERVER_Check_Name:
+                    CChangeNameManager.GetInstance().OnCheckNameResult((SMsgCheckNameResult)msgFromS);
+                    break;
                 case enumS2C.SERVER_LOGIN_LOBBY:
                 case enumS2C.SERVER_ITEM_RELINK:
                     m_NetState = enumNetState.enumNetStateLogonLobby;
