@@ -1,6 +1,7 @@
 // Replacement of NGUI's widgets (labels, sprites, textures), atlas, font and panel: they keep the
 // values the scripts set and read; nothing is drawn.
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -40,6 +41,43 @@ public class UILabel : UIWidget
     {
         get { return m_text; }
         set { m_text = value ?? ""; }
+    }
+
+    // The size the text prints at with its font, wrapped at lineWidth; colour codes take no room.
+    public Vector2 printedSize
+    {
+        get
+        {
+            string shown = supportEncoding ? Regex.Replace(m_text, @"\[([0-9a-fA-F]{6}|-)\]", "") : m_text;
+            int size = font.dynamicFontSize;
+            float width = 0f;
+            float line = 0f;
+            int lines = 1;
+            foreach (char ch in shown)
+            {
+                if ('\n' == ch)
+                {
+                    ++lines;
+                    line = 0f;
+                    continue;
+                }
+                CharacterInfo info;
+                font.dynamicFont.GetCharacterInfo(ch, out info, size);
+                float advance = info.advance + spacingX;
+                if (lineWidth > 0 && line > 0f && line + advance > lineWidth)
+                {
+                    ++lines;
+                    line = 0f;
+                }
+                line += advance;
+                width = Mathf.Max(width, line);
+            }
+            if (maxLineCount > 0)
+            {
+                lines = Mathf.Min(lines, maxLineCount);
+            }
+            return new Vector2(width, lines * (size + spacingY));
+        }
     }
 
     // A label of a blank prefab gets a blank placeholder font.
