@@ -80,7 +80,9 @@ public partial class CGameServer
         RegisterRewards();
         RegisterItems();
         RegisterTasks();
+        RegisterWorkshop();
         RegisterGuilds();
+        RegisterRooms();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
