@@ -14,7 +14,7 @@ public partial class CGameServer
         new int[] { 1, 10700001, 3, 300, 0, 2, 2 },
         new int[] { 2, 11300001, 4, 200, 0, 4, 1 },
         new int[] { 3, 20700001, 3, 0, 50, 2, 3 },
-        new int[] { 4, 30001, 0, 0, 5, 2, 1 },
+        new int[] { 4, 30001, 0, 20, 0, 2, 1 },
         new int[] { 5, 10001, 0, 100, 0, 2, 1 },
         new int[] { 6, 80001, 0, 50, 0, 2, 1 },
         new int[] { 7, 80101, 0, 10, 0, 2, 1 },
@@ -227,9 +227,9 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: friend, gift, count. Gifts the sender lacks are bought with diamonds at the shop
-    /// price. The sender gets the result (0 given, 1 no such friend or gift, 2 not enough
-    /// diamonds); the friend, when online, is told of the gift.
+    /// Request: friend, gift, count. Gifts the sender lacks are bought at the shop price. The
+    /// sender gets the result (0 given, 1 no such friend or gift, 2 not enough money); the friend,
+    /// when online, is told of the gift.
     /// </summary>
     void OnGiveGift(CServerLink link, List<object> units)
     {
@@ -244,12 +244,13 @@ public partial class CGameServer
         int owned;
         bag.TryGetValue(gift, out owned);
         int toBuy = System.Math.Max(0, count - owned);
-        if (0 == result && acc.Diamond < goods[4] * toBuy)
+        if (0 == result && (acc.Gold < (long)goods[3] * toBuy || acc.Diamond < goods[4] * toBuy))
         {
             result = 2;
         }
         if (0 == result)
         {
+            acc.Gold -= (long)goods[3] * toBuy;
             acc.Diamond -= goods[4] * toBuy;
             SendMoney(link, acc);
             if (owned > count)
