@@ -18,10 +18,15 @@ public partial class CGameServer
         new int[] { 5, 10001, 0, 100, 0, 2, 1 },
         new int[] { 6, 80001, 0, 50, 0, 2, 1 },
         new int[] { 7, 80101, 0, 10, 0, 2, 1 },
+        new int[] { 8, 10700002, BRAND_PAGE, 500, 0, 4, 3 },
     };
     // Fruit machine results in turn: fruit and how many times its bet is paid.
     static readonly int[] s_FruitResults = { 0, 1, 2 };
     static readonly int[] s_FruitRates = { 5, 10, 20 };
+
+    // The one brand: its id on the web and the shop page it has (id + 75).
+    const int BRAND_ID = 3;
+    const int BRAND_PAGE = BRAND_ID + 75;
 
     // Item properties in the property table: config id, amount, worn or put to use.
     const short PROP_CONFIG_ID = 6;
@@ -41,6 +46,9 @@ public partial class CGameServer
     {
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_SHOP_DATA] = OnShopPage;
         m_CustomHandlers[(int)CustomClient.CustomClient_BUY_SHOP_ITEM] = OnShopBuy;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Request_BrandStore_Info] = OnShopPage;
+        m_WebHandlers["/shop/brand/brand.html"] = q => "[{\"brandid\":\"" + BRAND_ID + "\",\"name\":\"Stand-in Brand\",\"logo_file\":\"brand3.png\","
+            + "\"introduction\":[{\"store_url\":\"http://127.0.0.1/\",\"intro_file\":\"brand3_intro.png\"}]}]";
         m_CustomHandlers[(int)CustomClient.CustomClient_Give_Gift] = OnGiveGift;
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_ITEM_EQUIP_DATA] = OnBagList;
         m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_Equip_ITEM] = OnItemEquip;
@@ -146,9 +154,9 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: sex, equip type, first, last. Answer: sex, equip type, goods on that page in all,
-    /// count, then for each: server id, config id, gold, diamonds, days valid (0 for ever), tag,
-    /// quality, owned.
+    /// Request: sex, equip type (a brand's page too), first, last. Answer: sex, equip type, goods
+    /// on that page in all, count, then for each: server id, config id, gold, diamonds, days valid
+    /// (0 for ever), tag, quality, owned.
     /// </summary>
     void OnShopPage(CServerLink link, List<object> units)
     {
@@ -164,7 +172,8 @@ public partial class CGameServer
                 page.Add(goods);
             }
         }
-        List<object> reply = new List<object> { (int)CustomServer.CustomServer_SHOP_PAGE_DATA_RESULT, sex, equipType, page.Count };
+        CustomServer ack = (int)CustomClient.CustomClient_Request_BrandStore_Info == (int)units[0] ? CustomServer.CustomServer_BrandStore_Item : CustomServer.CustomServer_SHOP_PAGE_DATA_RESULT;
+        List<object> reply = new List<object> { (int)ack, sex, equipType, page.Count };
         List<object> items = new List<object>();
         int count = 0;
         for (int i = first; i <= last && i < page.Count; ++i, ++count)
