@@ -70,6 +70,7 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string dataPath { get { return EngineHost.DataPath; } }
+        public static string streamingAssetsPath { get { return EngineHost.DataPath; } }
         public static string persistentDataPath
         {
             get

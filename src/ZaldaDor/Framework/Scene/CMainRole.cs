@@ -15,18 +15,6 @@ namespace ZaldaDor.Framework.Scene
             return GetModelItem(category);
         }
 
-        public int GetWearSuitID()
-        {
-            return GetNetProperty().GetInt("SuitId", 0);
-        }
-
-        // A suit is worn as the default suit item.
-        public void WearSuit(int suitID)
-        {
-            GetNetProperty().SetInt("SuitId", suitID);
-            WearSubModel(suitID, true);
-        }
-
         // Leaving the stage ends the dance: the role stands idle again.
         public void OnChangeScene(string oldName, string newName)
         {

@@ -4,7 +4,8 @@ using ZaldaDor.Framework.Misc;
 namespace ZaldaDor.Framework.Scene
 {
     /// <summary>
-    /// An item a role wears: its model ("modelitems/" + id) hangs on the role's model.
+    /// An item a role wears; its id is sex * 10000000 + category * 100000 + index, and its model
+    /// hangs on the role's model.
     /// </summary>
     public class CRoleModelItem
     {
@@ -25,6 +26,16 @@ namespace ZaldaDor.Framework.Scene
         public int GetCategory()
         {
             return (m_ItemID / 100000) % 100;
+        }
+
+        public int GetSexVal()
+        {
+            return m_ItemID / 10000000;
+        }
+
+        public int GetSubModelItemIndex()
+        {
+            return m_ItemID % 100000;
         }
 
         public bool IsEnable()
@@ -48,7 +59,7 @@ namespace ZaldaDor.Framework.Scene
             {
                 return;
             }
-            m_Model = CMiscHelp.Instantiate("modelitems/" + m_ItemID) as GameObject;
+            m_Model = CMiscHelp.Instantiate(string.Format("ModelItems/{0}/{1:D2}/{2:D5}/model", GetSexVal(), GetCategory(), GetSubModelItemIndex())) as GameObject;
             if (null == m_Model)
             {
                 return;
@@ -59,7 +70,7 @@ namespace ZaldaDor.Framework.Scene
             m_Model.SetActive(m_bEnable);
         }
 
-        public void Unload()
+        public void OnDestroy()
         {
             if (null != m_Model)
             {

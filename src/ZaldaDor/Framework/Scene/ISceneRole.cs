@@ -74,7 +74,7 @@ namespace ZaldaDor.Framework.Scene
             CRoleModelItem old = null;
             if (m_ModelItems.TryGetValue(item.GetCategory(), out old))
             {
-                old.Unload();
+                old.OnDestroy();
             }
             m_ModelItems[item.GetCategory()] = item;
             if (!bTryOn)
@@ -84,6 +84,41 @@ namespace ZaldaDor.Framework.Scene
             if (bLoadNow)
             {
                 LoadSubModels();
+            }
+        }
+
+        // A suit is worn as the item of its suit category.
+        public void WearSuit(int suitID)
+        {
+            WearSubModel(suitID, true);
+        }
+
+        public int GetWearSuitID()
+        {
+            foreach (enumModelCategory category in new enumModelCategory[] { enumModelCategory.CategorySuitDefault, enumModelCategory.CategorySuitDress })
+            {
+                CRoleModelItem suit = GetModelItem((int)category);
+                if (null != suit)
+                {
+                    return suit.GetFullItemID();
+                }
+            }
+            return 0;
+        }
+
+        public void TakeOffSuit(int suitID)
+        {
+            TakeOffModel(suitID);
+        }
+
+        public void TakeOffModel(int itemID)
+        {
+            CRoleModelItem item = new CRoleModelItem(itemID);
+            CRoleModelItem worn = GetModelItem(item.GetCategory());
+            if (null != worn && worn.GetFullItemID() == itemID)
+            {
+                worn.OnDestroy();
+                m_ModelItems.Remove(item.GetCategory());
             }
         }
 
@@ -266,7 +301,7 @@ namespace ZaldaDor.Framework.Scene
         {
             foreach (CRoleModelItem item in m_ModelItems.Values)
             {
-                item.Unload();
+                item.OnDestroy();
             }
             m_RoleEffect.ClearAll();
             base.Destroy();

@@ -12,12 +12,13 @@ namespace ZaldaDor.Framework.Thread
         {
             public CSafeLinkedList<IThreadMsg> m_Queue = new CSafeLinkedList<IThreadMsg>();
             public System.Threading.AutoResetEvent m_Signal = new System.Threading.AutoResetEvent(false);
+            public volatile bool m_bStop = false;
+            public volatile bool m_bSilent = false;
         }
 
         static CThreadManager s_Instance = null;
         Dictionary<enumThreadID, Worker> m_Workers = new Dictionary<enumThreadID, Worker>();
         CSafeLinkedList<IThreadMsg> m_Done = new CSafeLinkedList<IThreadMsg>();
-        volatile bool m_bStop = false;
 
         public static CThreadManager GetInstance()
         {
@@ -67,18 +68,40 @@ namespace ZaldaDor.Framework.Thread
 
         public void StopAll()
         {
-            m_bStop = true;
-            foreach (Worker worker in m_Workers.Values)
+            foreach (enumThreadID threadID in new List<enumThreadID>(m_Workers.Keys))
             {
+                Stop(threadID);
+            }
+        }
+
+        // The thread ends after the message it runs; that message is still finished.
+        public void Stop(enumThreadID threadID)
+        {
+            Worker worker;
+            if (m_Workers.TryGetValue(threadID, out worker))
+            {
+                m_Workers.Remove(threadID);
+                worker.m_bStop = true;
                 worker.m_Queue.Clear();
                 worker.m_Signal.Set();
+            }
+        }
+
+        // As Stop, but the message it runs is not finished.
+        public void SlienceStop(enumThreadID threadID)
+        {
+            Worker worker;
+            if (m_Workers.TryGetValue(threadID, out worker))
+            {
+                worker.m_bSilent = true;
+                Stop(threadID);
             }
         }
 
         void Run(Worker worker)
         {
             IThreadMsg msg = null;
-            while (!m_bStop)
+            while (!worker.m_bStop)
             {
                 if (!worker.m_Queue.Pop(ref msg))
                 {
@@ -87,7 +110,10 @@ namespace ZaldaDor.Framework.Thread
                 }
                 msg.OnBackGroundExcute();
                 msg.OnBackGroundExcuteEnd();
-                m_Done.AddLast(msg);
+                if (!worker.m_bSilent)
+                {
+                    m_Done.AddLast(msg);
+                }
             }
         }
     }
