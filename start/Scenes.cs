@@ -10,6 +10,7 @@ public static class CScenes
         EngineHost.RegisterScene("start", "logicRoot:logoState", "versionRoot:CAutoUpdate", "versionRoot:CVersionWWW",
             "versionRoot:CVersionWWW.m_AutoUpdate=versionRoot");
         EngineHost.RegisterScene("login", Join(
+            Scripts(Root, "CScenePages"),
             Scripts(Root, "UIRoot"),
             Scripts(Root + "/Camera", "UICamera"),
             Scripts(Root, "CLogin", "m_logicMainPage=" + Panel, "m_btnLoginStart=" + Panel + "/main/otherRoot/GroupBottom/btn_start",
@@ -53,6 +54,10 @@ public static class CScenes
             Button("btn_female", "", "OnClkChooseFemale"),
             Button("btn_random", "", "OnClkRandom"),
             Button("btn_submit", "", "OnClkSubmit")));
+        EngineHost.RegisterScene("introduction", Join(
+            Scripts(Root, "CScenePages"),
+            Scripts(Root + "/Camera", "UICamera"),
+            Scripts(Panel, "monoIntroduction")));
     }
 
     const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel";
@@ -78,5 +83,15 @@ public static class CScenes
     static string[] Join(params string[][] lists)
     {
         return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(lists, l => l));
+    }
+}
+
+// A scene's UI root: its pages get OnPageInit before they wake, as CMiscHelp.Instantiate gives a prefab's.
+public class CScenePages : MonoBehaviour
+{
+    void Awake()
+    {
+        System.Type help = System.Type.GetType("ZaldaDor.Framework.Misc.CMiscHelp, ZaldaDor");
+        help?.GetMethod("BindPageVariable")?.Invoke(null, new object[] { transform });
     }
 }
