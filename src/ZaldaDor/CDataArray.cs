@@ -590,13 +590,13 @@ namespace ZaldaDor
         }
 
         // GetItem 操作
-        public byte GetByte(int nIndex, byte defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 0) { return defaultVal; } return ((CDataByte)m_dataList[nIndex]).Data; }
-        public short GetShort(int nIndex, short defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 1) { return defaultVal; } return ((CDataShort)m_dataList[nIndex]).Data; }
-        public int GetInt(int nIndex, int defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 2) { return defaultVal; } return ((CDataInt)m_dataList[nIndex]).Data; }
-        public float GetFloat(int nIndex, float defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 3) { return defaultVal; } return ((CDataFloat)m_dataList[nIndex]).Data; }
-        public long GetLong(int nIndex, long defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 6) { return defaultVal; } return ((CDataLong)m_dataList[nIndex]).Data; }
+        public byte GetByte(int nIndex, byte defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 0) { return defaultVal; } return ((CDataByte)m_dataList[nIndex]).Data; }
+        public short GetShort(int nIndex, short defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 1) { return defaultVal; } return ((CDataShort)m_dataList[nIndex]).Data; }
+        public int GetInt(int nIndex, int defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 2) { return defaultVal; } return ((CDataInt)m_dataList[nIndex]).Data; }
+        public float GetFloat(int nIndex, float defaultVal = 0f) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 3) { return defaultVal; } return ((CDataFloat)m_dataList[nIndex]).Data; }
+        public long GetLong(int nIndex, long defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 6) { return defaultVal; } return ((CDataLong)m_dataList[nIndex]).Data; }
         public byte[] GetString(int nIndex, byte[] defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 4) { return defaultVal; } return ((CDataString)m_dataList[nIndex]).Data; }
-        public string GetWideStr(int nIndex, string defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 5) { return defaultVal; } return ((CDataWideStr)m_dataList[nIndex]).Data; }
+        public string GetWideStr(int nIndex, string defaultVal = "") { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 5) { return defaultVal; } return ((CDataWideStr)m_dataList[nIndex]).Data; }
         public double GetDouble(int nIndex, double dDefault) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 7) { return dDefault; } return ((CDataDouble)m_dataList[nIndex]).Data; }
         public Vector3 GetVector(int nIndex, Vector3 defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 8) { return defaultVal; } return ((CDataVector)m_dataList[nIndex]).Data; }
         public Quaternion GetQuaternion(int nIndex, Quaternion defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 9) { return defaultVal; } return ((CDataQuaternion)m_dataList[nIndex]).Data; }
