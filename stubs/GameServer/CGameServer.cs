@@ -13,17 +13,20 @@ using System.Threading;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
-public class CGameServer
+public partial class CGameServer
 {
-    public class CAccount
+    class CAccount
     {
         public string Secret;
         public long UserID;
         public string Name;
         public short Sex;
+        // A new role starts with this gold and no diamonds.
+        public long Gold = 1000;
+        public int Diamond;
     }
 
-    public class CQuestion
+    class CQuestion
     {
         public int id;
         public string openId;
@@ -36,8 +39,8 @@ public class CGameServer
     }
 
     // Properties the server sends its objects with: index in this table, name, unit type.
-    static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip" };
-    static readonly byte[] s_PropTypes = { 5, 2, 2, 2 };
+    static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip", "GCash", "DCash" };
+    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2 };
 
     TcpListener m_Tcp;
     TcpListener m_Http;
@@ -60,15 +63,23 @@ public class CGameServer
     {
         m_Handlers[(short)enumC2S.CLIENT_REGISTER] = OnRegister;
         m_Handlers[(short)enumC2S.CLIENT_VALID_ACC] = OnValidAcc;
+        m_Handlers[(short)enumC2S.CLIENT_LOGIN_DSKY] = OnValidPlatformAcc;
+        m_Handlers[(short)enumC2S.CLIENT_LOGIN_GUEST] = OnValidPlatformAcc;
         m_Handlers[(short)enumC2S.CLIENT_LOGIN] = OnLogin;
         m_Handlers[(short)enumC2S.CLIENT_LOGIN_LOBBY] = OnLoginLobby;
         m_Handlers[(short)enumC2S.CLIENT_CREATE_ROLE] = OnCreateRole;
+        m_Handlers[(short)enumC2S.CLIENT_Check_Name] = OnCheckName;
         m_Handlers[(short)enumC2S.CLIENT_RELINK] = OnRelink;
         m_Handlers[(short)enumC2S.CLIENT_BEAT_HEART] = (link, r) => { };
         m_Handlers[(short)enumC2S.CLIENT_CUSTOM] = OnCustom;
 
         m_CustomHandlers[1016] = OnChatPublic;
         m_CustomHandlers[1021] = OnChatPublic;
+        m_CustomHandlers[1022] = OnChatPrivate;
+        RegisterActivities();
+        RegisterRewards();
+        RegisterItems();
+        RegisterTasks();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
@@ -194,6 +205,24 @@ public class CGameServer
         link.Send(Msg(enumS2C.SERVER_VALID_ACC).Byte(result));
     }
 
+    /// <summary>
+    /// Platform and guest sign-in: the account is the platform's open id, made on first use;
+    /// a sign-in without a session is refused (1).
+    /// </summary>
+    void OnValidPlatformAcc(CServerLink link, CWireReader r)
+    {
+        r.Int();
+        string account = "open:" + r.Str();
+        r.Str();
+        bool bOk = r.Str().Length > 0;
+        if (bOk && !m_Accounts.ContainsKey(account))
+        {
+            m_Accounts[account] = new CAccount { Secret = "", UserID = m_NextUserID++ };
+        }
+        link.Account = bOk ? account : null;
+        link.Send(Msg(enumS2C.SERVER_VALID_ACC).Byte((byte)(bOk ? 0 : 1)));
+    }
+
     void OnLogin(CServerLink link, CWireReader r)
     {
         if (null == link.Account)
@@ -238,6 +267,20 @@ public class CGameServer
         }
     }
 
+    /// <summary>
+    /// Result 0 with the name when no role has it yet, 1 when it is taken or empty.
+    /// </summary>
+    void OnCheckName(CServerLink link, CWireReader r)
+    {
+        string name = r.Str();
+        if (string.IsNullOrEmpty(name) || FindName(name))
+        {
+            link.Send(Msg(enumS2C.SERVER_Check_Name).Byte(1));
+            return;
+        }
+        link.Send(Msg(enumS2C.SERVER_Check_Name).Byte(0).Str(name));
+    }
+
     void OnRelink(CServerLink link, CWireReader r)
     {
         CAccount acc = FindUser(r.Long());
@@ -263,8 +306,9 @@ public class CGameServer
         }
         link.Send(table);
         link.Send(Msg(enumS2C.SERVER_ADD_OBJECT).Long(acc.UserID).Short(1).Int(0)
-            .Short(4).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(1).Short(3).Int(0));
+            .Short(6).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(1).Short(3).Int(0).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond));
         link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
+        SendTasks(link);
     }
 
     void OnCustom(CServerLink link, CWireReader r)
@@ -292,8 +336,10 @@ public class CGameServer
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC_RESULT, 1));
             return;
         }
+        // Slots as CCustomMsgProcChat.OnChatPublic stores them: red bag, sender id, name, sex,
+        // level, photo, status, member level, text, idol, robot.
         CWireWriter chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC,
-            0, 0L, acc.Name, (int)acc.Sex, 0, acc.UserID, 1, 0, (string)units[1], 0, 0);
+            0, acc.UserID, acc.Name, (int)acc.Sex, 1, 0L, 0, 0, (string)units[1], 0, 0);
         foreach (CServerLink other in m_Links.ToArray())
         {
             if (0 != other.UserID)
@@ -302,6 +348,26 @@ public class CGameServer
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC_RESULT, 0));
+    }
+
+    /// <summary>
+    /// Private chat: receiver id, its text, the serialised chat content. The receiver gets it if
+    /// online, the sender gets its copy.
+    /// </summary>
+    void OnChatPrivate(CServerLink link, List<object> units)
+    {
+        if (units.Count < 4 || !(units[1] is long) || !(units[3] is string))
+        {
+            return;
+        }
+        foreach (CServerLink other in m_Links.ToArray())
+        {
+            if (other.UserID == (long)units[1])
+            {
+                other.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PRIVATE_CALL, link.UserID, (string)units[3]));
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PRIVATE_ME, (long)units[1], (string)units[3]));
     }
 
     CAccount FindUser(long userID)
@@ -351,27 +417,31 @@ public class CGameServer
         {
             try
             {
-                StreamReader reader = new StreamReader(client.GetStream(), Encoding.UTF8);
-                string[] request = reader.ReadLine().Split(' ');
+                Stream stream = client.GetStream();
+                string[] head = ReadHead(stream).Split("\r\n");
+                string[] request = head[0].Split(' ');
                 int length = 0;
-                string line;
-                while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+                foreach (string line in head)
                 {
                     if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
                     {
                         length = int.Parse(line.Substring(15).Trim());
                     }
+                    else if (line.StartsWith("Expect:", StringComparison.OrdinalIgnoreCase))
+                    {
+                        stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
+                    }
                 }
-                char[] body = new char[length];
-                int read = 0;
-                while (read < length)
+                byte[] body = new byte[length];
+                for (int read = 0; read < length; )
                 {
-                    read += reader.Read(body, read, length - read);
+                    int n = stream.Read(body, read, length - read);
+                    read += n > 0 ? n : length;
                 }
                 string[] url = request[1].Split(new char[] { '?' }, 2);
                 Dictionary<string, string> fields = new Dictionary<string, string>();
                 ParseFields(fields, url.Length > 1 ? url[1] : "");
-                ParseFields(fields, new string(body));
+                ParseFields(fields, Encoding.UTF8.GetString(body));
                 Func<Dictionary<string, string>, string> handler;
                 string answer;
                 bool bFound;
@@ -381,10 +451,9 @@ public class CGameServer
                     answer = bFound ? handler(fields) : "";
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
-                string head = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
+                string answerHead = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
                     bFound ? "200 OK" : "404 Not Found", bytes.Length);
-                Stream stream = client.GetStream();
-                stream.Write(Encoding.ASCII.GetBytes(head));
+                stream.Write(Encoding.ASCII.GetBytes(answerHead));
                 stream.Write(bytes);
             }
             catch (Exception e)
@@ -394,6 +463,23 @@ public class CGameServer
         }
     }
 
+    // The request line and headers, up to the empty line.
+    static string ReadHead(Stream stream)
+    {
+        List<byte> head = new List<byte>();
+        int b;
+        while ((b = stream.ReadByte()) >= 0)
+        {
+            head.Add((byte)b);
+            int c = head.Count;
+            if (c >= 4 && '\n' == head[c - 1] && '\r' == head[c - 2] && '\n' == head[c - 3])
+            {
+                return Encoding.UTF8.GetString(head.ToArray(), 0, c - 4);
+            }
+        }
+        return Encoding.UTF8.GetString(head.ToArray());
+    }
+
     static void ParseFields(Dictionary<string, string> fields, string text)
     {
         foreach (string pair in text.Split('&'))
@@ -401,7 +487,7 @@ public class CGameServer
             string[] kv = pair.Split(new char[] { '=' }, 2);
             if (kv[0].Length > 0)
             {
-                fields[kv[0]] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : "";
+                fields[kv[0]] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
             }
         }
     }

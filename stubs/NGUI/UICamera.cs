@@ -7,10 +7,12 @@ public class UICamera : MonoBehaviour
 {
     public static GameObject hoveredObject;
 
-    // What NGUI's camera does when the user clicks the object: a disabled button takes no click.
+    // What NGUI's camera does when the user clicks the object: a disabled button takes no click,
+    // and UI cameras that are all disabled take no input.
     public static void Click(GameObject go)
     {
-        if (null == go || !go.activeInHierarchy)
+        UICamera[] cameras = FindObjectsOfType<UICamera>();
+        if (null == go || !go.activeInHierarchy || (cameras.Length > 0 && !System.Array.Exists(cameras, c => c.enabled)))
         {
             return;
         }
@@ -141,7 +143,34 @@ public class UICheckButton : UICheckbox
 public class UIPopupList : MonoBehaviour
 {
     public List<string> items = new List<string>();
-    public string selection;
+    string m_selection;
+
+    // A changed choice goes to "OnSelectionChange" of the window above, as the prefabs wire it.
+    public string selection
+    {
+        get { return m_selection; }
+        set
+        {
+            if (m_selection != value)
+            {
+                m_selection = value;
+                SendMessageUpwards("OnSelectionChange", value, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+    }
+
+    // What the user picks (the start's `type`): one of the items.
+    public string value
+    {
+        get { return m_selection; }
+        set
+        {
+            if (items.Contains(value))
+            {
+                selection = value;
+            }
+        }
+    }
 }
 
 public class UIInput : MonoBehaviour

@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine: the host that drives it (the start and the tests use it).
 // RegisterScene(scene, scripts...) names the scripts a scene creates, by type name (resolved by
 // reflection), each on an object named after it or on the object path before a ':'
-// ("logicRoot:logoState"); LoadScene(scene) opens it and returns the scripts not found;
+// ("logicRoot:logoState"); "path:type.field=value" sets a field as the scene holds it (value: an
+// object path, for an object or its component, else the text); the scene's scripts wake after its
+// fields are set. LoadScene(scene) opens it and returns the scripts not found;
 // Frame()/Frames(n) run frames; Find(path) looks an object up by its names joined with '/';
 // Tree(path) prints objects and the text of their `text` components; Reset() clears objects,
 // scenes, time and prefs (tests).
@@ -27,6 +29,7 @@ namespace UnityEngine
         static readonly Dictionary<string, string[]> s_scenes = new Dictionary<string, string[]>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static bool s_inFrame;
+        static List<MonoBehaviour> s_waking;
         static string s_pendingScene;
         static AsyncOperation s_pendingOp;
         internal static float s_time, s_levelTime;
@@ -37,7 +40,7 @@ namespace UnityEngine
         {
             public MonoBehaviour m_owner;
             public string m_method;
-            public float m_time, m_rate;
+            public float m_time;
         }
 
         public static void RegisterScene(string sceneName, params string[] scriptTypeNames)
@@ -77,19 +80,34 @@ namespace UnityEngine
             List<string> missing = new List<string>();
             string[] scripts;
             s_scenes.TryGetValue(name, out scripts);
+            s_waking = new List<MonoBehaviour>();
             foreach (string s in scripts ?? new string[0])
             {
-                int colon = s.IndexOf(':');
-                string type = s.Substring(colon + 1), path = colon < 0 ? type : s.Substring(0, colon);
+                int colon = s.IndexOf(':'), eq = s.IndexOf('=');
+                string type = eq < 0 ? s.Substring(colon + 1) : s.Substring(colon + 1, s.LastIndexOf('.', eq) - colon - 1);
+                string path = colon < 0 ? type : s.Substring(0, colon);
                 Type t = ResolveType(type);
                 if (t == null)
                 {
                     missing.Add(type);
                     continue;
                 }
-                string[] parts = path.Split(new char[] { '/' }, 2);
-                GameObject go = s_objects.Find(g => g.name == parts[0] && g.transform.m_parent == null && !g.m_asset && !g.m_dead) ?? new GameObject(parts[0]);
-                (parts.Length > 1 ? go.transform.Find(parts[1]).gameObject : go).AddComponent(t);
+                GameObject go = ScenePath(path);
+                if (eq < 0)
+                {
+                    go.AddComponent(t);
+                    continue;
+                }
+                string value = s.Substring(eq + 1);
+                FieldInfo f = t.GetField(s.Substring(colon + type.Length + 2, eq - colon - type.Length - 2), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                GameObject v = f.FieldType == typeof(string) ? null : ScenePath(value);
+                f.SetValue(go.GetComponent(t), v == null ? value : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
+            }
+            List<MonoBehaviour> waking = s_waking;
+            s_waking = null;
+            foreach (MonoBehaviour b in waking)
+            {
+                Wake(b);
             }
             if (op != null)
             {
@@ -157,16 +175,8 @@ namespace UnityEngine
                 }
                 foreach (CInvoke i in s_invokes.ToArray())
                 {
-                    if (i.m_time <= s_time && s_invokes.Contains(i))
+                    if (i.m_time <= s_time && s_invokes.Remove(i))
                     {
-                        if (i.m_rate < 0)
-                        {
-                            s_invokes.Remove(i);
-                        }
-                        else
-                        {
-                            i.m_time += Math.Max(i.m_rate, FrameStep);
-                        }
                         if (!i.m_owner.Dead)
                         {
                             Call(i.m_owner, i.m_method);
@@ -222,7 +232,7 @@ namespace UnityEngine
                 {
                     return go;
                 }
-                if (go.transform.m_parent != null)
+                if (go.transform.m_parent != null && path.StartsWith("/"))
                 {
                     continue;
                 }
@@ -341,6 +351,16 @@ namespace UnityEngine
                 return;
             }
             s_scripts.Add(b);
+            if (s_waking != null)
+            {
+                s_waking.Add(b);
+                return;
+            }
+            Wake(b);
+        }
+
+        static void Wake(MonoBehaviour b)
+        {
             Call(b, "Awake");
             if (b.isActiveAndEnabled)
             {
@@ -348,12 +368,25 @@ namespace UnityEngine
             }
         }
 
+        // A scene object by path: the root of that name, else a new one; its children as Transform.Find.
+        static GameObject ScenePath(string path)
+        {
+            string[] parts = path.Split(new char[] { '/' }, 2);
+            GameObject go = s_objects.Find(g => g.name == parts[0] && g.transform.m_parent == null && !g.m_asset && !g.m_dead) ?? new GameObject(parts[0]);
+            return parts.Length > 1 ? go.transform.Find(parts[1]).gameObject : go;
+        }
+
         internal static void ActiveChanged(GameObject go, bool on)
         {
             foreach (Component c in go.GetComponentsInChildren<Behaviour>(true))
             {
                 Behaviour b = (Behaviour)c;
-                if (b.enabled && (b.gameObject == go || b.gameObject.activeSelf) && b.isActiveAndEnabled == on)
+                Transform t = b.transform;
+                while (t != go.transform && t.gameObject.activeSelf)
+                {
+                    t = t.m_parent;
+                }
+                if (b.enabled && t == go.transform)
                 {
                     Call(b, on ? "OnEnable" : "OnDisable");
                 }
@@ -427,23 +460,10 @@ namespace UnityEngine
         {
             Coroutine c = new Coroutine();
             c.m_owner = owner;
-            c.m_root = routine;
             c.m_stack.Push(routine);
             s_coroutines.Add(c);
             Step(c);
             return c;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
-        {
-            foreach (Coroutine c in s_coroutines.ToArray())
-            {
-                if (c.m_owner == owner && match(c))
-                {
-                    c.m_done = true;
-                    s_coroutines.Remove(c);
-                }
-            }
         }
 
         static bool Ready(Coroutine c)
@@ -522,19 +542,14 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            s_invokes.Add(new CInvoke { m_owner = owner, m_method = method, m_time = s_time + time, m_rate = rate });
+            s_invokes.Add(new CInvoke { m_owner = owner, m_method = method, m_time = s_time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            s_invokes.RemoveAll(i => i.m_owner == owner && (method == null || i.m_method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_invokes.Exists(i => i.m_owner == owner && (method == null || i.m_method == method));
+            s_invokes.RemoveAll(i => i.m_owner == owner && i.m_method == method);
         }
 
         internal static void Destroy(Object o, float t)

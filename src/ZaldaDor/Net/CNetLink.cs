@@ -123,17 +123,18 @@ namespace ZaldaDor.Net
         /// </summary>
         public override void Close()
         {
-            if (null != m_TcpClient)
+            // Taken at once, so the read thread and the caller cannot both close one client.
+            TcpClient tcpClient = System.Threading.Interlocked.Exchange(ref m_TcpClient, null);
+            if (null != tcpClient)
             {
                 m_beforeClose = true;
 
-                if(null != m_TcpClient.GetStream())
+                if(tcpClient.Connected)
                 {
-                    m_TcpClient.GetStream().Dispose();
+                    tcpClient.GetStream().Dispose();
                 }
 
-                m_TcpClient.Close();
-                m_TcpClient = null;
+                tcpClient.Close();
 
                 m_beforeClose = false;
 
@@ -206,7 +207,7 @@ namespace ZaldaDor.Net
                     m_TcpClient = tcpClient;
 
                     tcpClient.EndConnect(ar);
-                    m_TcpClient.GetStream().BeginRead(m_Buffer, 0, BUFFER_LEN, new AsyncCallback(OnEndReadBytes), null);
+                    m_TcpClient.GetStream().BeginRead(m_Buffer, 0, BUFFER_LEN, new AsyncCallback(OnEndReadBytes), m_TcpClient);
                 }
 
             }
@@ -219,7 +220,7 @@ namespace ZaldaDor.Net
 
         void OnEndReadBytes(IAsyncResult ar)
         {
-            if (!IsValid())
+            if (!IsValid() || ar.AsyncState != m_TcpClient)
             {
                 return ;
             }
@@ -244,7 +245,7 @@ namespace ZaldaDor.Net
                     return;
                 }
                 m_Receiver.OnGetStream(m_Buffer, 0, bytesRedLen); // 得到数据分发
-                m_TcpClient.GetStream().BeginRead(m_Buffer, 0, BUFFER_LEN, new AsyncCallback(OnEndReadBytes), null);
+                m_TcpClient.GetStream().BeginRead(m_Buffer, 0, BUFFER_LEN, new AsyncCallback(OnEndReadBytes), m_TcpClient);
 
                 return;
             }
