@@ -5,11 +5,8 @@ using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework.Scene;
-using ZaldaDor.Framework.Sound;
-using ZaldaDor.Framework.Input;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.Thread;
-using ZaldaDor.Framework.Res;
 using ZaldaDor.Framework.Version;
 using ZaldaDor.Logic;
 

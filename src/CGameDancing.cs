@@ -8,8 +8,6 @@ using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Movie;
 using ZaldaDor.Framework.Scene;
-using ZaldaDor.Framework.UI;
-using ZaldaDor.Framework.Video;
 
 /// <summary>
 /// HUD for one dance round. Field lookups happen in OnPageInit, so it must run before Awake, which

@@ -12,15 +12,9 @@ using ZaldaDor.Framework;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.Framework.Movie;
 using ZaldaDor.Framework.Level;
-using ZaldaDor.Framework.Json;
-using ZaldaDor.Framework.Input;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Dance;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.Motion;
-using ZaldaDor.Framework.Controller;
 using ZaldaDor.Logic;
-using GRLib.Input;
 
 public class CGameMain : MonoBehaviour {
 

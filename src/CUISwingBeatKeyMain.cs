@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using ZaldaDor;
-using ZaldaDor.Main;
 
 using ZaldaDor.DanceMode;
 

@@ -2,11 +2,7 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.DanceMode;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Effect;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.Event;
-using ZaldaDor.Framework.Audio;
-using ZaldaDor.Framework.Camera;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.Framework.Task;
 

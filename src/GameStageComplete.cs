@@ -3,7 +3,6 @@ using ZaldaDor;
 using ZaldaDor.DanceMode;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Event;
 
 public class GameStageComplete : MonoBehaviour
 {

@@ -2,15 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Data;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Sound;
-using ZaldaDor.Framework.FileStorage;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.Loader;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.Net;
-using ZaldaDor.Framework.Statistics;
 
 public class GameStagePVE : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Logic;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.DanceMode;
 

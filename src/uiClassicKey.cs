@@ -5,8 +5,6 @@ using ZaldaDor.DanceMode;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Movie;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.Global;
-using ZaldaDor.Framework.UI;
 
 
 /// <summary>

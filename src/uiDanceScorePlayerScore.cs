@@ -1,5 +1,4 @@
 using ZaldaDor;
-using ZaldaDor.Framework.ClientSync;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.DanceMode;

@@ -3,7 +3,6 @@ using ZaldaDor;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Net;
 using UnityEngine;
-using ZaldaDor.Framework.ClientSync;
 using ZaldaDor.Framework.Level;
 
 /// <summary>

@@ -2,10 +2,8 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Movie;
-using ZaldaDor.Framework.UI;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Net;
 using ZaldaDor.DanceMode;
 
 /// <summary>

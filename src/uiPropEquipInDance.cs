@@ -3,7 +3,6 @@ using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.DanceMode;
 using ZaldaDor.Framework.Movie;
-using ZaldaDor.Framework.UI;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.Misc;
 

@@ -1,14 +1,11 @@
 using UnityEngine;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Scene;
-using ZaldaDor.Framework.Scene.DataOperate;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Scene.Obj;
-using ZaldaDor.Camera;
 
 /// <summary>
 /// 3d大厅或者ui大厅右上角信息

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ZaldaDor.Framework.Scene;
-using ZaldaDor.Framework.Scene.Obj;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor;
 using ZaldaDor.Framework;

@@ -1,4 +1,3 @@
-using ZaldaDor.Framework.Manager;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 using UnityEngine;

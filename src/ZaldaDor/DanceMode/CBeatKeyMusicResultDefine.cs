@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 
-using ZaldaDor.Framework.Sound;
 using ZaldaDor.Framework.Misc;
 
 namespace ZaldaDor.DanceMode

@@ -4,10 +4,7 @@ using System.Xml;
 
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Scene;
-using ZaldaDor.Framework.Input;
 using ZaldaDor.Framework.Movie;
-using ZaldaDor.Framework.Sound;
-using ZaldaDor.Framework.Event;
 using ZaldaDor.Framework.Misc;
 
 namespace ZaldaDor.DanceMode {

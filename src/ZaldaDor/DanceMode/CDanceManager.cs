@@ -4,12 +4,8 @@ using ZaldaDor.Framework.Movie;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework.Scene;
-using ZaldaDor.Framework.Ui.Logon;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.Audio;
 
-using ZaldaDor.Protocol.Common;
-using ZaldaDor.Data;
 using UnityEngine;
 using ZaldaDor.DanceMode;
 

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Resource;
-using ZaldaDor.Framework.Audio;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework.Movie;
 using ZaldaDor.Logic;
-using ZaldaDor.Protocol.Common;
-using ZaldaDor.Data;
 using ZaldaDor.DanceMode;
 
 using UnityEngine;

@@ -1,4 +1,3 @@
-using ZaldaDor.Data;
 
 //! 舞蹈模式总管理器
 namespace ZaldaDor.DanceMode

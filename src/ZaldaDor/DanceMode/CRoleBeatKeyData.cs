@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 
-using ZaldaDor.Framework.Sound;
 using ZaldaDor.Framework.Misc;
 
 namespace ZaldaDor.DanceMode {
