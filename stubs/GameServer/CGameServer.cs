@@ -39,8 +39,8 @@ public partial class CGameServer
     }
 
     // Properties the server sends its objects with: index in this table, name, unit type.
-    static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip", "GCash", "DCash" };
-    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2 };
+    static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip", "GCash", "DCash", "ConfigID", "Amount", "EquipState" };
+    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2, 2, 2, 2 };
 
     TcpListener m_Tcp;
     TcpListener m_Http;
@@ -80,6 +80,9 @@ public partial class CGameServer
         RegisterRewards();
         RegisterItems();
         RegisterTasks();
+        RegisterWorkshop();
+        RegisterGuilds();
+        RegisterRooms();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
