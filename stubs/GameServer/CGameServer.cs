@@ -80,6 +80,7 @@ public partial class CGameServer
         RegisterRewards();
         RegisterItems();
         RegisterTasks();
+        RegisterWorkshop();
         RegisterGuilds();
         RegisterRooms();
 
