@@ -29,3 +29,9 @@ public enum ShoworInvn
     PROP,
     PERSONAL,
 }
+
+public enum Sex
+{
+    Boy,
+    Girl,
+}

@@ -347,7 +347,8 @@ namespace ZaldaDor.Framework.Package
 		enumPackageState_Waitting,
 		enumPackageState_Running,
 		enumPackageState_Success,
-		enumPackageState_Failed
+		enumPackageState_Failed,
+		enumPackageState_Using
 	}
 }
 
@@ -644,6 +645,11 @@ namespace ZaldaDor.Framework.Scene
 		CategoryTail,
 		CategoryShoulder,
 		CategoryLegs,
+		// Names the starter items' table uses for the same slots.
+		emCat_Hair = CategoryHair,
+		emCat_RightWeapon = CategoryCoat,
+		emCat_Wing = CategoryUnderwear,
+		emCat_Tail = CategoryShoes,
 		CategoryVehicle = 30,
 		CategorySuitDefault = 80,
 		CategorySuitDress,
