@@ -87,6 +87,11 @@ public class IMonoBase
         }
     }
 
+    public static T FindObjectOfType<T>() where T : Object
+    {
+        return Object.FindObjectOfType<T>();
+    }
+
     public Transform FindTransform(string path)
     {
         return null != transform ? transform.Find(path) : null;
@@ -123,6 +128,23 @@ public class IMonoBase
         if (null != btn)
         {
             UIEventListener.Get(btn.gameObject).onClick = onClick;
+        }
+    }
+
+    public void BindBtnClk(GameObject btn, UIEventListener.VoidDelegate onClick)
+    {
+        if (null != btn)
+        {
+            UIEventListener.Get(btn).onClick = onClick;
+        }
+    }
+
+    // A press handler gets true on press and false on release.
+    public void BindBtnClk(GameObject btn, UIEventListener.BoolDelegate onPress)
+    {
+        if (null != btn)
+        {
+            UIEventListener.Get(btn).onPress = onPress;
         }
     }
 

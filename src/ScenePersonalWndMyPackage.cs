@@ -148,7 +148,7 @@ public class ScenePersonalWndMyPackage : MonoBehaviour
 	/// Remembers subType and index because OnConfirmAmount reads the item from them, not from its
 	/// own arguments. IsBangzuan is true only when canUseDiamond is 0.
 	/// </summary>
-	public void OpenAmountWnd(int configId, int subType, int index, int price, int count, string name, string iconPath, bool bDiamond, int canUseDiamond)
+	public void OpenAmountWnd(int configId, int subType, int index, int price, int count, string name, string iconPath, bool bDiamond = false, int canUseDiamond = 0)
 	{
 		this.m_subType = subType;
 		this.m_index = index;
@@ -173,7 +173,7 @@ public class ScenePersonalWndMyPackage : MonoBehaviour
 	/// Like OpenAmountWnd, but marks the box as a recycle and adds the server ID; isRecycle is
 	/// always set to true whatever is passed in.
 	/// </summary>
-	public void OpenRecycleWnd(int configId, int subType, int index, int price, int count, string name, string iconPath, bool bDiamond, int canUseDiamond, int severId, bool isRecycle)
+	public void OpenRecycleWnd(int configId, int subType, int index, int price, int count, string name, string iconPath, bool bDiamond, int canUseDiamond, int severId, bool isRecycle = true)
 	{
 		this.m_subType = subType;
 		this.m_index = index;

@@ -493,7 +493,7 @@ public void OpenBalanceWnd(ZaldaDor.CDataArray userData,OnClickMsgCallBack callB
 
 }
 
-public void OpenBuyingWnd(OnClickMsgCallBack callBack ,ZaldaDor.Logic.CShopItemData data)
+public void OpenBuyingWnd(OnClickMsgCallBack callBack ,ZaldaDor.Logic.CShopItemData data = null)
 {
 
 	ZaldaDor.Logic.CShopItemData item = null;

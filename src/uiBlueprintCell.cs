@@ -1,5 +1,6 @@
 using UnityEngine;
 using ZaldaDor.Logic;
+using ZaldaDor.Framework.Misc;
 
 /// <summary>
 /// List cell for a blueprint: quality frame, icon, name and owned count, with a selection

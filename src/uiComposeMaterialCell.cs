@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using ZaldaDor.Logic;
+using ZaldaDor.Framework.Misc;
 
 /// <summary>
 /// Crafting material row: name, icon, owned against needed count, and a button that asks for more

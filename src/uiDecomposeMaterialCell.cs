@@ -1,5 +1,6 @@
 using UnityEngine;
 using ZaldaDor.Logic;
+using ZaldaDor.Framework.Misc;
 
 /// <summary>
 /// Material row for decomposition output: icon, name and the given count in white.

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ZaldaDor.Logic;
+using ZaldaDor.Framework.Misc;
 
 /// <summary>
 /// Equipment list cell: quality, icon, name, validity text, star rating, equipped mark and, when a

@@ -321,7 +321,7 @@ public class uiIntegraMallItem : MonoBehaviour
             id = tmpFormula.TargetItemID;
         }
 
-        CGoodsConfig goodsConfig = CShopConfig.GetInstance().GetGoodsConfig(id);
+        CShopConfig.GoodsConfig goodsConfig = CShopConfig.GetInstance().GetGoodsConfig(id);
         CShopManager.GetInstance().TryOn(id);
         shopModel.GetInstance().AutoPushAndClearUnused(id);
     }

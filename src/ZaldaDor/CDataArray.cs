@@ -923,7 +923,7 @@ namespace ZaldaDor
         }
 
         // GetItem 操作
-        public int GetInt(string key, int nDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 2) { return nDefault; } return ((CDataInt)var).Data; }
+        public int GetInt(string key, int nDefault = 0) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 2) { return nDefault; } return ((CDataInt)var).Data; }
         public long GetLong(string key, long lDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 6) { return lDefault; } return ((CDataLong)var).Data; }
         public double GetDouble(string key, double dDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 7) { return dDefault; } return ((CDataDouble)var).Data; }
         public float GetFloat(string key, float fDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 3) { return fDefault; } return ((CDataFloat)var).Data; }

@@ -84,7 +84,7 @@ namespace ZaldaDor
 			Push(type, comText, callBack, userData, customKey);
 		}
 
-        public void Push(enumMsgBoxType type, string text, OnMsgBoxClkCallBack callBack, CDataArray userData)
+        public void Push(enumMsgBoxType type, string text, OnMsgBoxClkCallBack callBack, CDataArray userData = null)
         {
             // MsgBoxKey_Count marks a message as having no search key, so Disable can never match
             // it. A time limit of -1 means no limit.

@@ -31,7 +31,7 @@ namespace ZaldaDor
             PushHint(szHintString, bInsertHead);
         }
 
-        public void PushHint(string str, bool bInsertHead)
+        public void PushHint(string str, bool bInsertHead = false)
         {
             if (bInsertHead)
             {

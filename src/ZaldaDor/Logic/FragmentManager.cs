@@ -461,7 +461,7 @@ namespace ZaldaDor.Logic
         /// <param name="destID">物品ID</param>
         /// <param name="isDecompose">是否是分解配方</param>
         /// <returns>配方信息列表</returns>
-        public CFormula GetFormula(int destID, bool isDecompose)
+        public CFormula GetFormula(int destID, bool isDecompose = false)
         {
             return GetFormula(destID, 0, isDecompose);
         }

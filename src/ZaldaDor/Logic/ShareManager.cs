@@ -23,7 +23,7 @@ namespace ZaldaDor.Logic
         /// Pushes the fixed value 980 into a CDataArray and flushes it, whatever the arguments.
         /// Only then are the object and text handed to the screenshot share plugin.
         /// </summary>
-        public void Share(GameObject obj,string text)
+        public void Share(GameObject obj,string text = "")
         {
             CDataArray v = new CDataArray();
             v.Push(980);

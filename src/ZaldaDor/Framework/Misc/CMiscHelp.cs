@@ -791,9 +791,14 @@ namespace ZaldaDor.Framework.Misc {
         /// </summary>
         /// <param name="val"></param>
         /// <returns></returns>
-        public static string ToCacheFormatFull(long val)
+        public static string ToCacheFormatFull(this long val)
         {
             return string.Format("{0:N0}", val);
+        }
+
+        public static string ToCacheFormatFull(this int val)
+        {
+            return ToCacheFormatFull((long)val);
         }
 
 
@@ -1116,7 +1121,7 @@ namespace ZaldaDor.Framework.Misc {
         /// 将字符转换为数值
         /// </summary>
         /// <param name="strValue"></param>
-        public static int ToInt(string strValue, int nDefaultVal )
+        public static int ToInt(string strValue, int nDefaultVal = 0)
         {
             if (string.IsNullOrEmpty(strValue))
                 return nDefaultVal;
@@ -1289,7 +1294,7 @@ namespace ZaldaDor.Framework.Misc {
         /// 获取子物件脚本
         /// </summary>
         /// <param name="local"></param>
-        public static T GetChildComponent<T>(Transform local, string path) where T : Component
+        public static T GetChildComponent<T>(this Transform local, string path) where T : Component
         {
             if (null == local || string.IsNullOrEmpty(path))
                 return null;
@@ -2095,7 +2100,7 @@ namespace ZaldaDor.Framework.Misc {
 		/// </summary>
 		/// <param name="appendDesc"></param>
 		/// <param name="callBack"></param>
-        public static void ShowMessageBox(ZaldaDor.enumMsgBoxType type, string appendDesc, ZaldaDor.OnMsgBoxClkCallBack callBack)
+        public static void ShowMessageBox(ZaldaDor.enumMsgBoxType type, string appendDesc, ZaldaDor.OnMsgBoxClkCallBack callBack = null)
 		{
 			ShowMessageBox(type, appendDesc, callBack, null, ZaldaDor.enumMsgBoxCustomKey.MsgBoxKey_Count);
 		}
@@ -2105,7 +2110,7 @@ namespace ZaldaDor.Framework.Misc {
 		/// </summary>
 		/// <param name="appendDesc"></param>
 		/// <param name="callBack"></param>
-        public static void ShowMessageBox(ZaldaDor.enumMsgBoxType type, string appendDesc, ZaldaDor.OnMsgBoxClkCallBack callBack, ZaldaDor.CDataArray userData, ZaldaDor.enumMsgBoxCustomKey customKey)
+        public static void ShowMessageBox(ZaldaDor.enumMsgBoxType type, string appendDesc, ZaldaDor.OnMsgBoxClkCallBack callBack, ZaldaDor.CDataArray userData, ZaldaDor.enumMsgBoxCustomKey customKey = ZaldaDor.enumMsgBoxCustomKey.MsgBoxKey_Count)
 		{
 			if( string.IsNullOrEmpty(appendDesc ) )
 				return;
@@ -2131,7 +2136,7 @@ namespace ZaldaDor.Framework.Misc {
 		/// </summary>
 		/// <param name="hintTextID"></param>
 		/// <param name="bShowAtOnce"></param>
-		public static void ShowMessageHint(string hintTextID, bool bShowAtOnce)
+		public static void ShowMessageHint(string hintTextID, bool bShowAtOnce = false)
 		{
 			if( string.IsNullOrEmpty(hintTextID ) )
 				return;

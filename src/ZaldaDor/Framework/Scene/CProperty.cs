@@ -473,7 +473,7 @@ namespace ZaldaDor.Framework.Scene
             if (!m_DicPropData.ContainsKey(index)) return sDefault;
             return (short)m_DicPropData[index].GetShort();
         }
-        public int GetInt(string propname, int nDefault)
+        public int GetInt(string propname, int nDefault = 0)
         {
             int index = 0;
             if (!CPropDictionary.FindIndex(propname, ref index)) return nDefault;
