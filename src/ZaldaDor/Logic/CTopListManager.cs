@@ -185,7 +185,7 @@ namespace ZaldaDor.Logic
             //一次传输个数
             int nAllCount = msg.GetInt(++nProp);
             //情侣
-            if(nRankType == (int)enumTopListType.enumTopList_CP)
+            if(nRankType == (int)enumTopListType.enumTopList_WeekLovers)
             {
 				for(int i = 0; i < nAllCount; i++)
 				{
@@ -208,8 +208,8 @@ namespace ZaldaDor.Logic
 					m_listTopListAll[nRankType].Add(item);
 				}
             }
-            else if(nRankType == (int)enumTopListType.enumTopList_Guild || 
-                nRankType == (int)enumTopListType.enumTopList_Guild_Level)
+            else if(nRankType == (int)enumTopListType.enumTopList_WeekguildContribution || 
+                nRankType == (int)enumTopListType.enumTopList_TotalGuild)
             {
                 for (int i = 0; i < nAllCount; i++)
                 {
