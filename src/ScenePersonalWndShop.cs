@@ -1145,7 +1145,7 @@ private void OnConfirmAmount(int configId, long amount,int index, int cashType)
 		ZaldaDor.Logic.shopModel.GetInstance().GetCurShopModel().PlayChangeItemAnim();
 		if (!bMale)
 		{
-            ZaldaDor.Framework.Scene.CRoleModelItem pItem = ZaldaDor.Logic.shopModel.GetInstance().GetCurShopModel().GetModelItem((int)ZaldaDor.Framework.Scene.enumModelCategory.Model_Category_Shoe);
+            ZaldaDor.Framework.Scene.CRoleModelItem pItem = ZaldaDor.Logic.shopModel.GetInstance().GetCurShopModel().GetModelItem((int)ZaldaDor.Framework.Scene.enumModelCategory.CategoryShoes);
 
 			if (pItem != null)
 			{
@@ -1179,7 +1179,7 @@ private void OnConfirmAmount(int configId, long amount,int index, int cashType)
 		// tried on.
 		if (!bMale)
 		{
-            ZaldaDor.Framework.Scene.CRoleModelItem pItem = ZaldaDor.Logic.shopModel.GetInstance().GetCurShopModel().GetModelItem((int)ZaldaDor.Framework.Scene.enumModelCategory.Model_Category_Shoe);
+            ZaldaDor.Framework.Scene.CRoleModelItem pItem = ZaldaDor.Logic.shopModel.GetInstance().GetCurShopModel().GetModelItem((int)ZaldaDor.Framework.Scene.enumModelCategory.CategoryShoes);
 
 			if (pItem != null)
 			{

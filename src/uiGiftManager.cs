@@ -496,7 +496,7 @@ public class uiGiftManager : MonoBehaviour
         // the maximum is simply 999.
         if (price > 0)
         {
-            long feecount = CurrencyGetManager.GetFeeCount(bDiamond ? enumCurrencyType.Diamond : enumCurrencyType.Coin);
+            long feecount = CurrencyGetManager.GetFeeCount(bDiamond ? enumCurrencyType.DIAMOND : enumCurrencyType.GOLD);
             info.MaxCount = Mathf.FloorToInt(feecount / (float)price);
             if (info.MaxCount > 999)  info.MaxCount = 999;
         }

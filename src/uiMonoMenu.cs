@@ -62,7 +62,7 @@ public class uiMonoMenu : MonoBehaviour
     private void OnPageShow()
     {
         MenuLevel menuLevel = CMenuManager.GetInstance().menuLevel;
-        if (menuLevel == MenuLevel.Menu_List1)
+        if (menuLevel == MenuLevel.Menu_List_First)
         {
             ResetMenuPage();
         }

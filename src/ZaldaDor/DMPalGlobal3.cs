@@ -1043,6 +1043,7 @@ namespace ZaldaDor.Logic
 		LIMTT,
 		LIMTN,
 		GROUP,
+		ACT,
 		DAYLIMTN = 15,
 		COUNT
 	}
