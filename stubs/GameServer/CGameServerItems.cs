@@ -24,6 +24,11 @@ public partial class CGameServer
     static readonly int[] s_FruitResults = { 0, 1, 2 };
     static readonly int[] s_FruitRates = { 5, 10, 20 };
 
+    // Store products: id, price, diamonds.
+    static readonly int[] s_ProductIDs = { 1, 2, 3 };
+    static readonly float[] s_ProductPrices = { 6f, 30f, 98f };
+    static readonly int[] s_ProductDiamonds = { 60, 300, 980 };
+
     // The one brand: its id on the web and the shop page it has (id + 75).
     const int BRAND_ID = 3;
     const int BRAND_PAGE = BRAND_ID + 75;
@@ -47,6 +52,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_SHOP_DATA] = OnShopPage;
         m_CustomHandlers[(int)CustomClient.CustomClient_BUY_SHOP_ITEM] = OnShopBuy;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_BrandStore_Info] = OnShopPage;
+        m_CustomHandlers[(int)CustomClient.Client_CustomMsg_GET_PRODUCT_INFO] = OnProductInfo;
         m_WebHandlers["/shop/brand/brand.html"] = q => "[{\"brandid\":\"" + BRAND_ID + "\",\"name\":\"Stand-in Brand\",\"logo_file\":\"brand3.png\","
             + "\"introduction\":[{\"store_url\":\"http://127.0.0.1/\",\"intro_file\":\"brand3_intro.png\"}]}]";
         m_CustomHandlers[(int)CustomClient.CustomClient_Give_Gift] = OnGiveGift;
@@ -183,6 +189,25 @@ public partial class CGameServer
         }
         reply.Add(count);
         reply.AddRange(items);
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: the store's product ids. Answer: count, fields a product (4), then for each known
+    /// one: id, price, diamonds in all, diamonds. The store itself never takes a payment.
+    /// </summary>
+    void OnProductInfo(CServerLink link, List<object> units)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer__SEND_PRODUCT_INFO, 0, 4 };
+        for (int i = 1; i < units.Count; ++i)
+        {
+            int product = System.Array.IndexOf(s_ProductIDs, Arg(units, i));
+            if (product >= 0)
+            {
+                reply.AddRange(new object[] { s_ProductIDs[product], s_ProductPrices[product], s_ProductDiamonds[product], s_ProductDiamonds[product] });
+                reply[1] = (int)reply[1] + 1;
+            }
+        }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
 
