@@ -4,6 +4,7 @@ using System.Xml;
 using UnityEngine;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Framework.IO;
 
 
 namespace ZaldaDor.Logic

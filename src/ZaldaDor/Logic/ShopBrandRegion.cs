@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using ZaldaDor.Framework.Thread;
 using ZaldaDor.Net;
+using ZaldaDor.Framework.IO;
 using System.IO;
 using LitJson;
 using ZaldaDor.Framework.Misc;

@@ -5,6 +5,7 @@ using ZaldaDor.Net;
 using ZaldaDor.Framework.Thread;
 using UnityEngine;
 using System.IO;
+using ZaldaDor.Framework.IO;
 using ZaldaDor.Framework.Misc;
 
 namespace ZaldaDor.Logic
