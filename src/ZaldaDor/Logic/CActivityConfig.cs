@@ -38,7 +38,7 @@ namespace ZaldaDor.Logic
         /// <summary>
         /// The typed getters return defaultValue when the activity id has no config entry.
         /// </summary>
-        public string GetString( int activityID, string configKey, string defaultValue )
+        public string GetString( int activityID, string configKey, string defaultValue = "" )
         {
             CDataProperty cfg = _GetConfigLib( activityID );
             if ( cfg == null ) return defaultValue;

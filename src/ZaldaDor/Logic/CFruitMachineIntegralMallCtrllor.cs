@@ -50,7 +50,7 @@ namespace ZaldaDor.Logic
 		/// Sends the item ID, then name, phone, email and address in that fixed order. A null field
 		/// is left out, which shifts the fields after it.
 		/// </summary>
-		public void RequestFruitMachineBuy( int id, string name, string phone, string email, string address )
+		public void RequestFruitMachineBuy( int id, string name = null, string phone = null, string email = null, string address = null )
 		{
 			CDataArray data = new CDataArray();
 			data.Push( 1591 );

@@ -638,7 +638,7 @@ namespace ZaldaDor.Logic
         /// The field order is what the server reads. SubType goes in second, right after the
         /// function id.
         /// </summary>
-        public void SendBuyRequestToServer(bool isWear, int configID, int amount, int validity, int cashType, int couponConfigID)
+        public void SendBuyRequestToServer(bool isWear, int configID, int amount, int validity, int cashType, int couponConfigID = 0)
         {
             CDataArray msg = new CDataArray();
             msg.Push((int)enumAPIFun.Do_Shop_Buy_ServerItem);//购买物品

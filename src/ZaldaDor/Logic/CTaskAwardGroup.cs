@@ -57,7 +57,7 @@ namespace ZaldaDor.Logic
         /// <summary>
         /// Out-of-range index gives null rather than throwing, so callers must null-check.
         /// </summary>
-        public CTaskAwardUnit GetByIndex(int index, bool isChoosable)
+        public CTaskAwardUnit GetByIndex(int index, bool isChoosable = false)
         {
             List<CTaskAwardUnit> list = GetTargetList(isChoosable);
             if (index < 0 || index >= list.Count)
