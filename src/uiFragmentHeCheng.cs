@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
+using ZaldaDor;
 using UnityEngine;
 
 /// <summary>

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Framework.Scene;
 
 /// <summary>
 /// 送礼界面管理器

@@ -3,6 +3,7 @@ using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Scene;
+using ZaldaDor.Framework.Resource;
 
 /// <summary>
 /// Handbook page: jewel list on the right with scroll arrows, level list on the left, and a preview

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
+using ZaldaDor;
 using UnityEngine;
 
 /// <summary>

@@ -81,6 +81,7 @@ public partial class CGameServer
         RegisterItems();
         RegisterTasks();
         RegisterWorkshop();
+        RegisterLobby();
         RegisterGuilds();
         RegisterRooms();
 

@@ -1,3 +1,4 @@
+using ZaldaDor.Framework.Misc;
 using ZaldaDor.Net.Protocol;
 
 namespace ZaldaDor.Logic
@@ -37,6 +38,51 @@ namespace ZaldaDor.Logic
             m_Info.MaxRetryTimes = maxRetryTimes;
             m_Info.RequestedTimes = 0;
             RequestRandomName();
+        }
+
+        // A random name for the page that is open, of the main role's sex.
+        public void GetRandomName()
+        {
+            GetRandomName(IHelp.GetMainRole().GetSex(), m_Info.IsUnique, m_Info.MaxRetryTimes);
+        }
+
+        public bool IsChangeNameCard(int configID)
+        {
+            return (int)enumItemID.Change_name_card == configID || (int)enumItemID.Change_name_guild == configID;
+        }
+
+        // The module's initializer has filled the shared container; the page reads it when shown.
+        public void ShowChangeNameWnd(CChangeNameInfo info)
+        {
+            m_Info = info;
+            CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_ChangeName);
+        }
+
+        public void HideChangeNameWnd()
+        {
+            CWndController.GetInstance().HideUI(enumPersonPage.PersonPage_ChangeName);
+        }
+
+        public string GetTitle(enumChangeNameModule type)
+        {
+            return CTextHelp.GetInstance().GetText("ChangeName_Title_" + (int)type);
+        }
+
+        // The message names the diamonds a change costs without a card.
+        public string GetMessage(enumChangeNameModule type)
+        {
+            return string.Format(CTextHelp.GetInstance().GetText("ChangeName_Message_" + (int)type), m_Info.DiamondCount);
+        }
+
+        // Asks the module to send the new name; an empty name is not sent.
+        public bool RequestChangeName()
+        {
+            if (string.IsNullOrEmpty(NewName) || null == m_Info.Requestor)
+            {
+                return false;
+            }
+            m_Info.Request();
+            return true;
         }
 
         public void OnCheckNameResult(SMsgCheckNameResult msg)

@@ -1376,7 +1376,7 @@ namespace ZaldaDor.Framework.Misc {
 		/// <param name="trans"></param>
         /// true 显示   false隐藏
 		/// <param name="bActive"></param>
-        public static void SetActive(Component trans, bool bActive)
+        public static void SetActive(this Component trans, bool bActive)
 		{
 			if( null != trans && null != trans.gameObject)
 				trans.gameObject.SetActive(bActive);

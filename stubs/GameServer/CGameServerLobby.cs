@@ -1,0 +1,35 @@
+// Stand-in for the game's servers: the lobby's own requests, a role's new name (see CGameServer).
+using System.Collections.Generic;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+
+public partial class CGameServer
+{
+    const int CLIENT_CHANGE_NAME = 944;
+
+    void RegisterLobby()
+    {
+        m_CustomHandlers[CLIENT_CHANGE_NAME] = OnChangeName;
+    }
+
+    /// <summary>
+    /// Request: new name, the rename card used. Answer: the name and 0 (changed, the card taken
+    /// and the role's Name property sent), 1 (no name or taken) or 2 (no such card in the bag).
+    /// </summary>
+    void OnChangeName(CServerLink link, List<object> units)
+    {
+        string name = units.Count > 1 ? units[1] as string : null;
+        int card = Arg(units, 2);
+        CAccount acc = FindUser(link.UserID);
+        int owned;
+        Bag(link.UserID).TryGetValue(card, out owned);
+        int result = null == acc || string.IsNullOrEmpty(name) || FindName(name) ? 1 : owned <= 0 ? 2 : 0;
+        if (0 == result)
+        {
+            TakeFromBag(link, card, 1);
+            acc.Name = name;
+            link.Send(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(acc.UserID).Short(1).Short(0).Str(name));
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CutomServer_ChangeName_Result, name ?? "", result));
+    }
+}
