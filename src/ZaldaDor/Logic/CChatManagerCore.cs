@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Framework.Scene;
 using ZaldaDor.Framework.Task;
 using ZaldaDor.Net;
 
