@@ -1,5 +1,4 @@
 using UnityEngine;
-using BitStream = CSLib.Net.BitStream;
 
 /// <summary>
 /// Shows one event picture, chosen by index, and keeps polling each frame until that picture's

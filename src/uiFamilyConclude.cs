@@ -2,7 +2,6 @@ using ZaldaDor.Logic;
 using ZaldaDor;
 using UnityEngine;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Sound;
 
 /// <summary>
 /// Family bond announcement popup. It shows both members' positions, names and photos.

@@ -2,7 +2,6 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Level;
-using ZaldaDor.Framework.Sound;
 using ZaldaDor.Logic;
 
 /// <summary>

@@ -3,7 +3,6 @@
 using ZaldaDor;
 using ZaldaDor.Logic;
 using UnityEngine;
-using Setting = ZaldaDor.DanceMode.Setting;
 using Object = UnityEngine.Object;
 using ZaldaDor.DanceMode;
 using ZaldaDor.Framework.Misc;

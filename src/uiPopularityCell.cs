@@ -1,7 +1,6 @@
 using ZaldaDor.Logic;
 using ZaldaDor.Framework;
 using ZaldaDor;
-using ZaldaDor.Framework.Sound;
 using UnityEngine;
 using ZaldaDor.Framework.Misc;
 

@@ -7,7 +7,6 @@ using ZaldaDor.Logic;
 using ZaldaDor.Net;
 
 using DMResourceInterface = ZaldaDor.Logic.DMResourceInterface;
-using DMSoundInterface = ZaldaDor.Logic.DMSoundInterface;
 
 using ZaldaDor;
 

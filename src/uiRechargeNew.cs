@@ -7,12 +7,8 @@ using ZaldaDor.Logic;
 using ZaldaDor.Net;
 
 using DMResourceInterface = ZaldaDor.Logic.DMResourceInterface;
-using DMSoundInterface = ZaldaDor.Logic.DMSoundInterface;
 
-using ComFootmanPara = ZaldaDor.Logic.InitFootmanManager.ComFootmanPara;
 using ZaldaDor;
-using CMessage = ZaldaDor.Net.IMessage;
-using IMessage_EzPool = ZaldaDor.Framework.IMessage_EzPool;
 
 
 using System;

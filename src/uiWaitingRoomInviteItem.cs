@@ -3,7 +3,6 @@ using ZaldaDor;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Sound;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.Framework;
 
