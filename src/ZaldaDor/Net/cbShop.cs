@@ -1,0 +1,123 @@
+using System;
+using ZaldaDor.Logic;
+
+namespace ZaldaDor.Net
+{
+    /// <summary>
+    /// Shop replies, handed to the shop manager and the goods cache.
+    /// </summary>
+    public static class cbShop
+    {
+        // One goods entry: server id, config id, gold, diamonds, days valid, tag, quality, owned.
+        static CShopItemData ReadItem(CDataArray msg, ref int pos)
+        {
+            CShopItemData item = new CShopItemData();
+            item.itemServerID = msg.GetInt(++pos, 0);
+            item.modelID = msg.GetInt(++pos, 0);
+            item.itemPrice = msg.GetInt(++pos, 0);
+            item.itemDiamond = msg.GetInt(++pos, 0);
+            item.itemLife = msg.GetInt(++pos, 0);
+            item.itemTag = (ItemTag)msg.GetInt(++pos, 0);
+            item.qualityLevel = (ItemQuality)msg.GetInt(++pos, 0);
+            item.itemOwnd = 0 != msg.GetInt(++pos, 0);
+            return item;
+        }
+
+        /// <summary>
+        /// Sex (0 male), equip type, goods in the group in all, count, then each entry; they go to
+        /// the group of the equip type, or to the given one.
+        /// </summary>
+        static void ReadPage(CDataArray msg, int group)
+        {
+            int pos = 0;
+            bool male = 0 == msg.GetInt(++pos, 0);
+            int equipType = msg.GetInt(++pos, 0);
+            group = group < 0 ? equipType : group;
+            CShopManager.GetInstance().SetGroupTotalCount(group, msg.GetInt(++pos, 0), male);
+            int count = msg.GetInt(++pos, 0);
+            for (int i = 0; i < count; ++i)
+            {
+                CShopItemData item = ReadItem(msg, ref pos);
+                CShopConfig.GetInstance().AddGoodsConfig(item);
+                CShopManager.GetInstance().PushGroupItem(group, item, male);
+            }
+            CShopManager.GetInstance().m_isNeedRefreshUI.Data = true;
+        }
+
+        public static void OnShopPageData(CDataArray msg)
+        {
+            ReadPage(msg, -1);
+        }
+
+        public static void OnBrandShopPageData(CDataArray msg)
+        {
+            ReadPage(msg, -1);
+        }
+
+        public static void OnShopAcitvityData(CDataArray msg)
+        {
+            ReadPage(msg, (int)enumShopClothingType.enumShopClothingType_activity);
+        }
+
+        /// <summary>
+        /// Result (enumBuyResult), config id, amount, then the money left; goods bought show as
+        /// owned.
+        /// </summary>
+        public static void OnShopBuyItemResult(CDataArray msg)
+        {
+            int result = msg.GetInt(1, 0);
+            if ((int)enumBuyResult.enumBuyResult_Success == result)
+            {
+                CShopManager.GetInstance().UpdataShopItemState(msg.GetInt(2, 0), true);
+            }
+            CMsgManager.GetInstance().PushHintUseTextHelp(String.Concat("shop_buy_result_", result), true);
+        }
+
+        public static void OnQuickBuyResult(CDataArray msg)
+        {
+            CMsgManager.GetInstance().PushHintUseTextHelp(String.Concat("shop_buy_result_", msg.GetInt(1, 0)), true);
+        }
+
+        public static void OnGroupBuyingData(CDataArray msg)
+        {
+            CShopManager.GetInstance().UpdataGroupBuyingData(msg);
+        }
+
+        /// <summary>
+        /// Result of a renewal; the package reads the renewed items again.
+        /// </summary>
+        public static void OnRenewItemResult(CDataArray msg)
+        {
+            CMyPackageManager.GetInstance().IsRenewDataChanged = true;
+            CMsgManager.GetInstance().PushHintUseTextHelp(String.Concat("renew_item_result_", msg.GetInt(1, 0)), true);
+        }
+
+        /// <summary>
+        /// Seconds left of the item to renew.
+        /// </summary>
+        public static void OnFreshRnewItemInfo(CDataArray msg)
+        {
+            CMyPackageManager.GetInstance().LeftTime = msg.GetInt(1, 0);
+            CMyPackageManager.GetInstance().IsRenewDataChanged = true;
+        }
+
+        /// <summary>
+        /// Goods entries, each as on a page, kept in the goods cache.
+        /// </summary>
+        public static void OnSigleItemInfo(CDataArray msg)
+        {
+            int pos = 0;
+            CShopConfig.GetInstance().AddGoodsConfig(ReadItem(msg, ref pos));
+        }
+
+        public static void OnMultiItemInfo(CDataArray msg)
+        {
+            int pos = 0;
+            int count = msg.GetInt(++pos, 0);
+            for (int i = 0; i < count; ++i)
+            {
+                CShopConfig.GetInstance().AddGoodsConfig(ReadItem(msg, ref pos));
+            }
+        }
+    }
+}
