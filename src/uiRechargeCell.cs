@@ -6,7 +6,6 @@ using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 using ZaldaDor.Net;
 
-using DMSoundInterface = ZaldaDor.Logic.DMSoundInterface;
 
 using ZaldaDor;
 
