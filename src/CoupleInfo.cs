@@ -1,4 +1,4 @@
-using Net;
+using ZaldaDor.Net;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor;

@@ -2,7 +2,7 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using System;
-using Net;
+using ZaldaDor.Net;
 using System.Collections.Generic;
 using ZaldaDor.Framework.Misc;
 

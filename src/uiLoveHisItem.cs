@@ -1,7 +1,7 @@
 using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
-using Net;
+using ZaldaDor.Net;
 using ZaldaDor.Framework.Misc;
 
 public class uiLoveHisItem : MonoBehaviour 

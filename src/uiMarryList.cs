@@ -3,7 +3,7 @@ using System.Collections;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using System;
-using Net;
+using ZaldaDor.Net;
 using System.Collections.Generic;
 using ZaldaDor.Framework.Misc;
 

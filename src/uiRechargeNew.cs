@@ -6,7 +6,6 @@ using ZaldaDor.Framework.Level;
 using ZaldaDor.Logic;
 using ZaldaDor.Net;
 
-using DMResourceInterface = ZaldaDor.Logic.DMResourceInterface;
 
 using ZaldaDor;
 

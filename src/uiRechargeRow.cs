@@ -3,7 +3,6 @@ using UnityEngine;
 using ZaldaDor.Framework;
 using ZaldaDor.Logic;
 
-using DMResourceInterface = ZaldaDor.Logic.DMResourceInterface;
 
 using ZaldaDor;
 
