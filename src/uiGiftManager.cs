@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
-using ZaldaDor.Framework.Scene;
 
 /// <summary>
 /// 送礼界面管理器
@@ -486,7 +485,7 @@ public class uiGiftManager : MonoBehaviour
         info.Name = name;
         info.IconPath = iconPath;
         info.isGift = true;
-        CProperty prop = CPropManager.GetLocalProperty(configId);
+        CDataProperty prop = CPropManager.GetLocalProperty(configId);
         info.giftDesc = prop.GetWideStr("desc", "desc");
         info.giftNotice = "gift_notice_static";
         info.isDiamond = bDiamond;

@@ -6,10 +6,12 @@ using ZaldaDor.Net.Protocol;
 public partial class CGameServer
 {
     const int CLIENT_CHANGE_NAME = 944;
+    const int CLIENT_BUY_MANY = 927;
 
     void RegisterLobby()
     {
         m_CustomHandlers[CLIENT_CHANGE_NAME] = OnChangeName;
+        m_CustomHandlers[CLIENT_BUY_MANY] = OnBuyMany;
     }
 
     /// <summary>
@@ -31,5 +33,18 @@ public partial class CGameServer
             link.Send(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(acc.UserID).Short(1).Short(0).Str(name));
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CutomServer_ChangeName_Result, name ?? "", result));
+    }
+
+    /// <summary>
+    /// The cart's and quick buy's request: -1, action, count, (4,) then for each good its config
+    /// id, amount, days or source, pay method. Each good is bought as a single purchase is.
+    /// </summary>
+    void OnBuyMany(CServerLink link, List<object> units)
+    {
+        int count = Arg(units, 3);
+        for (int i = units.Count - count * 4; count > 0 && i + 3 < units.Count; i += 4)
+        {
+            OnShopBuy(link, new List<object> { CLIENT_BUY_MANY, 0, 0, 1, 1, Arg(units, i), Arg(units, i + 1) });
+        }
     }
 }
