@@ -4,6 +4,7 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Logic;
 
 /// <summary>
 /// 主界面

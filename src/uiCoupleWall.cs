@@ -5,6 +5,7 @@ using ZaldaDor.Framework;
 using ZaldaDor.Logic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
+using ZaldaDor.Framework.Misc;
 
 /// <summary>
 /// Couples message wall. Page 0 is the board, with all, male, female and own filters; page 1 is

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using ZaldaDor;
+using ZaldaDor.Logic;
 
 /// <summary>
 /// uiDisplayDetail

@@ -3,6 +3,7 @@ using ZaldaDor;
 using ZaldaDor.Framework.Misc;
 using UnityEngine;
 using System.Collections.Generic;
+using ZaldaDor.Logic;
 
 /// <summary>
 /// uiDrawItem

@@ -1,6 +1,7 @@
 using UnityEngine;
 using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor;
 
 /// <summary>
 /// Online-time reward page. It counts online time locally in milliseconds between server updates,

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
+using ZaldaDor;
 
 
 /// <summary>
