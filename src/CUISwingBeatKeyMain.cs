@@ -168,8 +168,8 @@ public class CUISwingBeatKeyMain : MonoBehaviour
         m_keyGroupState = new int[6];
 
         // uiList
-        m_listAll = new BetterList<CBeatKeySwingUI>[(int)enumSwingType.SWING_NUM];
-        for (int i1 = 0; i1 < (int)enumSwingType.SWING_NUM; ++i1)
+        m_listAll = new BetterList<CBeatKeySwingUI>[(int)enumSwingType.SWING_TYPE_MAX];
+        for (int i1 = 0; i1 < (int)enumSwingType.SWING_TYPE_MAX; ++i1)
             m_listAll[i1] = new BetterList<CBeatKeySwingUI>();
 
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZaldaDor;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;

@@ -4,6 +4,7 @@ using ZaldaDor.DanceMode;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Scene;
+using ZaldaDor.Logic;
 
 /// <summary>
 /// Score-ranking HUD with four fixed seats, each filled by the scene role whose OrgPosPoint matches

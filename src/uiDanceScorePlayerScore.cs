@@ -48,7 +48,7 @@ public class uiDanceScorePlayerScore : MonoBehaviour
         int rank = -1;
         // The row is hidden when the character is not a digit or there is no beat-key manager,
         // since the rating below needs that manager.
-        if (!CMiscHelp.ToInt(ch, out rank) || IHelp.GetBeatKeyManager() == null)
+        if (!CMiscHelp.ToInt(ch, ref rank) || IHelp.GetBeatKeyManager() == null)
         {
             gameObject.SetActive(false);
             return;
@@ -198,7 +198,7 @@ public class uiDanceScorePlayerScore : MonoBehaviour
                 enumFriendType ft = enumFriendType.enumFriendType_Max;
                 // Anyone already in the friend list can't be followed again, except a fan, who
                 // still gets the button.
-                if (null != CFriendManager.GetInstance().FindFriend(data.userId, out ft) && enumFriendType.enumFriendType_Fans != ft)
+                if (null != CFriendManager.GetInstance().FindFriend(data.userId, ref ft) && enumFriendType.enumFriendType_Fans != ft)
                 {//已经是 关注 好友 黑名单, 不可以关注
                     bEnableFocus = false;
                 }
@@ -279,7 +279,7 @@ public class uiDanceScorePlayerScore : MonoBehaviour
     {
         char ch = name.ToCharArray()[4];
         int rank = -1;
-        if (!CMiscHelp.ToInt(ch, out rank))
+        if (!CMiscHelp.ToInt(ch, ref rank))
         {
             m_ObjFocus.SetActive(false);
             return;

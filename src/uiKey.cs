@@ -13,7 +13,7 @@ public class uiKey : MonoBehaviour {
 	
 	void Awake()
 	{
-		m_direction = enumClassicalKeyValue.CLASSICAL_KEY_UP;
+		m_direction = enumClassicalKeyValue.UP;
 		m_keyID = -1;
 		m_isDown = false;
 	}

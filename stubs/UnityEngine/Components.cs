@@ -103,6 +103,8 @@ namespace UnityEngine
         }
         public void RemoveClip(string name) { m_states.Remove(name); }
         public AnimationClip GetClip(string name) { return this[name].clip; }
+        // There is no skeleton to pose here.
+        public void Sample() { }
         public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states.Values).GetEnumerator(); }
     }
 

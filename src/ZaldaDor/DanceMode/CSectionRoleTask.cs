@@ -36,7 +36,7 @@ namespace ZaldaDor.DanceMode
                 if (null != role)
                 {
                     role.GetTransform().position = Vector3.Lerp(info._postionStart, info._postionEnd, fStep);
-                    role.GetTransform().rotation = Quaternion.Slerp(info._RotationStart, info._RotationEnd, fStep);
+                    role.GetTransform().rotation = Quaternion.Lerp(info._RotationStart, info._RotationEnd, fStep);
                 }
             }
         }

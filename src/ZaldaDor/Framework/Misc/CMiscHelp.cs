@@ -291,7 +291,7 @@ namespace ZaldaDor.Framework.Misc {
 		/// <param name="key"></param>
 		/// <param name="nDefault"></param>
 		/// <returns></returns>
-		public static int GetXmlElemInt(XmlElement elemNode, string key, int nDefault )
+		public static int GetXmlElemInt(XmlElement elemNode, string key, int nDefault = 0)
 		{
 			if( null == elemNode || string.IsNullOrEmpty(key) || false == elemNode.HasAttribute(key) )
 				return nDefault;
@@ -1252,7 +1252,7 @@ namespace ZaldaDor.Framework.Misc {
 		/// 获取子物件
 		/// </summary>
 		/// <param name="local"></param>
-		public static GameObject GetChildGameObject(Transform local, string path )
+		public static GameObject GetChildGameObject(this Transform local, string path )
 		{
 			if( null == local )
 				return null;
@@ -1376,7 +1376,7 @@ namespace ZaldaDor.Framework.Misc {
 		/// <param name="trans"></param>
         /// true 显示   false隐藏
 		/// <param name="bActive"></param>
-        public static void SetActive(Component trans, bool bActive)
+        public static void SetActive(this Component trans, bool bActive)
 		{
 			if( null != trans && null != trans.gameObject)
 				trans.gameObject.SetActive(bActive);

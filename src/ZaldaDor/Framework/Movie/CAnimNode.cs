@@ -18,7 +18,7 @@ namespace ZaldaDor.Framework.Movie
         bool m_bPlaying = false;
 
         // The time of the movie whose nodes run now.
-        public static float Tell()
+        public float Tell()
         {
             return s_fCurTime;
         }
@@ -120,6 +120,12 @@ namespace ZaldaDor.Framework.Movie
                 m_bPlaying = false;
                 OnAnimEnd();
             }
+        }
+
+        // Seconds since the node began
+        public float Elapsed()
+        {
+            return Tell() - m_fTimeStart;
         }
 
         internal bool IsPlaying()
