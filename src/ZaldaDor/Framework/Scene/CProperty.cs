@@ -481,7 +481,7 @@ namespace ZaldaDor.Framework.Scene
             if (!m_DicPropData.ContainsKey(index)) return nDefault;
             return m_DicPropData[index].GetInt();
         }
-        public long GetLong(string propname, long lDefault)
+        public long GetLong(string propname, long lDefault = 0)
         {
             int index = 0;
             if (!CPropDictionary.FindIndex(propname, ref index)) return lDefault;
@@ -497,7 +497,7 @@ namespace ZaldaDor.Framework.Scene
             if (!m_DicPropData.ContainsKey(index)) return fDefault;
             return m_DicPropData[index].GetFloat();
         }
-        public string GetWideStr(string propname, string strDefault)
+        public string GetWideStr(string propname, string strDefault = "")
         {
             int index = 0;
             if (!CPropDictionary.FindIndex(propname, ref index)) return strDefault;
