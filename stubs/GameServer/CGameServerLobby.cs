@@ -12,6 +12,7 @@ public partial class CGameServer
     {
         m_CustomHandlers[CLIENT_CHANGE_NAME] = OnChangeName;
         m_CustomHandlers[CLIENT_BUY_MANY] = OnBuyMany;
+        m_CustomHandlers[(int)CustomClient.CustomClient__RESPONSE_PLAYER_EQUIP_INFO] = OnAvatarInfo;
     }
 
     /// <summary>
@@ -45,6 +46,19 @@ public partial class CGameServer
         for (int i = units.Count - count * 4; count > 0 && i + 3 < units.Count; i += 4)
         {
             OnShopBuy(link, new List<object> { CLIENT_BUY_MANY, 0, 0, 1, 1, Arg(units, i), Arg(units, i + 1) });
+        }
+    }
+
+    /// <summary>
+    /// Request: a role's user id. Answer: the user id and its sex, when the role is known.
+    /// </summary>
+    void OnAvatarInfo(CServerLink link, List<object> units)
+    {
+        long userID = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
+        CAccount acc = FindUser(userID);
+        if (null != acc)
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_REQUEST_PLAYER_EQUIP_INFO, userID, (int)acc.Sex));
         }
     }
 }
