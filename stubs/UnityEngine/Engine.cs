@@ -45,8 +45,19 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition { get; set; }
         public static Gyroscope gyro { get; } = new Gyroscope();
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
+        static bool[] s_held = new bool[3];
+        static int[] s_downFrame = { -1, -1, -1 };
+        // A press from the start or a test: held until released, "down" only in the frame it began.
+        public static void SetMouseButton(int button, bool held)
+        {
+            if (held && !s_held[button])
+            {
+                s_downFrame[button] = Time.frameCount;
+            }
+            s_held[button] = held;
+        }
+        public static bool GetMouseButton(int button) { return s_held[button]; }
+        public static bool GetMouseButtonDown(int button) { return s_held[button] && s_downFrame[button] == Time.frameCount; }
         public static bool GetKeyDown(KeyCode key) { return false; }
     }
 
