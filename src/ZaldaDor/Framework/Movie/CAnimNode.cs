@@ -144,6 +144,12 @@ namespace ZaldaDor.Framework.Movie
         public float BeatKeyTime;
         public float FinalTime;
 
+        // The client starts the dance mode's next section as the music enters this one
+        public override void OnAnimBegin()
+        {
+            ZaldaDor.DanceMode.CDanceModeManager.GetDanceModeIns().TriggerNewSection();
+        }
+
         public enumTriggerState GetTriggerState()
         {
             float fTime = Tell();
