@@ -485,7 +485,7 @@ public class uiGiftManager : MonoBehaviour
         info.Name = name;
         info.IconPath = iconPath;
         info.isGift = true;
-        CProperty prop = CPropManager.GetLocalProperty(configId);
+        CDataProperty prop = CPropManager.GetLocalProperty(configId);
         info.giftDesc = prop.GetWideStr("desc", "desc");
         info.giftNotice = "gift_notice_static";
         info.isDiamond = bDiamond;
@@ -496,7 +496,7 @@ public class uiGiftManager : MonoBehaviour
         // the maximum is simply 999.
         if (price > 0)
         {
-            long feecount = CurrencyGetManager.GetFeeCount(bDiamond ? enumCurrencyType.Diamond : enumCurrencyType.Coin);
+            long feecount = CurrencyGetManager.GetFeeCount(bDiamond ? enumCurrencyType.DIAMOND : enumCurrencyType.GOLD);
             info.MaxCount = Mathf.FloorToInt(feecount / (float)price);
             if (info.MaxCount > 999)  info.MaxCount = 999;
         }

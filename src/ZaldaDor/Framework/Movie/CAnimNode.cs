@@ -18,7 +18,7 @@ namespace ZaldaDor.Framework.Movie
         bool m_bPlaying = false;
 
         // The time of the movie whose nodes run now.
-        public static float Tell()
+        public float Tell()
         {
             return s_fCurTime;
         }
@@ -122,6 +122,12 @@ namespace ZaldaDor.Framework.Movie
             }
         }
 
+        // Seconds since the node began
+        public float Elapsed()
+        {
+            return Tell() - m_fTimeStart;
+        }
+
         internal bool IsPlaying()
         {
             return m_bPlaying;
@@ -137,6 +143,12 @@ namespace ZaldaDor.Framework.Movie
         public float PrepareTime;
         public float BeatKeyTime;
         public float FinalTime;
+
+        // The client starts the dance mode's next section as the music enters this one
+        public override void OnAnimBegin()
+        {
+            ZaldaDor.DanceMode.CDanceModeManager.GetDanceModeIns().TriggerNewSection();
+        }
 
         public enumTriggerState GetTriggerState()
         {
