@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ZaldaDor.Framework.Scene;
 
 namespace ZaldaDor.Logic
@@ -12,6 +13,10 @@ namespace ZaldaDor.Logic
 
         public ISceneNpcBase CurrentFollowedPet { get; set; }
         public ISceneNpcBase CurrentSelectedPetObj { get; set; }
+        // The player's pets as the server lists them.
+        List<CPet> m_PetList = new List<CPet>();
+        // A pet was activated and its birth effect waits to be shown.
+        public bool IsShowActivePet { get; set; }
 
         public static CPetManager GetInstance()
         {
@@ -29,6 +34,23 @@ namespace ZaldaDor.Logic
             pet.GetNetProperty().SetInt("ModelID", modelID);
             pet.LoadingResource();
             return pet;
+        }
+
+        public int GetPetListCount()
+        {
+            return m_PetList.Count;
+        }
+
+        // 0 for a pet the list does not hold.
+        public int GetModelIDByPetID(long petID)
+        {
+            CPet pet = m_PetList.Find(p => p.PetID == petID);
+            return null != pet ? pet.ModelID : 0;
+        }
+
+        public void ShowActiveEffect()
+        {
+            CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_PetbirthEffect);
         }
 
         public void SetPetModelVisable(bool bShow)
