@@ -611,7 +611,7 @@ public class ScenePersonalPkgItem : MonoBehaviour {
             else
             {
                 CDataArray useData = new CDataArray();
-                useData.Push((int)enumMessageID.enumMessageBase_WearEquipRequest);
+                useData.Push((int)ZaldaDor.Net.CustomClient.CustomClient_WARE_ITEM_EQUIP);
                 useData.Push(data.serverID);
                 useData.Flush();
 
@@ -630,7 +630,7 @@ public class ScenePersonalPkgItem : MonoBehaviour {
             // the box was open.
             CItemData data = CItemManager.GetInstance().GetItem(m_subType, m_index);
             CDataArray sendData = new CDataArray();
-            sendData.Push((int)enumMessageID.enumMessageBase_WearEquipRequest);
+            sendData.Push((int)ZaldaDor.Net.CustomClient.CustomClient_WARE_ITEM_EQUIP);
             sendData.Push(data.serverID);
             sendData.Flush();
         }
@@ -717,7 +717,7 @@ public class ScenePersonalPkgItem : MonoBehaviour {
             if (CLevelManager.GetInstance().IsLevel("waitingroom"))
             {
                 CDataArray useData = new CDataArray();
-                useData.Push((int)enumMessageID.enumMessageBase_UseTopCardRequest);
+                useData.Push((int)ZaldaDor.Net.CustomClient.CustomClient_Use_Top_Card);
                 useData.Push(pkgItem.configID);
                 useData.Flush();
                 Debug.Log("Use top item!");

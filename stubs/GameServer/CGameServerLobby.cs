@@ -5,13 +5,23 @@ using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    const int CLIENT_CHANGE_NAME = 944;
-    const int CLIENT_BUY_MANY = 927;
 
     void RegisterLobby()
     {
-        m_CustomHandlers[CLIENT_CHANGE_NAME] = OnChangeName;
-        m_CustomHandlers[CLIENT_BUY_MANY] = OnBuyMany;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Change_Name] = OnChangeName;
+        // A buy of several goods names no page but -1.
+        m_CustomHandlers[(int)CustomClient.CustomClient_BUY_SHOP_ITEM] = (link, units) =>
+        {
+            if (-1 == Arg(units, 1))
+            {
+                OnBuyMany(link, units);
+            }
+            else
+            {
+                OnShopBuy(link, units);
+            }
+        };
+        m_CustomHandlers[(int)CustomClient.CustomClient_WARE_ITEM_EQUIP] = OnWearToggle;
         m_CustomHandlers[(int)CustomClient.CustomClient__RESPONSE_PLAYER_EQUIP_INFO] = OnAvatarInfo;
     }
 
@@ -45,7 +55,7 @@ public partial class CGameServer
         int count = Arg(units, 3);
         for (int i = units.Count - count * 4; count > 0 && i + 3 < units.Count; i += 4)
         {
-            OnShopBuy(link, new List<object> { CLIENT_BUY_MANY, 0, 0, 1, 1, Arg(units, i), Arg(units, i + 1) });
+            OnShopBuy(link, new List<object> { units[0], 0, 0, 1, 1, Arg(units, i), Arg(units, i + 1) });
         }
     }
 
@@ -60,5 +70,15 @@ public partial class CGameServer
         {
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_REQUEST_PLAYER_EQUIP_INFO, userID, (int)acc.Sex));
         }
+    }
+
+    /// <summary>
+    /// Request: an item; a worn one is taken off, another worn. Answered as equipping is.
+    /// </summary>
+    void OnWearToggle(CServerLink link, List<object> units)
+    {
+        int serverID = Arg(units, 1);
+        bool bWorn = 0 != FindItem(link.UserID, serverID) && m_Worn[link.UserID].Contains(serverID);
+        OnItemEquip(link, new List<object> { units[0], serverID, bWorn ? 2 : 1 });
     }
 }
