@@ -4,19 +4,30 @@ using ZaldaDor.Framework.Scene;
 namespace ZaldaDor.Logic
 {
     /// <summary>
-    /// The player's pets: the one following the role and the one picked on the pet page, whose
-    /// models show beside the avatar.
+    /// The player's pets as the server lists them, the one following the role and the one picked
+    /// on the pet page, whose models show beside the avatar. In the server's pet list (after the
+    /// message id): the count, then per pet its id (long), model id, name (wide string), state,
+    /// hatch time left, level, star, quality, energy and experience.
     /// </summary>
     public class CPetManager
     {
+        public delegate void UpgradeEffect(int type, long petID);
+        public delegate void GetMaterial(QualityMaterialType type, long petID);
+
         static CPetManager s_Instance = null;
+        List<CPet> m_Pets = new List<CPet>();
 
         public ISceneNpcBase CurrentFollowedPet { get; set; }
         public ISceneNpcBase CurrentSelectedPetObj { get; set; }
-        // The player's pets as the server lists them.
-        List<CPet> m_PetList = new List<CPet>();
-        // A pet was activated and its birth effect waits to be shown.
+        public long CurrentSelectedPetID { get; set; }
+        public long CurrentFollowPetID { get; set; }
+        public bool IsDataReady { get; set; }
+        public bool IsNeedRefreshUI { get; set; }
+        public int RefreshActiveTimeTimerID { get; set; }
+        public int MaxPetNum { get; private set; }
         public bool IsShowActivePet { get; set; }
+        public UpgradeEffect m_UpgradeEffect;
+        public GetMaterial m_GetMaterial;
 
         public static CPetManager GetInstance()
         {
@@ -25,6 +36,113 @@ namespace ZaldaDor.Logic
                 s_Instance = new CPetManager();
             }
             return s_Instance;
+        }
+
+        private CPetManager()
+        {
+            CurrentSelectedPetID = -1;
+            CurrentFollowPetID = -1;
+        }
+
+        public int CurrentPetNum
+        {
+            get { return m_Pets.Count; }
+        }
+
+        public int GetPetListCount()
+        {
+            return m_Pets.Count;
+        }
+
+        public CPet GetPetByIndex(int index)
+        {
+            return (0 <= index && index < m_Pets.Count) ? m_Pets[index] : null;
+        }
+
+        public CPet GetPetByID(long petID)
+        {
+            return m_Pets.Find(pet => pet.PetID == petID);
+        }
+
+        public CPet GetCurrentSelectPet()
+        {
+            return GetPetByID(CurrentSelectedPetID);
+        }
+
+        public CPet GetCurrentFollowPet()
+        {
+            return GetPetByID(CurrentFollowPetID);
+        }
+
+        public void RefreshPetList(CDataArray msg)
+        {
+            int index = 0;
+            int count = msg.GetInt(++index, 0);
+            m_Pets.Clear();
+            for (int i = 0; i < count; ++i)
+            {
+                CPet pet = new CPet();
+                pet.PetID = msg.GetLong(++index, 0);
+                index = ReadPet(msg, index, pet);
+                m_Pets.Add(pet);
+            }
+            IsDataReady = true;
+            IsNeedRefreshUI = true;
+        }
+
+        public int GetModelIDByPetID(long petID)
+        {
+            CPet pet = GetPetByID(petID);
+            return null != pet ? pet.ModelID : 0;
+        }
+
+        // The pet's level changed: the kind of change, then the pet as in the list.
+        public void ResponseLevelMsg(CDataArray msg)
+        {
+            CPet pet = ReadPetByID(msg, 1);
+            if (null != pet && null != m_UpgradeEffect)
+            {
+                m_UpgradeEffect(msg.GetInt(1, 0), pet.PetID);
+            }
+        }
+
+        // The material used, then the pet as in the list.
+        public void ResponseUseQualityMaterial(CDataArray msg)
+        {
+            CPet pet = ReadPetByID(msg, 1);
+            if (null != pet && null != m_GetMaterial)
+            {
+                m_GetMaterial((QualityMaterialType)msg.GetInt(1, 0), pet.PetID);
+            }
+        }
+
+        // The pet now following (or -1 when the pet went home).
+        public void ResponseFollowOrRelese(CDataArray msg)
+        {
+            CurrentFollowPetID = msg.GetLong(1, -1);
+            IsNeedRefreshUI = true;
+        }
+
+        // A hatched pet: its activation effect is shown next.
+        public void ResponseActivePet(CDataArray msg)
+        {
+            IsShowActivePet = null != ReadPetByID(msg, 0);
+        }
+
+        public void ResponseBuyEnergy(CDataArray msg)
+        {
+            ReadPetByID(msg, 0);
+        }
+
+        public void ShowActiveEffect()
+        {
+            IsShowActivePet = false;
+            SetPetModelVisable(true);
+        }
+
+        public void ResponsePetCellNum(CDataArray msg)
+        {
+            MaxPetNum = msg.GetInt(1, 0);
         }
 
         // A pet model of the scene, loading its resources.
@@ -36,23 +154,6 @@ namespace ZaldaDor.Logic
             return pet;
         }
 
-        public int GetPetListCount()
-        {
-            return m_PetList.Count;
-        }
-
-        // 0 for a pet the list does not hold.
-        public int GetModelIDByPetID(long petID)
-        {
-            CPet pet = m_PetList.Find(p => p.PetID == petID);
-            return null != pet ? pet.ModelID : 0;
-        }
-
-        public void ShowActiveEffect()
-        {
-            CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_PetbirthEffect);
-        }
-
         public void SetPetModelVisable(bool bShow)
         {
             foreach (ISceneNpcBase pet in new ISceneNpcBase[] { CurrentFollowedPet, CurrentSelectedPetObj })
@@ -62,6 +163,32 @@ namespace ZaldaDor.Logic
                     pet.SetVisible(bShow);
                 }
             }
+        }
+
+        // The pet whose id follows index, updated from the fields after it.
+        CPet ReadPetByID(CDataArray msg, int index)
+        {
+            CPet pet = GetPetByID(msg.GetLong(++index, 0));
+            if (null != pet)
+            {
+                ReadPet(msg, index, pet);
+                IsNeedRefreshUI = true;
+            }
+            return pet;
+        }
+
+        static int ReadPet(CDataArray msg, int index, CPet pet)
+        {
+            pet.ModelID = msg.GetInt(++index, 0);
+            pet.PetName = msg.GetWideStr(++index, "");
+            pet.mPetPhysiologyState = (PetPhysiologyState)msg.GetInt(++index, 0);
+            pet.LeftHatchTime = msg.GetInt(++index, 0);
+            pet.Level = msg.GetInt(++index, 0);
+            pet.Star = msg.GetInt(++index, 0);
+            pet.Quality = msg.GetInt(++index, 0);
+            pet.CurrentEnergy = msg.GetInt(++index, 0);
+            pet.CurrentExperience = msg.GetInt(++index, 0);
+            return index;
         }
     }
 }
