@@ -20,4 +20,24 @@ namespace ZaldaDor.Logic
     {
         CODE_PETCONFIG_REQUEST = CustomClient.Client_CustomMsg_Pet_Config,
     }
+
+    /// <summary>
+    /// Red packet, guild, exchange, store and energy commands, under the codes of CustomClient.
+    /// </summary>
+    public enum enumCommand
+    {
+        CSRED_BAG_REQ = CustomClient.CLIENT_CUSTOMMSG_RED_PKT_SEND,
+        CSOPEN_RED_BAG = CustomClient.CLIENT_CUSTOMMSG_RED_PKT_OPEN,
+        CSGET_RED_BAG = CustomClient.CLIENT_CUSTOMMSG_RED_PKT_GET,
+        CSGET_RED_BAG_INFO = CustomClient.CLIENT_CUSTOMMSG_RED_PKT_INFO,
+        CSRED_BAG_MINE = CustomClient.CLIENT_CUSTOMMSG_RED_PKT_MINE,
+        CSGUILD_BASE_INFO = CustomClient.CLIENT_CUSTOMMSG_GUILD_BASE_INFO,
+        LMD_EXCHANGE_CONFIG_QUERY = CustomClient.CustomClient_REQUEST_EXCHANGE_TIMES,
+        LMD_EXCHANGE_OPERATION = CustomClient.CustomClient_SEND_EXCHANGE_REQUEST,
+        CMD_PRODUCT_INFO = CustomClient.CustomClient_RECHARGE,
+        CMD_PRODUCT_INFO_REQ = CustomClient.Client_CustomMsg_GET_PRODUCT_INFO,
+        ENERGY_BUY = CustomClient.CustomClient_REQUEST_BUY_ENERGY,
+        ENERGY_CONFIG_UPDATE = CustomClient.CustomClient_REQUEST_ENERGY_CONFIG,
+        ENERGY_CAPACITY_GET_NEXT_AWARD = CustomClient.CustomClient_GET_ENERGY_AWARD,
+    }
 }
