@@ -619,8 +619,8 @@ namespace ZaldaDor.Logic
                 m_nMusicLevel = CMiscHelp.GetXmlElemInt(element, "MusicLevel", 1);
                 // IsBossLevel is true only when the attribute is present and equals 1.
                 m_IsBossLevel = (element.HasAttribute("IsBossLevel") ? 1 == CMiscHelp.GetXmlElemInt(element, "IsBossLevel", 0) ? true : false : false);
-                m_KeyMode = element.HasAttribute("KeyMode") ? (ENUM_KEY_MODE)CMiscHelp.GetXmlElemInt(element, "KeyMode", 0) : ENUM_KEY_MODE.ENUM_KEY_MODE_SIMPLE;
-                m_PlayMode = element.HasAttribute("PlayMode") ? (ENUM_PLAY_MODE)CMiscHelp.GetXmlElemInt(element, "PlayMode", 0) : ENUM_PLAY_MODE.ENUM_PLAY_SINGLE;
+                m_KeyMode = element.HasAttribute("KeyMode") ? (ENUM_KEY_MODE)CMiscHelp.GetXmlElemInt(element, "KeyMode", 0) : ENUM_KEY_MODE.KEY_MODE_PAOPAO;
+                m_PlayMode = element.HasAttribute("PlayMode") ? (ENUM_PLAY_MODE)CMiscHelp.GetXmlElemInt(element, "PlayMode", 0) : ENUM_PLAY_MODE.PLAY_MODE_NORMAL;
 
 				// Clearing first means a reload drops factors from an earlier load instead of
 				// mixing them in.
@@ -714,8 +714,8 @@ namespace ZaldaDor.Logic
 				m_nMusicID = CMiscHelp.GetXmlElemInt( root , "MusicID" , 0 );
                 m_nMusicLevel = CMiscHelp.GetXmlElemInt(root, "MusicLevel", 1);
                 m_IsBossLevel = (root.HasAttribute("IsBossLevel") ? 1 == CMiscHelp.GetXmlElemInt(root, "IsBossLevel", 0) ? true : false : false);
-                m_KeyMode = root.HasAttribute("KeyMode") ? (ENUM_KEY_MODE)CMiscHelp.GetXmlElemInt(root, "KeyMode", 0) : ENUM_KEY_MODE.ENUM_KEY_MODE_SIMPLE;
-                m_PlayMode = root.HasAttribute("PlayMode") ? (ENUM_PLAY_MODE)CMiscHelp.GetXmlElemInt(root, "PlayMode", 0) : ENUM_PLAY_MODE.ENUM_PLAY_SINGLE;
+                m_KeyMode = root.HasAttribute("KeyMode") ? (ENUM_KEY_MODE)CMiscHelp.GetXmlElemInt(root, "KeyMode", 0) : ENUM_KEY_MODE.KEY_MODE_PAOPAO;
+                m_PlayMode = root.HasAttribute("PlayMode") ? (ENUM_PLAY_MODE)CMiscHelp.GetXmlElemInt(root, "PlayMode", 0) : ENUM_PLAY_MODE.PLAY_MODE_NORMAL;
 				
 				m_listFactor.Clear();
 

@@ -42,7 +42,7 @@ namespace ZaldaDor.Logic
             m_curSectionCool = 0;
             m_curSectionHit = 0;
             m_curSectionMiss = 0;
-            m_fArrayJudges = new float[(int)DanceMode.enumJudgeResult.JUDGE_COUNT];
+            m_fArrayJudges = new float[(int)DanceMode.enumJudgeResult.KEY_MAX];
             m_listSubModelItems = new List<int>();
             InitParams();
         }
@@ -126,7 +126,7 @@ namespace ZaldaDor.Logic
 
         public void InitParams()
         {
-            for (int i = 0; i < (int)(DanceMode.enumJudgeResult.JUDGE_COUNT); i++)
+            for (int i = 0; i < (int)(DanceMode.enumJudgeResult.KEY_MAX); i++)
             {//0, 100.0, 0, 0, 0 初始化默认值
                 m_fArrayJudges[i] = 0.0f;
             }
@@ -283,7 +283,7 @@ namespace ZaldaDor.Logic
         public float GetJudgeRate(DanceMode.enumJudgeResult judgeValue)
         {
             int iResult = (int)(judgeValue);
-            if (0 > iResult || (int)(DanceMode.enumJudgeResult.JUDGE_COUNT) <= iResult)
+            if (0 > iResult || (int)(DanceMode.enumJudgeResult.KEY_MAX) <= iResult)
             {
                 IHelp.GetLogManager().Log("[Error]: GetJudgeRate Over Index !!");
                 return 0.0f;
@@ -313,7 +313,7 @@ namespace ZaldaDor.Logic
                 float fAccRate = 0.0f;
                 // Walks from the highest enum value downward. Which judgement fills the lower part
                 // of the roll therefore depends on the enum order.
-                for (int i = (int)(DanceMode.enumJudgeResult.JUDGE_COUNT) - 1; 0 <= i; i--)
+                for (int i = (int)(DanceMode.enumJudgeResult.KEY_MAX) - 1; 0 <= i; i--)
                 {
                     if ((int)(DanceMode.enumJudgeResult.KEY_MISS) == i)
                     {
@@ -335,7 +335,7 @@ namespace ZaldaDor.Logic
             {
                 float fRoll = UnityEngine.Random.Range(0.0f, 100.0f);
                 float fAccRate = 0.0f;
-                for (int i = (int)(DanceMode.enumJudgeResult.JUDGE_COUNT) - 1; 0 <= i; i--)
+                for (int i = (int)(DanceMode.enumJudgeResult.KEY_MAX) - 1; 0 <= i; i--)
                 {
                     fAccRate += m_fArrayJudges[i];
                     if (fAccRate >= fRoll)
