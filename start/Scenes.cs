@@ -58,6 +58,12 @@ public static class CScenes
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
             Scripts(Panel, "monoIntroduction")));
+        EngineHost.RegisterScene("stage", Join(
+            Scripts(Root, "CScenePages"),
+            Scripts(Root + "/Camera", "UICamera"),
+            Scripts("MainCamera/Audio", "AudioSource"),
+            Scripts(Root + "/Camera/GameStage", "CGameDancing"),
+            Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
     }
 
     const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel";
