@@ -485,7 +485,7 @@ public class uiGiftManager : MonoBehaviour
         info.Name = name;
         info.IconPath = iconPath;
         info.isGift = true;
-        CProperty prop = CPropManager.GetLocalProperty(configId);
+        CDataProperty prop = CPropManager.GetLocalProperty(configId);
         info.giftDesc = prop.GetWideStr("desc", "desc");
         info.giftNotice = "gift_notice_static";
         info.isDiamond = bDiamond;
