@@ -89,7 +89,10 @@ namespace UnityEngine
                 Type t = ResolveType(type);
                 if (t == null)
                 {
-                    missing.Add(type);
+                    if (!missing.Contains(type))
+                    {
+                        missing.Add(type);
+                    }
                     continue;
                 }
                 GameObject go = ScenePath(path);
