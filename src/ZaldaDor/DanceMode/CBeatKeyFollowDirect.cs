@@ -1,18 +1,19 @@
-using System.Xml;
 using UnityEngine;
+using System.Xml;
 using ZaldaDor.Framework.Misc;
 
 namespace ZaldaDor.DanceMode
 {
     /// <summary>
-    /// A ball that runs back and forth along a straight line through its centre, m_fAngle degrees
-    /// and m_fLength pixels long; the touch has to stay on it as it passes each judge point.
+    /// A ball key on a straight path from its centre, m_fLength pixels long at m_fAngle degrees
+    /// (0 right, 90 down). The finger follows the ball; each judge point is perfect when the finger
+    /// is on the ball at its time and a miss when not.
     /// </summary>
     public class CBeatKeyFollowDirect : IBeatKeyFollow
     {
-        float m_fAngle;
+        float m_fAngle = 0f;
         float m_fLength = 200f;
-        int m_nJudged;
+        int m_nJudged = 0;
 
         public void SetAngle(float fAngle)
         {
@@ -36,8 +37,8 @@ namespace ZaldaDor.DanceMode
 
         public override void OnInit()
         {
-            Rect rc = IHelp.GetBeatKeyManager().GetBeatKeySpriteRect(GetBackRoundTextureName());
-            SetJudgeBox(GetScale() * rc.width, GetScale() * rc.height);
+            Rect rect = IHelp.GetBeatKeyManager().GetBeatKeySpriteRect(GetBackRoundTextureName());
+            SetJudgeBox(GetScale() * rect.width, GetScale() * rect.height);
         }
 
         public override void Reset()
@@ -61,11 +62,10 @@ namespace ZaldaDor.DanceMode
             OnInit();
         }
 
-        // Step 0 is one end of the line, 1 the other, the centre half way.
         public override Vector2 GetJudgeCenterByStep(float fStep)
         {
-            float fRad = m_fAngle * Mathf.Deg2Rad;
-            return GetCenter() + (fStep - 0.5f) * m_fLength * new Vector2(Mathf.Cos(fRad), Mathf.Sin(fRad));
+            float rad = m_fAngle * Mathf.Deg2Rad;
+            return GetCenter() + fStep * m_fLength * new Vector2(Mathf.Cos(rad), Mathf.Sin(rad));
         }
 
         public override float GetAngleByStep(float fStep)
@@ -73,41 +73,42 @@ namespace ZaldaDor.DanceMode
             return m_fAngle;
         }
 
-        // The arrow at the far end points back along the line.
+        // At the end of the path the arrow points back along it
         public override float GetArrowAngle()
         {
             return m_fAngle + 180f;
         }
 
-        // Each judge point is judged when the ball reaches it: perfect if held on the ball, else a miss.
+        // Judge point i comes i / (count - 1) of the way through the passes
         public override void OnAnim()
         {
             base.OnAnim();
-            while (m_nJudged < GetJudgeCount() && GetJudgeTime() + m_nJudged * GetTimePerCircle() / (GetJudgePointCount() - 1) <= Tell())
+            int count = GetJudgeCount();
+            while (m_nJudged < count)
             {
-                Vector2 ptBall = GetJudgeCenterByTime(Tell());
-                Vector2 box = GetJudgeBox(), pt = Vector2.zero;
-                bool bHeld = 0 <= CInputHelp.GetMousePosition(true, ref pt) && new Rect(ptBall.x - 0.5f * box.x, ptBall.y - 0.5f * box.y, box.x, box.y).Contains(pt);
-                SetDrawResult(SetJudgeResult(bHeld ? enumJudgeResult.KEY_PERFECT : enumJudgeResult.KEY_MISS), ptBall);
+                float fTime = GetJudgeTime() + m_nJudged * GetPingPongCount() * GetTimePerCircle() / Mathf.Max(1, count - 1);
+                if (Tell() < fTime)
+                {
+                    return;
+                }
+                Vector2 pt = GetJudgeCenterByTime(fTime);
+                Vector2 box = GetJudgeBox();
+                Vector2 ptTouch = Vector2.zero;
+                bool bOn = 0 <= CInputHelp.GetMousePosition(true, ref ptTouch) && new Rect(pt.x - 0.5f * box.x, pt.y - 0.5f * box.y, box.x, box.y).Contains(ptTouch);
+                SetDrawResult(SetJudgeResult(bOn ? enumJudgeResult.KEY_PERFECT : enumJudgeResult.KEY_MISS), pt);
                 RecordTriggerTime();
-                ++m_nJudged;
+                m_nJudged++;
             }
         }
 
         public override void OnPaint()
         {
             base.OnPaint();
-            if (m_nJudged >= GetJudgeCount())
+            if (m_nJudged < GetJudgeCount())
             {
-                return;
+                IHelp.GetBeatKeyManager().PushDrawCommand(GetBackRoundTextureName(), GetJudgeCenterByTime(Tell()), GetBackGroundBPMScale() * GetScale() * Vector2.one, 0f, GetPaintAlpha(), 0);
+                DrawPingpongWidget();
             }
-            float fAlpha = GetPaintAlpha();
-            Vector2 vScale = GetScale() * Vector2.one;
-            IHelp.GetBeatKeyManager().PushDrawCommand(GetBackBorderTextureName(), GetJudgeCenterByStep(0f), vScale, GetTangentByStep(0f), fAlpha, 0);
-            IHelp.GetBeatKeyManager().PushDrawCommand(GetBackRoundEndTextureName(), GetJudgeCenterByStep(1f), vScale, GetTangentByStep(1f), fAlpha, 0);
-            IHelp.GetBeatKeyManager().PushDrawCommand(GetBackRoundTextureName(), GetJudgeCenterByTime(Tell()), GetBackGroundBPMScale() * vScale, 0f, fAlpha, 1);
-            DrawPingpongWidget();
-            DrawNumberIndex();
         }
     }
 }

@@ -1,29 +1,28 @@
-using System.Xml;
 using UnityEngine;
+using System.Xml;
 using ZaldaDor.Framework.Misc;
 
 namespace ZaldaDor.DanceMode
 {
     /// <summary>
-    /// A key tapped at its judge time and held for m_fHoldTime: the tap is the first judge point,
-    /// judged by its timing; the others, spread over the hold, by whether the touch is still on it.
+    /// A key tapped at its judge time and held for m_fHoldTime: the tap is judged as a simple
+    /// key's, then each later judge point is perfect while the finger stays on it and a miss when not.
     /// </summary>
     public class CBeatKeyHold : IBeatKeys
     {
-        float m_fHoldTime = 1f;
         int m_nJudgePointCount = 2;
-        int m_nJudged;
-        bool m_bTapped;
+        float m_fHoldTime = 1f;
+        int m_nJudged = 0;
+
+        public void SetJudgePointCount(int nCount)
+        {
+            m_nJudgePointCount = Mathf.Max(2, nCount);
+        }
 
         public void SetHoldTime(float fTime)
         {
             m_fHoldTime = fTime;
             SetJudgeTime(GetJudgeTime());
-        }
-
-        public void SetJudgePointCount(int nCount)
-        {
-            m_nJudgePointCount = Mathf.Max(2, nCount);
         }
 
         public override string GetUniqueName()
@@ -41,32 +40,21 @@ namespace ZaldaDor.DanceMode
             return m_nJudgePointCount;
         }
 
+        public override string GetBackRoundTextureName()
+        {
+            return IsHighCombo() ? "key_H2" : "key_H";
+        }
+
         public override void OnInit()
         {
-            Rect rc = IHelp.GetBeatKeyManager().GetBeatKeySpriteRect(GetBackRoundTextureName());
-            SetJudgeBox(GetScale() * rc.width, GetScale() * rc.height);
+            Rect rect = IHelp.GetBeatKeyManager().GetBeatKeySpriteRect(GetBackRoundTextureName());
+            SetJudgeBox(GetScale() * rect.width, GetScale() * rect.height);
         }
 
         public override void Reset()
         {
             base.Reset();
             m_nJudged = 0;
-            m_bTapped = false;
-        }
-
-        public override void SerialToXml(XmlDocument document, ref XmlElement element)
-        {
-            base.SerialToXml(document, ref element);
-            element.SetAttribute("holdTime", m_fHoldTime.ToString());
-            element.SetAttribute("judgePointCount", m_nJudgePointCount.ToString());
-        }
-
-        public override void DeserialFromXml(XmlElement element)
-        {
-            m_fHoldTime = CMiscHelp.GetXmlElemFloat(element, "holdTime", 1f);
-            m_nJudgePointCount = CMiscHelp.GetXmlElemInt(element, "judgePointCount", 2);
-            base.DeserialFromXml(element);
-            OnInit();
         }
 
         public override void SetJudgeTime(float fTime)
@@ -80,54 +68,66 @@ namespace ZaldaDor.DanceMode
             return GetJudgeTime() + m_fHoldTime + 0.5f;
         }
 
-        // A missed tap misses the whole hold.
+        public override void SerialToXml(XmlDocument document, ref XmlElement element)
+        {
+            base.SerialToXml(document, ref element);
+            element.SetAttribute("holdTime", m_fHoldTime.ToString());
+            element.SetAttribute("judgePointCount", m_nJudgePointCount.ToString());
+        }
+
+        public override void DeserialFromXml(XmlElement element)
+        {
+            m_fHoldTime = CMiscHelp.GetXmlElemFloat(element, "holdTime", 1f);
+            m_nJudgePointCount = Mathf.Max(2, CMiscHelp.GetXmlElemInt(element, "judgePointCount", 2));
+            base.DeserialFromXml(element);
+            OnInit();
+        }
+
         public override void OnAnim()
         {
             base.OnAnim();
-            Vector2 pt = Vector2.zero;
+            if (GetJudgeTime() - GetFadeInShowTime() > Tell())
+            {
+                return;
+            }
+            Rect rect = GetJudgeRect();
+            float dt = Tell() - GetJudgeTime();
             if (0 == m_nJudged)
             {
-                if (GetJudgeTime() - GetFadeInShowTime() > Tell())
-                {
-                    return;
-                }
-                Rect rc = GetJudgeRect();
-                float dt = Tell() - GetJudgeTime();
-                bool bTap = !IHelp.GetBeatKeyManager().IsClkAreaMarked(rc) && CInputHelp.IsRectAreaLogicFirstClicked(rc, ref pt);
+                Vector2 ptClk = Vector2.zero;
+                bool bTap = !IHelp.GetBeatKeyManager().IsClkAreaMarked(rect) && CInputHelp.IsRectAreaLogicFirstClicked(rect, ref ptClk);
                 if (!bTap && 0.5f >= dt)
                 {
                     return;
                 }
                 if (bTap)
                 {
-                    IHelp.GetBeatKeyManager().PushClkAreaMark(pt, rc.width, rc.height);
+                    IHelp.GetBeatKeyManager().PushClkAreaMark(ptClk, rect.width, rect.height);
                 }
-                Judge(bTap ? GetJudgeValByOffTime(dt) : enumJudgeResult.KEY_MISS);
-                m_bTapped = enumJudgeResult.KEY_MISS != GetJudgeResult();
+                SetDrawResult(SetJudgeResult(bTap ? GetJudgeValByOffTime(dt) : enumJudgeResult.KEY_MISS), GetCenter());
+                RecordTriggerTime();
+                m_nJudged = 1;
             }
-            while (0 < m_nJudged && m_nJudged < m_nJudgePointCount && GetJudgeTime() + m_nJudged * m_fHoldTime / (m_nJudgePointCount - 1) <= Tell())
+            // Later points come evenly over the hold time
+            while (m_nJudged < m_nJudgePointCount && Tell() >= GetJudgeTime() + m_nJudged * m_fHoldTime / (m_nJudgePointCount - 1))
             {
-                bool bHeld = m_bTapped && 0 <= CInputHelp.GetMousePosition(true, ref pt) && GetJudgeRect().Contains(pt);
-                Judge(bHeld ? enumJudgeResult.KEY_PERFECT : enumJudgeResult.KEY_MISS);
+                Vector2 ptTouch = Vector2.zero;
+                bool bOn = 0 <= CInputHelp.GetMousePosition(true, ref ptTouch) && rect.Contains(ptTouch);
+                SetDrawResult(SetJudgeResult(bOn ? enumJudgeResult.KEY_PERFECT : enumJudgeResult.KEY_MISS), GetCenter());
+                RecordTriggerTime();
+                m_nJudged++;
             }
-        }
-
-        void Judge(enumJudgeResult result)
-        {
-            SetDrawResult(SetJudgeResult(result), GetCenter());
-            RecordTriggerTime();
-            ++m_nJudged;
         }
 
         public override void OnPaint()
         {
             base.OnPaint();
-            if (m_nJudged >= m_nJudgePointCount)
+            if (m_nJudged < m_nJudgePointCount)
             {
-                return;
+                float fScale = GetScale();
+                IHelp.GetBeatKeyManager().PushDrawCommand(GetBackRoundTextureName(), GetCenter(), GetBackGroundBPMScale() * fScale * Vector2.one, 0f, GetPaintAlpha(), 0);
+                DrawNumberIndex();
             }
-            IHelp.GetBeatKeyManager().PushDrawCommand(GetBackRoundTextureName(), GetCenter(), GetScale() * GetBackGroundBPMScale() * Vector2.one, 0f, GetPaintAlpha(), 0);
-            DrawNumberIndex();
         }
     }
 }
