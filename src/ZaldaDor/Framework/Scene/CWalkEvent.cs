@@ -46,7 +46,7 @@ namespace ZaldaDor.Framework.Scene
         /// </summary>
         public static CWalkEvent GetWalkEvtIns(int walkEventType)
         {
-            if ((int)enumWalkEventType.enumWalkEventType_Pos == walkEventType)
+            if ((int)enumWalkEventType.enumWalkEventType_Move == walkEventType)
             {
                 return new CWalkMoveEvent();
             }
