@@ -188,7 +188,7 @@ public class LogicFriendItem : MonoBehaviour
 		enumFamilyType nType = CFamilyManager.GetInstance().GetUserDataType(info._userID);
 		// Family tag is shown first but a lover (1) or partner (2) flag replaces it; only one tag
 		// is ever appended.
-		if (enumFamilyType.enumFamilyType_None != nType)
+		if (enumFamilyType.enumFamilyType_none != nType)
 		{
 			sFlag = string.Format(CTextHelp.GetInstance().GetText("family"), 
 			                      CTextHelp.GetInstance().GetText("familyName_" + (int)nType));

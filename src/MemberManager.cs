@@ -244,7 +244,7 @@ public class MemberManager
             Transform rnew = cam.transform.Find("Wnd_ActivityMemberRenew");
             if(null != rnew)
             {
-                ActivityMenberRenewController.GetInstance().HideUI();
+                CWndController.GetInstance().HideUI(enumPersonPage.PersonPage_ActivityMenberRenew);
             }
         }
     }

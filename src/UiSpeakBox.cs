@@ -196,7 +196,7 @@ public class uiSpeakBox : MonoBehaviour
         m_userName.text = info._stUserInfo.UserName;
         m_userName.color = CMiscHelp.GetRoleNameColor(info._stUserInfo.MemberLevel, info._stUserInfo.SenderID, info._stUserInfo.UserSex);
 
-        UserHeadBoxACT cAct = PersonaliseConfig.GetInstance().GetUserHeadBoxInfoByID(info._stUserInfo.HeadBoxID);
+        PersonaliseConfig.HeadBoxInfo cAct = PersonaliseConfig.GetInstance().GetUserHeadBoxInfoByID(info._stUserInfo.HeadBoxID);
         m_headBox.spriteName = cAct.headBoxName;
         
         // Content always restarts at x = 10. m_minX below is measured from this start.

@@ -1767,7 +1767,7 @@ public class uiChatManager : MonoBehaviour
                                                                         info.Data.MemberLevel,
                                                                         selfGuild.Data.GuildName,
                                                                         CChatManager.GetInstance().GetUnreadChatCount(info.Data.UserID),
-                                                                        info.Data.IsOnline ? enumOnlineState.enumOnlineState_Online : enumOnlineState.enumOnlineState_Outline)
+                                                                        info.Data.IsOnline ? enumOnlineState.enumOnlineState_InLobby : enumOnlineState.enumOnlineState_Offline)
                                             );
                         }
                     }

@@ -72,7 +72,7 @@ namespace ZaldaDor
 		}
 
 		#region Public Method
-		public void PushUseTextHelp(enumMsgBoxType type, string itemText, OnMsgBoxClkCallBack callBack, CDataArray userData)
+		public void PushUseTextHelp(enumMsgBoxType type, string itemText, OnMsgBoxClkCallBack callBack, CDataArray userData = null)
 		{
 			string comText = CTextHelp.GetInstance().GetText(itemText);
 			Push(type, comText, callBack, userData);

@@ -25,7 +25,7 @@ namespace ZaldaDor
             return s_Instance;
         }
 
-        public void PushHintUseTextHelp(string str, bool bInsertHead)
+        public void PushHintUseTextHelp(string str, bool bInsertHead = false)
         {
             string szHintString = CTextHelp.GetInstance().GetText(str);
             PushHint(szHintString, bInsertHead);

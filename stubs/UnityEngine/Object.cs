@@ -279,6 +279,7 @@ namespace UnityEngine
             }
         }
         public void SendMessageUpwards(string method) { SendMessageUpwards(method, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessageUpwards(string method, object value) { SendMessageUpwards(method, value, SendMessageOptions.RequireReceiver); }
         public void SendMessageUpwards(string method, SendMessageOptions options) { SendMessageUpwards(method, null, options); }
         public void BroadcastMessage(string method, object value, SendMessageOptions options)
         {

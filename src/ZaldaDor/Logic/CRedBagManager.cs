@@ -59,6 +59,12 @@ namespace ZaldaDor.Logic
     public class CRedBagManager : IMonoCtrllor
     {
         public static CRedBagManager s_Instance;
+        // Where a red bag is sent: to the world channel or to the guild.
+        public enum RedbagType
+        {
+            World = 1,
+            Guild = 2,
+        }
         public bool IsSendRedbagType { get; set; }
 
         public Dictionary<int, RedBagResult> redbagResult = new Dictionary<int, RedBagResult>();

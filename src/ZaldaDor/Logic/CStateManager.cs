@@ -41,7 +41,7 @@ namespace ZaldaDor.Logic
         }
 
         //设置主角进入新状态
-        public bool ChangeMainRoleState(int state, int op, ChangeStateCallback callback, CDataArray data)
+        public bool ChangeMainRoleState(int state, int op, ChangeStateCallback callback = null, CDataArray data = null)
         {
             // Only one change can be in flight. A second request is refused until a result or the
             // timeout resets the lock.
