@@ -36,13 +36,17 @@ namespace ZaldaDor.Framework.Level
             return string.Equals(levelName, loadedLevelName);
         }
 
+        // The game's work before and after a scene change (CGameFuncAdapter) runs around it.
         public void LoadLevel(string levelName)
         {
+            CGameFuncAdapter.OnLevelLoadBefore(levelName);
             Application.LoadLevel(levelName);
+            CGameFuncAdapter.OnLevelLoadEnd(levelName, true);
         }
 
         public AsyncOperation LoadLevelAsync(string levelName)
         {
+            CGameFuncAdapter.OnLevelLoadBefore(levelName);
             return Application.LoadLevelAsync(levelName);
         }
     }
