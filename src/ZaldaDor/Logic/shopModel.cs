@@ -44,13 +44,13 @@ namespace ZaldaDor.Logic
             }
         }
 
+        // Shows or hides the try-on model; the main role is shown by the page it stands on.
         public void SetAvatarEnable(bool bEnable)
         {
             m_bAvatarEnable = bEnable;
-            ISceneRole cur = GetCurShopModel();
-            if (null != cur)
+            if (null != m_CurModel && m_CurModel != IHelp.GetMainRole())
             {
-                cur.SetVisible(bEnable);
+                m_CurModel.SetVisible(bEnable);
             }
         }
 
@@ -184,9 +184,10 @@ namespace ZaldaDor.Logic
             DestroyModel(ref m_Couple2);
         }
 
+        // The try-on models not shown are hidden; the main role keeps its own visibility.
         void Show(ISceneRole model)
         {
-            foreach (ISceneRole other in new ISceneRole[] { IHelp.GetMainRole(), m_MaleModel, m_FemaleModel })
+            foreach (ISceneRole other in new ISceneRole[] { m_MaleModel, m_FemaleModel })
             {
                 if (null != other && other != model)
                 {
@@ -194,7 +195,10 @@ namespace ZaldaDor.Logic
                 }
             }
             m_CurModel = model;
-            model.SetVisible(m_bAvatarEnable);
+            if (model != IHelp.GetMainRole())
+            {
+                model.SetVisible(m_bAvatarEnable);
+            }
         }
 
         static ISceneRole CreateModel(string name, int sex, long userId)
