@@ -3,11 +3,11 @@ using ZaldaDor.Net;
 namespace ZaldaDor.Logic
 {
     /// <summary>
-    /// Friend requests sent from the friends window: search a role by name, follow a role.
+    /// Contact requests the friend pages send, under the codes of CustomClient.
     /// </summary>
     public enum enumChatOption
     {
-        enumSearchMember = CustomClient.CustomClient_Search_Target_Friend,
         enumAddFocusMember = CustomClient.CustomClient_Add_Player_Focus,
+        enumSearchMember = CustomClient.CustomClient_Search_Target_Friend,
     }
 }
