@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ZaldaDor.Framework.Misc;
 using UnityEngine;
+using ZaldaDor.Logic;
 
 /// <summary>
 /// Drives a row of main-category tabs, each with an active and an inactive object and optionally a

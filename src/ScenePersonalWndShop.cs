@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ZaldaDor.Logic;
 
 public class ScenePersonalWndShop : UnityEngine.MonoBehaviour
 {
