@@ -276,7 +276,7 @@ public class ScenePersonalWndPVE : MonoBehaviour
         #region avartor mask
         shopModel.GetInstance().SetAvatarEnable(false);
         // HideRole
-        CRole h = IHelp.GetMainRole();
+        ZaldaDor.Framework.Scene.CMainRole h = IHelp.GetMainRole();
         h.SetEnable(false);
         #endregion
         m_musicInfo.gameObject.SetActive(false);

@@ -44,7 +44,7 @@ public class uiBigWinners : IMonoBase {
         // The row count is set before any row is refreshed, so indices from the event fall inside
         // the list view.
         mDMListView.SetCount(count);
-		C_IList itemList = BigWinnerManager.GetInstance().GetList();
+		CDataModelList itemList = BigWinnerManager.GetInstance().GetList();
 		IDataEvent ievt = (IDataEvent)evt;
 		switch(ievt.GetDataEventType())
 		{

@@ -35,9 +35,9 @@ public class uiSongDetail : MonoBehaviour
 		m_uiSongLv = transform.Find("uiRootMin/root/left/4/songLV");
 		
 		m_uiDifficulty = new UIButton[3];
-		m_uiDifficulty[(int)enumDifficutyLevel.easy] = transform.Find("uiRootMin/root/rootDifficulty/Easy").GetComponent<UIButton>();
-		m_uiDifficulty[(int)enumDifficutyLevel.normal] = transform.Find("uiRootMin/root/rootDifficulty/Normal").GetComponent<UIButton>();
-		m_uiDifficulty[(int)enumDifficutyLevel.hard] = transform.Find("uiRootMin/root/rootDifficulty/Hard").GetComponent<UIButton>();
+		m_uiDifficulty[(int)enumDifficutyLevel.Easy] = transform.Find("uiRootMin/root/rootDifficulty/Easy").GetComponent<UIButton>();
+		m_uiDifficulty[(int)enumDifficutyLevel.Normal] = transform.Find("uiRootMin/root/rootDifficulty/Normal").GetComponent<UIButton>();
+		m_uiDifficulty[(int)enumDifficutyLevel.Hard] = transform.Find("uiRootMin/root/rootDifficulty/Hard").GetComponent<UIButton>();
 		
 		m_uiMyScore = transform.Find("uiRootMin/root/right/listme/Label_name").GetComponent<UILabel>();
 		m_uiRank = new Transform[3];
@@ -174,11 +174,11 @@ public class uiSongDetail : MonoBehaviour
 
 		if(CDanceModeManager.KeyMode == ENUM_KEY_MODE.KEY_MODE_CLASSICS)
 		{
-			m_nCurDifficulty = (int)enumDifficutyLevel.classical;
+			m_nCurDifficulty = (int)enumDifficutyLevel.Classical_Normal;
 		}
 		else
 		{
-			m_nCurDifficulty = (bNeedEasy ? (int)enumDifficutyLevel.easy : (int)enumDifficutyLevel.normal);
+			m_nCurDifficulty = (bNeedEasy ? (int)enumDifficutyLevel.Easy : (int)enumDifficutyLevel.Normal);
 		}
 
 		SetSongName(desc._MusicName);
@@ -244,7 +244,7 @@ public class uiSongDetail : MonoBehaviour
 			m_uiRank[i].Find("score").gameObject.GetComponent<UILabel>().text = score.ToString();
 			m_uiRank[i].Find("name").gameObject.GetComponent<UILabel>().text = nickname;
 
-			m_uiRank[i].Find("name").gameObject.GetComponent<UILabel>().color = CMiscHelp.GetRoleNameColor((int)enumRoomMemberType.NORMAL,userkey, nameLevel);
+			m_uiRank[i].Find("name").gameObject.GetComponent<UILabel>().color = CMiscHelp.GetRoleNameColor((int)enumMemberLevel.None,userkey, nameLevel);
 
 			if (0 < vipLevel)
 			{
@@ -296,7 +296,7 @@ public class uiSongDetail : MonoBehaviour
 	
 	void SetDiff(int diff)
 	{
-		CDataProperty prop = IHelp.GetSceneManager().GetSceneNetProperty();
+		ZaldaDor.Framework.Scene.CProperty prop = IHelp.GetSceneManager().GetSceneNetProperty();
 		int roomType = prop.GetInt("RoomLvType",0);
 
 		Debug.Log("[SetDiff]" + "RoomType:" + roomType);
@@ -309,7 +309,7 @@ public class uiSongDetail : MonoBehaviour
 			
 			// Difficulties below normal are always selectable. Normal and above are enabled only
 			// in NORMAL_AND_EASY rooms.
-			m_uiDifficulty[i].isEnabled = (i < (int)enumDifficutyLevel.normal || roomType == (int)enumSongLvType.NORMAL_AND_EASY);
+			m_uiDifficulty[i].isEnabled = (i < (int)enumDifficutyLevel.Normal || roomType == (int)enumSongLvType.NORMAL_AND_EASY);
 		}
 	}
 	

@@ -106,7 +106,7 @@ public class uiTopListItem : MonoBehaviour
         // retries.
         if (!_is_photo_loaded && m_item != null)
         {
-            _is_photo_loaded = CMiscHelp.GetCustomUserPhoto(_HeadPhoto, m_item._userID, m_item._photoID, (EnumSex)(m_item._sex), _photo_size, _is_big_photo);
+            _is_photo_loaded = CMiscHelp.GetCustomUserPhoto(_HeadPhoto, m_item._userID, m_item._photoID, m_item._sex, _photo_size, _is_big_photo);
         }
 
         // Children of the head box are hidden while their world Y is outside -0.6..0.6, so frame
@@ -172,7 +172,7 @@ public class uiTopListItem : MonoBehaviour
     public void SetItem(ITopListItem item, RankPhotoSize photo_type)
     {
         // common ui
-        if (item == null || (photo_type < RankPhotoSize.f_50_50 && photo_type >= RankPhotoSize.f_150_121))
+        if (item == null || (photo_type < RankPhotoSize.PHOTO_SIZE_MAXIMUM && photo_type >= RankPhotoSize.PHOTO_SIZE_TYPE_MAX))
         {
             return;
         }
@@ -214,7 +214,7 @@ public class uiTopListItem : MonoBehaviour
 
             _guild_name.text = m_item._guildName;
             _user_name.text = m_item._name;
-            _user_name.color = ZaldaDor.Framework.Misc.CMiscHelp.GetRoleNameColor(m_item._member_level, m_item._userID, (EnumSex)(m_item._sex));
+            _user_name.color = ZaldaDor.Framework.Misc.CMiscHelp.GetRoleNameColor(m_item._member_level, m_item._userID, m_item._sex);
             // Only VIP levels 1-9 show the badge on guild rows. Player rows use IsValid instead.
             if (m_item._vipLevel > 0 && m_item._vipLevel < 10)
             {
@@ -242,7 +242,7 @@ public class uiTopListItem : MonoBehaviour
             }
 
             _Name.text = m_item._name;
-            _Name.color = ZaldaDor.Framework.Misc.CMiscHelp.GetRoleNameColor(m_item._member_level, m_item._userID, (EnumSex)(m_item._sex));
+            _Name.color = ZaldaDor.Framework.Misc.CMiscHelp.GetRoleNameColor(m_item._member_level, m_item._userID, m_item._sex);
             if (CVipManager.GetInstance().IsValid(m_item._vipLevel))
             {
                 _VIPLevel.gameObject.SetActive(true);
@@ -261,7 +261,7 @@ public class uiTopListItem : MonoBehaviour
         {
             _is_big_photo = true;
         }
-        _is_photo_loaded = CMiscHelp.GetCustomUserPhoto(_HeadPhoto, m_item._userID, m_item._photoID, (EnumSex)(m_item._sex), _photo_size,_is_big_photo);
+        _is_photo_loaded = CMiscHelp.GetCustomUserPhoto(_HeadPhoto, m_item._userID, m_item._photoID, m_item._sex, _photo_size,_is_big_photo);
 
         // Only rows built with isCommman have digit sprites. Ranks 1-9 use the middle sprite,
         // 10-99 the first two (rank 42 gives "N4" and "N2"). Any other rank fills all three

@@ -6,6 +6,7 @@ using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.UIHelp;
 using ZaldaDor.Framework.Scene;
 using ZaldaDor.Framework.Level;
+using ZaldaDor.DanceMode;
 
 public class uiWaitingRoom : MonoBehaviour 
 {
@@ -189,13 +190,13 @@ public class uiWaitingRoom : MonoBehaviour
         // Runs every frame from Update, but the layout below is switched only when RoomMainType
         // differs from the cached roomType; roomType starts at -1 so the first call always applies
         // it.
-        int type = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RoomMainType", (int)( EnumLittleRoomType.Room_Type_Normal));
+        int type = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RoomMainType", (int)( CRoomMananger.RoomMainType.RoomMainType_Common));
         if (roomType == type)
         {
             return;
         }
         roomType = type;
-        if (roomType != (int)EnumLittleRoomType.Room_Type_Chat)
+        if (roomType != (int)CRoomMananger.RoomMainType.RoomType_ChatRoom)
         {
             CMiscHelp.SetActive(m_btnShowMode, false);
             CMiscHelp.SetActive(m_chatRoombottonMenuRoot, false);
@@ -246,7 +247,7 @@ public class uiWaitingRoom : MonoBehaviour
 
     void OnCallBack_DanceMode(IEventBase evt)
     {
-        CMiscHelp.SetActive(m_ModeHeartRoot, IHelp.GetSceneManager().GetSceneNetProperty().GetInt("PlayMode", (int)enumDanceMode.DANCE_MODE_NORMAL) == (int)enumDanceMode.DANCE_MODE_COUPLE ? true : false);
+        CMiscHelp.SetActive(m_ModeHeartRoot, IHelp.GetSceneManager().GetSceneNetProperty().GetInt("PlayMode", (int)ENUM_PLAY_MODE.PLAY_MODE_NORMAL) == (int)ENUM_PLAY_MODE.PLAY_MODE_HEART ? true : false);
 
         WaitingRoomHelper.SetModeInfo(m_DanceModeName);
         WaitingRoomHelper.SetMusicInfo(m_DanceMusicLevel);
@@ -345,8 +346,8 @@ public class uiWaitingRoom : MonoBehaviour
             WaitingRoomHelper.IsNeedRefreshRoomName = false;
             string roomName = IHelp.GetSceneManager().GetSceneNetProperty().GetWideStr("RoomName", "");
 
-            int roomType = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RoomMainType", (int)(EnumLittleRoomType.Room_Type_Normal));
-            if (roomType == (int)EnumLittleRoomType.Room_Type_Chat)
+            int roomType = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RoomMainType", (int)(CRoomMananger.RoomMainType.RoomMainType_Common));
+            if (roomType == (int)CRoomMananger.RoomMainType.RoomType_ChatRoom)
             {
                 m_RoomName.text = string.IsNullOrEmpty(roomName) ? CTextHelp.GetInstance().GetText("ChatRoom_Default_Name", "???") : roomName;
                 
@@ -670,7 +671,7 @@ public class uiWaitingRoom : MonoBehaviour
     {
         if (WaitingRoomHelper.IsRoomOwner())
         {
-            if (roomType != (int)EnumLittleRoomType.Room_Type_Chat)
+            if (roomType != (int)CRoomMananger.RoomMainType.RoomType_ChatRoom)
             {
                 CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_WaitingRoomSetRoom);
             }
@@ -701,14 +702,14 @@ public class uiWaitingRoom : MonoBehaviour
         // The team colour request uses message id 1094 followed by the colour; the shown TeamId is
         // updated only when IsNeedRefreshTeamID is set again.
         send.Push(1094);
-        send.Push((int)enumWaitingRoomColor.WAITING_ROOM_RED);
+        send.Push((int)enumTEAM_ID.TEAM_ID_RED);
         send.Flush();
     }
     private void OnClkChooseHeartBlue()
     {
         CDataArray send = new CDataArray();
         send.Push(1094);
-        send.Push((int)enumWaitingRoomColor.WAITING_ROOM_BLUE);
+        send.Push((int)enumTEAM_ID.TEAM_ID_BLUE);
         send.Flush();
     }
 
@@ -824,8 +825,8 @@ public class uiWaitingRoom : MonoBehaviour
         string roomName = IHelp.GetSceneManager().GetSceneNetProperty().GetWideStr("RoomName", "");
         // Empty room names fall back to a localised default that differs between chat rooms and
         // normal rooms.
-        int type = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RoomMainType", (int)(EnumLittleRoomType.Room_Type_Normal));
-        if (type == (int)EnumLittleRoomType.Room_Type_Chat)
+        int type = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RoomMainType", (int)(CRoomMananger.RoomMainType.RoomMainType_Common));
+        if (type == (int)CRoomMananger.RoomMainType.RoomType_ChatRoom)
         {
             m_RoomName.text = string.IsNullOrEmpty(roomName) ? CTextHelp.GetInstance().GetText("ChatRoom_Default_Name", "???") : roomName;
 
@@ -853,8 +854,8 @@ public class uiWaitingRoom : MonoBehaviour
         // m_btnRoomSetting and m_BtnRoomSetting are different objects found at different paths;
         // the first follows host status in every room type.
         CMiscHelp.SetActive(m_btnRoomSetting, isHost);
-        int type = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RoomMainType", (int)(EnumLittleRoomType.Room_Type_Normal));
-        if (type != (int)EnumLittleRoomType.Room_Type_Chat)
+        int type = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RoomMainType", (int)(CRoomMananger.RoomMainType.RoomMainType_Common));
+        if (type != (int)CRoomMananger.RoomMainType.RoomType_ChatRoom)
         {
             // In normal rooms the host gets Start and the others get Ready; in chat rooms neither
             // button is shown.

@@ -148,7 +148,7 @@ public class uiWaitingRoomMember : MonoBehaviour
 		if(vehicleState != m_myVehicle)
 		{
 			m_myVehicle = vehicleState;
-			if(enumVehicleState.enumMyVehicleState_NONE == m_myVehicle)
+			if(enumVehicleState.enumMyVehicleState_None == m_myVehicle)
             {
               CMiscHelp.SetActive(m_btnVehicle, false);
             }
