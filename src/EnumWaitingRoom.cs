@@ -20,3 +20,10 @@ public enum MESSAGE_TYPE
 {
     MSG_REQUEST_CHANGESTATE = 0x441,
 }
+
+// The room's RoomLvType: whether its songs take the normal level or only the easy one.
+public enum enumSongLvType
+{
+    NORMAL_AND_EASY = 0,
+    ONLY_EASY = 1,
+}

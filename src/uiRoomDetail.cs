@@ -141,7 +141,7 @@ public class uiRoomDetail : MonoBehaviour
 
 		SetRoomState(detail.nRoomState);
 		SetRoomSceneName(detail.nRoomSceneID);
-		WaitingRoomHelper.SetMusicInfo(m_uiMusicName, detail.nRandomRange, detail.nMusicId, detail.nMusicLevel, (DanceMode.ENUM_KEY_MODE)detail.nKeyMode);
+		WaitingRoomHelper.SetMusicInfo(m_uiMusicName, detail.nRandomRange, detail.nMusicId, detail.nMusicLevel, (ZaldaDor.DanceMode.ENUM_KEY_MODE)detail.nKeyMode);
 		// Also switches which layout root is visible, so it must run for every Init.
 		SetMembersInfo(detail.arrInfo, detail);
 	}
