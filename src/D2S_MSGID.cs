@@ -19,6 +19,5 @@ public enum D2S_MSGID
     D2S_MSGID_XIAYU_JIANGE_LIST = CustomClient.CustomClient_REQUEST_MARRAY_BLESSLIST,
     // Gift (1) or boo (2) thrown at the other role in the profess room.
     MSGID_SHIT = 0x5F1,
-    // Leaving the profess room for the lobby, as the other rooms do.
-    D2S_MSGID_ROLE_LEAVE = 100,
+    D2S_MSGID_ROLE_LEAVE = CustomClient.CustomClient_ReturnLobby,
 }

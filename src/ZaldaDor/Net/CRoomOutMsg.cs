@@ -7,8 +7,7 @@ namespace ZaldaDor.Net
     {
         public enum Cmd
         {
-            // Back to the lobby.
-            EXIT_REQ = 100,
+            EXIT_REQ = CustomClient.CustomClient_ReturnLobby,
             // The host shares wedding candies with the room.
             MASTER_SHARE_REQ = CustomClient.CustomClient_REQUEST_GIVE_CANDIES,
         }
