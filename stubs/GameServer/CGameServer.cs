@@ -84,6 +84,7 @@ public partial class CGameServer
         RegisterLobby();
         RegisterGuilds();
         RegisterRooms();
+        RegisterFriends();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";

@@ -1,0 +1,124 @@
+// Stand-in for the game's servers: roles searched by name and followed; two roles that follow
+// each other are friends (see CGameServer).
+using System;
+using System.Collections.Generic;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+
+public partial class CGameServer
+{
+    // Who follows whom.
+    Dictionary<long, HashSet<long>> m_Follows = new Dictionary<long, HashSet<long>>();
+
+    void RegisterFriends()
+    {
+        m_CustomHandlers[(int)CustomClient.CustomClient_Search_Target_Friend] = OnFriendSearch;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Add_Player_Focus] = OnFriendFollow;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Request_Friends_List] = OnFriendList;
+    }
+
+    bool Follows(long who, long whom)
+    {
+        HashSet<long> set;
+        return m_Follows.TryGetValue(who, out set) && set.Contains(whom);
+    }
+
+    // One player row as the client reads it: id, name, sex, level, vip, online state, photo,
+    // lover, member level, special, head box.
+    object[] FriendRow(CAccount acc)
+    {
+        bool online = Array.Exists(m_Links.ToArray(), l => l.UserID == acc.UserID);
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 1, 0, online ? 1 : 0, 0L, 0, 0, 0, 0 };
+    }
+
+    /// <summary>
+    /// Request: a name. Answer: count, then each role whose name holds it, with distance 0.
+    /// </summary>
+    void OnFriendSearch(CServerLink link, List<object> units)
+    {
+        string key = units.Count > 1 ? units[1] as string : null;
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_PUSH_NEAR_PLAYERS, 0 };
+        lock (this)
+        {
+            foreach (CAccount acc in m_Accounts.Values)
+            {
+                if (!string.IsNullOrEmpty(key) && acc.Name != null && acc.Name.Contains(key) && acc.UserID != link.UserID)
+                {
+                    reply.AddRange(FriendRow(acc));
+                    reply.Add(0);
+                    reply[1] = (int)reply[1] + 1;
+                }
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: the role to follow. Answer to the follower: the list it lands in (friend when
+    /// followed back, else focused) and the role; the followed role, when online, gets the
+    /// follower as a friend or fan.
+    /// </summary>
+    void OnFriendFollow(CServerLink link, List<object> units)
+    {
+        long target = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
+        CAccount me = FindUser(link.UserID);
+        CAccount other = FindUser(target);
+        if (null == me || null == other || target == link.UserID)
+        {
+            return;
+        }
+        bool mutual;
+        lock (this)
+        {
+            if (!m_Follows.ContainsKey(link.UserID))
+            {
+                m_Follows[link.UserID] = new HashSet<long>();
+            }
+            m_Follows[link.UserID].Add(target);
+            mutual = Follows(target, link.UserID);
+        }
+        // Server list types are the client's plus one: 1 friend, 2 focused, 3 fans.
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_PUSH_ADD_FRIEND, mutual ? 1 : 2 };
+        reply.AddRange(FriendRow(other));
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+        foreach (CServerLink l in m_Links.ToArray())
+        {
+            if (l.UserID == target)
+            {
+                List<object> push = new List<object> { (int)CustomServer.CustomServer_PUSH_ADD_FRIEND, mutual ? 1 : 3 };
+                push.AddRange(FriendRow(me));
+                l.Send(Msg(enumS2C.SERVER_CUSTOM).Units(push.ToArray()));
+            }
+        }
+    }
+
+    /// <summary>
+    /// Request: server list type, page (from 1), page size. Answer: the list type, count, rows.
+    /// </summary>
+    void OnFriendList(CServerLink link, List<object> units)
+    {
+        int type = Arg(units, 1);
+        int size = Math.Max(1, Arg(units, 3));
+        List<CAccount> list = new List<CAccount>();
+        lock (this)
+        {
+            foreach (CAccount acc in m_Accounts.Values)
+            {
+                bool mine = Follows(link.UserID, acc.UserID);
+                bool theirs = Follows(acc.UserID, link.UserID);
+                if ((1 == type && mine && theirs) || (2 == type && mine && !theirs) || (3 == type && theirs && !mine))
+                {
+                    list.Add(acc);
+                }
+            }
+        }
+        int first = Math.Min(list.Count, (Math.Max(1, Arg(units, 2)) - 1) * size);
+        int count = Math.Min(size, list.Count - first);
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_FRIEND_LIST, type, count };
+        foreach (CAccount acc in list.GetRange(first, count))
+        {
+            reply.AddRange(FriendRow(acc));
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+}
