@@ -27,6 +27,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Create_Guild] = OnGuildCreate;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_JoinIn_Guild] = OnGuildApply;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Base_Info] = OnGuildBaseInfo;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Member_Info] = OnGuildMembers;
     }
 
     /// <summary>
@@ -125,5 +126,37 @@ public partial class CGameServer
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SELF_GUILD_BASE_INFO, g.ID, 0L, g.Name, 1, 0, 100,
                 g.Owner, g.District, g.Members.Count, GUILD_MAX_MEMBERS, g.CreateDate, "", "", "", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
         }
+    }
+
+    /// <summary>
+    /// Answer: the asker's guild id, count, then each member: id, photo, name, sex, level, duty
+    /// (1 the founder, 3 the others), title, contribution, online, followed, vip, signed in,
+    /// member level, offline time.
+    /// </summary>
+    void OnGuildMembers(CServerLink link, List<object> units)
+    {
+        CGuildState g;
+        long[] members;
+        lock (m_Guilds)
+        {
+            g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            if (null == g)
+            {
+                return;
+            }
+            members = g.Members.ToArray();
+        }
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_SELF_GUILD_MEMBER_INFO, g.ID, 0 };
+        foreach (long id in members)
+        {
+            CAccount acc = FindUser(id);
+            if (null != acc)
+            {
+                bool online = Array.Exists(m_Links.ToArray(), l => l.UserID == id);
+                reply.AddRange(new object[] { id, 0L, acc.Name ?? "", (int)acc.Sex, 1, acc.Name == g.Owner ? 1 : 3, 0, 0, online ? 1 : 0, 0, 0, 0, 0, 0 });
+                reply[2] = (int)reply[2] + 1;
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
 }
