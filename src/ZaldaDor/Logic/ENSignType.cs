@@ -4,6 +4,7 @@ namespace ZaldaDor.Logic
     public enum ENSignType
     {
         ENSIGN_TYPE_QUESTION = 1,
+        ENSIGN_TYPE_ACTIVITY = 3,
     }
 
     // Where within its kind a sign stands
