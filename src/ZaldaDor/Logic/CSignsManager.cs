@@ -1,129 +1,116 @@
-using System;
 using System.Collections.Generic;
-using System.Xml;
 using UnityEngine;
-using ZaldaDor.Framework;
-using ZaldaDor.Framework.Misc;
 
 namespace ZaldaDor.Logic
 {
     /// <summary>
-    /// The red-dot signs of the lobby pages. A held sign (main type, sub type) shows as the child
-    /// "sign" of each root that text/signCfg names for it on the current page.
+    /// Red-dot signs of news (questions, guild, activities...) kept by kind. A dot is a child named
+    /// "sign_" + kind under a button of a window below the UI camera; clicking the button clears
+    /// the signs whose dots it holds.
     /// </summary>
-    public class CSignsManager : ITextBase
+    public class CSignsManager
     {
         public class TypeClass
         {
-            public int m_MainType;
-            public int m_SubType;
+            public int MainType;
+            public int SubType;
 
             public TypeClass(int mainType, int subType)
             {
-                m_MainType = mainType;
-                m_SubType = subType;
+                MainType = mainType;
+                SubType = subType;
             }
         }
 
-        // Where one kind of sign shows: a path under the UI camera on a page
-        class SignRoot
-        {
-            public TypeClass m_Type;
-            public enumPersonPage m_Page;
-            public string m_Root;
-        }
-
+        // Activity signs take the activity id as their sub kind.
+        private const int ACTIVITY_TYPE = 3;
+        private const string SIGN_PREFIX = "sign_";
         private static CSignsManager s_Instance;
         private List<TypeClass> m_Signs = new List<TypeClass>();
-        private List<SignRoot> m_Roots = new List<SignRoot>();
-        private enumPersonPage m_CurPage = enumPersonPage.PersonPage_Main;
 
         public static CSignsManager GetInstance()
         {
             if (s_Instance == null)
             {
                 s_Instance = new CSignsManager();
-                s_Instance.PushTask("text/signCfg", 0);
             }
             return s_Instance;
         }
 
-        public override void Clear()
+        // A newly shown page gets its dots set.
+        public void SetCurrentPageType(enumPersonPage page)
         {
-            m_Roots.Clear();
+            RefreshSigns();
         }
 
-        protected override bool OnLoad(XmlElement rootNode, int userData)
+        public void AddSetMainType(TypeClass sign)
         {
-            foreach (XmlNode node in rootNode.ChildNodes)
+            if (!ExitSign(sign.MainType, sign.SubType))
             {
-                XmlElement elem = node as XmlElement;
-                if (elem != null)
-                {
-                    m_Roots.Add(new SignRoot
-                    {
-                        m_Type = new TypeClass(CMiscHelp.GetXmlElemInt(elem, "mainType", 0), CMiscHelp.GetXmlElemInt(elem, "subType", 0)),
-                        m_Page = (enumPersonPage)Enum.Parse(typeof(enumPersonPage), CMiscHelp.GetXmlElemString(elem, "page", "PersonPage_Main")),
-                        m_Root = CMiscHelp.GetXmlElemString(elem, "root", ""),
-                    });
-                }
+                m_Signs.Add(sign);
             }
-            return true;
-        }
-
-        private int IndexOf(int mainType, int subType)
-        {
-            return m_Signs.FindIndex(s => s.m_MainType == mainType && s.m_SubType == subType);
-        }
-
-        public void AddSetMainType(TypeClass type)
-        {
-            if (IndexOf(type.m_MainType, type.m_SubType) < 0)
-                m_Signs.Add(type);
-        }
-
-        public bool ExitSign(int mainType, int subType)
-        {
-            return IndexOf(mainType, subType) >= 0;
-        }
-
-        public bool IsExistActivity(int activityID)
-        {
-            return ExitSign((int)ENSignType.ENSIGN_TYPE_ACTIVITY, activityID);
         }
 
         public void DeleteType(int mainType)
         {
-            m_Signs.RemoveAll(s => s.m_MainType == mainType);
-            RefreshSigns();
+            m_Signs.RemoveAll(s => s.MainType == mainType);
         }
 
-        // The user opened what the sign under this root told of
-        public void DeleteSignByRoot(string root)
+        public void DeleteType(int mainType, int subType)
         {
-            foreach (SignRoot r in m_Roots)
-            {
-                if (r.m_Root == root)
-                    m_Signs.RemoveAll(s => s.m_MainType == r.m_Type.m_MainType && s.m_SubType == r.m_Type.m_SubType);
-            }
-            RefreshSigns();
+            m_Signs.RemoveAll(s => s.MainType == mainType && s.SubType == subType);
         }
 
-        public void SetCurrentPageType(enumPersonPage page)
+        // Whether a sign of this kind is set.
+        public bool ExitSign(int mainType, int subType)
         {
-            m_CurPage = page;
-            RefreshSigns();
+            return m_Signs.Exists(s => s.MainType == mainType && s.SubType == subType);
         }
 
+        public bool IsExistActivity(int activityID)
+        {
+            return ExitSign(ACTIVITY_TYPE, activityID);
+        }
+
+        /// <summary>
+        /// Shows each dot under the UI camera whose kind has a sign, hides the others.
+        /// </summary>
         public void RefreshSigns()
         {
-            foreach (SignRoot r in m_Roots)
+            Camera uiCamera = IHelp.GetUICamera();
+            if (uiCamera == null)
             {
-                if (r.m_Page != m_CurPage)
-                    continue;
-                Transform root = CMiscHelp.FindTransFromUICamera(r.m_Root);
-                if (root != null)
-                    CMiscHelp.SetActive(root.Find("sign").gameObject, ExitSign(r.m_Type.m_MainType, r.m_Type.m_SubType));
+                return;
+            }
+            foreach (Transform dot in uiCamera.GetComponentsInChildren<Transform>(true))
+            {
+                int mainType;
+                if (dot.name.StartsWith(SIGN_PREFIX) && int.TryParse(dot.name.Substring(SIGN_PREFIX.Length), out mainType))
+                {
+                    dot.gameObject.SetActive(m_Signs.Exists(s => s.MainType == mainType));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Clears the signs whose dots lie under the object at rootPath below the UI camera.
+        /// </summary>
+        public void DeleteSignByRoot(string rootPath)
+        {
+            Camera uiCamera = IHelp.GetUICamera();
+            Transform root = (uiCamera == null || rootPath == null) ? null : uiCamera.transform.Find(rootPath);
+            if (root == null)
+            {
+                return;
+            }
+            foreach (Transform dot in root.GetComponentsInChildren<Transform>(true))
+            {
+                int mainType;
+                if (dot.name.StartsWith(SIGN_PREFIX) && int.TryParse(dot.name.Substring(SIGN_PREFIX.Length), out mainType))
+                {
+                    DeleteType(mainType);
+                    dot.gameObject.SetActive(false);
+                }
             }
         }
     }

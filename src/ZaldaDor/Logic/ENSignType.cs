@@ -4,7 +4,6 @@ namespace ZaldaDor.Logic
     public enum ENSignType
     {
         ENSIGN_TYPE_QUESTION = 1,
-        ENSIGN_TYPE_ACTIVITY = 3,
     }
 
     // Where within its kind a sign stands

@@ -1,0 +1,15 @@
+namespace ZaldaDor.Net
+{
+    /// <summary>
+    /// Requests a role sends from inside a room.
+    /// </summary>
+    public static class CRoomOutMsg
+    {
+        public enum Cmd
+        {
+            EXIT_REQ = CustomClient.CustomClient_ReturnLobby,
+            // The host shares wedding candies with the room.
+            MASTER_SHARE_REQ = CustomClient.CustomClient_REQUEST_GIVE_CANDIES,
+        }
+    }
+}
