@@ -91,6 +91,13 @@ namespace ZaldaDor.Framework.Version
             return list;
         }
 
+        // Resources whose local copy is older than the remote one or missing
+        public List<DBResInfoFull> GetNeedDownList()
+        {
+            return new List<DBResInfoFull>(m_Infos.Values).FindAll(info => info.m_nLocalVersion < info.m_nRemoteVersion
+                || !CIOVar.IsFileExist("fitfundata/" + info.m_strFilePath));
+        }
+
         public void SetResInfo(CResPath path, int version)
         {
             GetOrAdd(path.Path).m_nLocalVersion = version;
