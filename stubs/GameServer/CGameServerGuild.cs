@@ -28,6 +28,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_JoinIn_Guild] = OnGuildApply;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Base_Info] = OnGuildBaseInfo;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Member_Info] = OnGuildMembers;
+        m_CustomHandlers[(int)CustomClient.CustomClient_CHAT_GUILD] = OnGuildChat;
     }
 
     /// <summary>
@@ -158,5 +159,34 @@ public partial class CGameServer
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: the serialised chat content. Every online member of the sender's guild, the
+    /// sender too, gets the sender's duty, id and the content.
+    /// </summary>
+    void OnGuildChat(CServerLink link, List<object> units)
+    {
+        string content = units.Count > 1 ? units[1] as string : null;
+        CAccount acc = FindUser(link.UserID);
+        CGuildState g;
+        long[] members;
+        lock (m_Guilds)
+        {
+            g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            if (null == g || null == content || null == acc)
+            {
+                return;
+            }
+            members = g.Members.ToArray();
+        }
+        CWireWriter chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_GUILD, acc.Name == g.Owner ? 1 : 3, link.UserID, content);
+        foreach (CServerLink other in m_Links.ToArray())
+        {
+            if (Array.IndexOf(members, other.UserID) >= 0)
+            {
+                other.Send(chat);
+            }
+        }
     }
 }
