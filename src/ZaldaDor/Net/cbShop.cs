@@ -83,21 +83,25 @@ namespace ZaldaDor.Net
             CShopManager.GetInstance().UpdataGroupBuyingData(msg);
         }
 
-        /// <summary>
-        /// Result of a renewal; the package reads the renewed items again.
-        /// </summary>
         public static void OnRenewItemResult(CDataArray msg)
         {
-            CMyPackageManager.GetInstance().IsRenewDataChanged = true;
             CMsgManager.GetInstance().PushHintUseTextHelp(String.Concat("renew_item_result_", msg.GetInt(1, 0)), true);
         }
 
         /// <summary>
-        /// Seconds left of the item to renew.
+        /// Renewal price: config id, server id, gold, diamonds, discount in tenths; the package
+        /// page then opens the renew box.
         /// </summary>
         public static void OnFreshRnewItemInfo(CDataArray msg)
         {
-            CMyPackageManager.GetInstance().LeftTime = msg.GetInt(1, 0);
+            shopRenewItem.SetRenewItemInfo(new CRenewItemInfo
+            {
+                m_configId = msg.GetInt(1, 0),
+                m_serverId = msg.GetInt(2, 0),
+                m_gCash = msg.GetInt(3, 0),
+                m_dCash = msg.GetInt(4, 0),
+                m_discount = msg.GetInt(5, 10),
+            });
             CMyPackageManager.GetInstance().IsRenewDataChanged = true;
         }
 
