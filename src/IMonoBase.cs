@@ -92,9 +92,19 @@ public class IMonoBase
         return Object.FindObjectOfType<T>();
     }
 
+    public static T Instantiate<T>(T original) where T : Object
+    {
+        return Object.Instantiate(original);
+    }
+
     public Transform FindTransform(string path)
     {
-        return null != transform ? transform.Find(path) : null;
+        return FindTransform(transform, path);
+    }
+
+    public static Transform FindTransform(Transform root, string path)
+    {
+        return null != root ? root.Find(path) : null;
     }
 
     public UILabel FindLabel(string path)
@@ -118,9 +128,11 @@ public class IMonoBase
         return null != go ? go.GetComponent<UIAtlas>() : null;
     }
 
-    public void BindBtnClk(string path, UIEventListener.VoidDelegate onClick)
+    public Transform BindBtnClk(string path, UIEventListener.VoidDelegate onClick)
     {
-        BindBtnClk(FindTransform(path), onClick);
+        Transform btn = FindTransform(path);
+        BindBtnClk(btn, onClick);
+        return btn;
     }
 
     public void BindBtnClk(Transform btn, UIEventListener.VoidDelegate onClick)

@@ -258,7 +258,7 @@ public class ScenePersonalWndVip : MonoBehaviour {
             // MAX_VIP_LEVEL.
             int currentSelfVip = CVipManager.GetInstance().GetVipLevelFromSvr();
             int nextLevel = (currentSelfVip <= CVipManager.GetInstance().MAX_VIP_LEVEL()) ? currentSelfVip + 1 : CVipManager.GetInstance().MAX_VIP_LEVEL();
-            int currentLevelRmb = CVipConfig.GetLevelRMB(currentSelfVip);
+            float currentLevelRmb = CVipConfig.GetLevelRMB(currentSelfVip);
             float nextLevelRmb = CVipConfig.GetLevelRMB(nextLevel);
             float targetValue = CVipManager.GetInstance().GetRechargedValueFromSvr();
             // When the next tier has no RMB threshold, the else branch shows the end-of-track text

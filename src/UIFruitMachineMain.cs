@@ -219,7 +219,7 @@ public class UIFruitMachineMain : IMonoBase
 
     public override void OnExternCallEvent(IEventBase evt)
     {
-        if(evt.GetEventType() == enumEventType.enumEventUIEvent)
+        if(evt.GetEventType() == (int)EnumEventType.UIEvent)
         {
             CUIEvent uiEvent = (CUIEvent)evt;
             if (uiEvent.UIEventID == (int)enumSystemPageButton.Button_Close && m_bEnableClkFunc == true)
@@ -307,7 +307,7 @@ public class UIFruitMachineMain : IMonoBase
         int iData = ((CDataModelInt)eventWithData.DataModel).Data;
         switch (iData)
         {
-            case (int)enumFruitMachineState.FruitMachineState_Enter:
+            case CFruitMachineCtrllor.enumFruitMachineState.State_ServerCallLeave:
                 {
                     //停止心跳包
                     CEffectWndManager.GetInstance().PauseOneTick(enumCurrencyType.GOLD);
@@ -327,12 +327,12 @@ public class UIFruitMachineMain : IMonoBase
                         
                     break;
                 }
-            case (int)enumFruitMachineState.FruitMachineState_Leave:
+            case CFruitMachineCtrllor.enumFruitMachineState.State_ServerCallJoin_FAILED:
                 {
                     CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_Main);
                     break;
                 }
-            case (int)enumFruitMachineState.FruitMachineState_MainUIShow:
+            case CFruitMachineCtrllor.enumFruitMachineState.State_ServerCallJoin_SUCCESS:
                 {
 					CWndController.GetInstance().HideUI(enumPersonPage.PersonPage_Waitting);
 					IHelp.GetEventManager().StopEvent(OnTimeOverIn);
@@ -340,7 +340,7 @@ public class UIFruitMachineMain : IMonoBase
                     CMiscHelp.SetActive(m_shopBtn, true);
                     break;
                 }
-            case (int)enumFruitMachineState.FruitMachineState_Result:
+            case CFruitMachineCtrllor.enumFruitMachineState.State_ServerResult:
                 {
                     SwitchCircleType(2);
                     break;
@@ -567,7 +567,7 @@ public class UIFruitMachineMain : IMonoBase
     private void OnTimeOverIn(bool firstCall, float fTimeDelta, int userData)
     {
         IHelp.GetLogManager().LogError("[Fruit Machine Enter Time Out ]");
-        CFruitMachineCtrllor.GetInstance().GetFruitMachineState().Data = (int)enumFruitMachineState.FruitMachineState_Leave;
+        CFruitMachineCtrllor.GetInstance().GetFruitMachineState().Data = CFruitMachineCtrllor.enumFruitMachineState.State_ServerCallJoin_FAILED;
     }
 
     private void OnTimeOverOut(bool firstCall, float fTimeDelta, int userData)

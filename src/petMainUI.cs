@@ -266,7 +266,7 @@ public class petMainUI : MonoBehaviour
         // Any earlier hatch-countdown timer is killed before a new one is created, so only one
         // 1-second tick runs at a time.
         CTimerManager.GetInstance().KillTimer(CPetManager.GetInstance().RefreshActiveTimeTimerID);
-        CPetManager.GetInstance().RefreshActiveTimeTimerID = CTimerManager.GetInstance().CreateTimer(1f, this.OnRefreshActiveTime);
+        CPetManager.GetInstance().RefreshActiveTimeTimerID = CTimerManager.GetInstance().CreateTimer(1f, this.OnRefreshActiveTime, -1);
 
         // Each += here is paired with a -= in OnPageHide. A delegate built from the same instance
         // method compares equal, so the unsubscribe removes it.

@@ -173,12 +173,12 @@ public class uiActivityMemberCell : MonoBehaviour
         // Two separate requests are sent, one per award type; the log texts name the other award
         // type than the opcode each one follows.
         CDataArray datas = new CDataArray();
-        datas.Push((int)(enumNetOperCode.Member_GetJewelAward));
+        datas.Push((int)(ZaldaDor.Net.CustomClient.CustomClient_REQUEST_MEMBER_DAIMOND));
         datas.Flush();
         IHelp.GetLogManager().Log("get member gift");
 
         CDataArray datasDiamond = new CDataArray();
-        datasDiamond.Push((int)(enumNetOperCode.Member_GetGiftAward));
+        datasDiamond.Push((int)(ZaldaDor.Net.CustomClient.CustomClient_REQUEST_MEMBER_GIFT));
         datasDiamond.Flush();
         IHelp.GetLogManager().Log("get member daimond");
     }

@@ -625,7 +625,7 @@ public class uiCardWndView : MonoBehaviour
 
         // 家族标记
         enumFamilyType ftype = CFamilyManager.GetInstance().GetUserDataType(lNewTargetID);
-        if (enumFamilyType.enumFamilyType_None != ftype)
+        if (enumFamilyType.enumFamilyType_none != ftype)
         {
             if (enumFamilyType.enumFamilyType_lovers == ftype)
             {

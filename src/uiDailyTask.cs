@@ -376,7 +376,7 @@ public class uiDailyTask : MonoBehaviour
 		// the claim index.
 		respDataArray.Push(dailyAward.ActiveLevel);
 		// Only an unclaimed award opens in accept mode; every other state just previews.
-		enumGiftListMode mode = (dailyAward.AwardState == 0) ? enumGiftListMode.enumGiftListMode_Accept : enumGiftListMode.enumGiftListMode_Preview;
+		enumGiftListMode mode = (dailyAward.AwardState == 0) ? enumGiftListMode.enumGiftList_Confirm : enumGiftListMode.enumGiftList_NoConfirm;
 
 		CGiftListWnd.GetInstance().OpenGiftListWnd(mode, leftBtnText, awardList, respDataArray, OnAcceptCallback);
 	}

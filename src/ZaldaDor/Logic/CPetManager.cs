@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ZaldaDor.Framework.Scene;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -14,8 +15,12 @@ namespace ZaldaDor.Logic
         public delegate void UpgradeEffect(int type, long petID);
         public delegate void GetMaterial(QualityMaterialType type, long petID);
 
+        // Freeing a pet: the code between renaming and the experience potion.
+        const int C_PetRelese = 0x618;
+
         static CPetManager s_Instance = null;
         List<CPet> m_Pets = new List<CPet>();
+        int m_EnergyBuyTimes = 0;
 
         public ISceneNpcBase CurrentFollowedPet { get; set; }
         public ISceneNpcBase CurrentSelectedPetObj { get; set; }
@@ -131,7 +136,114 @@ namespace ZaldaDor.Logic
 
         public void ResponseBuyEnergy(CDataArray msg)
         {
-            ReadPetByID(msg, 0);
+            if (null != ReadPetByID(msg, 0))
+            {
+                ++m_EnergyBuyTimes;
+            }
+        }
+
+        // Energy purchases left of the server's price rows.
+        public int GetEnergyBuyCount()
+        {
+            return CPetConfig.GetInstance().GetBuyEnergyMaxNum() - m_EnergyBuyTimes;
+        }
+
+        public string GetPathByPetModelID(int modelID)
+        {
+            return "Texture/Pet/" + modelID;
+        }
+
+        public CChangeNameInfo ChangeNameInitializer
+        {
+            get
+            {
+                CChangeNameInfo info = CChangeNameManager.GetInstance().InformationContainer;
+                CPet pet = GetCurrentSelectPet();
+                info.OperationType = enumChangeNameModule.PetName;
+                info.CurrentName = null != pet ? pet.PetName : "";
+                info.IsUnique = false;
+                info.Requestor = RequestChangeName;
+                info.Responsor = ResponseChangeName;
+                info.MaxCharNum = CMiscConfig.GetInstance().GetValue("changeNameMaxEN", "14,0");
+                return info;
+            }
+        }
+
+        // The pet's new name comes back as the pet id, then the name.
+        void ResponseChangeName(enumChangeNameModule type, CDataArray data)
+        {
+            CPet pet = GetPetByID(data.GetLong(1, 0));
+            if (null != pet)
+            {
+                pet.PetName = data.GetWideStr(2, pet.PetName);
+                IsNeedRefreshUI = true;
+            }
+        }
+
+        void RequestChangeName(enumChangeNameModule type, CDataArray data)
+        {
+            Send((int)CustomClient.Client_CustomMsg_ChangePetName, CurrentSelectedPetID, CChangeNameManager.GetInstance().NewName);
+        }
+
+        public void RequestPetHatchTime(long petID)
+        {
+            Send((int)CustomClient.Client_CustomMsg_GetPetList);
+        }
+
+        public void RequestQuickTime(long petID)
+        {
+            Send((int)CustomClient.Client_CustomMsg_HatchTime, petID);
+        }
+
+        public void RequestActivePet(long petID)
+        {
+            Send((int)CustomClient.Client_CustomMsg_ActivePet, petID);
+        }
+
+        public void RequestBuyEnergy(long petID)
+        {
+            Send((int)CustomClient.Client_CustomMsg_But_PetEnergy, petID);
+        }
+
+        // Follow (1) or go home (0).
+        public void RequestChangeCurrentPetID(long petID)
+        {
+            Send((int)CustomClient.Client_CustomMsg_PetCarryBack, petID, 1);
+        }
+
+        public void RequestUnloadPet(long petID)
+        {
+            Send((int)CustomClient.Client_CustomMsg_PetCarryBack, petID, 0);
+        }
+
+        public void RequestRelese(long petID)
+        {
+            Send(C_PetRelese, petID);
+        }
+
+        public void RequestUseQualityMaterial(QualityMaterialType type)
+        {
+            Send((int)CustomClient.Client_CustomMsg_Pet_UpQuality, CurrentSelectedPetID, (int)type);
+        }
+
+        public void RequestUseMedicineExp(int itemID, int count)
+        {
+            Send((int)CustomClient.Client_CustomMsg_UseExpMedicion, CurrentSelectedPetID, itemID, count);
+        }
+
+        static void Send(params object[] units)
+        {
+            CDataArray msg = new CDataArray();
+            foreach (object unit in units)
+            {
+                if (unit is long)
+                    msg.Push((long)unit);
+                else if (unit is string)
+                    msg.Push((string)unit);
+                else
+                    msg.Push((int)unit);
+            }
+            msg.Flush();
         }
 
         public void ShowActiveEffect()
