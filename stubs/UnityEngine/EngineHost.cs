@@ -89,6 +89,8 @@ namespace UnityEngine
                 Type t = ResolveType(type);
                 if (t == null)
                 {
+                    // The scene's object stands without its script, as with a missing script in the engine.
+                    ScenePath(path);
                     if (!missing.Contains(type))
                     {
                         missing.Add(type);
