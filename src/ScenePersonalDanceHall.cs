@@ -210,7 +210,7 @@ public class ScenePersonalDanceHall : MonoBehaviour
 
         m_uiSearchCond.gameObject.SetActive(IHelp.GetAccManager().IfAccept());
         CMiscHelp.SetAvatarVisible(true);
-        CMiscHelp.InitAvatarLocation();
+        CMiscHelp.InitAvatarLocation(null);
         CMiscHelp.PlayUIFadeInAnim(this.gameObject);
         // Players above PROTECTED_LEVEL open on the common tab and all others on the newcomer tab.
         // The tab highlight then follows as RoomType minus 1.

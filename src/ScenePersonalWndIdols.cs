@@ -1053,7 +1053,7 @@ public class ScenePersonalWndIdols : MonoBehaviour
         }
         else
         {
-            CIdolShowManager.GetInstance().RequestPresent(enumIdolPresentType.praise, info._userID);
+            CIdolShowManager.GetInstance().RequestPresent(enumIdolPresentType.praise, info._userID, 0, 1);
         }
     }
 
@@ -1064,7 +1064,7 @@ public class ScenePersonalWndIdols : MonoBehaviour
             var msgBoxType = userData.GetInt(2);
             if (msgBoxType == 1) // praise
             {
-                CIdolShowManager.GetInstance().RequestPresent(enumIdolPresentType.praise, userData.GetLong(1));
+                CIdolShowManager.GetInstance().RequestPresent(enumIdolPresentType.praise, userData.GetLong(1), 0, 1);
             }
             else if (msgBoxType == 2) // gift
             {

@@ -14,6 +14,8 @@ namespace ZaldaDor.Logic
         public long _photoHeadID;
         // 1 for a collected player who is not on the list
         public int _isNotIdol;
+        // 1 when the main role has collected this idol
+        public int _nStoreFlag;
         public int _CurrRankIndex;
         public int _nUpWeekRankIndex;
         public int _nMaxRanking;

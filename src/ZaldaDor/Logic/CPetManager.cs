@@ -190,6 +190,11 @@ namespace ZaldaDor.Logic
             Send((int)CustomClient.Client_CustomMsg_GetPetList);
         }
 
+        public void RequestPetList()
+        {
+            Send((int)CustomClient.Client_CustomMsg_GetPetList);
+        }
+
         public void RequestQuickTime(long petID)
         {
             Send((int)CustomClient.Client_CustomMsg_HatchTime, petID);

@@ -24,6 +24,8 @@ namespace ZaldaDor.Logic
         private Dictionary<int, string> m_chatBubbles = new Dictionary<int, string>();
         private Dictionary<int, string> m_enterRoomAnims = new Dictionary<int, string>();
         private static PersonaliseConfig s_Instance;
+        // The waiting room's main UI collider.
+        public BoxCollider ColliderUnderControl;
 
         public static PersonaliseConfig GetInstance()
         {

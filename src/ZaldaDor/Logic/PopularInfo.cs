@@ -8,6 +8,7 @@ namespace ZaldaDor.Logic
         public long nUserId;
         public string wstrName = string.Empty;
         public int nSex;
+        public long nHeadId;
         public int nPraiseCount;
         public int nRoseCount;
         public int nLilyCount;

@@ -265,7 +265,7 @@ namespace ZaldaDor.Framework.Scene
         }
 
         // Effects are prefabs under "effect/role/"; a timed effect is removed when its time is up.
-        public void PlayEffect(string effectID, enumEffectType type, float fTime)
+        public void PlayEffect(string effectID, enumEffectType type = enumEffectType.enumEffect_Partical, float fTime = 0f)
         {
             GameObject effect = CMiscHelp.Instantiate("effect/role/" + effectID) as GameObject;
             if (null == effect || null == GetTransform())
@@ -281,7 +281,7 @@ namespace ZaldaDor.Framework.Scene
             }
         }
 
-        public void StopEffect(string effectID)
+        public void StopEffect(string effectID, enumEffectType type = enumEffectType.enumEffect_Partical)
         {
             m_RoleEffect.Remove(effectID);
         }
