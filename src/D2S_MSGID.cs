@@ -17,7 +17,7 @@ public enum D2S_MSGID
     D2S_MSGID_JINYUANJIE_XIALU_JOINQUEUE = CustomClient.CustomClient_REQUEST_APPLY_MARRY,
     MSGID_GIVEUP_MARRIAGE = CustomClient.CustomClient_REQUEST_BREAK_MARRAY,
     D2S_MSGID_XIAYU_JIANGE_LIST = CustomClient.CustomClient_REQUEST_MARRAY_BLESSLIST,
-    // Gift (1) or boo (2) thrown at the other role in the profess room.
-    MSGID_SHIT = 0x5F1,
+    // Gift (1) or boo (2) thrown in the profess room; answered by LOVERS_DECLARATION_ACK.
+    MSGID_SHIT = CustomClient.CustomClient_REQUEST_LOVERS_DECLARATION,
     D2S_MSGID_ROLE_LEAVE = CustomClient.CustomClient_ReturnLobby,
 }

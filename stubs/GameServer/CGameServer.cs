@@ -85,6 +85,7 @@ public partial class CGameServer
         RegisterGuilds();
         RegisterRooms();
         RegisterFriends();
+        RegisterProfess();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
