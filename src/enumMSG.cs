@@ -5,7 +5,7 @@ using ZaldaDor.Net;
 /// </summary>
 public enum enumMSG
 {
-    MSG_REQUEST_SIGN_ACTIVITY = CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD,
+    MSG_REQUEST_SIGN_ACTIVITY = (int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD,
 }
 
 public enum Enum_Activity_Opt
