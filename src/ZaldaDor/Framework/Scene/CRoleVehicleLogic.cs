@@ -75,9 +75,10 @@ namespace ZaldaDor.Framework.Scene
         // An owner invites the main role: it is asked, and a yes is sent back as agree.
         public static void OnServerMsgInvite(CDataArray msg)
         {
+            long ownerID = msg.GetLong(1, 0);
             CDataArray ownerData = new CDataArray();
-            ownerData.Push(msg.GetLong(1, 0));
-            ISceneRole owner = IHelp.GetSceneManager().FindRoleByUserID(msg.GetLong(1, 0));
+            ownerData.Push(ownerID);
+            ISceneRole owner = IHelp.GetSceneManager().FindRoleByUserID(ownerID);
             string name = null == owner ? string.Empty : owner.GetNetProperty().GetWideStr("Name", string.Empty);
             CMsgBoxControl.GetInstance().Push(enumMsgBoxType.enumMsgBox_ConfirmCancel, String.Format(CTextHelp.GetInstance().GetText("vehicle_invite"), name), OnInviteAnswer, ownerData);
         }
