@@ -28,6 +28,7 @@ public partial class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_CREATE_ROOM] = OnCreateRoom;
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_ROOM] = OnEntryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_ReturnLobby] = (link, units) => LeaveRoom(link.UserID);
+        m_CustomHandlers[1041] = OnRoomChat;
     }
 
     /// <summary>
@@ -137,6 +138,33 @@ public partial class CGameServer
                 room.Members.Remove(userID);
             }
             m_Rooms.RemoveAll(x => 0 == x.Members.Count);
+        }
+    }
+
+    /// <summary>
+    /// Room chat (1041): the serialised chat content goes to every member of the sender's room
+    /// (scene chat: sender id, content).
+    /// </summary>
+    void OnRoomChat(CServerLink link, List<object> units)
+    {
+        string content = units.Count > 1 ? units[1] as string : null;
+        long[] members;
+        lock (m_Rooms)
+        {
+            CRoomState room = m_Rooms.Find(x => x.Members.Contains(link.UserID));
+            if (null == room || null == content)
+            {
+                return;
+            }
+            members = room.Members.ToArray();
+        }
+        CWireWriter chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_SCENE, link.UserID, content);
+        foreach (CServerLink other in m_Links.ToArray())
+        {
+            if (System.Array.IndexOf(members, other.UserID) >= 0)
+            {
+                other.Send(chat);
+            }
         }
     }
 }
