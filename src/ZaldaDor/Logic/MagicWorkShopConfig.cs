@@ -2,13 +2,15 @@ using System.Collections.Generic;
 using System.Xml;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
     /// <summary>
     /// The magic workshop's settings from "text/magicWorkShopCfg": jewels (id, type, level,
     /// effect), the model categories a jewel's effect shows on, and the handbook's sample cloth
-    /// for each sex (0 a boy).
+    /// for each sex (0 a boy), the materials upgrades use; and the upgrade materials the server
+    /// gave for each cloth.
     /// </summary>
     public class MagicWorkShopConfig : ITextBase
     {
@@ -16,6 +18,8 @@ namespace ZaldaDor.Logic
         Dictionary<int, JewelData> m_Jewels = new Dictionary<int, JewelData>();
         List<int> m_Categories = new List<int>();
         Dictionary<int, int> m_HandbookCloths = new Dictionary<int, int>();
+        Dictionary<int, List<MagicWSMaterialItem>> m_Materials = new Dictionary<int, List<MagicWSMaterialItem>>();
+        public List<int> upstepMaterials = new List<int>();
 
         public static MagicWorkShopConfig GetInstance()
         {
@@ -64,9 +68,31 @@ namespace ZaldaDor.Logic
             return m_HandbookCloths.TryGetValue(sex, out cloth) ? cloth : 0;
         }
 
+        // Asks the server what the next upgrade of a cloth (its server id) needs.
+        public void RequestUpstepMaterial(int clothServerID)
+        {
+            CDataArray data = new CDataArray();
+            data.Push((int)CustomClient.CLIENT_CUSTOMMSG_GET_AVATAR_SYNTHESIS_INFO);
+            data.Push(clothServerID);
+            data.Flush();
+        }
+
+        // Null when the server gave no materials for the cloth.
+        public List<MagicWSMaterialItem> GetMaterialList(int clothServerID)
+        {
+            List<MagicWSMaterialItem> list;
+            return m_Materials.TryGetValue(clothServerID, out list) ? list : null;
+        }
+
+        public void SetMaterialList(int clothServerID, List<MagicWSMaterialItem> list)
+        {
+            m_Materials[clothServerID] = list;
+        }
+
         public override void Clear()
         {
             m_Jewels.Clear();
+            upstepMaterials.Clear();
             m_Categories.Clear();
             m_HandbookCloths.Clear();
         }
@@ -92,6 +118,9 @@ namespace ZaldaDor.Logic
                         break;
                     case "category":
                         m_Categories.Add(CMiscHelp.GetXmlElemInt(element, "id", 0));
+                        break;
+                    case "material":
+                        upstepMaterials.Add(CMiscHelp.GetXmlElemInt(element, "id", 0));
                         break;
                     case "handbook":
                         m_HandbookCloths[CMiscHelp.GetXmlElemInt(element, "sex", 0)] = CMiscHelp.GetXmlElemInt(element, "cloth", 0);
