@@ -93,15 +93,25 @@ namespace ZaldaDor.Logic
             m_SendCount[type] += MESSAGE_COUNT_IN_ONE_PAGE;
         }
 
-        public void SendToServerNotifyRead(int msgID)
+        public CMessageData GetMessageByID(int msgID)
         {
             foreach (List<CMessageData> list in m_Messages)
             {
                 CMessageData data = list.Find(m => m.m_MsgID == msgID);
                 if (null != data)
                 {
-                    data.m_IsReadAlready = true;
+                    return data;
                 }
+            }
+            return null;
+        }
+
+        public void SendToServerNotifyRead(int msgID)
+        {
+            CMessageData data = GetMessageByID(msgID);
+            if (null != data)
+            {
+                data.m_IsReadAlready = true;
             }
             CDataArray msg = new CDataArray();
             msg.Push((int)CustomClient.CustomClient_OPEN_MAIL);

@@ -12,12 +12,14 @@ namespace ZaldaDor.Framework.Scene
         static CWalkManager s_Instance = null;
         CWalkCamera m_Camera = new CWalkCamera();
         CInteractionRange m_Range = new CInteractionRange();
+        List<CWalkEvent> m_Events = new List<CWalkEvent>();
 
         public static CWalkManager GetInstance()
         {
             if (null == s_Instance)
             {
                 s_Instance = new CWalkManager();
+                CRoot.GetInstance().AddChild(new CWalkTicker());
             }
             return s_Instance;
         }
@@ -32,11 +34,47 @@ namespace ZaldaDor.Framework.Scene
             return m_Range;
         }
 
-        // A new scene starts with no interaction places and a camera that follows nothing.
+        // A new scene starts with no walks, no interaction places and a camera that follows nothing.
         public void OnReset()
         {
+            m_Events.Clear();
             m_Range.Clear();
             m_Camera.SetFollowCamera(false);
+        }
+
+        // A walk from the server starts at once and then runs a step each frame until it ends.
+        public void AddWalkEvent(CWalkEvent evt)
+        {
+            if (!evt.IsEnd())
+            {
+                evt.OnStart();
+                m_Events.Add(evt);
+            }
+        }
+
+        void OnTick()
+        {
+            foreach (CWalkEvent evt in m_Events.ToArray())
+            {
+                if (!evt.IsEnd())
+                {
+                    evt.OnTick();
+                }
+                if (evt.IsEnd())
+                {
+                    evt.OnStop();
+                    m_Events.Remove(evt);
+                }
+            }
+        }
+
+        // Steps the walks in the logic tree under CRoot.
+        class CWalkTicker : ILogicBase
+        {
+            protected override void OnUpdate()
+            {
+                GetInstance().OnTick();
+            }
         }
     }
 
