@@ -229,7 +229,7 @@ public class uiRenewBox : MonoBehaviour
         }
 
         // Uses the same rule as LoadRenewData: diamonds unless m_dCash is 0.
-        enumCurrencyType currencyType = (info.m_dCash == 0 ? enumCurrencyType.enum_currency_Gold : enumCurrencyType.enum_currency_Diamond);
+        enumCurrencyType currencyType = (info.m_dCash == 0 ? enumCurrencyType.GOLD : enumCurrencyType.DIAMOND);
 		// The dialog closes either way. The renew request is sent only when the balance check
 		// passes.
 		if (CurrencyGetManager.CheckCurrencyState(currencyType, m_renewCost))

@@ -148,6 +148,11 @@ namespace ZaldaDor.Logic
             m_UpLoadAudio = upLoad;
         }
 
+        public bool IsUpLoadAudio()
+        {
+            return m_UpLoadAudio;
+        }
+
         #region chat groups
         /// <summary>
         /// The private channel gives the conversation with the current private target.
@@ -352,12 +357,12 @@ namespace ZaldaDor.Logic
             IsNeedRefreshContactList = true;
         }
 
-        public void RefreshOnlineState(long userID, int nOnline)
+        public void RefreshOnlineState(long userID, enumOnlineState nOnline)
         {
             CChatUserInfo user = GetChatUser(userID);
             if (user != null)
             {
-                user.OnlineState = (enumOnlineState)nOnline;
+                user.OnlineState = nOnline;
                 IsNeedRefreshContactList = true;
             }
         }

@@ -4,6 +4,7 @@ using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework.Misc;
 using System.Collections.Generic;
 using UnityEngine;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {

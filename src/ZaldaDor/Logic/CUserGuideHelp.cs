@@ -84,7 +84,7 @@ public class CUserGuideHelp : ITextBase
     // 刷新服务器保存的记录
     public void FreshServerData(int nMainStep)
     {
-        int nUserID = IHelp.GetMainRole().GetUserId();
+        long nUserID = IHelp.GetMainRole().GetUserId();
 
         if (0 > m_nServerStep)
         {

@@ -162,9 +162,9 @@ namespace ZaldaDor.Logic
 
         public static void RequestChangeRoomInfo(enumChangeRoomInfoType type, string appendParam)
         {
-            // Relies on ChangeRoomID being the lowest valid value and ChangeMax the end marker;
+            // Relies on ChangeScene being the lowest valid value and Count the end marker;
             // anything outside that range is dropped without a message.
-            if (type < enumChangeRoomInfoType.ChangeRoomID || type >= enumChangeRoomInfoType.ChangeMax)
+            if (type < enumChangeRoomInfoType.ChangeScene || type >= enumChangeRoomInfoType.Count)
             {
                 return;
             }
@@ -200,7 +200,7 @@ namespace ZaldaDor.Logic
 
             // These local flags are set right after sending, without waiting for the server to
             // accept the change.
-            CSongManager.GetInstance().IsRandomLocal = (enumRandomMusicRange.RandomMusicNone != appendParam4);
+            CSongManager.GetInstance().IsRandomLocal = (enumRandomMusicRange.None != appendParam4);
             CSongManager.GetInstance().IsRandomSuccess = true;
         }
 
@@ -342,7 +342,7 @@ namespace ZaldaDor.Logic
             }
             // A random-range room shows the range name instead of a song. For example, a range
             // value of -2 reads key "random_music_range_2".
-            if (enumRandomMusicRange.RandomMusicNone != randomRange)
+            if (enumRandomMusicRange.None != randomRange)
             {
                 string idKey = "random_music_range_" + Mathf.Abs((int)randomRange);
                 infoHost.text = CTextHelp.GetInstance().GetText(idKey);

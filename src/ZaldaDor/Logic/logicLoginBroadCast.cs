@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using ZaldaDor.Net;
 using ZaldaDor.Framework.Thread;
+using ZaldaDor.Framework.IO;
 
 namespace ZaldaDor.Logic
 {
