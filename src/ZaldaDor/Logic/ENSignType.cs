@@ -4,6 +4,8 @@ namespace ZaldaDor.Logic
     public enum ENSignType
     {
         ENSIGN_TYPE_QUESTION = 1,
+        // Sub kind: the mail type
+        ENSIGN_TYPE_MAIL = 4,
     }
 
     // Where within its kind a sign stands

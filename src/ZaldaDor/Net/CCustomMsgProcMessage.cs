@@ -14,10 +14,11 @@ namespace ZaldaDor.Net
             IHelp.GetLogManager().Log("send mail result:" + msg.GetInt(1, 0));
         }
 
-        // New mail makes the cached pages stale, so the mailbox asks the server again.
+        // The type of the new mail; its tab in the mailbox gets a sign.
         public static void OnNewMailNotify(CDataArray msg)
         {
-            CMessageManager.GetInstance().ClearAll();
+            CSignsManager.GetInstance().AddSetMainType(new CSignsManager.TypeClass((int)ENSignType.ENSIGN_TYPE_MAIL, msg.GetInt(1, 0)));
+            CSignsManager.GetInstance().RefreshSigns();
         }
 
         /// <summary>
@@ -82,10 +83,10 @@ namespace ZaldaDor.Net
             }
         }
 
-        // A deleted mail also makes the cached pages stale.
+        // Nothing in the client deletes mail either, so this result is only logged too.
         public static void OnDeleteMailResult(CDataArray msg)
         {
-            CMessageManager.GetInstance().ClearAll();
+            IHelp.GetLogManager().Log("delete mail result:" + msg.GetInt(1, 0));
         }
     }
 }
