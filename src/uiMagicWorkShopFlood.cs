@@ -494,7 +494,7 @@ public class uiMagicWorkShopFlood : IMonoBase
 		int itemCount = CMyPackageManager.GetInstance().GetTotalCount(
 			CMyPackageManager.GetInstance().MainType,
 			CMyPackageManager.GetInstance().SubType,
-			MagicWorkShopMainManager.GetInstance().FiltratePropData);
+			MagicWorkShopMainManager.GetInstance().FiltratePropData, null);
 		// With no gems the player is offered the shop. The avatar is hidden while the message box
 		// is open, and EnterShopProp shows it again on cancel.
 		if (itemCount <= 0)

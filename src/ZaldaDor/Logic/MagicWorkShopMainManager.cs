@@ -118,24 +118,19 @@ namespace ZaldaDor.Logic
             ShowEffectPreview(serverID, jewelId);
         }
 
-        // Plays the effect of a jewel on the model; -1 shows the jewel the cloth holds.
+        // Shows the effect of a jewel on the cloth's part of the model; -1 shows the jewel the
+        // cloth holds.
         public void ShowEffectPreview(int clothServerID, int jewelConfigId)
         {
-            if (null == m_Model)
+            CItemData item = CItemManager.GetInstance().GetItemByServerId(clothServerID);
+            if (null == m_Model || null == item)
             {
                 return;
             }
-            m_Model.GetRoleEffect().ClearAll();
-            if (-1 == jewelConfigId)
-            {
-                CItemData item = CItemManager.GetInstance().GetItemByServerId(clothServerID);
-                jewelConfigId = null != item ? item.property.GetInt("EmbedGemId", 0) : 0;
-            }
-            JewelData jewel = MagicWorkShopConfig.GetInstance().GetJewelDataByJewId(jewelConfigId);
-            if (null != jewel)
-            {
-                m_Model.PlayEffect(jewel.EffectNme);
-            }
+            CRoleModelItem_JwelData data = new CRoleModelItem_JwelData();
+            data.m_jewelId = -1 == jewelConfigId ? item.property.GetInt("EmbedGemId", 0) : jewelConfigId;
+            data.m_catogroy = CItemManager.GetInstance().GetPartIDByClothConfigID(item.configID);
+            m_Model.GetRoleEffect().FlushJwel(new List<CRoleModelItem_JwelData> { data });
         }
 
         // Takes the previewed jewel effects off the model.

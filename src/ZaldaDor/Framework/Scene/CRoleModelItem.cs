@@ -38,6 +38,11 @@ namespace ZaldaDor.Framework.Scene
             return m_ItemID % 100000;
         }
 
+        public GameObject GetModel()
+        {
+            return m_Model;
+        }
+
         public bool IsEnable()
         {
             return m_bEnable;
@@ -81,12 +86,49 @@ namespace ZaldaDor.Framework.Scene
     }
 
     /// <summary>
-    /// Effects playing on a role by id; the newest is kept apart.
+    /// Effects playing on a role by id; the newest is kept apart. Jewel effects hang on the
+    /// model items of their categories.
     /// </summary>
     public class CRoleEffect
     {
         System.Collections.Generic.Dictionary<string, GameObject> m_Effects = new System.Collections.Generic.Dictionary<string, GameObject>();
+        System.Collections.Generic.List<string> m_JewelEffects = new System.Collections.Generic.List<string>();
         GameObject m_NewEffect;
+        ISceneRole m_Role;
+
+        public CRoleEffect(ISceneRole role)
+        {
+            m_Role = role;
+        }
+
+        // Replaces the jewel effects shown before with these.
+        public void FlushJwel(System.Collections.Generic.List<CRoleModelItem_JwelData> jewels)
+        {
+            foreach (string id in m_JewelEffects)
+            {
+                Remove(id);
+            }
+            m_JewelEffects.Clear();
+            foreach (CRoleModelItem_JwelData data in jewels)
+            {
+                ZaldaDor.Logic.JewelData jewel = ZaldaDor.Logic.MagicWorkShopConfig.GetInstance().GetJewelDataByJewId(data.m_jewelId);
+                CRoleModelItem item = m_Role.GetModelItem(data.m_catogroy);
+                if (null == jewel || null == item || null == item.GetModel())
+                {
+                    continue;
+                }
+                GameObject effect = CMiscHelp.Instantiate("effect/role/" + jewel.EffectNme) as GameObject;
+                if (null == effect)
+                {
+                    continue;
+                }
+                effect.transform.parent = item.GetModel().transform;
+                effect.transform.localPosition = Vector3.zero;
+                string id = jewel.EffectNme + "_" + data.m_catogroy;
+                Add(id, effect);
+                m_JewelEffects.Add(id);
+            }
+        }
 
         public GameObject GetNewEffect()
         {
@@ -117,6 +159,7 @@ namespace ZaldaDor.Framework.Scene
                 CMiscHelp.Destroy(effect);
             }
             m_Effects.Clear();
+            m_JewelEffects.Clear();
             m_NewEffect = null;
         }
     }

@@ -14,11 +14,16 @@ namespace ZaldaDor.Framework.Scene
         public static string s_EuqipWords = "Equip";
 
         Dictionary<int, CRoleModelItem> m_ModelItems = new Dictionary<int, CRoleModelItem>();
-        CRoleEffect m_RoleEffect = new CRoleEffect();
+        CRoleEffect m_RoleEffect;
         Transform m_AttachTransform;
         bool m_bBindBone = false;
         bool m_bNeedPlayEnterRoomAnim = false;
         bool m_bPlayingEnterRoomAnim = false;
+
+        public ISceneRole()
+        {
+            m_RoleEffect = new CRoleEffect(this);
+        }
 
         public override enumSceneObjType GetObjType()
         {
