@@ -75,9 +75,9 @@ namespace ZaldaDor.Framework.Scene
             m_Model.SetActive(m_bEnable);
         }
 
-        public void OnDestroy()
+        public void OnDestroy(bool bDestroyModel = true)
         {
-            if (null != m_Model)
+            if (bDestroyModel && null != m_Model)
             {
                 CMiscHelp.Destroy(m_Model);
                 m_Model = null;
