@@ -8,7 +8,7 @@ public static class CScenes
     public static void Register()
     {
         EngineHost.RegisterScene("start", "logicRoot:logoState", "versionRoot:CAutoUpdate", "versionRoot:CVersionWWW",
-            "versionRoot:CVersionWWW.m_AutoUpdate=versionRoot");
+            "versionRoot:CVersionWWW.m_AutoUpdate=versionRoot", Root + "/Camera:UICamera");
         EngineHost.RegisterScene("login", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root, "UIRoot"),

@@ -447,7 +447,8 @@ namespace UnityEngine
         }
         public Transform GetChild(int i) { return m_children[i]; }
 
-        // A child path that is not there is created (prefabs are missing).
+        // A child path that is not there is created (prefabs are missing), but not under a camera:
+        // the game puts its windows there itself and looks first whether they stand.
         public Transform Find(string path)
         {
             Transform t = this;
@@ -460,6 +461,10 @@ namespace UnityEngine
                 Transform next = t.Child(part);
                 if (next == null)
                 {
+                    if (t.gameObject.Find(typeof(Camera)) != null)
+                    {
+                        return null;
+                    }
                     next = new GameObject(part, t.gameObject.m_asset).transform;
                     next.SetParent(t, false);
                 }
