@@ -1,0 +1,59 @@
+using System;
+using UnityEngine;
+using Xunit;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+
+namespace ZaldaDor.Tests
+{
+    /// <summary>
+    /// Resets the engine, starts the game-server stand-in on free ports and links the client's net control to it.
+    /// </summary>
+    public class CNetHarness : IDisposable
+    {
+        public readonly CGameServer m_Server = new CGameServer();
+        public readonly CNetMainLogic m_Net;
+
+        public CNetHarness()
+        {
+            EngineHost.Reset();
+            m_Server.Start(0, 0);
+            m_Net = CRoot.GetInstance().GetNetControl();
+            m_Net.Link("127.0.0.1", m_Server.TcpPort);
+            Assert.True(Pump(enumNetState.enumNetStateLinked));
+        }
+
+        public void Dispose()
+        {
+            m_Net.Close();
+            m_Server.Stop();
+        }
+
+        // Runs the net service's part of each frame until done() holds.
+        public bool Until(Func<bool> done)
+        {
+            for (int i = 0; i < 1000 && !done(); ++i)
+            {
+                CRoot.GetInstance().GetNetService().OnUpdate();
+                System.Threading.Thread.Sleep(5);
+            }
+            return done();
+        }
+
+        public bool Pump(enumNetState state)
+        {
+            return Until(() => state == m_Net.GetNetState());
+        }
+
+        // Registers the account, logs in and creates the role, as far as the lobby.
+        public void EnterLobby(string account, string name)
+        {
+            m_Net.Register(account, "secret");
+            Assert.True(Pump(enumNetState.enumNetStateRegisterAccSuccess));
+            m_Net.SetUserACC(account, "secret");
+            Assert.True(Pump(enumNetState.enumNetStateFirstLogin));
+            m_Net.RegisterRole(new CMsgCreateRole { Sex = 1, Name = name, PrironorChannelId = "", GameVersion = "", DevicesId = "", OSVersion = "", MobileModel = "", ServiceProvider = "", NetType = "" });
+            Assert.True(Pump(enumNetState.enumNetStateLogonLobby));
+        }
+    }
+}
