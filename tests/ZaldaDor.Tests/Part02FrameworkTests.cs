@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using ZaldaDor.Framework.Localization;
+using ZaldaDor.Framework.Misc;
+using ZaldaDor.Framework.Resource;
+
+namespace ZaldaDor.Tests
+{
+    [Collection("Engine")]
+    public class Part02FrameworkTests
+    {
+        public Part02FrameworkTests()
+        {
+            EngineHost.Reset();
+        }
+
+        [Fact]
+        public void ResourceServiceReadsATextFileOfData()
+        {
+            string path = CLocalizationManager.GetLocalizePath("text/textItem");
+            TextAsset text = IResourceManager.GetInstance().CreateResource(path) as TextAsset;
+            Assert.NotNull(text);
+            Assert.Contains("msgbox_title_default", text.text);
+            Assert.Equal(enumResState.enumResState_InMemory, IResourceManager.GetInstance().GetResState(path));
+        }
+
+        [Fact]
+        public void TextHelpLooksUpLocalisedTextsByKey()
+        {
+            Assert.Equal("确定", CTextHelp.GetInstance().GetText("msg_button_text_confirm"));
+            Assert.True(CTextHelp.GetInstance().IfErrorCodeNeedQuit("2"));
+            Assert.Equal("no_such_text", CTextHelp.GetInstance().GetText("no_such_text"));
+        }
+
+        [Fact]
+        public void MessageBoxIsPushedConfirmedAndCancelled()
+        {
+            List<bool> results = new List<bool>();
+            CMsgBoxControl box = CMsgBoxControl.GetInstance();
+            box.Push(enumMsgBoxType.enumMsgBox_ConfirmCancel, "first", (bool ok, CDataArray data) => results.Add(ok), null);
+            box.Push(enumMsgBoxType.enumMsgBox_ConfirmCancel, "second", (bool ok, CDataArray data) => results.Add(ok), null);
+
+            Assert.True(box.OnTryExecuteHead());
+            Assert.Equal("提示", box.GetHead()._title);
+            Assert.False(box.OnTryExecuteHead());
+            box.OnClkResult(true, true);
+            Assert.True(box.OnTryExecuteHead());
+            Assert.Equal("second", box.GetHead()._text);
+            box.OnClkResult(false, true);
+
+            Assert.Equal(new List<bool> { true, false }, results);
+            Assert.False(box.IsMsgBoxActive());
+        }
+
+        [Fact]
+        public void TimerFiresAfterItsDelay()
+        {
+            int fired = 0;
+            CRoot.GetInstance().GetEventManager().PushOnce(0.5f, (bool first, float delta, int user) => fired++);
+            for (int i = 0; i < 4; ++i)
+            {
+                CRoot.GetInstance().OnTick(0.1f);
+            }
+            Assert.Equal(0, fired);
+            CRoot.GetInstance().OnTick(0.2f);
+            CRoot.GetInstance().OnTick(0.2f);
+            Assert.Equal(1, fired);
+        }
+
+        [Fact]
+        public void GameSettingSavesTheLanguageAndReadsItBack()
+        {
+            try
+            {
+                CGameSetting.GetInstance().CurLanguage = "CN_TRADITIONAL";
+                typeof(CGameSetting).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                Assert.Equal("CN_TRADITIONAL", CGameSetting.GetInstance().CurLanguage);
+                Assert.Equal("CN_SIMPLIFIED", CGameSetting.GetInstance().MainLanguage);
+            }
+            finally
+            {
+                CLocalizationManager.currentLanguage = "CN_SIMPLIFIED";
+            }
+        }
+
+        [Fact]
+        public void ListViewIsFilledWithRowsAndScrolled()
+        {
+            GameObject go = new GameObject("part02List");
+            go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
+            DMListView list = go.AddComponent<DMListView>();
+            list.m_childPath = "Prefab/part02Row";
+            list.SetEnumInfo(DMListView.Type.Vertical, DMListView.Allign.Min);
+            list.SetCount(10);
+
+            Assert.Equal(10, list.GetCount());
+            Transform controler = list.transform.Find("Controler");
+            float before = controler.localPosition.y;
+            list.MoveToIndex(5);
+            Assert.True(controler.localPosition.y > before);
+            UnityEngine.Object.Destroy(go);
+        }
+    }
+}
