@@ -1,0 +1,182 @@
+using System;
+using UnityEngine;
+using Xunit;
+using ZaldaDor;
+using ZaldaDor.Logic;
+using ZaldaDor.Net;
+
+namespace ZaldaDor.Tests
+{
+    /// <summary>
+    /// The core managers' jobs, each reached as CRoot joins them.
+    /// </summary>
+    [Collection("Engine")]
+    public class Part04aCoreTests
+    {
+        public Part04aCoreTests()
+        {
+            EngineHost.Reset();
+        }
+
+        // Ticks the logic tree (timers, web replies, net) a frame at a time until done.
+        static bool Until(Func<bool> done)
+        {
+            for (int i = 0; i < 1000 && !done(); ++i)
+            {
+                EngineHost.Frames(1);
+                CRoot.GetInstance().OnTick(0.02f);
+                System.Threading.Thread.Sleep(5);
+            }
+            return done();
+        }
+
+        [Fact]
+        public void WindowOpensClosesByTypeAndKeepsItsStack()
+        {
+            GameObject cam = new GameObject("UICamera");
+            cam.AddComponent<Camera>();
+            cam.AddComponent<UICamera>();
+            CWndController wnd = CWndController.GetInstance();
+            try
+            {
+                wnd.Clear();
+                Assert.True(wnd.ShowUI(enumPersonPage.PersonPage_Main));
+                Assert.True(wnd.ShowUI(enumPersonPage.PersonPage_Popularity));
+                Assert.Equal(enumPersonPage.PersonPage_Popularity, wnd.ActivePage);
+                Assert.True(wnd.IsExist(enumPersonPage.PersonPage_Main) && wnd.IsExist(enumPersonPage.PersonPage_Popularity));
+                wnd.HideUI(enumPersonPage.PersonPage_Popularity);
+                Assert.False(wnd.IsExist(enumPersonPage.PersonPage_Popularity));
+                Assert.Equal(enumPersonPage.PersonPage_Main, wnd.ActivePage);
+                Assert.False(wnd.ShowUI(enumPersonPage.PersonPage_MaxVal));
+            }
+            finally
+            {
+                wnd.Clear();
+                UnityEngine.Object.DestroyImmediate(cam);
+            }
+        }
+
+        [Fact]
+        public void RandomRoleNameTakesOnePartFromEachList()
+        {
+            string[][] parts = { new[] { "Star", "Moon", "Sun" }, new[] { "light", "beat", "step" }, new[] { "er", "y", "o" } };
+            string name = CRandomRoleName.GetInstance().GetName(2);
+            bool found = false;
+            foreach (int[] order in new[] { new[] { 0, 1, 2 }, new[] { 0, 2, 1 }, new[] { 1, 0, 2 }, new[] { 1, 2, 0 }, new[] { 2, 0, 1 }, new[] { 2, 1, 0 } })
+            {
+                foreach (string a in parts[order[0]])
+                    foreach (string b in parts[order[1]])
+                        foreach (string c in parts[order[2]])
+                            found |= name == a + b + c;
+            }
+            Assert.True(found, name);
+        }
+
+        [Fact]
+        public void ChatMessagesAreKeptPerChannel()
+        {
+            CChatManager chat = CChatManager.GetInstance();
+            CChatGroup publicGroup = chat.GetChatGroup(enumChatChannel.enumChatChannel_Public);
+            int before = publicGroup.GetCount();
+            CDataArray msg = new CDataArray();
+            msg.Push(1033);
+            msg.Push(0);
+            msg.Push(7L);
+            msg.Push("Sender");
+            msg.Push(0);
+            msg.Push(0);
+            msg.Push(424242L);
+            msg.Push(3);
+            msg.Push(1);
+            msg.Push("hello lobby");
+            CCustomMsgProcChat.OnChatPublic(msg);
+            Assert.Equal(before + 1, publicGroup.GetCount());
+            CChatInfo info = publicGroup.GetInfo(publicGroup.GetCount() - 1);
+            Assert.Equal("hello lobby", info.MessageInfo.ChatContent);
+            Assert.NotNull(chat.GetChatUser(info.UserInfo.SenderID));
+            chat.DeleteChatData(enumChatChannel.enumChatChannel_Room);
+            Assert.Equal(0, chat.GetChatGroup(enumChatChannel.enumChatChannel_Room).GetCount());
+            Assert.Equal(before + 1, publicGroup.GetCount());
+        }
+
+        [Fact]
+        public void IdolShowKeepsEachPageInRankOrder()
+        {
+            CIdolShowManager idols = CIdolShowManager.GetInstance();
+            idols.DelIdolAll();
+            for (long id = 1; id <= 3; ++id)
+            {
+                idols.Add(new CIdolInfo { _userID = id, _CurrRankIndex = (int)id }, enumIdolShowPage.enumIdowShowPageHitRank);
+            }
+            idols.Add(new CIdolInfo { _userID = 9 }, enumIdolShowPage.enumIdolShowPageCollect);
+            Assert.Equal(3, idols.GetIdolCount(enumIdolShowPage.enumIdolShowPageHitRankList));
+            Assert.Equal(2L, idols.GetIdol(enumIdolShowPage.enumIdolShowPageHitRankList, 1)._userID);
+            Assert.Equal(2, idols.GetIdolIndex(3, enumIdolShowPage.enumIdowShowPageHitRank));
+            Assert.Equal(0, idols.GetIdolIndex(9, enumIdolShowPage.enumIdolShowPageCollect));
+            Assert.True(idols.IfRankListChanged());
+        }
+
+        [Fact]
+        public void PveStagesAreListedAndEntered()
+        {
+            CPveManager pve = CPveManager.GetInstance();
+            Assert.Equal(1, pve.GetSectionCount());
+            Assert.Equal(2, pve.GetSubLevelCount(1));
+            Assert.NotNull(pve.GetStage(1, 2));
+            pve.SetCurLevel(1, 2);
+            pve.StartPveMode();
+            try
+            {
+                Assert.True(pve.IsPveMode());
+                Assert.Same(pve.GetStage(1, 2), pve.GetCurStage());
+            }
+            finally
+            {
+                pve.StopPveMode();
+            }
+            Assert.False(pve.IsPveMode());
+        }
+
+        // Links to the stand-in on free ports and enters the lobby as a new role.
+        static CGameServer EnterLobby(string account, string name)
+        {
+            CGameServer server = new CGameServer();
+            server.Start(0, 0);
+            CNetMainLogic net = CRoot.GetInstance().GetNetControl();
+            net.Link("127.0.0.1", server.TcpPort);
+            Assert.True(Until(() => enumNetState.enumNetStateLinked == net.GetNetState()));
+            net.Register(account, "secret");
+            Assert.True(Until(() => enumNetState.enumNetStateRegisterAccSuccess == net.GetNetState()));
+            net.SetUserACC(account, "secret");
+            Assert.True(Until(() => enumNetState.enumNetStateFirstLogin == net.GetNetState()));
+            net.RegisterRole(new ZaldaDor.Net.Protocol.CMsgCreateRole { Sex = 1, Name = name, PrironorChannelId = "", GameVersion = "", DevicesId = "", OSVersion = "", MobileModel = "", ServiceProvider = "", NetType = "" });
+            Assert.True(Until(() => enumNetState.enumNetStateLogonLobby == net.GetNetState()));
+            return server;
+        }
+
+        [Fact]
+        public void RoomIsOpenedListedAndLeft()
+        {
+            CGameServer server = EnterLobby("p04aroom", "P04aRoom");
+            try
+            {
+                CRoomMananger rooms = CRoomMananger.GetInstance();
+                rooms.CreateRoom("Dance Hall", "", false);
+                rooms.RequestRoomPage(0);
+                Assert.True(Until(() => null != rooms.GetRoomInfo(0)));
+                Assert.Equal("Dance Hall", rooms.GetRoomInfo(0)._strRoomName);
+                CDataArray leave = new CDataArray();
+                leave.Push((int)CustomClient.CustomClient_ReturnLobby);
+                leave.Flush();
+                System.Threading.Thread.Sleep(1100);
+                rooms.RequestRoomPage(0);
+                Assert.True(Until(() => null == rooms.GetRoomInfo(0)));
+            }
+            finally
+            {
+                CRoot.GetInstance().GetNetControl().Close();
+                server.Stop();
+            }
+        }
+    }
+}
