@@ -155,6 +155,31 @@ namespace ZaldaDor.Tests
         }
 
         [Fact]
+        public void GuildIsFoundedListedAndAppliedTo()
+        {
+            CGameServer server = EnterLobby("p04aguild", "P04aGuild");
+            try
+            {
+                CGuildManager guilds = CGuildManager.GetInstance();
+                guilds.RequestCreateGuild("Stand-in Stars", 1);
+                Assert.True(Until(() => guilds.IsCreateGuildSuccess));
+                guilds.CurrentPage = 1;
+                guilds.RequestGuildListData();
+                Assert.True(Until(() => null != guilds.GetGuildByIndex(0)));
+                CGuild guild = guilds.GetGuildByIndex(0);
+                Assert.Equal("Stand-in Stars", guild.Data.GuildName);
+                Assert.Equal(1, guild.Data.CurMemberCount);
+                guilds.RequestJoinInGuild(guild.Data.GuildID, true);
+                Assert.True(Until(() => guilds.GetGuildByID(guild.Data.GuildID).Data.IsBeApplying));
+            }
+            finally
+            {
+                CRoot.GetInstance().GetNetControl().Close();
+                server.Stop();
+            }
+        }
+
+        [Fact]
         public void RoomIsOpenedListedAndLeft()
         {
             CGameServer server = EnterLobby("p04aroom", "P04aRoom");
