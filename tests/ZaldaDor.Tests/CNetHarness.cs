@@ -46,13 +46,13 @@ namespace ZaldaDor.Tests
         }
 
         // Registers the account, logs in and creates the role, as far as the lobby.
-        public void EnterLobby(string account, string name)
+        public void EnterLobby(string account, string name, short sex = 1)
         {
             m_Net.Register(account, "secret");
             Assert.True(Pump(enumNetState.enumNetStateRegisterAccSuccess));
             m_Net.SetUserACC(account, "secret");
             Assert.True(Pump(enumNetState.enumNetStateFirstLogin));
-            m_Net.RegisterRole(new CMsgCreateRole { Sex = 1, Name = name, PrironorChannelId = "", GameVersion = "", DevicesId = "", OSVersion = "", MobileModel = "", ServiceProvider = "", NetType = "" });
+            m_Net.RegisterRole(new CMsgCreateRole { Sex = sex, Name = name, PrironorChannelId = "", GameVersion = "", DevicesId = "", OSVersion = "", MobileModel = "", ServiceProvider = "", NetType = "" });
             Assert.True(Pump(enumNetState.enumNetStateLogonLobby));
         }
     }

@@ -137,29 +137,12 @@ namespace ZaldaDor.Tests
             Assert.False(pve.IsPveMode());
         }
 
-        // Links to the stand-in on free ports and enters the lobby as a new role.
-        static CGameServer EnterLobby(string account, string name)
-        {
-            CGameServer server = new CGameServer();
-            server.Start(0, 0);
-            CNetMainLogic net = CRoot.GetInstance().GetNetControl();
-            net.Link("127.0.0.1", server.TcpPort);
-            Assert.True(Until(() => enumNetState.enumNetStateLinked == net.GetNetState()));
-            net.Register(account, "secret");
-            Assert.True(Until(() => enumNetState.enumNetStateRegisterAccSuccess == net.GetNetState()));
-            net.SetUserACC(account, "secret");
-            Assert.True(Until(() => enumNetState.enumNetStateFirstLogin == net.GetNetState()));
-            net.RegisterRole(new ZaldaDor.Net.Protocol.CMsgCreateRole { Sex = 1, Name = name, PrironorChannelId = "", GameVersion = "", DevicesId = "", OSVersion = "", MobileModel = "", ServiceProvider = "", NetType = "" });
-            Assert.True(Until(() => enumNetState.enumNetStateLogonLobby == net.GetNetState()));
-            return server;
-        }
-
         [Fact]
         public void GuildIsFoundedListedAndAppliedTo()
         {
-            CGameServer server = EnterLobby("p04aguild", "P04aGuild");
-            try
+            using (CNetHarness net = new CNetHarness())
             {
+                net.EnterLobby("p04aguild", "P04aGuild");
                 CGuildManager guilds = CGuildManager.GetInstance();
                 guilds.RequestCreateGuild("Stand-in Stars", 1);
                 Assert.True(Until(() => guilds.IsCreateGuildSuccess));
@@ -172,19 +155,14 @@ namespace ZaldaDor.Tests
                 guilds.RequestJoinInGuild(guild.Data.GuildID, true);
                 Assert.True(Until(() => guilds.GetGuildByID(guild.Data.GuildID).Data.IsBeApplying));
             }
-            finally
-            {
-                CRoot.GetInstance().GetNetControl().Close();
-                server.Stop();
-            }
         }
 
         [Fact]
         public void RoomIsOpenedListedAndLeft()
         {
-            CGameServer server = EnterLobby("p04aroom", "P04aRoom");
-            try
+            using (CNetHarness net = new CNetHarness())
             {
+                net.EnterLobby("p04aroom", "P04aRoom");
                 CRoomMananger rooms = CRoomMananger.GetInstance();
                 rooms.CreateRoom("Dance Hall", "", false);
                 rooms.RequestRoomPage(0);
@@ -196,11 +174,6 @@ namespace ZaldaDor.Tests
                 System.Threading.Thread.Sleep(1100);
                 rooms.RequestRoomPage(0);
                 Assert.True(Until(() => null == rooms.GetRoomInfo(0)));
-            }
-            finally
-            {
-                CRoot.GetInstance().GetNetControl().Close();
-                server.Stop();
             }
         }
     }

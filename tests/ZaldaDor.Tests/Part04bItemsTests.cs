@@ -5,7 +5,7 @@ using Xunit;
 using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Net;
-using ZaldaDor.Net.Protocol;
+using ZaldaDor.Tests;
 
 /// <summary>
 /// Part 04b's jobs: items, shop, gifts, lottery, fruit machine, workshop, activities, tasks,
@@ -14,7 +14,7 @@ using ZaldaDor.Net.Protocol;
 [Collection("Engine")]
 public class Part04bItemsTests : IDisposable
 {
-    CGameServer m_Server = new CGameServer();
+    CNetHarness m_Harness;
     CNetMainLogic m_Net;
 
     public Part04bItemsTests()
@@ -23,37 +23,23 @@ public class Part04bItemsTests : IDisposable
         CItemManager.GetInstance().ClearAll();
         CPropManager.GetInstance().ClearAll();
         CPropItemPool.GetInstance().ClearAll();
-        m_Server.Start(0, 0);
-        m_Net = CRoot.GetInstance().GetNetControl();
-        m_Net.Link("127.0.0.1", m_Server.TcpPort);
-        Assert.True(Pump(() => enumNetState.enumNetStateLinked == m_Net.GetNetState()));
+        m_Harness = new CNetHarness();
+        m_Net = m_Harness.m_Net;
     }
 
     public void Dispose()
     {
-        m_Net.Close();
-        m_Server.Stop();
+        m_Harness.Dispose();
     }
 
-    // Runs the net service's part of each frame until done holds.
     bool Pump(Func<bool> done)
     {
-        for (int i = 0; i < 1000 && !done(); ++i)
-        {
-            CRoot.GetInstance().GetNetService().OnUpdate();
-            System.Threading.Thread.Sleep(5);
-        }
-        return done();
+        return m_Harness.Until(done);
     }
 
     long EnterLobby(string account)
     {
-        m_Net.Register(account, "secret");
-        Assert.True(Pump(() => enumNetState.enumNetStateRegisterAccSuccess == m_Net.GetNetState()));
-        m_Net.SetUserACC(account, "secret");
-        Assert.True(Pump(() => enumNetState.enumNetStateFirstLogin == m_Net.GetNetState()));
-        m_Net.RegisterRole(new CMsgCreateRole { Sex = 0, Name = account, PrironorChannelId = "", GameVersion = "", DevicesId = "", OSVersion = "", MobileModel = "", ServiceProvider = "", NetType = "" });
-        Assert.True(Pump(() => enumNetState.enumNetStateLogonLobby == m_Net.GetNetState()));
+        m_Harness.EnterLobby(account, account, 0);
         return IHelp.GetMainRole().GetUserId();
     }
 
@@ -171,7 +157,7 @@ public class Part04bItemsTests : IDisposable
     {
         long friendID = EnterLobby("p04bfriend");
         m_Net.Close();
-        m_Net.Link("127.0.0.1", m_Server.TcpPort);
+        m_Net.Link("127.0.0.1", m_Harness.m_Server.TcpPort);
         Assert.True(Pump(() => enumNetState.enumNetStateLinked == m_Net.GetNetState()));
         EnterLobby("p04bgiver");
         CGiftManager gifts = CGiftManager.GetInstance();
