@@ -64,6 +64,7 @@ public static class CScenes
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
             Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
+        CScenesPart10.Register();
     }
 
     const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel";

@@ -6,11 +6,14 @@ using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    // Activities on offer: id and name; 6 is the daily first win, 9 the sign-in.
-    static readonly int[] s_ActivityIDs = { 6, 9 };
-    static readonly string[] s_ActivityNames = { "First win", "Sign in" };
+    // Activities on offer: id, name, list (2) or own entry (1); 6 is the daily first win, 9 the sign-in.
+    static readonly int[] s_ActivityIDs = { 1, 2, 3, 6, 7, 9, 10, 11, 12, 14, 18, 22, 25, 48, 49, 50, 52 };
+    static readonly string[] s_ActivityNames = { "Gift code", "First recharge", "New player", "First win", "Double award", "Sign in",
+        "Level award", "Valentine", "New year eve", "Day recharge", "In guild", "Cumulative recharge", "Fast level", "Gift package",
+        "Rebate", "Keep login", "Duobao discount" };
     const int FIRST_WIN_GOODS = 10001;
     const int SIGN_GOODS = 30001;
+    const string GIFT_CODE = "DANCE2026";
 
     // Per role: the activities whose award it has taken today, and the days it has signed in.
     Dictionary<long, HashSet<int>> m_Claimed = new Dictionary<long, HashSet<int>>();
@@ -45,7 +48,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Count, then per activity: id, award type 3 (always shown), valid start and end, display
-    /// type 2 (listed), activity type, six start and six end time fields, name, description.
+    /// type 2 (listed), activity type 0 (the first tab), six start and six end time fields, name, description.
     /// </summary>
     void OnActivityList(CServerLink link, List<object> units)
     {
@@ -53,7 +56,7 @@ public partial class CGameServer
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_MSG_GET_ACTIVITY_LIST_ACK, s_ActivityIDs.Length };
         for (int i = 0; i < s_ActivityIDs.Length; ++i)
         {
-            reply.AddRange(new object[] { s_ActivityIDs[i], 3, 1, 0, 2, 1 });
+            reply.AddRange(new object[] { s_ActivityIDs[i], 3, 1, 0, 2, 0 });
             reply.AddRange(new object[] { now.Year, now.Month, now.Day, 0, 0, 0 });
             reply.AddRange(new object[] { now.Year, now.Month, now.Day, 23, 59, 59 });
             reply.Add(s_ActivityNames[i]);
@@ -63,41 +66,106 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// First win: id, award state (1 may take, 0 taken), a spare field, goods, count, days valid.
-    /// Sign-in: id, 1 if signed today else 0, days signed, award count, then goods, count, days.
+    /// The activity's data after its id, as its detail class reads it; awards only paid against a
+    /// recharge stay closed, as nothing here is ever paid. First win: state (1 may take, 0 taken),
+    /// a spare field, goods, count, days. Sign-in: 1 if signed today, days signed, award count, goods.
     /// </summary>
     void OnActivityData(CServerLink link, List<object> units)
     {
         int id = units.Count > 1 && units[1] is int ? (int)units[1] : 0;
-        int ack = (int)CustomServer.CustomServer_MSG_GET_ACTIVITY_DATA_ACK;
-        if (6 == id)
+        bool taken = Claimed(link.UserID).Contains(id);
+        object[] goods = { FIRST_WIN_GOODS, 1, 7 };
+        object[] data = null;
+        switch (id)
         {
-            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, id, Claimed(link.UserID).Contains(id) ? 0 : 1, 0, FIRST_WIN_GOODS, 1, 7));
+            case 1:
+                string key = units.Count > 2 ? units[2] as string ?? "" : "";
+                data = new object[] { key, Claimed(link.UserID).Contains(key.GetHashCode()) ? 1 : 0, 1, GIFT_CODE == key ? "30001" : "" };
+                break;
+            case 2:
+                data = Join(new object[] { 0f, 0, 0L, 0L }, goods, goods, goods, new object[] { 0 });
+                break;
+            case 3:
+            case 18:
+                data = Join(new object[] { taken ? 2 : 1, 1 }, goods);
+                break;
+            case 6:
+                data = Join(new object[] { taken ? 0 : 1, 0 }, goods);
+                break;
+            case 7:
+                data = new object[] { id, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, "00:00", "23:59", 1, 3600 };
+                break;
+            case 9:
+                List<DateTime> days = SignDays(link.UserID);
+                data = new object[] { days.Contains(DateTime.Today) ? 1 : 0, days.Count, 1, SIGN_GOODS, 1, 7 };
+                break;
+            case 10:
+            case 25:
+                data = Join(new object[] { 2, 1, taken ? 1 : 0, 1, 1, 1 }, goods, new object[] { 10, 0, 0, 1, 1, 1 }, goods);
+                break;
+            case 11:
+            case 12:
+            case 52:
+                data = new object[] { taken ? 1 : 0 };
+                break;
+            case 14:
+                data = Join(new object[] { 0, 1 }, goods);
+                break;
+            case 22:
+                data = new object[] { 0f, 1, 100f, 2, FIRST_WIN_GOODS + ";1|" };
+                break;
+            case 48:
+                data = Join(new object[] { 0, 60, 0, 1 }, goods);
+                break;
+            case 49:
+                data = new object[] { 1, 0, 0, 10, 7 };
+                break;
+            case 50:
+                data = Join(new object[] { 2, 1, taken ? 2 : 1, 2, 0, 6, 2 }, new object[] { 1 }, goods, new object[] { 1 }, goods);
+                break;
         }
-        else if (9 == id)
+        if (data != null)
         {
-            List<DateTime> days = SignDays(link.UserID);
-            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, id, days.Contains(DateTime.Today) ? 1 : 0, days.Count, 1, SIGN_GOODS, 1, 7));
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(Join(new object[] { (int)CustomServer.CustomServer_MSG_GET_ACTIVITY_DATA_ACK, id }, data)));
         }
     }
 
+    static object[] Join(params object[][] parts)
+    {
+        List<object> all = new List<object>();
+        foreach (object[] p in parts)
+        {
+            all.AddRange(p);
+        }
+        return all.ToArray();
+    }
+
     /// <summary>
-    /// Id, result (1 given, 0 refused), new state. An award is given once: a second claim the
-    /// same day is refused.
+    /// Id, result (1 given, 0 refused), new state (the level or value claimed). An award is given
+    /// once: a second claim is refused; a gift code once per code, an unknown code is refused;
+    /// sign-in once a day; an award paid against a recharge never (nothing is paid here).
     /// </summary>
     void OnActivityAward(CServerLink link, List<object> units)
     {
         int id = units.Count > 1 && units[1] is int ? (int)units[1] : 0;
+        object ext = units.Count > 2 ? units[2] : 0;
         bool bGiven = false;
-        if (6 == id)
+        if (1 == id)
+        {
+            bGiven = GIFT_CODE == ext as string && Claimed(link.UserID).Add(GIFT_CODE.GetHashCode());
+        }
+        else if (9 == id)
+        {
+            bGiven = !SignDays(link.UserID).Contains(DateTime.Today);
+            if (bGiven)
+            {
+                SignDays(link.UserID).Add(DateTime.Today);
+            }
+        }
+        else if (Array.IndexOf(s_ActivityIDs, id) >= 0 && Array.IndexOf(new int[] { 2, 14, 22, 48, 49 }, id) < 0)
         {
             bGiven = Claimed(link.UserID).Add(id);
         }
-        else if (9 == id && !SignDays(link.UserID).Contains(DateTime.Today))
-        {
-            SignDays(link.UserID).Add(DateTime.Today);
-            bGiven = true;
-        }
-        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_MSG_RECEIVE_ACTIVITY_AWARD_ACK, id, bGiven ? 1 : 0, 0));
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_MSG_RECEIVE_ACTIVITY_AWARD_ACK, id, bGiven ? 1 : 0, ext is int || ext is float ? ext : 0));
     }
 }

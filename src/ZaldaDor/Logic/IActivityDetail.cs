@@ -112,8 +112,8 @@ namespace ZaldaDor.Logic
                     detail = new CActivityDoubleAward();
                     break;
 
-                // No detail class exists for this id, so it goes on to the template lookup.
                 case enumActivity.Activity_UpgradeLevelNew:
+                    detail = new CLevelFastActivity();
                     break;
 
                 case enumActivity.Activity_CardAward:

@@ -1,0 +1,70 @@
+// Part 10's windows (activities, lottery, sign-in, tasks...): what their prefabs hold, as a scene's
+// scripts ("object path:script type", paths from the prefab's name, in lower case as the game loads
+// it; "path:type.field=value").
+using UnityEngine;
+
+public static class CScenesPart10
+{
+    public static void Register()
+    {
+        EngineHost.RegisterPrefab("wnd_activity", Join(
+            new string[] { "wnd_activity:ScenePersonalWndActivity" },
+            List("wnd_activity/innerList/uiNewServerActivities", "activitylistitem"),
+            List("wnd_activity/innerList/uiCommonAwardList", "activityawarditem"),
+            List("wnd_activity/innerList/uiAdvertiseList", "activityawarditem"),
+            List("wnd_activity/innerList/uiMemberAwardList", "activitymembercell"),
+            List("wnd_activity/innerList/uiKeppLoginAwardList", "activitykeeplogingroup")));
+        EngineHost.RegisterPrefab("activitylistitem", "activitylistitem:uiActivityListItem", "activitylistitem:DMListViewItem");
+        EngineHost.RegisterPrefab("activityawarditem", "activityawarditem:uiAwardItem", "activityawarditem:DMListViewItem");
+        EngineHost.RegisterPrefab("activitymembercell", "activitymembercell:uiActivityMemberCell", "activitymembercell:DMListViewItem");
+        EngineHost.RegisterPrefab("activitykeeplogingroup", "activitykeeplogingroup:uiActivityKeepLoginGroup", "activitykeeplogingroup:DMListViewItem");
+        Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
+        Activity(2, "uiActivityFstRecharge", "BtnRoot/GetRoot:OnClickAccept");
+        Activity(3, "uiNewPlayerPackage", "btn_accept:OnAcceptAward");
+        Activity(6, "uiFstWinAward", "btn_accept:OnFstWinAward", "m_uiTitle=title", "m_uiDescription=LabelDescription", "m_uiBtnRoot=btn_accept",
+            "m_uiBtnDesc=btn_accept/title", "m_uiBtnState=btn_accept/jlbutton", "m_uiAwardDesc=award/desc", "m_uiAwardIcon=award/icon");
+        Activity(7, "uiDoubleAward");
+        Activity(10, "uiLevelAward");
+        Activity(11, "uiValentinesDay", "1/btn_accept:OnValentineAward");
+        Activity(12, "uiNewYearEve", "1/btn_accept:OnNewYearAward");
+        Activity(14, "uiActivityDayRecharge", "BtnRoot/GetRoot:OnClickAccept");
+        Activity(18, "uiActivityInGuild", "btn_accept:OnAcceptAward");
+        Activity(22, "uiActivityComulRecharge", "btn_recharge:OnClickRecharge");
+        Activity(25, "uiActivityFastLevel");
+        Activity(49, "uiActivityRechargeRebate", "BtnRoot/EnableGetRoot:OnClickAccept");
+        Activity(50, "uiActivityKeepLogin");
+        Activity(52, "uiDuobaoDiscount");
+        Activity(1000, "uiActivityMember");
+    }
+
+    // An activity's page (activity_ID): its script, its buttons ("path:message") and fields ("field=path").
+    static void Activity(int id, string script, params string[] parts)
+    {
+        string name = "activity_" + id;
+        System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string> { name + ":" + script };
+        foreach (string p in parts)
+        {
+            int colon = p.IndexOf(':');
+            if (colon < 0)
+            {
+                list.Add(name + ":" + script + "." + p.Replace("=", "=" + name + "/"));
+                continue;
+            }
+            string at = name + "/" + p.Substring(0, colon) + ":UIButtonMessage";
+            list.Add(at + ".target=" + name);
+            list.Add(at + ".functionName=" + p.Substring(colon + 1));
+        }
+        EngineHost.RegisterInactivePrefab(name, list.ToArray());
+    }
+
+    // A list view whose items are made from the prefab ITEM.
+    static string[] List(string path, string item)
+    {
+        return new string[] { path + ":DMListView", path + ":UIPanel", path + ":DMListView.m_childPath=Prefab/ui/" + item };
+    }
+
+    static string[] Join(params string[][] lists)
+    {
+        return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(lists, l => l));
+    }
+}

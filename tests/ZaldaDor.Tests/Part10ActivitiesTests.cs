@@ -1,0 +1,115 @@
+using System;
+using UnityEngine;
+using Xunit;
+using ZaldaDor;
+using ZaldaDor.Logic;
+using ZaldaDor.Tests;
+
+/// <summary>
+/// Part 10's jobs through their windows: activities, lottery, fruit machine, sign-in, tasks,
+/// achievements, VIP, recharge, cards, pets, guide and questions, against the server stand-in.
+/// </summary>
+[Collection("Engine")]
+public class Part10ActivitiesTests : IDisposable
+{
+    CNetHarness m_Harness;
+
+    public Part10ActivitiesTests()
+    {
+        m_Harness = new CNetHarness();
+        CScenes.Register();
+    }
+
+    public void Dispose()
+    {
+        CWndController.GetInstance().Clear();
+        m_Harness.Dispose();
+    }
+
+    // Runs frames (and the net) until done() holds.
+    bool Frames(Func<bool> done)
+    {
+        for (int i = 0; i < 400 && !done(); ++i)
+        {
+            EngineHost.Frame();
+            CRoot.GetInstance().GetNetService().OnUpdate();
+            System.Threading.Thread.Sleep(2);
+        }
+        return done();
+    }
+
+    // Enters the lobby with a UI camera and opens the page as its lobby button does.
+    GameObject Open(string account, enumPersonPage page)
+    {
+        m_Harness.EnterLobby(account, account);
+        new GameObject("UI Root (2D)").AddComponent<UIRoot>();
+        GameObject cam = EngineHost.Find("UI Root (2D)");
+        cam.AddComponent<Camera>();
+        cam.AddComponent<UICamera>();
+        Assert.True(CWndController.GetInstance().ShowUI(page));
+        EngineHost.Frames(2);
+        return cam.transform.Find(CWndConfig.GetInstance().GetWndName(page)).gameObject;
+    }
+
+    // The activity list lists every activity; selecting one opens its page, which shows its data;
+    // an award is claimed once; an empty gift code is refused by the page's own check.
+    [Fact]
+    public void ActivityListOpensEachActivityAndAnAwardIsClaimedOnce()
+    {
+        GameObject wnd = Open("p10act", enumPersonPage.PersonPage_Activity);
+        CActivityManager activities = CActivityManager.GetInstance();
+        DMListView list = wnd.transform.Find("innerList/uiNewServerActivities").GetComponent<DMListView>();
+        Frames(() => activities.IsActivityListReady() && list.GetCount() > 17);
+        Assert.True(activities.IsActivityListReady() && list.GetCount() > 17);
+        for (int i = 0; i < list.GetCount(); ++i)
+        {
+            int id = activities.GetActivityDetailByMainTypeAndIndex(0, i).ActivityID;
+            if (-1 == id || 9 == id)
+            {
+                continue;
+            }
+            list.SetActive(i);
+            Transform page = wnd.transform.Find("main/uiRootMin/uiActivityPage/activity_" + id);
+            Assert.True(page != null && page.gameObject.activeSelf, "activity " + id);
+            if (1 != id && 48 != id && 52 != id && 1000 != id)
+            {
+                Assert.True(Frames(() => activities.GetActivityDetail(id).IsDataReady), "activity " + id);
+            }
+        }
+
+        // New year's eve: its award is taken once; a second claim leaves it taken.
+        Select(wnd, list, 12);
+        CNewYearEveActivity eve = (CNewYearEveActivity)activities.GetActivityDetail(12);
+        Assert.False(eve.HasAccepted);
+        UICamera.Click(wnd.transform.Find("main/uiRootMin/uiActivityPage/activity_12/1/btn_accept").gameObject);
+        Assert.True(Frames(() => eve.HasAccepted));
+        eve.IsDataReady = false;
+        UICamera.Click(wnd.transform.Find("main/uiRootMin/uiActivityPage/activity_12/1/btn_accept").gameObject);
+        activities.RequestActivityDetail(12);
+        Assert.True(Frames(() => eve.IsDataReady));
+        Assert.True(eve.HasAccepted);
+
+        // Gift code: an empty code is refused before anything is sent; a code is looked up.
+        Select(wnd, list, 1);
+        Transform code = wnd.transform.Find("main/uiRootMin/uiActivityPage/activity_1");
+        UICamera.Click(code.Find("1/btn_exchange").gameObject);
+        EngineHost.Frames(20);
+        Assert.False(activities.GetActivityDetail(1).IsDataReady);
+        code.Find("1/input_giftCode/Label").GetComponent<UILabel>().text = "DANCE2026";
+        UICamera.Click(code.Find("1/btn_exchange").gameObject);
+        Assert.True(Frames(() => activities.GetActivityDetail(1).IsDataReady));
+        Assert.Equal("DANCE2026", ((CActivityGiftExchange)activities.GetActivityDetail(1)).m_giftKey);
+    }
+
+    // Selects the activity in the list, as a click on its row does.
+    static void Select(GameObject wnd, DMListView list, int id)
+    {
+        for (int i = 0; i < list.GetCount(); ++i)
+        {
+            if (CActivityManager.GetInstance().GetActivityDetailByMainTypeAndIndex(0, i).ActivityID == id)
+            {
+                list.SetActive(i);
+            }
+        }
+    }
+}
