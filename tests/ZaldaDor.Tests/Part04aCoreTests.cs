@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using ZaldaDor;
@@ -28,6 +29,37 @@ namespace ZaldaDor.Tests
                 System.Threading.Thread.Sleep(5);
             }
             return done();
+        }
+
+        // Drops the singletons so the next call builds them again as the program's first call does.
+        static void Renew(params Type[] types)
+        {
+            foreach (Type t in types)
+            {
+                t.GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+
+        // The objects the version check makes at the start (CVersionWWW.InitAllMonoComponents): the
+        // platform API and the game controller, which hands web replies back each frame.
+        static void StartObjects()
+        {
+            new GameObject("prironorApi").AddComponent<CPriroNorApi>();
+            new GameObject("GameController").AddComponent<CGameController>();
+        }
+
+        // Points the client's web addresses, read from its serverIP setting, at the given HTTP port.
+        static void UseWebPort(int port)
+        {
+            CDataProperty prop = (CDataProperty)typeof(CNetServerConfig).GetField("m_prop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CNetServerConfig.GetInstance());
+            for (int i = 0; i < prop.GetCount(); ++i)
+            {
+                string key = prop.GetItemKey(i);
+                if (5 == prop.GetItem(key).GetUnitType())
+                {
+                    prop.Add(key, prop.GetWideStr(key, "").Replace(":8080", ":" + port));
+                }
+            }
         }
 
         [Fact]
@@ -135,6 +167,54 @@ namespace ZaldaDor.Tests
                 pve.StopPveMode();
             }
             Assert.False(pve.IsPveMode());
+        }
+
+        [Fact]
+        public void ServerListAndLoginBroadcastComeFromTheWebServer()
+        {
+            CGameServer server = new CGameServer();
+            server.Start(0, 0);
+            Renew(typeof(CNetServerConfig), typeof(logicServerList), typeof(logicLoginBroadCast));
+            try
+            {
+                UseWebPort(server.HttpPort);
+                StartObjects();
+                string notice = null;
+                Assert.True(Until(() => logicServerList.GetInstance().IsReady() && logicLoginBroadCast.GetInstance().IsReady(ref notice)));
+                Assert.Equal("Welcome to the stand-in server.", notice);
+                ServerInfo info = CServerChoice.GetInstance().GetServerInfoByIndex(0);
+                Assert.Equal("stand-in", info.Name);
+                Assert.Equal(server.TcpPort, info.GameServerPort);
+                Assert.Equal(ServerState.CROWD, info.State);
+            }
+            finally
+            {
+                server.Stop();
+                Renew(typeof(CNetServerConfig), typeof(logicServerList), typeof(logicLoginBroadCast));
+            }
+        }
+
+        [Fact]
+        public void QuestionsAreSubmittedAndReadBackOverTheWeb()
+        {
+            CGameServer server = new CGameServer();
+            server.Start(0, 0);
+            Renew(typeof(CNetServerConfig));
+            try
+            {
+                UseWebPort(server.HttpPort);
+                StartObjects();
+                CQuestionManger questions = CQuestionManger.GetInstance();
+                questions.SubmitQuestion(new CQuestionDetail { QuestionType = QuestionType.Bugs, QuestionContent = "the music stops", QuestionContactContent = "mail" });
+                Assert.True(Until(() => !questions.InCD));
+                questions.RequestQuestionList(IHelp.GetMainRole().GetUserId());
+                Assert.True(Until(() => questions.GetQuestionList().Exists(q => q.QuestionContent == "the music stops")));
+            }
+            finally
+            {
+                server.Stop();
+                Renew(typeof(CNetServerConfig));
+            }
         }
 
         [Fact]
