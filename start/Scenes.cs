@@ -58,6 +58,37 @@ public static class CScenes
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
             Scripts(Panel, "monoIntroduction")));
+        EngineHost.RegisterScene("personal", Join(
+            Scripts(Root, "UIRoot"),
+            Scripts(Cam, "UICamera"),
+            Scripts(Cam, "ScenePersonalBtnCallBack"),
+            Scripts(Cam, "ScenePersonalMainPage", "m_WndUIScene=" + Cam + "/uiScene", "m_WndTopShared=" + Top,
+                "m_WndReturnObj=" + Top + "/uiRootMin/anchorLT/btn_return", "m_BtnOpenChat=" + Cam + "/btn_openChat",
+                "m_bgNormal=" + Cam + "/uiScene/normal", "m_bgShopPackage=" + Cam + "/uiScene/shopPackage", "m_bgFamily=" + Cam + "/uiScene/family"),
+            Scripts(Top, "uiMyGoldWnd"),
+            Scripts(Top, "uiMyDiamondWnd"),
+            Scripts(Top, "uiMyBindDiamondWnd"),
+            Scripts(Top, "uiMyEnergyWnd"),
+            Scripts("Scene3D/Camera", "Camera"),
+            Scripts("Scene3D/role", "ScenePersonalMainRole"),
+            Scripts(Cam + "/wnd_Main/clkRole", "ScenePersonalClkRole"),
+            CamButton("topShared/uiRootMin/anchorLT/btn_return", "OnClkReturn2MainPage"),
+            CamButton("topShared/uiRootMin/anchorRT/gold/btn_add", "ShowExchangeWnd"),
+            CamButton("topShared/uiRootMin/anchorRT/diamond/btn_add", "ShowRechargeWnd"),
+            CamButton("topShared/uiRootMin/anchorRT/heart/btn_add", "ShowEnergyValueWnd"),
+            CamButton("btn_openChat", "OnClkToChatPage"),
+            MainButtons("btn_start:OnClkBeginGame", "btn_createRoom:OnClkToCreateRoom", "btn_shop:OnClkToShop",
+                "btn_package:OnClkToMyPackage", "btn_friends:OnClkToFriends", "btn_message:OnClkToMessage",
+                "btn_systemSet:OnClkToSystemSet", "btn_workShop:OnClkToWorkShop", "btn_task:OnClkToTask",
+                "btn_topList:OnClkToTopList", "btn_guild:OnClkToGuild", "btn_vip:OnClkToVIP", "btn_member:OnClkMember",
+                "btn_lottery:OnClkToLottery", "btn_activity:OnClkToActivity", "btn_pet:OnClkToPet", "btn_signIn:OnClkToSignIn",
+                "btn_achievement:OnClkToAchievement", "btn_idols:OnClkToIdols", "btn_family:OnClkToFamily",
+                "btn_marry:OnClkToMarry", "btn_card:OnClkMyCard", "btn_wish:OnClkToWish", "btn_contriShop:OnClkToContriShop",
+                "btn_firstRecharge:OnClkFirstRecharge", "btn_onlineReward:OnClkOnlineReward", "btn_dayRecharge:OnClkDayRecharge",
+                "btn_getEnergy:OnClkGetEnergy")));
+        EngineHost.RegisterPrefab("wnd_Shop", Scripts("wnd_Shop", "ScenePersonalWndShop"));
+        EngineHost.RegisterPrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
+        EngineHost.RegisterPrefab("wnd_SystemSet", Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
@@ -66,7 +97,7 @@ public static class CScenes
             Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
     }
 
-    const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel";
+    const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Cam = Root + "/Camera", Top = Cam + "/topShared";
 
     // A script on an object, then its fields as the scene sets them ("field=object path or text").
     static string[] Scripts(string path, string type, params string[] fields)
@@ -84,6 +115,18 @@ public static class CScenes
     static string[] Button(string path, string target, string message)
     {
         return Scripts(Panel + "/" + path, "UIButtonMessage", "target=" + Panel + target, "functionName=" + message);
+    }
+
+    // A button under the UI camera whose click calls the lobby's button callbacks on the camera.
+    static string[] CamButton(string path, string message)
+    {
+        return Scripts(Cam + "/" + path, "UIButtonMessage", "target=" + Cam, "functionName=" + message);
+    }
+
+    // The lobby main page's buttons ("name:callback"), under wnd_Main.
+    static string[] MainButtons(params string[] buttons)
+    {
+        return Join(System.Array.ConvertAll(buttons, b => CamButton("wnd_Main/" + b.Substring(0, b.IndexOf(':')), b.Substring(b.IndexOf(':') + 1))));
     }
 
     static string[] Join(params string[][] lists)

@@ -27,6 +27,7 @@ namespace UnityEngine
         static readonly List<Object> s_destroy = new List<Object>();
         static readonly List<KeyValuePair<Object, float>> s_destroyLater = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, string[]> s_scenes = new Dictionary<string, string[]>();
+        static readonly Dictionary<string, string[]> s_prefabs = new Dictionary<string, string[]>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static bool s_inFrame;
         static List<MonoBehaviour> s_waking;
@@ -46,6 +47,12 @@ namespace UnityEngine
         public static void RegisterScene(string sceneName, params string[] scriptTypeNames)
         {
             s_scenes[sceneName] = scriptTypeNames;
+        }
+
+        // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name; each instance gets them.
+        public static void RegisterPrefab(string prefabName, params string[] scriptTypeNames)
+        {
+            s_prefabs[prefabName] = scriptTypeNames;
         }
 
         // Opens a scene now (or at the end of the running frame); returns the scripts it could not find.
@@ -77,9 +84,25 @@ namespace UnityEngine
             }
             s_level = name;
             s_levelTime = s_time;
-            List<string> missing = new List<string>();
             string[] scripts;
             s_scenes.TryGetValue(name, out scripts);
+            List<string> missing = Build(scripts, ScenePath);
+            if (op != null)
+            {
+                op.m_done = true;
+            }
+            foreach (MonoBehaviour b in s_scripts.ToArray())
+            {
+                Call(b, "OnLevelWasLoaded", SceneIndex(name));
+            }
+            return missing;
+        }
+
+        // Creates a scene's or a prefab's scripts on the objects at their paths, sets their fields, then wakes them.
+        static List<string> Build(string[] scripts, Func<string, GameObject> at)
+        {
+            List<string> missing = new List<string>();
+            List<MonoBehaviour> outer = s_waking;
             s_waking = new List<MonoBehaviour>();
             foreach (string s in scripts ?? new string[0])
             {
@@ -90,14 +113,14 @@ namespace UnityEngine
                 if (t == null)
                 {
                     // The scene's object stands without its script, as with a missing script in the engine.
-                    ScenePath(path);
+                    at(path);
                     if (!missing.Contains(type))
                     {
                         missing.Add(type);
                     }
                     continue;
                 }
-                GameObject go = ScenePath(path);
+                GameObject go = at(path);
                 if (eq < 0)
                 {
                     go.AddComponent(t);
@@ -105,22 +128,14 @@ namespace UnityEngine
                 }
                 string value = s.Substring(eq + 1);
                 FieldInfo f = t.GetField(s.Substring(colon + type.Length + 2, eq - colon - type.Length - 2), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                GameObject v = f.FieldType == typeof(string) ? null : ScenePath(value);
+                GameObject v = f.FieldType == typeof(string) ? null : at(value);
                 f.SetValue(go.GetComponent(t), v == null ? value : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
             }
             List<MonoBehaviour> waking = s_waking;
-            s_waking = null;
+            s_waking = outer;
             foreach (MonoBehaviour b in waking)
             {
                 Wake(b);
-            }
-            if (op != null)
-            {
-                op.m_done = true;
-            }
-            foreach (MonoBehaviour b in s_scripts.ToArray())
-            {
-                Call(b, "OnLevelWasLoaded", SceneIndex(name));
             }
             return missing;
         }
@@ -337,6 +352,7 @@ namespace UnityEngine
             s_destroy.Clear();
             s_destroyLater.Clear();
             s_scenes.Clear();
+            s_prefabs.Clear();
             s_pendingScene = null;
             s_pendingOp = null;
             s_time = s_levelTime = 0f;
@@ -652,6 +668,11 @@ namespace UnityEngine
                 return (Object)typeof(Object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
             }
             GameObject r = CloneTree(go, null);
+            string[] scripts;
+            if (go.m_asset && s_prefabs.TryGetValue(go.name, out scripts))
+            {
+                Build(scripts, p => p == go.name ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
+            }
             r.name = go.name + "(Clone)";
             return r;
         }

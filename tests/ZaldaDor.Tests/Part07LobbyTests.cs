@@ -1,0 +1,72 @@
+using System;
+using UnityEngine;
+using Xunit;
+using ZaldaDor;
+using ZaldaDor.Logic;
+using ZaldaDor.Tests;
+
+/// <summary>
+/// Part 07's jobs: the lobby scene and the windows its buttons open, clicked as the start clicks
+/// them, against the game-server stand-in run in-process on free ports.
+/// </summary>
+[Collection("Engine")]
+public class Part07LobbyTests : IDisposable
+{
+    const string Cam = "UI Root (2D)/Camera";
+    CNetHarness m_Harness;
+
+    public Part07LobbyTests()
+    {
+        m_Harness = new CNetHarness();
+        CScenes.Register();
+    }
+
+    public void Dispose()
+    {
+        CWndController.GetInstance().Clear();
+        m_Harness.Dispose();
+    }
+
+    // Logs in as far as the lobby and opens its scene.
+    void EnterLobby(string account)
+    {
+        m_Harness.EnterLobby(account, account, 0);
+        // As the loading scene does before it opens the lobby.
+        logicActivityPic.GetInstance().Init();
+        EngineHost.LoadScene("personal");
+        Frames(5);
+    }
+
+    // Runs frames (logic ticks and net included) until done.
+    bool Frames(int n, Func<bool> done = null)
+    {
+        for (int i = 0; i < n || (done != null && !done() && i < 1000); ++i)
+        {
+            EngineHost.Frame();
+            System.Threading.Thread.Sleep(2);
+        }
+        return done == null || done();
+    }
+
+    static void Click(string path)
+    {
+        GameObject go = EngineHost.Find(Cam + "/" + path);
+        Assert.NotNull(go);
+        UICamera.Click(go);
+    }
+
+    // The lobby shows the main page and the role's gold; its buttons open their windows.
+    [Fact]
+    public void LobbyMainPageShowsRoleAndButtonsOpenWindows()
+    {
+        EnterLobby("p07lobby");
+        CWndController wnd = CWndController.GetInstance();
+        Assert.Equal(enumPersonPage.PersonPage_Main, wnd.ActivePage);
+        Click("wnd_Main/btn_shop");
+        Frames(3);
+        Assert.Equal(enumPersonPage.PersonPage_Shop, wnd.ActivePage);
+        Click("topShared/uiRootMin/anchorLT/btn_return");
+        Frames(3);
+        Assert.Equal(enumPersonPage.PersonPage_Main, wnd.ActivePage);
+    }
+}
