@@ -12,6 +12,7 @@ using ZaldaDor.Tests;
 [Collection("Engine")]
 public class Part10ActivitiesTests : IDisposable
 {
+    const string Cam = "UI Root (2D)/Camera";
     CNetHarness m_Harness;
 
     public Part10ActivitiesTests()
@@ -38,17 +39,17 @@ public class Part10ActivitiesTests : IDisposable
         return done();
     }
 
-    // Enters the lobby with a UI camera and opens the page as its lobby button does.
-    GameObject Open(string account, enumPersonPage page)
+    // Enters the lobby scene and clicks the main page's button that opens the window.
+    GameObject Open(string account, string button, enumPersonPage page)
     {
         m_Harness.EnterLobby(account, account);
-        new GameObject("UI Root (2D)").AddComponent<UIRoot>();
-        GameObject cam = EngineHost.Find("UI Root (2D)");
-        cam.AddComponent<Camera>();
-        cam.AddComponent<UICamera>();
-        Assert.True(CWndController.GetInstance().ShowUI(page));
+        logicActivityPic.GetInstance().Init();
+        EngineHost.LoadScene("personal");
+        EngineHost.Frames(5);
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/" + button));
         EngineHost.Frames(2);
-        return cam.transform.Find(CWndConfig.GetInstance().GetWndName(page)).gameObject;
+        Assert.Equal(page, CWndController.GetInstance().ActivePage);
+        return EngineHost.Find(Cam + "/" + CWndConfig.GetInstance().GetWndName(page));
     }
 
     // The activity list lists every activity; selecting one opens its page, which shows its data;
@@ -56,7 +57,7 @@ public class Part10ActivitiesTests : IDisposable
     [Fact]
     public void ActivityListOpensEachActivityAndAnAwardIsClaimedOnce()
     {
-        GameObject wnd = Open("p10act", enumPersonPage.PersonPage_Activity);
+        GameObject wnd = Open("p10act", "btn_activity", enumPersonPage.PersonPage_Activity);
         CActivityManager activities = CActivityManager.GetInstance();
         DMListView list = wnd.transform.Find("innerList/uiNewServerActivities").GetComponent<DMListView>();
         Frames(() => activities.IsActivityListReady() && list.GetCount() > 17);
