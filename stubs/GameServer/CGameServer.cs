@@ -86,6 +86,7 @@ public partial class CGameServer
         RegisterRooms();
         RegisterFriends();
         RegisterProfess();
+        RegisterCouples();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";

@@ -364,8 +364,14 @@ namespace UnityEngine
             Wake(b);
         }
 
+        // As in the engine, a script on an inactive object wakes when the object becomes active.
         static void Wake(MonoBehaviour b)
         {
+            if (!b.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            b.m_awoken = true;
             Call(b, "Awake");
             if (b.isActiveAndEnabled)
             {
@@ -391,7 +397,11 @@ namespace UnityEngine
                 {
                     t = t.m_parent;
                 }
-                if (b.enabled && t == go.transform)
+                if (on && t == go.transform && b is MonoBehaviour && !((MonoBehaviour)b).m_awoken && s_scripts.Contains((MonoBehaviour)b))
+                {
+                    Wake((MonoBehaviour)b);
+                }
+                else if (b.enabled && t == go.transform)
                 {
                     Call(b, on ? "OnEnable" : "OnDisable");
                 }

@@ -1,0 +1,344 @@
+// Stand-in for the game's servers: the couple wall (posts, confessions and their answers), lovers,
+// their love log, wedding rooms, their list and blessings (see CGameServer).
+using System;
+using System.Collections.Generic;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+
+public partial class CGameServer
+{
+    class CWallPost
+    {
+        public long UserID;
+        public string Text;
+        public int CashType;
+        public int HighFlag;
+    }
+
+    // A confession on the wall to a role: who sent it, its text and its answer (0 new, else the answer).
+    class CConfession
+    {
+        public long From;
+        public string Text;
+        public int Process;
+    }
+
+    class CMarryRoom
+    {
+        public int ID;
+        public long User1;
+        public long User2;
+        public int CreateTime;
+        public List<long> Guests = new List<long>();
+        public Dictionary<long, int> Blessings = new Dictionary<long, int>();
+    }
+
+    const int MARRY_SCENE = 2001;
+    const int MARRY_ROOM_GUESTS = 50;
+    List<CWallPost> m_WallPosts = new List<CWallPost>();
+    Dictionary<long, List<CConfession>> m_Confessions = new Dictionary<long, List<CConfession>>();
+    Dictionary<long, long> m_Lovers = new Dictionary<long, long>();
+    Dictionary<long, List<object[]>> m_LoveLogs = new Dictionary<long, List<object[]>>();
+    List<CMarryRoom> m_MarryRooms = new List<CMarryRoom>();
+
+    void RegisterCouples()
+    {
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_INFO] = (link, units) => SendWall(link);
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_ISSUE_INFO] = OnWallPublish;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_DELETE_MYINFO] = OnWallDelete;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_CONFESSION] = OnWallConfess;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALLRECORD_GETINFO] = OnWallRecords;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALLRECORD_ISREAD] = OnWallAnswer;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALLRECORD_CLEAR_ALLREAD] = OnWallClearRead;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_LOVERS_DATA] = OnLoversData;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_LOVE_LOG] = OnLoveLog;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_APPLY_MARRY] = OnApplyMarry;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_MARRAY_BLESS] = OnBless;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_MARRAY_BLESSLIST] = OnBlessList;
+        m_Handlers[(short)enumC2S.CLIENT_QUERY_MARRYLIST] = OnMarryList;
+        m_Handlers[(short)enumC2S.CLIENT_ENTRY_MARRYROOM] = OnEntryMarryRoom;
+    }
+
+    static CWireWriter Custom(params object[] units)
+    {
+        return Msg(enumS2C.SERVER_CUSTOM).Units(units);
+    }
+
+    void SendTo(long userID, CWireWriter msg)
+    {
+        foreach (CServerLink l in m_Links.ToArray())
+        {
+            if (l.UserID == userID)
+            {
+                l.Send(msg);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The wall: count, then each post: user id, name, voice length, voice, text, time left, cash
+    /// type, high flag, level, photo, sex, vip, member level, state, and whether the asker has
+    /// confessed to its writer.
+    /// </summary>
+    void SendWall(CServerLink link)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_LOVEWALL_ALL_INFO, m_WallPosts.Count };
+        foreach (CWallPost post in m_WallPosts)
+        {
+            CAccount acc = FindUser(post.UserID);
+            List<CConfession> list;
+            bool confessed = m_Confessions.TryGetValue(post.UserID, out list) && list.Exists(c => c.From == link.UserID);
+            reply.AddRange(new object[] { post.UserID, acc.Name ?? "", 0, "", post.Text, 0L, post.CashType, post.HighFlag, 1, 0L,
+                (int)acc.Sex, 0, 0, 0, confessed ? 1 : 0 });
+        }
+        link.Send(Custom(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: cash type, high flag, voice, text. A role has one post: a new one replaces its old.
+    /// </summary>
+    void OnWallPublish(CServerLink link, List<object> units)
+    {
+        string text = units.Count > 4 ? units[4] as string : null;
+        bool ok = !string.IsNullOrEmpty(text);
+        if (ok)
+        {
+            m_WallPosts.RemoveAll(p => p.UserID == link.UserID);
+            m_WallPosts.Insert(0, new CWallPost { UserID = link.UserID, Text = text, CashType = Arg(units, 1), HighFlag = Arg(units, 2) });
+        }
+        link.Send(Custom((int)CustomServer.SERVER_CUSTOMMSG_LOVEWALL_ADDINFO_ACK, ok ? 1 : 0));
+    }
+
+    void OnWallDelete(CServerLink link, List<object> units)
+    {
+        int removed = m_WallPosts.RemoveAll(p => p.UserID == link.UserID);
+        link.Send(Custom((int)CustomServer.SERVER_CUSTOMMSG_LOVEWALL_DELETEINFO_ACK, removed > 0 ? 1 : 0));
+    }
+
+    /// <summary>
+    /// Request: the post's writer, text, voice. The writer finds it among its confessions.
+    /// </summary>
+    void OnWallConfess(CServerLink link, List<object> units)
+    {
+        long target = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
+        bool ok = null != FindUser(target) && target != link.UserID;
+        if (ok)
+        {
+            if (!m_Confessions.ContainsKey(target))
+            {
+                m_Confessions[target] = new List<CConfession>();
+            }
+            m_Confessions[target].Add(new CConfession { From = link.UserID, Text = units.Count > 2 ? units[2] as string ?? "" : "" });
+        }
+        link.Send(Custom((int)CustomServer.SERVER_CUSTOMMSG_LOVEWALL_CONFESSION_ACK, ok ? 1 : 0));
+    }
+
+    /// <summary>
+    /// The asker's confessions: count, then sender id, name, text, voice length, voice, answer,
+    /// level, photo, sex, vip, state, time left.
+    /// </summary>
+    void OnWallRecords(CServerLink link, List<object> units)
+    {
+        List<CConfession> list;
+        m_Confessions.TryGetValue(link.UserID, out list);
+        List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_LOVEWALLRECORD_INFO, null == list ? 0 : list.Count };
+        foreach (CConfession c in list ?? new List<CConfession>())
+        {
+            CAccount from = FindUser(c.From);
+            reply.AddRange(new object[] { c.From, from.Name ?? "", c.Text, 0, "", c.Process, 1, 0L, (int)from.Sex, 0, 0, 0L });
+        }
+        link.Send(Custom(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: the sender of a confession, the answer (1 read, 2 agreed, 3 refused). Agreeing
+    /// makes the two roles lovers, when neither has a lover yet.
+    /// </summary>
+    void OnWallAnswer(CServerLink link, List<object> units)
+    {
+        long from = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
+        int answer = Arg(units, 2);
+        List<CConfession> list;
+        CConfession c = m_Confessions.TryGetValue(link.UserID, out list) ? list.Find(x => x.From == from && 0 == x.Process) : null;
+        if (null != c)
+        {
+            c.Process = answer;
+            if (2 == answer && !m_Lovers.ContainsKey(from) && !m_Lovers.ContainsKey(link.UserID))
+            {
+                m_Lovers[from] = link.UserID;
+                m_Lovers[link.UserID] = from;
+                AddLoveLog(from, link.UserID, 1);
+            }
+        }
+        link.Send(Custom((int)CustomServer.SERVER_CUSTOMMSG_LOVEWALLRECORD_PROCESSACK, null != c ? 1 : 0));
+    }
+
+    void OnWallClearRead(CServerLink link, List<object> units)
+    {
+        List<CConfession> list;
+        if (m_Confessions.TryGetValue(link.UserID, out list))
+        {
+            list.RemoveAll(c => 0 != c.Process);
+        }
+        link.Send(Custom((int)CustomServer.SERVER_CUSTOMMSG_LOVEWALLRECORD_CLEARREADACK, 1));
+    }
+
+    // A love log entry for both lovers: type (1 lovers, 2 wedding), date, both names.
+    void AddLoveLog(long user1, long user2, int type)
+    {
+        object[] entry = { type, DateTime.Now.ToString("yyyy-MM-dd"), FindUser(user1).Name ?? "", FindUser(user2).Name ?? "", "", DateTimeOffset.Now.ToUnixTimeSeconds() };
+        foreach (long id in new long[] { user1, user2 })
+        {
+            if (!m_LoveLogs.ContainsKey(id))
+            {
+                m_LoveLogs[id] = new List<object[]>();
+            }
+            m_LoveLogs[id].Add(entry);
+        }
+    }
+
+    /// <summary>
+    /// Request: a role. Answer, when it has a lover: both roles (id, name, vip, photo, sex,
+    /// member level, head box), then love level, intimacy, the day's intimacy and its most,
+    /// love day, tag, gift most, intimacy most, removal time, tree tag, three gifts and their
+    /// award types, gift tag, three counts, who asked to break first, fruit, partner day, and
+    /// whether they may marry.
+    /// </summary>
+    void OnLoversData(CServerLink link, List<object> units)
+    {
+        long target = units.Count > 1 && units[1] is long ? (long)units[1] : link.UserID;
+        long lover;
+        if (!m_Lovers.TryGetValue(target, out lover))
+        {
+            return;
+        }
+        CAccount a = FindUser(target), b = FindUser(lover);
+        link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_LOVERS_DATA, a.UserID, a.Name ?? "", 0, 0L, (int)a.Sex, 0, 0,
+            b.UserID, b.Name ?? "", 0, 0L, (int)b.Sex, 0, 0, 1, 0, 0, 100, DateTime.Now.ToString("yyyy-MM-dd"), 1, 0, 100, 0, 0,
+            -1, -1, -1, -1, -1, -1, 0, 0, 0, 0, 0L, 0, "", null == FindMarryRoom(target) ? 1 : 0));
+    }
+
+    /// <summary>
+    /// The asker's love log: count, then type, date, three texts, time stamp.
+    /// </summary>
+    void OnLoveLog(CServerLink link, List<object> units)
+    {
+        List<object[]> log;
+        m_LoveLogs.TryGetValue(link.UserID, out log);
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_RESPONSE_LOVE_LOG, null == log ? 0 : log.Count };
+        foreach (object[] entry in log ?? new List<object[]>())
+        {
+            reply.AddRange(entry);
+        }
+        link.Send(Custom(reply.ToArray()));
+    }
+
+    CMarryRoom FindMarryRoom(long userID)
+    {
+        return m_MarryRooms.Find(r => r.User1 == userID || r.User2 == userID);
+    }
+
+    /// <summary>
+    /// A lover asks to marry: a wedding room opens for the couple. Answer to both: 0 done, 1 no
+    /// lover, 2 the couple has a room already.
+    /// </summary>
+    void OnApplyMarry(CServerLink link, List<object> units)
+    {
+        long lover;
+        int result = !m_Lovers.TryGetValue(link.UserID, out lover) ? 1 : null != FindMarryRoom(link.UserID) ? 2 : 0;
+        if (0 != result)
+        {
+            link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_APPLY_MARRY, result));
+            return;
+        }
+        lock (m_Rooms)
+        {
+            m_MarryRooms.Add(new CMarryRoom { ID = m_NextRoomID++, User1 = link.UserID, User2 = lover, CreateTime = (int)DateTimeOffset.Now.ToUnixTimeSeconds() });
+        }
+        AddLoveLog(link.UserID, lover, 2);
+        SendTo(link.UserID, Custom((int)CustomServer.CustomServer_RESPONSE_APPLY_MARRY, 0));
+        SendTo(lover, Custom((int)CustomServer.CustomServer_RESPONSE_APPLY_MARRY, 0));
+    }
+
+    /// <summary>
+    /// Request: select type, page (from 1). Answer: pages, page, count, unit count, then each
+    /// room: id, name, state, password, created, time left, guests, most guests, then both roles
+    /// (id, name, sex, photo, vip, head box).
+    /// </summary>
+    void OnMarryList(CServerLink link, CWireReader r)
+    {
+        r.Int();
+        int page = Math.Max(1, r.Int());
+        int first = Math.Min(m_MarryRooms.Count, (page - 1) * ROOM_PAGE_SIZE);
+        int count = Math.Min(ROOM_PAGE_SIZE, m_MarryRooms.Count - first);
+        CWireWriter reply = Msg(enumS2C.SERVER_MARRYLIST).Int(Math.Max(1, (m_MarryRooms.Count + ROOM_PAGE_SIZE - 1) / ROOM_PAGE_SIZE)).Int(page).Int(count).Int(20);
+        foreach (CMarryRoom room in m_MarryRooms.GetRange(first, count))
+        {
+            CAccount a = FindUser(room.User1), b = FindUser(room.User2);
+            reply.Int(room.ID).Str("").Int(room.Guests.Count > 0 ? 2 : 1).Int(0).Int(room.CreateTime).Int(0).Int(room.Guests.Count).Int(MARRY_ROOM_GUESTS)
+                .Long(a.UserID).Str(a.Name ?? "").Int(a.Sex).Long(0).Int(0).Int(0)
+                .Long(b.UserID).Str(b.Name ?? "").Int(b.Sex).Long(0).Int(0).Int(0);
+        }
+        link.Send(reply);
+    }
+
+    /// <summary>
+    /// Request: entry type, main type, level, room id, guild pass, count, password. Answer: 0
+    /// entered (then the wedding scene), 1 full, 2 no such room.
+    /// </summary>
+    void OnEntryMarryRoom(CServerLink link, CWireReader r)
+    {
+        r.Int();
+        int mainType = r.Int();
+        int roomType = r.Int();
+        int id = r.Int();
+        CMarryRoom room = m_MarryRooms.Find(x => x.ID == id);
+        int result = null == room ? 2 : room.Guests.Count >= MARRY_ROOM_GUESTS ? 1 : 0;
+        if (0 == result)
+        {
+            LeaveRoom(link.UserID);
+            m_MarryRooms.ForEach(x => x.Guests.Remove(link.UserID));
+            room.Guests.Add(link.UserID);
+        }
+        link.Send(Msg(enumS2C.SERVER_ENTRY_ROOM).Int(result));
+        if (0 == result)
+        {
+            link.Send(Msg(enumS2C.SERVER_ENTRY_SCENE).Long(link.UserID).Int(MARRY_SCENE).Int(roomType).Int(mainType).Int(MARRY_ROOM_GUESTS));
+        }
+    }
+
+    /// <summary>
+    /// Request: gift config, amount, room id. Answer: 0 done, 1 no amount, 2 no such room.
+    /// </summary>
+    void OnBless(CServerLink link, List<object> units)
+    {
+        int num = Arg(units, 2);
+        CMarryRoom room = m_MarryRooms.Find(x => x.ID == Arg(units, 3));
+        int result = num <= 0 ? 1 : null == room ? 2 : 0;
+        if (0 == result)
+        {
+            int had;
+            room.Blessings.TryGetValue(link.UserID, out had);
+            room.Blessings[link.UserID] = had + num;
+        }
+        link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_MARRAY_BLESS, result));
+    }
+
+    /// <summary>
+    /// The blessings of the asker's wedding room, most first: result (0, or 2 when in none),
+    /// count, then rank, the blessing role (name, vip, sex), the bride or groom it blessed, amount.
+    /// </summary>
+    void OnBlessList(CServerLink link, List<object> units)
+    {
+        CMarryRoom room = m_MarryRooms.Find(x => x.Guests.Contains(link.UserID)) ?? FindMarryRoom(link.UserID);
+        List<KeyValuePair<long, int>> list = null == room ? new List<KeyValuePair<long, int>>() : new List<KeyValuePair<long, int>>(room.Blessings);
+        list.Sort((x, y) => y.Value.CompareTo(x.Value));
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_RESPONSE_MARRAY_BLESSLIST, null == room ? 2 : 0, list.Count };
+        for (int i = 0; i < list.Count; ++i)
+        {
+            CAccount from = FindUser(list[i].Key), to = FindUser(room.User1);
+            reply.AddRange(new object[] { i + 1, from.Name ?? "", 0, (int)from.Sex, to.Name ?? "", 0, (int)to.Sex, list[i].Value });
+        }
+        link.Send(Custom(reply.ToArray()));
+    }
+}
