@@ -325,7 +325,7 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// The blessings of the asker's wedding room, most first: result (0, or 2 when in none),
+    /// The blessings of the asker's wedding room, most first: result (1, or 2 when in none),
     /// count, then rank, the blessing role (name, vip, sex), the bride or groom it blessed, amount.
     /// </summary>
     void OnBlessList(CServerLink link, List<object> units)
@@ -333,7 +333,7 @@ public partial class CGameServer
         CMarryRoom room = m_MarryRooms.Find(x => x.Guests.Contains(link.UserID)) ?? FindMarryRoom(link.UserID);
         List<KeyValuePair<long, int>> list = null == room ? new List<KeyValuePair<long, int>>() : new List<KeyValuePair<long, int>>(room.Blessings);
         list.Sort((x, y) => y.Value.CompareTo(x.Value));
-        List<object> reply = new List<object> { (int)CustomServer.CustomServer_RESPONSE_MARRAY_BLESSLIST, null == room ? 2 : 0, list.Count };
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_RESPONSE_MARRAY_BLESSLIST, null == room ? 2 : 1, list.Count };
         for (int i = 0; i < list.Count; ++i)
         {
             CAccount from = FindUser(list[i].Key), to = FindUser(room.User1);

@@ -217,6 +217,52 @@ namespace ZaldaDor.Tests
             }
         }
 
+        static void Relink(CNetHarness net)
+        {
+            net.m_Net.Close();
+            net.m_Net.Link("127.0.0.1", net.m_Server.TcpPort);
+            Assert.True(net.Pump(enumNetState.enumNetStateLinked));
+        }
+
+        [Fact]
+        public void CoupleWallPostIsReadAndACoupleWeddingIsListed()
+        {
+            using (CNetHarness net = new CNetHarness())
+            {
+                net.EnterLobby("p04awall", "P04aWall", 0);
+                long poster = IHelp.GetMainRole().GetUserId();
+                CoupleWallManager wall = CoupleWallManager.GetInstance();
+                wall.PublishCoupleWallInfo(0, 0, "", "Who dances with me?");
+                Assert.True(Until(() => 1 == wall.GetCoupleWallDataListByIndex(3).GetCount()));
+                Assert.Equal("Who dances with me?", ((CoupleWallInfoUnit)wall.GetCoupleWallDataListByIndex(0).GetValue(0)).context);
+                Assert.Equal(1, wall.GetCoupleWallDataListByIndex(1).GetCount());
+                Assert.Equal(0, wall.GetCoupleWallDataListByIndex(2).GetCount());
+                // Another role confesses to the poster, who agrees: they are lovers and apply to marry.
+                Relink(net);
+                net.EnterLobby("p04awall2", "P04aWall2");
+                wall.curExpressTargetUserID = poster;
+                wall.ExpressInCoupleWall(poster, "Me!", "");
+                Assert.True(Until(() => ((CoupleWallInfoUnit)wall.GetCoupleWallDataListByIndex(0).GetValue(0)).bExpress));
+                Relink(net);
+                net.m_Net.SetUserACC("p04awall", "secret");
+                Assert.True(net.Pump(enumNetState.enumNetStateLogonLobby));
+                wall.RequireMessageLogInfo();
+                Assert.True(Until(() => 1 == wall.GetMessageLogDataList().GetCount()));
+                wall.CurCheckedMessageLogDetail = (MessageLogInfoUnit)wall.GetMessageLogDataList().GetValue(0);
+                wall.SetExpressDetailResult(2);
+                Renew(typeof(CMarryListManager));
+                CMarryListManager marry = CMarryListManager.GetInstance();
+                // The list is asked at most once a second.
+                EngineHost.Frames(20);
+                marry.RequestApplyMarry();
+                Assert.True(Until(() => marry.MarryChanged));
+                Assert.Equal(1, marry.CurPage);
+                Assert.Equal(1, marry.MaxPage);
+                marry.RequestBlessList();
+                Assert.True(Until(() => marry.BlessChanged));
+            }
+        }
+
         [Fact]
         public void GuildIsFoundedListedAndAppliedTo()
         {
