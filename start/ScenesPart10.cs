@@ -18,6 +18,10 @@ public static class CScenesPart10
         EngineHost.RegisterPrefab("activityawarditem", "activityawarditem:uiAwardItem", "activityawarditem:DMListViewItem");
         EngineHost.RegisterPrefab("activitymembercell", "activitymembercell:uiActivityMemberCell", "activitymembercell:DMListViewItem");
         EngineHost.RegisterPrefab("activitykeeplogingroup", "activitykeeplogingroup:uiActivityKeepLoginGroup", "activitykeeplogingroup:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("wnd_signin", Join(new string[] { "wnd_signin:ScenePersonalWndSignIn" },
+            List("wnd_signin/wndlist/CellList", "signingroup")));
+        EngineHost.RegisterInactivePrefab("signingroup", Join(new string[] { "signingroup:uiSignInGroup", "signingroup:DMListViewItem" },
+            System.Array.ConvertAll(new string[] { "1", "2", "3", "4", "5" }, i => "signingroup/box" + i + ":uiSignInItem")));
         Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
         Activity(2, "uiActivityFstRecharge", "BtnRoot/GetRoot:OnClickAccept");
         Activity(3, "uiNewPlayerPackage", "btn_accept:OnAcceptAward");

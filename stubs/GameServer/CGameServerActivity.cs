@@ -99,6 +99,15 @@ public partial class CGameServer
                 List<DateTime> days = SignDays(link.UserID);
                 data = new object[] { days.Contains(DateTime.Today) ? 1 : 0, days.Count, 1, SIGN_GOODS, 1, 7 };
                 break;
+            case 13:
+                List<DateTime> signed = SignDays(link.UserID);
+                data = new object[] { signed.Contains(DateTime.Today) ? 1 : 0, signed.Count, 0, DateTime.Today.Month, 5 };
+                for (int day = 1; day <= 5; ++day)
+                {
+                    data = Join(data, new object[] { day, 0, 0, 1, 1, SIGN_GOODS, day, 7, 0 });
+                }
+                data = Join(data, new object[] { 0 });
+                break;
             case 10:
             case 25:
                 data = Join(new object[] { 2, 1, taken ? 1 : 0, 1, 1, 1 }, goods, new object[] { 10, 0, 0, 1, 1, 1 }, goods);
@@ -154,7 +163,7 @@ public partial class CGameServer
         {
             bGiven = GIFT_CODE == ext as string && Claimed(link.UserID).Add(GIFT_CODE.GetHashCode());
         }
-        else if (9 == id)
+        else if (9 == id || 13 == id)
         {
             bGiven = !SignDays(link.UserID).Contains(DateTime.Today);
             if (bGiven)

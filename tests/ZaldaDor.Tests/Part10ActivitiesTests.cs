@@ -102,6 +102,17 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal("DANCE2026", ((CActivityGiftExchange)activities.GetActivityDetail(1)).m_giftKey);
     }
 
+    // The sign-in window shows the month's days and signs today once.
+    [Fact]
+    public void SignInWindowSignsToday()
+    {
+        GameObject wnd = Open("p10sign", "btn_signIn", enumPersonPage.PersonPage_SignIn);
+        Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(13) is CSignInNewActivity s && s.IsDataReady && s.nSignInDay == 1));
+        CSignInNewActivity sign = (CSignInNewActivity)CActivityManager.GetInstance().GetActivityDetail(13);
+        Assert.False(sign.bIsSignIn);
+        Assert.Equal(1, wnd.transform.Find("wndlist/CellList").GetComponent<DMListView>().GetCount());
+    }
+
     // Selects the activity in the list, as a click on its row does.
     static void Select(GameObject wnd, DMListView list, int id)
     {
