@@ -22,6 +22,15 @@ public static class CScenesPart10
             List("wnd_signin/wndlist/CellList", "signingroup")));
         EngineHost.RegisterInactivePrefab("signingroup", Join(new string[] { "signingroup:uiSignInGroup", "signingroup:DMListViewItem" },
             System.Array.ConvertAll(new string[] { "1", "2", "3", "4", "5" }, i => "signingroup/box" + i + ":uiSignInItem")));
+        EngineHost.RegisterInactivePrefab("wnd_task", Join(
+            new string[] { "wnd_task:ScenePersonalWndTask", "wnd_task:uiMainTask", "wnd_task:uiDailyTask" },
+            List("wnd_task/listRoot/MainAwardList", "taskawardcell"),
+            List("wnd_task/listRoot/Wnd_Daily", "taskitemother"),
+            List("wnd_task/listRoot/Wnd_Weekly", "taskitemother"),
+            List("wnd_task/listRoot/Wnd_Couple", "taskitemother"),
+            Button("wnd_task", "PanelShared/uiRootMin/uiRoot/wndMain/right/btn_GetAward", "OnClkGetAward")));
+        EngineHost.RegisterInactivePrefab("taskawardcell", "taskawardcell:uiAwardcell", "taskawardcell:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("taskitemother", "taskitemother:uiTaskItemOther", "taskitemother:DMListViewItem");
         Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
         Activity(2, "uiActivityFstRecharge", "BtnRoot/GetRoot:OnClickAccept");
         Activity(3, "uiNewPlayerPackage", "btn_accept:OnAcceptAward");
@@ -59,6 +68,13 @@ public static class CScenesPart10
             list.Add(at + ".functionName=" + p.Substring(colon + 1));
         }
         EngineHost.RegisterInactivePrefab(name, list.ToArray());
+    }
+
+    // A button of the prefab whose click sends the message to the prefab's root.
+    static string[] Button(string prefab, string path, string message)
+    {
+        string at = prefab + "/" + path + ":UIButtonMessage";
+        return new string[] { at + ".target=" + prefab, at + ".functionName=" + message };
     }
 
     // A list view whose items are made from the prefab ITEM.

@@ -113,6 +113,18 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(1, wnd.transform.Find("wndlist/CellList").GetComponent<DMListView>().GetCount());
     }
 
+    // The task window shows the main task's progress; a purchase completes it and it offers the award.
+    [Fact]
+    public void TaskWindowShowsProgressAndOffersTheAward()
+    {
+        CTaskManager.GetInstance().ClearAll();
+        GameObject wnd = Open("p10task", "btn_task", enumPersonPage.PersonPage_Task);
+        Transform right = wnd.transform.Find("PanelShared/uiRootMin/uiRoot/wndMain/right");
+        Assert.True(Frames(() => "0/1" == right.Find("LabelFactor").GetComponent<UILabel>().text));
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 1, 0, 0);
+        Assert.True(Frames(() => "1/1" == right.Find("LabelFactor").GetComponent<UILabel>().text && right.Find("btn_GetAward/root/canGetRoot").gameObject.activeSelf));
+    }
+
     // Selects the activity in the list, as a click on its row does.
     static void Select(GameObject wnd, DMListView list, int id)
     {
