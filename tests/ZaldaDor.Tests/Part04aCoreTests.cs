@@ -63,6 +63,19 @@ namespace ZaldaDor.Tests
         }
 
         [Fact]
+        public void StartSceneScriptTicksTheWholeLogicTreeEachFrame()
+        {
+            // logicRoot/logoState: the start scene's script that ticks CRoot each frame.
+            new GameObject("logicRoot").AddComponent<logoState>();
+            bool fired = false;
+            IHelp.GetEventManager().PushOnce(0f, (first, delta, data) => fired = true);
+            float root = CRoot.GetInstance().Tell();
+            EngineHost.Frame();
+            Assert.Equal(root + Time.deltaTime, CRoot.GetInstance().Tell(), 3);
+            Assert.True(fired);
+        }
+
+        [Fact]
         public void WindowOpensClosesByTypeAndKeepsItsStack()
         {
             GameObject cam = new GameObject("UICamera");
