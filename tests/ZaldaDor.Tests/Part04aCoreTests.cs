@@ -187,7 +187,8 @@ namespace ZaldaDor.Tests
         {
             CGameServer server = new CGameServer();
             server.Start(0, 0);
-            Renew(typeof(CNetServerConfig), typeof(logicServerList), typeof(logicLoginBroadCast));
+            Type[] fetched = { typeof(CNetServerConfig), typeof(logicServerList), typeof(logicLoginBroadCast), typeof(CServerChoice) };
+            Renew(fetched);
             try
             {
                 UseWebPort(server.HttpPort);
@@ -203,7 +204,7 @@ namespace ZaldaDor.Tests
             finally
             {
                 server.Stop();
-                Renew(typeof(CNetServerConfig), typeof(logicServerList), typeof(logicLoginBroadCast));
+                Renew(fetched);
             }
         }
 
