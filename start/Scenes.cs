@@ -86,9 +86,26 @@ public static class CScenes
                 "btn_marry:OnClkToMarry", "btn_card:OnClkMyCard", "btn_wish:OnClkToWish", "btn_contriShop:OnClkToContriShop",
                 "btn_firstRecharge:OnClkFirstRecharge", "btn_onlineReward:OnClkOnlineReward", "btn_dayRecharge:OnClkDayRecharge",
                 "btn_getEnergy:OnClkGetEnergy")));
-        EngineHost.RegisterPrefab("wnd_Shop", Scripts("wnd_Shop", "ScenePersonalWndShop"));
-        EngineHost.RegisterPrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
-        EngineHost.RegisterPrefab("wnd_SystemSet", Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
+        EngineHost.RegisterPrefab("wnd_Shop", false, Join(
+            Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow"),
+            Scripts(ShopList + "/PanelListView", "ScenePersonalShopList"),
+            Scripts(ShopList + "/PanelListView", "ScenePersonalShopListViewAnim"),
+            Scripts(ShopList + "/PanelBtnList", "DMListView", "m_childPath=Prefab/ui/avatar/btnItem"),
+            Scripts(ShopList + "/PanelBtnList", "uiBtnList"),
+            Scripts(ShopList + "/PageGroup", "ItemPageGroup"),
+            Scripts("wnd_Shop/Group-buying", "ScenePersonalShopGroupbuying"),
+            Scripts("wnd_Shop/acitivtyBuying", "ScenePersonalShopActivitybuying"),
+            Scripts("wnd_Shop/subWndQuickBuy", "ScenePersonalShopQuickBuy"),
+            Scripts("wnd_Shop", "ScenePersonalWndShop"),
+            Buttons("wnd_Shop", "Panel/uiRootMin/anchorRight/Shop/Btn_QuickBuy:OnClkQuickBuy", "Panel/uiRootMin/anchorRight/Shop/Btn_Sex:OnClkChangeShowModel",
+                "Panel/uiRootMin/anchorRight/Shop/Wnd_ShopCartCnt:OnShowShopCartWnd", "Panel/uiRootMin/anchorLT/static_Shop:OnShowShopWnd"),
+            Buttons(ShopList + "/PageGroup", "Head_Mark_activity:OnClickPage", "Head_Mark_VIP:OnClickPage", "Head_Mark_Dress:OnClickPage",
+                "Head_Mark_Ornament:OnClickPage", "Head_Mark_Tool:OnClickPage", "Head_Mark_Personal:OnClickPage")));
+        EngineHost.RegisterPrefab("shopItemRow", true, Join(Scripts("shopItemRow", "DMListViewItem"), Scripts("shopItemRow", "ScenePersonalShopItemGroup")));
+        EngineHost.RegisterPrefab("btnItem", true, Join(Scripts("btnItem", "DMListViewItem"), Scripts("btnItem", "uiButtonItem"), Buttons("btnItem", "Button:OnBtnClick")));
+        EngineHost.RegisterPrefab("ui_ItemGroup", false, Join(ShopItem("Btn0"), ShopItem("Btn1"), ShopItem("Btn2")));
+        EngineHost.RegisterPrefab("wnd_MyPackage", false, Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
+        EngineHost.RegisterPrefab("wnd_SystemSet", false, Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
@@ -115,6 +132,23 @@ public static class CScenes
     static string[] Button(string path, string target, string message)
     {
         return Scripts(Panel + "/" + path, "UIButtonMessage", "target=" + Panel + target, "functionName=" + message);
+    }
+
+    const string ShopList = "wnd_Shop/anchorRight/WndListShop";
+
+    // A window's buttons ("path:message" under the window), each sending its message to the window or the object named.
+    static string[] Buttons(string wnd, params string[] buttons)
+    {
+        return Join(System.Array.ConvertAll(buttons, b => Scripts(b.StartsWith(":") ? wnd : wnd + "/" + b.Substring(0, b.IndexOf(':')), "UIButtonMessage",
+            "target=" + wnd, "functionName=" + b.Substring(b.IndexOf(':') + 1))));
+    }
+
+    // One good of a shop row: clicked to try it on, its buttons put it in the cart, send it or show it.
+    static string[] ShopItem(string btn)
+    {
+        string item = "ui_ItemGroup/" + btn;
+        return Join(Scripts(item, "ScenePersonalShopItem"), Buttons(item, ":OnItemClickedProc", "itemUIRoot/activeRoot/Btn_shopcart:OnClkShopCart",
+            "itemUIRoot/activeRoot/Btn_gift:OnClkSendGift", "itemUIRoot/activeRoot/Btn_detail:OnClickDetail"));
     }
 
     // A button under the UI camera whose click calls the lobby's button callbacks on the camera.

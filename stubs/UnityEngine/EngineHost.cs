@@ -28,6 +28,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> s_destroyLater = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, string[]> s_scenes = new Dictionary<string, string[]>();
         static readonly Dictionary<string, string[]> s_prefabs = new Dictionary<string, string[]>();
+        static readonly Dictionary<string, bool> s_prefabActive = new Dictionary<string, bool>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static bool s_inFrame;
         static List<MonoBehaviour> s_waking;
@@ -50,9 +51,11 @@ namespace UnityEngine
         }
 
         // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name; each instance gets them.
-        public static void RegisterPrefab(string prefabName, params string[] scriptTypeNames)
+        // A prefab saved inactive wakes its scripts when it is set active.
+        public static void RegisterPrefab(string prefabName, bool active, params string[] scriptTypeNames)
         {
             s_prefabs[prefabName] = scriptTypeNames;
+            s_prefabActive[prefabName] = active;
         }
 
         // Opens a scene now (or at the end of the running frame); returns the scripts it could not find.
@@ -380,8 +383,14 @@ namespace UnityEngine
             Wake(b);
         }
 
+        // A script on an inactive object wakes when the object first becomes active.
         static void Wake(MonoBehaviour b)
         {
+            if (!b.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            b.m_awake = true;
             Call(b, "Awake");
             if (b.isActiveAndEnabled)
             {
@@ -407,7 +416,12 @@ namespace UnityEngine
                 {
                     t = t.m_parent;
                 }
-                if (b.enabled && t == go.transform)
+                MonoBehaviour m = b as MonoBehaviour;
+                if (on && t == go.transform && m != null && !m.m_awake && s_scripts.Contains(m))
+                {
+                    Wake(m);
+                }
+                else if (b.enabled && t == go.transform)
                 {
                     Call(b, on ? "OnEnable" : "OnDisable");
                 }
@@ -671,6 +685,7 @@ namespace UnityEngine
             string[] scripts;
             if (go.m_asset && s_prefabs.TryGetValue(go.name, out scripts))
             {
+                r.m_active = s_prefabActive[go.name];
                 Build(scripts, p => p == go.name ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
             }
             r.name = go.name + "(Clone)";
@@ -790,9 +805,16 @@ namespace UnityEngine
                     return null;
                 }
             }
+            string lower = path.Replace('\\', '/').ToLowerInvariant();
+            if (type == typeof(Object) && (lower.StartsWith("texture/") || name.ToLowerInvariant() == "icon"))
+            {
+                // An icon or texture folder holds pictures.
+                type = typeof(Texture2D);
+            }
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                GameObject go = new GameObject(name, true);
+                // Loads ignore case, as the engine's do; a registered prefab keeps its own name.
+                GameObject go = new GameObject(s_prefabs.Keys.FirstOrDefault(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase)) ?? name, true);
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
             }
             Object o = (Object)Activator.CreateInstance(type, true);

@@ -66,7 +66,7 @@ namespace UnityEngine
         internal readonly List<Component> m_comps = new List<Component>();
         internal bool m_active = true;
         internal bool m_keep;
-        internal bool m_asset;
+        internal bool m_asset, m_made;
         readonly Transform m_transform;
 
         public GameObject() : this("New Game Object") { }
@@ -322,7 +322,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool m_started;
+        internal bool m_started, m_awake;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
@@ -466,6 +466,7 @@ namespace UnityEngine
                         return null;
                     }
                     next = new GameObject(part, t.gameObject.m_asset).transform;
+                    next.gameObject.m_made = true;
                     next.SetParent(t, false);
                 }
                 t = next;
@@ -473,16 +474,22 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string path) { return Find(path); }
+        // A child that Find made up gives way to a real one of the same name.
         internal Transform Child(string name)
         {
+            Transform made = null;
             foreach (Transform c in m_children)
             {
                 if (c.name == name && !c.Dead)
                 {
-                    return c;
+                    if (!c.gameObject.m_made)
+                    {
+                        return c;
+                    }
+                    made = made ?? c;
                 }
             }
-            return null;
+            return made;
         }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
     }
