@@ -86,7 +86,7 @@ public static class CScenes
                 "btn_marry:OnClkToMarry", "btn_card:OnClkMyCard", "btn_wish:OnClkToWish", "btn_contriShop:OnClkToContriShop",
                 "btn_firstRecharge:OnClkFirstRecharge", "btn_onlineReward:OnClkOnlineReward", "btn_dayRecharge:OnClkDayRecharge",
                 "btn_getEnergy:OnClkGetEnergy")));
-        EngineHost.RegisterPrefab("wnd_Shop", false, Join(
+        EngineHost.RegisterInactivePrefab("wnd_Shop", Join(
             Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow"),
             Scripts(ShopList + "/PanelListView", "ScenePersonalShopList"),
             Scripts(ShopList + "/PanelListView", "ScenePersonalShopListViewAnim"),
@@ -101,17 +101,18 @@ public static class CScenes
                 "Panel/uiRootMin/anchorRight/Shop/Wnd_ShopCartCnt:OnShowShopCartWnd", "Panel/uiRootMin/anchorLT/static_Shop:OnShowShopWnd"),
             Buttons(ShopList + "/PageGroup", "Head_Mark_activity:OnClickPage", "Head_Mark_VIP:OnClickPage", "Head_Mark_Dress:OnClickPage",
                 "Head_Mark_Ornament:OnClickPage", "Head_Mark_Tool:OnClickPage", "Head_Mark_Personal:OnClickPage")));
-        EngineHost.RegisterPrefab("shopItemRow", true, Join(Scripts("shopItemRow", "DMListViewItem"), Scripts("shopItemRow", "ScenePersonalShopItemGroup")));
-        EngineHost.RegisterPrefab("btnItem", true, Join(Scripts("btnItem", "DMListViewItem"), Scripts("btnItem", "uiButtonItem"), Buttons("btnItem", "Button:OnBtnClick")));
-        EngineHost.RegisterPrefab("ui_ItemGroup", false, Join(ShopItem("Btn0"), ShopItem("Btn1"), ShopItem("Btn2")));
-        EngineHost.RegisterPrefab("wnd_MyPackage", false, Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
-        EngineHost.RegisterPrefab("wnd_SystemSet", false, Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
+        EngineHost.RegisterPrefab("shopItemRow", Join(Scripts("shopItemRow", "DMListViewItem"), Scripts("shopItemRow", "ScenePersonalShopItemGroup")));
+        EngineHost.RegisterPrefab("btnItem", Join(Scripts("btnItem", "DMListViewItem"), Scripts("btnItem", "uiButtonItem"), Buttons("btnItem", "Button:OnBtnClick")));
+        EngineHost.RegisterInactivePrefab("ui_ItemGroup", Join(ShopItem("Btn0"), ShopItem("Btn1"), ShopItem("Btn2")));
+        EngineHost.RegisterInactivePrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
+        EngineHost.RegisterInactivePrefab("wnd_SystemSet", Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
             Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
+        CScenesPart10.Register();
     }
 
     const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Cam = Root + "/Camera", Top = Cam + "/topShared";

@@ -28,7 +28,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> s_destroyLater = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, string[]> s_scenes = new Dictionary<string, string[]>();
         static readonly Dictionary<string, string[]> s_prefabs = new Dictionary<string, string[]>();
-        static readonly Dictionary<string, bool> s_prefabActive = new Dictionary<string, bool>();
+        static readonly HashSet<string> s_inactivePrefabs = new HashSet<string>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static bool s_inFrame;
         static List<MonoBehaviour> s_waking;
@@ -51,11 +51,16 @@ namespace UnityEngine
         }
 
         // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name; each instance gets them.
-        // A prefab saved inactive wakes its scripts when it is set active.
-        public static void RegisterPrefab(string prefabName, bool active, params string[] scriptTypeNames)
+        public static void RegisterPrefab(string prefabName, params string[] scriptTypeNames)
         {
             s_prefabs[prefabName] = scriptTypeNames;
-            s_prefabActive[prefabName] = active;
+        }
+
+        // A prefab saved inactive: its copies wake when the game activates them (after their page init).
+        public static void RegisterInactivePrefab(string prefabName, params string[] scriptTypeNames)
+        {
+            RegisterPrefab(prefabName, scriptTypeNames);
+            s_inactivePrefabs.Add(prefabName);
         }
 
         // Opens a scene now (or at the end of the running frame); returns the scripts it could not find.
@@ -356,6 +361,7 @@ namespace UnityEngine
             s_destroyLater.Clear();
             s_scenes.Clear();
             s_prefabs.Clear();
+            s_inactivePrefabs.Clear();
             s_pendingScene = null;
             s_pendingOp = null;
             s_time = s_levelTime = 0f;
@@ -383,14 +389,14 @@ namespace UnityEngine
             Wake(b);
         }
 
-        // A script on an inactive object wakes when the object first becomes active.
+        // As in the engine, a script on an inactive object wakes when the object becomes active.
         static void Wake(MonoBehaviour b)
         {
             if (!b.gameObject.activeInHierarchy)
             {
                 return;
             }
-            b.m_awake = true;
+            b.m_awoken = true;
             Call(b, "Awake");
             if (b.isActiveAndEnabled)
             {
@@ -416,10 +422,9 @@ namespace UnityEngine
                 {
                     t = t.m_parent;
                 }
-                MonoBehaviour m = b as MonoBehaviour;
-                if (on && t == go.transform && m != null && !m.m_awake && s_scripts.Contains(m))
+                if (on && t == go.transform && b is MonoBehaviour && !((MonoBehaviour)b).m_awoken && s_scripts.Contains((MonoBehaviour)b))
                 {
-                    Wake(m);
+                    Wake((MonoBehaviour)b);
                 }
                 else if (b.enabled && t == go.transform)
                 {
@@ -685,7 +690,7 @@ namespace UnityEngine
             string[] scripts;
             if (go.m_asset && s_prefabs.TryGetValue(go.name, out scripts))
             {
-                r.m_active = s_prefabActive[go.name];
+                r.m_active = !s_inactivePrefabs.Contains(go.name);
                 Build(scripts, p => p == go.name ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
             }
             r.name = go.name + "(Clone)";
@@ -805,8 +810,12 @@ namespace UnityEngine
                     return null;
                 }
             }
-            string lower = path.Replace('\\', '/').ToLowerInvariant();
-            if (type == typeof(Object) && (lower.StartsWith("texture/") || name.ToLowerInvariant() == "icon"))
+            if (type == typeof(Object) && ("/" + path.Replace('\\', '/')).ToLowerInvariant().Contains("/anim/"))
+            {
+                // A clip of an anim folder: a blank clip, as art is.
+                return new AnimationClip { name = name };
+            }
+            if (type == typeof(Object) && (path.Replace('\\', '/').ToLowerInvariant().StartsWith("texture/") || name.ToLowerInvariant() == "icon"))
             {
                 // An icon or texture folder holds pictures.
                 type = typeof(Texture2D);
