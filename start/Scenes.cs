@@ -95,6 +95,7 @@ public static class CScenes
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
             Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
+        CScenesPart09.Register();
     }
 
     const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Cam = Root + "/Camera", Top = Cam + "/topShared";

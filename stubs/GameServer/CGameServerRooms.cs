@@ -14,6 +14,10 @@ public partial class CGameServer
         public int MainType;
         public int RoomType;
         public List<long> Members = new List<long>();
+        public List<long> Ready = new List<long>();
+        // The host, the song (101: the beat map in data/SoundInfo), its level, the stage, play and key modes, 2 while dancing.
+        public long Host;
+        public int MusicId = 101, MusicLevel = 1, StageModel = 1, PlayMode, KeyMode, State;
     }
 
     const int ROOM_MAX_MEMBERS = 4;
@@ -29,6 +33,10 @@ public partial class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_ROOM] = OnEntryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_ReturnLobby] = (link, units) => LeaveRoom(link.UserID);
         m_CustomHandlers[1041] = OnRoomChat;
+        m_Handlers[(short)enumC2S.CLIENT_QUERY_ROOM_INFO] = OnQueryRoom;
+        m_CustomHandlers[(int)CustomClient.CustomClient_CHANGE_ROOM_INFO] = OnChangeRoomInfo;
+        m_CustomHandlers[(int)MESSAGE_TYPE.MSG_REQUEST_CHANGESTATE] = OnChangeReadyState;
+        m_CustomHandlers[(int)CustomClient.CustomClient_START_DANCE_MANUAL] = OnStartDance;
     }
 
     /// <summary>
@@ -79,6 +87,7 @@ public partial class CGameServer
         lock (m_Rooms)
         {
             room.ID = m_NextRoomID++;
+            room.Host = link.UserID;
             room.Members.Add(link.UserID);
             m_Rooms.Add(room);
         }
@@ -122,10 +131,137 @@ public partial class CGameServer
         }
     }
 
-    // The waiting room's scene: player, scene, level, main type, seats.
+    // The waiting room's scene (player, scene, level, main type, seats), its properties, then
+    // each member to the newcomer and the newcomer to the others.
     void SendRoomScene(CServerLink link, CRoomState room)
     {
         link.Send(Msg(enumS2C.SERVER_ENTRY_SCENE).Long(link.UserID).Int(room.SceneModel).Int(room.RoomType).Int(room.MainType).Int(ROOM_MAX_MEMBERS));
+        link.Send(Props(Msg(enumS2C.SERVER_SCENE_PROPERTY), "RoomName", room.Name, "RoomPwd", room.Password ?? "", "RoomHost", room.Host,
+            "RoomMainType", room.MainType, "RoomLvType", room.RoomType, "MusicId", room.MusicId, "MusicLevel", room.MusicLevel,
+            "StageModel", room.StageModel, "PlayMode", room.PlayMode, "KeyMode", room.KeyMode, "State", room.State));
+        foreach (long id in room.Members.ToArray())
+        {
+            link.Send(MemberObject(room, id));
+        }
+        SendToRoom(room, MemberObject(room, link.UserID), link.UserID);
+    }
+
+    CWireWriter MemberObject(CRoomState room, long id)
+    {
+        CAccount acc = FindUser(id);
+        return Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(id).Short(1).Int(0), "Name", acc.Name, "Sex", (int)acc.Sex, "RoomId", room.ID,
+            "ReadyState", room.Ready.Contains(id) ? 1 : 0);
+    }
+
+    // A property stream: count, then each property's index in the table and its value.
+    static CWireWriter Props(CWireWriter w, params object[] nameValues)
+    {
+        w.Short((short)(nameValues.Length / 2));
+        for (int i = 0; i < nameValues.Length; i += 2)
+        {
+            w.Short((short)System.Array.IndexOf(s_PropNames, nameValues[i]));
+            object v = nameValues[i + 1];
+            if (v is string) { w.Str((string)v); }
+            else if (v is long) { w.Long((long)v); }
+            else { w.Int((int)v); }
+        }
+        return w;
+    }
+
+    // To every member of the room online, but the one skipped.
+    void SendToRoom(CRoomState room, CWireWriter msg, long skip = 0)
+    {
+        foreach (CServerLink other in m_Links.ToArray())
+        {
+            if (other.UserID != skip && room.Members.Contains(other.UserID))
+            {
+                other.Send(msg);
+            }
+        }
+    }
+
+    CRoomState RoomOf(long userID)
+    {
+        return m_Rooms.Find(x => x.Members.Contains(userID));
+    }
+
+    /// <summary>
+    /// Request: room id, level, main type. Answer: 1 no such room, else 0, host, level, id, name,
+    /// state (1 waiting, 2 dancing), men, women, password flag, play mode, song, song level,
+    /// random range, key mode, master, scene, main type, then each member: id, name, sex, level, host flag.
+    /// </summary>
+    void OnQueryRoom(CServerLink link, CWireReader r)
+    {
+        int id = r.Int();
+        CRoomState room = m_Rooms.Find(x => x.ID == id);
+        if (null == room)
+        {
+            link.Send(Msg(enumS2C.SERVER_ROOM_INFO).Byte(1));
+            return;
+        }
+        List<long> men = room.Members.FindAll(x => 1 != FindUser(x).Sex), women = room.Members.FindAll(x => 1 == FindUser(x).Sex);
+        CWireWriter w = Msg(enumS2C.SERVER_ROOM_INFO).Byte(0).Long(room.Host).Int(room.RoomType).Int(room.ID).Str(room.Name).Int(2 == room.State ? 2 : 1)
+            .Int(men.Count).Int(women.Count).Int(string.IsNullOrEmpty(room.Password) ? 0 : 1).Int(room.PlayMode).Int(room.MusicId).Int(room.MusicLevel)
+            .Int(0).Int(room.KeyMode).Long(0).Int(room.StageModel).Int(room.MainType);
+        men.AddRange(women);
+        foreach (long m in men)
+        {
+            w.Long(m).Str(FindUser(m).Name).Int(FindUser(m).Sex).Int(1).Int(m == room.Host ? 1 : 0);
+        }
+        link.Send(w);
+    }
+
+    /// <summary>
+    /// The host's change of the room: 1 stage (id), 2 song (id, level), 3 modes (play, key),
+    /// 5 name, 6 password; the new scene properties go to every member.
+    /// </summary>
+    void OnChangeRoomInfo(CServerLink link, List<object> units)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        if (null == room || room.Host != link.UserID || units.Count < 3)
+        {
+            return;
+        }
+        CWireWriter w = Msg(enumS2C.SERVER_SCENE_PROPERTY);
+        switch ((int)units[1])
+        {
+            case 1: room.StageModel = (int)units[2]; Props(w, "StageModel", room.StageModel); break;
+            case 2: room.MusicId = (int)units[2]; room.MusicLevel = (int)units[3]; Props(w, "MusicId", room.MusicId, "MusicLevel", room.MusicLevel); break;
+            case 3: room.PlayMode = (int)units[2]; room.KeyMode = (int)units[3]; Props(w, "PlayMode", room.PlayMode, "KeyMode", room.KeyMode); break;
+            case 5: room.Name = (string)units[2]; Props(w, "RoomName", room.Name); break;
+            case 6: room.Password = (string)units[2]; Props(w, "RoomPwd", room.Password); break;
+            default: return;
+        }
+        SendToRoom(room, w);
+    }
+
+    // A member's ready state (1 ready, 0 not), to every member.
+    void OnChangeReadyState(CServerLink link, List<object> units)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        if (null == room || units.Count < 2)
+        {
+            return;
+        }
+        room.Ready.Remove(link.UserID);
+        if (1 == (int)units[1])
+        {
+            room.Ready.Add(link.UserID);
+        }
+        SendToRoom(room, Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID), "ReadyState", (int)units[1]));
+    }
+
+    // The host starts the dance once every other member is ready: the room dances and each member loads the stage.
+    void OnStartDance(CServerLink link, List<object> units)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        if (null == room || room.Host != link.UserID || room.Members.Exists(x => x != room.Host && !room.Ready.Contains(x)))
+        {
+            return;
+        }
+        room.State = 2;
+        SendToRoom(room, Props(Msg(enumS2C.SERVER_SCENE_PROPERTY), "State", room.State));
+        SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CUSTOMMSG_RESTART_GAME));
     }
 
     // A player back in the lobby leaves its room; an empty room closes.
@@ -135,7 +271,11 @@ public partial class CGameServer
         {
             foreach (CRoomState room in m_Rooms)
             {
-                room.Members.Remove(userID);
+                if (room.Members.Remove(userID))
+                {
+                    room.Ready.Remove(userID);
+                    SendToRoom(room, Msg(enumS2C.SERVER_REMOVE_OBJECT).Long(userID));
+                }
             }
             m_Rooms.RemoveAll(x => 0 == x.Members.Count);
         }

@@ -17,6 +17,13 @@ namespace ZaldaDor.Framework.Scene
             return enumSceneObjType.SCENE_OBJ_SCENE;
         }
 
+        // The scene reloads the model of its scene id.
+        public override void Reload()
+        {
+            Destroy();
+            LoadFromPrefab(GetSceneModelPath(GetUserProperty().GetInt("SceneID", 0)));
+        }
+
         string GetMusicCfgPath()
         {
             return string.Format("SoundInfo/{0:D}", GetNetProperty().GetInt("MusicId", 0));

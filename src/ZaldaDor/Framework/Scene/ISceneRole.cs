@@ -58,6 +58,13 @@ namespace ZaldaDor.Framework.Scene
             ResumeSubModels();
         }
 
+        // A role reloads the model of its sex, which one never loaded has no prefab path for yet.
+        public override void Reload()
+        {
+            Destroy();
+            LoadRoleModel();
+        }
+
         public void WearSubModel(int itemID)
         {
             WearSubModel(itemID, false, false);

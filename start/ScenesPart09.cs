@@ -1,0 +1,97 @@
+// Part 09's scene and windows: the waiting room (`waitingroom`), the room hall and the room's
+// setting windows; what their prefabs hold, as a scene's scripts ("object path:script type",
+// "path:type.field=value"; a prefab's paths start with its name).
+using UnityEngine;
+
+public static class CScenesPart09
+{
+    const string Cam = "UI Root (2D)/Camera", Room = Cam + "/Wnd_WaitingRoom", Main = Room + "/MainUI/uiRootMin", Chat = Main + "/anchorLB/quickChat";
+
+    public static void Register()
+    {
+        EngineHost.RegisterScene("waitingroom", Join(
+            new string[] { "UI Root (2D):CScenePages", Cam + ":UICamera", "GameMain:CSceneTick", Room + ":uiWaitingRoom", Chat + ":uiWaitingRoomChat",
+                Chat + "/root/Input_Other:UIInput" },
+            Buttons(Room, Main + "/anchorRB/Btn_Ready:OnReadyClked", Main + "/anchorRB/Btn_Start:OnStartDance",
+                Main + "/anchorTR/btnRoomSetting:OnClkShowRoomSetting", Main + "/anchorTop/btnChooseMusic:OnClkChooseMusic",
+                Main + "/anchorTop/btnChooseScene:OnClkChooseScene", Main + "/anchorTop/btnChooseMode:OnClkChooseMode",
+                Main + "/anchorTR/btnInvite:OnClkShowInvite"),
+            Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback")));
+        EngineHost.RegisterPrefab("wnd_CreateRoom", Join(
+            new string[] { "wnd_CreateRoom:ScenePersonalDanceHall", "wnd_CreateRoom/Panel/details:uiRoomDetail",
+                "wnd_CreateRoom/Panel/searchRoom:uiSearchRoom", "wnd_CreateRoom/Panel/createRoom:uiCreateRoom",
+                "wnd_CreateRoom/Panel/PageGroup/uiRootMin/anchorRight/PageGroup:ItemPageGroup",
+                "wnd_CreateRoom/Panel/searchRoom/uiRootMin/searchBox/input_SearchKey:UIInput" },
+            List("wnd_CreateRoom/GameObject/anchorRight/roomListView", "roomRow"),
+            Buttons("wnd_CreateRoom", "wnd_CreateRoom/Panel/rommList/btn_create:OnCreateRoom", "wnd_CreateRoom/Panel/rommList/btn_search:OnSearchRoom",
+                "wnd_CreateRoom/Panel/rommList/btn_quickJoin:OnQuickJoin", "wnd_CreateRoom/Panel/rommList/btn_refresh:OnRefreash"),
+            Buttons("wnd_CreateRoom/Panel/createRoom", "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_ok:OnConfirm"),
+            Buttons("wnd_CreateRoom/Panel/searchRoom", "wnd_CreateRoom/Panel/searchRoom/uiRootMin/searchBox/btn_ok:OnConfirm"),
+            Buttons("wnd_CreateRoom/Panel/details", "wnd_CreateRoom/Panel/details/uiRootMin/roomDetail/btn_ok:OnConfirm")));
+        EngineHost.RegisterPrefab("roomRow", Join(new string[] { "roomRow:uiRoomRow", "roomRow:DMListViewItem" },
+            Cell("roomRow/root/room1"), Cell("roomRow/root/room2"), Cell("roomRow/root/room3")));
+        EngineHost.RegisterPrefab("wnd_RoomSetting", Join(new string[] { "wnd_RoomSetting:uiRoomSetting" },
+            Buttons("wnd_RoomSetting", "wnd_RoomSetting/uiRootMin/btnOK:OnButtonClickedProc")));
+        EngineHost.RegisterPrefab("wnd_ChooseSong", Join(new string[] { "wnd_ChooseSong:uiSongList", "wnd_ChooseSong/details:uiSongDetail" },
+            List("wnd_ChooseSong/chooseSongs/listPanel/songList", "songRow"),
+            Buttons("wnd_ChooseSong/details", "wnd_ChooseSong/details/uiRootMin/root/btnOK:OnConfirm")));
+        EngineHost.RegisterPrefab("songRow", Join(new string[] { "songRow:uiSongRow", "songRow:DMListViewItem" },
+            Song("songRow/cd/cd1"), Song("songRow/cd/cd2"), Song("songRow/cd/cd3"), Song("songRow/cd/cd4")));
+        EngineHost.RegisterPrefab("wnd_ChooseMode", Join(new string[] { "wnd_ChooseMode:uiChooseMode" },
+            Buttons("wnd_ChooseMode", "wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoBattle:OnButtonClickProc",
+                "wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoNormal:OnButtonClickProc",
+                "wnd_ChooseMode/uiRootMin/btnOK:OnButtonClickProc")));
+        EngineHost.RegisterPrefab("wnd_WaitingRoomInvite", "wnd_WaitingRoomInvite:uiWaitingRoomInvite");
+    }
+
+    // Buttons ("path:message") whose click sends the message to the target.
+    static string[] Buttons(string target, params string[] buttons)
+    {
+        System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
+        foreach (string b in buttons)
+        {
+            string at = b.Substring(0, b.IndexOf(':')) + ":UIButtonMessage";
+            list.Add(at + ".target=" + target);
+            list.Add(at + ".functionName=" + b.Substring(b.IndexOf(':') + 1));
+        }
+        return list.ToArray();
+    }
+
+    // A list view whose items are made from the prefab ITEM.
+    static string[] List(string path, string item)
+    {
+        return new string[] { path + ":DMListView", path + ":UIPanel", path + ":DMListView.m_childPath=Prefab/ui/" + item };
+    }
+
+    // A room cell of the hall's list; a click asks for the room's detail.
+    static string[] Cell(string path)
+    {
+        return Join(new string[] { path + ":uiRoomCell" }, Buttons(path, path + ":OnRoomDetail"));
+    }
+
+    // A song cell of the song list; a click opens the song's detail.
+    static string[] Song(string path)
+    {
+        return Join(new string[] { path + ":uiSongCell" }, Buttons(path, path + ":OnSongDetail"));
+    }
+
+    static string[] Join(params string[][] lists)
+    {
+        return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(lists, l => l));
+    }
+}
+
+// The waiting room's tick: the game's logic, net and timers each frame, as the lobby's and the stage's
+// main scripts run them (the waiting room's own is not in the first commit).
+public class CSceneTick : MonoBehaviour
+{
+    void Update()
+    {
+        ZaldaDor.CRoot.GetInstance().OnTick(Time.deltaTime);
+    }
+
+    void LateUpdate()
+    {
+        ZaldaDor.CRoot.GetInstance().OnAfterAnim();
+    }
+}

@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+using ZaldaDor;
+using ZaldaDor.DanceMode;
+using ZaldaDor.Framework.Level;
+using ZaldaDor.Framework.Scene;
+using ZaldaDor.Logic;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+using ZaldaDor.Tests;
+
+/// <summary>
+/// Part 09's jobs through the windows, clicked as the start clicks them: the room hall, the
+/// waiting room and its windows, against the stand-in run in-process; another player is a plain
+/// link of its own.
+/// </summary>
+[Collection("Engine")]
+public class Part09RoomsTests : IDisposable
+{
+    const string Cam = "UI Root (2D)/Camera", Hall = "wnd_CreateRoom/Panel/", Room = "Wnd_WaitingRoom/MainUI/uiRootMin/";
+    CNetHarness m_Harness;
+    List<COtherRole> m_Others = new List<COtherRole>();
+
+    public Part09RoomsTests()
+    {
+        m_Harness = new CNetHarness();
+        CScenes.Register();
+    }
+
+    public void Dispose()
+    {
+        CWndController.GetInstance().Clear();
+        m_Others.ForEach(o => o.Link.Close());
+        m_Harness.Dispose();
+    }
+
+    // Another player on its own link: a role made, the messages it gets.
+    class COtherRole
+    {
+        public CServerLink Link;
+        public long UserID;
+        public List<short> Got = new List<short>();
+
+        public COtherRole(int port, string name)
+        {
+            Link = new CServerLink(new TcpClient("127.0.0.1", port));
+            new Thread(() => Link.Run((l, body) =>
+            {
+                CWireReader r = new CWireReader(body);
+                short id = r.Short();
+                lock (Got)
+                {
+                    Got.Add((short)enumS2C.SERVER_CUSTOM == id ? (short)(int)r.Units()[0] : id);
+                    UserID = (short)enumS2C.SERVER_LOGIN == id && 0 == r.Byte() ? r.Long() : UserID;
+                }
+            })) { IsBackground = true }.Start();
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_REGISTER).Str(name).Str("secret"));
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_VALID_ACC).Int(0).Str(name).Str("secret"));
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_LOGIN));
+            Assert.True(Wait(() => 0 != UserID));
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROLE).Long(UserID).Short(1).Int(0).Str(name));
+        }
+
+        public void Custom(params object[] units)
+        {
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_CUSTOM).Units(units));
+        }
+
+        public bool Has(int id)
+        {
+            return Wait(() => { lock (Got) { return Got.Contains((short)id); } });
+        }
+    }
+
+    static bool Wait(Func<bool> done)
+    {
+        for (int i = 0; i < 500 && !done(); ++i)
+        {
+            Thread.Sleep(5);
+        }
+        return done();
+    }
+
+    COtherRole Other(string name)
+    {
+        COtherRole other = new COtherRole(m_Harness.m_Server.TcpPort, name);
+        m_Others.Add(other);
+        return other;
+    }
+
+    // Logs in as far as the lobby and opens its scene.
+    void EnterLobby(string name)
+    {
+        m_Harness.EnterLobby(name, name, 0);
+        logicActivityPic.GetInstance().Init();
+        EngineHost.LoadScene("personal");
+        Frames(5);
+    }
+
+    // Runs frames (logic ticks and net included) until done.
+    static bool Frames(int n, Func<bool> done = null)
+    {
+        for (int i = 0; i < n || (done != null && !done() && i < 2000); ++i)
+        {
+            EngineHost.Frame();
+            Thread.Sleep(2);
+        }
+        return done == null || done();
+    }
+
+    static void Click(string path)
+    {
+        GameObject go = EngineHost.Find(Cam + "/" + path);
+        Assert.NotNull(go);
+        UICamera.Click(go);
+        Frames(3);
+    }
+
+    static void Type(string path, string text)
+    {
+        EngineHost.Find(Cam + "/" + path).GetComponent<UILabel>().text = text;
+    }
+
+    static bool InLevel(string name)
+    {
+        return CLevelManager.GetInstance().IsLevel(name);
+    }
+
+    static string SceneText(string name)
+    {
+        return IHelp.GetSceneManager().GetSceneNetProperty().GetWideStr(name, "");
+    }
+
+    // The host makes a room in the hall, sets its song, mode and name, chats; another player
+    // enters and readies; the host's start takes both into the stage.
+    [Fact]
+    public void RoomIsCreatedSetChattedAndStartedIntoTheStage()
+    {
+        EnterLobby("p09host");
+        Click("wnd_Main/btn_createRoom");
+        Click(Hall + "rommList/btn_create");
+        Type(Hall + "createRoom/uiRootMin/createBox/input_name/Label", "Hall Nine");
+        Click(Hall + "createRoom/uiRootMin/createBox/btn_ok");
+        Assert.True(Frames(1, () => InLevel("waitingroom")));
+        Frames(5);
+        Assert.Equal("Hall Nine", EngineHost.Find(Cam + "/" + Room + "anchorTL/roomInfo/lblRoomName").GetComponent<UILabel>().text);
+
+        Click(Room + "anchorTR/btnRoomSetting");
+        Type("wnd_RoomSetting/uiRootMin/inputName/Label", "Hall Ten");
+        Click("wnd_RoomSetting/uiRootMin/btnOK");
+        Click(Room + "anchorTop/btnChooseMode");
+        Click("wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoBattle");
+        Click("wnd_ChooseMode/uiRootMin/btnOK");
+        Assert.True(Frames(1, () => "Hall Ten" == SceneText("RoomName")
+            && (int)ENUM_PLAY_MODE.PLAY_MODE_BATTLE == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("PlayMode", 0)));
+
+        COtherRole guest = Other("p09guest");
+        guest.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_ROOM).Int(0).Int(0).Int((int)CRoomMananger.GetInstance().CurRoomType)
+            .Int(IHelp.GetMainRole().GetNetProperty().GetInt("RoomId", 0)).Int(0).Int(0).Str(""));
+        Assert.True(Frames(1, () => 2 == IHelp.GetSceneManager().GetRoleNum() || null != IHelp.GetSceneManager().GetRoleObj(1)));
+
+        Type(Room + "anchorLB/quickChat/root/Input_Other/Label", "hello room");
+        Click(Room + "anchorLB/quickChat/root/Btn_Send");
+        Assert.True(Frames(1, () => 0 < CChatManager.GetInstance().GetChatGroup(enumChatChannel.enumChatChannel_Room).GetCount()));
+        Assert.True(guest.Has((int)CustomServer.CustomServer_CHAT_SCENE));
+
+        guest.Custom((int)MESSAGE_TYPE.MSG_REQUEST_CHANGESTATE, (int)enumWaitingRoomState.IsReadyState);
+        Frames(10);
+        Click(Room + "anchorRB/Btn_Start");
+        Assert.True(guest.Has((int)CustomServer.CustomServer_CUSTOMMSG_RESTART_GAME));
+        Assert.True(Frames(1, () => InLevel("loading") && "stage" == CRoot.GetInstance().GetLoadingSceneName()));
+    }
+}
