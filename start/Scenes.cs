@@ -95,6 +95,7 @@ public static class CScenes
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
             Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
+        CScenesPart10.Register();
         CScenesPart09.Register();
     }
 
