@@ -27,8 +27,8 @@ namespace UnityEngine
         static readonly List<Object> s_destroy = new List<Object>();
         static readonly List<KeyValuePair<Object, float>> s_destroyLater = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, string[]> s_scenes = new Dictionary<string, string[]>();
-        static readonly Dictionary<string, string[]> s_prefabs = new Dictionary<string, string[]>();
-        static readonly HashSet<string> s_inactivePrefabs = new HashSet<string>();
+        static readonly Dictionary<string, string[]> s_prefabs = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+        static readonly HashSet<string> s_inactivePrefabs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static bool s_inFrame;
         static List<MonoBehaviour> s_waking;
@@ -50,7 +50,7 @@ namespace UnityEngine
             s_scenes[sceneName] = scriptTypeNames;
         }
 
-        // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name; each instance gets them.
+        // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name (any case, as resource paths are lowered); each instance gets them.
         public static void RegisterPrefab(string prefabName, params string[] scriptTypeNames)
         {
             s_prefabs[prefabName] = scriptTypeNames;
@@ -691,7 +691,7 @@ namespace UnityEngine
             if (go.m_asset && s_prefabs.TryGetValue(go.name, out scripts))
             {
                 r.m_active = !s_inactivePrefabs.Contains(go.name);
-                Build(scripts, p => p == go.name ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
+                Build(scripts, p => p.Length == go.name.Length ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
             }
             r.name = go.name + "(Clone)";
             return r;
@@ -815,9 +815,15 @@ namespace UnityEngine
                 // A clip of an anim folder: a blank clip, as art is.
                 return new AnimationClip { name = name };
             }
+            if (type == typeof(Object) && (path.Replace('\\', '/').ToLowerInvariant().StartsWith("texture/") || name.ToLowerInvariant() == "icon"))
+            {
+                // An icon or texture folder holds pictures.
+                type = typeof(Texture2D);
+            }
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                GameObject go = new GameObject(name, true);
+                // Loads ignore case, as the engine's do; a registered prefab keeps its own name.
+                GameObject go = new GameObject(s_prefabs.Keys.FirstOrDefault(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase)) ?? name, true);
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
             }
             Object o = (Object)Activator.CreateInstance(type, true);
