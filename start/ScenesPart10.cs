@@ -31,6 +31,21 @@ public static class CScenesPart10
             Button("wnd_task", "PanelShared/uiRootMin/uiRoot/wndMain/right/btn_GetAward", "OnClkGetAward")));
         EngineHost.RegisterInactivePrefab("taskawardcell", "taskawardcell:uiAwardcell", "taskawardcell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("taskitemother", "taskitemother:uiTaskItemOther", "taskitemother:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("wnd_messagebox", Join(new string[] { "wnd_messagebox:uiMessageBox" },
+            Button("wnd_messagebox", "uiRootMin/uiRoot/Button/btnOK", "OnClkOK"),
+            Button("wnd_messagebox", "uiRootMin/uiRoot/Button/btnClose", "OnClkCancel")));
+        EngineHost.RegisterInactivePrefab("wnd_recharge", Join(new string[] { "wnd_recharge:uiRechargeNew" },
+            List("wnd_recharge/RechargeCellList", "Dualcurrency/NewRechargeRow")));
+        EngineHost.RegisterInactivePrefab("newrechargerow", "newrechargerow:uiRechargeRow", "newrechargerow:DMListViewItem",
+            "newrechargerow/cellLeft:uiRechargeCell", "newrechargerow/cellRight:uiRechargeCell",
+            "newrechargerow/cellLeft:UIButtonMessage.functionName=_BuyProduct", "newrechargerow/cellRight:UIButtonMessage.functionName=_BuyProduct",
+            "newrechargerow/cellLeft:uiRechargeCell.m_RechargeReturn=newrechargerow/cellLeft/Infor/return",
+            "newrechargerow/cellRight:uiRechargeCell.m_RechargeReturn=newrechargerow/cellRight/Infor/return");
+        EngineHost.RegisterInactivePrefab("wnd_vip", Join(new string[] { "wnd_vip:ScenePersonalWndVip" },
+            List("wnd_vip/privilegeList", "privilegecell"),
+            Button("wnd_vip", "Pannel/uiRootMin/center/btnPreLevel", "OnPreLevelProc"),
+            Button("wnd_vip", "Pannel/uiRootMin/center/btnNextLevel", "OnNextLevelProc")));
+        EngineHost.RegisterInactivePrefab("privilegecell", "privilegecell:uiPrivilegeCell", "privilegecell:DMListViewItem");
         Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
         Activity(2, "uiActivityFstRecharge", "BtnRoot/GetRoot:OnClickAccept");
         Activity(3, "uiNewPlayerPackage", "btn_accept:OnAcceptAward");

@@ -46,7 +46,7 @@ public class Part10ActivitiesTests : IDisposable
         logicActivityPic.GetInstance().Init();
         EngineHost.LoadScene("personal");
         EngineHost.Frames(5);
-        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/" + button));
+        UICamera.Click(EngineHost.Find(Cam + (button == null ? "/topShared/uiRootMin/anchorRT/diamond/btn_add" : "/wnd_Main/" + button)));
         EngineHost.Frames(2);
         Assert.Equal(page, CWndController.GetInstance().ActivePage);
         return EngineHost.Find(Cam + "/" + CWndConfig.GetInstance().GetWndName(page));
@@ -123,6 +123,36 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => "0/1" == right.Find("LabelFactor").GetComponent<UILabel>().text));
         CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 1, 0, 0);
         Assert.True(Frames(() => "1/1" == right.Find("LabelFactor").GetComponent<UILabel>().text && right.Find("btn_GetAward/root/canGetRoot").gameObject.activeSelf));
+    }
+
+    // The recharge window lists the goods two to a row; a purchase confirmed ends unpaid at the store.
+    [Fact]
+    public void RechargeWindowListsGoodsAndAPurchaseEndsUnpaid()
+    {
+        GameObject wnd = Open("p10pay", null, enumPersonPage.PersonPage_Recharge);
+        DMListView rows = wnd.transform.Find("RechargeCellList").GetComponent<DMListView>();
+        Assert.True(Frames(() => 2 == rows.GetCount()));
+        Assert.Equal("300 diamonds", rows.GetChild(0).Find("cellRight/Infor/diamondCnt").GetComponent<UILabel>().text);
+        UICamera.Click(rows.GetChild(0).Find("cellRight").gameObject);
+        EngineHost.Frames(3);
+        Assert.True(CMsgBoxControl.GetInstance().IsMsgBoxActive());
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK"));
+        Assert.True(Frames(() => !CMsgBoxControl.GetInstance().IsMsgBoxActive()));
+        Frames(() => false);
+        Assert.Equal(0, IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0));
+    }
+
+    // The VIP window shows a tier's privileges and steps to the next tier.
+    [Fact]
+    public void VipWindowShowsPrivileges()
+    {
+        GameObject wnd = Open("p10vip", "btn_vip", enumPersonPage.PersonPage_VIP);
+        DMListView list = wnd.transform.Find("privilegeList").GetComponent<DMListView>();
+        Assert.Equal(1, list.GetCount());
+        Assert.Equal("More experience after each dance", list.GetChild(0).Find("Label_MyGold").GetComponent<UILabel>().text);
+        UICamera.Click(wnd.transform.Find("Pannel/uiRootMin/center/btnNextLevel").gameObject);
+        Assert.Equal(2, list.GetCount());
+        Assert.Equal("A golden name in chat", list.GetChild(1).Find("Label_MyGold").GetComponent<UILabel>().text);
     }
 
     // Selects the activity in the list, as a click on its row does.
