@@ -1,6 +1,7 @@
 // Which scripts each scene name creates (scenes themselves are not written): "object path:script type",
 // or the script type alone for an object named after it; "path:type.field=value" sets a field as the scene
 // does (an object path or text). Found from what the scripts load and find.
+using System.Linq;
 using UnityEngine;
 
 public static class CScenes
@@ -63,10 +64,23 @@ public static class CScenes
             Scripts(Root + "/Camera", "UICamera"),
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
-            Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
+            Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
+        // The classic key window: the key row, the ball's track (600 wide; the ball, 20 wide, starts at its
+        // left end and meets the beat mark at the judge time), the judge button and the three direction keys.
+        EngineHost.RegisterPrefab("wnd_BeatKeyClassical", Join(
+            Scripts("", "uiClassicKey"),
+            Scripts(Classic + "keySlot", "uiKeyGroup"),
+            System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Range(0, 10).Select(i => Classic + "keySlot/key" + (i > 0 ? i.ToString() : "") + ":uiKey")),
+            Scripts(Classic + "ball/content", "Transform", "localScale=600,1,1"),
+            Scripts(Classic + "ball/beatdian", "Transform", "localScale=6,1,1"),
+            Scripts("rootBall/anchorCenter/ball/huangdian", "Transform", "localScale=20,1,1", "localPosition=-290,0,0"),
+            ClassicKey("anchorLeft/btnJudgement/triggerJudgement"),
+            ClassicKey("anchorRight/btnKeyUp/triggerKeyUp"),
+            ClassicKey("anchorRight/btnKeyLeft/triggerKeyLeft"),
+            ClassicKey("anchorRight/btnKeyDown/triggerKeyDown")));
     }
 
-    const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel";
+    const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Classic = "rootOther/anchorCenter/";
 
     // A script on an object, then its fields as the scene sets them ("field=object path or text").
     static string[] Scripts(string path, string type, params string[] fields)
@@ -84,6 +98,11 @@ public static class CScenes
     static string[] Button(string path, string target, string message)
     {
         return Scripts(Panel + "/" + path, "UIButtonMessage", "target=" + Panel + target, "functionName=" + message);
+    }
+
+    static string[] ClassicKey(string path)
+    {
+        return Scripts("rootOther/" + path, "UIButtonMessage", "target=", "functionName=OnButtonClickProc");
     }
 
     static string[] Join(params string[][] lists)

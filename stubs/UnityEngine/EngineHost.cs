@@ -2,7 +2,8 @@
 // RegisterScene(scene, scripts...) names the scripts a scene creates, by type name (resolved by
 // reflection), each on an object named after it or on the object path before a ':'
 // ("logicRoot:logoState"); "path:type.field=value" sets a field as the scene holds it (value: an
-// object path, for an object or its component, else the text); the scene's scripts wake after its
+// object path, for an object or its component, else the text; a property takes numbers, "x,y,z" for a
+// vector); RegisterPrefab(name, ...) the same for a prefab's objects; the scene's scripts wake after its
 // fields are set. LoadScene(scene) opens it and returns the scripts not found;
 // Frame()/Frames(n) run frames; Find(path) looks an object up by its names joined with '/';
 // Tree(path) prints objects and the text of their `text` components; Reset() clears objects,
@@ -27,6 +28,7 @@ namespace UnityEngine
         static readonly List<Object> s_destroy = new List<Object>();
         static readonly List<KeyValuePair<Object, float>> s_destroyLater = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, string[]> s_scenes = new Dictionary<string, string[]>();
+        static readonly Dictionary<string, string[]> s_prefabs = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static bool s_inFrame;
         static List<MonoBehaviour> s_waking;
@@ -46,6 +48,12 @@ namespace UnityEngine
         public static void RegisterScene(string sceneName, params string[] scriptTypeNames)
         {
             s_scenes[sceneName] = scriptTypeNames;
+        }
+
+        // The scripts a prefab (by name) holds, as for a scene; a path is under the prefab's root ("" the root).
+        public static void RegisterPrefab(string prefabName, params string[] scriptTypeNames)
+        {
+            s_prefabs[prefabName] = scriptTypeNames;
         }
 
         // Opens a scene now (or at the end of the running frame); returns the scripts it could not find.
@@ -81,33 +89,7 @@ namespace UnityEngine
             string[] scripts;
             s_scenes.TryGetValue(name, out scripts);
             s_waking = new List<MonoBehaviour>();
-            foreach (string s in scripts ?? new string[0])
-            {
-                int colon = s.IndexOf(':'), eq = s.IndexOf('=');
-                string type = eq < 0 ? s.Substring(colon + 1) : s.Substring(colon + 1, s.LastIndexOf('.', eq) - colon - 1);
-                string path = colon < 0 ? type : s.Substring(0, colon);
-                Type t = ResolveType(type);
-                if (t == null)
-                {
-                    // The scene's object stands without its script, as with a missing script in the engine.
-                    ScenePath(path);
-                    if (!missing.Contains(type))
-                    {
-                        missing.Add(type);
-                    }
-                    continue;
-                }
-                GameObject go = ScenePath(path);
-                if (eq < 0)
-                {
-                    go.AddComponent(t);
-                    continue;
-                }
-                string value = s.Substring(eq + 1);
-                FieldInfo f = t.GetField(s.Substring(colon + type.Length + 2, eq - colon - type.Length - 2), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                GameObject v = f.FieldType == typeof(string) ? null : ScenePath(value);
-                f.SetValue(go.GetComponent(t), v == null ? value : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
-            }
+            Build(scripts, ScenePath, missing);
             List<MonoBehaviour> waking = s_waking;
             s_waking = null;
             foreach (MonoBehaviour b in waking)
@@ -123,6 +105,46 @@ namespace UnityEngine
                 Call(b, "OnLevelWasLoaded", SceneIndex(name));
             }
             return missing;
+        }
+
+        // Puts a scene's or prefab's scripts on the objects that `at` gives for their paths and sets their fields.
+        static void Build(string[] scripts, Func<string, GameObject> at, List<string> missing)
+        {
+            foreach (string s in scripts ?? new string[0])
+            {
+                int colon = s.IndexOf(':'), eq = s.IndexOf('=');
+                string type = eq < 0 ? s.Substring(colon + 1) : s.Substring(colon + 1, s.LastIndexOf('.', eq) - colon - 1);
+                string path = colon < 0 ? type : s.Substring(0, colon);
+                Type t = ResolveType(type);
+                if (t == null)
+                {
+                    // The scene's object stands without its script, as with a missing script in the engine.
+                    at(path);
+                    if (!missing.Contains(type))
+                    {
+                        missing.Add(type);
+                    }
+                    continue;
+                }
+                GameObject go = at(path);
+                if (eq < 0)
+                {
+                    go.AddComponent(t);
+                    continue;
+                }
+                string value = s.Substring(eq + 1), member = s.Substring(colon + type.Length + 2, eq - colon - type.Length - 2);
+                FieldInfo f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null)
+                {
+                    // A layout value ("Transform.localScale=600,1,1").
+                    PropertyInfo p = t.GetProperty(member);
+                    float[] n = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    p.SetValue(go.GetComponent(t), p.PropertyType == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : (object)n[0]);
+                    continue;
+                }
+                GameObject v = f.FieldType == typeof(string) ? null : at(value);
+                f.SetValue(go.GetComponent(t), v == null ? value : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
+            }
         }
 
         internal static int SceneIndex(string name) { return s_scenes.Keys.ToList().IndexOf(name); }
@@ -337,6 +359,7 @@ namespace UnityEngine
             s_destroy.Clear();
             s_destroyLater.Clear();
             s_scenes.Clear();
+            s_prefabs.Clear();
             s_pendingScene = null;
             s_pendingOp = null;
             s_time = s_levelTime = 0f;
@@ -651,14 +674,33 @@ namespace UnityEngine
             {
                 return (Object)typeof(Object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
             }
-            GameObject r = CloneTree(go, null);
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+            GameObject r = CloneTree(go, null, map);
             r.name = go.name + "(Clone)";
+            // References inside the copied tree point at the copy, as the engine's instantiate does; then the copy wakes.
+            foreach (Component n in map.Values.OfType<Component>().Where(n => !(n is Transform)).ToArray())
+            {
+                for (Type k = n.GetType(); k != typeof(MonoBehaviour) && k != typeof(Component) && k != null; k = k.BaseType)
+                {
+                    foreach (FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        Object v = f.GetValue(n) as Object, m;
+                        if (v != null && map.TryGetValue(v, out m))
+                        {
+                            f.SetValue(n, m);
+                        }
+                    }
+                }
+                Added(n);
+            }
             return r;
         }
 
-        static GameObject CloneTree(GameObject go, Transform parent)
+        static GameObject CloneTree(GameObject go, Transform parent, Dictionary<Object, Object> map)
         {
             GameObject r = new GameObject(go.name, false);
+            map[go] = r;
+            map[go.transform] = r.transform;
             r.m_active = go.m_active;
             r.layer = go.layer;
             r.tag = go.tag;
@@ -672,7 +714,7 @@ namespace UnityEngine
             t.localScale = s.localScale;
             foreach (Transform c in s.m_children.ToArray())
             {
-                CloneTree(c.gameObject, t);
+                CloneTree(c.gameObject, t, map);
             }
             foreach (Component c in go.m_comps.ToArray())
             {
@@ -690,10 +732,7 @@ namespace UnityEngine
                     }
                 }
                 r.m_comps.Add(n);
-            }
-            foreach (Component c in r.m_comps.ToArray())
-            {
-                Added(c);
+                map[c] = n;
             }
             return r;
         }
@@ -772,6 +811,11 @@ namespace UnityEngine
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject go = new GameObject(name, true);
+                string[] scripts;
+                if (s_prefabs.TryGetValue(name, out scripts))
+                {
+                    Build(scripts, p => p.Length == 0 ? go : go.transform.Find(p).gameObject, new List<string>());
+                }
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
             }
             Object o = (Object)Activator.CreateInstance(type, true);

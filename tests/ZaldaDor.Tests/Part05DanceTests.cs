@@ -5,6 +5,7 @@ using ZaldaDor.DanceMode;
 using ZaldaDor.Framework.Movie;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Logic;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Tests
 {
@@ -94,6 +95,81 @@ namespace ZaldaDor.Tests
             // 4 perfect 100, cool 80, hit 50 at the default dance ratio (x1)
             Assert.Equal(530, keys.GetScore());
             Assert.Equal(1, CDanceModeManager.GetDanceModeIns().GetSectionIndex());
+        }
+    
+        // A room property as the server's property table and the room's values give it.
+        static void SetRoomProperty(string name, int value)
+        {
+            if (0 > CPropDictionary.FindIndex(name))
+            {
+                CPropDictionary.Push(emUnitType.UNIT_TYPE_DWORD, name);
+            }
+            IHelp.GetSceneManager().GetSceneNetProperty().SetInt(CPropDictionary.FindIndex(name), value);
+        }
+
+        // Runs the stage's frames up to the movie time t.
+        static void RunTo(float t)
+        {
+            while (IHelp.GetMovieSystem().Tell() < t - 0.001f)
+            {
+                EngineHost.Frame();
+            }
+        }
+
+        static void Press(string key)
+        {
+            UICamera.Click(EngineHost.Find("UI Root (2D)/Camera/wnd_BeatKeyClassical/rootOther/anchor" + key));
+        }
+
+        // Classic keys in the stage scene: each queue's direction keys, then the judge key at its judge time
+        // (queue 1 on time, 2 a little late, 3 after a wrong key, 4 later still).
+        [Fact]
+        public void ClassicQueuesJudgeTheBeatPressAfterTheRightKeys()
+        {
+            EngineHost.Reset();
+            CScenes.Register();
+            CMusicManager.GetInstance().SetActiveMusicIndex(1);
+            SetRoomProperty("KeyMode", (int)ENUM_KEY_MODE.KEY_MODE_CLASSICS);
+            SetRoomProperty("PlayMode", (int)ENUM_PLAY_MODE.PLAY_MODE_NORMAL);
+            CDanceModeManager.KeyMode = ENUM_KEY_MODE.KEY_MODE_CLASSICS;
+            CDanceModeManager.PlayMode = ENUM_PLAY_MODE.PLAY_MODE_NORMAL;
+            CRoot.GetInstance().SetLoadingSceneName("stage");
+            CAnimSystem movie = CRoot.GetInstance().GetMovieSystem();
+            movie.DelSequenceAll();
+            movie.LoadFromXmlByMusicID(101);
+            for (int i = 0; i < 100 && !movie.IsReady(); ++i)
+            {
+                IResourceManager.GetInstance().PopAsyncTask();
+            }
+            movie.ChooseMusicSection();
+            movie.ChooseBeatKeyData(10);
+            CRoot.GetInstance().GetDanceManager().SetCurMusicID(101);
+            CRoot.GetInstance().GetDanceManager().SetCurMusicLevel(10);
+            EngineHost.LoadScene("stage");
+            EngineHost.Frames(3);
+            CCustomMsgProc._StartGame(true, 0f, 0);
+            string up = "Right/btnKeyUp/triggerKeyUp", left = "Right/btnKeyLeft/triggerKeyLeft", down = "Right/btnKeyDown/triggerKeyDown", beat = "Left/btnJudgement/triggerJudgement";
+            string[][] keys = { new[] { up, left, down }, new[] { down, up, left }, new[] { left, up, left }, new[] { up, down, left } };
+            float[] starts = { 1f, 4f, 9f, 12f }, beats = { 3f, 6.1f, 11f, 14.3f };
+            for (int q = 0; q < 4; ++q)
+            {
+                RunTo(starts[q] + 0.5f);
+                foreach (string k in keys[q])
+                {
+                    Press(k);
+                }
+                RunTo(beats[q]);
+                Press(beat);
+            }
+            RunTo(16f);
+
+            CBeatKeyManager mgr = IHelp.GetBeatKeyManager();
+            BeatKeyResult total = mgr.GetCtrlNode().GetBeatkeyTotalResult();
+            Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { total.m_PerfectCnt, total.m_CoolCnt, total.m_NiceCnt, total.m_MissCnt });
+            Assert.Equal(2, mgr.GetCtrlNode().GetComboMax());
+            Assert.Equal(1, mgr.GetCombo());
+            // three keys a queue: perfect 3 x 100, cool 3 x 80, hit 3 x 50
+            Assert.Equal(690, mgr.GetScore());
         }
     }
 }
