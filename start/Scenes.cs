@@ -1,7 +1,6 @@
 // Which scripts each scene name creates (scenes themselves are not written): "object path:script type",
 // or the script type alone for an object named after it; "path:type.field=value" sets a field as the scene
 // does (an object path or text). Found from what the scripts load and find.
-using System.Linq;
 using UnityEngine;
 
 public static class CScenes
@@ -59,28 +58,66 @@ public static class CScenes
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
             Scripts(Panel, "monoIntroduction")));
+        EngineHost.RegisterScene("personal", Join(
+            Scripts(Root, "UIRoot"),
+            Scripts(Cam, "UICamera"),
+            Scripts(Cam, "ScenePersonalBtnCallBack"),
+            Scripts(Cam, "ScenePersonalMainPage", "m_WndUIScene=" + Cam + "/uiScene", "m_WndTopShared=" + Top,
+                "m_WndReturnObj=" + Top + "/uiRootMin/anchorLT/btn_return", "m_BtnOpenChat=" + Cam + "/btn_openChat",
+                "m_bgNormal=" + Cam + "/uiScene/normal", "m_bgShopPackage=" + Cam + "/uiScene/shopPackage", "m_bgFamily=" + Cam + "/uiScene/family"),
+            Scripts(Top, "uiMyGoldWnd"),
+            Scripts(Top, "uiMyDiamondWnd"),
+            Scripts(Top, "uiMyBindDiamondWnd"),
+            Scripts(Top, "uiMyEnergyWnd"),
+            Scripts("Scene3D/Camera", "Camera"),
+            Scripts("Scene3D/role", "ScenePersonalMainRole"),
+            Scripts(Cam + "/wnd_Main/clkRole", "ScenePersonalClkRole"),
+            CamButton("topShared/uiRootMin/anchorLT/btn_return", "OnClkReturn2MainPage"),
+            CamButton("topShared/uiRootMin/anchorRT/gold/btn_add", "ShowExchangeWnd"),
+            CamButton("topShared/uiRootMin/anchorRT/diamond/btn_add", "ShowRechargeWnd"),
+            CamButton("topShared/uiRootMin/anchorRT/heart/btn_add", "ShowEnergyValueWnd"),
+            CamButton("btn_openChat", "OnClkToChatPage"),
+            MainButtons("btn_start:OnClkBeginGame", "btn_createRoom:OnClkToCreateRoom", "btn_shop:OnClkToShop",
+                "btn_package:OnClkToMyPackage", "btn_friends:OnClkToFriends", "btn_message:OnClkToMessage",
+                "btn_systemSet:OnClkToSystemSet", "btn_workShop:OnClkToWorkShop", "btn_task:OnClkToTask",
+                "btn_topList:OnClkToTopList", "btn_guild:OnClkToGuild", "btn_vip:OnClkToVIP", "btn_member:OnClkMember",
+                "btn_lottery:OnClkToLottery", "btn_activity:OnClkToActivity", "btn_pet:OnClkToPet", "btn_signIn:OnClkToSignIn",
+                "btn_achievement:OnClkToAchievement", "btn_idols:OnClkToIdols", "btn_family:OnClkToFamily",
+                "btn_marry:OnClkToMarry", "btn_card:OnClkMyCard", "btn_wish:OnClkToWish", "btn_contriShop:OnClkToContriShop",
+                "btn_firstRecharge:OnClkFirstRecharge", "btn_onlineReward:OnClkOnlineReward", "btn_dayRecharge:OnClkDayRecharge",
+                "btn_getEnergy:OnClkGetEnergy")));
+        EngineHost.RegisterInactivePrefab("wnd_Shop", Join(
+            Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow"),
+            Scripts(ShopList + "/PanelListView", "ScenePersonalShopList"),
+            Scripts(ShopList + "/PanelListView", "ScenePersonalShopListViewAnim"),
+            Scripts(ShopList + "/PanelBtnList", "DMListView", "m_childPath=Prefab/ui/avatar/btnItem"),
+            Scripts(ShopList + "/PanelBtnList", "uiBtnList"),
+            Scripts(ShopList + "/PageGroup", "ItemPageGroup"),
+            Scripts("wnd_Shop/Group-buying", "ScenePersonalShopGroupbuying"),
+            Scripts("wnd_Shop/acitivtyBuying", "ScenePersonalShopActivitybuying"),
+            Scripts("wnd_Shop/subWndQuickBuy", "ScenePersonalShopQuickBuy"),
+            Scripts("wnd_Shop", "ScenePersonalWndShop"),
+            Buttons("wnd_Shop", "Panel/uiRootMin/anchorRight/Shop/Btn_QuickBuy:OnClkQuickBuy", "Panel/uiRootMin/anchorRight/Shop/Btn_Sex:OnClkChangeShowModel",
+                "Panel/uiRootMin/anchorRight/Shop/Wnd_ShopCartCnt:OnShowShopCartWnd", "Panel/uiRootMin/anchorLT/static_Shop:OnShowShopWnd"),
+            Buttons(ShopList + "/PageGroup", "Head_Mark_activity:OnClickPage", "Head_Mark_VIP:OnClickPage", "Head_Mark_Dress:OnClickPage",
+                "Head_Mark_Ornament:OnClickPage", "Head_Mark_Tool:OnClickPage", "Head_Mark_Personal:OnClickPage")));
+        EngineHost.RegisterPrefab("shopItemRow", Join(Scripts("shopItemRow", "DMListViewItem"), Scripts("shopItemRow", "ScenePersonalShopItemGroup")));
+        EngineHost.RegisterPrefab("btnItem", Join(Scripts("btnItem", "DMListViewItem"), Scripts("btnItem", "uiButtonItem"), Buttons("btnItem", "Button:OnBtnClick")));
+        EngineHost.RegisterInactivePrefab("ui_ItemGroup", Join(ShopItem("Btn0"), ShopItem("Btn1"), ShopItem("Btn2")));
+        EngineHost.RegisterInactivePrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
+        EngineHost.RegisterInactivePrefab("wnd_SystemSet", Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
             Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
-        // The classic key window: the key row, the ball's track (600 wide; the ball, 20 wide, starts at its
-        // left end and meets the beat mark at the judge time), the judge button and the three direction keys.
-        EngineHost.RegisterPrefab("wnd_BeatKeyClassical", Join(
-            Scripts("", "uiClassicKey"),
-            Scripts(Classic + "keySlot", "uiKeyGroup"),
-            System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Range(0, 10).Select(i => Classic + "keySlot/key" + (i > 0 ? i.ToString() : "") + ":uiKey")),
-            Scripts(Classic + "ball/content", "Transform", "localScale=600,1,1"),
-            Scripts(Classic + "ball/beatdian", "Transform", "localScale=6,1,1"),
-            Scripts("rootBall/anchorCenter/ball/huangdian", "Transform", "localScale=20,1,1", "localPosition=-290,0,0"),
-            ClassicKey("anchorLeft/btnJudgement/triggerJudgement"),
-            ClassicKey("anchorRight/btnKeyUp/triggerKeyUp"),
-            ClassicKey("anchorRight/btnKeyLeft/triggerKeyLeft"),
-            ClassicKey("anchorRight/btnKeyDown/triggerKeyDown")));
+        CScenesPart05.Register();
+        CScenesPart10.Register();
+        CScenesPart09.Register();
     }
 
-    const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Classic = "rootOther/anchorCenter/";
+    const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Cam = Root + "/Camera", Top = Cam + "/topShared";
 
     // A script on an object, then its fields as the scene sets them ("field=object path or text").
     static string[] Scripts(string path, string type, params string[] fields)
@@ -100,9 +137,33 @@ public static class CScenes
         return Scripts(Panel + "/" + path, "UIButtonMessage", "target=" + Panel + target, "functionName=" + message);
     }
 
-    static string[] ClassicKey(string path)
+    const string ShopList = "wnd_Shop/anchorRight/WndListShop";
+
+    // A window's buttons ("path:message" under the window), each sending its message to the window or the object named.
+    static string[] Buttons(string wnd, params string[] buttons)
     {
-        return Scripts("rootOther/" + path, "UIButtonMessage", "target=", "functionName=OnButtonClickProc");
+        return Join(System.Array.ConvertAll(buttons, b => Scripts(b.StartsWith(":") ? wnd : wnd + "/" + b.Substring(0, b.IndexOf(':')), "UIButtonMessage",
+            "target=" + wnd, "functionName=" + b.Substring(b.IndexOf(':') + 1))));
+    }
+
+    // One good of a shop row: clicked to try it on, its buttons put it in the cart, send it or show it.
+    static string[] ShopItem(string btn)
+    {
+        string item = "ui_ItemGroup/" + btn;
+        return Join(Scripts(item, "ScenePersonalShopItem"), Buttons(item, ":OnItemClickedProc", "itemUIRoot/activeRoot/Btn_shopcart:OnClkShopCart",
+            "itemUIRoot/activeRoot/Btn_gift:OnClkSendGift", "itemUIRoot/activeRoot/Btn_detail:OnClickDetail"));
+    }
+
+    // A button under the UI camera whose click calls the lobby's button callbacks on the camera.
+    static string[] CamButton(string path, string message)
+    {
+        return Scripts(Cam + "/" + path, "UIButtonMessage", "target=" + Cam, "functionName=" + message);
+    }
+
+    // The lobby main page's buttons ("name:callback"), under wnd_Main.
+    static string[] MainButtons(params string[] buttons)
+    {
+        return Join(System.Array.ConvertAll(buttons, b => CamButton("wnd_Main/" + b.Substring(0, b.IndexOf(':')), b.Substring(b.IndexOf(':') + 1))));
     }
 
     static string[] Join(params string[][] lists)

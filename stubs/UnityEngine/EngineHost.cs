@@ -3,7 +3,7 @@
 // reflection), each on an object named after it or on the object path before a ':'
 // ("logicRoot:logoState"); "path:type.field=value" sets a field as the scene holds it (value: an
 // object path, for an object or its component, else the text; a property takes numbers, "x,y,z" for a
-// vector); RegisterPrefab(name, ...) the same for a prefab's objects; the scene's scripts wake after its
+// vector); the scene's scripts wake after its
 // fields are set. LoadScene(scene) opens it and returns the scripts not found;
 // Frame()/Frames(n) run frames; Find(path) looks an object up by its names joined with '/';
 // Tree(path) prints objects and the text of their `text` components; Reset() clears objects,
@@ -29,6 +29,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> s_destroyLater = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, string[]> s_scenes = new Dictionary<string, string[]>();
         static readonly Dictionary<string, string[]> s_prefabs = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+        static readonly HashSet<string> s_inactivePrefabs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static bool s_inFrame;
         static List<MonoBehaviour> s_waking;
@@ -50,10 +51,17 @@ namespace UnityEngine
             s_scenes[sceneName] = scriptTypeNames;
         }
 
-        // The scripts a prefab (by name) holds, as for a scene; a path is under the prefab's root ("" the root).
+        // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name (any case, as resource paths are lowered); each instance gets them.
         public static void RegisterPrefab(string prefabName, params string[] scriptTypeNames)
         {
             s_prefabs[prefabName] = scriptTypeNames;
+        }
+
+        // A prefab saved inactive: its copies wake when the game activates them (after their page init).
+        public static void RegisterInactivePrefab(string prefabName, params string[] scriptTypeNames)
+        {
+            RegisterPrefab(prefabName, scriptTypeNames);
+            s_inactivePrefabs.Add(prefabName);
         }
 
         // Opens a scene now (or at the end of the running frame); returns the scripts it could not find.
@@ -85,17 +93,9 @@ namespace UnityEngine
             }
             s_level = name;
             s_levelTime = s_time;
-            List<string> missing = new List<string>();
             string[] scripts;
             s_scenes.TryGetValue(name, out scripts);
-            s_waking = new List<MonoBehaviour>();
-            Build(scripts, ScenePath, missing);
-            List<MonoBehaviour> waking = s_waking;
-            s_waking = null;
-            foreach (MonoBehaviour b in waking)
-            {
-                Wake(b);
-            }
+            List<string> missing = Build(scripts, ScenePath);
             if (op != null)
             {
                 op.m_done = true;
@@ -107,9 +107,12 @@ namespace UnityEngine
             return missing;
         }
 
-        // Puts a scene's or prefab's scripts on the objects that `at` gives for their paths and sets their fields.
-        static void Build(string[] scripts, Func<string, GameObject> at, List<string> missing)
+        // Creates a scene's or a prefab's scripts on the objects at their paths, sets their fields, then wakes them.
+        static List<string> Build(string[] scripts, Func<string, GameObject> at)
         {
+            List<string> missing = new List<string>();
+            List<MonoBehaviour> outer = s_waking;
+            s_waking = new List<MonoBehaviour>();
             foreach (string s in scripts ?? new string[0])
             {
                 int colon = s.IndexOf(':'), eq = s.IndexOf('=');
@@ -145,6 +148,13 @@ namespace UnityEngine
                 GameObject v = f.FieldType == typeof(string) ? null : at(value);
                 f.SetValue(go.GetComponent(t), v == null ? value : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
             }
+            List<MonoBehaviour> waking = s_waking;
+            s_waking = outer;
+            foreach (MonoBehaviour b in waking)
+            {
+                Wake(b);
+            }
+            return missing;
         }
 
         internal static int SceneIndex(string name) { return s_scenes.Keys.ToList().IndexOf(name); }
@@ -360,6 +370,7 @@ namespace UnityEngine
             s_destroyLater.Clear();
             s_scenes.Clear();
             s_prefabs.Clear();
+            s_inactivePrefabs.Clear();
             s_pendingScene = null;
             s_pendingOp = null;
             s_time = s_levelTime = 0f;
@@ -387,8 +398,14 @@ namespace UnityEngine
             Wake(b);
         }
 
+        // As in the engine, a script on an inactive object wakes when the object becomes active.
         static void Wake(MonoBehaviour b)
         {
+            if (!b.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            b.m_awoken = true;
             Call(b, "Awake");
             if (b.isActiveAndEnabled)
             {
@@ -414,7 +431,11 @@ namespace UnityEngine
                 {
                     t = t.m_parent;
                 }
-                if (b.enabled && t == go.transform)
+                if (on && t == go.transform && b is MonoBehaviour && !((MonoBehaviour)b).m_awoken && s_scripts.Contains((MonoBehaviour)b))
+                {
+                    Wake((MonoBehaviour)b);
+                }
+                else if (b.enabled && t == go.transform)
                 {
                     Call(b, on ? "OnEnable" : "OnDisable");
                 }
@@ -674,33 +695,20 @@ namespace UnityEngine
             {
                 return (Object)typeof(Object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
             }
-            Dictionary<Object, Object> map = new Dictionary<Object, Object>();
-            GameObject r = CloneTree(go, null, map);
-            r.name = go.name + "(Clone)";
-            // References inside the copied tree point at the copy, as the engine's instantiate does; then the copy wakes.
-            foreach (Component n in map.Values.OfType<Component>().Where(n => !(n is Transform)).ToArray())
+            GameObject r = CloneTree(go, null);
+            string[] scripts;
+            if (go.m_asset && s_prefabs.TryGetValue(go.name, out scripts))
             {
-                for (Type k = n.GetType(); k != typeof(MonoBehaviour) && k != typeof(Component) && k != null; k = k.BaseType)
-                {
-                    foreach (FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        Object v = f.GetValue(n) as Object, m;
-                        if (v != null && map.TryGetValue(v, out m))
-                        {
-                            f.SetValue(n, m);
-                        }
-                    }
-                }
-                Added(n);
+                r.m_active = !s_inactivePrefabs.Contains(go.name);
+                Build(scripts, p => p.Length == go.name.Length ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
             }
+            r.name = go.name + "(Clone)";
             return r;
         }
 
-        static GameObject CloneTree(GameObject go, Transform parent, Dictionary<Object, Object> map)
+        static GameObject CloneTree(GameObject go, Transform parent)
         {
             GameObject r = new GameObject(go.name, false);
-            map[go] = r;
-            map[go.transform] = r.transform;
             r.m_active = go.m_active;
             r.layer = go.layer;
             r.tag = go.tag;
@@ -714,7 +722,7 @@ namespace UnityEngine
             t.localScale = s.localScale;
             foreach (Transform c in s.m_children.ToArray())
             {
-                CloneTree(c.gameObject, t, map);
+                CloneTree(c.gameObject, t);
             }
             foreach (Component c in go.m_comps.ToArray())
             {
@@ -732,7 +740,10 @@ namespace UnityEngine
                     }
                 }
                 r.m_comps.Add(n);
-                map[c] = n;
+            }
+            foreach (Component c in r.m_comps.ToArray())
+            {
+                Added(c);
             }
             return r;
         }
@@ -808,14 +819,20 @@ namespace UnityEngine
                     return null;
                 }
             }
+            if (type == typeof(Object) && ("/" + path.Replace('\\', '/')).ToLowerInvariant().Contains("/anim/"))
+            {
+                // A clip of an anim folder: a blank clip, as art is.
+                return new AnimationClip { name = name };
+            }
+            if (type == typeof(Object) && (path.Replace('\\', '/').ToLowerInvariant().StartsWith("texture/") || name.ToLowerInvariant() == "icon"))
+            {
+                // An icon or texture folder holds pictures.
+                type = typeof(Texture2D);
+            }
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                GameObject go = new GameObject(name, true);
-                string[] scripts;
-                if (s_prefabs.TryGetValue(name, out scripts))
-                {
-                    Build(scripts, p => p.Length == 0 ? go : go.transform.Find(p).gameObject, new List<string>());
-                }
+                // Loads ignore case, as the engine's do; a registered prefab keeps its own name.
+                GameObject go = new GameObject(s_prefabs.Keys.FirstOrDefault(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase)) ?? name, true);
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
             }
             Object o = (Object)Activator.CreateInstance(type, true);

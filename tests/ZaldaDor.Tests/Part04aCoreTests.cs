@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using ZaldaDor;
@@ -28,6 +29,50 @@ namespace ZaldaDor.Tests
                 System.Threading.Thread.Sleep(5);
             }
             return done();
+        }
+
+        // Drops the singletons so the next call builds them again as the program's first call does.
+        static void Renew(params Type[] types)
+        {
+            foreach (Type t in types)
+            {
+                t.GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+
+        // The objects the version check makes at the start (CVersionWWW.InitAllMonoComponents): the
+        // platform API and the game controller, which hands web replies back each frame.
+        static void StartObjects()
+        {
+            new GameObject("prironorApi").AddComponent<CPriroNorApi>();
+            new GameObject("GameController").AddComponent<CGameController>();
+        }
+
+        // Points the client's web addresses, read from its serverIP setting, at the given HTTP port.
+        static void UseWebPort(int port)
+        {
+            CDataProperty prop = (CDataProperty)typeof(CNetServerConfig).GetField("m_prop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CNetServerConfig.GetInstance());
+            for (int i = 0; i < prop.GetCount(); ++i)
+            {
+                string key = prop.GetItemKey(i);
+                if (5 == prop.GetItem(key).GetUnitType())
+                {
+                    prop.Add(key, prop.GetWideStr(key, "").Replace(":8080", ":" + port));
+                }
+            }
+        }
+
+        [Fact]
+        public void StartSceneScriptTicksTheWholeLogicTreeEachFrame()
+        {
+            // logicRoot/logoState: the start scene's script that ticks CRoot each frame.
+            new GameObject("logicRoot").AddComponent<logoState>();
+            bool fired = false;
+            IHelp.GetEventManager().PushOnce(0f, (first, delta, data) => fired = true);
+            float root = CRoot.GetInstance().Tell();
+            EngineHost.Frame();
+            Assert.Equal(root + Time.deltaTime, CRoot.GetInstance().Tell(), 3);
+            Assert.True(fired);
         }
 
         [Fact]
@@ -135,6 +180,101 @@ namespace ZaldaDor.Tests
                 pve.StopPveMode();
             }
             Assert.False(pve.IsPveMode());
+        }
+
+        [Fact]
+        public void ServerListAndLoginBroadcastComeFromTheWebServer()
+        {
+            CGameServer server = new CGameServer();
+            server.Start(0, 0);
+            Type[] fetched = { typeof(CNetServerConfig), typeof(logicServerList), typeof(logicLoginBroadCast), typeof(CServerChoice) };
+            Renew(fetched);
+            try
+            {
+                UseWebPort(server.HttpPort);
+                StartObjects();
+                string notice = null;
+                Assert.True(Until(() => logicServerList.GetInstance().IsReady() && logicLoginBroadCast.GetInstance().IsReady(ref notice)));
+                Assert.Equal("Welcome to the stand-in server.", notice);
+                ServerInfo info = CServerChoice.GetInstance().GetServerInfoByIndex(0);
+                Assert.Equal("stand-in", info.Name);
+                Assert.Equal(server.TcpPort, info.GameServerPort);
+                Assert.Equal(ServerState.CROWD, info.State);
+            }
+            finally
+            {
+                server.Stop();
+                Renew(fetched);
+            }
+        }
+
+        [Fact]
+        public void QuestionsAreSubmittedAndReadBackOverTheWeb()
+        {
+            CGameServer server = new CGameServer();
+            server.Start(0, 0);
+            Renew(typeof(CNetServerConfig));
+            try
+            {
+                UseWebPort(server.HttpPort);
+                StartObjects();
+                CQuestionManger questions = CQuestionManger.GetInstance();
+                questions.SubmitQuestion(new CQuestionDetail { QuestionType = QuestionType.Bugs, QuestionContent = "the music stops", QuestionContactContent = "mail" });
+                Assert.True(Until(() => !questions.InCD));
+                questions.RequestQuestionList(IHelp.GetMainRole().GetUserId());
+                Assert.True(Until(() => questions.GetQuestionList().Exists(q => q.QuestionContent == "the music stops")));
+            }
+            finally
+            {
+                server.Stop();
+                Renew(typeof(CNetServerConfig));
+            }
+        }
+
+        static void Relink(CNetHarness net)
+        {
+            net.m_Net.Close();
+            net.m_Net.Link("127.0.0.1", net.m_Server.TcpPort);
+            Assert.True(net.Pump(enumNetState.enumNetStateLinked));
+        }
+
+        [Fact]
+        public void CoupleWallPostIsReadAndACoupleWeddingIsListed()
+        {
+            using (CNetHarness net = new CNetHarness())
+            {
+                net.EnterLobby("p04awall", "P04aWall", 0);
+                long poster = IHelp.GetMainRole().GetUserId();
+                CoupleWallManager wall = CoupleWallManager.GetInstance();
+                wall.PublishCoupleWallInfo(0, 0, "", "Who dances with me?");
+                Assert.True(Until(() => 1 == wall.GetCoupleWallDataListByIndex(3).GetCount()));
+                Assert.Equal("Who dances with me?", ((CoupleWallInfoUnit)wall.GetCoupleWallDataListByIndex(0).GetValue(0)).context);
+                Assert.Equal(1, wall.GetCoupleWallDataListByIndex(1).GetCount());
+                Assert.Equal(0, wall.GetCoupleWallDataListByIndex(2).GetCount());
+                // Another role confesses to the poster, who agrees: they are lovers and apply to marry.
+                Relink(net);
+                net.EnterLobby("p04awall2", "P04aWall2");
+                wall.curExpressTargetUserID = poster;
+                wall.ExpressInCoupleWall(poster, "Me!", "");
+                Assert.True(Until(() => ((CoupleWallInfoUnit)wall.GetCoupleWallDataListByIndex(0).GetValue(0)).bExpress));
+                Relink(net);
+                net.m_Net.SetUserACC("p04awall", "secret");
+                Assert.True(net.Pump(enumNetState.enumNetStateLogonLobby));
+                wall.RequireMessageLogInfo();
+                Assert.True(Until(() => 1 == wall.GetMessageLogDataList().GetCount()));
+                wall.CurCheckedMessageLogDetail = (MessageLogInfoUnit)wall.GetMessageLogDataList().GetValue(0);
+                wall.SetExpressDetailResult(2);
+                Renew(typeof(CMarryListManager));
+                CMarryListManager marry = CMarryListManager.GetInstance();
+                // The list is asked at most once a second.
+                EngineHost.Frames(20);
+                marry.RequestApplyMarry();
+                Assert.True(Until(() => marry.MarryChanged));
+                Assert.Equal(1, marry.CurPage);
+                Assert.Equal(1, marry.MaxPage);
+                marry.RequestBlessList();
+                Assert.True(Until(() => marry.BlessChanged));
+            }
         }
 
         [Fact]
