@@ -89,6 +89,7 @@ public static class CScenes
         EngineHost.RegisterPrefab("wnd_Shop", Scripts("wnd_Shop", "ScenePersonalWndShop"));
         EngineHost.RegisterPrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
         EngineHost.RegisterPrefab("wnd_SystemSet", Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
+        RegisterSocial();
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
@@ -109,6 +110,31 @@ public static class CScenes
             list[i + 1] = list[0] + "." + fields[i];
         }
         return list;
+    }
+
+    // Part 08's windows: chat, messages, friends, guilds, couples and marriage.
+    static void RegisterSocial()
+    {
+        const string Chat = "wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/";
+        EngineHost.RegisterPrefab("wnd_Chat", Join(Scripts("wnd_Chat", "uiChatManager"), Scripts("wnd_Chat/" + Chat.Substring(9) + "voiceInputTips", "uiVoiceInputTips"),
+            WndButton("wnd_Chat", Chat + "btn_Send", "OnClkSend"),
+            WndButton("wnd_Chat", Chat + "Emoticon", "OnClkEmoticon"),
+            WndButton("wnd_Chat", Chat + "Channel/btn_Channel", "OnClkChooseChannel"),
+            WndButton("wnd_Chat", "Panel/anchorCenter/btn_Close", "OnClkClosePage"),
+            Join(System.Array.ConvertAll(new[] { "1/btn_Selection1", "1/btn_Selection2", "2/btn_Selection1", "2/btn_Selection2",
+                "2/btn_Selection3", "3/btn_Selection1", "3/btn_Selection2", "3/btn_Selection3", "3/btn_Selection4" },
+                b => WndButton("wnd_Chat", Chat + "Channel/wnd_Choose" + b, "OnClkChangeChannel"))),
+            Scripts("wnd_Chat/anchorCenter/ChatContentList", "DMListView", "m_childPath=Prefab/wnd_ChatCell"),
+            Scripts("wnd_Chat/anchorCenter/ChatContentList", "UIPanel")));
+        EngineHost.RegisterPrefab("wnd_ChatCell", Join(Scripts("wnd_ChatCell", "uiChatCellMgr"), Scripts("wnd_ChatCell", "DMListViewItem")));
+        EngineHost.RegisterPrefab("wnd_ChatMe", Scripts("wnd_ChatMe", "uiChatCell"));
+        EngineHost.RegisterPrefab("wnd_ChatOther", Scripts("wnd_ChatOther", "uiChatCell"));
+    }
+
+    // A button in a window whose click sends the named message to the window's script.
+    static string[] WndButton(string wnd, string path, string message)
+    {
+        return Scripts(path.StartsWith(wnd) ? path : wnd + "/" + path, "UIButtonMessage", "target=" + wnd, "functionName=" + message);
     }
 
     // A button under the panel whose click sends a message to the panel's page (target under the panel).

@@ -115,9 +115,15 @@ namespace ZaldaDor.Logic
             }
         }
 
+        // Only the private channel needs a partner, another role; the send button asks in every channel.
         public bool IsValidPrivateTarget()
         {
-            return m_PrivateTargetID > 0 && m_PrivateTargetID != IHelp.GetMainRole().GetUserId();
+            return ActiveChannel != enumChatChannel.enumChatChannel_Private || IsOtherRole(m_PrivateTargetID);
+        }
+
+        static bool IsOtherRole(long userID)
+        {
+            return userID > 0 && userID != IHelp.GetMainRole().GetUserId();
         }
 
         public bool IsValidChannel()
@@ -126,10 +132,15 @@ namespace ZaldaDor.Logic
                 && (ActiveChannel != enumChatChannel.enumChatChannel_Private || IsValidPrivateTarget());
         }
 
+        // The open chat window switches to the channel (it sees the old one first), else the next one opened shows it.
         public void SwitchChannelForced(enumChatChannel channel)
         {
+            Camera cam = IHelp.GetUICamera();
+            if (null != cam)
+            {
+                cam.BroadcastMessage("OnChangeChannelExternal", channel, SendMessageOptions.DontRequireReceiver);
+            }
             ActiveChannel = channel;
-            IsNeedRePainMenu = true;
             GetChatGroup(channel);
         }
 
@@ -161,7 +172,7 @@ namespace ZaldaDor.Logic
         {
             if (channel == enumChatChannel.enumChatChannel_Private)
             {
-                return IsValidPrivateTarget() ? GetPrivateGroup(m_PrivateTargetID) : null;
+                return IsOtherRole(m_PrivateTargetID) ? GetPrivateGroup(m_PrivateTargetID) : null;
             }
             CChatGroup group;
             if (!m_Groups.TryGetValue(channel, out group))
