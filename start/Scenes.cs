@@ -96,6 +96,7 @@ public static class CScenes
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
             Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
+        CScenesPart10.Register();
     }
 
     const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Cam = Root + "/Camera", Top = Cam + "/topShared";
@@ -116,7 +117,7 @@ public static class CScenes
     static void RegisterSocial()
     {
         const string Chat = "wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/";
-        EngineHost.RegisterPrefab("wnd_Chat", Join(Scripts("wnd_Chat", "uiChatManager"), Scripts("wnd_Chat/" + Chat.Substring(9) + "voiceInputTips", "uiVoiceInputTips"),
+        EngineHost.RegisterInactivePrefab("wnd_Chat", Join(Scripts("wnd_Chat", "uiChatManager"), Scripts("wnd_Chat/" + Chat.Substring(9) + "voiceInputTips", "uiVoiceInputTips"),
             WndButton("wnd_Chat", Chat + "btn_Send", "OnClkSend"),
             WndButton("wnd_Chat", Chat + "Emoticon", "OnClkEmoticon"),
             WndButton("wnd_Chat", Chat + "Channel/btn_Channel", "OnClkChooseChannel"),
@@ -126,9 +127,9 @@ public static class CScenes
                 b => WndButton("wnd_Chat", Chat + "Channel/wnd_Choose" + b, "OnClkChangeChannel"))),
             Scripts("wnd_Chat/anchorCenter/ChatContentList", "DMListView", "m_childPath=Prefab/wnd_ChatCell"),
             Scripts("wnd_Chat/anchorCenter/ChatContentList", "UIPanel")));
-        EngineHost.RegisterPrefab("wnd_ChatCell", Join(Scripts("wnd_ChatCell", "uiChatCellMgr"), Scripts("wnd_ChatCell", "DMListViewItem")));
-        EngineHost.RegisterPrefab("wnd_ChatMe", Scripts("wnd_ChatMe", "uiChatCell"));
-        EngineHost.RegisterPrefab("wnd_ChatOther", Scripts("wnd_ChatOther", "uiChatCell"));
+        EngineHost.RegisterInactivePrefab("wnd_ChatCell", Join(Scripts("wnd_ChatCell", "uiChatCellMgr"), Scripts("wnd_ChatCell", "DMListViewItem")));
+        EngineHost.RegisterInactivePrefab("wnd_ChatMe", Scripts("wnd_ChatMe", "uiChatCell"));
+        EngineHost.RegisterInactivePrefab("wnd_ChatOther", Scripts("wnd_ChatOther", "uiChatCell"));
     }
 
     // A button in a window whose click sends the named message to the window's script.
