@@ -86,10 +86,26 @@ public static class CScenes
                 "btn_marry:OnClkToMarry", "btn_card:OnClkMyCard", "btn_wish:OnClkToWish", "btn_contriShop:OnClkToContriShop",
                 "btn_firstRecharge:OnClkFirstRecharge", "btn_onlineReward:OnClkOnlineReward", "btn_dayRecharge:OnClkDayRecharge",
                 "btn_getEnergy:OnClkGetEnergy")));
-        EngineHost.RegisterPrefab("wnd_Shop", Scripts("wnd_Shop", "ScenePersonalWndShop"));
-        EngineHost.RegisterPrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
-        EngineHost.RegisterPrefab("wnd_SystemSet", Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
-        RegisterSocial();
+        EngineHost.RegisterInactivePrefab("wnd_Shop", Join(
+            Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow"),
+            Scripts(ShopList + "/PanelListView", "ScenePersonalShopList"),
+            Scripts(ShopList + "/PanelListView", "ScenePersonalShopListViewAnim"),
+            Scripts(ShopList + "/PanelBtnList", "DMListView", "m_childPath=Prefab/ui/avatar/btnItem"),
+            Scripts(ShopList + "/PanelBtnList", "uiBtnList"),
+            Scripts(ShopList + "/PageGroup", "ItemPageGroup"),
+            Scripts("wnd_Shop/Group-buying", "ScenePersonalShopGroupbuying"),
+            Scripts("wnd_Shop/acitivtyBuying", "ScenePersonalShopActivitybuying"),
+            Scripts("wnd_Shop/subWndQuickBuy", "ScenePersonalShopQuickBuy"),
+            Scripts("wnd_Shop", "ScenePersonalWndShop"),
+            Buttons("wnd_Shop", "Panel/uiRootMin/anchorRight/Shop/Btn_QuickBuy:OnClkQuickBuy", "Panel/uiRootMin/anchorRight/Shop/Btn_Sex:OnClkChangeShowModel",
+                "Panel/uiRootMin/anchorRight/Shop/Wnd_ShopCartCnt:OnShowShopCartWnd", "Panel/uiRootMin/anchorLT/static_Shop:OnShowShopWnd"),
+            Buttons(ShopList + "/PageGroup", "Head_Mark_activity:OnClickPage", "Head_Mark_VIP:OnClickPage", "Head_Mark_Dress:OnClickPage",
+                "Head_Mark_Ornament:OnClickPage", "Head_Mark_Tool:OnClickPage", "Head_Mark_Personal:OnClickPage")));
+        EngineHost.RegisterPrefab("shopItemRow", Join(Scripts("shopItemRow", "DMListViewItem"), Scripts("shopItemRow", "ScenePersonalShopItemGroup")));
+        EngineHost.RegisterPrefab("btnItem", Join(Scripts("btnItem", "DMListViewItem"), Scripts("btnItem", "uiButtonItem"), Buttons("btnItem", "Button:OnBtnClick")));
+        EngineHost.RegisterInactivePrefab("ui_ItemGroup", Join(ShopItem("Btn0"), ShopItem("Btn1"), ShopItem("Btn2")));
+        EngineHost.RegisterInactivePrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
+        EngineHost.RegisterInactivePrefab("wnd_SystemSet", Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
@@ -97,6 +113,8 @@ public static class CScenes
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
             Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
         CScenesPart10.Register();
+        CScenesPart09.Register();
+        CScenesPart08.Register();
     }
 
     const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Cam = Root + "/Camera", Top = Cam + "/topShared";
@@ -113,35 +131,27 @@ public static class CScenes
         return list;
     }
 
-    // Part 08's windows: chat, messages, friends, guilds, couples and marriage.
-    static void RegisterSocial()
-    {
-        const string Chat = "wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/";
-        EngineHost.RegisterInactivePrefab("wnd_Chat", Join(Scripts("wnd_Chat", "uiChatManager"), Scripts("wnd_Chat/" + Chat.Substring(9) + "voiceInputTips", "uiVoiceInputTips"),
-            WndButton("wnd_Chat", Chat + "btn_Send", "OnClkSend"),
-            WndButton("wnd_Chat", Chat + "Emoticon", "OnClkEmoticon"),
-            WndButton("wnd_Chat", Chat + "Channel/btn_Channel", "OnClkChooseChannel"),
-            WndButton("wnd_Chat", "Panel/anchorCenter/btn_Close", "OnClkClosePage"),
-            Join(System.Array.ConvertAll(new[] { "1/btn_Selection1", "1/btn_Selection2", "2/btn_Selection1", "2/btn_Selection2",
-                "2/btn_Selection3", "3/btn_Selection1", "3/btn_Selection2", "3/btn_Selection3", "3/btn_Selection4" },
-                b => WndButton("wnd_Chat", Chat + "Channel/wnd_Choose" + b, "OnClkChangeChannel"))),
-            Scripts("wnd_Chat/anchorCenter/ChatContentList", "DMListView", "m_childPath=Prefab/wnd_ChatCell"),
-            Scripts("wnd_Chat/anchorCenter/ChatContentList", "UIPanel")));
-        EngineHost.RegisterInactivePrefab("wnd_ChatCell", Join(Scripts("wnd_ChatCell", "uiChatCellMgr"), Scripts("wnd_ChatCell", "DMListViewItem")));
-        EngineHost.RegisterInactivePrefab("wnd_ChatMe", Scripts("wnd_ChatMe", "uiChatCell"));
-        EngineHost.RegisterInactivePrefab("wnd_ChatOther", Scripts("wnd_ChatOther", "uiChatCell"));
-    }
-
-    // A button in a window whose click sends the named message to the window's script.
-    static string[] WndButton(string wnd, string path, string message)
-    {
-        return Scripts(path.StartsWith(wnd) ? path : wnd + "/" + path, "UIButtonMessage", "target=" + wnd, "functionName=" + message);
-    }
-
     // A button under the panel whose click sends a message to the panel's page (target under the panel).
     static string[] Button(string path, string target, string message)
     {
         return Scripts(Panel + "/" + path, "UIButtonMessage", "target=" + Panel + target, "functionName=" + message);
+    }
+
+    const string ShopList = "wnd_Shop/anchorRight/WndListShop";
+
+    // A window's buttons ("path:message" under the window), each sending its message to the window or the object named.
+    static string[] Buttons(string wnd, params string[] buttons)
+    {
+        return Join(System.Array.ConvertAll(buttons, b => Scripts(b.StartsWith(":") ? wnd : wnd + "/" + b.Substring(0, b.IndexOf(':')), "UIButtonMessage",
+            "target=" + wnd, "functionName=" + b.Substring(b.IndexOf(':') + 1))));
+    }
+
+    // One good of a shop row: clicked to try it on, its buttons put it in the cart, send it or show it.
+    static string[] ShopItem(string btn)
+    {
+        string item = "ui_ItemGroup/" + btn;
+        return Join(Scripts(item, "ScenePersonalShopItem"), Buttons(item, ":OnItemClickedProc", "itemUIRoot/activeRoot/Btn_shopcart:OnClkShopCart",
+            "itemUIRoot/activeRoot/Btn_gift:OnClkSendGift", "itemUIRoot/activeRoot/Btn_detail:OnClickDetail"));
     }
 
     // A button under the UI camera whose click calls the lobby's button callbacks on the camera.
