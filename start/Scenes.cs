@@ -89,6 +89,10 @@ public static class CScenes
         EngineHost.RegisterPrefab("wnd_Shop", Scripts("wnd_Shop", "ScenePersonalWndShop"));
         EngineHost.RegisterPrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
         EngineHost.RegisterPrefab("wnd_SystemSet", Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
+        EngineHost.RegisterPrefab("wnd_MessageBox", Join(Scripts("wnd_MessageBox", "uiMessageBox"),
+            Scripts("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK", "UIButtonMessage", "target=wnd_MessageBox", "functionName=OnClkOK"),
+            Scripts("wnd_MessageBox/uiRootMin/uiRoot/Button/btnClose", "UIButtonMessage", "target=wnd_MessageBox", "functionName=OnClkCancel")));
+        EngineHost.RegisterPrefab("wnd_MessageHint", Scripts("wnd_MessageHint", "uiMessageHint"));
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),

@@ -309,6 +309,12 @@ namespace ZaldaDor
         {
 
         }
+        // The logic tree's pass shows the next message box and hint of their queues.
+        protected override void OnUpdate()
+        {
+            CMsgBoxControl.GetInstance().OnTryExecuteHead();
+            CMsgManager.GetInstance().OnTryExecuteHead();
+        }
 		/// <summary>
 		/// Flushes batched image and font work once drawing ends.
 		/// </summary>

@@ -27,7 +27,7 @@ namespace UnityEngine
         static readonly List<Object> s_destroy = new List<Object>();
         static readonly List<KeyValuePair<Object, float>> s_destroyLater = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, string[]> s_scenes = new Dictionary<string, string[]>();
-        static readonly Dictionary<string, string[]> s_prefabs = new Dictionary<string, string[]>();
+        static readonly Dictionary<string, string[]> s_prefabs = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static bool s_inFrame;
         static List<MonoBehaviour> s_waking;
@@ -49,7 +49,8 @@ namespace UnityEngine
             s_scenes[sceneName] = scriptTypeNames;
         }
 
-        // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name; each instance gets them.
+        // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name (in any case, as loads
+        // lower-case their paths); each instance gets them.
         public static void RegisterPrefab(string prefabName, params string[] scriptTypeNames)
         {
             s_prefabs[prefabName] = scriptTypeNames;
@@ -671,7 +672,7 @@ namespace UnityEngine
             string[] scripts;
             if (go.m_asset && s_prefabs.TryGetValue(go.name, out scripts))
             {
-                Build(scripts, p => p == go.name ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
+                Build(scripts, p => p.Length == go.name.Length ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
             }
             r.name = go.name + "(Clone)";
             return r;

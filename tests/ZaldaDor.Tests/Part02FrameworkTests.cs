@@ -34,21 +34,25 @@ namespace ZaldaDor.Tests
             Assert.Equal("no_such_text", CTextHelp.GetInstance().GetText("no_such_text"));
         }
 
+        // The logic tree's pass shows each box in the message box window; its buttons answer.
         [Fact]
         public void MessageBoxIsPushedConfirmedAndCancelled()
         {
+            CScenes.Register();
+            new GameObject("Camera").AddComponent<UICamera>();
             List<bool> results = new List<bool>();
             CMsgBoxControl box = CMsgBoxControl.GetInstance();
             box.Push(enumMsgBoxType.enumMsgBox_ConfirmCancel, "first", (bool ok, CDataArray data) => results.Add(ok), null);
             box.Push(enumMsgBoxType.enumMsgBox_ConfirmCancel, "second", (bool ok, CDataArray data) => results.Add(ok), null);
+            const string Wnd = "Camera/wnd_MessageBox/uiRootMin/uiRoot/";
 
-            Assert.True(box.OnTryExecuteHead());
-            Assert.Equal("提示", box.GetHead()._title);
-            Assert.False(box.OnTryExecuteHead());
-            box.OnClkResult(true, true);
-            Assert.True(box.OnTryExecuteHead());
-            Assert.Equal("second", box.GetHead()._text);
-            box.OnClkResult(false, true);
+            CRoot.GetInstance().OnTick(0.1f);
+            Assert.Equal("提示", EngineHost.Find(Wnd + "title").GetComponent<UILabel>().text);
+            Assert.Equal("first", EngineHost.Find(Wnd + "content").GetComponent<UILabel>().text);
+            UICamera.Click(EngineHost.Find(Wnd + "Button/btnOK"));
+            CRoot.GetInstance().OnTick(0.1f);
+            Assert.Equal("second", EngineHost.Find(Wnd + "content").GetComponent<UILabel>().text);
+            UICamera.Click(EngineHost.Find(Wnd + "Button/btnClose"));
 
             Assert.Equal(new List<bool> { true, false }, results);
             Assert.False(box.IsMsgBoxActive());

@@ -40,6 +40,10 @@ public class Part03NetTests : IDisposable
             m_Host.m_Net.SetUserACC("p03login", "wrong");
             Assert.True(m_Host.Pump(enumNetState.enumNetStateLinked));
             Assert.Equal(0, probe.m_Result);
+            CScenes.Register();
+            probe.gameObject.AddComponent<UICamera>();
+            CRoot.GetInstance().OnTick(0f);
+            Assert.Equal("密码错误", EngineHost.Find("UI Root (2D)/wnd_MessageHint/Panel/bg/Label_Text").GetComponent<UILabel>().text);
             m_Host.m_Net.SetUserACC("p03login", "secret");
             Assert.True(m_Host.Pump(enumNetState.enumNetStateFirstLogin));
             Assert.Equal(1, probe.m_Result);
