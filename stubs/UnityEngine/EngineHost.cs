@@ -28,6 +28,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> s_destroyLater = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, string[]> s_scenes = new Dictionary<string, string[]>();
         static readonly Dictionary<string, string[]> s_prefabs = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+        static readonly HashSet<string> s_inactivePrefabs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static bool s_inFrame;
         static List<MonoBehaviour> s_waking;
@@ -54,6 +55,13 @@ namespace UnityEngine
         public static void RegisterPrefab(string prefabName, params string[] scriptTypeNames)
         {
             s_prefabs[prefabName] = scriptTypeNames;
+        }
+
+        // A prefab saved inactive: its copies wake when the game activates them (after their page init).
+        public static void RegisterInactivePrefab(string prefabName, params string[] scriptTypeNames)
+        {
+            RegisterPrefab(prefabName, scriptTypeNames);
+            s_inactivePrefabs.Add(prefabName);
         }
 
         // Opens a scene now (or at the end of the running frame); returns the scripts it could not find.
@@ -354,6 +362,7 @@ namespace UnityEngine
             s_destroyLater.Clear();
             s_scenes.Clear();
             s_prefabs.Clear();
+            s_inactivePrefabs.Clear();
             s_pendingScene = null;
             s_pendingOp = null;
             s_time = s_levelTime = 0f;
@@ -381,8 +390,14 @@ namespace UnityEngine
             Wake(b);
         }
 
+        // As in the engine, a script on an inactive object wakes when the object becomes active.
         static void Wake(MonoBehaviour b)
         {
+            if (!b.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            b.m_awoken = true;
             Call(b, "Awake");
             if (b.isActiveAndEnabled)
             {
@@ -408,7 +423,11 @@ namespace UnityEngine
                 {
                     t = t.m_parent;
                 }
-                if (b.enabled && t == go.transform)
+                if (on && t == go.transform && b is MonoBehaviour && !((MonoBehaviour)b).m_awoken && s_scripts.Contains((MonoBehaviour)b))
+                {
+                    Wake((MonoBehaviour)b);
+                }
+                else if (b.enabled && t == go.transform)
                 {
                     Call(b, on ? "OnEnable" : "OnDisable");
                 }
@@ -672,7 +691,8 @@ namespace UnityEngine
             string[] scripts;
             if (go.m_asset && s_prefabs.TryGetValue(go.name, out scripts))
             {
-                Build(scripts, p => p.Length == go.name.Length ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
+                r.m_active = !s_inactivePrefabs.Contains(go.name);
+                Build(scripts, p => string.Equals(p, go.name, StringComparison.OrdinalIgnoreCase) ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
             }
             r.name = go.name + "(Clone)";
             return r;
@@ -790,6 +810,11 @@ namespace UnityEngine
                 {
                     return null;
                 }
+            }
+            if (type == typeof(Object) && ("/" + path.Replace('\\', '/')).ToLowerInvariant().Contains("/anim/"))
+            {
+                // A clip of an anim folder: a blank clip, as art is.
+                return new AnimationClip { name = name };
             }
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
