@@ -86,12 +86,28 @@ public static class CScenes
                 "btn_marry:OnClkToMarry", "btn_card:OnClkMyCard", "btn_wish:OnClkToWish", "btn_contriShop:OnClkToContriShop",
                 "btn_firstRecharge:OnClkFirstRecharge", "btn_onlineReward:OnClkOnlineReward", "btn_dayRecharge:OnClkDayRecharge",
                 "btn_getEnergy:OnClkGetEnergy")));
-        EngineHost.RegisterPrefab("wnd_Shop", Scripts("wnd_Shop", "ScenePersonalWndShop"));
-        EngineHost.RegisterPrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
-        EngineHost.RegisterPrefab("wnd_SystemSet", Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
+        EngineHost.RegisterInactivePrefab("wnd_Shop", Join(
+            Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow"),
+            Scripts(ShopList + "/PanelListView", "ScenePersonalShopList"),
+            Scripts(ShopList + "/PanelListView", "ScenePersonalShopListViewAnim"),
+            Scripts(ShopList + "/PanelBtnList", "DMListView", "m_childPath=Prefab/ui/avatar/btnItem"),
+            Scripts(ShopList + "/PanelBtnList", "uiBtnList"),
+            Scripts(ShopList + "/PageGroup", "ItemPageGroup"),
+            Scripts("wnd_Shop/Group-buying", "ScenePersonalShopGroupbuying"),
+            Scripts("wnd_Shop/acitivtyBuying", "ScenePersonalShopActivitybuying"),
+            Scripts("wnd_Shop/subWndQuickBuy", "ScenePersonalShopQuickBuy"),
+            Scripts("wnd_Shop", "ScenePersonalWndShop"),
+            Buttons("wnd_Shop", "Panel/uiRootMin/anchorRight/Shop/Btn_QuickBuy:OnClkQuickBuy", "Panel/uiRootMin/anchorRight/Shop/Btn_Sex:OnClkChangeShowModel",
+                "Panel/uiRootMin/anchorRight/Shop/Wnd_ShopCartCnt:OnShowShopCartWnd", "Panel/uiRootMin/anchorLT/static_Shop:OnShowShopWnd"),
+            Buttons(ShopList + "/PageGroup", "Head_Mark_activity:OnClickPage", "Head_Mark_VIP:OnClickPage", "Head_Mark_Dress:OnClickPage",
+                "Head_Mark_Ornament:OnClickPage", "Head_Mark_Tool:OnClickPage", "Head_Mark_Personal:OnClickPage")));
+        EngineHost.RegisterPrefab("shopItemRow", Join(Scripts("shopItemRow", "DMListViewItem"), Scripts("shopItemRow", "ScenePersonalShopItemGroup")));
+        EngineHost.RegisterPrefab("btnItem", Join(Scripts("btnItem", "DMListViewItem"), Scripts("btnItem", "uiButtonItem"), Buttons("btnItem", "Button:OnBtnClick")));
+        EngineHost.RegisterInactivePrefab("ui_ItemGroup", Join(ShopItem("Btn0"), ShopItem("Btn1"), ShopItem("Btn2")));
+        EngineHost.RegisterInactivePrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
+        EngineHost.RegisterInactivePrefab("wnd_SystemSet", Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
         EngineHost.RegisterPrefab("wnd_MessageBox", Join(Scripts("wnd_MessageBox", "uiMessageBox"),
-            Scripts("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK", "UIButtonMessage", "target=wnd_MessageBox", "functionName=OnClkOK"),
-            Scripts("wnd_MessageBox/uiRootMin/uiRoot/Button/btnClose", "UIButtonMessage", "target=wnd_MessageBox", "functionName=OnClkCancel")));
+            Buttons("wnd_MessageBox", "uiRootMin/uiRoot/Button/btnOK:OnClkOK", "uiRootMin/uiRoot/Button/btnClose:OnClkCancel")));
         EngineHost.RegisterPrefab("wnd_MessageHint", Scripts("wnd_MessageHint", "uiMessageHint"));
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),
@@ -100,6 +116,7 @@ public static class CScenes
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
             Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
         CScenesPart10.Register();
+        CScenesPart09.Register();
     }
 
     const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Cam = Root + "/Camera", Top = Cam + "/topShared";
@@ -120,6 +137,23 @@ public static class CScenes
     static string[] Button(string path, string target, string message)
     {
         return Scripts(Panel + "/" + path, "UIButtonMessage", "target=" + Panel + target, "functionName=" + message);
+    }
+
+    const string ShopList = "wnd_Shop/anchorRight/WndListShop";
+
+    // A window's buttons ("path:message" under the window), each sending its message to the window or the object named.
+    static string[] Buttons(string wnd, params string[] buttons)
+    {
+        return Join(System.Array.ConvertAll(buttons, b => Scripts(b.StartsWith(":") ? wnd : wnd + "/" + b.Substring(0, b.IndexOf(':')), "UIButtonMessage",
+            "target=" + wnd, "functionName=" + b.Substring(b.IndexOf(':') + 1))));
+    }
+
+    // One good of a shop row: clicked to try it on, its buttons put it in the cart, send it or show it.
+    static string[] ShopItem(string btn)
+    {
+        string item = "ui_ItemGroup/" + btn;
+        return Join(Scripts(item, "ScenePersonalShopItem"), Buttons(item, ":OnItemClickedProc", "itemUIRoot/activeRoot/Btn_shopcart:OnClkShopCart",
+            "itemUIRoot/activeRoot/Btn_gift:OnClkSendGift", "itemUIRoot/activeRoot/Btn_detail:OnClickDetail"));
     }
 
     // A button under the UI camera whose click calls the lobby's button callbacks on the camera.
