@@ -188,7 +188,7 @@ public partial class CGameServer
     /// <summary>
     /// Request: room id, level, main type. Answer: 1 no such room, else 0, host, level, id, name,
     /// state (1 waiting, 2 dancing), men, women, password flag, play mode, song, song level,
-    /// random range, key mode, master, scene, main type, then each member: id, name, sex, level, host flag.
+    /// random range, key mode, master, scene, main type (the name a fixed field of 32 characters), then each member: id, name, sex, level, host flag.
     /// </summary>
     void OnQueryRoom(CServerLink link, CWireReader r)
     {
@@ -200,7 +200,7 @@ public partial class CGameServer
             return;
         }
         List<long> men = room.Members.FindAll(x => 1 != FindUser(x).Sex), women = room.Members.FindAll(x => 1 == FindUser(x).Sex);
-        CWireWriter w = Msg(enumS2C.SERVER_ROOM_INFO).Byte(0).Long(room.Host).Int(room.RoomType).Int(room.ID).Str(room.Name).Int(2 == room.State ? 2 : 1)
+        CWireWriter w = Msg(enumS2C.SERVER_ROOM_INFO).Byte(0).Long(room.Host).Int(room.RoomType).Int(room.ID).Fixed(room.Name, 32).Int(2 == room.State ? 2 : 1)
             .Int(men.Count).Int(women.Count).Int(string.IsNullOrEmpty(room.Password) ? 0 : 1).Int(room.PlayMode).Int(room.MusicId).Int(room.MusicLevel)
             .Int(0).Int(room.KeyMode).Long(0).Int(room.StageModel).Int(room.MainType);
         men.AddRange(women);

@@ -150,6 +150,15 @@ public class CWireWriter
         return this;
     }
 
+    // A fixed field of the given number of UTF-16 characters, cut or padded with 0 chars.
+    public CWireWriter Fixed(string v, int chars)
+    {
+        byte[] b = new byte[chars * 2];
+        Encoding.Unicode.GetBytes(v, 0, System.Math.Min(v.Length, chars), b, 0);
+        m_Writer.Write(b);
+        return this;
+    }
+
     /// <summary>
     /// A CDataArray: count, then a type byte and the value for each unit.
     /// </summary>

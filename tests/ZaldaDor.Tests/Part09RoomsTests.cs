@@ -174,4 +174,31 @@ public class Part09RoomsTests : IDisposable
         Assert.True(guest.Has((int)CustomServer.CustomServer_CUSTOMMSG_RESTART_GAME));
         Assert.True(Frames(1, () => InLevel("loading") && "stage" == CRoot.GetInstance().GetLoadingSceneName()));
     }
+
+    // Another player's room is in the hall's list and found by its number; its detail enters it;
+    // the ready button readies; the owner's start takes the guest into the stage.
+    [Fact]
+    public void RoomIsListedFoundEnteredReadiedAndStarted()
+    {
+        EnterLobby("p09guest");
+        COtherRole owner = Other("p09owner");
+        owner.Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROOM).Int(2000).Int(0).Int((int)CRoomMananger.RoomType.RoomType_NewPlayer)
+            .Int(0).Int(0).Str("Guest Hall").Str(""));
+        Assert.True(owner.Has((short)enumS2C.SERVER_ENTRY_SCENE));
+        Click("wnd_Main/btn_createRoom");
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_CreateRoom/GameObject").Contains("\"Guest Hall\"")));
+
+        Click(Hall + "rommList/btn_search");
+        EngineHost.Find(Cam + "/" + Hall + "searchRoom/uiRootMin/searchBox/input_SearchKey").GetComponent<UIInput>().value = "1";
+        Click(Hall + "searchRoom/uiRootMin/searchBox/btn_ok");
+        Assert.True(Frames(1, () => "Guest Hall" == EngineHost.Find(Cam + "/" + Hall + "details/uiRootMin/roomDetail/left/left3/name").GetComponent<UILabel>().text));
+        Click(Hall + "details/uiRootMin/roomDetail/btn_ok");
+        Assert.True(Frames(1, () => InLevel("waitingroom")));
+        Frames(5);
+
+        Click(Room + "anchorRB/Btn_Ready");
+        Assert.True(Frames(1, () => 1 == IHelp.GetMainRole().GetNetProperty().GetInt("ReadyState", 0)));
+        owner.Custom((int)CustomClient.CustomClient_START_DANCE_MANUAL);
+        Assert.True(Frames(1, () => InLevel("loading") && "stage" == CRoot.GetInstance().GetLoadingSceneName()));
+    }
 }
