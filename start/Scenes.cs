@@ -106,14 +106,19 @@ public static class CScenes
         EngineHost.RegisterInactivePrefab("ui_ItemGroup", Join(ShopItem("Btn0"), ShopItem("Btn1"), ShopItem("Btn2")));
         EngineHost.RegisterInactivePrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
         EngineHost.RegisterInactivePrefab("wnd_SystemSet", Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
+        EngineHost.RegisterPrefab("wnd_MessageBox", Join(Scripts("wnd_MessageBox", "uiMessageBox"),
+            Buttons("wnd_MessageBox", "uiRootMin/uiRoot/Button/btnOK:OnClkOK", "uiRootMin/uiRoot/Button/btnClose:OnClkCancel")));
+        EngineHost.RegisterPrefab("wnd_MessageHint", Scripts("wnd_MessageHint", "uiMessageHint"));
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
-            Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
+            Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
+        CScenesPart05.Register();
         CScenesPart10.Register();
         CScenesPart09.Register();
+        CScenesPart08.Register();
     }
 
     const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Cam = Root + "/Camera", Top = Cam + "/topShared";
