@@ -31,9 +31,6 @@ public static class CScenesPart10
             Button("wnd_task", "PanelShared/uiRootMin/uiRoot/wndMain/right/btn_GetAward", "OnClkGetAward")));
         EngineHost.RegisterInactivePrefab("taskawardcell", "taskawardcell:uiAwardcell", "taskawardcell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("taskitemother", "taskitemother:uiTaskItemOther", "taskitemother:DMListViewItem");
-        EngineHost.RegisterInactivePrefab("wnd_messagebox", Join(new string[] { "wnd_messagebox:uiMessageBox" },
-            Button("wnd_messagebox", "uiRootMin/uiRoot/Button/btnOK", "OnClkOK"),
-            Button("wnd_messagebox", "uiRootMin/uiRoot/Button/btnClose", "OnClkCancel")));
         EngineHost.RegisterInactivePrefab("wnd_recharge", Join(new string[] { "wnd_recharge:uiRechargeNew" },
             List("wnd_recharge/RechargeCellList", "Dualcurrency/NewRechargeRow")));
         EngineHost.RegisterInactivePrefab("newrechargerow", "newrechargerow:uiRechargeRow", "newrechargerow:DMListViewItem",

@@ -130,6 +130,8 @@ public class Part10ActivitiesTests : IDisposable
     public void RechargeWindowListsGoodsAndAPurchaseEndsUnpaid()
     {
         GameObject wnd = Open("p10pay", null, enumPersonPage.PersonPage_Recharge);
+        // The platform's store, as the start scene keeps it.
+        new GameObject("prironorApi").AddComponent<CPriroNorApi>().SetEnable(true);
         DMListView rows = wnd.transform.Find("RechargeCellList").GetComponent<DMListView>();
         Assert.True(Frames(() => 2 == rows.GetCount()));
         Assert.Equal("300 diamonds", rows.GetChild(0).Find("cellRight/Infor/diamondCnt").GetComponent<UILabel>().text);
@@ -137,7 +139,7 @@ public class Part10ActivitiesTests : IDisposable
         EngineHost.Frames(3);
         Assert.True(CMsgBoxControl.GetInstance().IsMsgBoxActive());
         UICamera.Click(EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK"));
-        Assert.True(Frames(() => !CMsgBoxControl.GetInstance().IsMsgBoxActive()));
+        Assert.False(CMsgBoxControl.GetInstance().IsMsgBoxActive());
         Frames(() => false);
         Assert.Equal(0, IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0));
     }
