@@ -18,6 +18,17 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("wnd_ChatCell", "wnd_ChatCell:uiChatCellMgr", "wnd_ChatCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_ChatMe", "wnd_ChatMe:uiChatCell");
         EngineHost.RegisterInactivePrefab("wnd_ChatOther", "wnd_ChatOther:uiChatCell");
+        const string Friends = "Panel/uiRootMin/anchorRight/UIFriends/", Search = "Panel/uiRootMin/anchorRight/UISearch/";
+        EngineHost.RegisterInactivePrefab("wnd_Friend", Join(Scripts("wnd_Friend", "ScenePersonalWndFriends"),
+            Buttons("wnd_Friend", Friends + "Btn_Friends:ClkShowFriends", Friends + "Btn_Focus:ClkShowFocus", Friends + "Btn_Fans:ClkShowFans",
+                Friends + "Btn_Black:ClkShowBlack", Friends + "Btn_AddFriend:OnClkAddFriend", Search + "Btn_Search:OnClkSearch",
+                "Panel/uiRootMin/anchorLT/btn_return:OnClkReturn"),
+            List("wnd_Friend/anchorRight/PanelListViewFriends", "friendItem", "wnd_Friend:OnShowMenu"),
+            List("wnd_Friend/anchorRight/PanelListViewSearch", "searchItem", "wnd_Friend:OnShowMenu")));
+        EngineHost.RegisterInactivePrefab("friendItem", Join(new[] { "friendItem:LogicFriendItem", "friendItem:DMListViewItem" },
+            Buttons("friendItem", "btn_chat:OnClkChatPrivate", "btn_gift:OnClkSendGift", "btn_delete:OnClkDelete", "HeadPhoto:OnClkShowBusinessCard")));
+        EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" },
+            Buttons("searchItem", "btn_focus:OnClkFocus", "photoHead:OnClkViewCard")));
     }
 
     // A script on an object of the prefab, then its fields ("field=object path or text").
@@ -42,10 +53,12 @@ public static class CScenesPart08
         }));
     }
 
-    // A list view whose rows are made from the named prefab.
-    static string[] List(string path, string row)
+    // A list view whose rows are made from the named prefab; a row chosen is told to "object:message" when given.
+    static string[] List(string path, string row, string chosen = null)
     {
-        return Join(Scripts(path, "UIPanel"), Scripts(path, "DMListView", "m_childPath=Prefab/" + row));
+        string[] list = Join(Scripts(path, "UIPanel"), Scripts(path, "DMListView", "m_childPath=Prefab/" + row));
+        return null == chosen ? list : Join(list, Scripts(path, "DMListView", "m_ActiveReceiver=" + chosen.Split(':')[0],
+            "m_ActiveReceiverName=" + chosen.Split(':')[1]));
     }
 
     static string[] Join(params string[][] lists)

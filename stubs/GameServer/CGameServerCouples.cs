@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: the couple wall (posts, confessions and their answers), lovers,
-// their love log, wedding rooms, their list and blessings (see CGameServer).
+// their love log, wedding rooms, their list and blessings; guild invitations (see CGameServer).
 using System;
 using System.Collections.Generic;
 using ZaldaDor.Net;
@@ -57,6 +57,42 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_MARRAY_BLESSLIST] = OnBlessList;
         m_Handlers[(short)enumC2S.CLIENT_QUERY_MARRYLIST] = OnMarryList;
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_MARRYROOM] = OnEntryMarryRoom;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Invite_JoinIn_Guild] = OnGuildInvite;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Ack_Invite_JoinIn_Guild] = OnGuildInviteAck;
+    }
+
+    /// <summary>
+    /// Request: the invited role, a message. The invited role, when online, gets the guild's id
+    /// and name, the inviter's id and name, and the message.
+    /// </summary>
+    void OnGuildInvite(CServerLink link, List<object> units)
+    {
+        long target = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
+        CGuildState guild;
+        lock (m_Guilds)
+        {
+            guild = m_Guilds.Find(g => g.Members.Contains(link.UserID));
+        }
+        if (null != guild && null != FindUser(target))
+        {
+            SendTo(target, Custom((int)CustomServer.CustomServer_BEINVITED_JOININ_GUILD, guild.ID, guild.Name, link.UserID,
+                FindUser(link.UserID).Name ?? "", units.Count > 2 ? units[2] as string ?? "" : ""));
+        }
+    }
+
+    /// <summary>
+    /// Request: guild id, answer (1 accepts), the inviter. Accepting takes the role into the guild.
+    /// </summary>
+    void OnGuildInviteAck(CServerLink link, List<object> units)
+    {
+        lock (m_Guilds)
+        {
+            CGuildState guild = m_Guilds.Find(g => g.ID == Arg(units, 1));
+            if (1 == Arg(units, 2) && null != guild && !m_Guilds.Exists(g => g.Members.Contains(link.UserID)))
+            {
+                guild.Members.Add(link.UserID);
+            }
+        }
     }
 
     static CWireWriter Custom(params object[] units)

@@ -165,6 +165,36 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PRIVATE_CALL, u => ((string)u[2]).Contains("just you"))));
     }
 
+    // A friend is searched by name and followed; following back makes both friends, and the
+    // friend is invited to the guild from its row's menu.
+    [Fact]
+    public void FriendIsSearchedAddedAndInvited()
+    {
+        EnterLobby("p08friendA");
+        COtherRole b = Other("p08friendB");
+        Click("wnd_Main/btn_friends");
+        Assert.Equal(enumPersonPage.PersonPage_Friend, CWndController.GetInstance().ActivePage);
+        Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_AddFriend");
+        Type("wnd_Friend/Panel/uiRootMin/anchorRight/UISearch/input_SearchKey/Label", "friendB");
+        Click("wnd_Friend/Panel/uiRootMin/anchorRight/UISearch/Btn_Search");
+        const string Row = "wnd_Friend/anchorRight/PanelListViewSearch/Controler/item0/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Row + "labelName") && "p08friendB" == Find(Row + "labelName").GetComponent<UILabel>().text));
+        Click(Row + "btn_focus");
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_PUSH_ADD_FRIEND)));
+        b.Custom((int)CustomClient.CustomClient_Add_Player_Focus, IHelp.GetMainRole().GetUserId());
+        CFriendManager friends = CFriendManager.GetInstance();
+        Assert.True(Frames(1, () => 1 == friends.GetFriendCount(enumFriendType.enumFriendType_Friend)));
+        CGuildManager.GetInstance().RequestCreateGuild("Friends of p08", 1);
+        Assert.True(Frames(1, () => CGuildManager.GetInstance().IsCreateGuildSuccess));
+        Click("wnd_Friend/Panel/uiRootMin/anchorLT/btn_return");
+        Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_Friends");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0")));
+        // A tap on the friend's row: the list tells the window where and which row, and its menu opens.
+        Find("wnd_Friend").SendMessage("OnShowMenu", new Vector3(100f, 100f, 0f));
+        CMenuManager.GetInstance().OnClickItem(MenuItemID.MENU_ITEM_TYPE_INVITE_JOIN_GUILD);
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_BEINVITED_JOININ_GUILD, u => "Friends of p08".Equals(u[2]))));
+    }
+
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
     static bool Send(COtherRole b)
     {
