@@ -27,6 +27,20 @@ public static class CScenesPart08
             List("wnd_Friend/anchorRight/PanelListViewSearch", "searchItem", "wnd_Friend:OnShowMenu")));
         EngineHost.RegisterInactivePrefab("friendItem", Join(new[] { "friendItem:LogicFriendItem", "friendItem:DMListViewItem" },
             Buttons("friendItem", "btn_chat:OnClkChatPrivate", "btn_gift:OnClkSendGift", "btn_delete:OnClkDelete", "HeadPhoto:OnClkShowBusinessCard")));
+        EngineHost.RegisterInactivePrefab("wnd_CoupleWall", Join(List("wnd_CoupleWall/CoupleWallList", "coupleWallItem"),
+            List("wnd_CoupleWall/MessageLogList", "messageLogItem")));
+        EngineHost.RegisterInactivePrefab("coupleWallItem", Join(new[] { "coupleWallItem:uiCoupleWallItem", "coupleWallItem:DMListViewItem" },
+            Buttons("coupleWallItem", "root/btn1:OnClickExpressBtn", "root/btn2:OnClickFollowBtn", "root/btn4:OnClickDeleteBtn", "root/yuyinButton:OnClickPlayAudioBtn")));
+        EngineHost.RegisterInactivePrefab("messageLogItem", Join(new[] { "messageLogItem:uiMessageLogItem", "messageLogItem:DMListViewItem" },
+            Buttons("messageLogItem", "root 1/btn2:OnClickCheckBtn")));
+        EngineHost.RegisterInactivePrefab("wnd_PublishCoupleWallInfo", Join(Scripts("wnd_PublishCoupleWallInfo", "uiPublishCoupleWallInfo"),
+            Scripts("wnd_PublishCoupleWallInfo/uiRootMin/uiRoot/voiceInputTips", "uiVoiceInputTips"),
+            Buttons("wnd_PublishCoupleWallInfo", "uiRootMin/uiRoot/btnGold:OnClickGoldPublishBtn", "uiRootMin/uiRoot/btnDiamond:OnClickDiamondPublishBtn",
+                "uiRootMin/uiRoot/Button/wenben:OnClickTextModeBtn", "uiRootMin/uiRoot/Button/zhidingka:OnClickTopCardBtn", "uiRootMin/uiRoot/btnClose:CloseUI")));
+        EngineHost.RegisterInactivePrefab("wnd_CoupleWallExpress", Join(Scripts("wnd_CoupleWallExpress", "uiCoupleWallExpress"),
+            Scripts("wnd_CoupleWallExpress/uiRootMin/uiRoot/voiceInputTips", "uiVoiceInputTips"),
+            Buttons("wnd_CoupleWallExpress", "uiRootMin/uiRoot/btnSend:OnClickSendBtn", "uiRootMin/uiRoot/Button/text:OnClickTextMode",
+                "uiRootMin/uiRoot/btnClose:OnClickCloseBtn")));
         EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" },
             Buttons("searchItem", "btn_focus:OnClkFocus", "photoHead:OnClkViewCard")));
     }

@@ -126,9 +126,17 @@ public class Part08SocialTests : IDisposable
         Frames(2);
     }
 
+    // Types into an input (path ends at the input) or sets a label's text.
     static void Type(string path, string text)
     {
-        Find(path).GetComponent<UILabel>().text = text;
+        if (path.EndsWith("/Label"))
+        {
+            Find(path).GetComponent<UILabel>().text = text;
+        }
+        else
+        {
+            Find(path).GetComponent<UIInput>().value = text;
+        }
     }
 
     // Chat in the lobby: an empty message is not sent; the speaker channel (after its cost is
@@ -193,6 +201,42 @@ public class Part08SocialTests : IDisposable
         Find("wnd_Friend").SendMessage("OnShowMenu", new Vector3(100f, 100f, 0f));
         CMenuManager.GetInstance().OnClickItem(MenuItemID.MENU_ITEM_TYPE_INVITE_JOIN_GUILD);
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_BEINVITED_JOININ_GUILD, u => "Friends of p08".Equals(u[2]))));
+    }
+
+    // Accepts the message box the window opened (nothing runs the box queue in the lobby yet).
+    static void Accept()
+    {
+        CMsgBoxControl.GetInstance().OnTryExecuteHead();
+        CMsgBoxControl.GetInstance().OnClkResult(true, true);
+        Frames(2);
+    }
+
+    // The couple wall takes the role's post; another role confesses to it, the role agrees in the
+    // letter's detail and the two are lovers.
+    [Fact]
+    public void CoupleWallTakesPostAndExpressFormsCouple()
+    {
+        EnterLobby("p08wallA");
+        COtherRole b = Other("p08wallB", 0);
+        Click("wnd_Main/btn_marry");
+        Click("wnd_CoupleEntrance/uiRootMin/icon/icon1");
+        Assert.Equal(enumPersonPage.PersonPage_CoupleWall, CWndController.GetInstance().ActivePage);
+        Click("wnd_CoupleWall/Pannel/uiRootMin/MarryList/other/btnPublish");
+        Type("wnd_PublishCoupleWallInfo/uiRootMin/uiRoot/text_Input", "looking for a partner");
+        Click("wnd_PublishCoupleWallInfo/uiRootMin/uiRoot/btnGold");
+        Accept();
+        const string Post = "wnd_CoupleWall/CoupleWallList/Controler/item0/root/name1/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Post + "context") && "looking for a partner" == Find(Post + "context").GetComponent<UILabel>().text));
+        Assert.Equal("p08wallA", Find(Post + "userName").GetComponent<UILabel>().text);
+        b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_CONFESSION, IHelp.GetMainRole().GetUserId(), "be mine", "");
+        Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_LOVEWALL_CONFESSION_ACK, u => 1 == (int)u[1])));
+        Click("wnd_CoupleWall/Pannel/uiRootMin/MarryList/other/labe2");
+        const string Letter = "wnd_CoupleWall/MessageLogList/Controler/item0/root 1/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Letter + "name1/userName") && "p08wallB" == Find(Letter + "name1/userName").GetComponent<UILabel>().text));
+        Click(Letter + "btn2");
+        Click("wnd_SeeCoupleWallExpressDetail/uiRootMin/uiRoot/Button/btnAgree");
+        b.Custom((int)CustomClient.CustomClient_REQUEST_LOVERS_DATA, b.UserID);
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_RESPONSE_LOVERS_DATA, u => IHelp.GetMainRole().GetUserId() == (long)u[8])));
     }
 
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
