@@ -4,7 +4,7 @@ using UnityEngine;
 
 public static class CScenesPart05
 {
-    const string Classic = "wnd_BeatKeyClassical", Center = Classic + "/rootOther/anchorCenter/";
+    const string Classic = "wnd_BeatKeyClassical", Center = Classic + "/rootOther/anchorCenter/", Result = "DanceScoreRoot";
 
     public static void Register()
     {
@@ -20,5 +20,8 @@ public static class CScenesPart05
                 .SelectMany(b => new string[] { Classic + "/rootOther/" + b + ":UIButtonMessage",
                     Classic + "/rootOther/" + b + ":UIButtonMessage.target=" + Classic, Classic + "/rootOther/" + b + ":UIButtonMessage.functionName=OnButtonClickProc" }))
             .ToArray());
+        // The result window: my score, a row per role (the slot is the name's fifth character) and the return button.
+        EngineHost.RegisterInactivePrefab(Result, new string[] { Result + "/score:uiDanceScoreMyScore", Result + "/score/earnings:uiDanceRevenue", Result + "/score/btn_Return:uiDanceScoreReturn" }
+            .Concat(Enumerable.Range(0, 4).Select(i => Result + "/score/role" + i + ":uiDanceScorePlayerScore")).ToArray());
     }
 }

@@ -829,6 +829,11 @@ namespace UnityEngine
                 // An icon or texture folder holds pictures.
                 type = typeof(Texture2D);
             }
+            if (type == typeof(Object) && path.Replace('\\', '/').ToLowerInvariant().StartsWith("midi/"))
+            {
+                // The Midi folder holds sounds.
+                type = typeof(AudioClip);
+            }
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 // Loads ignore case, as the engine's do; a registered prefab keeps its own name.

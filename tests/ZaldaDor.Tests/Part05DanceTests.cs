@@ -171,5 +171,38 @@ namespace ZaldaDor.Tests
             // three keys a queue: perfect 3 x 100, cool 3 x 80, hit 3 x 50
             Assert.Equal(690, mgr.GetScore());
         }
+    
+        // The song's end as the server tells it (count, then user id, score, sections won and max combo of each
+        // role): after the end poses the result window shows each role's name and score.
+        [Fact]
+        public void ResultWindowShowsEachRolesScoreAfterTheSong()
+        {
+            using (CNetHarness h = new CNetHarness())
+            {
+                h.EnterLobby("dance_result", "Dancer");
+                CRoomMananger.GetInstance().CreateRoom("Result", "", false, 0);
+                Assert.True(h.Pump(enumNetState.enumNetStateInGame));
+                CScenes.Register();
+                CDanceModeManager.PlayMode = ENUM_PLAY_MODE.PLAY_MODE_NORMAL;
+                CRoot.GetInstance().SetLoadingSceneName("stage");
+                EngineHost.LoadScene("stage");
+                EngineHost.Frames(3);
+                CDataArray msg = new CDataArray();
+                msg.Push((int)CustomServer.CustomServer_MusicEndResult);
+                msg.Push(1);
+                msg.Push(IHelp.GetMainRole().GetUserId());
+                msg.Push(530);
+                msg.Push(1);
+                msg.Push(6);
+                CCustomMsgProc.OnMusicEndResult(msg);
+                EngineHost.Frames(70);
+
+                GameObject row = EngineHost.Find("DanceScoreRoot/score/role0");
+                Assert.True(row.activeSelf);
+                Assert.Equal("Dancer", row.transform.Find("root/LabelName").GetComponent<UILabel>().text);
+                Assert.Equal("530", row.transform.Find("root/LabelScore").GetComponent<UILabel>().text);
+                Assert.False(EngineHost.Find("DanceScoreRoot/score/role1").activeSelf);
+            }
+        }
     }
 }
