@@ -104,8 +104,13 @@ public static class CScenes
         EngineHost.RegisterPrefab("shopItemRow", Join(Scripts("shopItemRow", "DMListViewItem"), Scripts("shopItemRow", "ScenePersonalShopItemGroup")));
         EngineHost.RegisterPrefab("btnItem", Join(Scripts("btnItem", "DMListViewItem"), Scripts("btnItem", "uiButtonItem"), Buttons("btnItem", "Button:OnBtnClick")));
         EngineHost.RegisterInactivePrefab("ui_ItemGroup", Join(ShopItem("Btn0"), ShopItem("Btn1"), ShopItem("Btn2")));
+        EngineHost.RegisterInactivePrefab("wnd_ShopBuying", Join(Scripts("wnd_ShopBuying", "ScenePersonalShopbuying"), Buttons("wnd_ShopBuying",
+            "uiRootMin/btn_ok:OnConfirm", "uiRootMin/btn_close:OnClose", "uiRootMin/Infor/day7:OnClk7", "uiRootMin/Infor/day999:OnClkForever",
+            "uiRootMin/Infor/paywayroot/point1BT:OnClkDimond", "uiRootMin/Infor/paywayroot/point2BT:OnClkBindDimond")));
+        EngineHost.RegisterInactivePrefab("wnd_Balance", Scripts("wnd_Balance", "BalanceWnd"));
         EngineHost.RegisterInactivePrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
-        EngineHost.RegisterInactivePrefab("wnd_SystemSet", Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"));
+        EngineHost.RegisterInactivePrefab("wnd_SystemSet", Join(Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"),
+            Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept")));
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
@@ -151,6 +156,12 @@ public static class CScenes
         string item = "ui_ItemGroup/" + btn;
         return Join(Scripts(item, "ScenePersonalShopItem"), Buttons(item, ":OnItemClickedProc", "itemUIRoot/activeRoot/Btn_shopcart:OnClkShopCart",
             "itemUIRoot/activeRoot/Btn_gift:OnClkSendGift", "itemUIRoot/activeRoot/Btn_detail:OnClickDetail"));
+    }
+
+    // A settings check box that tells the settings window its state.
+    static string[] Check(string name, string message)
+    {
+        return Scripts("wnd_SystemSet/Root/anchorCenter/" + name, "UICheckButton", "eventReceiver=wnd_SystemSet", "functionName=" + message);
     }
 
     // A button under the UI camera whose click calls the lobby's button callbacks on the camera.

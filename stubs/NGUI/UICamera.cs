@@ -125,12 +125,19 @@ public class UIButtonScale : MonoBehaviour
 public class UICheckbox : MonoBehaviour
 {
     public bool isChecked;
+    public GameObject eventReceiver;
+    public string functionName = "OnActivate";
 
+    // A click turns it over and tells the receiver the new state.
     protected void OnClick()
     {
         if (enabled)
         {
             isChecked = !isChecked;
+            if (null != eventReceiver && !string.IsNullOrEmpty(functionName))
+            {
+                eventReceiver.SendMessage(functionName, isChecked, SendMessageOptions.DontRequireReceiver);
+            }
         }
     }
 }

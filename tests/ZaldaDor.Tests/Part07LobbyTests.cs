@@ -68,5 +68,43 @@ public class Part07LobbyTests : IDisposable
         Click("topShared/uiRootMin/anchorLT/btn_return");
         Frames(3);
         Assert.Equal(enumPersonPage.PersonPage_Main, wnd.ActivePage);
+        Click("wnd_Main/btn_package");
+        Frames(3);
+        Assert.Equal(enumPersonPage.PersonPage_MyPackage, wnd.ActivePage);
+    }
+
+    // The shop lists the server's goods in rows; a good clicked shows its buttons, and the cart
+    // button asks the amount, then the balance.
+    [Fact]
+    public void ShopListsGoodsAndAGoodGoesToTheAmountAndBalance()
+    {
+        EnterLobby("p07shop");
+        Click("wnd_Main/btn_shop");
+        const string good = "wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item0/000/Btn0";
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
+        Assert.Contains("\"Rose\"", EngineHost.Tree(Cam + "/" + good + "/itemUIRoot/Label_Name"));
+        Click(good);
+        Assert.True(EngineHost.Find(Cam + "/" + good + "/itemUIRoot/activeRoot").activeInHierarchy);
+        Click(good + "/itemUIRoot/activeRoot/Btn_shopcart");
+        Frames(2);
+        CWndController wnd = CWndController.GetInstance();
+        Assert.Equal(enumPersonPage.PersonPage_Amount, wnd.ActivePage);
+        Click("wnd_Amount/uiRootMin/confirmButton");
+        Frames(2);
+        Assert.Equal(enumPersonPage.PersonPage_Blance, wnd.ActivePage);
+    }
+
+    // A setting turned over in the settings window is kept when the window closes.
+    [Fact]
+    public void SystemSettingChangedAndKept()
+    {
+        EnterLobby("p07set");
+        Click("wnd_Main/btn_systemSet");
+        Frames(3);
+        bool midi = IHelp.GetAccManager().IfPlayMidi();
+        Click("wnd_SystemSet/Root/anchorCenter/cb_Midi");
+        Click("topShared/uiRootMin/anchorLT/btn_return");
+        Frames(3);
+        Assert.Equal(midi ? 0 : 1, PlayerPrefs.GetInt("acc_playMidi", -1));
     }
 }
