@@ -111,6 +111,9 @@ public static class CScenes
         EngineHost.RegisterInactivePrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
         EngineHost.RegisterInactivePrefab("wnd_SystemSet", Join(Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"),
             Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept")));
+        EngineHost.RegisterPrefab("wnd_MessageBox", Join(Scripts("wnd_MessageBox", "uiMessageBox"),
+            Buttons("wnd_MessageBox", "uiRootMin/uiRoot/Button/btnOK:OnClkOK", "uiRootMin/uiRoot/Button/btnClose:OnClkCancel")));
+        EngineHost.RegisterPrefab("wnd_MessageHint", Scripts("wnd_MessageHint", "uiMessageHint"));
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
@@ -119,6 +122,7 @@ public static class CScenes
             Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
         CScenesPart10.Register();
         CScenesPart09.Register();
+        CScenesPart08.Register();
     }
 
     const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Cam = Root + "/Camera", Top = Cam + "/topShared";
