@@ -119,7 +119,8 @@ public static class CScenes
             Scripts(Root + "/Camera", "UICamera"),
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
-            Scripts("GameMain", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
+            Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
+        CScenesPart05.Register();
         CScenesPart10.Register();
         CScenesPart09.Register();
         CScenesPart08.Register();
