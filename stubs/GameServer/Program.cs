@@ -7,7 +7,19 @@ public static class Program
         int httpPort = args.Length > 1 ? int.Parse(args[1]) : 8080;
         CGameServer server = new CGameServer();
         server.Start(tcpPort, httpPort);
-        System.Console.WriteLine("Stand-in game server: game protocol on 127.0.0.1:{0}, web on 127.0.0.1:{1}. Ctrl+C quits.", server.TcpPort, server.HttpPort);
+        System.Console.WriteLine("Stand-in game server: game protocol on 127.0.0.1:{0}, web on 127.0.0.1:{1}. Lines `stop`/`start` stop and restart it (its players kept), Ctrl+C quits.", server.TcpPort, server.HttpPort);
+        string line;
+        while (null != (line = System.Console.ReadLine()))
+        {
+            if ("stop" == line.Trim())
+            {
+                server.Stop();
+            }
+            else if ("start" == line.Trim())
+            {
+                server.Start(tcpPort, httpPort);
+            }
+        }
         System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
     }
 }

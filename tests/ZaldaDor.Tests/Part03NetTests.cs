@@ -62,9 +62,12 @@ public class Part03NetTests : IDisposable
     {
         m_Host.EnterLobby("p03relink", "P03Relink");
         long userID = IHelp.GetMainRole().GetUserId();
+        CScenes.Register();
+        new GameObject("Camera").AddComponent<UICamera>();
         m_Host.m_Server.CloseLinks();
-        Assert.True(m_Host.Pump(enumNetState.enumNetStateWaittingLoginLobby));
-        Assert.True(m_Host.Pump(enumNetState.enumNetStateLogonLobby));
+        Assert.True(m_Host.Until(() => { CRoot.GetInstance().OnTick(0.1f); return null != EngineHost.Find("Camera/wnd_MessageHint"); }));
+        Assert.Equal("网络连接已断开，正在重新连接", EngineHost.Find("Camera/wnd_MessageHint/Panel/bg/Label_Text").GetComponent<UILabel>().text);
+        Assert.True(m_Host.Until(() => { CRoot.GetInstance().OnTick(0.1f); return enumNetState.enumNetStateLogonLobby == m_Host.m_Net.GetNetState(); }));
         Assert.True(m_Host.m_Net.IsLinkAlive());
         Assert.Equal(userID, IHelp.GetMainRole().GetUserId());
     }

@@ -11,11 +11,12 @@ namespace ZaldaDor.Net
 {
     /// <summary>
     /// Net logic: walks the login states (link, account, server, lobby) and hands each server
-    /// message to the managers. A link lost after login is reported and relinked.
+    /// message to the managers. A link lost after login is reported and relinked a few times, a while apart.
     /// </summary>
     public class CNetMainLogic : INetListener
     {
         const int MAX_RELINK_TIMES = 3;
+        const float RELINK_DELAY = 2f;
 
         enumNetState m_NetState;
         CCustomNetMsgHooker m_Hooker;
@@ -201,7 +202,14 @@ namespace ZaldaDor.Net
                 ++m_RelinkTimes;
                 CMsgManager.GetInstance().PushHintUseTextHelp("net_link_broken_relink", true);
                 m_NetState = enumNetState.enumNetStateWaittingLink;
-                CRoot.GetInstance().GetNetService().Link(m_IP, m_Port);
+                // Tried after a while, so a server that is soon back takes the player back.
+                CRoot.GetInstance().GetEventManager().PushOnce(RELINK_DELAY, (bool bFirst, float fTime, int user) =>
+                {
+                    if (0 != m_UserID && enumNetState.enumNetStateWaittingLink == m_NetState)
+                    {
+                        CRoot.GetInstance().GetNetService().Link(m_IP, m_Port);
+                    }
+                });
                 return;
             }
             m_UserID = 0;
@@ -276,6 +284,7 @@ namespace ZaldaDor.Net
                 case enumS2C.SERVER_LOGIN_LOBBY:
                 case enumS2C.SERVER_ITEM_RELINK:
                     m_NetState = enumNetState.enumNetStateLogonLobby;
+                    m_RelinkTimes = 0;
                     break;
                 case enumS2C.SERVER_PROPERTY_TABLE:
                     {
