@@ -42,6 +42,10 @@ namespace ZaldaDor.Tests
             new GameObject("Camera").AddComponent<UICamera>();
             List<bool> results = new List<bool>();
             CMsgBoxControl box = CMsgBoxControl.GetInstance();
+            while (null != box.GetHead())
+            {
+                box.CloseMsgBox();
+            }
             box.Push(enumMsgBoxType.enumMsgBox_ConfirmCancel, "first", (bool ok, CDataArray data) => results.Add(ok), null);
             box.Push(enumMsgBoxType.enumMsgBox_ConfirmCancel, "second", (bool ok, CDataArray data) => results.Add(ok), null);
             const string Wnd = "Camera/wnd_MessageBox/uiRootMin/uiRoot/";

@@ -24,6 +24,23 @@ public class Part03NetTests : IDisposable
 
     CNetHarness m_Host = new CNetHarness();
 
+    public Part03NetTests()
+    {
+        CScenes.Register();
+        new GameObject("Camera").AddComponent<UICamera>();
+    }
+
+    // Frames (hints shown one by one) and root ticks (timers) until the hint window shows the text.
+    bool HintShown(string text)
+    {
+        return m_Host.Until(() =>
+        {
+            EngineHost.Frame();
+            CRoot.GetInstance().OnTick(0.1f);
+            return text == EngineHost.Find("Camera/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text;
+        });
+    }
+
     public void Dispose()
     {
         m_Host.Dispose();
@@ -40,10 +57,7 @@ public class Part03NetTests : IDisposable
             m_Host.m_Net.SetUserACC("p03login", "wrong");
             Assert.True(m_Host.Pump(enumNetState.enumNetStateLinked));
             Assert.Equal(0, probe.m_Result);
-            CScenes.Register();
-            probe.gameObject.AddComponent<UICamera>();
-            CRoot.GetInstance().OnTick(0f);
-            Assert.Equal("密码错误", EngineHost.Find("UI Root (2D)/wnd_MessageHint/Panel/bg/Label_Text").GetComponent<UILabel>().text);
+            Assert.True(HintShown("密码错误"));
             m_Host.m_Net.SetUserACC("p03login", "secret");
             Assert.True(m_Host.Pump(enumNetState.enumNetStateFirstLogin));
             Assert.Equal(1, probe.m_Result);
@@ -62,11 +76,8 @@ public class Part03NetTests : IDisposable
     {
         m_Host.EnterLobby("p03relink", "P03Relink");
         long userID = IHelp.GetMainRole().GetUserId();
-        CScenes.Register();
-        new GameObject("Camera").AddComponent<UICamera>();
         m_Host.m_Server.CloseLinks();
-        Assert.True(m_Host.Until(() => { CRoot.GetInstance().OnTick(0.1f); return null != EngineHost.Find("Camera/wnd_MessageHint"); }));
-        Assert.Equal("网络连接已断开，正在重新连接", EngineHost.Find("Camera/wnd_MessageHint/Panel/bg/Label_Text").GetComponent<UILabel>().text);
+        Assert.True(HintShown("网络连接已断开，正在重新连接"));
         Assert.True(m_Host.Until(() => { CRoot.GetInstance().OnTick(0.1f); return enumNetState.enumNetStateLogonLobby == m_Host.m_Net.GetNetState(); }));
         Assert.True(m_Host.m_Net.IsLinkAlive());
         Assert.Equal(userID, IHelp.GetMainRole().GetUserId());
