@@ -43,6 +43,14 @@ public static class CScenesPart10
             Button("wnd_vip", "Pannel/uiRootMin/center/btnPreLevel", "OnPreLevelProc"),
             Button("wnd_vip", "Pannel/uiRootMin/center/btnNextLevel", "OnNextLevelProc")));
         EngineHost.RegisterInactivePrefab("privilegecell", "privilegecell:uiPrivilegeCell", "privilegecell:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("wnd_achievement", Join(new string[] { "wnd_achievement:uiAchievementWnd" },
+            List("wnd_achievement/middle/WndItemList", "achievementitem"),
+            Button("wnd_achievement", "middle/detail/root/drawbtn", "OnDrawAward"),
+            Button("wnd_achievement", "btnPanel/root/btn/museum", "OpenAchievementMuseum")));
+        EngineHost.RegisterInactivePrefab("achievementitem", "achievementitem:uiSubItem", "achievementitem:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("wnd_achievementmuseum", Join(new string[] { "wnd_achievementmuseum:uiAchievementMuseum" },
+            System.Array.ConvertAll(new string[] { "blue/box/1", "blue/box/2", "blue/box/3", "blue/box/4", "blue/box/5", "blue/box/6",
+                "pink/box/1", "pink/box/2", "pink/box/3", "pink/box/4", "pink/box/5", "pink/box/6" }, b => "wnd_achievementmuseum/Panel/" + b + ":uiAchievementMuseumItem")));
         Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
         Activity(2, "uiActivityFstRecharge", "BtnRoot/GetRoot:OnClickAccept");
         Activity(3, "uiNewPlayerPackage", "btn_accept:OnAcceptAward");

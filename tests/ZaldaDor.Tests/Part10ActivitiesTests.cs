@@ -157,6 +157,24 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal("A golden name in chat", list.GetChild(1).Find("Label_MyGold").GetComponent<UILabel>().text);
     }
 
+    // The achievement window lists the growth achievement, done, which offers its award and pays
+    // it; the museum shows the done one.
+    [Fact]
+    public void AchievementWindowAndMuseumShowTheirState()
+    {
+        GameObject wnd = Open("p10ach", "btn_achievement", enumPersonPage.PersonPage_Achievement);
+        DMListView list = wnd.transform.Find("middle/WndItemList").GetComponent<DMListView>();
+        Assert.True(Frames(() => 1 == list.GetCount()));
+        GameObject canGet = list.GetChild(0).Find("ToReach 1").gameObject;
+        Assert.True(Frames(() => canGet.activeSelf));
+        UICamera.Click(wnd.transform.Find("middle/detail/root/drawbtn").gameObject);
+        Assert.True(Frames(() => !canGet.activeSelf));
+        UICamera.Click(wnd.transform.Find("btnPanel/root/btn/museum").gameObject);
+        Assert.Equal(enumPersonPage.PersonPage_AchievementMuseum, CWndController.GetInstance().ActivePage);
+        UITexture first = EngineHost.Find(Cam + "/wnd_AchievementMuseum/Panel/blue/box/1/iconTexture").GetComponent<UITexture>();
+        Assert.True(Frames(() => first.mainTexture != null && "1001" == first.mainTexture.name));
+    }
+
     // Selects the activity in the list, as a click on its row does.
     static void Select(GameObject wnd, DMListView list, int id)
     {
