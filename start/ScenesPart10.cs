@@ -51,6 +51,11 @@ public static class CScenesPart10
         EngineHost.RegisterInactivePrefab("wnd_achievementmuseum", Join(new string[] { "wnd_achievementmuseum:uiAchievementMuseum" },
             System.Array.ConvertAll(new string[] { "blue/box/1", "blue/box/2", "blue/box/3", "blue/box/4", "blue/box/5", "blue/box/6",
                 "pink/box/1", "pink/box/2", "pink/box/3", "pink/box/4", "pink/box/5", "pink/box/6" }, b => "wnd_achievementmuseum/Panel/" + b + ":uiAchievementMuseumItem")));
+        EngineHost.RegisterInactivePrefab("wnd_card", "wnd_card/pages/view:uiCardWndView", "wnd_card/pages/edit:uiCardWndEdit",
+            "wnd_card/pages/view/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.target=wnd_card/pages/edit",
+            "wnd_card/pages/view/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.functionName=OnOpen",
+            "wnd_card/pages/edit/btn_save:UIButtonMessage.target=wnd_card/pages/edit",
+            "wnd_card/pages/edit/btn_save:UIButtonMessage.functionName=OnClkSave");
         Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
         Activity(2, "uiActivityFstRecharge", "BtnRoot/GetRoot:OnClickAccept");
         Activity(3, "uiNewPlayerPackage", "btn_accept:OnAcceptAward");

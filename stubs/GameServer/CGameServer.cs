@@ -88,6 +88,7 @@ public partial class CGameServer
         RegisterFriends();
         RegisterProfess();
         RegisterCouples();
+        RegisterPart10();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";

@@ -175,6 +175,19 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => first.mainTexture != null && "1001" == first.mainTexture.name));
     }
 
+    // The card window shows the role's card; its sign edited and saved shows on the card.
+    [Fact]
+    public void CardEditedAndViewed()
+    {
+        GameObject wnd = Open("p10card", "btn_card", enumPersonPage.PersonPage_Card);
+        Transform info = wnd.transform.Find("pages/view/panel1/wnd/infomation/info");
+        Assert.True(Frames(() => "p10card" == info.Find("label(name)").GetComponent<UILabel>().text));
+        UICamera.Click(wnd.transform.Find("pages/view/panel1/wnd/subWndMine/btn_edit").gameObject);
+        wnd.transform.Find("pages/edit/panel1/wndRoot/info/Input_Sign").GetComponent<UIInput>().value = "Dance all night";
+        UICamera.Click(wnd.transform.Find("pages/edit/btn_save").gameObject);
+        Assert.True(Frames(() => "Dance all night" == info.Find("label_Sign").GetComponent<UILabel>().text));
+    }
+
     // Selects the activity in the list, as a click on its row does.
     static void Select(GameObject wnd, DMListView list, int id)
     {
