@@ -97,6 +97,32 @@ namespace ZaldaDor.Tests
             Assert.Equal(1, CDanceModeManager.GetDanceModeIns().GetSectionIndex());
         }
     
+        // PVE stage 1-1 (song 101, stars at 50/70/90 % of the song's 800 most): the right keys on time and the
+        // wrong ones late score without the combo ratio and earn one star.
+        [Fact]
+        public void PveStagePlayedToItsStars()
+        {
+            CPveManager pve = CPveManager.GetInstance();
+            pve.SetCurLevel(1, 1);
+            pve.StartPveMode();
+            try
+            {
+                CBeatKeyManager keys = StartSong(CDanceModeManager.KeyMode, CDanceModeManager.PlayMode);
+                Play(s_Taps);
+
+                CPveStage stage = pve.GetCurStage();
+                Assert.Equal(800, keys.GetTotalMaxScore());
+                Assert.Equal(530, keys.GetScore());
+                Assert.Equal(400, stage.GetStarPoint(1));
+                Assert.Equal(1, stage.GetPassStarCount());
+                Assert.True(stage.IsPassed());
+            }
+            finally
+            {
+                pve.StopPveMode();
+            }
+        }
+
         // A room property as the server's property table and the room's values give it.
         static void SetRoomProperty(string name, int value)
         {

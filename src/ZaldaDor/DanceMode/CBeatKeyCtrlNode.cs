@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using ZaldaDor.Framework.Movie;
 using ZaldaDor.Logic;
 
 namespace ZaldaDor.DanceMode
@@ -18,6 +19,7 @@ namespace ZaldaDor.DanceMode
         List<BeatKeyResult> m_Sections = new List<BeatKeyResult>();
         BeatKeyResult m_Total = new BeatKeyResult();
         int m_nCurSection = -1;
+        int m_nSubmitted = -1;
         int m_nCombo;
         int m_nComboMax;
         bool m_bChanged;
@@ -72,7 +74,7 @@ namespace ZaldaDor.DanceMode
             }
             if (0 <= m_nCurSection)
             {
-                OnSendCurSectionResultTick(true);
+                OnSendCurSectionResultTick(m_nSubmitted != m_nCurSection);
             }
             m_nCurSection = index;
         }
@@ -122,6 +124,7 @@ namespace ZaldaDor.DanceMode
             }
             if (bSubmit && 0 <= m_nCurSection)
             {
+                m_nSubmitted = m_nCurSection;
                 IHelp.GetBeatKeyManager().SubmitCurScoreToServer(m_nCurSection);
             }
         }
@@ -151,9 +154,12 @@ namespace ZaldaDor.DanceMode
             return m_Total.m_Score;
         }
 
+        // A section's result is sent once, as its final part begins (or as the next section starts).
         protected override void OnUpdate()
         {
-            OnSendCurSectionResultTick(false);
+            CDanceManager dance = CRoot.GetInstance().GetDanceManager();
+            CAnimMusicSection section = null != dance ? dance.GetCurMusicSection() : null;
+            OnSendCurSectionResultTick(m_nSubmitted != m_nCurSection && null != section && enumTriggerState.Trigger_Final <= section.GetTriggerState());
         }
 
         // Keeps the section count; every count, the combo and the current section start again
@@ -162,6 +168,7 @@ namespace ZaldaDor.DanceMode
             SetSectionCnt(m_Sections.Count);
             m_Total = new BeatKeyResult();
             m_nCurSection = -1;
+            m_nSubmitted = -1;
             m_nCombo = 0;
             m_nComboMax = 0;
             m_bChanged = false;
