@@ -85,6 +85,7 @@ public partial class CGameServer
         RegisterLobby();
         RegisterGuilds();
         RegisterRooms();
+        RegisterStage();
         RegisterFriends();
         RegisterProfess();
         RegisterCouples();
@@ -323,7 +324,7 @@ public partial class CGameServer
     {
         List<object> units = r.Units();
         Action<CServerLink, List<object>> handler;
-        if (units.Count > 0 && units[0] is int && m_CustomHandlers.TryGetValue((int)units[0], out handler))
+        if (units.Count > 0 && (units[0] is int || units[0] is short || units[0] is ushort) && m_CustomHandlers.TryGetValue(Convert.ToInt32(units[0]), out handler))
         {
             handler(link, units);
         }

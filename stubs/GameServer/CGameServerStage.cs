@@ -1,0 +1,124 @@
+// Stand-in for the game's servers: a room's dance on the stage (see CGameServer).
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using UnityEngine;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+
+public partial class CGameServer
+{
+    // One round: who has loaded, and each member's section scores, judge counts, sections won and best combo.
+    class CDance
+    {
+        public List<long> Loaded = new List<long>();
+        public Dictionary<long, List<int>> Scores = new Dictionary<long, List<int>>();
+        public Dictionary<long, int[]> Counts = new Dictionary<long, int[]>();
+        public Dictionary<long, int> Wins = new Dictionary<long, int>(), MaxCombo = new Dictionary<long, int>();
+    }
+
+    Dictionary<CRoomState, CDance> m_Dances = new Dictionary<CRoomState, CDance>();
+
+    void RegisterStage()
+    {
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_LOAD_COMPLETE] = OnLoadComplete;
+        m_CustomHandlers[(int)CustomClient.CustomClient_MusicSectionResult] = OnSectionScore;
+        m_CustomHandlers[(int)CustomClient.CustomClient_MusicSectionResult_EN] = OnSectionScore;
+    }
+
+    CDance DanceOf(CRoomState room)
+    {
+        CDance dance;
+        if (!m_Dances.TryGetValue(room, out dance))
+        {
+            m_Dances[room] = dance = new CDance();
+        }
+        return dance;
+    }
+
+    // A member has loaded the stage: once all have, every member hears that all are ready (a player alone, in PVE, at once).
+    void OnLoadComplete(CServerLink link, List<object> units)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        CWireWriter ready = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_AllReady);
+        if (null == room)
+        {
+            link.Send(ready);
+            return;
+        }
+        CDance dance = DanceOf(room);
+        if (!dance.Loaded.Contains(link.UserID))
+        {
+            dance.Loaded.Add(link.UserID);
+        }
+        if (room.Members.TrueForAll(dance.Loaded.Contains))
+        {
+            SendToRoom(room, ready);
+        }
+    }
+
+    /// <summary>
+    /// A member's section result (index, score, perfect, cool, hit, miss, combo, max combo). Once every
+    /// member has sent it: each one's judge counts and section score (the best wins the section); after the
+    /// song's last section, each one's total, sections won and best combo.
+    /// </summary>
+    void OnSectionScore(CServerLink link, List<object> units)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        if (null == room || units.Count < 9)
+        {
+            return;
+        }
+        CDance dance = DanceOf(room);
+        int section = (int)units[1];
+        List<int> scores;
+        if (!dance.Scores.TryGetValue(link.UserID, out scores))
+        {
+            dance.Scores[link.UserID] = scores = new List<int>();
+        }
+        while (scores.Count <= section)
+        {
+            scores.Add(-1);
+        }
+        scores[section] = (int)units[2];
+        dance.Counts[link.UserID] = new int[] { (int)units[3], (int)units[4], (int)units[5], (int)units[6] };
+        dance.MaxCombo[link.UserID] = (int)units[8];
+        if (!room.Members.TrueForAll(m => dance.Scores.ContainsKey(m) && dance.Scores[m].Count > section && 0 <= dance.Scores[m][section]))
+        {
+            return;
+        }
+        List<object> judge = new List<object> { (int)CustomServer.CustomServer_CUSTOMMSG_KEY_RESULT, section, room.Members.Count };
+        List<object> result = new List<object> { (int)CustomServer.CustomServer_MusicSectionResult, section, room.Members.Count };
+        long best = room.Members[0];
+        foreach (long m in room.Members)
+        {
+            int[] c = dance.Counts[m];
+            judge.AddRange(new object[] { m, c[0], c[1], c[2], c[3] });
+            result.AddRange(new object[] { m, dance.Scores[m][section] });
+            best = dance.Scores[m][section] > dance.Scores[best][section] ? m : best;
+        }
+        dance.Wins[best] = (dance.Wins.ContainsKey(best) ? dance.Wins[best] : 0) + 1;
+        SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units(judge.ToArray()));
+        SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units(result.ToArray()));
+        if (section + 1 < SectionCount(room.MusicId))
+        {
+            return;
+        }
+        List<object> end = new List<object> { (int)CustomServer.CustomServer_MusicEndResult, room.Members.Count };
+        foreach (long m in room.Members)
+        {
+            end.AddRange(new object[] { m, dance.Scores[m].FindAll(x => 0 < x).Sum(), dance.Wins.ContainsKey(m) ? dance.Wins[m] : 0, dance.MaxCombo[m] });
+        }
+        m_Dances.Remove(room);
+        SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units(end.ToArray()));
+    }
+
+    // The sections of the song's beat map (data/SoundInfo/<song>.xml).
+    static int SectionCount(int musicId)
+    {
+        XmlDocument doc = new XmlDocument();
+        doc.Load(Path.Combine(EngineHost.DataPath, "SoundInfo", musicId + ".xml"));
+        return doc.SelectNodes("/movie/sequence[@name='musicSection']/*").Count;
+    }
+}
