@@ -54,7 +54,9 @@ public partial class CGameServer
     List<CQuestion> m_Questions = new List<CQuestion>();
     string m_AppVersion = "1.0.0";
     string m_Notice = "Welcome to the stand-in server.";
-    long m_NextUserID = 10001;
+    // User ids run on across the stand-ins of one process, so a client that keeps data by user id
+    // (tests run many stand-ins) never meets an old role's data under a new role.
+    static long s_LastUserID = 10000;
     int m_NextQuestionID = 1;
 
     public int TcpPort { get; private set; }
@@ -196,7 +198,7 @@ public partial class CGameServer
         bool bFree = !m_Accounts.ContainsKey(account);
         if (bFree)
         {
-            m_Accounts[account] = new CAccount { Secret = secret, UserID = m_NextUserID++ };
+            m_Accounts[account] = new CAccount { Secret = secret, UserID = System.Threading.Interlocked.Increment(ref s_LastUserID) };
         }
         link.Send(Msg(enumS2C.SERVER_REGISTER).Byte((byte)(bFree ? 0 : 1)));
     }
@@ -227,7 +229,7 @@ public partial class CGameServer
         bool bOk = r.Str().Length > 0;
         if (bOk && !m_Accounts.ContainsKey(account))
         {
-            m_Accounts[account] = new CAccount { Secret = "", UserID = m_NextUserID++ };
+            m_Accounts[account] = new CAccount { Secret = "", UserID = System.Threading.Interlocked.Increment(ref s_LastUserID) };
         }
         link.Account = bOk ? account : null;
         link.Send(Msg(enumS2C.SERVER_VALID_ACC).Byte((byte)(bOk ? 0 : 1)));
