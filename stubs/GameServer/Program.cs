@@ -8,16 +8,19 @@ public static class Program
         CGameServer server = new CGameServer();
         server.Start(tcpPort, httpPort);
         System.Console.WriteLine("Stand-in game server: game protocol on 127.0.0.1:{0}, web on 127.0.0.1:{1}. Lines `stop`/`start` stop and restart it (its players kept), Ctrl+C quits.", server.TcpPort, server.HttpPort);
+        bool bRunning = true;
         string line;
         while (null != (line = System.Console.ReadLine()))
         {
-            if ("stop" == line.Trim())
+            if (bRunning && "stop" == line.Trim())
             {
                 server.Stop();
+                bRunning = false;
             }
-            else if ("start" == line.Trim())
+            else if (!bRunning && "start" == line.Trim())
             {
                 server.Start(tcpPort, httpPort);
+                bRunning = true;
             }
         }
         System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
