@@ -300,6 +300,7 @@ public partial class CGameServer
         link.UserID = acc.UserID;
         link.Account = FindAccountName(acc);
         link.Send(Msg(enumS2C.SERVER_ITEM_RELINK).Int(0));
+        Console.WriteLine("[GameServer] user " + acc.UserID + " relinked");
     }
 
     /// <summary>
