@@ -68,6 +68,7 @@ public class CLoadingStage : MonoBehaviour
             // In non-PVE mode, the StageModel property counts from 1, so the scene ID is one less,
             // with a default of 0.
             IHelp.GetSceneManager().SetSceneID(nModel - 1);
+            IHelp.GetSceneManager().GetSceneObj().Reload();
         }
     }
 

@@ -829,9 +829,9 @@ namespace UnityEngine
                 // An icon or texture folder holds pictures.
                 type = typeof(Texture2D);
             }
-            if (type == typeof(Object) && path.Replace('\\', '/').ToLowerInvariant().StartsWith("midi/"))
+            if (type == typeof(Object) && System.Text.RegularExpressions.Regex.IsMatch(path.Replace('\\', '/').ToLowerInvariant(), "^(midi|sound)/"))
             {
-                // The Midi folder holds sounds.
+                // The Midi and Sound folders hold sounds.
                 type = typeof(AudioClip);
             }
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))

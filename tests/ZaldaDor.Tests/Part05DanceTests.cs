@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using ZaldaDor.DanceMode;
+using ZaldaDor.Framework.Level;
 using ZaldaDor.Framework.Movie;
 using ZaldaDor.Framework.Resource;
 using ZaldaDor.Logic;
@@ -21,7 +24,7 @@ namespace ZaldaDor.Tests
         {
             EngineHost.Reset();
             Input.SetMouseButton(0, false);
-            CMusicManager.GetInstance().SetActiveMusicIndex(1);
+            SongOfTheList();
             CDanceModeManager.KeyMode = keyMode;
             CDanceModeManager.PlayMode = playMode;
             CRoot root = CRoot.GetInstance();
@@ -46,6 +49,16 @@ namespace ZaldaDor.Tests
             movie.Resume();
             root.GetDanceManager().SetDancing(true);
             return IHelp.GetBeatKeyManager();
+        }
+
+        // Song 101 (the list's second) as the music list gives it, once the list is read.
+        static void SongOfTheList()
+        {
+            CMusicManager.GetInstance().SetActiveMusicIndex(1);
+            for (int i = 0; i < 100 && null == CMusicManager.GetInstance().GetCurMusicDescription(); ++i)
+            {
+                IResourceManager.GetInstance().PopAsyncTask();
+            }
         }
 
         // Runs the song's frames; key i is tapped at its centre taps[i] seconds after its judge time (no tap if NaN).
@@ -154,7 +167,7 @@ namespace ZaldaDor.Tests
         {
             EngineHost.Reset();
             CScenes.Register();
-            CMusicManager.GetInstance().SetActiveMusicIndex(1);
+            SongOfTheList();
             SetRoomProperty("KeyMode", (int)ENUM_KEY_MODE.KEY_MODE_CLASSICS);
             SetRoomProperty("PlayMode", (int)ENUM_PLAY_MODE.PLAY_MODE_NORMAL);
             CDanceModeManager.KeyMode = ENUM_KEY_MODE.KEY_MODE_CLASSICS;
@@ -198,35 +211,55 @@ namespace ZaldaDor.Tests
             Assert.Equal(690, mgr.GetScore());
         }
     
-        // The song's end as the server tells it (count, then user id, score, sections won and max combo of each
-        // role): after the end poses the result window shows each role's name and score.
+        // Runs frames (logic, net and timers) until done, giving the stand-in time to answer.
+        static bool Frames(Func<bool> done)
+        {
+            for (int i = 0; i < 3000 && !done(); ++i)
+            {
+                EngineHost.Frame();
+                Thread.Sleep(2);
+            }
+            return done();
+        }
+
+        // From the room to the result: the host alone starts song 101; on the stage the keys are tapped as in
+        // the short-song test; the stand-in's section and end results bring the result window with the role's
+        // name and score.
         [Fact]
-        public void ResultWindowShowsEachRolesScoreAfterTheSong()
+        public void RoomSongIsDancedToTheResultWindow()
         {
             using (CNetHarness h = new CNetHarness())
             {
-                h.EnterLobby("dance_result", "Dancer");
-                CRoomMananger.GetInstance().CreateRoom("Result", "", false, 0);
-                Assert.True(h.Pump(enumNetState.enumNetStateInGame));
+                h.EnterLobby("dance_result", "Dancer", 0);
                 CScenes.Register();
-                CDanceModeManager.PlayMode = ENUM_PLAY_MODE.PLAY_MODE_NORMAL;
-                CRoot.GetInstance().SetLoadingSceneName("stage");
-                EngineHost.LoadScene("stage");
-                EngineHost.Frames(3);
-                CDataArray msg = new CDataArray();
-                msg.Push((int)CustomServer.CustomServer_MusicEndResult);
-                msg.Push(1);
-                msg.Push(IHelp.GetMainRole().GetUserId());
-                msg.Push(530);
-                msg.Push(1);
-                msg.Push(6);
-                CCustomMsgProc.OnMusicEndResult(msg);
-                EngineHost.Frames(70);
+                logicActivityPic.GetInstance().Init();
+                EngineHost.LoadScene("personal");
+                const string Cam = "UI Root (2D)/Camera/";
+                Frames(() => null != EngineHost.Find(Cam + "wnd_Main/btn_createRoom"));
+                UICamera.Click(EngineHost.Find(Cam + "wnd_Main/btn_createRoom"));
+                UICamera.Click(EngineHost.Find(Cam + "wnd_CreateRoom/Panel/rommList/btn_create"));
+                EngineHost.Find(Cam + "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/input_name/Label").GetComponent<UILabel>().text = "Five";
+                UICamera.Click(EngineHost.Find(Cam + "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_ok"));
+                Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("waitingroom")));
+                WaitingRoomHelper.RequestChangeDanceMusic(101, 1, 0, enumRandomMusicRange.None);
+                Assert.True(Frames(() => 101 == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("MusicId", 0)));
+                UICamera.Click(EngineHost.Find(Cam + "Wnd_WaitingRoom/MainUI/uiRootMin/anchorRB/Btn_Start"));
+                Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
+                CAnimSystem movie = IHelp.GetMovieSystem();
+                Frames(() =>
+                {
+                    float next = movie.Tell() + EngineHost.FrameStep;
+                    int i = System.Array.FindIndex(s_KeyTimes, k => Mathf.Abs(k + s_Taps[System.Array.IndexOf(s_KeyTimes, k)] - next) < 0.5f * EngineHost.FrameStep);
+                    Input.mousePosition = 0 > i ? Vector3.zero : new Vector3(s_KeyX[i] * Screen.width, 0.5f * Screen.height, 0f);
+                    Input.SetMouseButton(0, 0 <= i);
+                    return null != EngineHost.Find("DanceScoreRoot");
+                });
+                Input.SetMouseButton(0, false);
+                Frames(() => "" != EngineHost.Find("DanceScoreRoot/score/role0/root/LabelScore").GetComponent<UILabel>().text);
 
-                GameObject row = EngineHost.Find("DanceScoreRoot/score/role0");
-                Assert.True(row.activeSelf);
-                Assert.Equal("Dancer", row.transform.Find("root/LabelName").GetComponent<UILabel>().text);
-                Assert.Equal("530", row.transform.Find("root/LabelScore").GetComponent<UILabel>().text);
+                Transform row = EngineHost.Find("DanceScoreRoot/score/role0").transform;
+                Assert.Equal("Dancer", row.Find("root/LabelName").GetComponent<UILabel>().text);
+                Assert.Equal("530", row.Find("root/LabelScore").GetComponent<UILabel>().text);
                 Assert.False(EngineHost.Find("DanceScoreRoot/score/role1").activeSelf);
             }
         }

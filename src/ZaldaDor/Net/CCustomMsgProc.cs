@@ -103,10 +103,9 @@ namespace ZaldaDor.Net
             }
         }
 
-        // The room starts the song again: the stage level is loaded anew.
+        // The room starts the song: the stage level is loaded anew, with the room's roles and properties.
         public static void OnRestartGame(CDataArray msg)
         {
-            IHelp.GetSceneManager().DestroyAll(true);
             CRoot.GetInstance().GetMovieSystem().DelSequenceAll();
             IResourceManager.ForceClearAll();
             CRoot.GetInstance().Reset();

@@ -1,3 +1,4 @@
+using UnityEngine;
 using ZaldaDor.Framework.Resource;
 
 namespace ZaldaDor.Framework.Scene
@@ -22,6 +23,17 @@ namespace ZaldaDor.Framework.Scene
         {
             Destroy();
             LoadFromPrefab(GetSceneModelPath(GetUserProperty().GetInt("SceneID", 0)));
+        }
+
+        // In the scene, the song's music is on the scene's player, named by its id.
+        public override void SubmitToScene()
+        {
+            base.SubmitToScene();
+            GameObject audio = GameObject.Find("MainCamera/Audio");
+            if (null != audio)
+            {
+                audio.GetComponent<AudioSource>().clip = IResourceManager.GetInstance().GetAudioClip("Sound/" + GetNetProperty().GetInt("MusicId", 0));
+            }
         }
 
         string GetMusicCfgPath()
