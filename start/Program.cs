@@ -1,5 +1,5 @@
 // The start: does the engine's part and no more. Opens the first scene, runs frames (one each
-// 50 ms while no command waits) and reads commands from standard input:
+// 50 ms while no command waits, and for `frames N`) and reads commands from standard input:
 //   tree [PATH] | click PATH | type PATH TEXT | frames N | quit   (input's end also quits)
 // PATH is object names joined with '/'; for `type` a PATH with spaces is put in quotes.
 using System;
@@ -70,7 +70,12 @@ public static class Program
                 return true;
             case "frames":
                 int n;
-                EngineHost.Frames(w.Length > 1 && int.TryParse(w[1], out n) ? n : 1);
+                // At the idle pace, so the web and net threads' answers arrive within them.
+                for (n = w.Length > 1 && int.TryParse(w[1], out n) ? n : 1; n > 0; n--)
+                {
+                    EngineHost.Frame();
+                    Thread.Sleep((int)(EngineHost.FrameStep * 1000));
+                }
                 return true;
             case "click":
             case "type":
