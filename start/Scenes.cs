@@ -25,6 +25,7 @@ public static class CScenes
                 "m_Secret0=" + Panel + "/register/input_secret0/Label", "m_Secret1=" + Panel + "/register/input_secret1/Label"),
             Scripts(Panel + "/activation", "uiWndActivation"),
             Scripts(Panel + "/serverChoice", "uiServerChoice"),
+            Scripts(Panel + "/serverChoice/serverList", "DMListView", "m_childPath=Prefab/ui/login/serveritem"),
             Button("main/otherRoot/GroupBottom/btn_start", "/main", "OnClickGoLoginInGame"),
             Button("main/otherRoot/GroupRight/btn_account", "/main", "OnClkOpenAccPage"),
             Button("main/otherRoot/GroupBottom/btn_Server", "/main", "OnClickServerList"),
@@ -37,6 +38,10 @@ public static class CScenes
             Button("activation/btnClose", "/activation", "OnBtnClickProc"),
             Button("serverChoice/btn_ok", "/serverChoice", "OnClkOk"),
             Button("serverChoice/btn_close", "/serverChoice", "OnClkClose")));
+        // A server in the list (its path as the resource manager gives it, lower case): pressed and released, it is chosen.
+        EngineHost.RegisterPrefab("serveritem", Join(Scripts("serveritem", "uiSreverChoiceItem"),
+            Scripts("serveritem", "UIButtonMessage", "trigger=OnPress", "functionName=OnPressItem"),
+            Scripts("serveritem", "UIButtonMessage", "trigger=OnRelease", "functionName=OnReleaseItem")));
         EngineHost.RegisterScene("loading", Join(
             Scripts(Root + "/Camera", "UICamera"),
             Scripts(Root + "/Camera", "CLoadingWatch", "m_LBTips=" + Panel + "/tips", "m_panelClipStep=" + Panel + "/step",

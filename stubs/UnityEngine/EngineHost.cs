@@ -98,7 +98,8 @@ namespace UnityEngine
             return missing;
         }
 
-        // Creates a scene's or a prefab's scripts on the objects at their paths, sets their fields, then wakes them.
+        // Creates a scene's or a prefab's scripts on the objects at their paths, sets their fields (of the
+        // last one of that type), then wakes them.
         static List<string> Build(string[] scripts, Func<string, GameObject> at)
         {
             List<string> missing = new List<string>();
@@ -128,8 +129,10 @@ namespace UnityEngine
                 }
                 string value = s.Substring(eq + 1);
                 FieldInfo f = t.GetField(s.Substring(colon + type.Length + 2, eq - colon - type.Length - 2), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                GameObject v = f.FieldType == typeof(string) ? null : at(value);
-                f.SetValue(go.GetComponent(t), v == null ? value : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
+                GameObject v = f.FieldType == typeof(string) || f.FieldType.IsEnum ? null : at(value);
+                Component[] all = go.GetComponents(t);
+                f.SetValue(all.Length > 0 ? all[all.Length - 1] : go.GetComponent(t), v == null ? (f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : value)
+                    : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
             }
             List<MonoBehaviour> waking = s_waking;
             s_waking = outer;

@@ -1,6 +1,8 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
+using ZaldaDor.Logic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
@@ -38,6 +40,26 @@ namespace ZaldaDor.Tests
                 System.Threading.Thread.Sleep(5);
             }
             return done();
+        }
+
+        // Reads the client's server setting afresh, as the program's first look-up does, and points its
+        // addresses at the server's ports (hosts swapped as the program's proxy swaps them).
+        public static void UseServer(CGameServer server)
+        {
+            foreach (Type t in new Type[] { typeof(CNetServerConfig), typeof(CServerChoice), typeof(logicServerList), typeof(logicLoginBroadCast) })
+            {
+                t.GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+            CDataProperty prop = (CDataProperty)typeof(CNetServerConfig).GetField("m_prop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CNetServerConfig.GetInstance());
+            for (int i = 0; i < prop.GetCount(); ++i)
+            {
+                string key = prop.GetItemKey(i), url = CNetServerConfig.ReplaceServerURL(prop.GetWideStr(key, ""), "127.0.0.1:" + server.HttpPort);
+                if (url.Length > 0)
+                {
+                    prop.Add(key, url);
+                }
+            }
+            prop.Add("logicServerPort", server.TcpPort);
         }
 
         public bool Pump(enumNetState state)

@@ -4,10 +4,13 @@ using UnityEngine;
 using Xunit;
 using ZaldaDor;
 using ZaldaDor.Framework.Level;
+using ZaldaDor.Logic;
+using ZaldaDor.Net;
+using ZaldaDor.Tests;
 
 /// <summary>
-/// From the start to the login page, run as the start runs it (its scenes and clicks) against
-/// the game-server stand-in on the addresses data/ names.
+/// From the start to the lobby, run as the start runs it (its scenes, clicks and typing) against
+/// the game-server stand-in on free ports.
 /// </summary>
 [Collection("Engine")]
 public class Part06LoginTests : IDisposable
@@ -17,17 +20,23 @@ public class Part06LoginTests : IDisposable
 
     public Part06LoginTests()
     {
-        m_Server.Start(2001, 8080);
-        CRoot.GetInstance().GetNetControl().Close();
+        m_Server.Start(0, 0);
+        Net.Close();
         EngineHost.Reset();
         CScenes.Register();
+        CNetHarness.UseServer(m_Server);
         EngineHost.LoadScene("start");
     }
 
     public void Dispose()
     {
-        CRoot.GetInstance().GetNetControl().Close();
+        Net.Close();
         m_Server.Stop();
+    }
+
+    static CNetMainLogic Net
+    {
+        get { return CRoot.GetInstance().GetNetControl(); }
     }
 
     // Runs frames, giving the web and net threads time, until the condition holds.
@@ -46,29 +55,53 @@ public class Part06LoginTests : IDisposable
         return EngineHost.Tree(null).Contains("\"" + text + "\"");
     }
 
-    static GameObject Named(string parent, string name)
-    {
-        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
-        {
-            if (t.name == name && null != t.parent && t.parent.name == parent)
-            {
-                return t.gameObject;
-            }
-        }
-        return null;
-    }
-
     static void Click(string path)
     {
         UICamera.Click(EngineHost.Find(path));
     }
 
+    static void Type(string path, string text)
+    {
+        EngineHost.Find(path).GetComponent<UILabel>().text = text;
+    }
+
     // The version check passes, the broadcast shows and closes, and the login page opens.
-    void ToLogin()
+    static void ToLogin()
     {
         Assert.True(Until(() => Shown("Welcome to the stand-in server.")));
-        UICamera.Click(Named("uiRootBoth", "Sprite (bg)"));
+        Click("UI Root (2D)/Camera/wnd_NewMessageBox/uiRootBoth/Sprite (bg)");
         Assert.True(Until(() => CLevelManager.GetInstance().IsLevel("login")));
+        EngineHost.Frames(2);
+    }
+
+    // The slide-in pages take clicks once they stand still (0.3 s).
+    static void Register(string account, string secret)
+    {
+        Click(Panel + "/main/otherRoot/GroupRight/btn_account");
+        Click(Panel + "/account/btn_register");
+        Type(Panel + "/register/input_account/Label", account);
+        Type(Panel + "/register/input_secret0/Label", secret);
+        Type(Panel + "/register/input_secret1/Label", secret);
+        EngineHost.Frames(8);
+        Click(Panel + "/register/btn_register");
+        Assert.True(Until(() => !EngineHost.Find(Panel + "/register").activeSelf));
+    }
+
+    static void Login(string account, string secret)
+    {
+        Click(Panel + "/main/otherRoot/GroupRight/btn_account");
+        Type(Panel + "/account/input_account/Label", account);
+        Type(Panel + "/account/input_secret/Label", secret);
+        EngineHost.Frames(8);
+        Click(Panel + "/account/btn_login");
+    }
+
+    static void ToCreateRole(string account)
+    {
+        ToLogin();
+        Register(account, "pw06");
+        Login(account, "pw06");
+        Assert.True(Until(() => CLevelManager.GetInstance().IsLevel("createrole")));
     }
 
     [Fact]
@@ -76,8 +109,68 @@ public class Part06LoginTests : IDisposable
     {
         ToLogin();
         Click(Panel + "/main/otherRoot/GroupBottom/btn_Server");
-        Assert.True(Until(() => Shown("stand-in")));
+        Until(() => Shown("stand-in") && null != EngineHost.Find(Panel + "/serverChoice/serverList/Controler/item0"));        Assert.True(Until(() => Shown("stand-in") && null != EngineHost.Find(Panel + "/serverChoice/serverList/Controler/item0")));
+        Assert.Equal("stand-in", EngineHost.Find(Panel + "/serverChoice/serverList/Controler/item0/root/Label").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void ServerIsChosenFromTheList()
+    {
+        ToLogin();
+        CServerChoice.GetInstance().AddServerInfo("2", "elsewhere", "127.0.0.1", 1, "", "t", ServerState.FREE, ServerLabel.NORMAL);
+        CServerChoice.GetInstance().selectedServerID = "2";
+        Click(Panel + "/main/otherRoot/GroupBottom/btn_Server");
+        Assert.True(Until(() => null != EngineHost.Find(Panel + "/serverChoice/serverList/Controler/item1")));
+        Click(Panel + "/serverChoice/serverList/Controler/item0");
         Click(Panel + "/serverChoice/btn_ok");
+        EngineHost.Frames(2);
+        Assert.Equal(m_Server.TcpPort, CNetServerConfig.GetInstance().GetConfigInt("logicServerPort", 0));
         Assert.Equal("stand-in", EngineHost.Find(Panel + "/main/otherRoot/GroupBottom/btn_Server/root/djname").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void NewAccountIsRegistered()
+    {
+        ToLogin();
+        Register("p06reg", "pw06");
+        Assert.Equal(enumNetState.enumNetStateRegisterAccSuccess, Net.GetNetState());
+    }
+
+    [Fact]
+    public void EmptySecretIsRefusedThenAccountLogsIn()
+    {
+        ToLogin();
+        Register("p06login", "pw06");
+        Login("p06login", "");
+        EngineHost.Frames(10);
+        Assert.Equal(enumNetState.enumNetStateRegisterAccSuccess, Net.GetNetState());
+        Login("p06login", "pw06");
+        Assert.True(Until(() => CLevelManager.GetInstance().IsLevel("createrole")));
+        string acc = "", pwd = "";
+        CRoot.GetInstance().GetAccManager().GetCurAcc(ref acc, ref pwd);
+        Assert.Equal("p06login", acc);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void RoleIsCreatedWithTypedOrRandomName(bool random)
+    {
+        ToCreateRole(random ? "p06random" : "p06typed");
+        Click(Panel + "/btn_female");
+        if (random)
+        {
+            Click(Panel + "/btn_random");
+            Assert.True(Until(() => !string.IsNullOrEmpty(EngineHost.Find(Panel + "/inputName/Label").GetComponent<UILabel>().text)));
+        }
+        else
+        {
+            Type(Panel + "/inputName/Label", "P06Typed");
+        }
+        string name = EngineHost.Find(Panel + "/inputName/Label").GetComponent<UILabel>().text;
+        Click(Panel + "/btn_submit");
+        Assert.True(Until(() => enumNetState.enumNetStateLogonLobby == Net.GetNetState()));
+        Assert.Equal(name, IHelp.GetMainRole().GetNetProperty().GetWideStr("Name", ""));
+        Assert.Equal(1, IHelp.GetMainRole().GetSex());
     }
 }

@@ -245,6 +245,7 @@ namespace ZaldaDor.Net
                         if (0 == msg.result)
                         {
                             m_UserID = msg.userID;
+                            IHelp.GetMainRole().SetUserId(m_UserID);
                             m_RelinkTimes = 0;
                             m_NetState = enumNetState.enumNetStateLogonServer;
                             LoginLobby();
