@@ -27,7 +27,8 @@ namespace UnityEngine
         static readonly List<Object> s_destroy = new List<Object>();
         static readonly List<KeyValuePair<Object, float>> s_destroyLater = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, string[]> s_scenes = new Dictionary<string, string[]>();
-        static readonly Dictionary<string, string[]> s_prefabs = new Dictionary<string, string[]>();
+        static readonly Dictionary<string, string[]> s_prefabs = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+        static readonly HashSet<string> s_inactivePrefabs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static bool s_inFrame;
         static List<MonoBehaviour> s_waking;
@@ -49,10 +50,17 @@ namespace UnityEngine
             s_scenes[sceneName] = scriptTypeNames;
         }
 
-        // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name; each instance gets them.
+        // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name (any case, as resource paths are lowered); each instance gets them.
         public static void RegisterPrefab(string prefabName, params string[] scriptTypeNames)
         {
             s_prefabs[prefabName] = scriptTypeNames;
+        }
+
+        // A prefab saved inactive: its copies wake when the game activates them (after their page init).
+        public static void RegisterInactivePrefab(string prefabName, params string[] scriptTypeNames)
+        {
+            RegisterPrefab(prefabName, scriptTypeNames);
+            s_inactivePrefabs.Add(prefabName);
         }
 
         // Opens a scene now (or at the end of the running frame); returns the scripts it could not find.
@@ -356,6 +364,7 @@ namespace UnityEngine
             s_destroyLater.Clear();
             s_scenes.Clear();
             s_prefabs.Clear();
+            s_inactivePrefabs.Clear();
             s_pendingScene = null;
             s_pendingOp = null;
             s_time = s_levelTime = 0f;
@@ -383,8 +392,14 @@ namespace UnityEngine
             Wake(b);
         }
 
+        // As in the engine, a script on an inactive object wakes when the object becomes active.
         static void Wake(MonoBehaviour b)
         {
+            if (!b.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            b.m_awoken = true;
             Call(b, "Awake");
             if (b.isActiveAndEnabled)
             {
@@ -410,7 +425,11 @@ namespace UnityEngine
                 {
                     t = t.m_parent;
                 }
-                if (b.enabled && t == go.transform)
+                if (on && t == go.transform && b is MonoBehaviour && !((MonoBehaviour)b).m_awoken && s_scripts.Contains((MonoBehaviour)b))
+                {
+                    Wake((MonoBehaviour)b);
+                }
+                else if (b.enabled && t == go.transform)
                 {
                     Call(b, on ? "OnEnable" : "OnDisable");
                 }
@@ -674,7 +693,8 @@ namespace UnityEngine
             string[] scripts;
             if (go.m_asset && s_prefabs.TryGetValue(go.name, out scripts))
             {
-                Build(scripts, p => p == go.name ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
+                r.m_active = !s_inactivePrefabs.Contains(go.name);
+                Build(scripts, p => p.Length == go.name.Length ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
             }
             r.name = go.name + "(Clone)";
             return r;
@@ -793,9 +813,20 @@ namespace UnityEngine
                     return null;
                 }
             }
+            if (type == typeof(Object) && ("/" + path.Replace('\\', '/')).ToLowerInvariant().Contains("/anim/"))
+            {
+                // A clip of an anim folder: a blank clip, as art is.
+                return new AnimationClip { name = name };
+            }
+            if (type == typeof(Object) && (path.Replace('\\', '/').ToLowerInvariant().StartsWith("texture/") || name.ToLowerInvariant() == "icon"))
+            {
+                // An icon or texture folder holds pictures.
+                type = typeof(Texture2D);
+            }
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                GameObject go = new GameObject(name, true);
+                // Loads ignore case, as the engine's do; a registered prefab keeps its own name.
+                GameObject go = new GameObject(s_prefabs.Keys.FirstOrDefault(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase)) ?? name, true);
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
             }
             Object o = (Object)Activator.CreateInstance(type, true);

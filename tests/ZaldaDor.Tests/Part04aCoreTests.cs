@@ -63,6 +63,19 @@ namespace ZaldaDor.Tests
         }
 
         [Fact]
+        public void StartSceneScriptTicksTheWholeLogicTreeEachFrame()
+        {
+            // logicRoot/logoState: the start scene's script that ticks CRoot each frame.
+            new GameObject("logicRoot").AddComponent<logoState>();
+            bool fired = false;
+            IHelp.GetEventManager().PushOnce(0f, (first, delta, data) => fired = true);
+            float root = CRoot.GetInstance().Tell();
+            EngineHost.Frame();
+            Assert.Equal(root + Time.deltaTime, CRoot.GetInstance().Tell(), 3);
+            Assert.True(fired);
+        }
+
+        [Fact]
         public void WindowOpensClosesByTypeAndKeepsItsStack()
         {
             GameObject cam = new GameObject("UICamera");
@@ -174,7 +187,8 @@ namespace ZaldaDor.Tests
         {
             CGameServer server = new CGameServer();
             server.Start(0, 0);
-            Renew(typeof(CNetServerConfig), typeof(logicServerList), typeof(logicLoginBroadCast));
+            Type[] fetched = { typeof(CNetServerConfig), typeof(logicServerList), typeof(logicLoginBroadCast), typeof(CServerChoice) };
+            Renew(fetched);
             try
             {
                 UseWebPort(server.HttpPort);
@@ -190,7 +204,7 @@ namespace ZaldaDor.Tests
             finally
             {
                 server.Stop();
-                Renew(typeof(CNetServerConfig), typeof(logicServerList), typeof(logicLoginBroadCast));
+                Renew(fetched);
             }
         }
 
@@ -214,6 +228,52 @@ namespace ZaldaDor.Tests
             {
                 server.Stop();
                 Renew(typeof(CNetServerConfig));
+            }
+        }
+
+        static void Relink(CNetHarness net)
+        {
+            net.m_Net.Close();
+            net.m_Net.Link("127.0.0.1", net.m_Server.TcpPort);
+            Assert.True(net.Pump(enumNetState.enumNetStateLinked));
+        }
+
+        [Fact]
+        public void CoupleWallPostIsReadAndACoupleWeddingIsListed()
+        {
+            using (CNetHarness net = new CNetHarness())
+            {
+                net.EnterLobby("p04awall", "P04aWall", 0);
+                long poster = IHelp.GetMainRole().GetUserId();
+                CoupleWallManager wall = CoupleWallManager.GetInstance();
+                wall.PublishCoupleWallInfo(0, 0, "", "Who dances with me?");
+                Assert.True(Until(() => 1 == wall.GetCoupleWallDataListByIndex(3).GetCount()));
+                Assert.Equal("Who dances with me?", ((CoupleWallInfoUnit)wall.GetCoupleWallDataListByIndex(0).GetValue(0)).context);
+                Assert.Equal(1, wall.GetCoupleWallDataListByIndex(1).GetCount());
+                Assert.Equal(0, wall.GetCoupleWallDataListByIndex(2).GetCount());
+                // Another role confesses to the poster, who agrees: they are lovers and apply to marry.
+                Relink(net);
+                net.EnterLobby("p04awall2", "P04aWall2");
+                wall.curExpressTargetUserID = poster;
+                wall.ExpressInCoupleWall(poster, "Me!", "");
+                Assert.True(Until(() => ((CoupleWallInfoUnit)wall.GetCoupleWallDataListByIndex(0).GetValue(0)).bExpress));
+                Relink(net);
+                net.m_Net.SetUserACC("p04awall", "secret");
+                Assert.True(net.Pump(enumNetState.enumNetStateLogonLobby));
+                wall.RequireMessageLogInfo();
+                Assert.True(Until(() => 1 == wall.GetMessageLogDataList().GetCount()));
+                wall.CurCheckedMessageLogDetail = (MessageLogInfoUnit)wall.GetMessageLogDataList().GetValue(0);
+                wall.SetExpressDetailResult(2);
+                Renew(typeof(CMarryListManager));
+                CMarryListManager marry = CMarryListManager.GetInstance();
+                // The list is asked at most once a second.
+                EngineHost.Frames(20);
+                marry.RequestApplyMarry();
+                Assert.True(Until(() => marry.MarryChanged));
+                Assert.Equal(1, marry.CurPage);
+                Assert.Equal(1, marry.MaxPage);
+                marry.RequestBlessList();
+                Assert.True(Until(() => marry.BlessChanged));
             }
         }
 
