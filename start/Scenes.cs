@@ -62,7 +62,17 @@ public static class CScenes
         EngineHost.RegisterScene("introduction", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
-            Scripts(Panel, "monoIntroduction")));
+            Scripts(Panel, "monoIntroduction"),
+            Button("planStart", "", "CallScenePageEnd"),
+            Button("planKeys/key", "", "CallUIPageEnd"),
+            Button("planKeys/DoubleKey", "", "CallUIPageEnd"),
+            Button("planKeys/Ball", "", "CallUIPageEnd"),
+            Button("planKeys/Hold", "", "CallUIPageEnd"),
+            Button("planEnd/btn_ok", "", "OnFinishStudy"),
+            Button("userExecute/PauseButton", "", "OnClkPause"),
+            Button("userExecute/pauseWnd/btn_continue", "", "OnClkContinue"),
+            Button("userExecute/pauseWnd/btn_restart", "", "OnClkRestart"),
+            Button("userExecute/pauseWnd/btn_end", "", "OnClkEnd")));
         EngineHost.RegisterScene("personal", Join(
             Scripts(Root, "UIRoot"),
             Scripts(Cam, "UICamera"),

@@ -65,7 +65,9 @@ namespace UnityEngine
     {
         readonly Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
         string m_playing;
-        public AnimationClip clip { get; set; }
+        AnimationClip m_clip;
+        // An animation asset (a blank prefab here) holds a blank clip named after it.
+        public AnimationClip clip { get { return m_clip ?? (gameObject.m_asset ? m_clip = new AnimationClip { name = gameObject.name } : null); } set { m_clip = value; } }
         public WrapMode wrapMode { get; set; }
         public bool playAutomatically { get; set; } = true;
         public AnimationState this[string name]

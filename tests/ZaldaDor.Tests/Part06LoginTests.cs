@@ -22,6 +22,7 @@ public class Part06LoginTests : IDisposable
     {
         m_Server.Start(0, 0);
         Net.Close();
+        IHelp.GetSceneManager().DestroyAll(true);
         EngineHost.Reset();
         CScenes.Register();
         CNetHarness.UseServer(m_Server);

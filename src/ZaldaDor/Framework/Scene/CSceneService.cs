@@ -566,6 +566,7 @@ namespace ZaldaDor.Framework.Scene
                 if ((role != null) && (role.GetUserId() == userID))
                 {
                     role.Destroy();
+                    this.RemoveChild(role);
                     this.m_SceneObjArrayRole.RemoveAt(i);
 
                     long dstTarget = 0;
@@ -643,6 +644,7 @@ namespace ZaldaDor.Framework.Scene
             {
                 ISceneBaseObj EntityObj = this.m_SceneObjArrayRole[i];
                 EntityObj.Destroy();
+                this.RemoveChild(EntityObj);
             }
             this.m_SceneObjArrayRole.Clear();
         }
