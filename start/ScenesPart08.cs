@@ -1,0 +1,82 @@
+// Part 08's windows (chat, messages, friends, guilds, couples, marriage): what their prefabs hold,
+// as a scene's scripts ("object path:script type", paths from the prefab's name; "path:type.field=value").
+using UnityEngine;
+
+public static class CScenesPart08
+{
+    const string Chat = "wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/";
+
+    public static void Register()
+    {
+        EngineHost.RegisterInactivePrefab("wnd_Chat", Join(Scripts("wnd_Chat", "uiChatManager"), Scripts(Chat + "voiceInputTips", "uiVoiceInputTips"),
+            Buttons("wnd_Chat", Chat + "btn_Send:OnClkSend", Chat + "Emoticon:OnClkEmoticon", Chat + "Channel/btn_Channel:OnClkChooseChannel",
+                "Panel/anchorCenter/btn_Close:OnClkClosePage"),
+            Join(System.Array.ConvertAll(new[] { "1/btn_Selection1", "1/btn_Selection2", "2/btn_Selection1", "2/btn_Selection2",
+                "2/btn_Selection3", "3/btn_Selection1", "3/btn_Selection2", "3/btn_Selection3", "3/btn_Selection4" },
+                b => Buttons("wnd_Chat", Chat + "Channel/wnd_Choose" + b + ":OnClkChangeChannel"))),
+            List("wnd_Chat/anchorCenter/ChatContentList", "wnd_ChatCell")));
+        EngineHost.RegisterInactivePrefab("wnd_ChatCell", "wnd_ChatCell:uiChatCellMgr", "wnd_ChatCell:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("wnd_ChatMe", "wnd_ChatMe:uiChatCell");
+        EngineHost.RegisterInactivePrefab("wnd_ChatOther", "wnd_ChatOther:uiChatCell");
+        const string Friends = "Panel/uiRootMin/anchorRight/UIFriends/", Search = "Panel/uiRootMin/anchorRight/UISearch/";
+        EngineHost.RegisterInactivePrefab("wnd_Friend", Join(Scripts("wnd_Friend", "ScenePersonalWndFriends"),
+            Buttons("wnd_Friend", Friends + "Btn_Friends:ClkShowFriends", Friends + "Btn_Focus:ClkShowFocus", Friends + "Btn_Fans:ClkShowFans",
+                Friends + "Btn_Black:ClkShowBlack", Friends + "Btn_AddFriend:OnClkAddFriend", Search + "Btn_Search:OnClkSearch",
+                "Panel/uiRootMin/anchorLT/btn_return:OnClkReturn"),
+            List("wnd_Friend/anchorRight/PanelListViewFriends", "friendItem", "wnd_Friend:OnShowMenu"),
+            List("wnd_Friend/anchorRight/PanelListViewSearch", "searchItem", "wnd_Friend:OnShowMenu")));
+        EngineHost.RegisterInactivePrefab("friendItem", Join(new[] { "friendItem:LogicFriendItem", "friendItem:DMListViewItem" },
+            Buttons("friendItem", "btn_chat:OnClkChatPrivate", "btn_gift:OnClkSendGift", "btn_delete:OnClkDelete", "HeadPhoto:OnClkShowBusinessCard")));
+        EngineHost.RegisterInactivePrefab("wnd_CoupleWall", Join(List("wnd_CoupleWall/CoupleWallList", "coupleWallItem"),
+            List("wnd_CoupleWall/MessageLogList", "messageLogItem")));
+        EngineHost.RegisterInactivePrefab("coupleWallItem", Join(new[] { "coupleWallItem:uiCoupleWallItem", "coupleWallItem:DMListViewItem" },
+            Buttons("coupleWallItem", "root/btn1:OnClickExpressBtn", "root/btn2:OnClickFollowBtn", "root/btn4:OnClickDeleteBtn", "root/yuyinButton:OnClickPlayAudioBtn")));
+        EngineHost.RegisterInactivePrefab("messageLogItem", Join(new[] { "messageLogItem:uiMessageLogItem", "messageLogItem:DMListViewItem" },
+            Buttons("messageLogItem", "root 1/btn2:OnClickCheckBtn")));
+        EngineHost.RegisterInactivePrefab("wnd_PublishCoupleWallInfo", Join(Scripts("wnd_PublishCoupleWallInfo", "uiPublishCoupleWallInfo"),
+            Scripts("wnd_PublishCoupleWallInfo/uiRootMin/uiRoot/voiceInputTips", "uiVoiceInputTips"),
+            Buttons("wnd_PublishCoupleWallInfo", "uiRootMin/uiRoot/btnGold:OnClickGoldPublishBtn", "uiRootMin/uiRoot/btnDiamond:OnClickDiamondPublishBtn",
+                "uiRootMin/uiRoot/Button/wenben:OnClickTextModeBtn", "uiRootMin/uiRoot/Button/zhidingka:OnClickTopCardBtn", "uiRootMin/uiRoot/btnClose:CloseUI")));
+        EngineHost.RegisterInactivePrefab("wnd_CoupleWallExpress", Join(Scripts("wnd_CoupleWallExpress", "uiCoupleWallExpress"),
+            Scripts("wnd_CoupleWallExpress/uiRootMin/uiRoot/voiceInputTips", "uiVoiceInputTips"),
+            Buttons("wnd_CoupleWallExpress", "uiRootMin/uiRoot/btnSend:OnClickSendBtn", "uiRootMin/uiRoot/Button/text:OnClickTextMode",
+                "uiRootMin/uiRoot/btnClose:OnClickCloseBtn")));
+        EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" },
+            Buttons("searchItem", "btn_focus:OnClkFocus", "photoHead:OnClkViewCard")));
+    }
+
+    // A script on an object of the prefab, then its fields ("field=object path or text").
+    static string[] Scripts(string path, string type, params string[] fields)
+    {
+        string[] list = new string[fields.Length + 1];
+        list[0] = path + ":" + type;
+        for (int i = 0; i < fields.Length; i++)
+        {
+            list[i + 1] = list[0] + "." + fields[i];
+        }
+        return list;
+    }
+
+    // Buttons of a window ("path:message", path from the window or full) whose clicks send the message to the window's scripts.
+    static string[] Buttons(string wnd, params string[] buttons)
+    {
+        return Join(System.Array.ConvertAll(buttons, b =>
+        {
+            string path = b.Substring(0, b.LastIndexOf(':'));
+            return Scripts(path.StartsWith(wnd + "/") ? path : wnd + "/" + path, "UIButtonMessage", "target=" + wnd, "functionName=" + b.Substring(b.LastIndexOf(':') + 1));
+        }));
+    }
+
+    // A list view whose rows are made from the named prefab; a row chosen is told to "object:message" when given.
+    static string[] List(string path, string row, string chosen = null)
+    {
+        string[] list = Join(Scripts(path, "UIPanel"), Scripts(path, "DMListView", "m_childPath=Prefab/" + row));
+        return null == chosen ? list : Join(list, Scripts(path, "DMListView", "m_ActiveReceiver=" + chosen.Split(':')[0],
+            "m_ActiveReceiverName=" + chosen.Split(':')[1]));
+    }
+
+    static string[] Join(params string[][] lists)
+    {
+        return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(lists, l => l));
+    }
+}

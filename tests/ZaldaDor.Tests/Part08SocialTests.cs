@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+using ZaldaDor;
+using ZaldaDor.Logic;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+using ZaldaDor.Tests;
+
+/// <summary>
+/// Part 08's jobs: chat, messages, friends, guilds, couples and marriage, each through the windows
+/// the lobby opens, against the game-server stand-in; the other role is a second player's link.
+/// </summary>
+[Collection("Engine")]
+public class Part08SocialTests : IDisposable
+{
+    const string Cam = "UI Root (2D)/Camera";
+    CNetHarness m_Harness;
+    List<COtherRole> m_Others = new List<COtherRole>();
+
+    public Part08SocialTests()
+    {
+        m_Harness = new CNetHarness();
+        CScenes.Register();
+    }
+
+    public void Dispose()
+    {
+        CWndController.GetInstance().Clear();
+        m_Others.ForEach(o => o.Link.Close());
+        m_Harness.Dispose();
+    }
+
+    /// <summary>
+    /// Another player: its own link to the stand-in, a role made on it, the custom replies it gets.
+    /// </summary>
+    class COtherRole
+    {
+        public CServerLink Link;
+        public long UserID;
+        public List<List<object>> Customs = new List<List<object>>();
+
+        public COtherRole(int port, string name, short sex)
+        {
+            Link = new CServerLink(new TcpClient("127.0.0.1", port));
+            new Thread(() => Link.Run((l, body) =>
+            {
+                CWireReader r = new CWireReader(body);
+                short id = r.Short();
+                lock (Customs)
+                {
+                    if ((short)enumS2C.SERVER_LOGIN == id && 0 == r.Byte())
+                    {
+                        UserID = r.Long();
+                    }
+                    else if ((short)enumS2C.SERVER_CUSTOM == id)
+                    {
+                        Customs.Add(r.Units());
+                    }
+                }
+            })) { IsBackground = true }.Start();
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_REGISTER).Str(name).Str("secret"));
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_VALID_ACC).Int(0).Str(name).Str("secret"));
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_LOGIN));
+            for (int i = 0; i < 500 && 0 == UserID; ++i)
+            {
+                Thread.Sleep(5);
+            }
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROLE).Long(UserID).Short(sex).Int(0).Str(name));
+        }
+
+        public void Custom(params object[] units)
+        {
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_CUSTOM).Units(units));
+        }
+
+        public bool Got(CustomServer id, Func<List<object>, bool> match = null)
+        {
+            lock (Customs)
+            {
+                return Customs.Exists(u => (int)id == (int)u[0] && (null == match || match(u)));
+            }
+        }
+    }
+
+    COtherRole Other(string name, short sex = 1)
+    {
+        COtherRole other = new COtherRole(m_Harness.m_Server.TcpPort, name, sex);
+        m_Others.Add(other);
+        return other;
+    }
+
+    // Logs in as far as the lobby and opens its scene.
+    void EnterLobby(string name, short sex = 0)
+    {
+        m_Harness.EnterLobby(name, name, sex);
+        logicActivityPic.GetInstance().Init();
+        EngineHost.LoadScene("personal");
+        Frames(5);
+    }
+
+    // Runs frames (logic ticks and net included) until done.
+    static bool Frames(int n, Func<bool> done = null)
+    {
+        for (int i = 0; i < n || (done != null && !done() && i < 1000); ++i)
+        {
+            EngineHost.Frame();
+            Thread.Sleep(2);
+        }
+        return done == null || done();
+    }
+
+    static GameObject Find(string path)
+    {
+        GameObject go = EngineHost.Find(Cam + "/" + path);
+        Assert.NotNull(go);
+        return go;
+    }
+
+    static void Click(string path)
+    {
+        UICamera.Click(Find(path));
+        Frames(2);
+    }
+
+    // Types into an input (path ends at the input) or sets a label's text.
+    static void Type(string path, string text)
+    {
+        if (path.EndsWith("/Label"))
+        {
+            Find(path).GetComponent<UILabel>().text = text;
+        }
+        else
+        {
+            Find(path).GetComponent<UIInput>().value = text;
+        }
+    }
+
+    // Chat in the lobby: an empty message is not sent; the speaker channel (after its cost is
+    // accepted) reaches the other role, a private message reaches only the partner.
+    [Fact]
+    public void ChatSendsInEachChannelButNotEmpty()
+    {
+        EnterLobby("p08chatA");
+        COtherRole b = Other("p08chatB");
+        CChatManager chat = CChatManager.GetInstance();
+        CChatGroup speaker = chat.GetChatGroup(enumChatChannel.enumChatChannel_Public);
+        int before = speaker.GetCount();
+        Click("btn_openChat");
+        Assert.Equal(enumPersonPage.PersonPage_Chat, CWndController.GetInstance().ActivePage);
+        const string Root = "wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/", Input = Root + "1/Input/";
+        Type(Input + "input_Other/Label", "");
+        Click(Root + "btn_Send");
+        Frames(20);
+        Assert.Equal(before, speaker.GetCount());
+        Type(Input + "input_Other/Label", "hello lobby");
+        Frames(60);
+        Click(Root + "btn_Send");
+        // No box driver runs the queue in the lobby yet: the cost box is shown and accepted here.
+        CMsgBoxControl.GetInstance().OnTryExecuteHead();
+        CMsgBoxControl.GetInstance().OnClkResult(true, true);
+        Assert.True(Frames(1, () => speaker.GetCount() == before + 1));
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "hello lobby".Equals(u[9]))));
+        Assert.True(Frames(1, () => null != chat.GetChatUser(b.UserID) || 0 < b.Customs.Count && Send(b)));
+        chat.PrivateTargetID = b.UserID;
+        chat.SwitchChannelForced(enumChatChannel.enumChatChannel_Private);
+        Frames(60);
+        Type(Input + "input_Private/Label", "just you");
+        Click(Root + "btn_Send");
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PRIVATE_CALL, u => ((string)u[2]).Contains("just you"))));
+    }
+
+    // A friend is searched by name and followed; following back makes both friends, and the
+    // friend is invited to the guild from its row's menu.
+    [Fact]
+    public void FriendIsSearchedAddedAndInvited()
+    {
+        EnterLobby("p08friendA");
+        COtherRole b = Other("p08friendB");
+        Click("wnd_Main/btn_friends");
+        Assert.Equal(enumPersonPage.PersonPage_Friend, CWndController.GetInstance().ActivePage);
+        Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_AddFriend");
+        Type("wnd_Friend/Panel/uiRootMin/anchorRight/UISearch/input_SearchKey/Label", "friendB");
+        Click("wnd_Friend/Panel/uiRootMin/anchorRight/UISearch/Btn_Search");
+        const string Row = "wnd_Friend/anchorRight/PanelListViewSearch/Controler/item0/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Row + "labelName") && "p08friendB" == Find(Row + "labelName").GetComponent<UILabel>().text));
+        Click(Row + "btn_focus");
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_PUSH_ADD_FRIEND)));
+        b.Custom((int)CustomClient.CustomClient_Add_Player_Focus, IHelp.GetMainRole().GetUserId());
+        CFriendManager friends = CFriendManager.GetInstance();
+        Assert.True(Frames(1, () => 1 == friends.GetFriendCount(enumFriendType.enumFriendType_Friend)));
+        CGuildManager.GetInstance().RequestCreateGuild("Friends of p08", 1);
+        Assert.True(Frames(1, () => CGuildManager.GetInstance().IsCreateGuildSuccess));
+        Click("wnd_Friend/Panel/uiRootMin/anchorLT/btn_return");
+        Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_Friends");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0")));
+        // A tap on the friend's row: the list tells the window where and which row, and its menu opens.
+        Find("wnd_Friend").SendMessage("OnShowMenu", new Vector3(100f, 100f, 0f));
+        CMenuManager.GetInstance().OnClickItem(MenuItemID.MENU_ITEM_TYPE_INVITE_JOIN_GUILD);
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_BEINVITED_JOININ_GUILD, u => "Friends of p08".Equals(u[2]))));
+    }
+
+    // Accepts the message box the window opened (nothing runs the box queue in the lobby yet).
+    static void Accept()
+    {
+        CMsgBoxControl.GetInstance().OnTryExecuteHead();
+        CMsgBoxControl.GetInstance().OnClkResult(true, true);
+        Frames(2);
+    }
+
+    // The couple wall takes the role's post; another role confesses to it, the role agrees in the
+    // letter's detail and the two are lovers.
+    [Fact]
+    public void CoupleWallTakesPostAndExpressFormsCouple()
+    {
+        EnterLobby("p08wallA");
+        COtherRole b = Other("p08wallB", 0);
+        Click("wnd_Main/btn_marry");
+        Click("wnd_CoupleEntrance/uiRootMin/icon/icon1");
+        Assert.Equal(enumPersonPage.PersonPage_CoupleWall, CWndController.GetInstance().ActivePage);
+        Click("wnd_CoupleWall/Pannel/uiRootMin/MarryList/other/btnPublish");
+        Type("wnd_PublishCoupleWallInfo/uiRootMin/uiRoot/text_Input", "looking for a partner");
+        Click("wnd_PublishCoupleWallInfo/uiRootMin/uiRoot/btnGold");
+        Accept();
+        const string Post = "wnd_CoupleWall/CoupleWallList/Controler/item0/root/name1/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Post + "context") && "looking for a partner" == Find(Post + "context").GetComponent<UILabel>().text));
+        Assert.Equal("p08wallA", Find(Post + "userName").GetComponent<UILabel>().text);
+        b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_CONFESSION, IHelp.GetMainRole().GetUserId(), "be mine", "");
+        Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_LOVEWALL_CONFESSION_ACK, u => 1 == (int)u[1])));
+        Click("wnd_CoupleWall/Pannel/uiRootMin/MarryList/other/labe2");
+        const string Letter = "wnd_CoupleWall/MessageLogList/Controler/item0/root 1/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Letter + "name1/userName") && "p08wallB" == Find(Letter + "name1/userName").GetComponent<UILabel>().text));
+        Click(Letter + "btn2");
+        Click("wnd_SeeCoupleWallExpressDetail/uiRootMin/uiRoot/Button/btnAgree");
+        b.Custom((int)CustomClient.CustomClient_REQUEST_LOVERS_DATA, b.UserID);
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_RESPONSE_LOVERS_DATA, u => IHelp.GetMainRole().GetUserId() == (long)u[8])));
+    }
+
+    // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
+    static bool Send(COtherRole b)
+    {
+        b.Custom(1016, "hi", 1);
+        Frames(20);
+        return false;
+    }
+}
