@@ -6,19 +6,19 @@ using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    // Goods on sale: server id, config id, equip type (the shop page), gold price, diamond price,
-    // tag (2 normal, 4 hot), quality. Clothes of 2xxxxxxx are for women, 1xxxxxxx for men, props
-    // for both.
+    // Goods on sale: config id (also the goods' id, as the shop's windows send it), equip type (the
+    // shop page), gold price, diamond price, tag (2 normal, 4 hot), quality. Clothes of 2xxxxxxx are
+    // for women, 1xxxxxxx for men, props for both.
     static readonly int[][] s_Goods =
     {
-        new int[] { 1, 10700001, 3, 300, 0, 2, 2 },
-        new int[] { 2, 11300001, 4, 200, 0, 4, 1 },
-        new int[] { 3, 20700001, 3, 0, 50, 2, 3 },
-        new int[] { 4, 30001, 0, 20, 0, 2, 1 },
-        new int[] { 5, 10001, 0, 100, 0, 2, 1 },
-        new int[] { 6, 80001, 0, 50, 0, 2, 1 },
-        new int[] { 7, 80101, 0, 10, 0, 2, 1 },
-        new int[] { 8, 10700002, BRAND_PAGE, 500, 0, 4, 3 },
+        new int[] { 10700001, 3, 300, 0, 2, 2 },
+        new int[] { 11300001, 4, 200, 0, 4, 1 },
+        new int[] { 20700001, 3, 0, 50, 2, 3 },
+        new int[] { 30001, 0, 20, 0, 2, 1 },
+        new int[] { 10001, 0, 100, 0, 2, 1 },
+        new int[] { 80001, 0, 50, 0, 2, 1 },
+        new int[] { 80101, 0, 10, 0, 2, 1 },
+        new int[] { 10700002, BRAND_PAGE, 500, 0, 4, 3 },
     };
     // Fruit machine results in turn: fruit and how many times its bet is paid.
     static readonly int[] s_FruitResults = { 0, 1, 2 };
@@ -162,7 +162,7 @@ public partial class CGameServer
     /// <summary>
     /// Request: sex, equip type (a brand's page too), first, last. Answer: sex, equip type, goods
     /// on that page in all, count, then for each: server id, config id, gold, diamonds, days valid
-    /// (0 for ever), tag, quality, owned.
+    /// (0 for ever), tag, quality, owned, a prop's lasting gold and diamond prices.
     /// </summary>
     void OnShopPage(CServerLink link, List<object> units)
     {
@@ -173,7 +173,7 @@ public partial class CGameServer
         List<int[]> page = new List<int[]>();
         foreach (int[] goods in s_Goods)
         {
-            if (goods[2] == equipType && (goods[1] < 100000 || (goods[1] >= 20000000) == (1 == sex)))
+            if (goods[1] == equipType && (goods[0] < 100000 || (goods[0] >= 20000000) == (1 == sex)))
             {
                 page.Add(goods);
             }
@@ -185,7 +185,8 @@ public partial class CGameServer
         for (int i = first; i <= last && i < page.Count; ++i, ++count)
         {
             int[] g = page[i];
-            items.AddRange(new object[] { g[0], g[1], g[3], g[4], 0, g[5], g[6], Bag(link.UserID).ContainsKey(g[1]) ? 1 : 0 });
+            bool prop = g[0] < 10000000;
+            items.AddRange(new object[] { g[0], g[0], g[2], g[3], 0, g[4], g[5], Bag(link.UserID).ContainsKey(g[0]) ? 1 : 0, prop ? g[2] : 0, prop ? g[3] : 0 });
         }
         reply.Add(count);
         reply.AddRange(items);
@@ -221,16 +222,16 @@ public partial class CGameServer
         int configID = Arg(units, 5);
         int amount = System.Math.Max(1, Arg(units, 6));
         CAccount acc = FindUser(link.UserID);
-        int[] goods = System.Array.Find(s_Goods, g => g[1] == configID);
+        int[] goods = System.Array.Find(s_Goods, g => g[0] == configID);
         int result = 3;
         if (null != acc && null != goods)
         {
-            result = acc.Gold < (long)goods[3] * amount || acc.Diamond < goods[4] * amount ? 2 : 1;
+            result = acc.Gold < (long)goods[2] * amount || acc.Diamond < goods[3] * amount ? 2 : 1;
         }
         if (1 == result)
         {
-            acc.Gold -= (long)goods[3] * amount;
-            acc.Diamond -= goods[4] * amount;
+            acc.Gold -= (long)goods[2] * amount;
+            acc.Diamond -= goods[3] * amount;
             AddToBag(link.UserID, configID, amount);
             SendItem(link, configID);
             SendMoney(link, acc);
@@ -272,20 +273,20 @@ public partial class CGameServer
         int count = Arg(units, 3);
         CAccount acc = FindUser(link.UserID);
         CAccount friend = FindUser(target);
-        int[] goods = System.Array.Find(s_Goods, g => g[1] == gift);
+        int[] goods = System.Array.Find(s_Goods, g => g[0] == gift);
         int result = null == acc || null == friend || null == goods || count <= 0 || target == link.UserID ? 1 : 0;
         Dictionary<int, int> bag = Bag(link.UserID);
         int owned;
         bag.TryGetValue(gift, out owned);
         int toBuy = System.Math.Max(0, count - owned);
-        if (0 == result && (acc.Gold < (long)goods[3] * toBuy || acc.Diamond < goods[4] * toBuy))
+        if (0 == result && (acc.Gold < (long)goods[2] * toBuy || acc.Diamond < goods[3] * toBuy))
         {
             result = 2;
         }
         if (0 == result)
         {
-            acc.Gold -= (long)goods[3] * toBuy;
-            acc.Diamond -= goods[4] * toBuy;
+            acc.Gold -= (long)goods[2] * toBuy;
+            acc.Diamond -= goods[3] * toBuy;
             SendMoney(link, acc);
             if (owned > count)
             {

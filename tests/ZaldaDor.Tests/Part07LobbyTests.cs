@@ -73,25 +73,45 @@ public class Part07LobbyTests : IDisposable
         Assert.Equal(enumPersonPage.PersonPage_MyPackage, wnd.ActivePage);
     }
 
-    // The shop lists the server's goods in rows; a good clicked shows its buttons, and the cart
-    // button asks the amount, then the balance.
+    // The shop lists the server's goods in rows; a good clicked shows its buttons; the cart button
+    // asks the amount, the balance buys it, and an amount the role cannot pay for is stopped there.
     [Fact]
-    public void ShopListsGoodsAndAGoodGoesToTheAmountAndBalance()
+    public void ShopBuysAGoodAndStopsWhatTheRoleCannotPay()
     {
         EnterLobby("p07shop");
         Click("wnd_Main/btn_shop");
         const string good = "wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item0/000/Btn0";
-        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
+        Assert.True(Frames(0, () => Gold() > 0 && null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
         Assert.Contains("\"Rose\"", EngineHost.Tree(Cam + "/" + good + "/itemUIRoot/Label_Name"));
+        long gold = Gold();
+        BuyFromCart(good, false);
+        Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(30001) && Gold() < gold));
+        Assert.Equal(gold - 20, Gold());
+        BuyFromCart(good, true);
+        Frames(10);
+        Assert.Equal(enumPersonPage.PersonPage_Blance, CWndController.GetInstance().ActivePage);
+        Assert.Equal(gold - 20, Gold());
+    }
+
+    static long Gold()
+    {
+        return IHelp.GetMainRole().GetNetProperty().GetLong("GCash", 0);
+    }
+
+    // A good's cart button, its amount (one, or as many as may be) and the balance's OK.
+    void BuyFromCart(string good, bool max)
+    {
         Click(good);
-        Assert.True(EngineHost.Find(Cam + "/" + good + "/itemUIRoot/activeRoot").activeInHierarchy);
         Click(good + "/itemUIRoot/activeRoot/Btn_shopcart");
         Frames(2);
-        CWndController wnd = CWndController.GetInstance();
-        Assert.Equal(enumPersonPage.PersonPage_Amount, wnd.ActivePage);
+        Assert.Equal(enumPersonPage.PersonPage_Amount, CWndController.GetInstance().ActivePage);
+        if (max)
+        {
+            Click("wnd_Amount/uiRootMin/button_Max");
+        }
         Click("wnd_Amount/uiRootMin/confirmButton");
         Frames(2);
-        Assert.Equal(enumPersonPage.PersonPage_Blance, wnd.ActivePage);
+        Click("wnd_Balance/uiRootMin/btn_ok");
     }
 
     // A setting turned over in the settings window is kept when the window closes.

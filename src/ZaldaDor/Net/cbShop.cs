@@ -8,7 +8,8 @@ namespace ZaldaDor.Net
     /// </summary>
     public static class cbShop
     {
-        // One goods entry: server id, config id, gold, diamonds, days valid, tag, quality, owned.
+        // One goods entry: server id, config id, gold, diamonds, days valid, tag, quality, owned,
+        // then a prop's lasting gold and diamond prices.
         static CShopItemData ReadItem(CDataArray msg, ref int pos)
         {
             CShopItemData item = new CShopItemData();
@@ -20,6 +21,8 @@ namespace ZaldaDor.Net
             item.itemTag = (ItemTag)msg.GetInt(++pos, 0);
             item.qualityLevel = (ItemQuality)msg.GetInt(++pos, 0);
             item.itemOwnd = 0 != msg.GetInt(++pos, 0);
+            item.permanentCoinPrise = msg.GetInt(++pos, 0);
+            item.permanentDiamondPrise = msg.GetInt(++pos, 0);
             return item;
         }
 
