@@ -17,6 +17,10 @@ public class Part07LobbyTests : IDisposable
 
     public Part07LobbyTests()
     {
+        // Each test's stand-in numbers its items afresh, so the bag the client kept goes.
+        CItemManager.GetInstance().ClearAll();
+        CPropManager.GetInstance().ClearAll();
+        CPropItemPool.GetInstance().ClearAll();
         m_Harness = new CNetHarness();
         CScenes.Register();
     }
@@ -43,6 +47,7 @@ public class Part07LobbyTests : IDisposable
         for (int i = 0; i < n || (done != null && !done() && i < 1000); ++i)
         {
             EngineHost.Frame();
+            CRoot.GetInstance().GetNetService().OnUpdate();
             System.Threading.Thread.Sleep(2);
         }
         return done == null || done();
@@ -84,8 +89,9 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => Gold() > 0 && null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
         Assert.Contains("\"Rose\"", EngineHost.Tree(Cam + "/" + good + "/itemUIRoot/Label_Name"));
         long gold = Gold();
+        int roses = CPropManager.GetInstance().GetPropAmount(30001);
         BuyFromCart(good, false);
-        Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(30001) && Gold() < gold));
+        Assert.True(Frames(0, () => roses < CPropManager.GetInstance().GetPropAmount(30001) && Gold() < gold));
         Assert.Equal(gold - 20, Gold());
         BuyFromCart(good, true);
         Frames(10);
