@@ -54,7 +54,9 @@ public partial class CGameServer
     List<CQuestion> m_Questions = new List<CQuestion>();
     string m_AppVersion = "1.0.0";
     string m_Notice = "Welcome to the stand-in server.";
-    long m_NextUserID = 10001;
+    // User ids run on across the stand-ins of one process, so a client that keeps data by user id
+    // (tests run many stand-ins) never meets an old role's data under a new role.
+    static long s_LastUserID = 10000;
     int m_NextQuestionID = 1;
 
     public int TcpPort { get; private set; }
@@ -85,9 +87,11 @@ public partial class CGameServer
         RegisterLobby();
         RegisterGuilds();
         RegisterRooms();
+        RegisterStage();
         RegisterFriends();
         RegisterProfess();
         RegisterCouples();
+        RegisterPart10();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
@@ -194,7 +198,7 @@ public partial class CGameServer
         bool bFree = !m_Accounts.ContainsKey(account);
         if (bFree)
         {
-            m_Accounts[account] = new CAccount { Secret = secret, UserID = m_NextUserID++ };
+            m_Accounts[account] = new CAccount { Secret = secret, UserID = System.Threading.Interlocked.Increment(ref s_LastUserID) };
         }
         link.Send(Msg(enumS2C.SERVER_REGISTER).Byte((byte)(bFree ? 0 : 1)));
     }
@@ -225,7 +229,7 @@ public partial class CGameServer
         bool bOk = r.Str().Length > 0;
         if (bOk && !m_Accounts.ContainsKey(account))
         {
-            m_Accounts[account] = new CAccount { Secret = "", UserID = m_NextUserID++ };
+            m_Accounts[account] = new CAccount { Secret = "", UserID = System.Threading.Interlocked.Increment(ref s_LastUserID) };
         }
         link.Account = bOk ? account : null;
         link.Send(Msg(enumS2C.SERVER_VALID_ACC).Byte((byte)(bOk ? 0 : 1)));
@@ -300,6 +304,7 @@ public partial class CGameServer
         link.UserID = acc.UserID;
         link.Account = FindAccountName(acc);
         link.Send(Msg(enumS2C.SERVER_ITEM_RELINK).Int(0));
+        Console.WriteLine("[GameServer] user " + acc.UserID + " relinked");
     }
 
     /// <summary>
@@ -323,7 +328,7 @@ public partial class CGameServer
     {
         List<object> units = r.Units();
         Action<CServerLink, List<object>> handler;
-        if (units.Count > 0 && units[0] is int && m_CustomHandlers.TryGetValue((int)units[0], out handler))
+        if (units.Count > 0 && (units[0] is int || units[0] is short || units[0] is ushort) && m_CustomHandlers.TryGetValue(Convert.ToInt32(units[0]), out handler))
         {
             handler(link, units);
         }
