@@ -60,13 +60,15 @@ public class Part07LobbyTests : IDisposable
         UICamera.Click(go);
     }
 
-    // The lobby shows the main page and the role's gold; its buttons open their windows.
+    // The lobby shows the main page and the role's gold in the top bar's currency window; its
+    // buttons open their windows.
     [Fact]
     public void LobbyMainPageShowsRoleAndButtonsOpenWindows()
     {
         EnterLobby("p07lobby");
         CWndController wnd = CWndController.GetInstance();
         Assert.Equal(enumPersonPage.PersonPage_Main, wnd.ActivePage);
+        Assert.Equal("1,000", EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text);
         Click("wnd_Main/btn_shop");
         Frames(3);
         Assert.Equal(enumPersonPage.PersonPage_Shop, wnd.ActivePage);

@@ -10,6 +10,19 @@ namespace ZaldaDor.Framework.Scene
             return enumSceneObjType.SCENE_OBJ_MAIN_ROLE;
         }
 
+        // The role's money and energy go to the units the currency windows show.
+        protected override void OnNetPropChangeEnd(string key)
+        {
+            Logic.CurrencyUnit unit = NetPropKey.GOLD_CACHE_STRING == key ? Logic.CurrencyGetManager.Gold :
+                NetPropKey.DIAMOND_CACHE_STRING == key ? Logic.CurrencyGetManager.Diamond :
+                NetPropKey.BINDDIAMOND_CACHE_STRING == key ? Logic.CurrencyGetManager.BindDiamond :
+                NetPropKey.ENERGY_CACHE_STRING == key ? Logic.CurrencyGetManager.Energy : null;
+            if (null != unit)
+            {
+                unit.SetValue(NetPropKey.GOLD_CACHE_STRING == key ? GetNetProperty().GetLong(key) : GetNetProperty().GetInt(key, 0));
+            }
+        }
+
         public CRoleModelItem FindModelItem(int category)
         {
             return GetModelItem(category);
