@@ -1,6 +1,7 @@
 // Part 10's windows (activities, lottery, sign-in, tasks...): what their prefabs hold, as a scene's
 // scripts ("object path:script type", paths from the prefab's name, in lower case as the game loads
 // it; "path:type.field=value").
+using System.Linq;
 using UnityEngine;
 
 public static class CScenesPart10
@@ -56,6 +57,10 @@ public static class CScenesPart10
             "wnd_card/pages/view/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.functionName=OnOpen",
             "wnd_card/pages/edit/btn_save:UIButtonMessage.target=wnd_card/pages/edit",
             "wnd_card/pages/edit/btn_save:UIButtonMessage.functionName=OnClkSave");
+        EngineHost.RegisterInactivePrefab("wnd_onlineaward", new string[] { "wnd_onlineaward:uiOnlineAward" }.Concat(
+            System.Linq.Enumerable.SelectMany(new string[] { "0", "1", "2", "3", "4" }, i => Join(
+                new string[] { "wnd_onlineaward/uiRootMin/root/content/progressbarPanel/" + i + ":uiAcceptAward" },
+                Button("wnd_onlineaward/uiRootMin/root/content/progressbarPanel/" + i, "btn/root/btn", "OnClkAccept")))).ToArray());
         Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
         Activity(2, "uiActivityFstRecharge", "BtnRoot/GetRoot:OnClickAccept");
         Activity(3, "uiNewPlayerPackage", "btn_accept:OnAcceptAward");

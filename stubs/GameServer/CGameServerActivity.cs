@@ -11,6 +11,7 @@ public partial class CGameServer
     static readonly string[] s_ActivityNames = { "Gift code", "First recharge", "New player", "First win", "Double award", "Sign in",
         "Level award", "Valentine", "New year eve", "Day recharge", "In guild", "Cumulative recharge", "Fast level", "Gift package",
         "Rebate", "Keep login", "Duobao discount" };
+    static readonly int[] s_OnlineMinutes = { 0, 10, 30, 60, 120 };
     const int FIRST_WIN_GOODS = 10001;
     const int SIGN_GOODS = 30001;
     const string GIFT_CODE = "DANCE2026";
@@ -92,6 +93,20 @@ public partial class CGameServer
             case 6:
                 data = Join(new object[] { taken ? 0 : 1, 0 }, goods);
                 break;
+            case 5:
+                // Minutes online, then five grades (minutes needed, 1 if taken), then each grade's goods.
+                int minutes = (int)(DateTime.Now - link.Since).TotalMinutes;
+                data = new object[] { minutes, 5 };
+                foreach (int need in s_OnlineMinutes)
+                {
+                    data = Join(data, new object[] { need, Claimed(link.UserID).Contains(5000 + need) ? 1 : 0 });
+                }
+                data = Join(data, new object[] { 5 });
+                foreach (int need in s_OnlineMinutes)
+                {
+                    data = Join(data, new object[] { 1 }, goods);
+                }
+                break;
             case 7:
                 data = new object[] { id, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, "00:00", "23:59", 1, 3600 };
                 break;
@@ -162,6 +177,13 @@ public partial class CGameServer
         if (1 == id)
         {
             bGiven = GIFT_CODE == ext as string && Claimed(link.UserID).Add(GIFT_CODE.GetHashCode());
+        }
+        else if (5 == id)
+        {
+            // An online grade: its index; given once, when the role has been online long enough.
+            int grade = ext is int ? (int)ext : -1;
+            bGiven = grade >= 0 && grade < s_OnlineMinutes.Length && (DateTime.Now - link.Since).TotalMinutes >= s_OnlineMinutes[grade]
+                && Claimed(link.UserID).Add(5000 + s_OnlineMinutes[grade]);
         }
         else if (9 == id || 13 == id)
         {

@@ -17,6 +17,8 @@ public class CServerLink
     byte[] m_Key;
     public long UserID;
     public string Account;
+    // When the player linked: the online time awards count from it.
+    public readonly DateTime Since = DateTime.Now;
 
     public CServerLink(TcpClient client)
     {

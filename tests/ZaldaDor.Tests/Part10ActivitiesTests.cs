@@ -188,6 +188,22 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => "Dance all night" == info.Find("label_Sign").GetComponent<UILabel>().text));
     }
 
+    // The online award window offers the first grade at once and pays it once; later grades wait.
+    [Fact]
+    public void OnlineAwardPaysOnce()
+    {
+        GameObject wnd = Open("p10online", "btn_onlineReward", enumPersonPage.PersonPage_OnlineReward);
+        Transform first = wnd.transform.Find("uiRootMin/root/content/progressbarPanel/0/btn/root");
+        Assert.True(Frames(() => first.Find("btn").gameObject.activeSelf && !first.Find("ylq").gameObject.activeSelf));
+        Assert.True(wnd.transform.Find("uiRootMin/root/content/progressbarPanel/1/btn/root/btnDis").gameObject.activeSelf);
+        UICamera.Click(first.Find("btn").gameObject);
+        Assert.True(Frames(() => first.Find("ylq").gameObject.activeSelf));
+        CActivityManager.GetInstance().GetActivityDetail(5).IsDataReady = false;
+        CActivityManager.GetInstance().RequestActivityDetail(5);
+        Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(5).IsDataReady));
+        Assert.Equal(enumAwardState.Accepted, ((CActivityOnlineAward)CActivityManager.GetInstance().GetActivityDetail(5)).GetAwardInfoByIndex(0).AwardState);
+    }
+
     // Selects the activity in the list, as a click on its row does.
     static void Select(GameObject wnd, DMListView list, int id)
     {
