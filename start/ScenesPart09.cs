@@ -1,5 +1,5 @@
-// Part 09's scene and windows: the waiting room (`waitingroom`), the room hall and the room's
-// setting windows; what their prefabs hold, as a scene's scripts ("object path:script type",
+// Part 09's scene and windows: the waiting room (`waitingroom`), the room hall, the room's
+// setting windows and the top lists; what their prefabs hold, as a scene's scripts ("object path:script type",
 // "path:type.field=value"; a prefab's paths start with its name).
 using UnityEngine;
 
@@ -42,6 +42,17 @@ public static class CScenesPart09
                 "wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoNormal:OnButtonClickProc",
                 "wnd_ChooseMode/uiRootMin/btnOK:OnButtonClickProc")));
         EngineHost.RegisterPrefab("wnd_WaitingRoomInvite", "wnd_WaitingRoomInvite:uiWaitingRoomInvite");
+        const string Top = "wnd_TopList/RankWindowPanel/anchorRight/Buttons/";
+        EngineHost.RegisterPrefab("wnd_TopList", Join(new string[] { "wnd_TopList:uiTopListWnd", "wnd_TopList/RewardWindow:uiTopRewardWnd" },
+            List("wnd_TopList/RewardWindow/ItemListRoot/PanelListItem", "topRewardItem"),
+            Join(System.Array.ConvertAll(new string[] { "Level", "Fashion", "Charm", "Music", "Money", "Score", "WeekWin", "Fans", "Guild", "Magnate",
+                "WeekConsume", "GuildWeek", "WeekCouple", "WeekHorn", "WeekRecharge" }, l => List("wnd_TopList/AnchorRight/PanelList" + l, "topListPage"))),
+            Buttons("wnd_TopList", Top + "btn_growth:OnClickGrowth", Top + "btn_power:OnClickPower", Top + "New1-week/child_button_root/score:OnClkShowWeekScore",
+                Top + "New1-week/child_button_root/charm:OnClkShowWeekCharm", Top + "New2-total/child_button_root/level:OnClkShowTotalLevel",
+                Top + "New2-total/child_button_root/fashion:OnClkShowTotalFashion", "wnd_TopList/RankWindowPanel/anchorRight/btn_tips:OnClkTips",
+                "wnd_TopList/RewardWindow/btn_close:OnClickCloseRewardBtn")));
+        EngineHost.RegisterPrefab("topListPage", "topListPage:uiTopListOnePage", "topListPage:DMListViewItem");
+        EngineHost.RegisterPrefab("topRewardItem", "topRewardItem:uiTopRewardItem", "topRewardItem:DMListViewItem");
     }
 
     // Buttons ("path:message") whose click sends the message to the target.

@@ -87,6 +87,7 @@ public partial class CGameServer
         RegisterRooms();
         RegisterFriends();
         RegisterProfess();
+        RegisterRanks();
         RegisterCouples();
 
         m_WebHandlers["/version"] = q => m_AppVersion;

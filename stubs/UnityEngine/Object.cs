@@ -461,7 +461,9 @@ namespace UnityEngine
                 Transform next = t.Child(part);
                 if (next == null)
                 {
-                    if (t.gameObject.Find(typeof(Camera)) != null)
+                    // None under a camera, and at most 64 made up under one object, so that a loop
+                    // looking for numbered children until one is missing ends.
+                    if (t.gameObject.Find(typeof(Camera)) != null || t.m_children.FindAll(c => c.gameObject.m_made).Count >= 64)
                     {
                         return null;
                     }

@@ -201,4 +201,23 @@ public class Part09RoomsTests : IDisposable
         owner.Custom((int)CustomClient.CustomClient_START_DANCE_MANUAL);
         Assert.True(Frames(1, () => InLevel("loading") && "stage" == CRoot.GetInstance().GetLoadingSceneName()));
     }
+
+    // The top lists show the roles page by page (the first page holds the top three) and each
+    // list's rewards by rank.
+    [Fact]
+    public void TopListsShowPagesAndRewards()
+    {
+        EnterLobby("p09top");
+        Other("p09second");
+        Click("wnd_Main/btn_topList");
+        Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/btn_power");
+        Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New2-total/child_button_root/level");
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_TopList/AnchorRight/PanelListLevel").Contains("\"p09second\"")));
+        Assert.Equal(2, CTopListManager.GetInstance().GetCount(enumTopListType.enumTopList_TotalLevel));
+
+        Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/btn_growth");
+        Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New1-week/child_button_root/score");
+        Click("wnd_TopList/RankWindowPanel/anchorRight/btn_tips");
+        Assert.True(Frames(1, () => 2 == EngineHost.Find(Cam + "/wnd_TopList/RewardWindow/ItemListRoot/PanelListItem").GetComponent<DMListView>().GetCount()));
+    }
 }
