@@ -2,7 +2,8 @@
 // RegisterScene(scene, scripts...) names the scripts a scene creates, by type name (resolved by
 // reflection), each on an object named after it or on the object path before a ':'
 // ("logicRoot:logoState"); "path:type.field=value" sets a field as the scene holds it (value: an
-// object path, for an object or its component, else the text); the scene's scripts wake after its
+// object path, for an object or its component, else the text; a property takes numbers, "x,y,z" for a
+// vector); the scene's scripts wake after its
 // fields are set. LoadScene(scene) opens it and returns the scripts not found;
 // Frame()/Frames(n) run frames; Find(path) looks an object up by its names joined with '/';
 // Tree(path) prints objects and the text of their `text` components; Reset() clears objects,
@@ -134,8 +135,16 @@ namespace UnityEngine
                     go.AddComponent(t);
                     continue;
                 }
-                string value = s.Substring(eq + 1);
-                FieldInfo f = t.GetField(s.Substring(colon + type.Length + 2, eq - colon - type.Length - 2), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                string value = s.Substring(eq + 1), member = s.Substring(colon + type.Length + 2, eq - colon - type.Length - 2);
+                FieldInfo f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null)
+                {
+                    // A layout value ("Transform.localScale=600,1,1").
+                    PropertyInfo p = t.GetProperty(member);
+                    float[] n = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    p.SetValue(go.GetComponent(t), p.PropertyType == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : (object)n[0]);
+                    continue;
+                }
                 GameObject v = f.FieldType == typeof(string) ? null : at(value);
                 f.SetValue(go.GetComponent(t), v == null ? value : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
             }
@@ -819,6 +828,11 @@ namespace UnityEngine
             {
                 // An icon or texture folder holds pictures.
                 type = typeof(Texture2D);
+            }
+            if (type == typeof(Object) && path.Replace('\\', '/').ToLowerInvariant().StartsWith("midi/"))
+            {
+                // The Midi folder holds sounds.
+                type = typeof(AudioClip);
             }
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
