@@ -25,7 +25,7 @@ public class MarryListCell : MonoBehaviour
     }
 
     /// <summary>
-    /// A null entry hides its cell; cells with data are not re-activated here.
+    /// A null entry hides its cell; a cell with data is shown (again).
     /// </summary>
     public void Init(MarryListItemData data1, MarryListItemData data2, MarryListItemData data3)
     {
@@ -35,6 +35,7 @@ public class MarryListCell : MonoBehaviour
 
         if (data1 != null)
         {
+            mCell1.SetActive(true);
             mCell1.GetComponent<MarryListCellItem>().Init(data1);
         }
         else
@@ -43,6 +44,7 @@ public class MarryListCell : MonoBehaviour
         }
         if (data2 != null)
         {
+            mCell2.SetActive(true);
             mCell2.GetComponent<MarryListCellItem>().Init(data2);
         }
         else
@@ -51,6 +53,7 @@ public class MarryListCell : MonoBehaviour
         }
         if (data3 != null)
         {
+            mCell3.SetActive(true);
             mCell3.GetComponent<MarryListCellItem>().Init(data3);
         }
         else

@@ -41,6 +41,22 @@ public static class CScenesPart08
             Scripts("wnd_CoupleWallExpress/uiRootMin/uiRoot/voiceInputTips", "uiVoiceInputTips"),
             Buttons("wnd_CoupleWallExpress", "uiRootMin/uiRoot/btnSend:OnClickSendBtn", "uiRootMin/uiRoot/Button/text:OnClickTextMode",
                 "uiRootMin/uiRoot/btnClose:OnClickCloseBtn")));
+        const string Marry = "Pannel/uiRootMin/MarryList/other/";
+        EngineHost.RegisterInactivePrefab("wnd_MarryList", Join(Scripts("wnd_MarryList", "uiMarryList"),
+            Buttons("wnd_MarryList", Marry + "labe1:OnClickMarryList", Marry + "labe2:OnClickBlessList", Marry + "btnApply:OnClickApply",
+                Marry + "btnHelp:OnClickHelp"),
+            List("wnd_MarryList/MarryList", "marryListCell"), List("wnd_MarryList/WishList", "blessListCell")));
+        EngineHost.RegisterInactivePrefab("marryListCell", Join(new[] { "marryListCell:MarryListCell", "marryListCell:DMListViewItem" },
+            Join(System.Array.ConvertAll(new[] { "room0", "room1", "room2" }, r => Join(Scripts("marryListCell/" + r, "MarryListCellItem"),
+                Buttons("marryListCell/" + r, "bg:OnClickThis", "selected/btnWish:OnClickBless", "selected/btnVisit:OnClickGetIn"))))));
+        EngineHost.RegisterInactivePrefab("blessListCell", "blessListCell:BlessListCell", "blessListCell:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("wnd_Bless", Join(Scripts("wnd_Bless", "uiMarryBless"),
+            Buttons("wnd_Bless", "Pannel/root/gift1:OnClickSmall", "Pannel/root/gift2:OnClickBig", "Pannel/btnClose:OnClickCloseBless")));
+        EngineHost.RegisterInactivePrefab("wnd_LoveCard", Join(Scripts("wnd_LoveCard", "uiCouples"),
+            Buttons("wnd_LoveCard", "Panel/btn_loveHis:OnClickLoveHis", "Panel/Kettle/btn_gift:OnClickTree")));
+        EngineHost.RegisterInactivePrefab("wnd_LoveHis", Join(Scripts("wnd_LoveHis", "uiLoveHis"), Buttons("wnd_LoveHis", "GameObject/Pannel/btnClose:OnClickClose"),
+            List("wnd_LoveHis/GameObject/PanelList", "loveHisItem")));
+        EngineHost.RegisterInactivePrefab("loveHisItem", "loveHisItem:uiLoveHisItem", "loveHisItem:DMListViewItem");
         EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" },
             Buttons("searchItem", "btn_focus:OnClkFocus", "photoHead:OnClkViewCard")));
     }

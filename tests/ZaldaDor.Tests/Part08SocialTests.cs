@@ -239,6 +239,51 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_RESPONSE_LOVERS_DATA, u => IHelp.GetMainRole().GetUserId() == (long)u[8])));
     }
 
+    // The role and another become a couple: the other confesses, the role agrees.
+    COtherRole Couple(string name)
+    {
+        COtherRole b = Other(name, 0);
+        b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_CONFESSION, IHelp.GetMainRole().GetUserId(), "be mine", "");
+        Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_LOVEWALL_CONFESSION_ACK)));
+        CoupleWallManager.GetInstance().CurCheckedMessageLogDetail = new MessageLogInfoUnit { userID = b.UserID };
+        CoupleWallManager.GetInstance().SetExpressDetailResult(2);
+        Frames(10);
+        b.Custom((int)CustomClient.CustomClient_REQUEST_LOVERS_DATA, b.UserID);
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_RESPONSE_LOVERS_DATA)));
+        return b;
+    }
+
+    // A couple applies to marry: its wedding room is listed, another role's blessing shows in the
+    // blessing list, the couple enters the room; the couple's card lists its love history.
+    [Fact]
+    public void MarriageListRoomBlessingAndLoveHistory()
+    {
+        EnterLobby("p08marryA");
+        COtherRole b = Couple("p08marryB");
+        Click("wnd_Main/btn_marry");
+        Click("wnd_CoupleEntrance/uiRootMin/icon/icon2");
+        Assert.Equal(enumPersonPage.PersonPage_MarryList, CWndController.GetInstance().ActivePage);
+        Click("wnd_MarryList/Pannel/uiRootMin/MarryList/other/btnApply");
+        const string Room = "wnd_MarryList/MarryList/Controler/item0/room0/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Room + "LabelMale") && Find(Room + "LabelMale").GetComponent<UILabel>().text.Contains("p08marry")));
+        const int roomID = 1; // the stand-in's first room
+        COtherRole guest = Other("p08marryGuest");
+        guest.Custom((int)CustomClient.CustomClient_REQUEST_MARRAY_BLESS, 30006, 3, roomID);
+        Assert.True(Frames(1, () => guest.Got(CustomServer.CustomServer_RESPONSE_MARRAY_BLESS, u => 0 == (int)u[1])));
+        Click("wnd_MarryList/Pannel/uiRootMin/MarryList/other/labe2");
+        const string Bless = "wnd_MarryList/WishList/Controler/item0/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Bless + "name1/Label") && "p08marryGuest" == Find(Bless + "name1/Label").GetComponent<UILabel>().text));
+        // The couple's card (as the role's card opens it) lists the love history: lovers, then the wedding.
+        logicCardManager.GetInstance().SetTarget(IHelp.GetMainRole().GetUserId());
+        CoupleCardManager.GetInstance().RequireCoupleData();
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_LoveCard")));
+        Click("wnd_LoveCard/Panel/btn_loveHis");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_LoveHis/GameObject/PanelList/Controler/item1")));
+        Click("wnd_MarryList/Pannel/uiRootMin/MarryList/other/labe1");
+        Click(Room + "bg");
+        Assert.True(Frames(1, () => "marriage" == CRoot.GetInstance().GetLoadingSceneName()));
+    }
+
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
     static bool Send(COtherRole b)
     {
