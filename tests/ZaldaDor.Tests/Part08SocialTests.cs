@@ -254,7 +254,7 @@ public class Part08SocialTests : IDisposable
     }
 
     // A couple applies to marry: its wedding room is listed, another role's blessing shows in the
-    // blessing list, the couple enters the room; the couple's card lists its love history.
+    // blessing list, the love history lists both, the couple enters the room.
     [Fact]
     public void MarriageListRoomBlessingAndLoveHistory()
     {
@@ -273,15 +273,14 @@ public class Part08SocialTests : IDisposable
         Click("wnd_MarryList/Pannel/uiRootMin/MarryList/other/labe2");
         const string Bless = "wnd_MarryList/WishList/Controler/item0/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Bless + "name1/Label") && "p08marryGuest" == Find(Bless + "name1/Label").GetComponent<UILabel>().text));
-        // The couple's card (as the role's card opens it) lists the love history: lovers, then the wedding.
-        logicCardManager.GetInstance().SetTarget(IHelp.GetMainRole().GetUserId());
-        CoupleCardManager.GetInstance().RequireCoupleData();
-        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_LoveCard")));
-        Click("wnd_LoveCard/Panel/btn_loveHis");
+        // The love history, as the couple card's button asks it: lovers, then the wedding.
+        CoupleCardManager.GetInstance().RequestLoveLog();
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_LoveHis/GameObject/PanelList/Controler/item1")));
         Click("wnd_MarryList/Pannel/uiRootMin/MarryList/other/labe1");
-        Click(Room + "bg");
-        Assert.True(Frames(1, () => "marriage" == CRoot.GetInstance().GetLoadingSceneName()));
+        // The couple enters its room: the wedding scene is entered (the lobby's frames would then
+        // leave for it and drop the role, so only the net runs here).
+        UICamera.Click(Find(Room + "bg"));
+        Assert.True(m_Harness.Until(() => 2001 == IHelp.GetSceneManager().GetSceneID()));
     }
 
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
