@@ -63,6 +63,8 @@ public class CGameController : MonoBehaviour
 
         CThreadManager.GetInstance().OnGetMsg();
 
+        CTimerManager.GetInstance().RefreshTimer(Time.deltaTime);
+
         // 只有在非舞台场景中才定时存盘
         if ( false==CLevelManager.GetInstance().IsLevel("stage") &&
             false==CLevelManager.GetInstance().IsLevel("introduction"))

@@ -3,6 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 using ZaldaDor.Framework.Localization;
+using ZaldaDor.Logic;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
 
@@ -62,19 +63,24 @@ namespace ZaldaDor.Tests
             Assert.False(box.IsMsgBoxActive());
         }
 
+        // The root's event timers on its ticks, the timer manager's on the game controller's frames.
         [Fact]
         public void TimerFiresAfterItsDelay()
         {
-            int fired = 0;
+            int fired = 0, timed = 0;
             CRoot.GetInstance().GetEventManager().PushOnce(0.5f, (bool first, float delta, int user) => fired++);
+            new GameObject("GameController").AddComponent<CGameController>();
+            CTimerManager.GetInstance().CreateTimer(0.5f, () => timed++, 1);
             for (int i = 0; i < 4; ++i)
             {
                 CRoot.GetInstance().OnTick(0.1f);
             }
-            Assert.Equal(0, fired);
+            EngineHost.Frames(9);
+            Assert.Equal(0, fired + timed);
             CRoot.GetInstance().OnTick(0.2f);
             CRoot.GetInstance().OnTick(0.2f);
-            Assert.Equal(1, fired);
+            EngineHost.Frames(2);
+            Assert.Equal(2, fired + timed);
         }
 
         [Fact]
