@@ -90,6 +90,7 @@ public partial class CGameServer
         RegisterStage();
         RegisterFriends();
         RegisterProfess();
+        RegisterRanks();
         RegisterCouples();
         RegisterPart10();
 
