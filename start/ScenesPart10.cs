@@ -61,6 +61,9 @@ public static class CScenesPart10
             System.Linq.Enumerable.SelectMany(new string[] { "0", "1", "2", "3", "4" }, i => Join(
                 new string[] { "wnd_onlineaward/uiRootMin/root/content/progressbarPanel/" + i + ":uiAcceptAward" },
                 Button("wnd_onlineaward/uiRootMin/root/content/progressbarPanel/" + i, "btn/root/btn", "OnClkAccept")))).ToArray());
+        EngineHost.RegisterInactivePrefab("questionitem", Join(new string[] { "questionitem:uiQuestionItem", "questionitem:DMListViewItem" },
+            Button("questionitem", "root", "DetailClicked")));
+        EngineHost.RegisterInactivePrefab("chatitem", "chatitem:uiChatItem", "chatitem:DMListViewItem");
         Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
         Activity(2, "uiActivityFstRecharge", "BtnRoot/GetRoot:OnClickAccept");
         Activity(3, "uiNewPlayerPackage", "btn_accept:OnAcceptAward");
@@ -78,6 +81,19 @@ public static class CScenesPart10
         Activity(50, "uiActivityKeepLogin");
         Activity(52, "uiDuobaoDiscount");
         Activity(1000, "uiActivityMember");
+    }
+
+    // The settings window's customer contact: a question written and sent, the list of questions, a question's thread.
+    public static string[] ContactCustomer(string wnd)
+    {
+        string at = wnd + "/ContactCustomer";
+        return Join(new string[] { at + ":uiManageQuestion", at + "/root/SubmitUI:uiSubmitQuestion", at + "/root/QuestionList:uiQuestionList",
+                at + "/root/ChatList:uiChatDetail" },
+            Button(wnd, "btn_contact", "OnClkContact"),
+            Button(at + "/root/SubmitUI", "Button/send", "SubmitQuestion"),
+            Button(at + "/root/SubmitUI", "Button/feedback", "MyQuestionClicked"),
+            List(at + "/ListRoot/QuestionList", "questionitem"),
+            List(at + "/ListRoot/ChatItemList", "chatitem"));
     }
 
     // An activity's page (activity_ID): its script, its buttons ("path:message") and fields ("field=path").
@@ -100,11 +116,11 @@ public static class CScenesPart10
         EngineHost.RegisterInactivePrefab(name, list.ToArray());
     }
 
-    // A button of the prefab whose click sends the message to the prefab's root.
-    static string[] Button(string prefab, string path, string message)
+    // A button at OWNER/PATH whose click sends the message to OWNER (a prefab or an object in it).
+    static string[] Button(string owner, string path, string message)
     {
-        string at = prefab + "/" + path + ":UIButtonMessage";
-        return new string[] { at + ".target=" + prefab, at + ".functionName=" + message };
+        string at = owner + "/" + path + ":UIButtonMessage";
+        return new string[] { at + ".target=" + owner, at + ".functionName=" + message };
     }
 
     // A list view whose items are made from the prefab ITEM.

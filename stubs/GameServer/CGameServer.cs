@@ -557,7 +557,8 @@ public partial class CGameServer
         }
         CQuestion x = new CQuestion { id = m_NextQuestionID++, openId = Get(q, "openid"), content = Get(q, "content"), createTime = Now() };
         int.TryParse(Get(q, "type"), out x.type);
-        x.chats.Add(new Dictionary<string, string> { { "fUser", "1" }, { "content", x.content }, { "createTime", x.createTime } });
+        // fUser 0: a line the player wrote (the client shows any other as the service's).
+        x.chats.Add(new Dictionary<string, string> { { "fUser", "0" }, { "content", x.content }, { "createTime", x.createTime } });
         m_Questions.Add(x);
         return Result(true);
     }
@@ -569,7 +570,7 @@ public partial class CGameServer
         {
             return Result(false);
         }
-        x.chats.Add(new Dictionary<string, string> { { "fUser", "1" }, { "content", Get(q, "content") }, { "createTime", Now() } });
+        x.chats.Add(new Dictionary<string, string> { { "fUser", "0" }, { "content", Get(q, "content") }, { "createTime", Now() } });
         return Result(true);
     }
 

@@ -1,8 +1,10 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using ZaldaDor;
 using ZaldaDor.Logic;
+using ZaldaDor.Net;
 using ZaldaDor.Tests;
 
 /// <summary>
@@ -43,6 +45,10 @@ public class Part10ActivitiesTests : IDisposable
     GameObject Open(string account, string button, enumPersonPage page)
     {
         m_Harness.EnterLobby(account, account);
+        // What the start makes and keeps (CVersionWWW.InitAllMonoComponents): the platform API, and
+        // the controller that ticks the pages and hands web replies back.
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("prironorApi").AddComponent<CPriroNorApi>().gameObject);
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
         logicActivityPic.GetInstance().Init();
         EngineHost.LoadScene("personal");
         EngineHost.Frames(5);
@@ -130,8 +136,7 @@ public class Part10ActivitiesTests : IDisposable
     public void RechargeWindowListsGoodsAndAPurchaseEndsUnpaid()
     {
         GameObject wnd = Open("p10pay", null, enumPersonPage.PersonPage_Recharge);
-        // The platform's store, as the start scene keeps it.
-        new GameObject("prironorApi").AddComponent<CPriroNorApi>().SetEnable(true);
+        CPriroNorApi.GetInstance().SetEnable(true);
         DMListView rows = wnd.transform.Find("RechargeCellList").GetComponent<DMListView>();
         Assert.True(Frames(() => 2 == rows.GetCount()));
         Assert.Equal("300 diamonds", rows.GetChild(0).Find("cellRight/Infor/diamondCnt").GetComponent<UILabel>().text);
@@ -202,6 +207,49 @@ public class Part10ActivitiesTests : IDisposable
         CActivityManager.GetInstance().RequestActivityDetail(5);
         Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(5).IsDataReady));
         Assert.Equal(enumAwardState.Accepted, ((CActivityOnlineAward)CActivityManager.GetInstance().GetActivityDetail(5)).GetAwardInfoByIndex(0).AwardState);
+    }
+
+    // A question is written and sent from the settings window's contact page, shows in the list of
+    // the role's questions, and its thread is read.
+    [Fact]
+    public void QuestionWrittenSubmittedAndItsThreadRead()
+    {
+        GameObject wnd = Open("p10ask", "btn_systemSet", enumPersonPage.PersonPage_SystemSet);
+        UseWebPort(m_Harness.m_Server.HttpPort);
+        try
+        {
+            UICamera.Click(wnd.transform.Find("btn_contact").gameObject);
+            Transform contact = wnd.transform.Find("ContactCustomer");
+            contact.Find("root/SubmitUI/bugContent").GetComponent<UIInput>().value = "The music stops";
+            UICamera.Click(contact.Find("root/SubmitUI/Button/send").gameObject);
+            Assert.True(Frames(() => !contact.gameObject.activeSelf));
+            UICamera.Click(wnd.transform.Find("btn_contact").gameObject);
+            UICamera.Click(contact.Find("root/SubmitUI/Button/feedback").gameObject);
+            DMListView list = contact.Find("ListRoot/QuestionList").GetComponent<DMListView>();
+            Assert.True(Frames(() => 1 == list.GetCount() && "The music stops" == list.GetChild(0).Find("root/content").GetComponent<UILabel>().text));
+            UICamera.Click(list.GetChild(0).Find("root").gameObject);
+            DMListView thread = contact.Find("ListRoot/ChatItemList").GetComponent<DMListView>();
+            Assert.True(Frames(() => 1 == thread.GetCount()));
+            Assert.Equal("The music stops", thread.GetChild(0).Find("root/ChatItemRight/GamerMsg").GetComponent<UILabel>().text);
+        }
+        finally
+        {
+            typeof(CNetServerConfig).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+    }
+
+    // Points the client's web addresses, read from its serverIP setting, at the stand-in's HTTP port.
+    static void UseWebPort(int port)
+    {
+        CDataProperty prop = (CDataProperty)typeof(CNetServerConfig).GetField("m_prop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CNetServerConfig.GetInstance());
+        for (int i = 0; i < prop.GetCount(); ++i)
+        {
+            string key = prop.GetItemKey(i);
+            if (5 == prop.GetItem(key).GetUnitType())
+            {
+                prop.Add(key, prop.GetWideStr(key, "").Replace(":8080", ":" + port));
+            }
+        }
     }
 
     // Selects the activity in the list, as a click on its row does.
