@@ -57,6 +57,10 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("wnd_LoveHis", Join(Scripts("wnd_LoveHis", "uiLoveHis"), Buttons("wnd_LoveHis", "GameObject/Pannel/btnClose:OnClickClose"),
             List("wnd_LoveHis/GameObject/PanelList", "loveHisItem")));
         EngineHost.RegisterInactivePrefab("loveHisItem", "loveHisItem:uiLoveHisItem", "loveHisItem:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("wnd_Profess", Join(Scripts("wnd_Profess", "uiProfess"),
+            Buttons("wnd_Profess", "Panel/uiRootMin/Center/Buttons/Btn_Accept:OnClickBtn", "Panel/uiRootMin/Center/Buttons/Btn_Refuse:OnClickBtn",
+                "Panel/uiRootMin/uiRoot/btn_close:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1001:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1002:OnClickBtn",
+                "Panel/uiRootMin/Left/Buttons/1003:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1004:OnClickBtn")));
         EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" },
             Buttons("searchItem", "btn_focus:OnClkFocus", "photoHead:OnClkViewCard")));
     }

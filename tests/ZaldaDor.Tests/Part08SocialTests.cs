@@ -283,6 +283,27 @@ public class Part08SocialTests : IDisposable
         Assert.True(m_Harness.Until(() => 2001 == IHelp.GetSceneManager().GetSceneID()));
     }
 
+    // A profession of love from a found role's menu: confirmed, it reaches the other role and the
+    // profess window names both.
+    [Fact]
+    public void ProfessionOfLoveIsSent()
+    {
+        EnterLobby("p08professA");
+        COtherRole b = Other("p08professB", 0);
+        Click("wnd_Main/btn_friends");
+        Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_AddFriend");
+        Type("wnd_Friend/Panel/uiRootMin/anchorRight/UISearch/input_SearchKey/Label", "professB");
+        Click("wnd_Friend/Panel/uiRootMin/anchorRight/UISearch/Btn_Search");
+        Assert.True(Frames(1, () => 1 == CPlayerSearchTable.GetInstance().GetCount()));
+        Find("wnd_Friend").SendMessage("OnShowMenu", new Vector3(100f, 100f, 0f));
+        CMenuManager.GetInstance().OnClickItem(MenuItemID.MENU_ITEM_TYPE_SAY_LOVE);
+        Accept();
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_RESPONSE_PROFESS, u => b.UserID == (long)u[1])));
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Profess/Panel/uiRootMin/Center/LabelTo")
+            && Find("wnd_Profess/Panel/uiRootMin/Center/LabelTo").GetComponent<UILabel>().text.Contains("p08professB")));
+        Assert.Contains("p08professA", Find("wnd_Profess/Panel/uiRootMin/Center/LabelFrom").GetComponent<UILabel>().text);
+    }
+
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
     static bool Send(COtherRole b)
     {
