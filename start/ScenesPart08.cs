@@ -61,6 +61,12 @@ public static class CScenesPart08
             Buttons("wnd_Profess", "Panel/uiRootMin/Center/Buttons/Btn_Accept:OnClickBtn", "Panel/uiRootMin/Center/Buttons/Btn_Refuse:OnClickBtn",
                 "Panel/uiRootMin/uiRoot/btn_close:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1001:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1002:OnClickBtn",
                 "Panel/uiRootMin/Left/Buttons/1003:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1004:OnClickBtn")));
+        EngineHost.RegisterInactivePrefab("wnd_Member", Join(Scripts("wnd_Member", "uiMember"),
+            Buttons("wnd_Member", "Panal/uiRootMin/YQ/BY:OnClickBY", "Panal/uiRootMin/YQ/HJ:OnClickHJ", "Panal/uiRootMin/YQ/ZS:OnClickZS",
+                "Panal/uiRootMin/buttonbuy:OnClickBuy", "Panal/uiRootMin/buttoncontinue:OnClickContinue", "Panal/uiRootMin/buttonupdate:OnClickUpdate",
+                "Panal/uiRootMin/buttonbuygray:OnClickBuyGray", "Panal/uiRootMin/buttongetgift:OnClickGift"),
+            List("wnd_Member/GameObject/PanelList", "memberDescItem")));
+        EngineHost.RegisterInactivePrefab("memberDescItem", "memberDescItem:DMListViewItem");
         EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" },
             Buttons("searchItem", "btn_focus:OnClkFocus", "photoHead:OnClkViewCard")));
     }

@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: the couple wall (posts, confessions and their answers), lovers,
-// their love log, wedding rooms, their list and blessings; guild invitations (see CGameServer).
+// their love log, wedding rooms, their list and blessings; guild invitations; membership (see CGameServer).
 using System;
 using System.Collections.Generic;
 using ZaldaDor.Net;
@@ -59,6 +59,10 @@ public partial class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_MARRYROOM] = OnEntryMarryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_Invite_JoinIn_Guild] = OnGuildInvite;
         m_CustomHandlers[(int)CustomClient.CustomClient_Ack_Invite_JoinIn_Guild] = OnGuildInviteAck;
+        // The role is no member: time left 0, the diamond prices of the three levels (a member's, then
+        // a trial member's, each), no upgrade times, no gift state.
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_MEMBER] = (link, units) =>
+            link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_MEMBER, 0, "30,30,60,60,90,90", 0, 0, 0));
     }
 
     /// <summary>

@@ -5,6 +5,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 using ZaldaDor;
+using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
@@ -302,6 +303,22 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Profess/Panel/uiRootMin/Center/LabelTo")
             && Find("wnd_Profess/Panel/uiRootMin/Center/LabelTo").GetComponent<UILabel>().text.Contains("p08professB")));
         Assert.Contains("p08professA", Find("wnd_Profess/Panel/uiRootMin/Center/LabelFrom").GetComponent<UILabel>().text);
+    }
+
+    // The membership window shows the role is no member and each level's rights by its tab.
+    [Fact]
+    public void MembershipWindowShowsItsLevels()
+    {
+        EnterLobby("p08member");
+        Click("wnd_Main/btn_member");
+        Assert.Equal(enumPersonPage.PersonPage_Member, CWndController.GetInstance().ActivePage);
+        Assert.True(Frames(1, () => CTextHelp.GetInstance().GetText("NotMember") == Find("wnd_Member/Panal/uiRootMin/Llabel 2").GetComponent<UILabel>().text));
+        foreach (string level in new[] { "HJ:2", "ZS:3", "BY:1" })
+        {
+            Click("wnd_Member/Panal/uiRootMin/YQ/" + level.Split(':')[0]);
+            string n = level.Split(':')[1];
+            Assert.Equal(CTextHelp.GetInstance().GetText("member_" + n + "_1_label"), Find("wnd_Member/Panal/uiRootMin/right/1/Llabel_" + n + "_1").GetComponent<UILabel>().text);
+        }
     }
 
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
