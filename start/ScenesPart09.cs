@@ -1,5 +1,5 @@
 // Part 09's scene and windows: the waiting room (`waitingroom`), the room hall, the room's
-// setting windows and the top lists; what their prefabs hold, as a scene's scripts ("object path:script type",
+// setting windows, the play modes, the PVE sections and the top lists; what their prefabs hold, as a scene's scripts ("object path:script type",
 // "path:type.field=value"; a prefab's paths start with its name).
 using UnityEngine;
 
@@ -51,6 +51,18 @@ public static class CScenesPart09
                 Top + "New1-week/child_button_root/charm:OnClkShowWeekCharm", Top + "New2-total/child_button_root/level:OnClkShowTotalLevel",
                 Top + "New2-total/child_button_root/fashion:OnClkShowTotalFashion", "wnd_TopList/RankWindowPanel/anchorRight/btn_tips:OnClkTips",
                 "wnd_TopList/RewardWindow/btn_close:OnClickCloseRewardBtn")));
+        EngineHost.RegisterPrefab("wnd_PlayMode", Join(new string[] { "wnd_PlayMode:ScenePersonalWndPlayMode" },
+            Buttons("wnd_PlayMode", "wnd_PlayMode/btn_pve:OnClkStartPVE", "wnd_PlayMode/btn_qualifying:OnCllStartLabbr")));
+        const string Info = "wnd_PVE/Wnd_PVENEW_details";
+        EngineHost.RegisterPrefab("wnd_PVE", Join(new string[] { "wnd_PVE:ScenePersonalWndPVE", Info + ":uiLogicStageInfo", "wnd_PVE/ui_gift:uiLogicSectionAward" },
+            Buttons("wnd_PVE", "wnd_PVE/Panel/uiRootMin/anchorLeft/Btn_Pre:MovePreSection", "wnd_PVE/Panel/uiRootMin/anchorRight/Btn_Next:MoveNextSection"),
+            Buttons(Info, Info + "/Panel/uiRootMin/Btn_Start:OnClkStart", Info + "/Panel/uiRootMin/Btn_Sweep:OnClkSweep")));
+        for (int c = 1; c <= 8; ++c)
+        {
+            string chapter = "chapter" + c;
+            EngineHost.RegisterPrefab(chapter, Join(new string[] { chapter + ":uiLogicSection" },
+                Buttons(chapter, System.Array.ConvertAll(new int[] { 1, 2, 3, 4, 5, 6, 7, 8 }, i => chapter + "/Panal/" + i + ":OnClkStage"))));
+        }
         EngineHost.RegisterPrefab("topListPage", "topListPage:uiTopListOnePage", "topListPage:DMListViewItem");
         EngineHost.RegisterPrefab("topRewardItem", "topRewardItem:uiTopRewardItem", "topRewardItem:DMListViewItem");
     }

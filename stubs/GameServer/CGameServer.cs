@@ -91,6 +91,7 @@ public partial class CGameServer
         RegisterFriends();
         RegisterProfess();
         RegisterRanks();
+        RegisterPve();
         RegisterCouples();
         RegisterPart10();
 

@@ -220,4 +220,21 @@ public class Part09RoomsTests : IDisposable
         Click("wnd_TopList/RankWindowPanel/anchorRight/btn_tips");
         Assert.True(Frames(1, () => 2 == EngineHost.Find(Cam + "/wnd_TopList/RewardWindow/ItemListRoot/PanelListItem").GetComponent<DMListView>().GetCount()));
     }
+
+    // The PVE section lists its stages (the first open, the rest locked); a stage's info shows its
+    // song; a sweep is for VIP roles only, which none is here (the store never charges).
+    [Fact]
+    public void PveSectionListsStagesShowsInfoAndRefusesSweepWithoutVip()
+    {
+        EnterLobby("p09pve");
+        Click("wnd_Main/btn_start");
+        Click("wnd_PlayMode/btn_pve");
+        const string Chapter = "wnd_PVE/Panel/uiRootMin/anchorCenter/chapter1/Panal/";
+        Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + Chapter + "1/pass").activeSelf && EngineHost.Find(Cam + "/" + Chapter + "2/miss").activeSelf));
+
+        Click(Chapter + "1");
+        Assert.Equal("First Step", EngineHost.Find(Cam + "/wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/middle/Label_MusicName").GetComponent<UILabel>().text);
+        Click("wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/Btn_Sweep");
+        Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_PveSweep));
+    }
 }
