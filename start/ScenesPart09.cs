@@ -1,5 +1,5 @@
-// Part 09's scene and windows: the waiting room (`waitingroom`), the room hall and the room's
-// setting windows; what their prefabs hold, as a scene's scripts ("object path:script type",
+// Part 09's scene and windows: the waiting room (`waitingroom`), the room hall, the room's
+// setting windows, the play modes, the PVE sections and the top lists; what their prefabs hold, as a scene's scripts ("object path:script type",
 // "path:type.field=value"; a prefab's paths start with its name).
 using UnityEngine;
 
@@ -42,6 +42,29 @@ public static class CScenesPart09
                 "wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoNormal:OnButtonClickProc",
                 "wnd_ChooseMode/uiRootMin/btnOK:OnButtonClickProc")));
         EngineHost.RegisterPrefab("wnd_WaitingRoomInvite", "wnd_WaitingRoomInvite:uiWaitingRoomInvite");
+        const string Top = "wnd_TopList/RankWindowPanel/anchorRight/Buttons/";
+        EngineHost.RegisterPrefab("wnd_TopList", Join(new string[] { "wnd_TopList:uiTopListWnd", "wnd_TopList/RewardWindow:uiTopRewardWnd" },
+            List("wnd_TopList/RewardWindow/ItemListRoot/PanelListItem", "topRewardItem"),
+            Join(System.Array.ConvertAll(new string[] { "Level", "Fashion", "Charm", "Music", "Money", "Score", "WeekWin", "Fans", "Guild", "Magnate",
+                "WeekConsume", "GuildWeek", "WeekCouple", "WeekHorn", "WeekRecharge" }, l => List("wnd_TopList/AnchorRight/PanelList" + l, "topListPage"))),
+            Buttons("wnd_TopList", Top + "btn_growth:OnClickGrowth", Top + "btn_power:OnClickPower", Top + "New1-week/child_button_root/score:OnClkShowWeekScore",
+                Top + "New1-week/child_button_root/charm:OnClkShowWeekCharm", Top + "New2-total/child_button_root/level:OnClkShowTotalLevel",
+                Top + "New2-total/child_button_root/fashion:OnClkShowTotalFashion", "wnd_TopList/RankWindowPanel/anchorRight/btn_tips:OnClkTips",
+                "wnd_TopList/RewardWindow/btn_close:OnClickCloseRewardBtn")));
+        EngineHost.RegisterPrefab("wnd_PlayMode", Join(new string[] { "wnd_PlayMode:ScenePersonalWndPlayMode" },
+            Buttons("wnd_PlayMode", "wnd_PlayMode/btn_pve:OnClkStartPVE", "wnd_PlayMode/btn_qualifying:OnCllStartLabbr")));
+        const string Info = "wnd_PVE/Wnd_PVENEW_details";
+        EngineHost.RegisterPrefab("wnd_PVE", Join(new string[] { "wnd_PVE:ScenePersonalWndPVE", Info + ":uiLogicStageInfo", "wnd_PVE/ui_gift:uiLogicSectionAward" },
+            Buttons("wnd_PVE", "wnd_PVE/Panel/uiRootMin/anchorLeft/Btn_Pre:MovePreSection", "wnd_PVE/Panel/uiRootMin/anchorRight/Btn_Next:MoveNextSection"),
+            Buttons(Info, Info + "/Panel/uiRootMin/Btn_Start:OnClkStart", Info + "/Panel/uiRootMin/Btn_Sweep:OnClkSweep")));
+        for (int c = 1; c <= 8; ++c)
+        {
+            string chapter = "chapter" + c;
+            EngineHost.RegisterPrefab(chapter, Join(new string[] { chapter + ":uiLogicSection" },
+                Buttons(chapter, System.Array.ConvertAll(new int[] { 1, 2, 3, 4, 5, 6, 7, 8 }, i => chapter + "/Panal/" + i + ":OnClkStage"))));
+        }
+        EngineHost.RegisterPrefab("topListPage", "topListPage:uiTopListOnePage", "topListPage:DMListViewItem");
+        EngineHost.RegisterPrefab("topRewardItem", "topRewardItem:uiTopRewardItem", "topRewardItem:DMListViewItem");
     }
 
     // Buttons ("path:message") whose click sends the message to the target.
