@@ -125,7 +125,8 @@ public static class CScenes
         EngineHost.RegisterInactivePrefab("wnd_Balance", Scripts("wnd_Balance", "BalanceWnd"));
         EngineHost.RegisterInactivePrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
         EngineHost.RegisterInactivePrefab("wnd_SystemSet", Join(Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"),
-            Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept"), CScenesPart10.ContactCustomer("wnd_SystemSet")));
+            Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept"), CScenesPart10.ContactCustomer("wnd_SystemSet"),
+            Buttons("wnd_SystemSet", "Root/anchorRB/btn_ChangeAccout:OnClickChangeAccout")));
         EngineHost.RegisterPrefab("wnd_MessageBox", Join(Scripts("wnd_MessageBox", "uiMessageBox"),
             Buttons("wnd_MessageBox", "uiRootMin/uiRoot/Button/btnOK:OnClkOK", "uiRootMin/uiRoot/Button/btnClose:OnClkCancel")));
         EngineHost.RegisterPrefab("wnd_MessageHint", Scripts("wnd_MessageHint", "uiMessageHint"));

@@ -15,7 +15,7 @@ using ZaldaDor.Tests;
 [Collection("Engine")]
 public class Part06LoginTests : IDisposable
 {
-    const string Panel = "UI Root (2D)/Camera/Panel";
+    const string Cam = "UI Root (2D)/Camera", Panel = Cam + "/Panel";
     CGameServer m_Server = new CGameServer();
 
     public Part06LoginTests()
@@ -105,6 +105,21 @@ public class Part06LoginTests : IDisposable
         Assert.True(Until(() => CLevelManager.GetInstance().IsLevel("createrole")));
     }
 
+    // A new role goes through loading and the tutorial (skipped from its pause window) to the lobby.
+    static void ToLobby(string account, string name)
+    {
+        ToCreateRole(account);
+        Click(Panel + "/btn_male");
+        Type(Panel + "/inputName/Label", name);
+        Click(Panel + "/btn_submit");
+        Assert.True(Until(() => CLevelManager.GetInstance().IsLevel("introduction")));
+        EngineHost.Frames(2);
+        Click(Panel + "/userExecute/PauseButton");
+        Click(Panel + "/userExecute/pauseWnd/btn_end");
+        Assert.True(Until(() => CLevelManager.GetInstance().IsLevel("personal")));
+        EngineHost.Frames(2);
+    }
+
     [Fact]
     public void StartChecksVersionShowsBroadcastAndServerList()
     {
@@ -173,5 +188,27 @@ public class Part06LoginTests : IDisposable
         Assert.True(Until(() => enumNetState.enumNetStateLogonLobby == Net.GetNetState()));
         Assert.Equal(name, IHelp.GetMainRole().GetNetProperty().GetWideStr("Name", ""));
         Assert.Equal(1, IHelp.GetMainRole().GetSex());
+    }
+
+    [Fact]
+    public void LoadingLeadsToTheLobbyShowingTheRole()
+    {
+        ToLobby("p06lobby", "P06Lobby");
+        Assert.Equal("1,000", EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text);
+        Assert.Equal("P06Lobby", IHelp.GetMainRole().GetNetProperty().GetWideStr("Name", ""));
+        Assert.Equal(1, IHelp.GetMainRole().GetNetProperty().GetInt("Level", 0));
+    }
+
+    [Fact]
+    public void LogoutReturnsToTheStart()
+    {
+        ToLobby("p06logout", "P06Logout");
+        Click(Cam + "/wnd_Main/btn_systemSet");
+        EngineHost.Frames(2);
+        Click(Cam + "/wnd_SystemSet/Root/anchorRB/btn_ChangeAccout");
+        EngineHost.Frames(2);
+        Click(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+        Assert.True(Until(() => CLevelManager.GetInstance().IsLevel("start")));
+        Assert.False(Net.IsLinkAlive());
     }
 }
