@@ -64,6 +64,7 @@ public static class CScenesPart10
         EngineHost.RegisterInactivePrefab("questionitem", Join(new string[] { "questionitem:uiQuestionItem", "questionitem:DMListViewItem" },
             Button("questionitem", "root", "DetailClicked")));
         EngineHost.RegisterInactivePrefab("chatitem", "chatitem:uiChatItem", "chatitem:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("userguide", "userguide:UserGuideManager");
         Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
         Activity(2, "uiActivityFstRecharge", "BtnRoot/GetRoot:OnClickAccept");
         Activity(3, "uiNewPlayerPackage", "btn_accept:OnAcceptAward");

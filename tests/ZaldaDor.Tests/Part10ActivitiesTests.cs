@@ -42,20 +42,29 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // Enters the lobby scene and clicks the main page's button that opens the window.
-    GameObject Open(string account, string button, enumPersonPage page)
+    GameObject Open(string account, string button, enumPersonPage? page, bool guide = false)
     {
         m_Harness.EnterLobby(account, account);
         // What the start makes and keeps (CVersionWWW.InitAllMonoComponents): the platform API, and
         // the controller that ticks the pages and hands web replies back.
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("prironorApi").AddComponent<CPriroNorApi>().gameObject);
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
+        if (guide)
+        {
+            // As the start's version check makes it (CVersionWWW.OnInitGuideUI).
+            ((GameObject)ZaldaDor.Framework.Misc.CMiscHelp.Instantiate("Prefab/ui/UserGuide/UserGuide")).name = "UserGuide";
+        }
         logicActivityPic.GetInstance().Init();
         EngineHost.LoadScene("personal");
         EngineHost.Frames(5);
+        if (null == page)
+        {
+            return null;
+        }
         UICamera.Click(EngineHost.Find(Cam + (button == null ? "/topShared/uiRootMin/anchorRT/diamond/btn_add" : "/wnd_Main/" + button)));
         EngineHost.Frames(2);
         Assert.Equal(page, CWndController.GetInstance().ActivePage);
-        return EngineHost.Find(Cam + "/" + CWndConfig.GetInstance().GetWndName(page));
+        return EngineHost.Find(Cam + "/" + CWndConfig.GetInstance().GetWndName(page.Value));
     }
 
     // The activity list lists every activity; selecting one opens its page, which shows its data;
@@ -250,6 +259,24 @@ public class Part10ActivitiesTests : IDisposable
                 prop.Add(key, prop.GetWideStr(key, "").Replace(":8080", ":" + port));
             }
         }
+    }
+
+    // The new player's guide points at the lobby's buttons one step after another; a step is taken
+    // by clicking what it points at, which still does its own work, and the guide ends after the last.
+    [Fact]
+    public void GuideStepsThrough()
+    {
+        CUserGuideHelp.GetInstance().ResetGuide();
+        Open("p10guide", null, null, true);
+        UILabel text = EngineHost.Find("UserGuide/Camera/AnchorCenter/GuidePage/other/Label").GetComponent<UILabel>();
+        Assert.True(Frames(() => "Sign in every day" == text.text));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_signIn"));
+        Assert.Equal(enumPersonPage.PersonPage_SignIn, CWndController.GetInstance().ActivePage);
+        UICamera.Click(EngineHost.Find(Cam + "/topShared/uiRootMin/anchorLT/btn_return"));
+        Assert.True(Frames(() => "Your tasks" == text.text));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_task"));
+        Assert.Equal(enumPersonPage.PersonPage_Task, CWndController.GetInstance().ActivePage);
+        Assert.True(CUserGuideHelp.GetInstance().CheckStepOver(0));
     }
 
     // Selects the activity in the list, as a click on its row does.
