@@ -108,7 +108,16 @@ public static class CScenes
             "uiRootMin/btn_ok:OnConfirm", "uiRootMin/btn_close:OnClose", "uiRootMin/Infor/day7:OnClk7", "uiRootMin/Infor/day999:OnClkForever",
             "uiRootMin/Infor/paywayroot/point1BT:OnClkDimond", "uiRootMin/Infor/paywayroot/point2BT:OnClkBindDimond")));
         EngineHost.RegisterInactivePrefab("wnd_Balance", Scripts("wnd_Balance", "BalanceWnd"));
-        EngineHost.RegisterInactivePrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
+        EngineHost.RegisterInactivePrefab("wnd_MyPackage", Join(
+            Scripts(PkgList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/pkgItemRow"),
+            Scripts(PkgList + "/PanelListView", "ScenePersonalPkgList"),
+            Scripts(PkgList + "/PanelBtnList", "DMListView", "m_childPath=Prefab/ui/avatar/btnItem"),
+            Scripts(PkgList + "/PanelBtnList", "uiBtnList"),
+            Scripts(PkgList + "/PageGroup", "ItemPageGroup"),
+            Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"),
+            Buttons(PkgList + "/PageGroup", "Head_Mark_Tool:OnClickProp", "Head_Mark_Dress:OnClickEquip", "Head_Mark_Ornament:OnClickJeweler")));
+        EngineHost.RegisterInactivePrefab("pkgItemRow", Join(Scripts("pkgItemRow", "DMListViewItem"), PkgItem("Btn0"), PkgItem("Btn1"), PkgItem("Btn2"),
+            Scripts("pkgItemRow", "ScenePersonalPkgItemGroup")));
         EngineHost.RegisterInactivePrefab("wnd_SystemSet", Join(Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"),
             Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept")));
         EngineHost.RegisterPrefab("wnd_MessageBox", Join(Scripts("wnd_MessageBox", "uiMessageBox"),
@@ -146,7 +155,16 @@ public static class CScenes
         return Scripts(Panel + "/" + path, "UIButtonMessage", "target=" + Panel + target, "functionName=" + message);
     }
 
-    const string ShopList = "wnd_Shop/anchorRight/WndListShop";
+    const string ShopList = "wnd_Shop/anchorRight/WndListShop", PkgList = "wnd_MyPackage/anchorRight";
+
+    // One item of a package row: clicked to put it on or take it off, its buttons use, show, renew, recycle or compose it.
+    static string[] PkgItem(string btn)
+    {
+        string item = "pkgItemRow/" + btn;
+        return Join(Scripts(item, "ScenePersonalPkgItem"), Buttons(item, ":OnItemPress", "itemUIRoot/activeRoot/Btn_use:OnClkPropCart",
+            "itemUIRoot/activeRoot/Btn_detail:OnClickDetail", "itemUIRoot/activeRoot/Btn_shopcart:OnClkShopCart",
+            "itemUIRoot/activeRoot/Btn_recycle:OnClickRecycle", "itemUIRoot/activeRoot/Btn_compose:OnClkCompose"));
+    }
 
     // A window's buttons ("path:message" under the window), each sending its message to the window or the object named.
     static string[] Buttons(string wnd, params string[] buttons)

@@ -37,6 +37,7 @@ public partial class CGameServer
     const short PROP_CONFIG_ID = 6;
     const short PROP_AMOUNT = 7;
     const short PROP_EQUIP_STATE = 8;
+    const short PROP_VALID_TIME = 22;
 
     // Per role: config id -> count in the bag, config id -> the item's server id, the items worn;
     // fruit machine draws made and score.
@@ -86,8 +87,9 @@ public partial class CGameServer
         int amount;
         Bag(link.UserID).TryGetValue(configID, out amount);
         int serverID = m_ItemIDs[link.UserID][configID];
-        link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(3).Short(PROP_CONFIG_ID).Int(configID)
-            .Short(PROP_AMOUNT).Int(amount).Short(PROP_EQUIP_STATE).Int(m_Worn[link.UserID].Contains(serverID) ? 1 : 0));
+        link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(4).Short(PROP_CONFIG_ID).Int(configID)
+            .Short(PROP_AMOUNT).Int(amount).Short(PROP_EQUIP_STATE).Int(m_Worn[link.UserID].Contains(serverID) ? 1 : 0)
+            .Short(PROP_VALID_TIME).Int(0));
     }
 
     int FindItem(long userID, int serverID)

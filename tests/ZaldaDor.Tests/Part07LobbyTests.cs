@@ -122,6 +122,31 @@ public class Part07LobbyTests : IDisposable
         Click("wnd_Balance/uiRootMin/btn_ok");
     }
 
+    // The package lists the role's items by tab; a coat clicked is put on and clicked again taken
+    // off; a prop's use button uses one.
+    [Fact]
+    public void PackageWearsTakesOffAndUsesItems()
+    {
+        EnterLobby("p07bag");
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 10700001, 1, 0, 0);
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 2, 0, 0);
+        Assert.True(Frames(0, () => 2 == CPropManager.GetInstance().GetPropAmount(10001)));
+        Click("wnd_Main/btn_package");
+        const string item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0";
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Label_Name")));
+        Assert.Contains("\"Blue Coat\"", EngineHost.Tree(Cam + "/" + item + "/itemUIRoot/Label_Name"));
+        GameObject worn = EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Equiped");
+        Click(item);
+        Assert.True(Frames(0, () => worn.activeSelf));
+        Click(item);
+        Assert.True(Frames(0, () => !worn.activeSelf));
+        Click("wnd_MyPackage/anchorRight/PageGroup/Head_Mark_Tool");
+        Frames(5);
+        Click(item);
+        Click(item + "/itemUIRoot/activeRoot/Btn_use");
+        Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(10001)));
+    }
+
     // A setting turned over in the settings window is kept when the window closes.
     [Fact]
     public void SystemSettingChangedAndKept()
