@@ -107,7 +107,8 @@ namespace UnityEngine
             return missing;
         }
 
-        // Creates a scene's or a prefab's scripts on the objects at their paths, sets their fields, then wakes them.
+        // Creates a scene's or a prefab's scripts on the objects at their paths, sets their fields (of the
+        // last one of that type), then wakes them.
         static List<string> Build(string[] scripts, Func<string, GameObject> at)
         {
             List<string> missing = new List<string>();
@@ -145,8 +146,10 @@ namespace UnityEngine
                     p.SetValue(go.GetComponent(t), p.PropertyType == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : (object)n[0]);
                     continue;
                 }
-                GameObject v = f.FieldType == typeof(string) ? null : at(value);
-                f.SetValue(go.GetComponent(t), v == null ? value : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
+                GameObject v = f.FieldType == typeof(string) || f.FieldType.IsEnum ? null : at(value);
+                Component[] all = go.GetComponents(t);
+                f.SetValue(all.Length > 0 ? all[all.Length - 1] : go.GetComponent(t), v == null ? (f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : value)
+                    : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
             }
             List<MonoBehaviour> waking = s_waking;
             s_waking = outer;
@@ -829,9 +832,9 @@ namespace UnityEngine
                 // An icon or texture folder holds pictures.
                 type = typeof(Texture2D);
             }
-            if (type == typeof(Object) && path.Replace('\\', '/').ToLowerInvariant().StartsWith("midi/"))
+            if (type == typeof(Object) && System.Text.RegularExpressions.Regex.IsMatch(path.Replace('\\', '/').ToLowerInvariant(), "^(midi|sound)/"))
             {
-                // The Midi folder holds sounds.
+                // The Midi and Sound folders hold sounds.
                 type = typeof(AudioClip);
             }
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
