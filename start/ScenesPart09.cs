@@ -16,7 +16,10 @@ public static class CScenesPart09
                 Main + "/anchorTR/btnRoomSetting:OnClkShowRoomSetting", Main + "/anchorTop/btnChooseMusic:OnClkChooseMusic",
                 Main + "/anchorTop/btnChooseScene:OnClkChooseScene", Main + "/anchorTop/btnChooseMode:OnClkChooseMode",
                 Main + "/anchorTR/btnInvite:OnClkShowInvite"),
-            Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback")));
+            Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback"),
+            List(Room + "/anchorLB/ChatContentListView", "roomChatCell"), List(Room + "/anchorLB/MessageListView", "roomMessageCell")));
+        EngineHost.RegisterPrefab("roomChatCell", "roomChatCell:uiWaitingRoomChatCell", "roomChatCell:DMListViewItem");
+        EngineHost.RegisterPrefab("roomMessageCell", "roomMessageCell:uiMessageCell", "roomMessageCell:DMListViewItem");
         EngineHost.RegisterPrefab("wnd_CreateRoom", Join(
             new string[] { "wnd_CreateRoom:ScenePersonalDanceHall", "wnd_CreateRoom/Panel/details:uiRoomDetail",
                 "wnd_CreateRoom/Panel/searchRoom:uiSearchRoom", "wnd_CreateRoom/Panel/createRoom:uiCreateRoom",

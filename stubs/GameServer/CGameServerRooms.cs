@@ -61,7 +61,7 @@ public partial class CGameServer
             {
                 int women = room.Members.FindAll(id => 1 == FindUser(id).Sex).Count;
                 reply.Int(room.ID).Str(room.Name).Int(room.Members.Count < ROOM_MAX_MEMBERS ? 0 : 2).Int(room.Members.Count - women).Int(women)
-                    .Int(string.IsNullOrEmpty(room.Password) ? 0 : 1).Int(1).Int(0).Int(0).Int(0);
+                    .Int(string.IsNullOrEmpty(room.Password) ? 0 : 1).Int(room.MusicLevel).Int(room.PlayMode).Int(room.KeyMode).Int(0);
             }
         }
         link.Send(reply);

@@ -165,7 +165,7 @@ public class Part09RoomsTests : IDisposable
 
         Type(Room + "anchorLB/quickChat/root/Input_Other/Label", "hello room");
         Click(Room + "anchorLB/quickChat/root/Btn_Send");
-        Assert.True(Frames(1, () => 0 < CChatManager.GetInstance().GetChatGroup(enumChatChannel.enumChatChannel_Room).GetCount()));
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_WaitingRoom/anchorLB/ChatContentListView").Contains("hello room")));
         Assert.True(guest.Has((int)CustomServer.CustomServer_CHAT_SCENE));
 
         guest.Custom((int)MESSAGE_TYPE.MSG_REQUEST_CHANGESTATE, (int)enumWaitingRoomState.IsReadyState);
