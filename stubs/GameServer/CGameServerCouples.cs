@@ -13,6 +13,7 @@ public partial class CGameServer
         public string Text;
         public int CashType;
         public int HighFlag;
+        public DateTime Time = DateTime.Now;
     }
 
     // A confession on the wall to a role: who sent it, its text and its answer (0 new, else the answer).
@@ -128,7 +129,9 @@ public partial class CGameServer
             CAccount acc = FindUser(post.UserID);
             List<CConfession> list;
             bool confessed = m_Confessions.TryGetValue(post.UserID, out list) && list.Exists(c => c.From == link.UserID);
-            reply.AddRange(new object[] { post.UserID, acc.Name ?? "", 0, "", post.Text, 0L, post.CashType, post.HighFlag, 1, 0L,
+            // A post stays 8 hours (gold) or a day: its time left counts down from that.
+            long left = (0 == post.CashType ? 28800 : 86400) - (long)(DateTime.Now - post.Time).TotalSeconds;
+            reply.AddRange(new object[] { post.UserID, acc.Name ?? "", 0, "", post.Text, left, post.CashType, post.HighFlag, 1, 0L,
                 (int)acc.Sex, 0, 0, 0, confessed ? 1 : 0 });
         }
         link.Send(Custom(reply.ToArray()));
