@@ -13,11 +13,11 @@ public static class CScenes
             Scripts(Root, "CScenePages"),
             Scripts(Root, "UIRoot"),
             Scripts(Root + "/Camera", "UICamera"),
-            Scripts(Root, "CLogin", "m_logicMainPage=" + Panel, "m_btnLoginStart=" + Panel + "/main/otherRoot/GroupBottom/btn_start",
-                "m_btnLoginManager=" + Panel + "/main/otherRoot/GroupRight/btn_account"),
             Scripts(Panel, "logicLogin_main_page", "m_pageMain=" + Panel + "/main", "m_pageAccount=" + Panel + "/account",
                 "m_pageRegister=" + Panel + "/register", "m_pageActivation=" + Panel + "/activation",
                 "m_pageServerChoice=" + Panel + "/serverChoice", "m_effectRoot=" + Panel + "/effect"),
+            Scripts(Root, "CLogin", "m_logicMainPage=" + Panel, "m_btnLoginStart=" + Panel + "/main/otherRoot/GroupBottom/btn_start",
+                "m_btnLoginManager=" + Panel + "/main/otherRoot/GroupRight/btn_account"),
             Scripts(Panel + "/main", "uiLoginMain"),
             Scripts(Panel + "/account", "uiWndLoginAcc", "m_Account=" + Panel + "/account/input_account/Label",
                 "m_Secret=" + Panel + "/account/input_secret/Label"),
@@ -25,6 +25,7 @@ public static class CScenes
                 "m_Secret0=" + Panel + "/register/input_secret0/Label", "m_Secret1=" + Panel + "/register/input_secret1/Label"),
             Scripts(Panel + "/activation", "uiWndActivation"),
             Scripts(Panel + "/serverChoice", "uiServerChoice"),
+            Scripts(Panel + "/serverChoice/serverList", "DMListView", "m_childPath=Prefab/ui/login/serveritem"),
             Button("main/otherRoot/GroupBottom/btn_start", "/main", "OnClickGoLoginInGame"),
             Button("main/otherRoot/GroupRight/btn_account", "/main", "OnClkOpenAccPage"),
             Button("main/otherRoot/GroupBottom/btn_Server", "/main", "OnClickServerList"),
@@ -37,6 +38,10 @@ public static class CScenes
             Button("activation/btnClose", "/activation", "OnBtnClickProc"),
             Button("serverChoice/btn_ok", "/serverChoice", "OnClkOk"),
             Button("serverChoice/btn_close", "/serverChoice", "OnClkClose")));
+        // A server in the list (its path as the resource manager gives it, lower case): pressed and released, it is chosen.
+        EngineHost.RegisterPrefab("serveritem", Join(Scripts("serveritem", "uiSreverChoiceItem"),
+            Scripts("serveritem", "UIButtonMessage", "trigger=OnPress", "functionName=OnPressItem"),
+            Scripts("serveritem", "UIButtonMessage", "trigger=OnRelease", "functionName=OnReleaseItem")));
         EngineHost.RegisterScene("loading", Join(
             Scripts(Root + "/Camera", "UICamera"),
             Scripts(Root + "/Camera", "CLoadingWatch", "m_LBTips=" + Panel + "/tips", "m_panelClipStep=" + Panel + "/step",
@@ -57,7 +62,17 @@ public static class CScenes
         EngineHost.RegisterScene("introduction", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),
-            Scripts(Panel, "monoIntroduction")));
+            Scripts(Panel, "monoIntroduction"),
+            Button("planStart", "", "CallScenePageEnd"),
+            Button("planKeys/key", "", "CallUIPageEnd"),
+            Button("planKeys/DoubleKey", "", "CallUIPageEnd"),
+            Button("planKeys/Ball", "", "CallUIPageEnd"),
+            Button("planKeys/Hold", "", "CallUIPageEnd"),
+            Button("planEnd/btn_ok", "", "OnFinishStudy"),
+            Button("userExecute/PauseButton", "", "OnClkPause"),
+            Button("userExecute/pauseWnd/btn_continue", "", "OnClkContinue"),
+            Button("userExecute/pauseWnd/btn_restart", "", "OnClkRestart"),
+            Button("userExecute/pauseWnd/btn_end", "", "OnClkEnd")));
         EngineHost.RegisterScene("personal", Join(
             Scripts(Root, "UIRoot"),
             Scripts(Cam, "UICamera"),
@@ -108,9 +123,18 @@ public static class CScenes
             "uiRootMin/btn_ok:OnConfirm", "uiRootMin/btn_close:OnClose", "uiRootMin/Infor/day7:OnClk7", "uiRootMin/Infor/day999:OnClkForever",
             "uiRootMin/Infor/paywayroot/point1BT:OnClkDimond", "uiRootMin/Infor/paywayroot/point2BT:OnClkBindDimond")));
         EngineHost.RegisterInactivePrefab("wnd_Balance", Scripts("wnd_Balance", "BalanceWnd"));
-        EngineHost.RegisterInactivePrefab("wnd_MyPackage", Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"));
+        EngineHost.RegisterInactivePrefab("wnd_MyPackage", Join(
+            Scripts(PkgList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/pkgItemRow"),
+            Scripts(PkgList + "/PanelListView", "ScenePersonalPkgList"),
+            Scripts(PkgList + "/PanelBtnList", "DMListView", "m_childPath=Prefab/ui/avatar/btnItem"),
+            Scripts(PkgList + "/PanelBtnList", "uiBtnList"),
+            Scripts(PkgList + "/PageGroup", "ItemPageGroup"),
+            Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"),
+            Buttons(PkgList + "/PageGroup", "Head_Mark_Tool:OnClickProp", "Head_Mark_Dress:OnClickEquip", "Head_Mark_Ornament:OnClickJeweler")));
+        EngineHost.RegisterInactivePrefab("pkgItemRow", Join(Scripts("pkgItemRow", "DMListViewItem"), PkgItem("Btn0"), PkgItem("Btn1"), PkgItem("Btn2"),
+            Scripts("pkgItemRow", "ScenePersonalPkgItemGroup")));
         EngineHost.RegisterInactivePrefab("wnd_SystemSet", Join(Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"),
-            Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept")));
+            Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept"), CScenesPart10.ContactCustomer("wnd_SystemSet")));
         EngineHost.RegisterPrefab("wnd_MessageBox", Join(Scripts("wnd_MessageBox", "uiMessageBox"),
             Buttons("wnd_MessageBox", "uiRootMin/uiRoot/Button/btnOK:OnClkOK", "uiRootMin/uiRoot/Button/btnClose:OnClkCancel")));
         EngineHost.RegisterPrefab("wnd_MessageHint", Scripts("wnd_MessageHint", "uiMessageHint"));
@@ -146,7 +170,16 @@ public static class CScenes
         return Scripts(Panel + "/" + path, "UIButtonMessage", "target=" + Panel + target, "functionName=" + message);
     }
 
-    const string ShopList = "wnd_Shop/anchorRight/WndListShop";
+    const string ShopList = "wnd_Shop/anchorRight/WndListShop", PkgList = "wnd_MyPackage/anchorRight";
+
+    // One item of a package row: clicked to put it on or take it off, its buttons use, show, renew, recycle or compose it.
+    static string[] PkgItem(string btn)
+    {
+        string item = "pkgItemRow/" + btn;
+        return Join(Scripts(item, "ScenePersonalPkgItem"), Buttons(item, ":OnItemPress", "itemUIRoot/activeRoot/Btn_use:OnClkPropCart",
+            "itemUIRoot/activeRoot/Btn_detail:OnClickDetail", "itemUIRoot/activeRoot/Btn_shopcart:OnClkShopCart",
+            "itemUIRoot/activeRoot/Btn_recycle:OnClickRecycle", "itemUIRoot/activeRoot/Btn_compose:OnClkCompose"));
+    }
 
     // A window's buttons ("path:message" under the window), each sending its message to the window or the object named.
     static string[] Buttons(string wnd, params string[] buttons)

@@ -40,8 +40,8 @@ public partial class CGameServer
 
     // Properties the server sends its objects with: index in this table, name, unit type.
     static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip", "GCash", "DCash", "ConfigID", "Amount", "EquipState",
-        "RoomName", "RoomPwd", "RoomHost", "RoomMainType", "RoomLvType", "MusicId", "MusicLevel", "StageModel", "PlayMode", "KeyMode", "State", "RoomId", "ReadyState" };
-    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2, 2, 2, 2, 5, 5, 6, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2 };
+        "RoomName", "RoomPwd", "RoomHost", "RoomMainType", "RoomLvType", "MusicId", "MusicLevel", "StageModel", "PlayMode", "KeyMode", "State", "RoomId", "ReadyState", "ValidTime" };
+    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2, 2, 2, 2, 5, 5, 6, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2 };
 
     TcpListener m_Tcp;
     TcpListener m_Http;
@@ -558,7 +558,8 @@ public partial class CGameServer
         }
         CQuestion x = new CQuestion { id = m_NextQuestionID++, openId = Get(q, "openid"), content = Get(q, "content"), createTime = Now() };
         int.TryParse(Get(q, "type"), out x.type);
-        x.chats.Add(new Dictionary<string, string> { { "fUser", "1" }, { "content", x.content }, { "createTime", x.createTime } });
+        // fUser 0: a line the player wrote (the client shows any other as the service's).
+        x.chats.Add(new Dictionary<string, string> { { "fUser", "0" }, { "content", x.content }, { "createTime", x.createTime } });
         m_Questions.Add(x);
         return Result(true);
     }
@@ -570,7 +571,7 @@ public partial class CGameServer
         {
             return Result(false);
         }
-        x.chats.Add(new Dictionary<string, string> { { "fUser", "1" }, { "content", Get(q, "content") }, { "createTime", Now() } });
+        x.chats.Add(new Dictionary<string, string> { { "fUser", "0" }, { "content", Get(q, "content") }, { "createTime", Now() } });
         return Result(true);
     }
 
