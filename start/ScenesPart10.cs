@@ -65,6 +65,12 @@ public static class CScenesPart10
             Button("questionitem", "root", "DetailClicked")));
         EngineHost.RegisterInactivePrefab("chatitem", "chatitem:uiChatItem", "chatitem:DMListViewItem");
         EngineHost.RegisterInactivePrefab("userguide", "userguide:UserGuideManager");
+        EngineHost.RegisterInactivePrefab("wnd_lotteryselect");
+        EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward" }
+            .Concat(System.Linq.Enumerable.Range(1, 14).Select(i => "wnd_indiana/uiRootMin/left/BAO/item" + i + ":uiLotteryItem"))
+            .Concat(System.Linq.Enumerable.Range(1, 5).Select(i => "wnd_indiana/uiRootMin/right/baoxiang/" + i + ":uiBoxItem")).ToArray());
+        EngineHost.RegisterInactivePrefab("wnd_lotteryshop", List("wnd_lotteryshop/BAO/List", "lotteryshopitem"));
+        EngineHost.RegisterInactivePrefab("lotteryshopitem", "lotteryshopitem:uiLotteryShopItem", "lotteryshopitem:DMListViewItem");
         Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
         Activity(2, "uiActivityFstRecharge", "BtnRoot/GetRoot:OnClickAccept");
         Activity(3, "uiNewPlayerPackage", "btn_accept:OnAcceptAward");

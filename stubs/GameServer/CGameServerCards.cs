@@ -1,4 +1,5 @@
-// Stand-in for the game's servers: part 10's requests (the role's card) (see CGameServer).
+// Stand-in for the game's servers: part 10's requests (the role's card, the treasure wheel's
+// config and shop) (see CGameServer).
 using System.Collections.Generic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
@@ -12,6 +13,41 @@ public partial class CGameServer
     {
         m_CustomHandlers[1011] = OnCardInfo;
         m_CustomHandlers[(int)enumClientOp.enumWndCtrl_SetCardInfo] = OnSetCardInfo;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_CONFIG] = OnDuobaoConfig;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_STORE_OPEN] = OnDuobaoStore;
+    }
+
+    /// <summary>
+    /// The treasure wheel of a cost type (0 bound diamonds, 1 diamonds): luck, draws, time left,
+    /// price of one and of five draws, fourteen slots (slot, goods, count, days, rare, owned), five
+    /// chests by draws made (draws, goods count, taken, goods), the five-draw discounts and the
+    /// discount time.
+    /// </summary>
+    void OnDuobaoConfig(CServerLink link, List<object> units)
+    {
+        int type = units.Count > 1 && units[1] is int ? (int)units[1] : 0;
+        List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_CONFIG_ACK, type, 0, 0, 3600, 20, 90, 14 };
+        for (int slot = 1; slot <= 14; ++slot)
+        {
+            reply.AddRange(new object[] { slot, 0 == slot % 2 ? 30001 : 10001, slot, 7, 14 == slot ? 1 : 0, 0 });
+        }
+        reply.Add(5);
+        for (int chest = 1; chest <= 5; ++chest)
+        {
+            reply.AddRange(new object[] { chest * 10, 1, 0, 10700001, 1, 30 });
+        }
+        reply.AddRange(new object[] { 10, 10, 0 });
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// The wheel's two shops: crystals held in each, goods count of each, then each good (goods,
+    /// type, price in crystals, days, label). Crystals come of draws; the role has drawn none.
+    /// </summary>
+    void OnDuobaoStore(CServerLink link, List<object> units)
+    {
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_STORE_ACK, 0, 0, 2, 1,
+            10700001, 0, 50, 30, 0, 30001, 0, 5, 7, 0, 10001, 1, 5, 7, 0));
     }
 
     Dictionary<int, object> Card(long userID)

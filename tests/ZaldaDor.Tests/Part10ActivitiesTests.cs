@@ -57,12 +57,16 @@ public class Part10ActivitiesTests : IDisposable
         logicActivityPic.GetInstance().Init();
         EngineHost.LoadScene("personal");
         EngineHost.Frames(5);
-        if (null == page)
+        if (null == page && null == button)
         {
             return null;
         }
         UICamera.Click(EngineHost.Find(Cam + (button == null ? "/topShared/uiRootMin/anchorRT/diamond/btn_add" : "/wnd_Main/" + button)));
         EngineHost.Frames(2);
+        if (null == page)
+        {
+            return null;
+        }
         Assert.Equal(page, CWndController.GetInstance().ActivePage);
         return EngineHost.Find(Cam + "/" + CWndConfig.GetInstance().GetWndName(page.Value));
     }
@@ -277,6 +281,29 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_task"));
         Assert.Equal(enumPersonPage.PersonPage_Task, CWndController.GetInstance().ActivePage);
         Assert.True(CUserGuideHelp.GetInstance().CheckStepOver(0));
+    }
+
+    // The treasure wheel shows its fourteen goods; a draw the role cannot pay for (it has no
+    // diamonds, the store never charges) is not sent; the wheel's shop opens on its first page.
+    [Fact]
+    public void LotteryShowsItsWheelRefusesAnUnpaidDrawAndOpensItsShop()
+    {
+        Open("p10lottery", "btn_lottery", null);
+        if (CWndController.GetInstance().ActivePage == enumPersonPage.PersonPage_LotterySelect)
+        {
+            UICamera.Click(EngineHost.Find(Cam + "/wnd_LotterySelect/uiRootMin/button/button2"));
+        }
+        EngineHost.Frames(2);
+        Assert.Equal(enumPersonPage.PersonPage_Indiana, CWndController.GetInstance().ActivePage);
+        Transform wheel = EngineHost.Find(Cam + "/wnd_Indiana/uiRootMin/left").transform;
+        Assert.True(Frames(() => CShopConfig.GetInstance().GetName(30001) == wheel.Find("BAO/item14/name/name").GetComponent<UILabel>().text));
+        Assert.Equal(CShopConfig.GetInstance().GetName(10001), wheel.Find("BAO/item1/name/name").GetComponent<UILabel>().text);
+        UICamera.Click(wheel.Find("middle/BUTTON 1").gameObject);
+        EngineHost.Frames(5);
+        Assert.Equal(CLotteryNew.enumLotteryState.enumLotteryState_Waiting, CLotteryNew.GetInstance().curState);
+        UICamera.Click(wheel.Find("SJSC").gameObject);
+        DMListView shop = EngineHost.Find(Cam + "/wnd_LotteryShop/BAO/List").GetComponent<DMListView>();
+        Assert.True(Frames(() => 1 == shop.GetCount()));
     }
 
     // Selects the activity in the list, as a click on its row does.
