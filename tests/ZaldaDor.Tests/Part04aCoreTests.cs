@@ -31,6 +31,10 @@ namespace ZaldaDor.Tests
             return done();
         }
 
+        // What the setting read from data/ and the web look-ups fill; a test that pointed them at its
+        // server drops them, so later look-ups read data/ again.
+        static readonly Type[] s_Fetched = { typeof(CNetServerConfig), typeof(CServerChoice), typeof(logicServerList), typeof(logicLoginBroadCast) };
+
         // Drops the singletons so the next call builds them again as the program's first call does.
         static void Renew(params Type[] types)
         {
@@ -46,20 +50,6 @@ namespace ZaldaDor.Tests
         {
             new GameObject("prironorApi").AddComponent<CPriroNorApi>();
             new GameObject("GameController").AddComponent<CGameController>();
-        }
-
-        // Points the client's web addresses, read from its serverIP setting, at the given HTTP port.
-        static void UseWebPort(int port)
-        {
-            CDataProperty prop = (CDataProperty)typeof(CNetServerConfig).GetField("m_prop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CNetServerConfig.GetInstance());
-            for (int i = 0; i < prop.GetCount(); ++i)
-            {
-                string key = prop.GetItemKey(i);
-                if (5 == prop.GetItem(key).GetUnitType())
-                {
-                    prop.Add(key, prop.GetWideStr(key, "").Replace(":8080", ":" + port));
-                }
-            }
         }
 
         [Fact]
@@ -187,11 +177,9 @@ namespace ZaldaDor.Tests
         {
             CGameServer server = new CGameServer();
             server.Start(0, 0);
-            Type[] fetched = { typeof(CNetServerConfig), typeof(logicServerList), typeof(logicLoginBroadCast), typeof(CServerChoice) };
-            Renew(fetched);
             try
             {
-                UseWebPort(server.HttpPort);
+                CNetHarness.UseServer(server);
                 StartObjects();
                 string notice = null;
                 Assert.True(Until(() => logicServerList.GetInstance().IsReady() && logicLoginBroadCast.GetInstance().IsReady(ref notice)));
@@ -204,7 +192,7 @@ namespace ZaldaDor.Tests
             finally
             {
                 server.Stop();
-                Renew(fetched);
+                Renew(s_Fetched);
             }
         }
 
@@ -213,10 +201,9 @@ namespace ZaldaDor.Tests
         {
             CGameServer server = new CGameServer();
             server.Start(0, 0);
-            Renew(typeof(CNetServerConfig));
             try
             {
-                UseWebPort(server.HttpPort);
+                CNetHarness.UseServer(server);
                 StartObjects();
                 CQuestionManger questions = CQuestionManger.GetInstance();
                 questions.SubmitQuestion(new CQuestionDetail { QuestionType = QuestionType.Bugs, QuestionContent = "the music stops", QuestionContactContent = "mail" });
@@ -227,7 +214,7 @@ namespace ZaldaDor.Tests
             finally
             {
                 server.Stop();
-                Renew(typeof(CNetServerConfig));
+                Renew(s_Fetched);
             }
         }
 
