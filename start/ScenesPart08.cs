@@ -67,6 +67,9 @@ public static class CScenesPart08
                 "Panal/uiRootMin/buttonbuygray:OnClickBuyGray", "Panal/uiRootMin/buttongetgift:OnClickGift"),
             List("wnd_Member/GameObject/PanelList", "memberDescItem")));
         EngineHost.RegisterInactivePrefab("memberDescItem", "memberDescItem:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("wnd_Constellation", Join(Scripts("wnd_Constellation", "uiConstellation"),
+            Buttons("wnd_Constellation", "Panel/btnClose:OnClkHideStarSign"), Join(System.Array.ConvertAll(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 },
+                i => Buttons("wnd_Constellation", "Panel/signs/star" + i + ":OnStarSignChanged")))));
         EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" },
             Buttons("searchItem", "btn_focus:OnClkFocus", "photoHead:OnClkViewCard")));
     }

@@ -321,6 +321,23 @@ public class Part08SocialTests : IDisposable
         }
     }
 
+    // The constellation picker, opened as the card editor opens it, hands back the sign chosen
+    // and closes.
+    [Fact]
+    public void ConstellationWindowGivesTheRolesSign()
+    {
+        EnterLobby("p08star");
+        int sign = -1;
+        CConstellationManager.getInstance().changeStatSign += i => sign = i;
+        CConstellationManager.getInstance().OpenStarPage();
+        Frames(2);
+        Assert.Equal(enumPersonPage.PersonPage_Constellation, CWndController.GetInstance().ActivePage);
+        Click("wnd_Constellation/Panel/signs/star5");
+        Assert.Equal(5, sign);
+        Assert.Equal(5, CConstellationManager.getInstance().starIndex);
+        Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Constellation));
+    }
+
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
     static bool Send(COtherRole b)
     {
