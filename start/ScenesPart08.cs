@@ -70,6 +70,22 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("wnd_Constellation", Join(Scripts("wnd_Constellation", "uiConstellation"),
             Buttons("wnd_Constellation", "Panel/btnClose:OnClkHideStarSign"), Join(System.Array.ConvertAll(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 },
                 i => Buttons("wnd_Constellation", "Panel/signs/star" + i + ":OnStarSignChanged")))));
+        const string Create = "root/CreateGuild/";
+        EngineHost.RegisterInactivePrefab("wnd_Guild", "wnd_Guild:ScenePersonalWndGuild");
+        EngineHost.RegisterInactivePrefab("GuildList", Join(Scripts("GuildList", "uiGuildList"),
+            Buttons("GuildList", "Common/WndMain/btnSearch:OnSearchGuildProc", "Common/WndMain/btnCreate:OnRequestCreateGuildProc",
+                "Common/WndMain/btnJoin:OnRequestJoinInProc", Create + "btnCreate:OnCreateGuildProc", Create + "btnClose:OnCloseCreateWndProc",
+                Create + "guildInfor/1:OnDistrict1SelectedProc", Create + "guildInfor/2:OnDistrict2SelectedProc", Create + "guildInfor/3:OnDistrict3SelectedProc",
+                Create + "guildInfor/4:OnDistrict4SelectedProc", Create + "guildInfor/5:OnDistrict5SelectedProc"),
+            Scripts("GuildList/" + Create + "guildInfor/input_GuildName", "UIInput", "m_label=GuildList/" + Create + "guildInfor/input_GuildName/GuildName"),
+            List("GuildList/GuildListView", "guildListItem", "GuildList:OnActiveStateChangedProc")));
+        EngineHost.RegisterInactivePrefab("guildListItem", "guildListItem:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("MyGuild", Join(Scripts("MyGuild", "uiMyGuild"), Scripts("MyGuild", "uiMyGuildSubWndMgr"),
+            Buttons("MyGuild", "Common/anchorRT/MenuStatic/btnChallenge:OnOpenGuildChallenge", "Common/anchorRT/MenuStatic/btnShop:OnOpenShop",
+                "Common/anchorRT/MenuStatic/btnLog:OnOpenLogWndProc", "Common/anchorRT/MenuStatic/btnSign:OnOpenSignWndProc"),
+            List("MyGuild/Common/MemberListRoot/MemeberListView", "memberListCell"), List("MyGuild/LogListView", "logListCell")));
+        EngineHost.RegisterInactivePrefab("memberListCell", "memberListCell:uiMemberListCell", "memberListCell:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("logListCell", "logListCell:uiLogListCell", "logListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" },
             Buttons("searchItem", "btn_focus:OnClkFocus", "photoHead:OnClkViewCard")));
     }

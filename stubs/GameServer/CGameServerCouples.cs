@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: the couple wall (posts, confessions and their answers), lovers,
-// their love log, wedding rooms, their list and blessings; guild invitations; membership (see CGameServer).
+// their love log, wedding rooms, their list and blessings; guild invitations and founding terms;
+// membership (see CGameServer).
 using System;
 using System.Collections.Generic;
 using ZaldaDor.Net;
@@ -59,6 +60,9 @@ public partial class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_MARRYROOM] = OnEntryMarryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_Invite_JoinIn_Guild] = OnGuildInvite;
         m_CustomHandlers[(int)CustomClient.CustomClient_Ack_Invite_JoinIn_Guild] = OnGuildInviteAck;
+        // Founding a guild here takes no gold, any level and a name of up to 14 characters.
+        m_CustomHandlers[(int)CustomClient.CustomClient_Get_Create_Guild_Condition] = (link, units) =>
+            link.Send(Custom((int)CustomServer.CustomServer_CREATE_GUILD_CONDITON, 0, 1, 14));
         // The role is no member: time left 0, the diamond prices of the three levels (a member's, then
         // a trial member's, each), no upgrade times, no gift state.
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_MEMBER] = (link, units) =>
@@ -84,6 +88,21 @@ public partial class CGameServer
         }
     }
 
+    int GuildOf(long userID)
+    {
+        lock (m_Guilds)
+        {
+            CGuildState guild = m_Guilds.Find(g => g.Members.Contains(userID));
+            return null == guild ? 0 : guild.ID;
+        }
+    }
+
+    // A role's guild, as its "GuildId" property (0 none).
+    void SetGuildId(long userID, int guildID)
+    {
+        SendTo(userID, Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(userID), "GuildId", guildID));
+    }
+
     /// <summary>
     /// Request: guild id, answer (1 accepts), the inviter. Accepting takes the role into the guild.
     /// </summary>
@@ -95,6 +114,7 @@ public partial class CGameServer
             if (1 == Arg(units, 2) && null != guild && !m_Guilds.Exists(g => g.Members.Contains(link.UserID)))
             {
                 guild.Members.Add(link.UserID);
+                SetGuildId(link.UserID, guild.ID);
             }
         }
     }

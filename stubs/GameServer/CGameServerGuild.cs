@@ -80,6 +80,7 @@ public partial class CGameServer
                 guild.Members.Add(link.UserID);
                 m_Guilds.Add(guild);
                 id = guild.ID;
+                SetGuildId(link.UserID, id);
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CREATE_GUILD_RESULT, result, id));
@@ -103,6 +104,7 @@ public partial class CGameServer
                 if (!guild.Members.Contains(link.UserID))
                 {
                     guild.Members.Add(link.UserID);
+                    SetGuildId(link.UserID, id);
                 }
             }
         }

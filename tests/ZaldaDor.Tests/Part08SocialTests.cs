@@ -338,6 +338,35 @@ public class Part08SocialTests : IDisposable
         Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Constellation));
     }
 
+    // A guild founded in the guild window (name, district, terms accepted); another role joins it,
+    // the member list shows both, and the guild challenge opens.
+    [Fact]
+    public void GuildFoundedJoinedMembersListedAndChallengeShown()
+    {
+        EnterLobby("p08guildA");
+        COtherRole b = Other("p08guildB");
+        Click("wnd_Main/btn_guild");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Guild/GuildList")));
+        const string Create = "wnd_Guild/GuildList/root/CreateGuild/";
+        Click("wnd_Guild/GuildList/Common/WndMain/btnCreate");
+        Type(Create + "guildInfor/input_GuildName", "Dance8");
+        Click(Create + "guildInfor/1");
+        Click(Create + "btnCreate");
+        Assert.True(Frames(1, () => null != CMsgBoxControl.GetInstance().GetHead()));
+        Accept();
+        Assert.True(Frames(1, () => CGuildManager.GetInstance().IsAlreayInGuild() && null != CGuildManager.GetInstance().GetSelfGuild()));
+        b.Custom((int)CustomClient.CustomClient_Request_JoinIn_Guild, CGuildManager.GetInstance().GetSelfGuild().Data.GuildID, 1);
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_REQUEST_JOININ_RESULT, u => 0 == (int)u[1])));
+        Click("topShared/uiRootMin/anchorLT/btn_return");
+        Click("wnd_Main/btn_guild");
+        const string Members = "wnd_Guild/MyGuild/Common/MemberListRoot/MemeberListView/Controler/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Members + "item1/name")));
+        Assert.Equal("p08guildA", Find(Members + "item0/name").GetComponent<UILabel>().text);
+        Assert.Equal("p08guildB", Find(Members + "item1/name").GetComponent<UILabel>().text);
+        Click("wnd_Guild/MyGuild/Common/anchorRT/MenuStatic/btnChallenge");
+        Assert.Equal(enumPersonPage.PersonPage_NewGuildChallenge, CWndController.GetInstance().ActivePage);
+    }
+
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
     static bool Send(COtherRole b)
     {

@@ -69,6 +69,8 @@ namespace ZaldaDor.Net
             data.CurClientTime = DateTime.Now;
             Guilds.UpdateGuild(data, true);
             Guilds.IsSelfGuildBaseChanged = true;
+            // The guild's page shows its members with its base info: they are asked next.
+            Guilds.RequestGuildMemberInfo();
         }
 
         /// <summary>
