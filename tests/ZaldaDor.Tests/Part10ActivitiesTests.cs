@@ -228,7 +228,7 @@ public class Part10ActivitiesTests : IDisposable
     public void QuestionWrittenSubmittedAndItsThreadRead()
     {
         GameObject wnd = Open("p10ask", "btn_systemSet", enumPersonPage.PersonPage_SystemSet);
-        UseWebPort(m_Harness.m_Server.HttpPort);
+        CNetHarness.UseServer(m_Harness.m_Server);
         try
         {
             UICamera.Click(wnd.transform.Find("btn_contact").gameObject);
@@ -248,20 +248,6 @@ public class Part10ActivitiesTests : IDisposable
         finally
         {
             typeof(CNetServerConfig).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
-    }
-
-    // Points the client's web addresses, read from its serverIP setting, at the stand-in's HTTP port.
-    static void UseWebPort(int port)
-    {
-        CDataProperty prop = (CDataProperty)typeof(CNetServerConfig).GetField("m_prop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CNetServerConfig.GetInstance());
-        for (int i = 0; i < prop.GetCount(); ++i)
-        {
-            string key = prop.GetItemKey(i);
-            if (5 == prop.GetItem(key).GetUnitType())
-            {
-                prop.Add(key, prop.GetWideStr(key, "").Replace(":8080", ":" + port));
-            }
         }
     }
 
