@@ -122,6 +122,11 @@ public static class CScenes
         EngineHost.RegisterInactivePrefab("wnd_ShopBuying", Join(Scripts("wnd_ShopBuying", "ScenePersonalShopbuying"), Buttons("wnd_ShopBuying",
             "uiRootMin/btn_ok:OnConfirm", "uiRootMin/btn_close:OnClose", "uiRootMin/Infor/day7:OnClk7", "uiRootMin/Infor/day999:OnClkForever",
             "uiRootMin/Infor/paywayroot/point1BT:OnClkDimond", "uiRootMin/Infor/paywayroot/point2BT:OnClkBindDimond")));
+        EngineHost.RegisterInactivePrefab("wnd_SendEquip", Join(Scripts("wnd_SendEquip/subWnd_TargetList", "DMListView"),
+            Scripts("wnd_SendEquip", "ScenePersonalSendEquip"), Buttons("wnd_SendEquip", "subWnd_main/uiRootMin/btnSearch:OnBtnClickedProc",
+            "subWnd_main/uiRootMin/btnOK:OnBtnClickedProc", "subWnd_main/uiRootMin/btnCancel:OnBtnClickedProc",
+            "subWnd_main/uiRootMin/label/btnFriend:OnBtnClickedProc", "subWnd_main/uiRootMin/label/btnFocused:OnBtnClickedProc",
+            "subWnd_main/uiRootMin/label/btnFans:OnBtnClickedProc")));
         EngineHost.RegisterInactivePrefab("wnd_Balance", Scripts("wnd_Balance", "BalanceWnd"));
         EngineHost.RegisterInactivePrefab("wnd_MyPackage", Join(
             Scripts(PkgList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/pkgItemRow"),

@@ -23,6 +23,42 @@ public partial class CGameServer
         };
         m_CustomHandlers[(int)CustomClient.CustomClient_WARE_ITEM_EQUIP] = OnWearToggle;
         m_CustomHandlers[(int)CustomClient.CustomClient__RESPONSE_PLAYER_EQUIP_INFO] = OnAvatarInfo;
+        m_CustomHandlers[(int)CustomClient.CustomClient_GIVE_ITEM] = OnGiveItem;
+    }
+
+    /// <summary>
+    /// The shop's present: target name, config id, count, target id, ... The sender pays the goods'
+    /// price; the target gets them, and both, when online, are told (sender, target, order 0, one
+    /// present: id, count, 0 days).
+    /// </summary>
+    void OnGiveItem(CServerLink link, List<object> units)
+    {
+        int gift = Arg(units, 2);
+        int count = Arg(units, 3);
+        long target = units.Count > 4 && units[4] is long ? (long)units[4] : 0;
+        CAccount acc = FindUser(link.UserID);
+        CAccount to = FindUser(target);
+        int[] goods = System.Array.Find(s_Goods, g => g[0] == gift);
+        if (null == acc || null == to || null == goods || count <= 0 || target == link.UserID
+            || acc.Gold < (long)goods[2] * count || acc.Diamond < goods[3] * count)
+        {
+            return;
+        }
+        acc.Gold -= (long)goods[2] * count;
+        acc.Diamond -= goods[3] * count;
+        SendMoney(link, acc);
+        AddToBag(target, gift, count);
+        foreach (CServerLink other in m_Links.ToArray())
+        {
+            if (other.UserID == target || other == link)
+            {
+                other.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_STORE_PRESENT, target, to.Name, acc.UserID, acc.Name, 0, 1, gift, count, 0));
+            }
+            if (other.UserID == target)
+            {
+                SendItem(other, gift);
+            }
+        }
     }
 
     /// <summary>

@@ -3,6 +3,7 @@ using UnityEngine;
 using Xunit;
 using ZaldaDor;
 using ZaldaDor.Logic;
+using ZaldaDor.Net;
 using ZaldaDor.Tests;
 
 /// <summary>
@@ -145,6 +146,38 @@ public class Part07LobbyTests : IDisposable
         Click(item);
         Click(item + "/itemUIRoot/activeRoot/Btn_use");
         Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(10001)));
+    }
+
+    // A rose is sent from the shop to a followed role: the gift button opens the send window, the
+    // role is found by its id and the present confirmed; the sender pays and the target owns it.
+    [Fact]
+    public void GiftBoughtInTheShopAndSentToAFollowedRole()
+    {
+        m_Harness.EnterLobby("p07friend", "p07friend", 0);
+        long friendID = IHelp.GetMainRole().GetUserId();
+        m_Harness.m_Net.Close();
+        m_Harness.m_Net.Link("127.0.0.1", m_Harness.m_Server.TcpPort);
+        Assert.True(m_Harness.Pump(enumNetState.enumNetStateLinked));
+        EnterLobby("p07giver");
+        CDataArray follow = new CDataArray();
+        follow.Push((int)enumChatOption.enumAddFocusMember);
+        follow.Push(friendID);
+        follow.Flush();
+        Click("wnd_Main/btn_shop");
+        const string good = "wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item0/000/Btn0";
+        Assert.True(Frames(0, () => Gold() > 0 && null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
+        long gold = Gold();
+        Click(good);
+        Click(good + "/itemUIRoot/activeRoot/Btn_gift");
+        Frames(5);
+        Assert.Equal(enumPersonPage.PersonPage_SendEquip, CWndController.GetInstance().ActivePage);
+        EngineHost.Find(Cam + "/wnd_SendEquip/subWnd_main/uiRootMin/inputSearchKey/Label").GetComponent<UILabel>().text = friendID.ToString();
+        Click("wnd_SendEquip/subWnd_main/uiRootMin/btnSearch");
+        Assert.Equal("p07friend", shopSendGiftTarget.GetInstance().TargetUserName);
+        Click("wnd_SendEquip/subWnd_main/uiRootMin/btnOK");
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/wnd_MessageBox")));
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+        Assert.True(Frames(0, () => Gold() == gold - 20));
     }
 
     // A setting turned over in the settings window is kept when the window closes.

@@ -7,6 +7,6 @@ namespace ZaldaDor.Logic
     /// </summary>
     public static class CMessageDefine
     {
-        public const int MSG_ADD_PRESENTS_REQ = (int)CustomClient.CustomClient_Give_Gift;
+        public const int MSG_ADD_PRESENTS_REQ = (int)CustomClient.CustomClient_GIVE_ITEM;
     }
 }
