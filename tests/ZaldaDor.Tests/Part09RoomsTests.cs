@@ -135,7 +135,7 @@ public class Part09RoomsTests : IDisposable
         return IHelp.GetSceneManager().GetSceneNetProperty().GetWideStr(name, "");
     }
 
-    // The host makes a room in the hall, sets its song, mode and name, chats; another player
+    // The host makes a room in the hall, sets its song (easy only in a newcomer room), mode and name, chats; another player
     // enters and readies; the host's start takes both into the stage.
     [Fact]
     public void RoomIsCreatedSetChattedAndStartedIntoTheStage()
@@ -152,11 +152,16 @@ public class Part09RoomsTests : IDisposable
         Click(Room + "anchorTR/btnRoomSetting");
         Type("wnd_RoomSetting/uiRootMin/inputName/Label", "Hall Ten");
         Click("wnd_RoomSetting/uiRootMin/btnOK");
+        Click(Room + "anchorTop/btnChooseMusic");
+        Frames(20);
+        Click("wnd_ChooseSong/chooseSongs/listPanel/songList/Controler/item0/cd/cd2");
+        Click("wnd_ChooseSong/details/uiRootMin/root/btnOK");
         Click(Room + "anchorTop/btnChooseMode");
         Click("wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoBattle");
         Click("wnd_ChooseMode/uiRootMin/btnOK");
-        Assert.True(Frames(1, () => "Hall Ten" == SceneText("RoomName")
-            && (int)ENUM_PLAY_MODE.PLAY_MODE_BATTLE == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("PlayMode", 0)));
+        CProperty scene = IHelp.GetSceneManager().GetSceneNetProperty();
+        Assert.True(Frames(1, () => "Hall Ten" == SceneText("RoomName") && 101 == scene.GetInt("MusicId", 0) && 0 == scene.GetInt("MusicLevel", -1)
+            && (int)ENUM_PLAY_MODE.PLAY_MODE_BATTLE == scene.GetInt("PlayMode", 0)));
 
         COtherRole guest = Other("p09guest");
         guest.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_ROOM).Int(0).Int(0).Int((int)CRoomMananger.GetInstance().CurRoomType)
@@ -172,7 +177,7 @@ public class Part09RoomsTests : IDisposable
         Frames(10);
         Click(Room + "anchorRB/Btn_Start");
         Assert.True(guest.Has((int)CustomServer.CustomServer_CUSTOMMSG_RESTART_GAME));
-        Assert.True(Frames(1, () => InLevel("loading") && "stage" == CRoot.GetInstance().GetLoadingSceneName()));
+        Assert.True(Frames(1, () => InLevel("stage")));
     }
 
     // Another player's room is in the hall's list and found by its number; its detail enters it;
