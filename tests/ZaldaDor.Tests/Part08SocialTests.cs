@@ -160,9 +160,7 @@ public class Part08SocialTests : IDisposable
         Type(Input + "input_Other/Label", "hello lobby");
         Frames(60);
         Click(Root + "btn_Send");
-        // No box driver runs the queue in the lobby yet: the cost box is shown and accepted here.
-        CMsgBoxControl.GetInstance().OnTryExecuteHead();
-        CMsgBoxControl.GetInstance().OnClkResult(true, true);
+        Accept();
         Assert.True(Frames(1, () => speaker.GetCount() == before + 1));
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "hello lobby".Equals(u[9]))));
         Assert.True(Frames(1, () => null != chat.GetChatUser(b.UserID) || 0 < b.Customs.Count && Send(b)));
@@ -204,12 +202,11 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_BEINVITED_JOININ_GUILD, u => "Friends of p08".Equals(u[2]))));
     }
 
-    // Accepts the message box the window opened (nothing runs the box queue in the lobby yet).
+    // Clicks OK on the message box the window opened.
     static void Accept()
     {
-        CMsgBoxControl.GetInstance().OnTryExecuteHead();
-        CMsgBoxControl.GetInstance().OnClkResult(true, true);
-        Frames(2);
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK")));
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
     }
 
     // The couple wall takes the role's post; another role confesses to it, the role agrees in the
@@ -352,7 +349,6 @@ public class Part08SocialTests : IDisposable
         Type(Create + "guildInfor/input_GuildName", "Dance8");
         Click(Create + "guildInfor/1");
         Click(Create + "btnCreate");
-        Assert.True(Frames(1, () => null != CMsgBoxControl.GetInstance().GetHead()));
         Accept();
         Assert.True(Frames(1, () => CGuildManager.GetInstance().IsAlreayInGuild() && null != CGuildManager.GetInstance().GetSelfGuild()));
         b.Custom((int)CustomClient.CustomClient_Request_JoinIn_Guild, CGuildManager.GetInstance().GetSelfGuild().Data.GuildID, 1);
