@@ -127,6 +127,8 @@ public static class CScenes
             "subWnd_main/uiRootMin/btnOK:OnBtnClickedProc", "subWnd_main/uiRootMin/btnCancel:OnBtnClickedProc",
             "subWnd_main/uiRootMin/label/btnFriend:OnBtnClickedProc", "subWnd_main/uiRootMin/label/btnFocused:OnBtnClickedProc",
             "subWnd_main/uiRootMin/label/btnFans:OnBtnClickedProc")));
+        EngineHost.RegisterInactivePrefab("wnd_ChangeName", Join(Scripts("wnd_ChangeName", "uiChangeName"), Buttons("wnd_ChangeName",
+            "Panel/root/Min/Button/Random:OnClickButton", "Panel/root/Min/Button/Confirm:OnClickButton", "Panel/root/Min/Button/Cancel:OnClickButton")));
         EngineHost.RegisterInactivePrefab("wnd_Balance", Scripts("wnd_Balance", "BalanceWnd"));
         EngineHost.RegisterInactivePrefab("wnd_MyPackage", Join(
             Scripts(PkgList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/pkgItemRow"),

@@ -18,6 +18,7 @@ public partial class CGameServer
         new int[] { 10001, 0, 100, 0, 2, 1 },
         new int[] { 80001, 0, 50, 0, 2, 1 },
         new int[] { 80101, 0, 10, 0, 2, 1 },
+        new int[] { 6, 0, 100, 0, 2, 1 },
         new int[] { 10700002, BRAND_PAGE, 500, 0, 4, 3 },
     };
     // Fruit machine results in turn: fruit and how many times its bet is paid.

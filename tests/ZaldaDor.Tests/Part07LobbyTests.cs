@@ -180,6 +180,28 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => Gold() == gold - 20));
     }
 
+    // A rename card used from the package opens the name window; the name typed there is the
+    // role's new name.
+    [Fact]
+    public void NameChangedWithARenameCardFromThePackage()
+    {
+        EnterLobby("p07name");
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 6, 1, 0, 0);
+        Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(6)));
+        Click("wnd_Main/btn_package");
+        Frames(5);
+        Click("wnd_MyPackage/anchorRight/PageGroup/Head_Mark_Tool");
+        const string item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0";
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Label_Name")));
+        Click(item);
+        Click(item + "/itemUIRoot/activeRoot/Btn_use");
+        Frames(2);
+        Assert.Equal(enumPersonPage.PersonPage_ChangeName, CWndController.GetInstance().ActivePage);
+        EngineHost.Find(Cam + "/wnd_ChangeName/Panel/root/Min/Button/InputRandom/inputbox").GetComponent<UILabel>().text = "P07New";
+        Click("wnd_ChangeName/Panel/root/Min/Button/Confirm");
+        Assert.True(Frames(0, () => "P07New" == IHelp.GetMainRole().GetNetProperty().GetWideStr("Name", "")));
+    }
+
     // A setting turned over in the settings window is kept when the window closes.
     [Fact]
     public void SystemSettingChangedAndKept()
