@@ -24,6 +24,9 @@ public partial class CGameServer
     void RegisterGuilds()
     {
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_List_Data] = OnGuildList;
+        // What founding needs: gold, level, name length. Here it is free, from level 1, any length (0).
+        m_CustomHandlers[(int)CustomClient.CustomClient_Get_Create_Guild_Condition] = (link, units) =>
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CREATE_GUILD_CONDITON, 0, 1, 0));
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Create_Guild] = OnGuildCreate;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_JoinIn_Guild] = OnGuildApply;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Base_Info] = OnGuildBaseInfo;

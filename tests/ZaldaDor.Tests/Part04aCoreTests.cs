@@ -271,6 +271,9 @@ namespace ZaldaDor.Tests
             {
                 net.EnterLobby("p04aguild", "P04aGuild");
                 CGuildManager guilds = CGuildManager.GetInstance();
+                guilds.IsCreateConditonChanged = false;
+                guilds.GetCreateGuildCondtion();
+                Assert.True(Until(() => guilds.IsCreateConditonChanged));
                 guilds.RequestCreateGuild("Stand-in Stars", 1);
                 Assert.True(Until(() => guilds.IsCreateGuildSuccess));
                 guilds.CurrentPage = 1;
