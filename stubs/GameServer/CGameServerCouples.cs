@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: the couple wall (posts, confessions and their answers), lovers,
-// their love log, wedding rooms, their list and blessings; guild invitations; membership (see CGameServer).
+// their love log, wedding rooms, their list and blessings; guild invitations and founding terms;
+// membership (see CGameServer).
 using System;
 using System.Collections.Generic;
 using ZaldaDor.Net;
@@ -13,6 +14,7 @@ public partial class CGameServer
         public string Text;
         public int CashType;
         public int HighFlag;
+        public DateTime Time = DateTime.Now;
     }
 
     // A confession on the wall to a role: who sent it, its text and its answer (0 new, else the answer).
@@ -59,6 +61,9 @@ public partial class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_MARRYROOM] = OnEntryMarryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_Invite_JoinIn_Guild] = OnGuildInvite;
         m_CustomHandlers[(int)CustomClient.CustomClient_Ack_Invite_JoinIn_Guild] = OnGuildInviteAck;
+        // Founding a guild here takes no gold, any level and a name of up to 14 characters.
+        m_CustomHandlers[(int)CustomClient.CustomClient_Get_Create_Guild_Condition] = (link, units) =>
+            link.Send(Custom((int)CustomServer.CustomServer_CREATE_GUILD_CONDITON, 0, 1, 14));
         // The role is no member: time left 0, the diamond prices of the three levels (a member's, then
         // a trial member's, each), no upgrade times, no gift state.
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_MEMBER] = (link, units) =>
@@ -84,6 +89,21 @@ public partial class CGameServer
         }
     }
 
+    int GuildOf(long userID)
+    {
+        lock (m_Guilds)
+        {
+            CGuildState guild = m_Guilds.Find(g => g.Members.Contains(userID));
+            return null == guild ? 0 : guild.ID;
+        }
+    }
+
+    // A role's guild, as its "GuildId" property (0 none).
+    void SetGuildId(long userID, int guildID)
+    {
+        SendTo(userID, Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(userID), "GuildId", guildID));
+    }
+
     /// <summary>
     /// Request: guild id, answer (1 accepts), the inviter. Accepting takes the role into the guild.
     /// </summary>
@@ -95,6 +115,7 @@ public partial class CGameServer
             if (1 == Arg(units, 2) && null != guild && !m_Guilds.Exists(g => g.Members.Contains(link.UserID)))
             {
                 guild.Members.Add(link.UserID);
+                SetGuildId(link.UserID, guild.ID);
             }
         }
     }
@@ -128,7 +149,9 @@ public partial class CGameServer
             CAccount acc = FindUser(post.UserID);
             List<CConfession> list;
             bool confessed = m_Confessions.TryGetValue(post.UserID, out list) && list.Exists(c => c.From == link.UserID);
-            reply.AddRange(new object[] { post.UserID, acc.Name ?? "", 0, "", post.Text, 0L, post.CashType, post.HighFlag, 1, 0L,
+            // A post stays 8 hours (gold) or a day: its time left counts down from that.
+            long left = (0 == post.CashType ? 28800 : 86400) - (long)(DateTime.Now - post.Time).TotalSeconds;
+            reply.AddRange(new object[] { post.UserID, acc.Name ?? "", 0, "", post.Text, left, post.CashType, post.HighFlag, 1, 0L,
                 (int)acc.Sex, 0, 0, 0, confessed ? 1 : 0 });
         }
         link.Send(Custom(reply.ToArray()));

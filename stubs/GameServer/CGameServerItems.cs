@@ -18,6 +18,7 @@ public partial class CGameServer
         new int[] { 10001, 0, 100, 0, 2, 1 },
         new int[] { 80001, 0, 50, 0, 2, 1 },
         new int[] { 80101, 0, 10, 0, 2, 1 },
+        new int[] { 6, 0, 100, 0, 2, 1 },
         new int[] { 10700002, BRAND_PAGE, 500, 0, 4, 3 },
     };
     // Fruit machine results in turn: fruit and how many times its bet is paid.
@@ -37,6 +38,7 @@ public partial class CGameServer
     const short PROP_CONFIG_ID = 6;
     const short PROP_AMOUNT = 7;
     const short PROP_EQUIP_STATE = 8;
+    const short PROP_VALID_TIME = 22;
 
     // Per role: config id -> count in the bag, config id -> the item's server id, the items worn;
     // fruit machine draws made and score.
@@ -86,8 +88,9 @@ public partial class CGameServer
         int amount;
         Bag(link.UserID).TryGetValue(configID, out amount);
         int serverID = m_ItemIDs[link.UserID][configID];
-        link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(3).Short(PROP_CONFIG_ID).Int(configID)
-            .Short(PROP_AMOUNT).Int(amount).Short(PROP_EQUIP_STATE).Int(m_Worn[link.UserID].Contains(serverID) ? 1 : 0));
+        link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(4).Short(PROP_CONFIG_ID).Int(configID)
+            .Short(PROP_AMOUNT).Int(amount).Short(PROP_EQUIP_STATE).Int(m_Worn[link.UserID].Contains(serverID) ? 1 : 0)
+            .Short(PROP_VALID_TIME).Int(0));
     }
 
     int FindItem(long userID, int serverID)

@@ -3,6 +3,7 @@ using UnityEngine;
 using Xunit;
 using ZaldaDor;
 using ZaldaDor.Logic;
+using ZaldaDor.Net;
 using ZaldaDor.Tests;
 
 /// <summary>
@@ -120,6 +121,85 @@ public class Part07LobbyTests : IDisposable
         Click("wnd_Amount/uiRootMin/confirmButton");
         Frames(2);
         Click("wnd_Balance/uiRootMin/btn_ok");
+    }
+
+    // The package lists the role's items by tab; a coat clicked is put on and clicked again taken
+    // off; a prop's use button uses one.
+    [Fact]
+    public void PackageWearsTakesOffAndUsesItems()
+    {
+        EnterLobby("p07bag");
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 10700001, 1, 0, 0);
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 2, 0, 0);
+        Assert.True(Frames(0, () => 2 == CPropManager.GetInstance().GetPropAmount(10001)));
+        Click("wnd_Main/btn_package");
+        const string item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0";
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Label_Name")));
+        Assert.Contains("\"Blue Coat\"", EngineHost.Tree(Cam + "/" + item + "/itemUIRoot/Label_Name"));
+        GameObject worn = EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Equiped");
+        Click(item);
+        Assert.True(Frames(0, () => worn.activeSelf));
+        Click(item);
+        Assert.True(Frames(0, () => !worn.activeSelf));
+        Click("wnd_MyPackage/anchorRight/PageGroup/Head_Mark_Tool");
+        Frames(5);
+        Click(item);
+        Click(item + "/itemUIRoot/activeRoot/Btn_use");
+        Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(10001)));
+    }
+
+    // A rose is sent from the shop to a followed role: the gift button opens the send window, the
+    // role is found by its id and the present confirmed; the sender pays and the target owns it.
+    [Fact]
+    public void GiftBoughtInTheShopAndSentToAFollowedRole()
+    {
+        m_Harness.EnterLobby("p07friend", "p07friend", 0);
+        long friendID = IHelp.GetMainRole().GetUserId();
+        m_Harness.m_Net.Close();
+        m_Harness.m_Net.Link("127.0.0.1", m_Harness.m_Server.TcpPort);
+        Assert.True(m_Harness.Pump(enumNetState.enumNetStateLinked));
+        EnterLobby("p07giver");
+        CDataArray follow = new CDataArray();
+        follow.Push((int)enumChatOption.enumAddFocusMember);
+        follow.Push(friendID);
+        follow.Flush();
+        Click("wnd_Main/btn_shop");
+        const string good = "wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item0/000/Btn0";
+        Assert.True(Frames(0, () => Gold() > 0 && null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
+        long gold = Gold();
+        Click(good);
+        Click(good + "/itemUIRoot/activeRoot/Btn_gift");
+        Frames(5);
+        Assert.Equal(enumPersonPage.PersonPage_SendEquip, CWndController.GetInstance().ActivePage);
+        EngineHost.Find(Cam + "/wnd_SendEquip/subWnd_main/uiRootMin/inputSearchKey/Label").GetComponent<UILabel>().text = friendID.ToString();
+        Click("wnd_SendEquip/subWnd_main/uiRootMin/btnSearch");
+        Assert.Equal("p07friend", shopSendGiftTarget.GetInstance().TargetUserName);
+        Click("wnd_SendEquip/subWnd_main/uiRootMin/btnOK");
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/wnd_MessageBox")));
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+        Assert.True(Frames(0, () => Gold() == gold - 20));
+    }
+
+    // A rename card used from the package opens the name window; the name typed there is the
+    // role's new name.
+    [Fact]
+    public void NameChangedWithARenameCardFromThePackage()
+    {
+        EnterLobby("p07name");
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 6, 1, 0, 0);
+        Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(6)));
+        Click("wnd_Main/btn_package");
+        Frames(5);
+        Click("wnd_MyPackage/anchorRight/PageGroup/Head_Mark_Tool");
+        const string item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0";
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Label_Name")));
+        Click(item);
+        Click(item + "/itemUIRoot/activeRoot/Btn_use");
+        Frames(2);
+        Assert.Equal(enumPersonPage.PersonPage_ChangeName, CWndController.GetInstance().ActivePage);
+        EngineHost.Find(Cam + "/wnd_ChangeName/Panel/root/Min/Button/InputRandom/inputbox").GetComponent<UILabel>().text = "P07New";
+        Click("wnd_ChangeName/Panel/root/Min/Button/Confirm");
+        Assert.True(Frames(0, () => "P07New" == IHelp.GetMainRole().GetNetProperty().GetWideStr("Name", "")));
     }
 
     // A setting turned over in the settings window is kept when the window closes.

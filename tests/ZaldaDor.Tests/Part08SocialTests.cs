@@ -160,9 +160,7 @@ public class Part08SocialTests : IDisposable
         Type(Input + "input_Other/Label", "hello lobby");
         Frames(60);
         Click(Root + "btn_Send");
-        // No box driver runs the queue in the lobby yet: the cost box is shown and accepted here.
-        CMsgBoxControl.GetInstance().OnTryExecuteHead();
-        CMsgBoxControl.GetInstance().OnClkResult(true, true);
+        Accept();
         Assert.True(Frames(1, () => speaker.GetCount() == before + 1));
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "hello lobby".Equals(u[9]))));
         Assert.True(Frames(1, () => null != chat.GetChatUser(b.UserID) || 0 < b.Customs.Count && Send(b)));
@@ -204,12 +202,11 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_BEINVITED_JOININ_GUILD, u => "Friends of p08".Equals(u[2]))));
     }
 
-    // Accepts the message box the window opened (nothing runs the box queue in the lobby yet).
+    // Clicks OK on the message box the window opened.
     static void Accept()
     {
-        CMsgBoxControl.GetInstance().OnTryExecuteHead();
-        CMsgBoxControl.GetInstance().OnClkResult(true, true);
-        Frames(2);
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK")));
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
     }
 
     // The couple wall takes the role's post; another role confesses to it, the role agrees in the
@@ -319,6 +316,51 @@ public class Part08SocialTests : IDisposable
             string n = level.Split(':')[1];
             Assert.Equal(CTextHelp.GetInstance().GetText("member_" + n + "_1_label"), Find("wnd_Member/Panal/uiRootMin/right/1/Llabel_" + n + "_1").GetComponent<UILabel>().text);
         }
+    }
+
+    // The constellation picker, opened as the card editor opens it, hands back the sign chosen
+    // and closes.
+    [Fact]
+    public void ConstellationWindowGivesTheRolesSign()
+    {
+        EnterLobby("p08star");
+        int sign = -1;
+        CConstellationManager.getInstance().changeStatSign += i => sign = i;
+        CConstellationManager.getInstance().OpenStarPage();
+        Frames(2);
+        Assert.Equal(enumPersonPage.PersonPage_Constellation, CWndController.GetInstance().ActivePage);
+        Click("wnd_Constellation/Panel/signs/star5");
+        Assert.Equal(5, sign);
+        Assert.Equal(5, CConstellationManager.getInstance().starIndex);
+        Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Constellation));
+    }
+
+    // A guild founded in the guild window (name, district, terms accepted); another role joins it,
+    // the member list shows both, and the guild challenge opens.
+    [Fact]
+    public void GuildFoundedJoinedMembersListedAndChallengeShown()
+    {
+        EnterLobby("p08guildA");
+        COtherRole b = Other("p08guildB");
+        Click("wnd_Main/btn_guild");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Guild/GuildList")));
+        const string Create = "wnd_Guild/GuildList/root/CreateGuild/";
+        Click("wnd_Guild/GuildList/Common/WndMain/btnCreate");
+        Type(Create + "guildInfor/input_GuildName", "Dance8");
+        Click(Create + "guildInfor/1");
+        Click(Create + "btnCreate");
+        Accept();
+        Assert.True(Frames(1, () => CGuildManager.GetInstance().IsAlreayInGuild() && null != CGuildManager.GetInstance().GetSelfGuild()));
+        b.Custom((int)CustomClient.CustomClient_Request_JoinIn_Guild, CGuildManager.GetInstance().GetSelfGuild().Data.GuildID, 1);
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_REQUEST_JOININ_RESULT, u => 0 == (int)u[1])));
+        Click("topShared/uiRootMin/anchorLT/btn_return");
+        Click("wnd_Main/btn_guild");
+        const string Members = "wnd_Guild/MyGuild/Common/MemberListRoot/MemeberListView/Controler/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Members + "item1/name")));
+        Assert.Equal("p08guildA", Find(Members + "item0/name").GetComponent<UILabel>().text);
+        Assert.Equal("p08guildB", Find(Members + "item1/name").GetComponent<UILabel>().text);
+        Click("wnd_Guild/MyGuild/Common/anchorRT/MenuStatic/btnChallenge");
+        Assert.Equal(enumPersonPage.PersonPage_NewGuildChallenge, CWndController.GetInstance().ActivePage);
     }
 
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.

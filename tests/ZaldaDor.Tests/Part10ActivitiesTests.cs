@@ -42,20 +42,33 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // Enters the lobby scene and clicks the main page's button that opens the window.
-    GameObject Open(string account, string button, enumPersonPage page)
+    GameObject Open(string account, string button, enumPersonPage? page, bool guide = false)
     {
         m_Harness.EnterLobby(account, account);
         // What the start makes and keeps (CVersionWWW.InitAllMonoComponents): the platform API, and
         // the controller that ticks the pages and hands web replies back.
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("prironorApi").AddComponent<CPriroNorApi>().gameObject);
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
+        if (guide)
+        {
+            // As the start's version check makes it (CVersionWWW.OnInitGuideUI).
+            ((GameObject)ZaldaDor.Framework.Misc.CMiscHelp.Instantiate("Prefab/ui/UserGuide/UserGuide")).name = "UserGuide";
+        }
         logicActivityPic.GetInstance().Init();
         EngineHost.LoadScene("personal");
         EngineHost.Frames(5);
+        if (null == page && null == button)
+        {
+            return null;
+        }
         UICamera.Click(EngineHost.Find(Cam + (button == null ? "/topShared/uiRootMin/anchorRT/diamond/btn_add" : "/wnd_Main/" + button)));
         EngineHost.Frames(2);
+        if (null == page)
+        {
+            return null;
+        }
         Assert.Equal(page, CWndController.GetInstance().ActivePage);
-        return EngineHost.Find(Cam + "/" + CWndConfig.GetInstance().GetWndName(page));
+        return EngineHost.Find(Cam + "/" + CWndConfig.GetInstance().GetWndName(page.Value));
     }
 
     // The activity list lists every activity; selecting one opens its page, which shows its data;
@@ -215,7 +228,7 @@ public class Part10ActivitiesTests : IDisposable
     public void QuestionWrittenSubmittedAndItsThreadRead()
     {
         GameObject wnd = Open("p10ask", "btn_systemSet", enumPersonPage.PersonPage_SystemSet);
-        UseWebPort(m_Harness.m_Server.HttpPort);
+        CNetHarness.UseServer(m_Harness.m_Server);
         try
         {
             UICamera.Click(wnd.transform.Find("btn_contact").gameObject);
@@ -238,18 +251,45 @@ public class Part10ActivitiesTests : IDisposable
         }
     }
 
-    // Points the client's web addresses, read from its serverIP setting, at the stand-in's HTTP port.
-    static void UseWebPort(int port)
+    // The new player's guide points at the lobby's buttons one step after another; a step is taken
+    // by clicking what it points at, which still does its own work, and the guide ends after the last.
+    [Fact]
+    public void GuideStepsThrough()
     {
-        CDataProperty prop = (CDataProperty)typeof(CNetServerConfig).GetField("m_prop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CNetServerConfig.GetInstance());
-        for (int i = 0; i < prop.GetCount(); ++i)
+        CUserGuideHelp.GetInstance().ResetGuide();
+        Open("p10guide", null, null, true);
+        UILabel text = EngineHost.Find("UserGuide/Camera/AnchorCenter/GuidePage/other/Label").GetComponent<UILabel>();
+        Assert.True(Frames(() => "Sign in every day" == text.text));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_signIn"));
+        Assert.Equal(enumPersonPage.PersonPage_SignIn, CWndController.GetInstance().ActivePage);
+        UICamera.Click(EngineHost.Find(Cam + "/topShared/uiRootMin/anchorLT/btn_return"));
+        Assert.True(Frames(() => "Your tasks" == text.text));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_task"));
+        Assert.Equal(enumPersonPage.PersonPage_Task, CWndController.GetInstance().ActivePage);
+        Assert.True(CUserGuideHelp.GetInstance().CheckStepOver(0));
+    }
+
+    // The treasure wheel shows its fourteen goods; a draw the role cannot pay for (it has no
+    // diamonds, the store never charges) is not sent; the wheel's shop opens on its first page.
+    [Fact]
+    public void LotteryShowsItsWheelRefusesAnUnpaidDrawAndOpensItsShop()
+    {
+        Open("p10lottery", "btn_lottery", null);
+        if (CWndController.GetInstance().ActivePage == enumPersonPage.PersonPage_LotterySelect)
         {
-            string key = prop.GetItemKey(i);
-            if (5 == prop.GetItem(key).GetUnitType())
-            {
-                prop.Add(key, prop.GetWideStr(key, "").Replace(":8080", ":" + port));
-            }
+            UICamera.Click(EngineHost.Find(Cam + "/wnd_LotterySelect/uiRootMin/button/button2"));
         }
+        EngineHost.Frames(2);
+        Assert.Equal(enumPersonPage.PersonPage_Indiana, CWndController.GetInstance().ActivePage);
+        Transform wheel = EngineHost.Find(Cam + "/wnd_Indiana/uiRootMin/left").transform;
+        Assert.True(Frames(() => CShopConfig.GetInstance().GetName(30001) == wheel.Find("BAO/item14/name/name").GetComponent<UILabel>().text));
+        Assert.Equal(CShopConfig.GetInstance().GetName(10001), wheel.Find("BAO/item1/name/name").GetComponent<UILabel>().text);
+        UICamera.Click(wheel.Find("middle/BUTTON 1").gameObject);
+        EngineHost.Frames(5);
+        Assert.Equal(CLotteryNew.enumLotteryState.enumLotteryState_Waiting, CLotteryNew.GetInstance().curState);
+        UICamera.Click(wheel.Find("SJSC").gameObject);
+        DMListView shop = EngineHost.Find(Cam + "/wnd_LotteryShop/BAO/List").GetComponent<DMListView>();
+        Assert.True(Frames(() => 1 == shop.GetCount()));
     }
 
     // Selects the activity in the list, as a click on its row does.
