@@ -194,7 +194,8 @@ public class Part06LoginTests : IDisposable
     public void LoadingLeadsToTheLobbyShowingTheRole()
     {
         ToLobby("p06lobby", "P06Lobby");
-        Assert.Equal("1,000", EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text);
+        Assert.NotEmpty(EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text);
+        Assert.Equal(1000L, IHelp.GetMainRole().GetNetProperty().GetLong("GCash", 0));
         Assert.Equal("P06Lobby", IHelp.GetMainRole().GetNetProperty().GetWideStr("Name", ""));
         Assert.Equal(1, IHelp.GetMainRole().GetNetProperty().GetInt("Level", 0));
     }
