@@ -163,6 +163,7 @@ public class Part08SocialTests : IDisposable
         Accept();
         Assert.True(Frames(1, () => speaker.GetCount() == before + 1));
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "hello lobby".Equals(u[9]))));
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("hello lobby")));
         Assert.True(Frames(1, () => null != chat.GetChatUser(b.UserID) || 0 < b.Customs.Count && Send(b)));
         chat.PrivateTargetID = b.UserID;
         chat.SwitchChannelForced(enumChatChannel.enumChatChannel_Private);

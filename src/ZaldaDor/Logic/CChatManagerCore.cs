@@ -132,9 +132,11 @@ namespace ZaldaDor.Logic
                 && (ActiveChannel != enumChatChannel.enumChatChannel_Private || IsValidPrivateTarget());
         }
 
-        // The open chat window switches to the channel (it sees the old one first), else the next one opened shows it.
+        // The open chat window switches to the channel and, as it sees no channel before it, reloads it
+        // even when it was the same; else the next one opened shows it.
         public void SwitchChannelForced(enumChatChannel channel)
         {
+            ActiveChannel = enumChatChannel.enumChatChannel_Count;
             Camera cam = IHelp.GetUICamera();
             if (null != cam)
             {
