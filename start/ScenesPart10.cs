@@ -17,7 +17,8 @@ public static class CScenesPart10
             List("wnd_activity/innerList/uiKeppLoginAwardList", "activitykeeplogingroup")));
         EngineHost.RegisterPrefab("activitylistitem", "activitylistitem:uiActivityListItem", "activitylistitem:DMListViewItem");
         EngineHost.RegisterPrefab("activityawarditem", "activityawarditem:uiAwardItem", "activityawarditem:DMListViewItem");
-        EngineHost.RegisterPrefab("activitymembercell", "activitymembercell:uiActivityMemberCell", "activitymembercell:DMListViewItem");
+        EngineHost.RegisterPrefab("activitymembercell", new string[] { "activitymembercell:uiActivityMemberCell", "activitymembercell:DMListViewItem" }
+            .Concat(System.Linq.Enumerable.Range(1, 4).Select(i => "activitymembercell/root/gift" + i + "new:uiActivityMemberAwardCell")).ToArray());
         EngineHost.RegisterPrefab("activitykeeplogingroup", "activitykeeplogingroup:uiActivityKeepLoginGroup", "activitykeeplogingroup:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_signin", Join(new string[] { "wnd_signin:ScenePersonalWndSignIn" },
             List("wnd_signin/wndlist/CellList", "signingroup")));
