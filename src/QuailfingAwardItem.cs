@@ -11,10 +11,9 @@ public class QuailfingAwardItem : MonoBehaviour
     List<QuailfingAwardCell> m_awardItemList;
 
     /// <summary>
-    /// A constructor runs when AddComponent is called, and it expects children named titlepic,
-    /// Label_Context and Cell0 to Cell2.
+    /// Expects children named titlepic, Label_Context and Cell0 to Cell2.
     /// </summary>
-    public QuailfingAwardItem()
+    void Awake()
     {
         m_titleTex = CMiscHelp.GetChildComponent<UITexture>(transform, "titlepic");
         uiLabel = transform.Find("Label_Context").GetComponent<UILabel>();

@@ -1,5 +1,5 @@
 // Part 09's scene and windows: the waiting room (`waitingroom`), the room hall, the room's
-// setting windows, the play modes, the PVE sections and the top lists; what their prefabs hold, as a scene's scripts ("object path:script type",
+// setting windows, the play modes, the PVE sections, qualifying and the top lists; what their prefabs hold, as a scene's scripts ("object path:script type",
 // "path:type.field=value"; a prefab's paths start with its name).
 using UnityEngine;
 
@@ -66,6 +66,17 @@ public static class CScenesPart09
             EngineHost.RegisterPrefab(chapter, Join(new string[] { chapter + ":uiLogicSection" },
                 Buttons(chapter, System.Array.ConvertAll(new int[] { 1, 2, 3, 4, 5, 6, 7, 8 }, i => chapter + "/Panal/" + i + ":OnClkStage"))));
         }
+        const string Qf = "wnd_Qualifying/", Match = Qf + "match/uiRootMin/";
+        EngineHost.RegisterInactivePrefab("wnd_Qualifying", Join(new string[] { "wnd_Qualifying:ScenePersonalQualifyingWnd", Qf + "match:uiQualifyingMatching",
+                Qf + "rankingList:uiQualifyingRankPanel", Qf + "help:uiQuailfingAwardDescription", Match + "matchsimulate/left/LeftMatchInfoItem:uiQuailfyMatchSucessInfoCell",
+                Match + "matchsuccess/left/LeftMatchInfoItem:uiQuailfyMatchSucessInfoCell", Match + "matchsuccess/right/RightMatchInfoItem:uiQuailfyMatchSucessInfoCell" },
+            List(Qf + "modeList", "qualifyingMode"), List(Qf + "rankingList/rankList", "qualifyingRank"),
+            Buttons("wnd_Qualifying", Qf + "select/uiRootMin/btn_rank:OpenRankListPanel", Qf + "select/uiRootMin/btn_rule:OpenRulerPanel",
+                Qf + "help/btn_close:CloseRulerPanel", Qf + "rankingList/btn_close:OnPressCloseRankPanelBt"),
+            Buttons(Qf + "match", Match + "matchsimulate/btn_leave:OnCancelBtClick")));
+        EngineHost.RegisterInactivePrefab("qualifyingMode", Join(new string[] { "qualifyingMode:DMListViewItem", "qualifyingMode/modeCell:uiQualifyingModeItem" },
+            Buttons("qualifyingMode/modeCell", "qualifyingMode/modeCell/btn_start:MatchPrepare")));
+        EngineHost.RegisterInactivePrefab("qualifyingRank", "qualifyingRank:uiQualifyingRankItem", "qualifyingRank:DMListViewItem");
         EngineHost.RegisterPrefab("topListPage", "topListPage:uiTopListOnePage", "topListPage:DMListViewItem");
         EngineHost.RegisterPrefab("topRewardItem", "topRewardItem:uiTopRewardItem", "topRewardItem:DMListViewItem");
     }

@@ -93,6 +93,7 @@ public partial class CGameServer
         RegisterProfess();
         RegisterRanks();
         RegisterPve();
+        RegisterQualifying();
         RegisterCouples();
         RegisterPart10();
 

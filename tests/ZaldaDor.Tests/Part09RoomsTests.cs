@@ -242,4 +242,32 @@ public class Part09RoomsTests : IDisposable
         Click("wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/Btn_Sweep");
         Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_PveSweep));
     }
+    // A role of the open level finds the rank list (its own rank among the roles) and the awards
+    // by rank in the rules; its match waits until a rival seeks one too, then both are matched.
+    [Fact]
+    public void QualifyingShowsRankAndAwardsAndMatchesTwoSeekers()
+    {
+        EnterLobby("p09qf");
+        IHelp.GetMainRole().GetNetProperty().SetInt("Level", CQualifyingManager.GetInstance().OpenLevel);
+        COtherRole rival = Other("p09rival");
+        Click("wnd_Main/btn_start");
+        Click("wnd_PlayMode/btn_qualifying");
+        const string Qf = "wnd_Qualifying/";
+        Assert.True(Frames(1, () => 2 == EngineHost.Find(Cam + "/" + Qf + "modeList").GetComponent<DMListView>().GetCount()));
+
+        Click(Qf + "select/uiRootMin/btn_rank");
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/" + Qf + "rankingList/rankList").Contains("\"p09rival\"")));
+        Assert.Equal("1", EngineHost.Find(Cam + "/" + Qf + "rankingList/uiRootMin/uiRoot/bg/information/rankNum").GetComponent<UILabel>().text);
+        Click(Qf + "rankingList/btn_close");
+        Click(Qf + "select/uiRootMin/btn_rule");
+        Assert.Contains("Rank 1 to 3", EngineHost.Tree(Cam + "/" + Qf + "help/uiRootMin/Wnd/ItemList/Item0"));
+        Click(Qf + "help/btn_close");
+
+        Click(Qf + "modeList/Controler/item0/modeCell/btn_start");
+        Assert.True(Frames(1, () => CQualifyingManager.GetInstance().IsInMatchQueue && EngineHost.Find(Cam + "/" + Qf + "match").activeSelf));
+        rival.Custom(1552, 0, 0, 0);
+        Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + Qf + "match/uiRootMin/matchsuccess").activeSelf));
+        Assert.Equal("p09rival", CQualifyingManager.GetInstance().MatchedQuailfyPlayerInfo("two", 0).PlayerName);
+        Assert.True(rival.Has((int)CustomServer.CustomServer_Start_RankedMatch_Ack));
+    }
 }

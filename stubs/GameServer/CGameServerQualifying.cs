@@ -1,0 +1,115 @@
+// Stand-in for the game's servers: qualifying matches, standings and their rank list (see CGameServer).
+using System.Collections.Generic;
+using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
+
+public partial class CGameServer
+{
+    // The role waiting for a match in each mode.
+    Dictionary<int, CServerLink> m_QualifyQueue = new Dictionary<int, CServerLink>();
+
+    void RegisterQualifying()
+    {
+        m_CustomHandlers[1554] = OnQualifyConfig;
+        m_CustomHandlers[979] = OnQualifyStanding;
+        m_CustomHandlers[1552] = OnQualifyMatch;
+        m_CustomHandlers[1553] = OnQualifyStop;
+        m_CustomHandlers[1550] = OnQualifyRankList;
+    }
+
+    // A role's standing in a mode: id, name, sex, photo, head box, mode, level, stars, score, games, wins (none played here).
+    object[] Standing(CAccount acc, int mode)
+    {
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0L, 0, mode, 0, 0, 0, 0, 0 };
+    }
+
+    /// <summary>
+    /// Answer: opening time from and to, the count of modes, each mode's cool-down (none).
+    /// </summary>
+    void OnQualifyConfig(CServerLink link, List<object> units)
+    {
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GET_RANKEDMATCH_CONFIG_ACK, "10:00", "22:00", 2, 0, 0));
+    }
+
+    /// <summary>
+    /// Request: user id, mode. Answer: that role's standing.
+    /// </summary>
+    void OnQualifyStanding(CServerLink link, List<object> units)
+    {
+        CAccount acc = FindUser((long)units[1]);
+        if (null != acc)
+        {
+            List<object> reply = new List<object> { (int)CustomServer.CustomServer_Player_Rankedmatch_Data_ACK };
+            reply.AddRange(Standing(acc, (int)units[2]));
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+        }
+    }
+
+    /// <summary>
+    /// Request: mode, pay to skip the cool-down, index. The first role of a mode waits (state 0);
+    /// the next one is matched with it: each gets state 1 and the other's standing.
+    /// </summary>
+    void OnQualifyMatch(CServerLink link, List<object> units)
+    {
+        int mode = (int)units[1];
+        CServerLink other;
+        lock (m_QualifyQueue)
+        {
+            if (!m_QualifyQueue.TryGetValue(mode, out other) || other == link)
+            {
+                m_QualifyQueue[mode] = link;
+                other = null;
+            }
+            else
+            {
+                m_QualifyQueue.Remove(mode);
+            }
+        }
+        if (null == other)
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Start_RankedMatch_Ack, mode, 0, 0));
+            return;
+        }
+        foreach (CServerLink[] pair in new CServerLink[][] { new CServerLink[] { link, other }, new CServerLink[] { other, link } })
+        {
+            List<object> reply = new List<object> { (int)CustomServer.CustomServer_Start_RankedMatch_Ack, mode, 1, 0 };
+            reply.AddRange(Standing(FindUser(pair[1].UserID), mode));
+            pair[0].Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+        }
+    }
+
+    void OnQualifyStop(CServerLink link, List<object> units)
+    {
+        lock (m_QualifyQueue)
+        {
+            foreach (int mode in new List<int>(m_QualifyQueue.Keys))
+            {
+                if (m_QualifyQueue[mode] == link)
+                {
+                    m_QualifyQueue.Remove(mode);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Request: mode, list (0 running, 1 last). Answer: mode, first index 0, the list flag, the
+    /// asker's rank (-1 none), a description, count, then each role's standing and rank; roles
+    /// rank in the order they came, as no match is scored here.
+    /// </summary>
+    void OnQualifyRankList(CServerLink link, List<object> units)
+    {
+        int mode = (int)units[1];
+        List<CAccount> roles = new List<CAccount>(m_Accounts.Values).FindAll(x => null != x.Name);
+        roles.Sort((a, b) => a.UserID.CompareTo(b.UserID));
+        int mine = roles.FindIndex(x => x.UserID == link.UserID);
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_CUSTOMMSG_GET_MATCH_RANKLIST_ACK, mode, 0, (int)units[2],
+            mine < 0 ? -1 : mine + 1, "", roles.Count };
+        for (int i = 0; i < roles.Count; ++i)
+        {
+            reply.AddRange(Standing(roles[i], mode));
+            reply.Add(i + 1);
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+}
