@@ -267,7 +267,7 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => CQualifyingManager.GetInstance().IsInMatchQueue && EngineHost.Find(Cam + "/" + Qf + "match").activeSelf));
         rival.Custom(1552, 0, 0, 0);
         Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + Qf + "match/uiRootMin/matchsuccess").activeSelf));
-        Assert.Equal("p09rival", CQualifyingManager.GetInstance().MatchedQuailfyPlayerInfo("two", 0).PlayerName);
+        Assert.Equal(rival.UserID, CQualifyingManager.GetInstance().MatchedQuailfyPlayerInfo("two", 0).UserID);
         Assert.True(rival.Has((int)CustomServer.CustomServer_Start_RankedMatch_Ack));
     }
 }
