@@ -804,7 +804,7 @@ namespace UnityEngine
         // Any asset load: text from data/, blank art, or a blank prefab named after the path.
         internal static Object LoadAsset(string path, Type type)
         {
-            if (path == null)
+            if (string.IsNullOrEmpty(path))
             {
                 return null;
             }
