@@ -145,6 +145,14 @@ public static class CScenes
         EngineHost.RegisterPrefab("wnd_MessageBox", Join(Scripts("wnd_MessageBox", "uiMessageBox"),
             Buttons("wnd_MessageBox", "uiRootMin/uiRoot/Button/btnOK:OnClkOK", "uiRootMin/uiRoot/Button/btnClose:OnClkCancel")));
         EngineHost.RegisterPrefab("wnd_MessageHint", Scripts("wnd_MessageHint", "uiMessageHint"));
+        EngineHost.RegisterInactivePrefab("wnd_WorkShop", Join(Scripts("wnd_WorkShop", "uiFragmentManager"),
+            Scripts("wnd_WorkShop/subWnd_Compose/BlueprintList", "DMListView", "m_childPath=Prefab/ui/workshop/blueprintCell"),
+            Scripts("wnd_WorkShop/subWnd_Compose", "uiFragmentCompose"), Buttons("wnd_WorkShop/subWnd_Compose", "subWnd_Main/btnCompose:OnButtonClickProc"),
+            Scripts("wnd_WorkShop/subWnd_Decompose/EquipItemList", "DMListView", "m_childPath=Prefab/ui/workshop/equipListCell"),
+            Scripts("wnd_WorkShop/subWnd_Decompose", "uiFragmentDecompose"), Buttons("wnd_WorkShop/subWnd_Decompose", "subWnd_Main/btnDecompose:OnButtonClickProc"),
+            Buttons("wnd_WorkShop", "subWnd_Common/btnTabCompose:OnButtonClickProc", "subWnd_Common/btnTabDecompose:OnButtonClickProc")));
+        EngineHost.RegisterInactivePrefab("blueprintCell", Join(Scripts("blueprintCell", "DMListViewItem"), Scripts("blueprintCell", "uiBlueprintCell")));
+        EngineHost.RegisterInactivePrefab("equipListCell", Join(Scripts("equipListCell", "DMListViewItem"), Scripts("equipListCell", "uiEquipListCell")));
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),
             Scripts(Root + "/Camera", "UICamera"),

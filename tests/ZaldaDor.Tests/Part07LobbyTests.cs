@@ -29,6 +29,8 @@ public class Part07LobbyTests : IDisposable
     public void Dispose()
     {
         CWndController.GetInstance().Clear();
+        // The workshop keeps the formulas it was told; others' tests ask for them afresh.
+        typeof(CFragmentManager).GetField("s_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         m_Harness.Dispose();
     }
 
@@ -214,5 +216,37 @@ public class Part07LobbyTests : IDisposable
         Click("topShared/uiRootMin/anchorLT/btn_return");
         Frames(3);
         Assert.Equal(midi ? 0 : 1, PlayerPrefs.GetInt("acc_playMidi", -1));
+    }
+
+    // The workshop, from the lobby's button and its entrance: a blueprint chosen in the list with
+    // its fragments is composed into a coat; on the other tab the coat chosen is taken apart.
+    [Fact]
+    public void FragmentsComposedAndDecomposedInTheWorkshop()
+    {
+        EnterLobby("p07frag");
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 80001, 1, 0, 0);
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 80101, 3, 0, 0);
+        Assert.True(Frames(0, () => 3 == CPropManager.GetInstance().GetPropAmount(80101)));
+        Click("wnd_Main/btn_workShop");
+        Frames(2);
+        Click("wnd_WorkShopSelect/uiRootMin/icon/icon1");
+        Frames(2);
+        Assert.Equal(enumPersonPage.PersonPage_WorkShop, CWndController.GetInstance().ActivePage);
+        const string shop = Cam + "/wnd_WorkShop/subWnd_";
+        EngineHost.Find(shop + "Compose/BlueprintList").GetComponent<DMListView>().SetActive(0);
+        Assert.Equal(80001, CFragmentManager.GetInstance().SelectedPrintID);
+        Assert.True(Frames(0, () => null != CFragmentManager.GetInstance().GetFormula(80001, false)));
+        Click("wnd_WorkShop/subWnd_Compose/subWnd_Main/btnCompose");
+        Assert.True(Frames(0, () => null != CItemManager.GetInstance().GetItemByID(10700001)));
+        Assert.Equal(0, CPropManager.GetInstance().GetPropAmount(80101));
+        Click("wnd_WorkShop/subWnd_Common/btnTabDecompose");
+        Frames(2);
+        EngineHost.Find(shop + "Decompose/EquipItemList").GetComponent<DMListView>().SetActive(0);
+        Frames(2);
+        Click("wnd_WorkShop/subWnd_Decompose/subWnd_Main/btnDecompose");
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/wnd_MessageBox")));
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+        Assert.True(Frames(0, () => 3 == CPropManager.GetInstance().GetPropAmount(80101)));
+        Assert.Null(CItemManager.GetInstance().GetItemByID(10700001));
     }
 }

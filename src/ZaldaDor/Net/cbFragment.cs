@@ -48,7 +48,7 @@ namespace ZaldaDor.Net
                 formulas.Add(formula);
             }
             CFragmentManager.GetInstance().AddFormula(destID, formulas);
-            CFragmentManager.GetInstance().IsNeedRefreshAll = true;
+            CFragmentManager.GetInstance().IsComposeFormulaReceived = true;
         }
 
         /// <summary>
@@ -57,6 +57,8 @@ namespace ZaldaDor.Net
         public static void cbResponseDecomposeFormula(CDataArray msg)
         {
             cbResponseComposeFormula(msg);
+            CFragmentManager.GetInstance().IsComposeFormulaReceived = false;
+            CFragmentManager.GetInstance().IsDecomposeFormulaReceived = true;
         }
 
         static void OnResult(CDataArray msg, string action)
