@@ -111,11 +111,12 @@ public static class CScenes
             Scripts("wnd_Shop/Group-buying", "ScenePersonalShopGroupbuying"),
             Scripts("wnd_Shop/acitivtyBuying", "ScenePersonalShopActivitybuying"),
             Scripts("wnd_Shop/subWndQuickBuy", "ScenePersonalShopQuickBuy"),
+            Buttons("wnd_Shop/subWndQuickBuy", "panel/uiRootMin/Btn_Buy:OnClkBuy"),
             Scripts("wnd_Shop", "ScenePersonalWndShop"),
             Buttons("wnd_Shop", "Panel/uiRootMin/anchorRight/Shop/Btn_QuickBuy:OnClkQuickBuy", "Panel/uiRootMin/anchorRight/Shop/Btn_Sex:OnClkChangeShowModel",
                 "Panel/uiRootMin/anchorRight/Shop/Wnd_ShopCartCnt:OnShowShopCartWnd", "Panel/uiRootMin/anchorLT/static_Shop:OnShowShopWnd"),
-            Buttons(ShopList + "/PageGroup", "Head_Mark_activity:OnClickPage", "Head_Mark_VIP:OnClickPage", "Head_Mark_Dress:OnClickPage",
-                "Head_Mark_Ornament:OnClickPage", "Head_Mark_Tool:OnClickPage", "Head_Mark_Personal:OnClickPage")));
+            Buttons(ShopList + "/PageGroup", "Head_Mark_activity:OnClickActivity", "Head_Mark_VIP:OnClickVip", "Head_Mark_Dress:OnClickEquip",
+                "Head_Mark_Ornament:OnClickJeweler", "Head_Mark_Tool:OnClickProp", "Head_Mark_Personal:OnClickPersonal")));
         EngineHost.RegisterPrefab("shopItemRow", Join(Scripts("shopItemRow", "DMListViewItem"), Scripts("shopItemRow", "ScenePersonalShopItemGroup")));
         EngineHost.RegisterPrefab("btnItem", Join(Scripts("btnItem", "DMListViewItem"), Scripts("btnItem", "uiButtonItem"), Buttons("btnItem", "Button:OnBtnClick")));
         EngineHost.RegisterInactivePrefab("ui_ItemGroup", Join(ShopItem("Btn0"), ShopItem("Btn1"), ShopItem("Btn2")));
