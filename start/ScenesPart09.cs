@@ -40,6 +40,7 @@ public static class CScenesPart09
         EngineHost.RegisterPrefab("wnd_ChooseMode", Join(new string[] { "wnd_ChooseMode:uiChooseMode" },
             Buttons("wnd_ChooseMode", "wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoBattle:OnButtonClickProc",
                 "wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoNormal:OnButtonClickProc",
+                "wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeClassicalNormal:OnButtonClickProc",
                 "wnd_ChooseMode/uiRootMin/btnOK:OnButtonClickProc")));
         EngineHost.RegisterPrefab("wnd_WaitingRoomInvite", "wnd_WaitingRoomInvite:uiWaitingRoomInvite");
         const string Top = "wnd_TopList/RankWindowPanel/anchorRight/Buttons/";
