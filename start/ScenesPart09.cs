@@ -1,5 +1,5 @@
 // Part 09's scene and windows: the waiting room (`waitingroom`), the room hall, the room's
-// setting windows, the play modes, the PVE sections, qualifying and the top lists; what their prefabs hold, as a scene's scripts ("object path:script type",
+// setting windows, the play modes, the PVE sections, qualifying, the idol show and the top lists; what their prefabs hold, as a scene's scripts ("object path:script type",
 // "path:type.field=value"; a prefab's paths start with its name).
 using UnityEngine;
 
@@ -77,6 +77,14 @@ public static class CScenesPart09
         EngineHost.RegisterInactivePrefab("qualifyingMode", Join(new string[] { "qualifyingMode:DMListViewItem", "qualifyingMode/modeCell:uiQualifyingModeItem" },
             Buttons("qualifyingMode/modeCell", "qualifyingMode/modeCell/btn_start:MatchPrepare")));
         EngineHost.RegisterInactivePrefab("qualifyingRank", "qualifyingRank:uiQualifyingRankItem", "qualifyingRank:DMListViewItem");
+        EngineHost.RegisterPrefab("Wnd_IdolShow", Join(new string[] { "Wnd_IdolShow:ScenePersonalWndIdols", "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/man:UISprite",
+                "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/woman:UISprite" }, List("Wnd_IdolShow/LB", "idolRow"),
+            List("Wnd_IdolShow/Search/LB", "idolRow")));
+        EngineHost.RegisterPrefab("idolRow", "idolRow:uiIdolCellMng", "idolRow:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("LBB", "LBB/card:uiIdolCell");
+        // An unfolded idol card: its collect button's two states, the photo albums' slots (5, own 4).
+        EngineHost.RegisterInactivePrefab("LBZ", Join(new string[] { "LBZ/card/NR/shoucang/off:UISprite", "LBZ/card/NR/shoucang/on:UISprite" },
+            Album("LBZ/card/photoAlbum", 5), Album("LBZ/card/photoSelfAlbum", 4), new string[] { "LBZ/card:uiIdolCell" }));
         EngineHost.RegisterPrefab("topListPage", "topListPage:uiTopListOnePage", "topListPage:DMListViewItem");
         EngineHost.RegisterPrefab("topRewardItem", "topRewardItem:uiTopRewardItem", "topRewardItem:DMListViewItem");
     }
@@ -110,6 +118,18 @@ public static class CScenesPart09
     static string[] Song(string path)
     {
         return Join(new string[] { path + ":uiSongCell" }, Buttons(path, path + ":OnSongDetail"));
+    }
+
+    // An idol's photo album: its slots (each a photo) first, then its script.
+    static string[] Album(string path, int slots)
+    {
+        string[] list = new string[slots + 1];
+        for (int i = 0; i < slots; ++i)
+        {
+            list[i] = path + "/slot" + i + "/photo:UISprite";
+        }
+        list[slots] = path + ":uiIdolAlbum";
+        return list;
     }
 
     static string[] Join(params string[][] lists)

@@ -94,6 +94,7 @@ public partial class CGameServer
         RegisterRanks();
         RegisterPve();
         RegisterQualifying();
+        RegisterIdols();
         RegisterCouples();
         RegisterPart10();
 

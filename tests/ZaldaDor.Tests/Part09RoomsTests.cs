@@ -270,4 +270,15 @@ public class Part09RoomsTests : IDisposable
         Assert.Equal(rival.UserID, CQualifyingManager.GetInstance().MatchedQuailfyPlayerInfo("two", 0).UserID);
         Assert.True(rival.Has((int)CustomServer.CustomServer_Start_RankedMatch_Ack));
     }
+    // The idol show lists the women by popularity: the first row is a female role's card.
+    [Fact]
+    public void IdolShowListsIdols()
+    {
+        EnterLobby("p09fan");
+        Other("p09idol");
+        Click("wnd_Main/btn_idols");
+
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09idol\"")));
+        Assert.DoesNotContain("\"p09fan\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));
+    }
 }
