@@ -135,7 +135,7 @@ public class Part09RoomsTests : IDisposable
         return IHelp.GetSceneManager().GetSceneNetProperty().GetWideStr(name, "");
     }
 
-    // The host makes a room in the hall, sets its song, mode and name, chats; another player
+    // The host makes a room in the hall, sets its song (easy only in a newcomer room), mode and name, chats; another player
     // enters and readies; the host's start takes both into the stage.
     [Fact]
     public void RoomIsCreatedSetChattedAndStartedIntoTheStage()
@@ -152,11 +152,16 @@ public class Part09RoomsTests : IDisposable
         Click(Room + "anchorTR/btnRoomSetting");
         Type("wnd_RoomSetting/uiRootMin/inputName/Label", "Hall Ten");
         Click("wnd_RoomSetting/uiRootMin/btnOK");
+        Click(Room + "anchorTop/btnChooseMusic");
+        Frames(20);
+        Click("wnd_ChooseSong/chooseSongs/listPanel/songList/Controler/item0/cd/cd2");
+        Click("wnd_ChooseSong/details/uiRootMin/root/btnOK");
         Click(Room + "anchorTop/btnChooseMode");
         Click("wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoBattle");
         Click("wnd_ChooseMode/uiRootMin/btnOK");
-        Assert.True(Frames(1, () => "Hall Ten" == SceneText("RoomName")
-            && (int)ENUM_PLAY_MODE.PLAY_MODE_BATTLE == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("PlayMode", 0)));
+        CProperty scene = IHelp.GetSceneManager().GetSceneNetProperty();
+        Assert.True(Frames(1, () => "Hall Ten" == SceneText("RoomName") && 101 == scene.GetInt("MusicId", 0) && 0 == scene.GetInt("MusicLevel", -1)
+            && (int)ENUM_PLAY_MODE.PLAY_MODE_BATTLE == scene.GetInt("PlayMode", 0)));
 
         COtherRole guest = Other("p09guest");
         guest.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_ROOM).Int(0).Int(0).Int((int)CRoomMananger.GetInstance().CurRoomType)
@@ -165,14 +170,14 @@ public class Part09RoomsTests : IDisposable
 
         Type(Room + "anchorLB/quickChat/root/Input_Other/Label", "hello room");
         Click(Room + "anchorLB/quickChat/root/Btn_Send");
-        Assert.True(Frames(1, () => 0 < CChatManager.GetInstance().GetChatGroup(enumChatChannel.enumChatChannel_Room).GetCount()));
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_WaitingRoom/anchorLB/ChatContentListView").Contains("hello room")));
         Assert.True(guest.Has((int)CustomServer.CustomServer_CHAT_SCENE));
 
         guest.Custom((int)MESSAGE_TYPE.MSG_REQUEST_CHANGESTATE, (int)enumWaitingRoomState.IsReadyState);
         Frames(10);
         Click(Room + "anchorRB/Btn_Start");
         Assert.True(guest.Has((int)CustomServer.CustomServer_CUSTOMMSG_RESTART_GAME));
-        Assert.True(Frames(1, () => InLevel("loading") && "stage" == CRoot.GetInstance().GetLoadingSceneName()));
+        Assert.True(Frames(1, () => InLevel("stage")));
     }
 
     // Another player's room is in the hall's list and found by its number; its detail enters it;
@@ -236,5 +241,44 @@ public class Part09RoomsTests : IDisposable
         Assert.Equal("First Step", EngineHost.Find(Cam + "/wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/middle/Label_MusicName").GetComponent<UILabel>().text);
         Click("wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/Btn_Sweep");
         Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_PveSweep));
+    }
+    // A role of the open level finds the rank list (its own rank among the roles) and the awards
+    // by rank in the rules; its match waits until a rival seeks one too, then both are matched.
+    [Fact]
+    public void QualifyingShowsRankAndAwardsAndMatchesTwoSeekers()
+    {
+        EnterLobby("p09qf");
+        IHelp.GetMainRole().GetNetProperty().SetInt("Level", CQualifyingManager.GetInstance().OpenLevel);
+        COtherRole rival = Other("p09rival");
+        Click("wnd_Main/btn_start");
+        Click("wnd_PlayMode/btn_qualifying");
+        const string Qf = "wnd_Qualifying/";
+        Assert.True(Frames(1, () => 2 == EngineHost.Find(Cam + "/" + Qf + "modeList").GetComponent<DMListView>().GetCount()));
+
+        Click(Qf + "select/uiRootMin/btn_rank");
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/" + Qf + "rankingList/rankList").Contains("\"p09rival\"")));
+        Assert.Equal("1", EngineHost.Find(Cam + "/" + Qf + "rankingList/uiRootMin/uiRoot/bg/information/rankNum").GetComponent<UILabel>().text);
+        Click(Qf + "rankingList/btn_close");
+        Click(Qf + "select/uiRootMin/btn_rule");
+        Assert.Contains("Rank 1 to 3", EngineHost.Tree(Cam + "/" + Qf + "help/uiRootMin/Wnd/ItemList/Item0"));
+        Click(Qf + "help/btn_close");
+
+        Click(Qf + "modeList/Controler/item0/modeCell/btn_start");
+        Assert.True(Frames(1, () => CQualifyingManager.GetInstance().IsInMatchQueue && EngineHost.Find(Cam + "/" + Qf + "match").activeSelf));
+        rival.Custom(1552, 0, 0, 0);
+        Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + Qf + "match/uiRootMin/matchsuccess").activeSelf));
+        Assert.Equal(rival.UserID, CQualifyingManager.GetInstance().MatchedQuailfyPlayerInfo("two", 0).UserID);
+        Assert.True(rival.Has((int)CustomServer.CustomServer_Start_RankedMatch_Ack));
+    }
+    // The idol show lists the women by popularity: the first row is a female role's card.
+    [Fact]
+    public void IdolShowListsIdols()
+    {
+        EnterLobby("p09fan");
+        Other("p09idol");
+        Click("wnd_Main/btn_idols");
+
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09idol\"")));
+        Assert.DoesNotContain("\"p09fan\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));
     }
 }
