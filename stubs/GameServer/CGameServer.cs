@@ -93,6 +93,8 @@ public partial class CGameServer
         RegisterProfess();
         RegisterRanks();
         RegisterPve();
+        RegisterQualifying();
+        RegisterIdols();
         RegisterCouples();
         RegisterPart10();
 
