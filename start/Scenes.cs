@@ -75,6 +75,7 @@ public static class CScenes
             Button("userExecute/pauseWnd/btn_end", "", "OnClkEnd")));
         EngineHost.RegisterScene("personal", Join(
             Scripts(Root, "UIRoot"),
+            Scripts(Root, "CScenePages"),
             Scripts(Cam, "UICamera"),
             Scripts(Cam, "ScenePersonalBtnCallBack"),
             Scripts(Cam, "ScenePersonalMainPage", "m_WndUIScene=" + Cam + "/uiScene", "m_WndTopShared=" + Top,
@@ -86,6 +87,7 @@ public static class CScenes
             Scripts(Top, "uiMyEnergyWnd"),
             Scripts("Scene3D/Camera", "Camera"),
             Scripts("Scene3D/role", "ScenePersonalMainRole"),
+            Scripts(Cam + "/wnd_Main", "ScenePersonalWndGameStart"),
             Scripts(Cam + "/wnd_Main/clkRole", "ScenePersonalClkRole"),
             CamButton("topShared/uiRootMin/anchorLT/btn_return", "OnClkReturn2MainPage"),
             CamButton("topShared/uiRootMin/anchorRT/gold/btn_add", "ShowExchangeWnd"),

@@ -33,7 +33,7 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length { get { return 0f; } }
+        public float length { get; internal set; }
     }
 
     public enum TextureFormat { ARGB32 = 5, RGB24 = 3 }

@@ -845,6 +845,11 @@ namespace UnityEngine
             }
             Object o = (Object)Activator.CreateInstance(type, true);
             o.name = name;
+            if (o is AudioClip && path.Replace('\\', '/').ToLowerInvariant().StartsWith("sound/"))
+            {
+                // A blank song plays a second, so its end comes in a later frame.
+                ((AudioClip)o).length = 1f;
+            }
             return o;
         }
     }

@@ -196,8 +196,8 @@ public class Part06LoginTests : IDisposable
         ToLobby("p06lobby", "P06Lobby");
         Assert.NotEmpty(EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text);
         Assert.Equal(1000L, IHelp.GetMainRole().GetNetProperty().GetLong("GCash", 0));
-        Assert.Equal("P06Lobby", IHelp.GetMainRole().GetNetProperty().GetWideStr("Name", ""));
-        Assert.Equal(1, IHelp.GetMainRole().GetNetProperty().GetInt("Level", 0));
+        Assert.Equal("P06Lobby", EngineHost.Find(Cam + "/wnd_Main/uiRootMin/anchorLT/root/Game hall/Label_Name").GetComponent<UILabel>().text);
+        Assert.Equal("1", EngineHost.Find(Cam + "/wnd_Main/uiRootMin/anchorLT/root/Game hall/Label_Level").GetComponent<UILabel>().text);
     }
 
     [Fact]
