@@ -165,8 +165,9 @@ public partial class CGameServer
                     new Thread(() => serve(client)) { IsBackground = true }.Start();
                 }
             }
-            catch (SocketException)
+            catch (Exception)
             {
+                // A stopped listener throws (a socket error, or not listening): the loop ends.
             }
         }) { IsBackground = true }.Start();
     }

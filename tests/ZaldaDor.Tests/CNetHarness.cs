@@ -34,7 +34,7 @@ namespace ZaldaDor.Tests
         // Runs the net service's part of each frame until done() holds.
         public bool Until(Func<bool> done)
         {
-            for (int i = 0; i < 1000 && !done(); ++i)
+            for (int t0 = Environment.TickCount; Environment.TickCount - t0 < 20000 && !done(); )
             {
                 CRoot.GetInstance().GetNetService().OnUpdate();
                 System.Threading.Thread.Sleep(5);

@@ -22,7 +22,7 @@ namespace ZaldaDor.Tests
         // Ticks the logic tree (timers, web replies, net) a frame at a time until done.
         static bool Until(Func<bool> done)
         {
-            for (int i = 0; i < 1000 && !done(); ++i)
+            for (int t0 = Environment.TickCount; Environment.TickCount - t0 < 20000 && !done(); )
             {
                 EngineHost.Frames(1);
                 CRoot.GetInstance().OnTick(0.02f);

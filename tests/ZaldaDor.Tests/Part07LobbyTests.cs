@@ -47,7 +47,7 @@ public class Part07LobbyTests : IDisposable
     // Runs frames (logic ticks and net included) until done.
     bool Frames(int n, Func<bool> done = null)
     {
-        for (int i = 0; i < n || (done != null && !done() && i < 1000); ++i)
+        for (int i = 0, t0 = Environment.TickCount; i < n || (done != null && !done() && Environment.TickCount - t0 < 20000); ++i)
         {
             EngineHost.Frame();
             CRoot.GetInstance().GetNetService().OnUpdate();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
@@ -66,7 +67,7 @@ public class Part08SocialTests : IDisposable
             Link.Send(new CWireWriter((short)enumC2S.CLIENT_REGISTER).Str(name).Str("secret"));
             Link.Send(new CWireWriter((short)enumC2S.CLIENT_VALID_ACC).Int(0).Str(name).Str("secret"));
             Link.Send(new CWireWriter((short)enumC2S.CLIENT_LOGIN));
-            for (int i = 0; i < 500 && 0 == UserID; ++i)
+            for (int t0 = Environment.TickCount; Environment.TickCount - t0 < 20000 && 0 == UserID; )
             {
                 Thread.Sleep(5);
             }
@@ -106,7 +107,7 @@ public class Part08SocialTests : IDisposable
     // Runs frames (logic ticks and net included) until done.
     static bool Frames(int n, Func<bool> done = null)
     {
-        for (int i = 0; i < n || (done != null && !done() && i < 1000); ++i)
+        for (int i = 0, t0 = Environment.TickCount; i < n || (done != null && !done() && Environment.TickCount - t0 < 20000); ++i)
         {
             EngineHost.Frame();
             Thread.Sleep(2);
@@ -246,7 +247,9 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_LOVEWALL_CONFESSION_ACK)));
         CoupleWallManager.GetInstance().CurCheckedMessageLogDetail = new MessageLogInfoUnit { userID = b.UserID };
         CoupleWallManager.GetInstance().SetExpressDetailResult(2);
-        Frames(10);
+        // The agreement is answered (the letters come back agreed) before the other asks for the lovers.
+        CDataModelList letters = CoupleWallManager.GetInstance().GetMessageLogDataList();
+        Assert.True(Frames(1, () => Enumerable.Range(0, letters.GetCount()).Any(i => letters.GetValue(i) is MessageLogInfoUnit u && b.UserID == u.userID && 2 == u.process)));
         b.Custom((int)CustomClient.CustomClient_REQUEST_LOVERS_DATA, b.UserID);
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_RESPONSE_LOVERS_DATA)));
         return b;

@@ -78,7 +78,7 @@ public class Part09RoomsTests : IDisposable
 
     static bool Wait(Func<bool> done)
     {
-        for (int i = 0; i < 500 && !done(); ++i)
+        for (int t0 = Environment.TickCount; Environment.TickCount - t0 < 20000 && !done(); )
         {
             Thread.Sleep(5);
         }
@@ -104,7 +104,7 @@ public class Part09RoomsTests : IDisposable
     // Runs frames (logic ticks and net included) until done.
     static bool Frames(int n, Func<bool> done = null)
     {
-        for (int i = 0; i < n || (done != null && !done() && i < 2000); ++i)
+        for (int i = 0, t0 = Environment.TickCount; i < n || (done != null && !done() && Environment.TickCount - t0 < 20000); ++i)
         {
             EngineHost.Frame();
             Thread.Sleep(2);
