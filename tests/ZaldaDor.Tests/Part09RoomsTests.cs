@@ -277,7 +277,6 @@ public class Part09RoomsTests : IDisposable
         EnterLobby("p09fan");
         Other("p09idol");
         Click("wnd_Main/btn_idols");
-
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09idol\"")));
         Assert.DoesNotContain("\"p09fan\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));
     }
