@@ -189,6 +189,14 @@ namespace ZaldaDor.Net
 
                 bool bSuccess = (null != tcpClient.Client && tcpClient.Connected);
 
+                if (bSuccess)
+                {
+                    m_TcpClient = tcpClient;
+
+                    tcpClient.EndConnect(ar);
+                    m_TcpClient.GetStream().BeginRead(m_Buffer, 0, BUFFER_LEN, new AsyncCallback(OnEndReadBytes), m_TcpClient);
+                }
+                // Told only once the client is held, so a send on the news finds the link valid.
                 if (null != GetListener())
                 {
                     if (bSuccess)
@@ -199,15 +207,6 @@ namespace ZaldaDor.Net
                     {
                         GetListener().OnLinkFailed();
                     }
-                }
-
-
-                if (bSuccess)
-                {
-                    m_TcpClient = tcpClient;
-
-                    tcpClient.EndConnect(ar);
-                    m_TcpClient.GetStream().BeginRead(m_Buffer, 0, BUFFER_LEN, new AsyncCallback(OnEndReadBytes), m_TcpClient);
                 }
 
             }
