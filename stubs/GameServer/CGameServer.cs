@@ -166,8 +166,9 @@ public partial class CGameServer
                     new Thread(() => serve(client)) { IsBackground = true }.Start();
                 }
             }
-            catch (SocketException)
+            catch (Exception e) when (e is SocketException || e is InvalidOperationException)
             {
+                // Stopped (also before this thread first listened).
             }
         }) { IsBackground = true }.Start();
     }
