@@ -166,9 +166,9 @@ public partial class CGameServer
                     new Thread(() => serve(client)) { IsBackground = true }.Start();
                 }
             }
-            catch (Exception e) when (e is SocketException || e is InvalidOperationException)
+            catch (Exception)
             {
-                // Stopped (also before this thread first listened).
+                // A stopped listener throws (a socket error, or not listening): the loop ends.
             }
         }) { IsBackground = true }.Start();
     }
