@@ -77,5 +77,26 @@ namespace ZaldaDor.Tests
             m_Net.RegisterRole(new CMsgCreateRole { Sex = sex, Name = name, PrironorChannelId = "", GameVersion = "", DevicesId = "", OSVersion = "", MobileModel = "", ServiceProvider = "", NetType = "" });
             Assert.True(Pump(enumNetState.enumNetStateLogonLobby));
         }
+
+        // Enters the lobby and opens its scene, as the loading scene does before it opens it.
+        public void EnterLobbyScene(string name)
+        {
+            EnterLobby(name, name, 0);
+            logicActivityPic.GetInstance().Init();
+            EngineHost.LoadScene("personal");
+            Frames(5);
+        }
+
+        // Runs at least n frames (logic ticks and net included), then until done holds.
+        public static bool Frames(int n, Func<bool> done = null)
+        {
+            for (int i = 0, t0 = Environment.TickCount; i < n || (done != null && !done() && Environment.TickCount - t0 < 20000); ++i)
+            {
+                EngineHost.Frame();
+                CRoot.GetInstance().GetNetService().OnUpdate();
+                System.Threading.Thread.Sleep(2);
+            }
+            return done == null || done();
+        }
     }
 }

@@ -5,6 +5,7 @@ using ZaldaDor;
 using ZaldaDor.Logic;
 using ZaldaDor.Net;
 using ZaldaDor.Tests;
+using static ZaldaDor.Tests.CNetHarness;
 
 /// <summary>
 /// Part 07's jobs: the lobby scene and the windows its buttons open, clicked as the start clicks
@@ -34,28 +35,6 @@ public class Part07LobbyTests : IDisposable
         m_Harness.Dispose();
     }
 
-    // Logs in as far as the lobby and opens its scene.
-    void EnterLobby(string account)
-    {
-        m_Harness.EnterLobby(account, account, 0);
-        // As the loading scene does before it opens the lobby.
-        logicActivityPic.GetInstance().Init();
-        EngineHost.LoadScene("personal");
-        Frames(5);
-    }
-
-    // Runs frames (logic ticks and net included) until done.
-    bool Frames(int n, Func<bool> done = null)
-    {
-        for (int i = 0, t0 = Environment.TickCount; i < n || (done != null && !done() && Environment.TickCount - t0 < 20000); ++i)
-        {
-            EngineHost.Frame();
-            CRoot.GetInstance().GetNetService().OnUpdate();
-            System.Threading.Thread.Sleep(2);
-        }
-        return done == null || done();
-    }
-
     static void Click(string path)
     {
         GameObject go = EngineHost.Find(Cam + "/" + path);
@@ -68,7 +47,7 @@ public class Part07LobbyTests : IDisposable
     [Fact]
     public void LobbyMainPageShowsRoleAndButtonsOpenWindows()
     {
-        EnterLobby("p07lobby");
+        m_Harness.EnterLobbyScene("p07lobby");
         CWndController wnd = CWndController.GetInstance();
         Assert.Equal(enumPersonPage.PersonPage_Main, wnd.ActivePage);
         Assert.Equal("1,000", EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text);
@@ -88,7 +67,7 @@ public class Part07LobbyTests : IDisposable
     [Fact]
     public void ShopBuysAGoodAndStopsWhatTheRoleCannotPay()
     {
-        EnterLobby("p07shop");
+        m_Harness.EnterLobbyScene("p07shop");
         Click("wnd_Main/btn_shop");
         const string good = "wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item0/000/Btn0";
         Assert.True(Frames(0, () => Gold() > 0 && null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
@@ -130,7 +109,7 @@ public class Part07LobbyTests : IDisposable
     [Fact]
     public void PackageWearsTakesOffAndUsesItems()
     {
-        EnterLobby("p07bag");
+        m_Harness.EnterLobbyScene("p07bag");
         CShopManager.GetInstance().SendBuyRequestToServer(false, 10700001, 1, 0, 0);
         CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 2, 0, 0);
         Assert.True(Frames(0, () => 2 == CPropManager.GetInstance().GetPropAmount(10001)));
@@ -160,7 +139,7 @@ public class Part07LobbyTests : IDisposable
         m_Harness.m_Net.Close();
         m_Harness.m_Net.Link("127.0.0.1", m_Harness.m_Server.TcpPort);
         Assert.True(m_Harness.Pump(enumNetState.enumNetStateLinked));
-        EnterLobby("p07giver");
+        m_Harness.EnterLobbyScene("p07giver");
         CDataArray follow = new CDataArray();
         follow.Push((int)enumChatOption.enumAddFocusMember);
         follow.Push(friendID);
@@ -187,7 +166,7 @@ public class Part07LobbyTests : IDisposable
     [Fact]
     public void NameChangedWithARenameCardFromThePackage()
     {
-        EnterLobby("p07name");
+        m_Harness.EnterLobbyScene("p07name");
         CShopManager.GetInstance().SendBuyRequestToServer(false, 6, 1, 0, 0);
         Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(6)));
         Click("wnd_Main/btn_package");
@@ -208,7 +187,7 @@ public class Part07LobbyTests : IDisposable
     [Fact]
     public void SystemSettingChangedAndKept()
     {
-        EnterLobby("p07set");
+        m_Harness.EnterLobbyScene("p07set");
         Click("wnd_Main/btn_systemSet");
         Frames(3);
         bool midi = IHelp.GetAccManager().IfPlayMidi();
@@ -223,7 +202,7 @@ public class Part07LobbyTests : IDisposable
     [Fact]
     public void FragmentsComposedAndDecomposedInTheWorkshop()
     {
-        EnterLobby("p07frag");
+        m_Harness.EnterLobbyScene("p07frag");
         CShopManager.GetInstance().SendBuyRequestToServer(false, 80001, 1, 0, 0);
         CShopManager.GetInstance().SendBuyRequestToServer(false, 80101, 3, 0, 0);
         Assert.True(Frames(0, () => 3 == CPropManager.GetInstance().GetPropAmount(80101)));

@@ -11,6 +11,7 @@ using ZaldaDor.Logic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 using ZaldaDor.Tests;
+using static ZaldaDor.Tests.CNetHarness;
 
 /// <summary>
 /// Part 08's jobs: chat, messages, friends, guilds, couples and marriage, each through the windows
@@ -95,26 +96,6 @@ public class Part08SocialTests : IDisposable
         return other;
     }
 
-    // Logs in as far as the lobby and opens its scene.
-    void EnterLobby(string name, short sex = 0)
-    {
-        m_Harness.EnterLobby(name, name, sex);
-        logicActivityPic.GetInstance().Init();
-        EngineHost.LoadScene("personal");
-        Frames(5);
-    }
-
-    // Runs frames (logic ticks and net included) until done.
-    static bool Frames(int n, Func<bool> done = null)
-    {
-        for (int i = 0, t0 = Environment.TickCount; i < n || (done != null && !done() && Environment.TickCount - t0 < 20000); ++i)
-        {
-            EngineHost.Frame();
-            Thread.Sleep(2);
-        }
-        return done == null || done();
-    }
-
     static GameObject Find(string path)
     {
         GameObject go = EngineHost.Find(Cam + "/" + path);
@@ -146,7 +127,7 @@ public class Part08SocialTests : IDisposable
     [Fact]
     public void ChatSendsInEachChannelButNotEmpty()
     {
-        EnterLobby("p08chatA");
+        m_Harness.EnterLobbyScene("p08chatA");
         COtherRole b = Other("p08chatB");
         CChatManager chat = CChatManager.GetInstance();
         CChatGroup speaker = chat.GetChatGroup(enumChatChannel.enumChatChannel_Public);
@@ -179,7 +160,7 @@ public class Part08SocialTests : IDisposable
     [Fact]
     public void FriendIsSearchedAddedAndInvited()
     {
-        EnterLobby("p08friendA");
+        m_Harness.EnterLobbyScene("p08friendA");
         COtherRole b = Other("p08friendB");
         Click("wnd_Main/btn_friends");
         Assert.Equal(enumPersonPage.PersonPage_Friend, CWndController.GetInstance().ActivePage);
@@ -216,7 +197,7 @@ public class Part08SocialTests : IDisposable
     [Fact]
     public void CoupleWallTakesPostAndExpressFormsCouple()
     {
-        EnterLobby("p08wallA");
+        m_Harness.EnterLobbyScene("p08wallA");
         COtherRole b = Other("p08wallB", 0);
         Click("wnd_Main/btn_marry");
         Click("wnd_CoupleEntrance/uiRootMin/icon/icon1");
@@ -260,7 +241,7 @@ public class Part08SocialTests : IDisposable
     [Fact]
     public void MarriageListRoomBlessingAndLoveHistory()
     {
-        EnterLobby("p08marryA");
+        m_Harness.EnterLobbyScene("p08marryA");
         COtherRole b = Couple("p08marryB");
         Click("wnd_Main/btn_marry");
         Click("wnd_CoupleEntrance/uiRootMin/icon/icon2");
@@ -290,7 +271,7 @@ public class Part08SocialTests : IDisposable
     [Fact]
     public void ProfessionOfLoveIsSent()
     {
-        EnterLobby("p08professA");
+        m_Harness.EnterLobbyScene("p08professA");
         COtherRole b = Other("p08professB", 0);
         Click("wnd_Main/btn_friends");
         Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_AddFriend");
@@ -310,7 +291,7 @@ public class Part08SocialTests : IDisposable
     [Fact]
     public void MembershipWindowShowsItsLevels()
     {
-        EnterLobby("p08member");
+        m_Harness.EnterLobbyScene("p08member");
         Click("wnd_Main/btn_member");
         Assert.Equal(enumPersonPage.PersonPage_Member, CWndController.GetInstance().ActivePage);
         Assert.True(Frames(1, () => CTextHelp.GetInstance().GetText("NotMember") == Find("wnd_Member/Panal/uiRootMin/Llabel 2").GetComponent<UILabel>().text));
@@ -327,7 +308,7 @@ public class Part08SocialTests : IDisposable
     [Fact]
     public void ConstellationWindowGivesTheRolesSign()
     {
-        EnterLobby("p08star");
+        m_Harness.EnterLobbyScene("p08star");
         int sign = -1;
         CConstellationManager.getInstance().changeStatSign += i => sign = i;
         CConstellationManager.getInstance().OpenStarPage();
@@ -344,7 +325,7 @@ public class Part08SocialTests : IDisposable
     [Fact]
     public void GuildFoundedJoinedMembersListedAndChallengeShown()
     {
-        EnterLobby("p08guildA");
+        m_Harness.EnterLobbyScene("p08guildA");
         COtherRole b = Other("p08guildB");
         Click("wnd_Main/btn_guild");
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Guild/GuildList")));

@@ -12,6 +12,7 @@ using ZaldaDor.Logic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 using ZaldaDor.Tests;
+using static ZaldaDor.Tests.CNetHarness;
 
 /// <summary>
 /// Part 09's jobs through the windows, clicked as the start clicks them: the room hall, the
@@ -92,26 +93,6 @@ public class Part09RoomsTests : IDisposable
         return other;
     }
 
-    // Logs in as far as the lobby and opens its scene.
-    void EnterLobby(string name)
-    {
-        m_Harness.EnterLobby(name, name, 0);
-        logicActivityPic.GetInstance().Init();
-        EngineHost.LoadScene("personal");
-        Frames(5);
-    }
-
-    // Runs frames (logic ticks and net included) until done.
-    static bool Frames(int n, Func<bool> done = null)
-    {
-        for (int i = 0, t0 = Environment.TickCount; i < n || (done != null && !done() && Environment.TickCount - t0 < 20000); ++i)
-        {
-            EngineHost.Frame();
-            Thread.Sleep(2);
-        }
-        return done == null || done();
-    }
-
     static void Click(string path)
     {
         GameObject go = EngineHost.Find(Cam + "/" + path);
@@ -140,7 +121,7 @@ public class Part09RoomsTests : IDisposable
     [Fact]
     public void RoomIsCreatedSetChattedAndStartedIntoTheStage()
     {
-        EnterLobby("p09host");
+        m_Harness.EnterLobbyScene("p09host");
         Click("wnd_Main/btn_createRoom");
         Click(Hall + "rommList/btn_create");
         Type(Hall + "createRoom/uiRootMin/createBox/input_name/Label", "Hall Nine");
@@ -185,7 +166,7 @@ public class Part09RoomsTests : IDisposable
     [Fact]
     public void RoomIsListedFoundEnteredReadiedAndStarted()
     {
-        EnterLobby("p09guest");
+        m_Harness.EnterLobbyScene("p09guest");
         COtherRole owner = Other("p09owner");
         owner.Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROOM).Int(2000).Int(0).Int((int)CRoomMananger.RoomType.RoomType_NewPlayer)
             .Int(0).Int(0).Str("Guest Hall").Str(""));
@@ -212,7 +193,7 @@ public class Part09RoomsTests : IDisposable
     [Fact]
     public void TopListsShowPagesAndRewards()
     {
-        EnterLobby("p09top");
+        m_Harness.EnterLobbyScene("p09top");
         Other("p09second");
         Click("wnd_Main/btn_topList");
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/btn_power");
@@ -231,7 +212,7 @@ public class Part09RoomsTests : IDisposable
     [Fact]
     public void PveSectionListsStagesShowsInfoAndRefusesSweepWithoutVip()
     {
-        EnterLobby("p09pve");
+        m_Harness.EnterLobbyScene("p09pve");
         Click("wnd_Main/btn_start");
         Click("wnd_PlayMode/btn_pve");
         const string Chapter = "wnd_PVE/Panel/uiRootMin/anchorCenter/chapter1/Panal/";
@@ -247,7 +228,7 @@ public class Part09RoomsTests : IDisposable
     [Fact]
     public void QualifyingShowsRankAndAwardsAndMatchesTwoSeekers()
     {
-        EnterLobby("p09qf");
+        m_Harness.EnterLobbyScene("p09qf");
         IHelp.GetMainRole().GetNetProperty().SetInt("Level", CQualifyingManager.GetInstance().OpenLevel);
         COtherRole rival = Other("p09rival");
         Click("wnd_Main/btn_start");
@@ -274,7 +255,7 @@ public class Part09RoomsTests : IDisposable
     [Fact]
     public void IdolShowListsIdols()
     {
-        EnterLobby("p09fan");
+        m_Harness.EnterLobbyScene("p09fan");
         Other("p09idol");
         Click("wnd_Main/btn_idols");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09idol\"")));
