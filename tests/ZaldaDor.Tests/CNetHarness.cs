@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Net.Sockets;
+using System.Threading;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -97,6 +100,74 @@ namespace ZaldaDor.Tests
                 System.Threading.Thread.Sleep(2);
             }
             return done == null || done();
+        }
+    }
+
+    /// <summary>
+    /// Another player: its own link to the stand-in, a role made on it, the messages it gets
+    /// (custom replies whole, other messages by id).
+    /// </summary>
+    public class COtherRole
+    {
+        public CServerLink Link;
+        public long UserID;
+        public List<List<object>> Customs = new List<List<object>>();
+        List<short> m_Ids = new List<short>();
+
+        public COtherRole(int port, string name, short sex)
+        {
+            Link = new CServerLink(new TcpClient("127.0.0.1", port));
+            new Thread(() => Link.Run((l, body) =>
+            {
+                CWireReader r = new CWireReader(body);
+                short id = r.Short();
+                lock (Customs)
+                {
+                    if ((short)enumS2C.SERVER_LOGIN == id && 0 == r.Byte())
+                    {
+                        UserID = r.Long();
+                    }
+                    else if ((short)enumS2C.SERVER_CUSTOM == id)
+                    {
+                        Customs.Add(r.Units());
+                    }
+                    m_Ids.Add((short)enumS2C.SERVER_CUSTOM == id ? (short)(int)Customs[Customs.Count - 1][0] : id);
+                }
+            })) { IsBackground = true }.Start();
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_REGISTER).Str(name).Str("secret"));
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_VALID_ACC).Int(0).Str(name).Str("secret"));
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_LOGIN));
+            Assert.True(Wait(() => 0 != UserID));
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROLE).Long(UserID).Short(sex).Int(0).Str(name));
+        }
+
+        public void Custom(params object[] units)
+        {
+            Link.Send(new CWireWriter((short)enumC2S.CLIENT_CUSTOM).Units(units));
+        }
+
+        // Whether a custom reply with this id (and matching) has come.
+        public bool Got(CustomServer id, Func<List<object>, bool> match = null)
+        {
+            lock (Customs)
+            {
+                return Customs.Exists(u => (int)id == (int)u[0] && (null == match || match(u)));
+            }
+        }
+
+        // Waits for a message (or custom reply) with this id.
+        public bool Has(int id)
+        {
+            return Wait(() => { lock (Customs) { return m_Ids.Contains((short)id); } });
+        }
+
+        static bool Wait(Func<bool> done)
+        {
+            for (int t0 = Environment.TickCount; Environment.TickCount - t0 < 20000 && !done(); )
+            {
+                Thread.Sleep(5);
+            }
+            return done();
         }
     }
 }

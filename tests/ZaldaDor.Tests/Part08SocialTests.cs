@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 using ZaldaDor;
@@ -35,58 +33,6 @@ public class Part08SocialTests : IDisposable
         CWndController.GetInstance().Clear();
         m_Others.ForEach(o => o.Link.Close());
         m_Harness.Dispose();
-    }
-
-    /// <summary>
-    /// Another player: its own link to the stand-in, a role made on it, the custom replies it gets.
-    /// </summary>
-    class COtherRole
-    {
-        public CServerLink Link;
-        public long UserID;
-        public List<List<object>> Customs = new List<List<object>>();
-
-        public COtherRole(int port, string name, short sex)
-        {
-            Link = new CServerLink(new TcpClient("127.0.0.1", port));
-            new Thread(() => Link.Run((l, body) =>
-            {
-                CWireReader r = new CWireReader(body);
-                short id = r.Short();
-                lock (Customs)
-                {
-                    if ((short)enumS2C.SERVER_LOGIN == id && 0 == r.Byte())
-                    {
-                        UserID = r.Long();
-                    }
-                    else if ((short)enumS2C.SERVER_CUSTOM == id)
-                    {
-                        Customs.Add(r.Units());
-                    }
-                }
-            })) { IsBackground = true }.Start();
-            Link.Send(new CWireWriter((short)enumC2S.CLIENT_REGISTER).Str(name).Str("secret"));
-            Link.Send(new CWireWriter((short)enumC2S.CLIENT_VALID_ACC).Int(0).Str(name).Str("secret"));
-            Link.Send(new CWireWriter((short)enumC2S.CLIENT_LOGIN));
-            for (int t0 = Environment.TickCount; Environment.TickCount - t0 < 20000 && 0 == UserID; )
-            {
-                Thread.Sleep(5);
-            }
-            Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROLE).Long(UserID).Short(sex).Int(0).Str(name));
-        }
-
-        public void Custom(params object[] units)
-        {
-            Link.Send(new CWireWriter((short)enumC2S.CLIENT_CUSTOM).Units(units));
-        }
-
-        public bool Got(CustomServer id, Func<List<object>, bool> match = null)
-        {
-            lock (Customs)
-            {
-                return Customs.Exists(u => (int)id == (int)u[0] && (null == match || match(u)));
-            }
-        }
     }
 
     COtherRole Other(string name, short sex = 1)

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 using ZaldaDor;
@@ -39,56 +37,9 @@ public class Part09RoomsTests : IDisposable
         m_Harness.Dispose();
     }
 
-    // Another player on its own link: a role made, the messages it gets.
-    class COtherRole
-    {
-        public CServerLink Link;
-        public long UserID;
-        public List<short> Got = new List<short>();
-
-        public COtherRole(int port, string name)
-        {
-            Link = new CServerLink(new TcpClient("127.0.0.1", port));
-            new Thread(() => Link.Run((l, body) =>
-            {
-                CWireReader r = new CWireReader(body);
-                short id = r.Short();
-                lock (Got)
-                {
-                    Got.Add((short)enumS2C.SERVER_CUSTOM == id ? (short)(int)r.Units()[0] : id);
-                    UserID = (short)enumS2C.SERVER_LOGIN == id && 0 == r.Byte() ? r.Long() : UserID;
-                }
-            })) { IsBackground = true }.Start();
-            Link.Send(new CWireWriter((short)enumC2S.CLIENT_REGISTER).Str(name).Str("secret"));
-            Link.Send(new CWireWriter((short)enumC2S.CLIENT_VALID_ACC).Int(0).Str(name).Str("secret"));
-            Link.Send(new CWireWriter((short)enumC2S.CLIENT_LOGIN));
-            Assert.True(Wait(() => 0 != UserID));
-            Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROLE).Long(UserID).Short(1).Int(0).Str(name));
-        }
-
-        public void Custom(params object[] units)
-        {
-            Link.Send(new CWireWriter((short)enumC2S.CLIENT_CUSTOM).Units(units));
-        }
-
-        public bool Has(int id)
-        {
-            return Wait(() => { lock (Got) { return Got.Contains((short)id); } });
-        }
-    }
-
-    static bool Wait(Func<bool> done)
-    {
-        for (int t0 = Environment.TickCount; Environment.TickCount - t0 < 20000 && !done(); )
-        {
-            Thread.Sleep(5);
-        }
-        return done();
-    }
-
     COtherRole Other(string name)
     {
-        COtherRole other = new COtherRole(m_Harness.m_Server.TcpPort, name);
+        COtherRole other = new COtherRole(m_Harness.m_Server.TcpPort, name, 1);
         m_Others.Add(other);
         return other;
     }
