@@ -7,11 +7,11 @@ using ZaldaDor.Net.Protocol;
 public partial class CGameServer
 {
     // Goods on sale: config id (also the goods' id, as the shop's windows send it), equip type (the
-    // shop page), gold price, diamond price, tag (2 normal, 4 hot), quality. Clothes of 2xxxxxxx are
-    // for women, 1xxxxxxx for men, props for both.
+    // shop page), gold price, diamond price, tag (2 normal, 4 hot, 13 group buying), quality. Clothes
+    // of 2xxxxxxx are for women, 1xxxxxxx for men, props for both.
     static readonly int[][] s_Goods =
     {
-        new int[] { 10700001, 3, 300, 0, 2, 2 },
+        new int[] { 10700001, 3, 300, 0, GROUP_TAG, 2 },
         new int[] { 11300001, 4, 200, 0, 4, 1 },
         new int[] { 20700001, 3, 0, 50, 2, 3 },
         new int[] { 30001, 0, 20, 0, 2, 1 },
@@ -21,6 +21,11 @@ public partial class CGameServer
         new int[] { 6, 0, 100, 0, 2, 1 },
         new int[] { 10700002, BRAND_PAGE, 500, 0, 4, 3 },
     };
+    // Group buying: goods of this tag are sold at a discount that grows with the roles that bought
+    // them (buyers from, discount in percent), out of a stock, for three days.
+    const int GROUP_TAG = 13;
+    const int GROUP_STOCK = 100;
+    static readonly int[][] s_GroupTiers = { new int[] { 0, 100 }, new int[] { 10, 95 }, new int[] { 30, 90 }, new int[] { 50, 85 }, new int[] { 70, 80 }, new int[] { 100, 75 } };
     // Fruit machine results in turn: fruit and how many times its bet is paid.
     static readonly int[] s_FruitResults = { 0, 1, 2 };
     static readonly int[] s_FruitRates = { 5, 10, 20 };
@@ -54,6 +59,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_SHOP_DATA] = OnShopPage;
         m_CustomHandlers[(int)CustomClient.CustomClient_BUY_SHOP_ITEM] = OnShopBuy;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_BrandStore_Info] = OnShopPage;
+        m_CustomHandlers[(int)CustomClient.CustomClient_GROUP_BUYING_DATA] = OnGroupBuying;
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_GET_PRODUCT_INFO] = OnProductInfo;
         m_WebHandlers["/shop/brand/brand.html"] = q => "[{\"brandid\":\"" + BRAND_ID + "\",\"name\":\"Stand-in Brand\",\"logo_file\":\"brand3.png\","
             + "\"introduction\":[{\"store_url\":\"http://127.0.0.1/\",\"intro_file\":\"brand3_intro.png\"}]}]";
@@ -229,12 +235,12 @@ public partial class CGameServer
         int result = 3;
         if (null != acc && null != goods)
         {
-            result = acc.Gold < (long)goods[2] * amount || acc.Diamond < goods[3] * amount ? 2 : 1;
+            result = acc.Gold < (long)Price(goods, 2) * amount || acc.Diamond < Price(goods, 3) * amount ? 2 : 1;
         }
         if (1 == result)
         {
-            acc.Gold -= (long)goods[2] * amount;
-            acc.Diamond -= goods[3] * amount;
+            acc.Gold -= (long)Price(goods, 2) * amount;
+            acc.Diamond -= Price(goods, 3) * amount;
             AddToBag(link.UserID, configID, amount);
             SendItem(link, configID);
             SendMoney(link, acc);
@@ -242,6 +248,47 @@ public partial class CGameServer
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SHOP_BUY_RESULT,
             result, configID, amount, null != acc ? acc.Gold : 0L, null != acc ? acc.Diamond : 0));
+    }
+
+    // Roles that bought a group good, and its discount (percent) for that many.
+    int GroupBuyers(int configID)
+    {
+        int buyers = 0;
+        foreach (Dictionary<int, int> bag in m_Bags.Values)
+        {
+            buyers += bag.ContainsKey(configID) ? 1 : 0;
+        }
+        return buyers;
+    }
+
+    int GroupDiscount(int configID)
+    {
+        int buyers = GroupBuyers(configID);
+        return System.Array.FindLast(s_GroupTiers, t => buyers >= t[0])[1];
+    }
+
+    // A goods' gold (column 2) or diamond (3) price, a group good's at its discount.
+    int Price(int[] goods, int column)
+    {
+        return GROUP_TAG == goods[4] ? goods[column] * GroupDiscount(goods[0]) / 100 : goods[column];
+    }
+
+    /// <summary>
+    /// Request: a group good. Answer: config id, stock left, seconds left, buyers, gold price and
+    /// its discounted price, diamond price and its discounted price, the tiers ("buyers-discount"
+    /// in percent, ';' between).
+    /// </summary>
+    void OnGroupBuying(CServerLink link, List<object> units)
+    {
+        int[] goods = System.Array.Find(s_Goods, g => g[0] == Arg(units, 1) && GROUP_TAG == g[4]);
+        if (null == goods)
+        {
+            return;
+        }
+        int buyers = GroupBuyers(goods[0]);
+        string tiers = string.Join(";", System.Array.ConvertAll(s_GroupTiers, t => t[0] + "-" + t[1]));
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GROUP_BUYING_DATA, goods[0], GROUP_STOCK - buyers, 3 * 24 * 3600,
+            buyers, goods[2], Price(goods, 2), goods[3], Price(goods, 3), tiers));
     }
 
     /// <summary>

@@ -138,11 +138,16 @@ namespace UnityEngine
                 }
                 string value = s.Substring(eq + 1), member = s.Substring(colon + type.Length + 2, eq - colon - type.Length - 2);
                 FieldInfo f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f == null)
+                if (f == null || f.FieldType == typeof(Vector4))
                 {
-                    // A layout value ("Transform.localScale=600,1,1").
+                    // A layout value ("Transform.localScale=600,1,1", "UIPanel.clipRange=0,0,900,900").
                     PropertyInfo p = t.GetProperty(member);
                     float[] n = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    if (f != null)
+                    {
+                        f.SetValue(go.GetComponent(t), new Vector4(n[0], n[1], n[2], n[3]));
+                        continue;
+                    }
                     p.SetValue(go.GetComponent(t), p.PropertyType == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : (object)n[0]);
                     continue;
                 }

@@ -228,4 +228,24 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => 3 == CPropManager.GetInstance().GetPropAmount(80101)));
         Assert.Null(CItemManager.GetInstance().GetItemByID(10700001));
     }
+
+    // A group-buying good's cart button opens the group window with the server's offer; its confirm
+    // buys the good at the offer's price.
+    [Fact]
+    public void GroupBuyingWindowShowsTheOfferAndBuys()
+    {
+        m_Harness.EnterLobbyScene("p07group");
+        Click("wnd_Main/btn_shop");
+        const string list = "wnd_Shop/anchorRight/WndListShop/", good = list + "PanelListView/Controler/item0/000/Btn0";
+        Assert.True(Frames(0, () => Gold() > 0 && null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
+        Click(list + "PanelBtnList/Controler/item3/Button");
+        Assert.True(Frames(0, () => EngineHost.Tree(Cam + "/" + good + "/itemUIRoot/Label_Name").Contains("\"Blue Coat\"")));
+        Click(good);
+        Click(good + "/itemUIRoot/activeRoot/Btn_shopcart");
+        Assert.True(Frames(0, () => 10700001 == CShopManager.GetInstance().GetGroupBuyingData().nConfigid));
+        Assert.Equal(300, CShopManager.GetInstance().GetGroupBuyingData().CurPrice);
+        Assert.True(EngineHost.Find(Cam + "/wnd_Shop/Group-buying").activeSelf);
+        Click("wnd_Shop/Group-buying/uiRootMin/btn_ok");
+        Assert.True(Frames(0, () => null != CItemManager.GetInstance().GetItemByID(10700001) && 700 == Gold()));
+    }
 }
