@@ -67,6 +67,9 @@ public static class CScenesPart10
         EngineHost.RegisterInactivePrefab("chatitem", "chatitem:uiChatItem", "chatitem:DMListViewItem");
         EngineHost.RegisterInactivePrefab("userguide", "userguide:UserGuideManager");
         EngineHost.RegisterInactivePrefab("wnd_lotteryselect");
+        // The fruit machine's eight bet buttons and its ring of 22 fruits (one a result line).
+        EngineHost.RegisterInactivePrefab("wnd_fruitmachine", "wnd_fruitmachine/ROOT/anchor/GroupBuy:Transform.childCount=8",
+            "wnd_fruitmachine/ROOT/anchor/GroupResult:Transform.childCount=22");
         EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward" }
             .Concat(System.Linq.Enumerable.Range(1, 14).Select(i => "wnd_indiana/uiRootMin/left/BAO/item" + i + ":uiLotteryItem"))
             .Concat(System.Linq.Enumerable.Range(1, 5).Select(i => "wnd_indiana/uiRootMin/right/baoxiang/" + i + ":uiBoxItem")).ToArray());

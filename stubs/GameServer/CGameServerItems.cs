@@ -317,11 +317,16 @@ public partial class CGameServer
 
     /// <summary>
     /// Open asks whether the machine runs, join (1) and leave (0) enter and leave it: the answer is
-    /// 1 while the role is in.
+    /// 1 while the role is in. A role joining is told the gold it plays with and its score.
     /// </summary>
     void OnFruitOpen(CServerLink link, List<object> units)
     {
         bool bJoin = (int)units[0] == (int)CustomClient.CustomClient_FRUIT_IS_OPEN || 1 == Arg(units, 1);
+        CAccount acc = FindUser(link.UserID);
+        if ((int)units[0] == (int)CustomClient.CustomClient_FRUIT_SET_ENABLE && bJoin && null != acc)
+        {
+            SendFruitCash(link, acc);
+        }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_FRUIT_IS_OPEN, bJoin ? 1 : 0));
     }
 
@@ -361,6 +366,15 @@ public partial class CGameServer
         acc.Gold += won - bet;
         m_FruitScores[link.UserID] = score += scoreWon;
         SendMoney(link, acc);
+        SendFruitCash(link, acc);
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, 1, 1 << (21 - line), s_FruitRates[line], won, scoreWon, acc.Gold, score));
+    }
+
+    void SendFruitCash(CServerLink link, CAccount acc)
+    {
+        long score;
+        m_FruitScores.TryGetValue(acc.UserID, out score);
+        link.Send(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(acc.UserID).Short(2).Short((short)System.Array.IndexOf(s_PropNames, "FruitGCash")).Long(acc.Gold)
+            .Short((short)System.Array.IndexOf(s_PropNames, "FruitScore")).Long(score));
     }
 }

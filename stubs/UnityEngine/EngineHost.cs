@@ -138,6 +138,16 @@ namespace UnityEngine
                 }
                 string value = s.Substring(eq + 1), member = s.Substring(colon + type.Length + 2, eq - colon - type.Length - 2);
                 FieldInfo f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null && member == "childCount")
+                {
+                    // A prefab's numbered children ("Transform.childCount=8": 1..8) and no others.
+                    for (int i = 1; i <= int.Parse(value); i++)
+                    {
+                        at(path + "/" + i);
+                    }
+                    go.m_sealed = true;
+                    continue;
+                }
                 if (f == null)
                 {
                     // A layout value ("Transform.localScale=600,1,1").

@@ -66,7 +66,7 @@ namespace UnityEngine
         internal readonly List<Component> m_comps = new List<Component>();
         internal bool m_active = true;
         internal bool m_keep;
-        internal bool m_asset, m_made;
+        internal bool m_asset, m_made, m_sealed;
         readonly Transform m_transform;
 
         public GameObject() : this("New Game Object") { }
@@ -461,9 +461,9 @@ namespace UnityEngine
                 Transform next = t.Child(part);
                 if (next == null)
                 {
-                    // None under a camera, and at most 64 made up under one object, so that a loop
-                    // looking for numbered children until one is missing ends.
-                    if (t.gameObject.Find(typeof(Camera)) != null || t.m_children.FindAll(c => c.gameObject.m_made).Count >= 64)
+                    // None under a camera or an object whose children the prefab names, and at most 64
+                    // made up under one object, so that a loop looking for numbered children until one is missing ends.
+                    if (t.gameObject.m_sealed || t.gameObject.Find(typeof(Camera)) != null || t.m_children.FindAll(c => c.gameObject.m_made).Count >= 64)
                     {
                         return null;
                     }

@@ -292,6 +292,28 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => 1 == shop.GetCount()));
     }
 
+    // The fruit machine, opened from the lobby's lottery button, takes bets on its eight fruits; the
+    // server runs it and the result window shows the winnings, the machine the gold now.
+    [Fact]
+    public void FruitMachineBetsRunsAndShowsWinnings()
+    {
+        CFruitMachineCtrllor.GetInstance().OnReset();
+        Open("p10fruit", null, null);
+        Assert.True(Frames(() => CFruitMachineCtrllor.GetInstance().IsReady()));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_lottery"));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_LotterySelect/uiRootMin/button/button1"));
+        Transform wnd = EngineHost.Find(Cam + "/wnd_FruitMachine").transform;
+        UILabel gold = wnd.Find("ROOT/anchor/GroupMine/photo 1/labalGold").GetComponent<UILabel>();
+        Assert.True(Frames(() => "1,000" == gold.text && !wnd.Find("bgBlack/bg").gameObject.activeSelf));
+        Assert.Equal(8, wnd.Find("ROOT/anchor/GroupBuy").childCount);
+        UICamera.Click(wnd.Find("ROOT/anchor/GroupBuy/1/btn").gameObject);
+        UICamera.Click(wnd.Find("ROOT/anchor/GroupMine/buttonStart").gameObject);
+        Assert.True(Frames(() => null != EngineHost.Find(Cam + "/wnd_FruitMachineResult")));
+        Assert.Equal(string.Format(ZaldaDor.Framework.Misc.CTextHelp.GetInstance().GetText("fruitResultText"), 500, 1),
+            EngineHost.Find(Cam + "/wnd_FruitMachineResult/uiRootMin/success/label/count 3").GetComponent<UILabel>().text);
+        Assert.Equal("1,400", gold.text);
+    }
+
     // Selects the activity in the list, as a click on its row does.
     static void Select(GameObject wnd, DMListView list, int id)
     {
