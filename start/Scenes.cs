@@ -169,6 +169,7 @@ public static class CScenes
         CScenesPart10.Register();
         CScenesPart09.Register();
         CScenesPart08.Register();
+        CScenesPart07Trade.Register();
     }
 
     const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Cam = Root + "/Camera", Top = Cam + "/topShared";

@@ -5,6 +5,10 @@ using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
+    // Gold a diamond buys, as the exchange window counts it (its `ExchangeRate` default).
+    const int EXCHANGE_RATE = 100;
+    // Per role: exchanges made.
+    Dictionary<long, int> m_Exchanges = new Dictionary<long, int>();
 
     void RegisterLobby()
     {
@@ -24,6 +28,56 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_WARE_ITEM_EQUIP] = OnWearToggle;
         m_CustomHandlers[(int)CustomClient.CustomClient__RESPONSE_PLAYER_EQUIP_INFO] = OnAvatarInfo;
         m_CustomHandlers[(int)CustomClient.CustomClient_GIVE_ITEM] = OnGiveItem;
+        m_CustomHandlers[(int)CustomClient.CustomClient_SEND_EXCHANGE_REQUEST] = OnExchange;
+    }
+
+    /// <summary>
+    /// The operator's grant (a test's call, or the console line `diamonds NAME N`): the named role
+    /// has N diamonds, and is told when online. False for no such role.
+    /// </summary>
+    public bool SetDiamonds(string name, int diamonds)
+    {
+        lock (this)
+        {
+            foreach (CAccount acc in m_Accounts.Values)
+            {
+                if (acc.Name == name)
+                {
+                    acc.Diamond = diamonds;
+                    foreach (CServerLink link in m_Links.ToArray())
+                    {
+                        if (link.UserID == acc.UserID)
+                        {
+                            SendMoney(link, acc);
+                        }
+                    }
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Diamonds to gold. Request: diamonds. Answer: 0, the diamonds, the gold they bought, 0 (no
+    /// surprise) and the role's exchanges so far; 1 when the role lacks the diamonds.
+    /// </summary>
+    void OnExchange(CServerLink link, List<object> units)
+    {
+        int diamonds = Arg(units, 1);
+        CAccount acc = FindUser(link.UserID);
+        if (null == acc || diamonds <= 0 || diamonds > acc.Diamond)
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_RESPONSE_EXCHANGE_RESULT, 1));
+            return;
+        }
+        acc.Diamond -= diamonds;
+        acc.Gold += (long)diamonds * EXCHANGE_RATE;
+        int times;
+        m_Exchanges.TryGetValue(link.UserID, out times);
+        m_Exchanges[link.UserID] = ++times;
+        SendMoney(link, acc);
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_RESPONSE_EXCHANGE_RESULT, 0, diamonds, diamonds * EXCHANGE_RATE, 0, times));
     }
 
     /// <summary>

@@ -248,4 +248,25 @@ public class Part07LobbyTests : IDisposable
         Click("wnd_Shop/Group-buying/uiRootMin/btn_ok");
         Assert.True(Frames(0, () => null != CItemManager.GetInstance().GetItemByID(10700001) && 700 == Gold()));
     }
+
+    // The top bar's gold button opens the exchange: without diamonds the client's own check stops
+    // it; with diamonds the amount chosen buys gold at the window's rate.
+    [Fact]
+    public void ExchangeTurnsDiamondsIntoGold()
+    {
+        m_Harness.EnterLobbyScene("p07exch");
+        Click("topShared/uiRootMin/anchorRT/gold/btn_add");
+        Frames(2);
+        const string ex = "wnd_Exchange/uiRootMin/root/cellLeft/";
+        Click(ex + "btnExchange0");
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/wnd_MessageBox")));
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnClose");
+        Assert.True(m_Harness.m_Server.SetDiamonds("p07exch", 5));
+        Assert.True(Frames(0, () => 5 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
+        Click(ex + "btnAdd");
+        Click(ex + "btnAdd");
+        Assert.Contains("\"3\"", EngineHost.Tree(Cam + "/" + ex + "Exchangecon 1/exchangeTimes"));
+        Click(ex + "btnExchange0");
+        Assert.True(Frames(0, () => 2 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0) && 1300 == Gold()));
+    }
 }

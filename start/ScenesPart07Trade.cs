@@ -1,0 +1,23 @@
+// Part 07's trading windows (exchange, contribution shop, integral mall): what their prefabs hold, as a
+// scene's scripts ("object path:script type", paths from the prefab's name; "path:type.field=value").
+using System.Linq;
+using UnityEngine;
+
+public static class CScenesPart07Trade
+{
+    public static void Register()
+    {
+        // Diamonds to gold, from the top bar's gold button: the amount's buttons and the exchange.
+        const string Ex = "wnd_Exchange/uiRootMin/root/cellLeft/";
+        EngineHost.RegisterInactivePrefab("wnd_Exchange", new string[] { "wnd_Exchange:uiExchange" }.Concat(Buttons("wnd_Exchange",
+            Ex + "btnExchange0:OnBtnClickCallback", "wnd_Exchange/uiRootMin/btnClose:OnBtnClickCallback", Ex + "btnAdd:OnAdd",
+            Ex + "btnSubtract:OnSubtract", Ex + "btnMax:OnClickMaxButton", Ex + "btn100:OnClickOneButton")).ToArray());
+    }
+
+    // Buttons ("path:message"), each sending its message (with the button) to the window.
+    static string[] Buttons(string wnd, params string[] buttons)
+    {
+        return buttons.SelectMany(b => new string[] { b.Substring(0, b.IndexOf(':')) + ":UIButtonMessage.target=" + wnd,
+            b.Substring(0, b.IndexOf(':')) + ":UIButtonMessage.functionName=" + b.Substring(b.IndexOf(':') + 1) }).ToArray();
+    }
+}
