@@ -164,6 +164,7 @@ public static class CScenes
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
             Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
         CScenesPart05.Register();
+        CScenesPart07a.Register();
         CScenesPart10.Register();
         CScenesPart09.Register();
         CScenesPart08.Register();

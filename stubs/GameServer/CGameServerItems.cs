@@ -20,6 +20,9 @@ public partial class CGameServer
         new int[] { 80101, 0, 10, 0, 2, 1 },
         new int[] { 6, 0, 100, 0, 2, 1 },
         new int[] { 10700002, BRAND_PAGE, 500, 0, 4, 3 },
+        new int[] { 70001, 0, 50, 0, 2, 2 },
+        new int[] { 70101, 0, 20, 0, 2, 1 },
+        new int[] { 10403, 0, 30, 0, 2, 1 },
     };
     // Fruit machine results in turn: fruit and how many times its bet is paid.
     static readonly int[] s_FruitResults = { 0, 1, 2 };
@@ -39,6 +42,7 @@ public partial class CGameServer
     const short PROP_AMOUNT = 7;
     const short PROP_EQUIP_STATE = 8;
     const short PROP_VALID_TIME = 22;
+    const short PROP_EMBED_GEM = 24;
 
     // Per role: config id -> count in the bag, config id -> the item's server id, the items worn;
     // fruit machine draws made and score.
@@ -80,17 +84,17 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// An item of the bag as its properties: server id, then config id, amount and whether it is
-    /// worn.
+    /// An item of the bag as its properties: server id, then config id, amount, whether it is
+    /// worn, days valid (999 for ever) and the jewel in it.
     /// </summary>
     void SendItem(CServerLink link, int configID)
     {
         int amount;
         Bag(link.UserID).TryGetValue(configID, out amount);
         int serverID = m_ItemIDs[link.UserID][configID];
-        link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(4).Short(PROP_CONFIG_ID).Int(configID)
+        link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(5).Short(PROP_CONFIG_ID).Int(configID)
             .Short(PROP_AMOUNT).Int(amount).Short(PROP_EQUIP_STATE).Int(m_Worn[link.UserID].Contains(serverID) ? 1 : 0)
-            .Short(PROP_VALID_TIME).Int(0));
+            .Short(PROP_VALID_TIME).Int(999).Short(PROP_EMBED_GEM).Int(GemOf(link.UserID, serverID)));
     }
 
     int FindItem(long userID, int serverID)

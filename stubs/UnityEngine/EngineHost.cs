@@ -49,12 +49,34 @@ namespace UnityEngine
         public static void RegisterScene(string sceneName, params string[] scriptTypeNames)
         {
             s_scenes[sceneName] = scriptTypeNames;
+            s_sceneOnly.Clear();
+        }
+
+        // The game's scripts that a scene places and no prefab holds stand only where the scene put them:
+        // GetComponent adds none elsewhere (a search for the top bar's gold window gave every window one).
+        static readonly Dictionary<Type, bool> s_sceneOnly = new Dictionary<Type, bool>();
+        internal static bool SceneOnly(Type t)
+        {
+            bool only;
+            if (!s_sceneOnly.TryGetValue(t, out only))
+            {
+                Func<IEnumerable<string[]>, bool> holds = lists => lists.Any(l => l.Any(s => ScriptType(s) == t.Name));
+                s_sceneOnly[t] = only = t.Assembly.GetName().Name == "ZaldaDor" && holds(s_scenes.Values) && !holds(s_prefabs.Values);
+            }
+            return only;
+        }
+
+        static string ScriptType(string s)
+        {
+            int colon = s.IndexOf(':'), eq = s.IndexOf('=');
+            return eq < 0 ? s.Substring(colon + 1) : s.Substring(colon + 1, s.LastIndexOf('.', eq) - colon - 1);
         }
 
         // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name (any case, as resource paths are lowered); each instance gets them.
         public static void RegisterPrefab(string prefabName, params string[] scriptTypeNames)
         {
             s_prefabs[prefabName] = scriptTypeNames;
+            s_sceneOnly.Clear();
         }
 
         // A prefab saved inactive: its copies wake when the game activates them (after their page init).
@@ -117,7 +139,7 @@ namespace UnityEngine
             foreach (string s in scripts ?? new string[0])
             {
                 int colon = s.IndexOf(':'), eq = s.IndexOf('=');
-                string type = eq < 0 ? s.Substring(colon + 1) : s.Substring(colon + 1, s.LastIndexOf('.', eq) - colon - 1);
+                string type = ScriptType(s);
                 string path = colon < 0 ? type : s.Substring(0, colon);
                 Type t = ResolveType(type);
                 if (t == null)

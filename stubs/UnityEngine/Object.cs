@@ -146,11 +146,12 @@ namespace UnityEngine
             return null;
         }
 
-        // A component that the object lacks is added (prefabs are missing), unless it cannot be made.
+        // A component that the object lacks is added (prefabs are missing), unless it cannot be made
+        // or is a script that only a scene places.
         public Component GetComponent(Type t)
         {
             Component c = Find(t);
-            if (c == null && !t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t) && !m_dead)
+            if (c == null && !t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t) && !m_dead && !EngineHost.SceneOnly(t))
             {
                 c = AddComponent(t);
             }

@@ -63,7 +63,8 @@ public class Part07LobbyTests : IDisposable
     }
 
     // The shop lists the server's goods in rows; a good clicked shows its buttons; the cart button
-    // asks the amount, the balance buys it, and an amount the role cannot pay for is stopped there.
+    // asks the amount, the balance buys it (the top bar's gold goes down), and an amount the role
+    // cannot pay for is stopped there.
     [Fact]
     public void ShopBuysAGoodAndStopsWhatTheRoleCannotPay()
     {
@@ -77,6 +78,7 @@ public class Part07LobbyTests : IDisposable
         BuyFromCart(good, false);
         Assert.True(Frames(0, () => roses < CPropManager.GetInstance().GetPropAmount(30001) && Gold() < gold));
         Assert.Equal(gold - 20, Gold());
+        Assert.True(Frames(0, () => (gold - 20).ToString("N0") == EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text));
         BuyFromCart(good, true);
         Frames(10);
         Assert.Equal(enumPersonPage.PersonPage_Blance, CWndController.GetInstance().ActivePage);
@@ -227,5 +229,63 @@ public class Part07LobbyTests : IDisposable
         Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
         Assert.True(Frames(0, () => 3 == CPropManager.GetInstance().GetPropAmount(80101)));
         Assert.Null(CItemManager.GetInstance().GetItemByID(10700001));
+    }
+
+    // The magic workshop, from the lobby's workshop button: a coat and a jewel chosen in the picker,
+    // the jewel put in; the jewel upgraded with its material; taken out whole with the chisel.
+    [Fact]
+    public void MagicWorkshopFloodsUpgradesAndRemovesAJewel()
+    {
+        m_Harness.EnterLobbyScene("p07magic");
+        // The controller that ticks the pages, as the start makes it.
+        new GameObject("GameController").AddComponent<CGameController>();
+        foreach (int goods in new int[] { 10700001, 70001, 70101, 10403 })
+        {
+            CShopManager.GetInstance().SendBuyRequestToServer(false, goods, 1, 0, 0);
+        }
+        Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(10403)));
+        CItemData coat = CItemManager.GetInstance().GetItemByID(10700001);
+        Click("wnd_Main/btn_workShop");
+        Frames(2);
+        Click("wnd_WorkShopSelect/uiRootMin/icon/icon2");
+        Frames(2);
+        Click("wnd_MagicWorkShop/uiRootMin/icon/icon1");
+        Frames(2);
+        Choose("wnd_MagicFlood/uiRootMin/MFQ/MFQ");
+        Choose("wnd_MagicFlood/uiRootMin/MFQ/BSButton/button 1");
+        Click("wnd_MagicFlood/uiRootMin/MFQ/GZButton/button 3");
+        Assert.True(Frames(0, () => "1" == EngineHost.Find(Cam + "/wnd_MagicFlood/uiRootMin/MFQ/MFQ/icon/icon 1/label").GetComponent<UILabel>().text));
+        Assert.Equal(70001, coat.property.GetInt("EmbedGemId", 0));
+        Click("wnd_MagicFlood/uiRootMin/Closebutton");
+        Frames(2);
+        Click("wnd_MagicWorkShop/uiRootMin/icon/icon2");
+        Frames(2);
+        Choose("wnd_MagicUpgrade/uiRootMin/AdvancedMagic/MFQ/bg 3");
+        Assert.True(Frames(0, () => null != MagicWorkShopConfig.GetInstance().GetMaterialList(coat.serverID)));
+        Frames(2);
+        Click("wnd_MagicUpgrade/uiRootMin/AdvancedMagic/GZButton/button 3");
+        Assert.True(Frames(0, () => 70002 == coat.property.GetInt("EmbedGemId", 0)));
+        Assert.Equal(0, CPropManager.GetInstance().GetPropAmount(70101));
+        Click("wnd_MagicUpgrade/uiRootMin/Closebutton");
+        Frames(2);
+        Click("wnd_MagicWorkShop/uiRootMin/icon/icon1");
+        Frames(2);
+        Choose("wnd_MagicFlood/uiRootMin/MFQ/MFQ");
+        Click("wnd_MagicFlood/uiRootMin/MFQ/YCBSButton/button 2");
+        Frames(2);
+        Click("wnd_MagicRemove/uiRootMin/uiRoot/Select");
+        Click("wnd_MagicRemove/uiRootMin/uiRoot/Button/btnOK");
+        Assert.True(Frames(0, () => 0 == coat.property.GetInt("EmbedGemId", -1) && 1 == CPropManager.GetInstance().GetPropAmount(70002)));
+    }
+
+    // A workshop button that opens the picker; its first item is chosen and confirmed.
+    static void Choose(string button)
+    {
+        Click(button);
+        Frames(3);
+        Assert.Equal(enumPersonPage.PersonPage_MagicWorkShopChooseItem, CWndController.GetInstance().ActivePage);
+        Click("wnd_MagicChooseItem/PanelListView/Controler/item0/1");
+        Click("wnd_MagicChooseItem/uiRootMin/Surebutton");
+        Frames(3);
     }
 }

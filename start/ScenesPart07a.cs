@@ -1,0 +1,20 @@
+// Part 07's magic workshop windows: what their prefabs hold, as a scene's scripts (a prefab's paths start with its name).
+using System.Linq;
+using UnityEngine;
+
+public static class CScenesPart07a
+{
+    const string Choose = "wnd_MagicChooseItem", Row = "magicChooseRow";
+
+    public static void Register()
+    {
+        // The upgrade page's five material cells.
+        EngineHost.RegisterInactivePrefab("wnd_MagicUpgrade", Enumerable.Range(1, 5).Select(i => "wnd_MagicUpgrade/uiRootMin/AdvancedMagic/icon/icon " + i + ":UpgradeMaterialCell").ToArray());
+        // The picker: its sub-type buttons and its list of rows of three cells, each pressed to be chosen.
+        EngineHost.RegisterInactivePrefab(Choose, Choose + "/buttonlist:DMListView", Choose + "/buttonlist:DMListView.m_childPath=Prefab/ui/avatar/btnItem",
+            Choose + "/buttonlist:uiBtnList", Choose + "/PanelListView:DMListView", Choose + "/PanelListView:DMListView.m_childPath=Prefab/ui/magic/" + Row);
+        EngineHost.RegisterInactivePrefab(Row, new string[] { Row + ":DMListViewItem", Row + ":uiMagicWrokShopChooseItemGroup" }
+            .Concat(new string[] { "1", "2", "3" }.SelectMany(c => new string[] { Row + "/" + c + ":uiMagicWorkShopChooseItemCell", Row + "/" + c + ":UIButtonMessage",
+                Row + "/" + c + ":UIButtonMessage.target=" + Row + "/" + c, Row + "/" + c + ":UIButtonMessage.functionName=OnItemPress" })).ToArray());
+    }
+}
