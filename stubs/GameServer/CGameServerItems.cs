@@ -42,7 +42,6 @@ public partial class CGameServer
     const short PROP_AMOUNT = 7;
     const short PROP_EQUIP_STATE = 8;
     const short PROP_VALID_TIME = 22;
-    const short PROP_EMBED_GEM = 24;
 
     // Per role: config id -> count in the bag, config id -> the item's server id, the items worn;
     // fruit machine draws made and score.
@@ -94,7 +93,7 @@ public partial class CGameServer
         int serverID = m_ItemIDs[link.UserID][configID];
         link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(5).Short(PROP_CONFIG_ID).Int(configID)
             .Short(PROP_AMOUNT).Int(amount).Short(PROP_EQUIP_STATE).Int(m_Worn[link.UserID].Contains(serverID) ? 1 : 0)
-            .Short(PROP_VALID_TIME).Int(999).Short(PROP_EMBED_GEM).Int(GemOf(link.UserID, serverID)));
+            .Short(PROP_VALID_TIME).Int(999).Short((short)System.Array.IndexOf(s_PropNames, "EmbedGemId")).Int(GemOf(link.UserID, serverID)));
     }
 
     int FindItem(long userID, int serverID)
@@ -321,11 +320,16 @@ public partial class CGameServer
 
     /// <summary>
     /// Open asks whether the machine runs, join (1) and leave (0) enter and leave it: the answer is
-    /// 1 while the role is in.
+    /// 1 while the role is in. A role joining is told the gold it plays with and its score.
     /// </summary>
     void OnFruitOpen(CServerLink link, List<object> units)
     {
         bool bJoin = (int)units[0] == (int)CustomClient.CustomClient_FRUIT_IS_OPEN || 1 == Arg(units, 1);
+        CAccount acc = FindUser(link.UserID);
+        if ((int)units[0] == (int)CustomClient.CustomClient_FRUIT_SET_ENABLE && bJoin && null != acc)
+        {
+            SendFruitCash(link, acc);
+        }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_FRUIT_IS_OPEN, bJoin ? 1 : 0));
     }
 
@@ -365,6 +369,15 @@ public partial class CGameServer
         acc.Gold += won - bet;
         m_FruitScores[link.UserID] = score += scoreWon;
         SendMoney(link, acc);
+        SendFruitCash(link, acc);
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, 1, 1 << (21 - line), s_FruitRates[line], won, scoreWon, acc.Gold, score));
+    }
+
+    void SendFruitCash(CServerLink link, CAccount acc)
+    {
+        long score;
+        m_FruitScores.TryGetValue(acc.UserID, out score);
+        link.Send(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(acc.UserID).Short(2).Short((short)System.Array.IndexOf(s_PropNames, "FruitGCash")).Long(acc.Gold)
+            .Short((short)System.Array.IndexOf(s_PropNames, "FruitScore")).Long(score));
     }
 }
