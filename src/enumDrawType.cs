@@ -1,5 +1,6 @@
 /// <summary>
-/// The wish fountain's draw request: the currency, then the number of draws.
+/// The wish fountain's draw request: the currency, then the kind of draw (LotteryType: 3 one with
+/// gold, 4 one with diamonds, 5 and 6 ten), as the reward window's "again" buttons send it.
 /// </summary>
 public enum enumDrawType
 {
@@ -9,8 +10,8 @@ public enum enumDrawType
 
 public enum enumDrawItemNum
 {
-    enumDrawItemNum_GoldOne = 1,
-    enumDrawItemNum_GoldTen = 10,
-    enumDrawItemNum_DiamondOne = 1,
-    enumDrawItemNum_DiamondTen = 10,
+    enumDrawItemNum_GoldOne = 3,
+    enumDrawItemNum_DiamondOne = 4,
+    enumDrawItemNum_GoldTen = 5,
+    enumDrawItemNum_DiamondTen = 6,
 }

@@ -86,6 +86,7 @@ public static class CScenes
             Scripts(Top, "uiMyBindDiamondWnd"),
             Scripts(Top, "uiMyEnergyWnd"),
             Scripts("Scene3D/Camera", "Camera"),
+            Scripts("3DRoot/Camera", "Camera"),
             Scripts("Scene3D/role", "ScenePersonalMainRole"),
             Scripts(Cam + "/wnd_Main", "ScenePersonalWndGameStart"),
             Scripts(Cam + "/wnd_Main/clkRole", "ScenePersonalClkRole"),
@@ -165,6 +166,7 @@ public static class CScenes
             Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
         CScenesPart05.Register();
         CScenesPart10.Register();
+        CScenesPart10.RegisterPetsWishesLevels();
         CScenesPart09.Register();
         CScenesPart08.Register();
     }

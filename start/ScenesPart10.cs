@@ -4,7 +4,7 @@
 using System.Linq;
 using UnityEngine;
 
-public static class CScenesPart10
+public static partial class CScenesPart10
 {
     public static void Register()
     {

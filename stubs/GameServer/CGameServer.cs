@@ -24,6 +24,7 @@ public partial class CGameServer
         // A new role starts with this gold and no diamonds.
         public long Gold = 1000;
         public int Diamond;
+        public int Level = 1, Experience;
     }
 
     class CQuestion
@@ -97,6 +98,9 @@ public partial class CGameServer
         RegisterIdols();
         RegisterCouples();
         RegisterPart10();
+        RegisterWishes();
+        RegisterPets();
+        RegisterLevelAwards();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
@@ -325,9 +329,10 @@ public partial class CGameServer
         }
         link.Send(table);
         link.Send(Msg(enumS2C.SERVER_ADD_OBJECT).Long(acc.UserID).Short(1).Int(0)
-            .Short(7).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(1).Short(3).Int(0).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond)
+            .Short(7).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(acc.Level).Short(3).Int(0).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond)
             .Short((short)Array.IndexOf(s_PropNames, "GuildId")).Int(GuildOf(acc.UserID)));
         link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
+        LoginDays(acc.UserID).Add(DateTime.Today);
         SendTasks(link);
     }
 

@@ -7,11 +7,13 @@ using ZaldaDor.Net.Protocol;
 public partial class CGameServer
 {
     // Activities on offer: id, name, list (2) or own entry (1); 6 is the daily first win, 9 the sign-in.
-    static readonly int[] s_ActivityIDs = { 1, 2, 3, 6, 7, 9, 10, 11, 12, 14, 18, 22, 25, 48, 49, 50, 52 };
-    static readonly string[] s_ActivityNames = { "Gift code", "First recharge", "New player", "First win", "Double award", "Sign in",
+    static readonly int[] s_ActivityIDs = { 1, 2, 3, 4, 6, 7, 9, 10, 11, 12, 14, 18, 22, 25, 48, 49, 50, 52 };
+    static readonly string[] s_ActivityNames = { "Gift code", "First recharge", "New player", "Login award", "First win", "Double award", "Sign in",
         "Level award", "Valentine", "New year eve", "Day recharge", "In guild", "Cumulative recharge", "Fast level", "Gift package",
         "Rebate", "Keep login", "Duobao discount" };
     static readonly int[] s_OnlineMinutes = { 0, 10, 30, 60, 120 };
+    // The login award's grades: days logged in.
+    const int LOGIN_GRADES = 3;
     const int FIRST_WIN_GOODS = 10001;
     const int SIGN_GOODS = 30001;
     const string GIFT_CODE = "DANCE2026";
@@ -19,6 +21,7 @@ public partial class CGameServer
     // Per role: the activities whose award it has taken today, and the days it has signed in.
     Dictionary<long, HashSet<int>> m_Claimed = new Dictionary<long, HashSet<int>>();
     Dictionary<long, List<DateTime>> m_SignDays = new Dictionary<long, List<DateTime>>();
+    Dictionary<long, HashSet<DateTime>> m_LoginDays = new Dictionary<long, HashSet<DateTime>>();
 
     void RegisterActivities()
     {
@@ -35,6 +38,16 @@ public partial class CGameServer
             m_Claimed[userID] = set = new HashSet<int>();
         }
         return set;
+    }
+
+    HashSet<DateTime> LoginDays(long userID)
+    {
+        HashSet<DateTime> days;
+        if (!m_LoginDays.TryGetValue(userID, out days))
+        {
+            m_LoginDays[userID] = days = new HashSet<DateTime>();
+        }
+        return days;
     }
 
     List<DateTime> SignDays(long userID)
@@ -92,6 +105,19 @@ public partial class CGameServer
                 break;
             case 6:
                 data = Join(new object[] { taken ? 0 : 1, 0 }, goods);
+                break;
+            case 4:
+                // The grade reached (days logged in, less one), the grades (0 if taken), then each grade's goods.
+                data = new object[] { LoginDays(link.UserID).Count - 1, LOGIN_GRADES };
+                for (int grade = 0; grade < LOGIN_GRADES; ++grade)
+                {
+                    data = Join(data, new object[] { Claimed(link.UserID).Contains(4000 + grade) ? 0 : 1 });
+                }
+                data = Join(data, new object[] { LOGIN_GRADES });
+                for (int grade = 0; grade < LOGIN_GRADES; ++grade)
+                {
+                    data = Join(data, new object[] { 1 }, goods);
+                }
                 break;
             case 5:
                 // Minutes online, then five grades (minutes needed, 1 if taken), then each grade's goods.
@@ -184,6 +210,12 @@ public partial class CGameServer
             int grade = ext is int ? (int)ext : -1;
             bGiven = grade >= 0 && grade < s_OnlineMinutes.Length && (DateTime.Now - link.Since).TotalMinutes >= s_OnlineMinutes[grade]
                 && Claimed(link.UserID).Add(5000 + s_OnlineMinutes[grade]);
+        }
+        else if (4 == id)
+        {
+            // A login grade: its index; given once, when the role has logged in on that many days.
+            int grade = ext is int ? (int)ext : -1;
+            bGiven = grade >= 0 && grade < LOGIN_GRADES && grade < LoginDays(link.UserID).Count && Claimed(link.UserID).Add(4000 + grade);
         }
         else if (9 == id || 13 == id)
         {

@@ -112,6 +112,7 @@ public partial class CGameServer
         }
         m_Dances.Remove(room);
         SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units(end.ToArray()));
+        room.Members.ForEach(m => GainExperience(m, SONG_EXPERIENCE));
     }
 
     // The sections of the song's beat map (data/SoundInfo/<song>.xml).

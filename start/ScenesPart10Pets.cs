@@ -1,0 +1,44 @@
+// Part 10's pet, wish fountain, level-up award and login award windows: what their prefabs hold
+// (as in ScenesPart10.cs).
+using System.Linq;
+using UnityEngine;
+
+public static partial class CScenesPart10
+{
+    public static void RegisterPetsWishesLevels()
+    {
+        string gold = "root0/WndGold/uiRootMin/root/CD/", diamond = "root0/WndDimond/uiRootMin/root/CD/";
+        EngineHost.RegisterInactivePrefab("wnd_wish", Join(
+            new string[] { "wnd_wish:WishFountainWnd", "wnd_wish/root0/WndGold:uiDrawItem", "wnd_wish/root0/WndDimond:uiDrawItem",
+                "wnd_wish/Draw Panel:RewardWnd", "wnd_wish/Draw Panel/panel/boxrootone/box8:uiRewardItem" },
+            Enumerable.Range(1, 10).Select(i => "wnd_wish/Draw Panel/panel/boxrootten/box" + i + ":uiRewardItem").ToArray(),
+            Button("wnd_wish", gold + "onebutton", "OnGoldDrawOnceCallBack"),
+            Button("wnd_wish", gold + "tenbutton", "OnGoldDrawTenCallBack"),
+            Button("wnd_wish", diamond + "onebutton", "OnDiamondDrawOnceCallBack"),
+            Button("wnd_wish", diamond + "tenbutton", "OnDiamondDrawTenCallBack"),
+            Button("wnd_wish/Draw Panel", "panel/oneBtn", "OnOnceAgain"),
+            Button("wnd_wish/Draw Panel", "panel/tenBtn", "OnTenTimeAgain"),
+            Button("wnd_wish/Draw Panel", "panel/closeBtn", "OnCloseCallBack")));
+        EngineHost.RegisterInactivePrefab("wnd_levelupreward", Join(
+            new string[] { "wnd_levelupreward:uiLevelUpRewardWnd", "wnd_levelupreward/root:uiLevelUpWndManager" },
+            List("wnd_levelupreward/leveluprewardlist", "levelupcell"),
+            List("wnd_levelupreward/memberleveluplist", "levelupcell")));
+        EngineHost.RegisterInactivePrefab("levelupcell", "levelupcell:uiLevelUpCell", "levelupcell:DMListViewItem");
+        string train = "UIPetMain/TrainRoot/HandleRoot/";
+        EngineHost.RegisterInactivePrefab("wnd_mainpet", Join(
+            new string[] { "wnd_mainpet:petMainUI", "wnd_mainpet/HeartPopPanel:PetBuyEnergy", "wnd_mainpet/UIPetMain/Pet/PetModelRoot:PetRotation" },
+            List("wnd_mainpet/PetList/pet", "petitem"),
+            Button("wnd_mainpet", "UIPetMain/button/BtnFollow", "OnClickFollow"),
+            Button("wnd_mainpet", "UIPetMain/button/BtnUnload", "OnClickUnload"),
+            Button("wnd_mainpet", "UIPetMain/tab/upgrade", "ChangeToUpgrade"),
+            Button("wnd_mainpet", "UIPetMain/tab/train", "ChangeToUpQuality"),
+            Button("wnd_mainpet", train + "trainHandle/MaterialsOne/EatMaterial", "OnClickGetMaterialByEat"),
+            Button("wnd_mainpet", train + "trainHandle/btn_buyEnergy", "OnClickBuyEnergy"),
+            Button("wnd_mainpet/HeartPopPanel", "root/Panel/btn_buy", "OnBtnClickCallback"),
+            Button("wnd_mainpet/HeartPopPanel", "root/Panel/btn_close", "OnPageHide")));
+        EngineHost.RegisterInactivePrefab("petitem", "petitem:petUI", "petitem:DMListViewItem");
+        Activity(4, "uiLoginAward");
+        EngineHost.RegisterPrefab("awarditem", Join(new string[] { "awarditem:uiAwardItem", "awarditem:DMListViewItem" },
+            Button("awarditem", "btn", "OnClickItem")));
+    }
+}
