@@ -314,6 +314,75 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal("1,400", gold.text);
     }
 
+    // A level gained in the lobby opens the level-up window with the stand-in's awards of that level;
+    // the login award offers the first day's grade, which is claimed once.
+    [Fact]
+    public void LevelUpAndLoginAwardWindowsOpenAndPay()
+    {
+        Open("p10level", null, null, true);
+        Assert.True(Frames(() => null != CLeveluprewardConfig.GetInstance().GetAwardInfo(2, LevelUpAwardType.Level)));
+        IHelp.GetMainRole().GetNetProperty().SetInt("Level", 2);
+        Transform up = null;
+        Assert.True(Frames(() => null != (up = EngineHost.Find(Cam + "/wnd_LevelUpReward")?.transform) && up.gameObject.activeSelf));
+        Assert.Equal("Level 2 reached!", up.Find("root/bg/label").GetComponent<UILabel>().text);
+        Assert.Equal(2, up.Find("leveluprewardlist").GetComponent<DMListView>().GetCount());
+        UICamera.Click(up.Find("root/closeButton").gameObject);
+        EngineHost.Frames(2);
+        Assert.Null(EngineHost.Find(Cam + "/wnd_LevelUpReward"));
+
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_activity"));
+        GameObject wnd = EngineHost.Find(Cam + "/wnd_Activity");
+        DMListView list = wnd.transform.Find("innerList/uiNewServerActivities").GetComponent<DMListView>();
+        Assert.True(Frames(() => CActivityManager.GetInstance().IsActivityListReady() && list.GetCount() > 17));
+        Select(wnd, list, 4);
+        CActivityLoginAward login = (CActivityLoginAward)CActivityManager.GetInstance().GetActivityDetail(4);
+        Assert.True(Frames(() => login.IsDataReady && 3 == CActivityManager.CommonActivityAwardList.GetCount()));
+        Assert.Equal(enumAwardState.DisableAccept, login.GetAwardInfoByIndex(1).AwardState);
+        UICamera.Click(CActivityManager.CommonActivityAwardList.GetChild(0).Find("btn").gameObject);
+        Assert.True(Frames(() => enumAwardState.Accepted == login.GetAwardInfoByIndex(0).AwardState));
+        login.IsDataReady = false;
+        CActivityManager.GetInstance().RequestActivityDetail(4);
+        Assert.True(Frames(() => login.IsDataReady));
+        Assert.Equal(enumAwardState.Accepted, login.GetAwardInfoByIndex(0).AwardState);
+    }
+
+    // The pet window shows the role's pet; eating spends its energy for a material; an energy
+    // purchase (it costs diamonds, which the role lacks) is refused.
+    [Fact]
+    public void PetShownEatsItsEnergyAndAnUnpaidEnergyPurchaseIsRefused()
+    {
+        CPetManager.GetInstance().IsDataReady = false;
+        Open("p10pet", null, null);
+        Assert.True(Frames(() => CPetManager.GetInstance().IsDataReady));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_pet"));
+        Assert.Equal(enumPersonPage.PersonPage_MainPet, CWndController.GetInstance().ActivePage);
+        Transform pet = EngineHost.Find(Cam + "/wnd_MainPet").transform, handle = pet.Find("UIPetMain/TrainRoot/HandleRoot/trainHandle");
+        UILabel energy = handle.Find("NextQuality 1").GetComponent<UILabel>();
+        Assert.True(Frames(() => energy.text.StartsWith("30/")));
+        Assert.Equal("Pet", pet.Find("UIPetMain/Pet/title/PetName").GetComponent<UILabel>().text);
+        UICamera.Click(pet.Find("UIPetMain/tab/train").gameObject);
+        UICamera.Click(handle.Find("MaterialsOne/EatMaterial").gameObject);
+        Assert.True(Frames(() => "20/100" == energy.text));
+        UICamera.Click(handle.Find("btn_buyEnergy").gameObject);
+        Assert.Equal("10", pet.Find("HeartPopPanel/root/Panel/neirong/txt03").GetComponent<UILabel>().text);
+        UICamera.Click(pet.Find("HeartPopPanel/root/Panel/btn_buy").gameObject);
+        Frames(() => false);
+        Assert.Equal("20/100", energy.text);
+    }
+
+    // The wish fountain shows its free wishes; a free gold wish brings a prize, shown in the result panel.
+    [Fact]
+    public void WishMadeAndItsPrizeShown()
+    {
+        GameObject wnd = Open("p10wish", "btn_wish", enumPersonPage.PersonPage_Wish);
+        UILabel free = wnd.transform.Find("root0/WndGold/uiRootMin/root/CD/time").GetComponent<UILabel>();
+        Assert.True(Frames(() => "Free wishes 5/5" == free.text));
+        UICamera.Click(wnd.transform.Find("root0/WndGold/uiRootMin/root/CD/onebutton").gameObject);
+        Transform result = wnd.transform.Find("Draw Panel");
+        Assert.True(Frames(() => result.gameObject.activeSelf && "Free wishes 4/5" == free.text));
+        Assert.Equal("x1", result.Find("panel/boxrootone/box8/count").GetComponent<UILabel>().text);
+    }
+
     // Selects the activity in the list, as a click on its row does.
     static void Select(GameObject wnd, DMListView list, int id)
     {
