@@ -70,7 +70,8 @@ public static class CScenesPart10
         // The fruit machine's eight bet buttons and its ring of 22 fruits (one a result line).
         EngineHost.RegisterInactivePrefab("wnd_fruitmachine", "wnd_fruitmachine/ROOT/anchor/GroupBuy:Transform.childCount=8",
             "wnd_fruitmachine/ROOT/anchor/GroupResult:Transform.childCount=22");
-        EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward" }
+        EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward",
+                "wnd_indiana/uiRootMin/result:GameObject.activeSelf=false", "wnd_indiana/uiRootMin/reward:GameObject.activeSelf=false" }
             .Concat(System.Linq.Enumerable.Range(1, 14).Select(i => "wnd_indiana/uiRootMin/left/BAO/item" + i + ":uiLotteryItem"))
             .Concat(System.Linq.Enumerable.Range(1, 5).Select(i => "wnd_indiana/uiRootMin/right/baoxiang/" + i + ":uiBoxItem")).ToArray());
         EngineHost.RegisterInactivePrefab("wnd_lotteryshop", List("wnd_lotteryshop/BAO/List", "lotteryshopitem"));

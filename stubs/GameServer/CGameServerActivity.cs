@@ -14,6 +14,8 @@ public partial class CGameServer
     static readonly int[] s_OnlineMinutes = { 0, 10, 30, 60, 120 };
     const int FIRST_WIN_GOODS = 10001;
     const int SIGN_GOODS = 30001;
+    // The first online grade pays diamonds (award goods 5, CItemBase.DiamondID).
+    const int ONLINE_DIAMONDS = 100;
     const string GIFT_CODE = "DANCE2026";
 
     // Per role: the activities whose award it has taken today, and the days it has signed in.
@@ -104,7 +106,7 @@ public partial class CGameServer
                 data = Join(data, new object[] { 5 });
                 foreach (int need in s_OnlineMinutes)
                 {
-                    data = Join(data, new object[] { 1 }, goods);
+                    data = Join(data, new object[] { 1 }, 0 == need ? new object[] { ZaldaDor.Logic.CItemBase.DiamondID, ONLINE_DIAMONDS, 0 } : goods);
                 }
                 break;
             case 7:
@@ -184,6 +186,12 @@ public partial class CGameServer
             int grade = ext is int ? (int)ext : -1;
             bGiven = grade >= 0 && grade < s_OnlineMinutes.Length && (DateTime.Now - link.Since).TotalMinutes >= s_OnlineMinutes[grade]
                 && Claimed(link.UserID).Add(5000 + s_OnlineMinutes[grade]);
+            CAccount acc = FindUser(link.UserID);
+            if (bGiven && 0 == grade && null != acc)
+            {
+                acc.Diamond += ONLINE_DIAMONDS;
+                SendMoney(link, acc);
+            }
         }
         else if (9 == id || 13 == id)
         {

@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: part 10's requests (the role's card, the treasure wheel's
-// config and shop) (see CGameServer).
+// config, draws and shop) (see CGameServer).
 using System.Collections.Generic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
@@ -8,6 +8,9 @@ public partial class CGameServer
 {
     // Per role: the card fields it has set (enumCardParams id -> text or number).
     Dictionary<long, Dictionary<int, object>> m_Cards = new Dictionary<long, Dictionary<int, object>>();
+    // Per role: treasure wheel draws made. A draw of one and of five cost these diamonds.
+    Dictionary<long, int> m_DuobaoDraws = new Dictionary<long, int>();
+    const int DUOBAO_ONE = 20, DUOBAO_FIVE = 90;
 
     void RegisterPart10()
     {
@@ -15,6 +18,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)enumClientOp.enumWndCtrl_SetCardInfo] = OnSetCardInfo;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_CONFIG] = OnDuobaoConfig;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_STORE_OPEN] = OnDuobaoStore;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO] = OnDuobaoDraw;
     }
 
     /// <summary>
@@ -25,11 +29,12 @@ public partial class CGameServer
     /// </summary>
     void OnDuobaoConfig(CServerLink link, List<object> units)
     {
-        int type = units.Count > 1 && units[1] is int ? (int)units[1] : 0;
-        List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_CONFIG_ACK, type, 0, 0, 3600, 20, 90, 14 };
+        int type = units.Count > 1 && units[1] is int ? (int)units[1] : 0, draws;
+        m_DuobaoDraws.TryGetValue(link.UserID, out draws);
+        List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_CONFIG_ACK, type, 0, draws, 3600, DUOBAO_ONE, DUOBAO_FIVE, 14 };
         for (int slot = 1; slot <= 14; ++slot)
         {
-            reply.AddRange(new object[] { slot, 0 == slot % 2 ? 30001 : 10001, slot, 7, 14 == slot ? 1 : 0, 0 });
+            reply.AddRange(new object[] { slot, DuobaoGoods(slot), slot, 7, 14 == slot ? 1 : 0, 0 });
         }
         reply.Add(5);
         for (int chest = 1; chest <= 5; ++chest)
@@ -37,6 +42,40 @@ public partial class CGameServer
             reply.AddRange(new object[] { chest * 10, 1, 0, 10700001, 1, 30 });
         }
         reply.AddRange(new object[] { 10, 10, 0 });
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    static int DuobaoGoods(int slot)
+    {
+        return 0 == slot % 2 ? 30001 : 10001;
+    }
+
+    /// <summary>
+    /// A draw of one or five (type, count), paid in diamonds (a bound-diamond draw too: no role has
+    /// bound ones); one the role cannot pay is not made. Answer: type, luck, draws made, the slots
+    /// won (in turn round the wheel), slots owned (none). The slots' goods go to the bag.
+    /// </summary>
+    void OnDuobaoDraw(CServerLink link, List<object> units)
+    {
+        CAccount acc = FindUser(link.UserID);
+        int num = Arg(units, 2), price = 1 == num ? DUOBAO_ONE : 5 == num ? DUOBAO_FIVE : 0, draws;
+        if (null == acc || 0 == price || acc.Diamond < price)
+        {
+            return;
+        }
+        acc.Diamond -= price;
+        SendMoney(link, acc);
+        m_DuobaoDraws.TryGetValue(link.UserID, out draws);
+        List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_ACK, Arg(units, 1), 0, draws + num, num };
+        for (int i = 0; i < num; ++i)
+        {
+            int slot = (draws + i) % 14 + 1;
+            reply.Add(slot);
+            AddToBag(link.UserID, DuobaoGoods(slot), slot);
+            SendItem(link, DuobaoGoods(slot));
+        }
+        m_DuobaoDraws[link.UserID] = draws + num;
+        reply.Add(0);
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
 

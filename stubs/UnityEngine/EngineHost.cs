@@ -119,6 +119,12 @@ namespace UnityEngine
                 int colon = s.IndexOf(':'), eq = s.IndexOf('=');
                 string type = eq < 0 ? s.Substring(colon + 1) : s.Substring(colon + 1, s.LastIndexOf('.', eq) - colon - 1);
                 string path = colon < 0 ? type : s.Substring(0, colon);
+                if (type == "GameObject")
+                {
+                    // A child the prefab saves inactive ("PATH:GameObject.activeSelf=false").
+                    at(path).m_active = s.Substring(eq + 1) != "false";
+                    continue;
+                }
                 Type t = ResolveType(type);
                 if (t == null)
                 {

@@ -269,10 +269,11 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(CUserGuideHelp.GetInstance().CheckStepOver(0));
     }
 
-    // The treasure wheel shows its fourteen goods; a draw the role cannot pay for (it has no
-    // diamonds, the store never charges) is not sent; the wheel's shop opens on its first page.
+    // The treasure wheel shows its fourteen goods; a draw the role cannot pay for (a new role has
+    // no diamonds, the store never charges) is not made; with the diamonds of the first online
+    // award it is, and its prize shows; the wheel's shop opens on its first page.
     [Fact]
-    public void LotteryShowsItsWheelRefusesAnUnpaidDrawAndOpensItsShop()
+    public void LotteryDrawsWithAwardedDiamondsAndOpensItsShop()
     {
         Open("p10lottery", "btn_lottery", null);
         if (CWndController.GetInstance().ActivePage == enumPersonPage.PersonPage_LotterySelect)
@@ -285,8 +286,18 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => CShopConfig.GetInstance().GetName(30001) == wheel.Find("BAO/item14/name/name").GetComponent<UILabel>().text));
         Assert.Equal(CShopConfig.GetInstance().GetName(10001), wheel.Find("BAO/item1/name/name").GetComponent<UILabel>().text);
         UICamera.Click(wheel.Find("middle/BUTTON 1").gameObject);
-        EngineHost.Frames(5);
-        Assert.Equal(CLotteryNew.enumLotteryState.enumLotteryState_Waiting, CLotteryNew.GetInstance().curState);
+        Frames(() => false);
+        Assert.False(EngineHost.Find(Cam + "/wnd_Indiana/uiRootMin/result").activeSelf);
+        CActivityManager.CurrentActivityID = 5;
+        CActivityManager.GetInstance().AcceptAward(0);
+        Assert.True(Frames(() => 100 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
+        CActivityManager.CurrentActivityID = -1;
+        UICamera.Click(wheel.Find("middle/BUTTON 1").gameObject);
+        Transform result = EngineHost.Find(Cam + "/wnd_Indiana/uiRootMin/result").transform;
+        Assert.True(Frames(() => result.gameObject.activeSelf));
+        Assert.Equal(CShopConfig.GetInstance().GetName(10001), result.Find("item3/name/name").GetComponent<UILabel>().text);
+        Assert.Equal(80, IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0));
+        Assert.True(Frames(() => CLotteryNew.enumLotteryState.enumLotteryState_Waiting == CLotteryNew.GetInstance().curState));
         UICamera.Click(wheel.Find("SJSC").gameObject);
         DMListView shop = EngineHost.Find(Cam + "/wnd_LotteryShop/BAO/List").GetComponent<DMListView>();
         Assert.True(Frames(() => 1 == shop.GetCount()));
