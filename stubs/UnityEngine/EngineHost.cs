@@ -141,6 +141,12 @@ namespace UnityEngine
                 int colon = s.IndexOf(':'), eq = s.IndexOf('=');
                 string type = ScriptType(s);
                 string path = colon < 0 ? type : s.Substring(0, colon);
+                if (type == "GameObject")
+                {
+                    // A child the prefab saves inactive ("PATH:GameObject.activeSelf=false").
+                    at(path).m_active = s.Substring(eq + 1) != "false";
+                    continue;
+                }
                 Type t = ResolveType(type);
                 if (t == null)
                 {
