@@ -86,6 +86,7 @@ public static class CScenes
             Scripts(Top, "uiMyBindDiamondWnd"),
             Scripts(Top, "uiMyEnergyWnd"),
             Scripts("Scene3D/Camera", "Camera"),
+            Scripts("3DRoot/Camera", "Camera"),
             Scripts("Scene3D/role", "ScenePersonalMainRole"),
             Scripts(Cam + "/wnd_Main", "ScenePersonalWndGameStart"),
             Scripts(Cam + "/wnd_Main/clkRole", "ScenePersonalClkRole"),
@@ -166,7 +167,9 @@ public static class CScenes
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
             Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
         CScenesPart05.Register();
+        CScenesPart07a.Register();
         CScenesPart10.Register();
+        CScenesPart10.RegisterPetsWishesLevels();
         CScenesPart09.Register();
         CScenesPart08.Register();
         CScenesPart07Trade.Register();

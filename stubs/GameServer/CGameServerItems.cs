@@ -20,6 +20,9 @@ public partial class CGameServer
         new int[] { 80101, 0, 10, 0, 2, 1 },
         new int[] { 6, 0, 100, 0, 2, 1 },
         new int[] { 10700002, BRAND_PAGE, 500, 0, 4, 3 },
+        new int[] { 70001, 0, 50, 0, 2, 2 },
+        new int[] { 70101, 0, 20, 0, 2, 1 },
+        new int[] { 10403, 0, 30, 0, 2, 1 },
     };
     // Group buying: goods of this tag are sold at a discount that grows with the roles that bought
     // them (buyers from, discount in percent), out of a stock, for three days.
@@ -86,17 +89,17 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// An item of the bag as its properties: server id, then config id, amount and whether it is
-    /// worn.
+    /// An item of the bag as its properties: server id, then config id, amount, whether it is
+    /// worn, days valid (999 for ever) and the jewel in it.
     /// </summary>
     void SendItem(CServerLink link, int configID)
     {
         int amount;
         Bag(link.UserID).TryGetValue(configID, out amount);
         int serverID = m_ItemIDs[link.UserID][configID];
-        link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(4).Short(PROP_CONFIG_ID).Int(configID)
+        link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(5).Short(PROP_CONFIG_ID).Int(configID)
             .Short(PROP_AMOUNT).Int(amount).Short(PROP_EQUIP_STATE).Int(m_Worn[link.UserID].Contains(serverID) ? 1 : 0)
-            .Short(PROP_VALID_TIME).Int(0));
+            .Short(PROP_VALID_TIME).Int(999).Short((short)System.Array.IndexOf(s_PropNames, "EmbedGemId")).Int(GemOf(link.UserID, serverID)));
     }
 
     int FindItem(long userID, int serverID)
