@@ -12,6 +12,16 @@ public static class CScenesPart07Trade
         EngineHost.RegisterInactivePrefab("wnd_Exchange", new string[] { "wnd_Exchange:uiExchange" }.Concat(Buttons("wnd_Exchange",
             Ex + "btnExchange0:OnBtnClickCallback", "wnd_Exchange/uiRootMin/btnClose:OnBtnClickCallback", Ex + "btnAdd:OnAdd",
             Ex + "btnSubtract:OnSubtract", Ex + "btnMax:OnClickMaxButton", Ex + "btn100:OnClickOneButton")).ToArray());
+        // The guild's contribution shop (from the guild's shop button): goods two to a row, each bought with its buy
+        // button through the amount window (props) or the window's own confirm (clothes).
+        const string Contri = "wnd_ContriShop", Row = "contriShopCell";
+        EngineHost.RegisterInactivePrefab(Contri, new string[] { Contri + ":uiContriShop", Contri + "/Panel/PanelList:DMListView",
+            Contri + "/Panel/PanelList:DMListView.m_childPath=Prefab/ui/guild/" + Row, Contri + "/Panel/PanelList:UIPanel.clipRange=0,0,900,900" }
+            .Concat(Buttons(Contri, Contri + "/bancePanel/panel/uiRootMin/btn_ok:OnClickBuy", Contri + "/bancePanel/panel/uiRootMin/btn_close:OnCloseBuy",
+                Contri + "/Panel/uiRootMin/btn_return:OnClkReturn")).ToArray());
+        EngineHost.RegisterPrefab(Row, new string[] { Row + ":DMListViewItem", Row + ":ContriShopCell" }.Concat(new string[] { "WP1", "WP2" }
+            .SelectMany(c => new string[] { Row + "/" + c + ":ContriShopCellItem" }.Concat(Buttons(Row + "/" + c, Row + "/" + c + "/buy:OnClickBuy",
+                Row + "/" + c + "/detail:OnClickDetail")))).ToArray());
     }
 
     // Buttons ("path:message"), each sending its message (with the button) to the window.

@@ -20,6 +20,14 @@ public partial class CGameServer
     const int GUILD_MAX_MEMBERS = 30;
     List<CGuildState> m_Guilds = new List<CGuildState>();
     int m_NextGuildID = 1;
+    // Contribution a member's sign-in earns; per role: contribution, signed in.
+    const int GUILD_SIGNIN_CONTRIBUTION = 30;
+    Dictionary<long, int> m_Contributions = new Dictionary<long, int>();
+    HashSet<long> m_GuildSignedIn = new HashSet<long>();
+    // The contribution shop: goods (config id), guild level needed, contribution asked, tag (2 a
+    // limited number), stock left.
+    static readonly int[][] s_ContriGoods = { new int[] { 30001, 1, 20, 2, 50 }, new int[] { 10700001, 1, 100, 2, 5 } };
+    int[] m_ContriLeft = Array.ConvertAll(s_ContriGoods, g => g[4]);
 
     void RegisterGuilds()
     {
@@ -32,6 +40,79 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Base_Info] = OnGuildBaseInfo;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Member_Info] = OnGuildMembers;
         m_CustomHandlers[(int)CustomClient.CustomClient_CHAT_GUILD] = OnGuildChat;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Guild_Member_SignIn] = OnGuildSignIn;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_CONTISHOP] = OnContriShop;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_CONTRIBUY] = OnContriBuy;
+    }
+
+    int Contribution(long userID)
+    {
+        int contri;
+        m_Contributions.TryGetValue(userID, out contri);
+        return contri;
+    }
+
+    // The role's contribution now: its property and its guild's member entry.
+    void SendContribution(CServerLink link)
+    {
+        link.Send(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID).Short(1).Short((short)Array.IndexOf(s_PropNames, "GuildContribute")).Int(Contribution(link.UserID)));
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ADD_CONTRIBUTION_VALUE, link.UserID, Contribution(link.UserID)));
+    }
+
+    /// <summary>
+    /// A member signs in once and earns contribution. Answer: 0 and the member, 1 for no guild or
+    /// signed in already.
+    /// </summary>
+    void OnGuildSignIn(CServerLink link, List<object> units)
+    {
+        bool bDone = 0 != GuildOf(link.UserID) && m_GuildSignedIn.Add(link.UserID);
+        if (bDone)
+        {
+            m_Contributions[link.UserID] = Contribution(link.UserID) + GUILD_SIGNIN_CONTRIBUTION;
+            SendContribution(link);
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GUILD_SIGNIN_RESULT, bDone ? 0 : 1, link.UserID));
+    }
+
+    /// <summary>
+    /// Request: first, last. Answer: 0, the role's contribution, goods in all, count, 0, then for
+    /// each: config id, guild level needed, contribution asked, 0, tag, stock left, time limit.
+    /// </summary>
+    void OnContriShop(CServerLink link, List<object> units)
+    {
+        SendContriGoods(link, Math.Max(0, Arg(units, 1)), Math.Min(s_ContriGoods.Length - 1, Arg(units, 2)));
+    }
+
+    void SendContriGoods(CServerLink link, int first, int last)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_RESPONSE_CONTISHOP, 0, Contribution(link.UserID), s_ContriGoods.Length,
+            Math.Max(0, last - first + 1), 0 };
+        for (int i = first; i <= last; ++i)
+        {
+            int[] g = s_ContriGoods[i];
+            reply.AddRange(new object[] { g[0], g[1], g[2], 0, g[3], m_ContriLeft[i], "" });
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: goods, count. Paid with contribution while the stock lasts: the goods go to the
+    /// bag and their entry is sent again; nothing happens when the role cannot pay.
+    /// </summary>
+    void OnContriBuy(CServerLink link, List<object> units)
+    {
+        int i = Array.FindIndex(s_ContriGoods, g => g[0] == Arg(units, 1));
+        int count = Arg(units, 2);
+        if (i < 0 || count <= 0 || count > m_ContriLeft[i] || Contribution(link.UserID) < s_ContriGoods[i][2] * count)
+        {
+            return;
+        }
+        m_Contributions[link.UserID] = Contribution(link.UserID) - s_ContriGoods[i][2] * count;
+        m_ContriLeft[i] -= count;
+        AddToBag(link.UserID, s_ContriGoods[i][0], count);
+        SendItem(link, s_ContriGoods[i][0]);
+        SendContribution(link);
+        SendContriGoods(link, i, i);
     }
 
     /// <summary>
@@ -159,7 +240,8 @@ public partial class CGameServer
             if (null != acc)
             {
                 bool online = Array.Exists(m_Links.ToArray(), l => l.UserID == id);
-                reply.AddRange(new object[] { id, 0L, acc.Name ?? "", (int)acc.Sex, 1, acc.Name == g.Owner ? 1 : 3, 0, 0, online ? 1 : 0, 0, 0, 0, 0, 0 });
+                reply.AddRange(new object[] { id, 0L, acc.Name ?? "", (int)acc.Sex, 1, acc.Name == g.Owner ? 1 : 3, 0, Contribution(id), online ? 1 : 0, 0, 0,
+                    m_GuildSignedIn.Contains(id) ? 1 : 0, 0, 0 });
                 reply[2] = (int)reply[2] + 1;
             }
         }

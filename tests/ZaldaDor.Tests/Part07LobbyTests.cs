@@ -329,4 +329,35 @@ public class Part07LobbyTests : IDisposable
         Click(ex + "btnExchange0");
         Assert.True(Frames(0, () => 2 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0) && 1300 == Gold()));
     }
+
+    // The guild's shop takes contribution, earned by a member's sign-in: a rose is bought through
+    // the amount window; one the member cannot pay for is stopped by the client's own check.
+    [Fact]
+    public void ContributionShopBuysWithGuildContribution()
+    {
+        m_Harness.EnterLobbyScene("p07contri");
+        CGuildManager.GetInstance().RequestCreateGuild("p07 guild", 1);
+        Assert.True(Frames(1, () => null != CGuildManager.GetInstance().GetSelfGuild()));
+        Click("wnd_Main/btn_guild");
+        Assert.True(Frames(1, () => null != CGuildManager.GetInstance().GetSelfInfo()));
+        const string menu = "wnd_Guild/MyGuild/Common/anchorRT/MenuStatic/", cell = "wnd_ContriShop/Panel/PanelList/Controler/item0/WP1";
+        Click(menu + "btnSign");
+        Assert.True(Frames(0, () => 30 == Contribution()));
+        Click(menu + "btnShop");
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + cell + "/WP/WPMC/WPMC")));
+        Assert.Contains("\"Rose\"", EngineHost.Tree(Cam + "/" + cell + "/WP/WPMC/WPMC"));
+        Click(cell + "/buy");
+        Frames(2);
+        Assert.Equal(enumPersonPage.PersonPage_Amount, CWndController.GetInstance().ActivePage);
+        Click("wnd_Amount/uiRootMin/confirmButton");
+        Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(30001) && 10 == Contribution()));
+        Click(cell + "/buy");
+        Frames(2);
+        Assert.Equal(enumPersonPage.PersonPage_ContriShop, CWndController.GetInstance().ActivePage);
+    }
+
+    static int Contribution()
+    {
+        return IHelp.GetMainRole().GetNetProperty().GetInt("GuildContribute", 0);
+    }
 }
