@@ -78,14 +78,22 @@ public static class CScenesPart09
         EngineHost.RegisterInactivePrefab("qualifyingMode", Join(new string[] { "qualifyingMode:DMListViewItem", "qualifyingMode/modeCell:uiQualifyingModeItem" },
             Buttons("qualifyingMode/modeCell", "qualifyingMode/modeCell/btn_start:MatchPrepare")));
         EngineHost.RegisterInactivePrefab("qualifyingRank", "qualifyingRank:uiQualifyingRankItem", "qualifyingRank:DMListViewItem");
-        EngineHost.RegisterPrefab("Wnd_IdolShow", Join(new string[] { "Wnd_IdolShow:ScenePersonalWndIdols", "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/man:UISprite",
+        EngineHost.RegisterPrefab("Wnd_IdolShow", Join(new string[] { "Wnd_IdolShow:ScenePersonalWndIdols", "Wnd_IdolShow/SubWnd_ViewPhoto:uiIdolPhotoView", "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/man:UISprite",
                 "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/woman:UISprite" }, List("Wnd_IdolShow/LB", "idolRow"),
             List("Wnd_IdolShow/Search/LB", "idolRow")));
         EngineHost.RegisterPrefab("idolRow", "idolRow:uiIdolCellMng", "idolRow:DMListViewItem");
+        // The gift window: two pages of eight gift cells, each a click to give it.
+        const string Gift = "wnd_IdolShowGift";
+        EngineHost.RegisterPrefab(Gift, Join(new string[] { Gift + ":uiIdolShowGift", Gift + ":uiIdolShowGift.m_GiftList0=" + Gift + "/list0",
+                Gift + ":uiIdolShowGift.m_GiftList1=" + Gift + "/list1", Gift + ":uiIdolShowGift.m_PanelCliper=" + Gift,
+                Gift + ":uiIdolShowGift.pointIndex0=" + Gift + "/point0", Gift + ":uiIdolShowGift.pointIndex1=" + Gift + "/point1",
+                Gift + ":uiIdolShowGift.pointIndex2=" + Gift + "/point2" }, Buttons(Gift, Gift + "/btn_close:CloseSendGiftPanel"),
+            Join(System.Array.ConvertAll(new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 10, 11, 12, 13, 14, 15, 16, 17 }, i => GiftCell(Gift + "/list" + i / 10 + "/gift" + i % 10)))));
         EngineHost.RegisterInactivePrefab("LBB", "LBB/card:uiIdolCell");
         // An unfolded idol card: its collect button's two states, the photo albums' slots (5, own 4).
         EngineHost.RegisterInactivePrefab("LBZ", Join(new string[] { "LBZ/card/NR/shoucang/off:UISprite", "LBZ/card/NR/shoucang/on:UISprite" },
-            Album("LBZ/card/photoAlbum", 5), Album("LBZ/card/photoSelfAlbum", 4), new string[] { "LBZ/card:uiIdolCell" }));
+            Album("LBZ/card/photoAlbum", 5), Album("LBZ/card/photoSelfAlbum", 4), new string[] { "LBZ/card:uiIdolCell",
+                "LBZ/card/NR/jdt/Gifts/button:UIButtonMessage.functionName=OnGiveGift" }));
         EngineHost.RegisterPrefab("topListPage", "topListPage:uiTopListOnePage", "topListPage:DMListViewItem");
         EngineHost.RegisterPrefab("topRewardItem", "topRewardItem:uiTopRewardItem", "topRewardItem:DMListViewItem");
     }
@@ -121,16 +129,24 @@ public static class CScenesPart09
         return Join(new string[] { path + ":uiSongCell" }, Buttons(path, path + ":OnSongDetail"));
     }
 
-    // An idol's photo album: its slots (each a photo) first, then its script.
+    // A gift cell: its labels and icon; a click gives the gift.
+    static string[] GiftCell(string path)
+    {
+        return Join(new string[] { path + ":uiIdolGiftCell", path + ":uiIdolGiftCell.m_name=" + path + "/name", path + ":uiIdolGiftCell.icon=" + path + "/icon",
+            path + ":uiIdolGiftCell.num=" + path + "/num", path + ":uiIdolGiftCell.popularValueAdd=" + path + "/add" }, Buttons(path, path + ":UseGift"));
+    }
+
+    // An idol's photo album: its slots (each a photo) first, then its script; a slot's click shows the photo big.
     static string[] Album(string path, int slots)
     {
-        string[] list = new string[slots + 1];
+        string[] list = new string[slots + 1], clicks = new string[slots];
         for (int i = 0; i < slots; ++i)
         {
-            list[i] = path + "/slot" + i + "/photo:UISprite";
+            list[i] = path + "/photoSlot" + i + "/photo:UISprite";
+            clicks[i] = path + "/photoSlot" + i + "/photo/avatarBox1:OnShowBigPhoto";
         }
         list[slots] = path + ":uiIdolAlbum";
-        return list;
+        return Join(list, Buttons("LBZ/card", clicks));
     }
 
     static string[] Join(params string[][] lists)

@@ -1,28 +1,43 @@
-// Stand-in for the game's servers: the idol show's popularity list (see CGameServer).
+// Stand-in for the game's servers: the idol show's popularity list, an idol's detail and the gifts
+// given to idols (see CGameServer).
 using System.Collections.Generic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
+    // Gifts an idol has been given (no photos are kept: nothing here uploads one).
+    Dictionary<long, int> m_IdolGifts = new Dictionary<long, int>();
+
     void RegisterIdols()
     {
         m_CustomHandlers[1531] = OnIdolRank;
+        m_CustomHandlers[1538] = OnIdolDetail;
+        m_CustomHandlers[1556] = OnIdolGift;
+    }
+
+    int IdolGifts(long userID)
+    {
+        int gifts;
+        m_IdolGifts.TryGetValue(userID, out gifts);
+        return gifts;
     }
 
     // An idol: id, name, sex, head box, photo, rank now, last week, best, weeks listed, popularity,
-    // praises, praised, gifts, clothes, collected (no popularity is kept here).
-    static object[] Idol(CAccount acc, int rank)
+    // praises, praised, gifts, clothes, collected (a gift adds one popularity).
+    object[] Idol(CAccount acc, int rank)
     {
-        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0, 0L, rank, 0, rank, 0, 0, 0, 0, 0, 0, 0 };
+        int gifts = IdolGifts(acc.UserID);
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0, 0L, rank, 0, rank, 0, gifts, 0, 0, gifts, 0, 0 };
     }
 
     /// <summary>
-    /// Request: sex (1 women, 0 men). Answer: the asker as an idol, then the count and the roles
-    /// of that sex, in the order they came.
+    /// Request: sex (1 women, 0 men). Answer: the most clothes, praises and gifts an idol takes a
+    /// day; the asker as an idol, then the count and the roles of that sex, in the order they came.
     /// </summary>
     void OnIdolRank(CServerLink link, List<object> units)
     {
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Response_Idol_config_Data, 10, 10, 99));
         int sex = (int)units[1];
         List<CAccount> roles = new List<CAccount>(m_Accounts.Values).FindAll(x => null != x.Name && sex == x.Sex);
         roles.Sort((a, b) => a.UserID.CompareTo(b.UserID));
@@ -34,5 +49,31 @@ public partial class CGameServer
             reply.AddRange(Idol(roles[i], i + 1));
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: page, idol. Answer: the idol, praises, praised, gifts, clothes and its photos (none).
+    /// </summary>
+    void OnIdolDetail(CServerLink link, List<object> units)
+    {
+        long idol = (long)units[2];
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Response_Idol_Details, idol, 0, 0, IdolGifts(idol), 0, 0));
+    }
+
+    /// <summary>
+    /// Request: idol, gift, count (what the giver lacks is bought). Answer when given: the present
+    /// (4 a gift), the idol, the count and the idol's gifts now; then the gift list changed.
+    /// </summary>
+    void OnIdolGift(CServerLink link, List<object> units)
+    {
+        long idol = (long)units[1];
+        int count = Arg(units, 3);
+        if (null == FindUser(idol) || idol == link.UserID || 0 != PayGift(link, Arg(units, 2), count))
+        {
+            return;
+        }
+        m_IdolGifts[idol] = IdolGifts(idol) + count;
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Response_Ballot_Idol, 4, idol, count, m_IdolGifts[idol]));
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Idow_Welcom_Good_List));
     }
 }

@@ -58,6 +58,7 @@ public partial class CGameServer
         m_WebHandlers["/shop/brand/brand.html"] = q => "[{\"brandid\":\"" + BRAND_ID + "\",\"name\":\"Stand-in Brand\",\"logo_file\":\"brand3.png\","
             + "\"introduction\":[{\"store_url\":\"http://127.0.0.1/\",\"intro_file\":\"brand3_intro.png\"}]}]";
         m_CustomHandlers[(int)CustomClient.CustomClient_Give_Gift] = OnGiveGift;
+        m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_TEST_BUY_ITEM] = OnNeedBuyItem;
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_ITEM_EQUIP_DATA] = OnBagList;
         m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_Equip_ITEM] = OnItemEquip;
         m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_USE_ITEM] = OnItemUse;
@@ -197,6 +198,19 @@ public partial class CGameServer
     }
 
     /// <summary>
+    /// Request: an item the role must buy to go on. Answer: its goods entry, as on a shop page.
+    /// </summary>
+    void OnNeedBuyItem(CServerLink link, List<object> units)
+    {
+        int[] g = System.Array.Find(s_Goods, x => x[0] == Arg(units, 1));
+        if (null != g)
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SIGLE_ITEM_INFO, g[0], g[0], g[2], g[3], 0, g[4], g[5],
+                Bag(link.UserID).ContainsKey(g[0]) ? 1 : 0, g[2], g[3]));
+        }
+    }
+
+    /// <summary>
     /// Request: the store's product ids. Answer: count, fields a product (4), then for each known
     /// one: id, price, diamonds in all, diamonds. The store itself never takes a payment.
     /// </summary>
@@ -265,43 +279,17 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: friend, gift, count. Gifts the sender lacks are bought at the shop price. The
-    /// sender gets the result (0 given, 1 no such friend or gift, 2 not enough money); the friend,
-    /// when online, is told of the gift.
+    /// Request: friend, gift, count. The sender gets the result (0 given, 1 no such friend or gift,
+    /// 2 not enough money); the friend, when online, is told of the gift.
     /// </summary>
     void OnGiveGift(CServerLink link, List<object> units)
     {
         long target = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
         int gift = Arg(units, 2);
         int count = Arg(units, 3);
-        CAccount acc = FindUser(link.UserID);
-        CAccount friend = FindUser(target);
-        int[] goods = System.Array.Find(s_Goods, g => g[0] == gift);
-        int result = null == acc || null == friend || null == goods || count <= 0 || target == link.UserID ? 1 : 0;
-        Dictionary<int, int> bag = Bag(link.UserID);
-        int owned;
-        bag.TryGetValue(gift, out owned);
-        int toBuy = System.Math.Max(0, count - owned);
-        if (0 == result && (acc.Gold < (long)goods[2] * toBuy || acc.Diamond < goods[3] * toBuy))
-        {
-            result = 2;
-        }
+        int result = null == FindUser(target) || target == link.UserID ? 1 : PayGift(link, gift, count);
         if (0 == result)
         {
-            acc.Gold -= (long)goods[2] * toBuy;
-            acc.Diamond -= goods[3] * toBuy;
-            SendMoney(link, acc);
-            if (owned > count)
-            {
-                bag[gift] = owned - count;
-                SendItem(link, gift);
-            }
-            else if (owned > 0)
-            {
-                link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ITEM_DELETE, m_ItemIDs[link.UserID][gift]));
-                bag.Remove(gift);
-                m_ItemIDs[link.UserID].Remove(gift);
-            }
             AddToBag(target, gift, count);
             foreach (CServerLink other in m_Links.ToArray())
             {
@@ -313,6 +301,43 @@ public partial class CGameServer
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GIVE_GIFT_RESULT, result));
+    }
+
+    /// <summary>
+    /// Takes COUNT of a gift from the sender's bag; what it lacks is bought at the shop price.
+    /// Returns 0 taken, 1 no such gift or sender, 2 not enough money.
+    /// </summary>
+    int PayGift(CServerLink link, int gift, int count)
+    {
+        CAccount acc = FindUser(link.UserID);
+        int[] goods = System.Array.Find(s_Goods, g => g[0] == gift);
+        if (null == acc || null == goods || count <= 0)
+        {
+            return 1;
+        }
+        Dictionary<int, int> bag = Bag(link.UserID);
+        int owned;
+        bag.TryGetValue(gift, out owned);
+        int toBuy = System.Math.Max(0, count - owned);
+        if (acc.Gold < (long)goods[2] * toBuy || acc.Diamond < goods[3] * toBuy)
+        {
+            return 2;
+        }
+        acc.Gold -= (long)goods[2] * toBuy;
+        acc.Diamond -= goods[3] * toBuy;
+        SendMoney(link, acc);
+        if (owned > count)
+        {
+            bag[gift] = owned - count;
+            SendItem(link, gift);
+        }
+        else if (owned > 0)
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ITEM_DELETE, m_ItemIDs[link.UserID][gift]));
+            bag.Remove(gift);
+            m_ItemIDs[link.UserID].Remove(gift);
+        }
+        return 0;
     }
 
     /// <summary>

@@ -212,4 +212,27 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09idol\"")));
         Assert.DoesNotContain("\"p09fan\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));
     }
+
+    // A gift the fan lacks is bought and given from the idol's unfolded card; the card counts it.
+    // A photo slot of the card opens the photo view (the idol has none: nothing here uploads one).
+    [Fact]
+    public void IdolIsGivenAGiftAndItsPhotoViewOpens()
+    {
+        m_Harness.EnterLobbyScene("p09giver");
+        Other("p09star");
+        Click("wnd_Main/btn_idols");
+        const string Card = "Wnd_IdolShow/LB/Controler/item0/LBZ/card/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Card + "NR/jdt/Gifts/curNum")));
+        Click(Card + "NR/jdt/Gifts/button");
+        Click("wnd_IdolShowGift/list0/gift0");
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+        Click("wnd_Amount/uiRootMin/confirmButton");
+        Assert.True(Frames(1, () => "1" == EngineHost.Find(Cam + "/" + Card + "NR/jdt/Gifts/curNum").GetComponent<UILabel>().text));
+        Assert.Equal(980, IHelp.GetMainRole().GetNetProperty().GetLong("GCash", 0));
+
+        Click("wnd_IdolShowGift/btn_close");
+        Click(Card + "photoAlbum/photoSlot0/photo/avatarBox1");
+        Assert.True(EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto").activeSelf);
+        Assert.Equal("/0", EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorBottom/rootMin/NumTotal").GetComponent<UILabel>().text);
+    }
 }

@@ -116,7 +116,7 @@ namespace ZaldaDor.Net
         }
 
         /// <summary>
-        /// Present type, the idol's user id, the value added and the idol's popularity now.
+        /// Present type, the idol's user id, the value added and the idol's count of that present now.
         /// </summary>
         public static void OnGetPresent(CDataArray msg)
         {
