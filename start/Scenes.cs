@@ -86,6 +86,7 @@ public static class CScenes
             Scripts(Top, "uiMyBindDiamondWnd"),
             Scripts(Top, "uiMyEnergyWnd"),
             Scripts("Scene3D/Camera", "Camera"),
+            Scripts("3DRoot/Camera", "Camera"),
             Scripts("Scene3D/role", "ScenePersonalMainRole"),
             Scripts(Cam + "/wnd_Main", "ScenePersonalWndGameStart"),
             Scripts(Cam + "/wnd_Main/clkRole", "ScenePersonalClkRole"),
@@ -109,8 +110,10 @@ public static class CScenes
             Scripts(ShopList + "/PanelListView", "ScenePersonalShopListViewAnim"),
             Scripts(ShopList + "/PanelBtnList", "DMListView", "m_childPath=Prefab/ui/avatar/btnItem"),
             Scripts(ShopList + "/PanelBtnList", "uiBtnList"),
+            Scripts(ShopList + "/PanelBtnList", "UIPanel", "clipRange=0,0,900,900"),
             Scripts(ShopList + "/PageGroup", "ItemPageGroup"),
             Scripts("wnd_Shop/Group-buying", "ScenePersonalShopGroupbuying"),
+            Buttons("wnd_Shop/Group-buying", "uiRootMin/btn_ok:OnConfirm", "uiRootMin/btn_close:OnClose"),
             Scripts("wnd_Shop/acitivtyBuying", "ScenePersonalShopActivitybuying"),
             Scripts("wnd_Shop/subWndQuickBuy", "ScenePersonalShopQuickBuy"),
             Buttons("wnd_Shop/subWndQuickBuy", "panel/uiRootMin/Btn_Buy:OnClkBuy"),
@@ -165,6 +168,7 @@ public static class CScenes
             Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
         CScenesPart05.Register();
         CScenesPart10.Register();
+        CScenesPart10.RegisterPetsWishesLevels();
         CScenesPart09.Register();
         CScenesPart08.Register();
     }

@@ -4,7 +4,7 @@
 using System.Linq;
 using UnityEngine;
 
-public static class CScenesPart10
+public static partial class CScenesPart10
 {
     public static void Register()
     {
@@ -67,7 +67,11 @@ public static class CScenesPart10
         EngineHost.RegisterInactivePrefab("chatitem", "chatitem:uiChatItem", "chatitem:DMListViewItem");
         EngineHost.RegisterInactivePrefab("userguide", "userguide:UserGuideManager");
         EngineHost.RegisterInactivePrefab("wnd_lotteryselect");
-        EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward" }
+        // The fruit machine's eight bet buttons and its ring of 22 fruits (one a result line).
+        EngineHost.RegisterInactivePrefab("wnd_fruitmachine", "wnd_fruitmachine/ROOT/anchor/GroupBuy:Transform.childCount=8",
+            "wnd_fruitmachine/ROOT/anchor/GroupResult:Transform.childCount=22");
+        EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward",
+                "wnd_indiana/uiRootMin/result:GameObject.activeSelf=false", "wnd_indiana/uiRootMin/reward:GameObject.activeSelf=false" }
             .Concat(System.Linq.Enumerable.Range(1, 14).Select(i => "wnd_indiana/uiRootMin/left/BAO/item" + i + ":uiLotteryItem"))
             .Concat(System.Linq.Enumerable.Range(1, 5).Select(i => "wnd_indiana/uiRootMin/right/baoxiang/" + i + ":uiBoxItem")).ToArray());
         EngineHost.RegisterInactivePrefab("wnd_lotteryshop", List("wnd_lotteryshop/BAO/List", "lotteryshopitem"));

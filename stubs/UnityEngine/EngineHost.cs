@@ -119,6 +119,12 @@ namespace UnityEngine
                 int colon = s.IndexOf(':'), eq = s.IndexOf('=');
                 string type = eq < 0 ? s.Substring(colon + 1) : s.Substring(colon + 1, s.LastIndexOf('.', eq) - colon - 1);
                 string path = colon < 0 ? type : s.Substring(0, colon);
+                if (type == "GameObject")
+                {
+                    // A child the prefab saves inactive ("PATH:GameObject.activeSelf=false").
+                    at(path).m_active = s.Substring(eq + 1) != "false";
+                    continue;
+                }
                 Type t = ResolveType(type);
                 if (t == null)
                 {
@@ -138,11 +144,26 @@ namespace UnityEngine
                 }
                 string value = s.Substring(eq + 1), member = s.Substring(colon + type.Length + 2, eq - colon - type.Length - 2);
                 FieldInfo f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f == null)
+                if (f == null && member == "childCount")
                 {
-                    // A layout value ("Transform.localScale=600,1,1").
+                    // A prefab's numbered children ("Transform.childCount=8": 1..8) and no others.
+                    for (int i = 1; i <= int.Parse(value); i++)
+                    {
+                        at(path + "/" + i);
+                    }
+                    go.m_sealed = true;
+                    continue;
+                }
+                if (f == null || f.FieldType == typeof(Vector4))
+                {
+                    // A layout value ("Transform.localScale=600,1,1", "UIPanel.clipRange=0,0,900,900").
                     PropertyInfo p = t.GetProperty(member);
                     float[] n = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    if (f != null)
+                    {
+                        f.SetValue(go.GetComponent(t), new Vector4(n[0], n[1], n[2], n[3]));
+                        continue;
+                    }
                     p.SetValue(go.GetComponent(t), p.PropertyType == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : (object)n[0]);
                     continue;
                 }
