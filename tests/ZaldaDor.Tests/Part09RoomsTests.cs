@@ -225,7 +225,11 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Card + "NR/jdt/Gifts/curNum")));
         Click(Card + "NR/jdt/Gifts/button");
         Click("wnd_IdolShowGift/list0/gift0");
-        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+        if (null != EngineHost.Find(Cam + "/wnd_MessageBox"))
+        {
+            // None in the bag (an earlier test's client may still hold one): buy it.
+            Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+        }
         Click("wnd_Amount/uiRootMin/confirmButton");
         Assert.True(Frames(1, () => "1" == EngineHost.Find(Cam + "/" + Card + "NR/jdt/Gifts/curNum").GetComponent<UILabel>().text));
         Assert.Equal(980, IHelp.GetMainRole().GetNetProperty().GetLong("GCash", 0));
