@@ -146,12 +146,13 @@ namespace UnityEngine
             return null;
         }
 
-        // A component that the object lacks is added (prefabs are missing), unless it cannot be made, or it
-        // is a game script that an object above holds (a window's parts look their window's script up).
+        // A component that the object lacks is added (prefabs are missing), unless it cannot be made,
+        // is a script that only a scene places, or a game script that an object above holds (a window's
+        // parts look their window's script up).
         public Component GetComponent(Type t)
         {
             Component c = Find(t);
-            if (c == null && !t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t) && !m_dead && !HeldAbove(t))
+            if (c == null && !t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t) && !m_dead && !EngineHost.SceneOnly(t) && !HeldAbove(t))
             {
                 c = AddComponent(t);
             }
