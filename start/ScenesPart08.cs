@@ -14,7 +14,12 @@ public static class CScenesPart08
             Join(System.Array.ConvertAll(new[] { "1/btn_Selection1", "1/btn_Selection2", "2/btn_Selection1", "2/btn_Selection2",
                 "2/btn_Selection3", "3/btn_Selection1", "3/btn_Selection2", "3/btn_Selection3", "3/btn_Selection4" },
                 b => Buttons("wnd_Chat", Chat + "Channel/wnd_Choose" + b + ":OnClkChangeChannel"))),
-            List("wnd_Chat/anchorCenter/ChatContentList", "wnd_ChatCell")));
+            List("wnd_Chat/anchorCenter/ChatContentList", "wnd_ChatCell"), List("wnd_Chat/anchorCenter/ContactsList", "contactListCell")));
+        EngineHost.RegisterInactivePrefab("contactListCell", "contactListCell:uiContactListCell", "contactListCell:DMListViewItem",
+            "contactListCell:UIButtonMessage", "contactListCell:UIButtonMessage.functionName=OnClickedProc");
+        EngineHost.RegisterInactivePrefab("wnd_Emoticons", Join(Scripts("wnd_Emoticons", "uiChatEmoticons"),
+            Buttons("wnd_Emoticons", "GameObject/main/page0/icon01:ClickEmotionIcon")));
+        EngineHost.RegisterInactivePrefab("wnd_SpeakerBox", Join(Scripts("wnd_SpeakerBox", "uiSpeakBox"), Buttons("wnd_SpeakerBox", "anchorT/box:OnOpenChat")));
         EngineHost.RegisterInactivePrefab("wnd_ChatCell", "wnd_ChatCell:uiChatCellMgr", "wnd_ChatCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_ChatMe", "wnd_ChatMe:uiChatCell");
         EngineHost.RegisterInactivePrefab("wnd_ChatOther", "wnd_ChatOther:uiChatCell");

@@ -309,11 +309,12 @@ namespace ZaldaDor
         {
 
         }
-        // The logic tree's pass shows the next message box and hint of their queues.
+        // The logic tree's pass shows the next message box and hint of their queues, and the speaker's next message.
         protected override void OnUpdate()
         {
             CMsgBoxControl.GetInstance().OnTryExecuteHead();
             CMsgManager.GetInstance().OnTryExecuteHead();
+            CSpeaker.GetInstance().Refresh(Time.deltaTime);
         }
 		/// <summary>
 		/// Flushes batched image and font work once drawing ends.

@@ -15,6 +15,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_Search_Target_Friend] = OnFriendSearch;
         m_CustomHandlers[(int)CustomClient.CustomClient_Add_Player_Focus] = OnFriendFollow;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Friends_List] = OnFriendList;
+        m_CustomHandlers[(int)CustomClient.CustomClient_GET_USERINFO_SIMPLE] = OnUserInfoSimple;
     }
 
     bool Follows(long who, long whom)
@@ -118,6 +119,26 @@ public partial class CGameServer
         foreach (CAccount acc in list.GetRange(first, count))
         {
             reply.AddRange(FriendRow(acc));
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: count, user ids. Answer: count, then each known role's id, photo, name, sex, vip,
+    /// member level, status, online state, head box and chat bubble.
+    /// </summary>
+    void OnUserInfoSimple(CServerLink link, List<object> units)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_GET_USERINFO_SIMPLE, 0 };
+        for (int i = 2; i < units.Count; i++)
+        {
+            CAccount acc = units[i] is long ? FindUser((long)units[i]) : null;
+            if (null != acc)
+            {
+                bool online = Array.Exists(m_Links.ToArray(), l => l.UserID == acc.UserID);
+                reply.AddRange(new object[] { acc.UserID, 0L, acc.Name ?? "", (int)acc.Sex, 0, 0, 0, online ? 1 : 0, 0, 0 });
+                reply[1] = (int)reply[1] + 1;
+            }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }

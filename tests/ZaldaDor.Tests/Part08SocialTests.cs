@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using ZaldaDor;
@@ -33,6 +34,13 @@ public class Part08SocialTests : IDisposable
         CWndController.GetInstance().Clear();
         m_Others.ForEach(o => o.Link.Close());
         m_Harness.Dispose();
+        // The page the lobby opens, the speaker's box and timer, the chat's channel and the friends
+        // outlive the test's engine.
+        CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Main);
+        CTimerManager.GetInstance().KillAll();
+        typeof(CSpeaker).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        CChatManager.GetInstance().ActiveChannel = enumChatChannel.enumChatChannel_Count;
+        CFriendManager.GetInstance().DelFriendAll();
     }
 
     COtherRole Other(string name, short sex = 1)
@@ -99,6 +107,58 @@ public class Part08SocialTests : IDisposable
         Type(Input + "input_Private/Label", "just you");
         Click(Root + "btn_Send");
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PRIVATE_CALL, u => ((string)u[2]).Contains("just you"))));
+    }
+
+    // An emoticon chosen in the emoticon window the chat window opens goes into the message sent.
+    [Fact]
+    public void ChatSendsAnEmoticon()
+    {
+        m_Harness.EnterLobbyScene("p08emoA");
+        COtherRole b = Other("p08emoB");
+        const string Root = "wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/";
+        Click("btn_openChat");
+        Click(Root + "Emoticon");
+        Click("wnd_Emoticons/GameObject/main/page0/icon01");
+        Frames(60);
+        Click(Root + "btn_Send");
+        Accept();
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "/smile".Equals(u[9]))));
+    }
+
+    // Another role's speaker message shows in the lobby's speaker box under its name.
+    [Fact]
+    public void SpeakerMessageShowsInSpeakerBox()
+    {
+        m_Harness.EnterLobbyScene("p08speakA");
+        COtherRole b = Other("p08speakB");
+        b.Custom(1016, "hear me", 1);
+        const string Box = "wnd_SpeakerBox/anchorT/box/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Box + "content/root/content") && "hear me" == Find(Box + "content/root/content").GetComponent<UILabel>().text));
+        Assert.Equal("p08speakB", Find(Box + "bg/root/name").GetComponent<UILabel>().text);
+    }
+
+    // A private message from a friend's row: the line is drawn in the chat window and reaches the friend.
+    [Fact]
+    public void PrivateMessageToFriendIsDrawn()
+    {
+        m_Harness.EnterLobbyScene("p08privA");
+        COtherRole b = Other("p08privB");
+        b.Custom((int)CustomClient.CustomClient_Add_Player_Focus, IHelp.GetMainRole().GetUserId());
+        Assert.True(b.Has((int)CustomServer.CustomServer_PUSH_ADD_FRIEND));
+        CDataArray follow = new CDataArray();
+        follow.Push((int)CustomClient.CustomClient_Add_Player_Focus);
+        follow.Push(b.UserID);
+        follow.Flush();
+        Assert.True(Frames(1, () => 1 == CFriendManager.GetInstance().GetFriendCount(enumFriendType.enumFriendType_Friend)));
+        Click("wnd_Main/btn_friends");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0")));
+        Click("wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0/btn_chat");
+        const string Root = "wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/";
+        Assert.True(Frames(60, () => "@p08privB: " == Find(Root + "1/Input/input_Private/name").GetComponent<UILabel>().text));
+        Type(Root + "1/Input/input_Private/Label", "just you");
+        Click(Root + "btn_Send");
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PRIVATE_CALL, u => ((string)u[2]).Contains("just you"))));
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("\"just you\"")));
     }
 
     // A friend is searched by name and followed; following back makes both friends, and the

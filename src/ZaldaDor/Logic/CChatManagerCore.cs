@@ -101,6 +101,11 @@ namespace ZaldaDor.Logic
             {
                 IsPrivateTargetChanged = IsPrivateTargetChanged || m_PrivateTargetID != value;
                 m_PrivateTargetID = value;
+                // The target's name is asked for, as the send and the name label need it.
+                if (IsOtherRole(value) && GetChatUser(value) == null)
+                {
+                    RequestUserInfo(new long[] { value });
+                }
             }
         }
 
@@ -206,10 +211,15 @@ namespace ZaldaDor.Logic
         }
 
         /// <summary>
-        /// Files a private message under the other side of the conversation.
+        /// Files a private message under the other side of the conversation; its sender becomes
+        /// a known chat user, as a public message's does.
         /// </summary>
         public void AddPrivateChatData(long conversationKey, CChatInfo info)
         {
+            if (info.UserInfo.SenderID > 0 && !m_Users.ContainsKey(info.UserInfo.SenderID))
+            {
+                m_Users[info.UserInfo.SenderID] = info.UserInfo;
+            }
             GetPrivateGroup(conversationKey).Add(info);
             CRecentInteractiveObj.AddToRecentInteractive(conversationKey);
             if (m_privateMsgArriva != null)
