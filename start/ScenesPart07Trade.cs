@@ -22,6 +22,12 @@ public static class CScenesPart07Trade
         EngineHost.RegisterPrefab(Row, new string[] { Row + ":DMListViewItem", Row + ":ContriShopCell" }.Concat(new string[] { "WP1", "WP2" }
             .SelectMany(c => new string[] { Row + "/" + c + ":ContriShopCellItem" }.Concat(Buttons(Row + "/" + c, Row + "/" + c + "/buy:OnClickBuy",
                 Row + "/" + c + "/detail:OnClickDetail")))).ToArray());
+        // The fruit machine's integral mall (from the machine's shop button): goods three to a row, each bought with
+        // its button (the rows bind their own clicks).
+        EngineHost.RegisterInactivePrefab("wnd_FruitMachineIntegralMall", "wnd_FruitMachineIntegralMall/anchorR/list:DMListView",
+            "wnd_FruitMachineIntegralMall/anchorR/list:DMListView.m_childPath=Prefab/ui/fruitmachine/integralMallRow",
+            "wnd_FruitMachineIntegralMall/anchorR/list:UIPanel.clipRange=0,0,900,900");
+        EngineHost.RegisterPrefab("integralMallRow", "integralMallRow:DMListViewItem", "integralMallRow:uiIntegraMallItem");
     }
 
     // Buttons ("path:message"), each sending its message (with the button) to the window.

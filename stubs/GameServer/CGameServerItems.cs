@@ -29,6 +29,10 @@ public partial class CGameServer
     const int GROUP_TAG = 13;
     const int GROUP_STOCK = 100;
     static readonly int[][] s_GroupTiers = { new int[] { 0, 100 }, new int[] { 10, 95 }, new int[] { 30, 90 }, new int[] { 50, 85 }, new int[] { 70, 80 }, new int[] { 100, 75 } };
+    // The fruit machine's integral mall: index, type (0 goods, 1 sent by post), config id, score and
+    // gold asked, label, stock.
+    static readonly int[][] s_MallGoods = { new int[] { 1, 0, 30001, 1, 0, 0, 20 }, new int[] { 2, 0, 10700001, 5, 100, 0, 3 } };
+    int[] m_MallLeft = System.Array.ConvertAll(s_MallGoods, g => g[6]);
     // Fruit machine results in turn: fruit and how many times its bet is paid.
     static readonly int[] s_FruitResults = { 0, 1, 2 };
     static readonly int[] s_FruitRates = { 5, 10, 20 };
@@ -75,6 +79,8 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_SET_ENABLE] = OnFruitOpen;
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_LOTTERY_DRAW] = OnFruitDraw;
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_CLOSE_FORCE] = OnFruitClose;
+        m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_GET_STORE_ITEMS] = (link, units) => SendMall(link);
+        m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_BUY_ITEM] = OnMallBuy;
     }
 
     Dictionary<int, int> Bag(long userID)
@@ -443,6 +449,46 @@ public partial class CGameServer
         SendMoney(link, acc);
         SendFruitCash(link, acc);
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, 1, 1 << (21 - line), s_FruitRates[line], won, scoreWon, acc.Gold, score));
+    }
+
+    /// <summary>
+    /// The integral mall: 0 (the whole list), count, fields an entry (8), then for each: index,
+    /// type, config id, score, gold, label, stock left, -1 (no count of exchanges).
+    /// </summary>
+    void SendMall(CServerLink link)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_FRUIT_SEND_STORE_ITEMS, 0, s_MallGoods.Length, 8 };
+        for (int i = 0; i < s_MallGoods.Length; ++i)
+        {
+            int[] g = s_MallGoods[i];
+            reply.AddRange(new object[] { g[0], g[1], g[2], g[3], g[4], g[5], m_MallLeft[i], -1 });
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: config id (then a postal address, for goods sent by post). Paid with the fruit
+    /// machine's score and gold while the stock lasts: the goods go to the bag, the score and the
+    /// mall are sent again; nothing happens when the role cannot pay.
+    /// </summary>
+    void OnMallBuy(CServerLink link, List<object> units)
+    {
+        int i = System.Array.FindIndex(s_MallGoods, g => g[2] == Arg(units, 1));
+        CAccount acc = FindUser(link.UserID);
+        long score;
+        m_FruitScores.TryGetValue(link.UserID, out score);
+        if (i < 0 || null == acc || m_MallLeft[i] <= 0 || score < s_MallGoods[i][3] || acc.Gold < s_MallGoods[i][4])
+        {
+            return;
+        }
+        m_FruitScores[link.UserID] = score - s_MallGoods[i][3];
+        acc.Gold -= s_MallGoods[i][4];
+        m_MallLeft[i]--;
+        AddToBag(link.UserID, s_MallGoods[i][2], 1);
+        SendItem(link, s_MallGoods[i][2]);
+        SendMoney(link, acc);
+        SendFruitCash(link, acc);
+        SendMall(link);
     }
 
     void SendFruitCash(CServerLink link, CAccount acc)

@@ -360,4 +360,39 @@ public class Part07LobbyTests : IDisposable
     {
         return IHelp.GetMainRole().GetNetProperty().GetInt("GuildContribute", 0);
     }
+
+    // The fruit machine's shop button leaves it for the integral mall, whose goods are paid with the
+    // score the machine gave: a rose is bought; without score left the server refuses another.
+    [Fact]
+    public void IntegralMallBuysWithFruitMachineScore()
+    {
+        CFruitMachineCtrllor.GetInstance().OnReset();
+        // What the start keeps: the controller that ticks the fruit machine's pages.
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
+        m_Harness.EnterLobbyScene("p07mall");
+        Assert.True(Frames(0, () => CFruitMachineCtrllor.GetInstance().IsReady()));
+        Click("wnd_Main/btn_lottery");
+        Click("wnd_LotterySelect/uiRootMin/button/button1");
+        const string fruit = "wnd_FruitMachine/ROOT/anchor/", buy = "wnd_FruitMachineIntegralMall/anchorR/list/Controler/item0/root/btn0/";
+        Assert.True(Frames(0, () => !EngineHost.Find(Cam + "/wnd_FruitMachine/bgBlack/bg").activeSelf
+            && EngineHost.Tree(Cam + "/" + fruit + "GroupMine/photo 1/labalGold").Contains("\"1,000\"")));
+        Click(fruit + "GroupBuy/1/btn");
+        Click(fruit + "GroupMine/buttonStart");
+        Assert.True(Frames(0, () => 1 == Score() && null != EngineHost.Find(Cam + "/wnd_FruitMachineResult")));
+        Click(fruit + "button/btnShop");
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + buy + "labal 6")));
+        Assert.Contains("\"Rose\"", EngineHost.Tree(Cam + "/" + buy + "labal 6"));
+        for (int i = 0; i < 2; ++i)
+        {
+            Click(buy + "button");
+            Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/wnd_MessageBox")));
+            Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+            Assert.True(Frames(10, () => 1 == CPropManager.GetInstance().GetPropAmount(30001) && 0 == Score()));
+        }
+    }
+
+    static long Score()
+    {
+        return IHelp.GetMainRole().GetNetProperty().GetLong("FruitScore", 0);
+    }
 }
