@@ -31,7 +31,7 @@ public partial class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_ROOM_LIST] = OnRoomList;
         m_Handlers[(short)enumC2S.CLIENT_CREATE_ROOM] = OnCreateRoom;
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_ROOM] = OnEntryRoom;
-        m_CustomHandlers[(int)CustomClient.CustomClient_ReturnLobby] = (link, units) => LeaveRoom(link.UserID);
+        m_CustomHandlers[(int)CustomClient.CustomClient_ReturnLobby] = (link, units) => { LeaveRoom(link.UserID); link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY)); };
         m_CustomHandlers[1041] = OnRoomChat;
         m_Handlers[(short)enumC2S.CLIENT_QUERY_ROOM_INFO] = OnQueryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_CHANGE_ROOM_INFO] = OnChangeRoomInfo;
