@@ -167,10 +167,12 @@ public static class CScenes
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
             Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
         CScenesPart05.Register();
+        CScenesPart07a.Register();
         CScenesPart10.Register();
         CScenesPart10.RegisterPetsWishesLevels();
         CScenesPart09.Register();
         CScenesPart08.Register();
+        CScenesPart07Trade.Register();
     }
 
     const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Cam = Root + "/Camera", Top = Cam + "/topShared";
