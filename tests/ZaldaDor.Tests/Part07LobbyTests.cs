@@ -30,8 +30,12 @@ public class Part07LobbyTests : IDisposable
     public void Dispose()
     {
         CWndController.GetInstance().Clear();
-        // The workshop keeps the formulas it was told; others' tests ask for them afresh.
-        typeof(CFragmentManager).GetField("s_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        // The workshop keeps the formulas it was told, the contribution shop its goods and window;
+        // others' tests ask for them afresh.
+        foreach (System.Type t in new System.Type[] { typeof(CFragmentManager), typeof(ContriShopManager) })
+        {
+            t.GetField("s_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        }
         m_Harness.Dispose();
     }
 
@@ -337,7 +341,9 @@ public class Part07LobbyTests : IDisposable
     {
         m_Harness.EnterLobbyScene("p07contri");
         CGuildManager.GetInstance().RequestCreateGuild("p07 guild", 1);
-        Assert.True(Frames(1, () => null != CGuildManager.GetInstance().GetSelfGuild()));
+        Assert.True(Frames(1, () => CGuildManager.GetInstance().IsCreateGuildSuccess && null != CGuildManager.GetInstance().GetSelfGuild()));
+        // Taken, as the guild list would take it (it would close a later test's founding form).
+        CGuildManager.GetInstance().IsCreateGuildSuccess = false;
         Click("wnd_Main/btn_guild");
         Assert.True(Frames(1, () => null != CGuildManager.GetInstance().GetSelfInfo()));
         const string menu = "wnd_Guild/MyGuild/Common/anchorRT/MenuStatic/", cell = "wnd_ContriShop/Panel/PanelList/Controler/item0/WP1";

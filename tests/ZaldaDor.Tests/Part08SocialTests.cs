@@ -182,6 +182,8 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => 1 == friends.GetFriendCount(enumFriendType.enumFriendType_Friend)));
         CGuildManager.GetInstance().RequestCreateGuild("Friends of p08", 1);
         Assert.True(Frames(1, () => CGuildManager.GetInstance().IsCreateGuildSuccess));
+        // Taken, as the guild list would take it (it would close a later test's founding form).
+        CGuildManager.GetInstance().IsCreateGuildSuccess = false;
         Click("wnd_Friend/Panel/uiRootMin/anchorLT/btn_return");
         Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_Friends");
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0")));
@@ -335,6 +337,8 @@ public class Part08SocialTests : IDisposable
         COtherRole b = Other("p08guildB");
         Click("wnd_Main/btn_guild");
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Guild/GuildList")));
+        // The list closes the founding form when it starts (its first frame): the form opens after.
+        Frames(2);
         const string Create = "wnd_Guild/GuildList/root/CreateGuild/";
         Click("wnd_Guild/GuildList/Common/WndMain/btnCreate");
         Type(Create + "guildInfor/input_GuildName", "Dance8");
