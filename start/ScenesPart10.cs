@@ -70,6 +70,15 @@ public static partial class CScenesPart10
         // The fruit machine's eight bet buttons and its ring of 22 fruits (one a result line).
         EngineHost.RegisterInactivePrefab("wnd_fruitmachine", "wnd_fruitmachine/ROOT/anchor/GroupBuy:Transform.childCount=8",
             "wnd_fruitmachine/ROOT/anchor/GroupResult:Transform.childCount=22");
+        // The fruit machine's history rows (all, own, help) and its score ranking's rows.
+        EngineHost.RegisterInactivePrefab("allrecordcell", "allrecordcell:UIHistoryCell_All", "allrecordcell:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("selfrecordcell", "selfrecordcell:UIHistoryCell_Self", "selfrecordcell:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("helpcell_usual", "helpcell_usual:UIHelpCell_Usual", "helpcell_usual:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("helpcell_special", "helpcell_special:UIHelpCell_Special_Row", "helpcell_special:DMListViewItem",
+            "helpcell_special/root/award1:UIHelpCell_Special_Column", "helpcell_special/root/award2:UIHelpCell_Special_Column",
+            "helpcell_special/root/award3:UIHelpCell_Special_Column");
+        EngineHost.RegisterInactivePrefab("wnd_integralranking", List("wnd_integralranking/list", "integralitem"));
+        EngineHost.RegisterInactivePrefab("integralitem", "integralitem:IntegralItem", "integralitem:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward",
                 "wnd_indiana/uiRootMin/result:GameObject.activeSelf=false", "wnd_indiana/uiRootMin/reward:GameObject.activeSelf=false" }
             .Concat(System.Linq.Enumerable.Range(1, 14).Select(i => "wnd_indiana/uiRootMin/left/BAO/item" + i + ":uiLotteryItem"))

@@ -101,6 +101,7 @@ public partial class CGameServer
         RegisterWishes();
         RegisterPets();
         RegisterLevelAwards();
+        RegisterFruit();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";

@@ -304,9 +304,10 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The fruit machine, opened from the lobby's lottery button, takes bets on its eight fruits; the
-    // server runs it and the result window shows the winnings, the machine the gold now.
+    // server runs it and the result window shows the winnings, the machine the gold now; its history
+    // shows the run (every role's and the role's own bets) and its ranking the role's score.
     [Fact]
-    public void FruitMachineBetsRunsAndShowsWinnings()
+    public void FruitMachineBetsRunsAndShowsWinningsHistoryAndRanking()
     {
         CFruitMachineCtrllor.GetInstance().OnReset();
         Open("p10fruit", null, null);
@@ -323,6 +324,18 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(string.Format(ZaldaDor.Framework.Misc.CTextHelp.GetInstance().GetText("fruitResultText"), 500, 1),
             EngineHost.Find(Cam + "/wnd_FruitMachineResult/uiRootMin/success/label/count 3").GetComponent<UILabel>().text);
         Assert.Equal("1,400", gold.text);
+        UICamera.Click(wnd.Find("ROOT/anchor/button/btnHistory").gameObject);
+        Transform history = EngineHost.Find(Cam + "/wnd_FruitMachineHistory").transform;
+        DMListView runs = history.Find("recordListView").GetComponent<DMListView>();
+        Assert.True(Frames(() => 1 == runs.GetCount()));
+        UICamera.Click(history.Find("main/uiRootMin/button/btnSelfRecord").gameObject);
+        Assert.True(Frames(() => 1 == runs.GetCount() && "500" == runs.GetChild(0).transform.Find("root/gold").GetComponent<UILabel>().text));
+        UICamera.Click(history.Find("main/uiRootMin/button/btnClose").gameObject);
+        UICamera.Click(wnd.Find("ROOT/anchor/button/btnScore").gameObject);
+        DMListView ranks = EngineHost.Find(Cam + "/wnd_IntegralRanking/list").GetComponent<DMListView>();
+        Assert.True(Frames(() => 1 == ranks.GetCount()));
+        Assert.Equal("p10fruit 1", ranks.GetChild(0).transform.Find("name").GetComponent<UILabel>().text + " "
+            + ranks.GetChild(0).transform.Find("integral").GetComponent<UILabel>().text);
     }
 
     // A level gained in the lobby opens the level-up window with the stand-in's awards of that level;
