@@ -8,13 +8,16 @@ public enum EnumEventType
     UserEvent = EVENT_ROOT.EVENT_USER,
 }
 
+/// <summary>
+/// Kinds of data events, by the numbers their watchers switch on.
+/// </summary>
 public enum EnumDataEventType
 {
-    Add,
-    Change,
-    AddRange,
-    ChangeAll,
-    RemoveAll,
+    Add = 1,
+    Change = 2,
+    AddRange = 10,
+    ChangeAll = 100,
+    RemoveAll = 101,
 }
 
 /// <summary>

@@ -440,6 +440,10 @@ public partial class CGameServer
         int scoreWon = (int)(bet / 100);
         acc.Gold += won - bet;
         m_FruitScores[link.UserID] = score += scoreWon;
+        if (won > 0)
+        {
+            m_FruitWins.Add(new object[] { acc.Name ?? "", System.DateTime.Now.ToString("MM-dd HH:mm"), 1 << (21 - line), won, scoreWon });
+        }
         SendMoney(link, acc);
         SendFruitCash(link, acc);
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(ack, 1, 1 << (21 - line), s_FruitRates[line], won, scoreWon, acc.Gold, score));

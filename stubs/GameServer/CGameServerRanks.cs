@@ -1,4 +1,5 @@
-// Stand-in for the game's servers: the top lists and their rewards (see CGameServer).
+// Stand-in for the game's servers: the top lists and their rewards, the fruit machine's big winners
+// (see CGameServer).
 using System.Collections.Generic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
@@ -13,6 +14,28 @@ public partial class CGameServer
     {
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_TOPLIST_INFO] = OnTopList;
         m_CustomHandlers[(int)CustomClient.CustomClient_Get_Reward_List_From_Server] = OnTopRewards;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_FRUIT_GET_LUCKY_WINNER_LIST] = OnBigWinners;
+    }
+
+    // The fruit machine's winning draws: name, time, result, gold won, score won.
+    List<object[]> m_FruitWins = new List<object[]>();
+
+    /// <summary>
+    /// Answer: the count and 0 (not read), the fields of a winner (6), then the ten biggest wins
+    /// by gold: rank (from 0), name, time, result, gold, score.
+    /// </summary>
+    void OnBigWinners(CServerLink link, List<object> units)
+    {
+        List<object[]> wins = new List<object[]>(m_FruitWins);
+        wins.Sort((a, b) => ((int)b[3]).CompareTo((int)a[3]));
+        wins = wins.GetRange(0, System.Math.Min(10, wins.Count));
+        List<object> reply = new List<object> { (int)CustomServer.CustomSERVER_FRUIT_SEND_LUCKY_WINNER_LIST, wins.Count, 0, 6 };
+        for (int i = 0; i < wins.Count; ++i)
+        {
+            reply.Add(i);
+            reply.AddRange(wins[i]);
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
 
     /// <summary>

@@ -213,6 +213,22 @@ public class Part09RoomsTests : IDisposable
         Assert.DoesNotContain("\"p09fan\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));
     }
 
+    // Another player's winning fruit machine draw is a big winner: the machine's winners button
+    // (its request and page) lists it.
+    [Fact]
+    public void BigWinnersListTheFruitMachinesWins()
+    {
+        m_Harness.EnterLobbyScene("p09lucky");
+        COtherRole winner = Other("p09winner");
+        winner.Custom((int)CustomClient.CustomClient_FRUIT_LOTTERY_DRAW, 10, 0, 0);
+        Assert.True(winner.Has((int)CustomServer.CustomServer_FRUIT_LOTTERY_DRAW_RESULT));
+        BigWinnerManager.GetInstance().TryGetBigWinnerData();
+        CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_BigWinner);
+        const string Row = Cam + "/wnd_BigWinners/Panelist/Controler/item0/label/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Row + "label 2") && "p09winner" == EngineHost.Find(Row + "label 2").GetComponent<UILabel>().text));
+        Assert.Equal("50", EngineHost.Find(Row + "label 5").GetComponent<UILabel>().text);
+    }
+
     // A gift the fan lacks is bought and given from the idol's unfolded card; the card counts it.
     // A photo slot of the card opens the photo view (the idol has none: nothing here uploads one).
     [Fact]
