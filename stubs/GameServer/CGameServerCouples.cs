@@ -347,7 +347,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: entry type, main type, level, room id, guild pass, count, password. Answer: 0
-    /// entered (then the wedding scene), 1 full, 2 no such room.
+    /// entered (then the wedding scene, its hosts and guests), 1 full, 2 no such room.
     /// </summary>
     void OnEntryMarryRoom(CServerLink link, CWireReader r)
     {
@@ -367,6 +367,15 @@ public partial class CGameServer
         if (0 == result)
         {
             link.Send(Msg(enumS2C.SERVER_ENTRY_SCENE).Long(link.UserID).Int(MARRY_SCENE).Int(roomType).Int(mainType).Int(MARRY_ROOM_GUESTS));
+            CAccount a = FindUser(room.User1), b = FindUser(room.User2);
+            link.Send(Props(Msg(enumS2C.SERVER_SCENE_PROPERTY), "RoomHostId1", a.UserID, "RoomHostId2", b.UserID, "RoomHostName1", a.Name ?? "",
+                "RoomHostName2", b.Name ?? "", "RoomHostSex1", (int)a.Sex, "RoomHostSex2", (int)b.Sex, "WatchNum", room.Guests.Count, "WatchNumMax", MARRY_ROOM_GUESTS));
+            // The guests, the entering role among them, as the room's roles.
+            foreach (long guest in room.Guests.ToArray())
+            {
+                CAccount acc = FindUser(guest);
+                link.Send(Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(guest).Short(1).Int(0), "Name", acc.Name ?? "", "Sex", (int)acc.Sex, "RoomId", room.ID));
+            }
         }
     }
 

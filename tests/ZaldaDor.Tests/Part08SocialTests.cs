@@ -34,9 +34,10 @@ public class Part08SocialTests : IDisposable
         CWndController.GetInstance().Clear();
         m_Others.ForEach(o => o.Link.Close());
         m_Harness.Dispose();
-        // The page the lobby opens, the speaker's box and timer, the chat's channel and the friends
-        // outlive the test's engine.
+        // The page the lobby opens, the scene, the speaker's box and timer, the chat's channel and
+        // the friends outlive the test's engine.
         CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Main);
+        IHelp.GetSceneManager().SetSceneID(0);
         CTimerManager.GetInstance().KillAll();
         typeof(CSpeaker).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         CChatManager.GetInstance().ActiveChannel = enumChatChannel.enumChatChannel_Count;
@@ -266,10 +267,12 @@ public class Part08SocialTests : IDisposable
         CoupleCardManager.GetInstance().RequestLoveLog();
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_LoveHis/GameObject/PanelList/Controler/item1")));
         Click("wnd_MarryList/Pannel/uiRootMin/MarryList/other/labe1");
-        // The couple enters its room: the wedding scene is entered (the lobby's frames would then
-        // leave for it and drop the role, so only the net runs here).
+        // The couple enters its room: the lobby leaves through the loading scene for the wedding
+        // scene, whose room names the couple.
         UICamera.Click(Find(Room + "bg"));
-        Assert.True(m_Harness.Until(() => 2001 == IHelp.GetSceneManager().GetSceneID()));
+        const string Info = "Wnd_WaittingMarriage/MainUI/uiRootMin/anchorTL/roomInfo/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Info + "boyName") && "p08marryA" == Find(Info + "boyName").GetComponent<UILabel>().text));
+        Assert.Equal("p08marryB", Find(Info + "name2").GetComponent<UILabel>().text);
     }
 
     // A profession of love from a found role's menu: confirmed, it reaches the other role and the
