@@ -1,10 +1,10 @@
-// Part 07's magic workshop windows: what their prefabs hold, as a scene's scripts (a prefab's paths start with its name).
+// Part 07's magic workshop and title windows: what their prefabs hold, as a scene's scripts (a prefab's paths start with its name).
 using System.Linq;
 using UnityEngine;
 
 public static class CScenesPart07a
 {
-    const string Choose = "wnd_MagicChooseItem", Row = "magicChooseRow";
+    const string Choose = "wnd_MagicChooseItem", Row = "magicChooseRow", Title = "TileList", Wear = Title + "/TitleMenu/leftPanel/peidaiPanel/btn";
 
     public static void Register()
     {
@@ -16,5 +16,12 @@ public static class CScenesPart07a
         EngineHost.RegisterInactivePrefab(Row, new string[] { Row + ":DMListViewItem", Row + ":uiMagicWrokShopChooseItemGroup" }
             .Concat(new string[] { "1", "2", "3" }.SelectMany(c => new string[] { Row + "/" + c + ":uiMagicWorkShopChooseItemCell", Row + "/" + c + ":UIButtonMessage",
                 Row + "/" + c + ":UIButtonMessage.target=" + Row + "/" + c, Row + "/" + c + ":UIButtonMessage.functionName=OnItemPress" })).ToArray());
+        // The title list (a cell clicked is looked at, the button wears it or takes it off) and its close button.
+        EngineHost.RegisterInactivePrefab(Title, Title + ":uiTitleSeletect", Title + "/ItemList/ItemDMViewList:DMListView",
+            Title + "/ItemList/ItemDMViewList:DMListView.m_childPath=Prefab/ui/card/titleCell", Wear + ":UIButtonMessage", Wear + ":UIButtonMessage.target=" + Title,
+            Wear + ":UIButtonMessage.functionName=OnClickWearButton", Title + "/btn_close:UIButtonMessage", Title + "/btn_close:UIButtonMessage.target=" + Title,
+            Title + "/btn_close:UIButtonMessage.functionName=OnCloseTitleList");
+        EngineHost.RegisterInactivePrefab("titleCell", "titleCell:uiTitleCell", "titleCell:UIButtonMessage", "titleCell:UIButtonMessage.target=titleCell",
+            "titleCell:UIButtonMessage.functionName=OnClickTitleItem");
     }
 }

@@ -53,11 +53,13 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("wnd_achievementmuseum", Join(new string[] { "wnd_achievementmuseum:uiAchievementMuseum" },
             System.Array.ConvertAll(new string[] { "blue/box/1", "blue/box/2", "blue/box/3", "blue/box/4", "blue/box/5", "blue/box/6",
                 "pink/box/1", "pink/box/2", "pink/box/3", "pink/box/4", "pink/box/5", "pink/box/6" }, b => "wnd_achievementmuseum/Panel/" + b + ":uiAchievementMuseumItem")));
-        EngineHost.RegisterInactivePrefab("wnd_card", "wnd_card/pages/view:uiCardWndView", "wnd_card/pages/edit:uiCardWndEdit",
-            "wnd_card/pages/view/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.target=wnd_card/pages/edit",
-            "wnd_card/pages/view/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.functionName=OnOpen",
-            "wnd_card/pages/edit/btn_save:UIButtonMessage.target=wnd_card/pages/edit",
-            "wnd_card/pages/edit/btn_save:UIButtonMessage.functionName=OnClkSave");
+        EngineHost.RegisterInactivePrefab("wnd_card", "wnd_card/SubWnd_Main/viewCard:uiCardWndView", "wnd_card/SubWnd_Main/editCard:uiCardWndEdit",
+            "wnd_card/SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.functionName=OnOpen",
+            "wnd_card/SubWnd_Main/editCard/btn_save:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/editCard/btn_save:UIButtonMessage.functionName=OnClkSave",
+            "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/LabelTitle:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/LabelTitle:UIButtonMessage.functionName=OnClkShowTitleList");
         EngineHost.RegisterInactivePrefab("wnd_onlineaward", new string[] { "wnd_onlineaward:uiOnlineAward" }.Concat(
             System.Linq.Enumerable.SelectMany(new string[] { "0", "1", "2", "3", "4" }, i => Join(
                 new string[] { "wnd_onlineaward/uiRootMin/root/content/progressbarPanel/" + i + ":uiAcceptAward" },

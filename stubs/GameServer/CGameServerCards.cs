@@ -101,7 +101,8 @@ public partial class CGameServer
 
     /// <summary>
     /// The card of the user asked for: count, then (field id, value) pairs: user id, name, sex, level
-    /// and the fields the role has set.
+    /// and the fields the role has set; then the titles it owns (every role has title 1, the
+    /// newcomer's).
     /// </summary>
     void OnCardInfo(CServerLink link, List<object> units)
     {
@@ -119,6 +120,7 @@ public partial class CGameServer
         }
         pairs.Insert(0, pairs.Count / 2);
         pairs.Insert(0, (int)CustomServer.CustomServer_Card_Infomation);
+        pairs.AddRange(new object[] { 1, 1 });
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(pairs.ToArray()));
     }
 

@@ -360,4 +360,28 @@ public class Part07LobbyTests : IDisposable
     {
         return IHelp.GetMainRole().GetNetProperty().GetInt("GuildContribute", 0);
     }
+
+    // The card's title opens the title list; the title looked at is worn, shown on the card when the
+    // list closes and kept on the card when it is saved.
+    [Fact]
+    public void TitleChosenInTheListAndWornOnTheCard()
+    {
+        m_Harness.EnterLobbyScene("p07title");
+        new GameObject("GameController").AddComponent<CGameController>();
+        Click("wnd_Main/btn_card");
+        Frames(5);
+        const string card = "Wnd_Card/SubWnd_Main/";
+        Click(card + "viewCard/panel1/wnd/subWndMine/btn_edit");
+        Click(card + "editCard/panel1/wndRoot/LabelTitle");
+        Frames(3);
+        Assert.Contains("\"Dance Star\"", EngineHost.Tree(Cam + "/TileList/ItemList/ItemDMViewList"));
+        Click("TileList/ItemList/ItemDMViewList/Controler/item0");
+        Click("TileList/TitleMenu/leftPanel/peidaiPanel/btn");
+        Assert.Equal(1, uiTitleSeletect.SelectedTitleId);
+        Click("TileList/btn_close");
+        Assert.Equal("Dance Newcomer", EngineHost.Find(Cam + "/" + card + "editCard/panel1/wndRoot/LabelTitle").GetComponent<UILabel>().text);
+        Click(card + "editCard/btn_save");
+        long id = IHelp.GetMainRole().GetUserId();
+        Assert.True(Frames(0, () => 1 == logicCardManager.GetInstance().GetUserCardInfo(id).GetPropPtr().GetInt(((int)enumCardParams.enumCardParam_TitleID).ToString(), 0)));
+    }
 }

@@ -198,11 +198,11 @@ public class Part10ActivitiesTests : IDisposable
     public void CardEditedAndViewed()
     {
         GameObject wnd = Open("p10card", "btn_card", enumPersonPage.PersonPage_Card);
-        Transform info = wnd.transform.Find("pages/view/panel1/wnd/infomation/info");
+        Transform info = wnd.transform.Find("SubWnd_Main/viewCard/panel1/wnd/infomation/info");
         Assert.True(Frames(() => "p10card" == info.Find("label(name)").GetComponent<UILabel>().text));
-        UICamera.Click(wnd.transform.Find("pages/view/panel1/wnd/subWndMine/btn_edit").gameObject);
-        wnd.transform.Find("pages/edit/panel1/wndRoot/info/Input_Sign").GetComponent<UIInput>().value = "Dance all night";
-        UICamera.Click(wnd.transform.Find("pages/edit/btn_save").gameObject);
+        UICamera.Click(wnd.transform.Find("SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit").gameObject);
+        wnd.transform.Find("SubWnd_Main/editCard/panel1/wndRoot/info/Input_Sign").GetComponent<UIInput>().value = "Dance all night";
+        UICamera.Click(wnd.transform.Find("SubWnd_Main/editCard/btn_save").gameObject);
         Assert.True(Frames(() => "Dance all night" == info.Find("label_Sign").GetComponent<UILabel>().text));
     }
 
