@@ -14,7 +14,12 @@ public static class CScenesPart08
             Join(System.Array.ConvertAll(new[] { "1/btn_Selection1", "1/btn_Selection2", "2/btn_Selection1", "2/btn_Selection2",
                 "2/btn_Selection3", "3/btn_Selection1", "3/btn_Selection2", "3/btn_Selection3", "3/btn_Selection4" },
                 b => Buttons("wnd_Chat", Chat + "Channel/wnd_Choose" + b + ":OnClkChangeChannel"))),
-            List("wnd_Chat/anchorCenter/ChatContentList", "wnd_ChatCell")));
+            List("wnd_Chat/anchorCenter/ChatContentList", "wnd_ChatCell"), List("wnd_Chat/anchorCenter/ContactsList", "contactListCell")));
+        EngineHost.RegisterInactivePrefab("contactListCell", "contactListCell:uiContactListCell", "contactListCell:DMListViewItem",
+            "contactListCell:UIButtonMessage", "contactListCell:UIButtonMessage.functionName=OnClickedProc");
+        EngineHost.RegisterInactivePrefab("wnd_Emoticons", Join(Scripts("wnd_Emoticons", "uiChatEmoticons"),
+            Buttons("wnd_Emoticons", "GameObject/main/page0/icon01:ClickEmotionIcon")));
+        EngineHost.RegisterInactivePrefab("wnd_SpeakerBox", Join(Scripts("wnd_SpeakerBox", "uiSpeakBox"), Buttons("wnd_SpeakerBox", "anchorT/box:OnOpenChat")));
         EngineHost.RegisterInactivePrefab("wnd_ChatCell", "wnd_ChatCell:uiChatCellMgr", "wnd_ChatCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_ChatMe", "wnd_ChatMe:uiChatCell");
         EngineHost.RegisterInactivePrefab("wnd_ChatOther", "wnd_ChatOther:uiChatCell");
@@ -86,6 +91,13 @@ public static class CScenesPart08
             List("MyGuild/Common/MemberListRoot/MemeberListView", "memberListCell"), List("MyGuild/LogListView", "logListCell")));
         EngineHost.RegisterInactivePrefab("memberListCell", "memberListCell:uiMemberListCell", "memberListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("logListCell", "logListCell:uiLogListCell", "logListCell:DMListViewItem");
+        // The wedding room: the couple's room window, the scene's tick, the return to the lobby and the storyboard's control.
+        const string Cam = "UI Root (2D)/Camera", Wedding = Cam + "/Wnd_WaittingMarriage", RB = "MainUI/uiRootMin/anchorRB/";
+        EngineHost.RegisterScene("marriage", Join(new[] { "UI Root (2D):CScenePages", Cam + ":UICamera", "GameMain:CSceneTick",
+                "LogicRoot:uiMarryRoomReturn", Wedding + ":uiMarryRoom" },
+            Scripts("LogicRoot", "CMarriageCtrl", "StoryBoard=LogicRoot/StoryBoard", "CameraUI=" + Cam, "Camera3D=Scene3D/Camera"),
+            Buttons(Wedding, RB + "Btn_Start:OnStartMarry", RB + "Btn_Bless:OnBless", RB + "Btn_invite:OnClkShowInvite", RB + "Btn_Joyful:OnClickShowCandy",
+                "ShortcutMenu/anchorTR/btn_Bag:OpenBag", "ShortcutMenu/anchorTR/btn_Shop:OpenShop", "MainUI/uiRootMin/anchorTL/btn_return:OnClick")));
         EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" },
             Buttons("searchItem", "btn_focus:OnClkFocus", "photoHead:OnClkViewCard")));
     }
