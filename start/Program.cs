@@ -1,7 +1,8 @@
 // The start: does the engine's part and no more. Opens the first scene, runs frames (one each
 // 50 ms while no command waits, and for `frames N`) and reads commands from standard input:
 //   tree [PATH] | click PATH | type PATH TEXT | frames N | quit   (input's end also quits)
-// PATH is object names joined with '/'; for `type` a PATH with spaces is put in quotes.
+// PATH is object names joined with '/'; for `type` a PATH with spaces is put in quotes. `click X,Y`
+// taps the screen at pixel X,Y (from the bottom left) for one frame, for what reads Input (the bubble keys).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -79,7 +80,16 @@ public static class Program
                 return true;
             case "click":
             case "type":
-                if (go == null)
+                string[] xy = go == null && w[0] == "click" && w.Length > 1 ? w[1].Split(',') : null;
+                float x, y;
+                if (xy != null && xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y))
+                {
+                    Input.mousePosition = new Vector3(x, y, 0f);
+                    Input.SetMouseButton(0, true);
+                    EngineHost.Frame();
+                    Input.SetMouseButton(0, false);
+                }
+                else if (go == null)
                 {
                     Console.WriteLine(w.Length > 1 ? "no object " + w[1] : "usage: " + w[0] + " PATH" + (w[0] == "type" ? " TEXT" : ""));
                 }
@@ -93,7 +103,7 @@ public static class Program
                 }
                 return true;
         }
-        Console.WriteLine("commands: tree [PATH], click PATH, type PATH TEXT, frames N, quit");
+        Console.WriteLine("commands: tree [PATH], click PATH|X,Y, type PATH TEXT, frames N, quit");
         return true;
     }
 

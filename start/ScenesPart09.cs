@@ -15,7 +15,8 @@ public static class CScenesPart09
             Buttons(Room, Main + "/anchorRB/Btn_Ready:OnReadyClked", Main + "/anchorRB/Btn_Start:OnStartDance",
                 Main + "/anchorTR/btnRoomSetting:OnClkShowRoomSetting", Main + "/anchorTop/btnChooseMusic:OnClkChooseMusic",
                 Main + "/anchorTop/btnChooseScene:OnClkChooseScene", Main + "/anchorTop/btnChooseMode:OnClkChooseMode",
-                Main + "/anchorTR/btnInvite:OnClkShowInvite"),
+                Main + "/anchorTR/btnInvite:OnClkShowInvite", Main + "/anchorRB/rootHeart/Btn_Red:OnClkChooseHeartRed",
+                Main + "/anchorRB/rootHeart/Btn_Blue:OnClkChooseHeartBlue"),
             Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback"),
             List(Room + "/anchorLB/ChatContentListView", "roomChatCell"), List(Room + "/anchorLB/MessageListView", "roomMessageCell")));
         EngineHost.RegisterPrefab("roomChatCell", "roomChatCell:uiWaitingRoomChatCell", "roomChatCell:DMListViewItem");
@@ -44,7 +45,12 @@ public static class CScenesPart09
             Buttons("wnd_ChooseMode", "wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoBattle:OnButtonClickProc",
                 "wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoNormal:OnButtonClickProc",
                 "wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeClassicalNormal:OnButtonClickProc",
-                "wnd_ChooseMode/uiRootMin/btnOK:OnButtonClickProc")));
+                "wnd_ChooseMode/uiRootMin/btnOK:OnButtonClickProc", "wnd_ChooseMode/uiRootMin/anchorLeft/paopaoBtn:OnButtonClickProc",
+                "wnd_ChooseMode/uiRootMin/anchorLeft/jingdianBtn:OnButtonClickProc", "wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoHeart:OnButtonClickProc",
+                "wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoCrown:OnButtonClickProc",
+                "wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeCrownlNormal:OnButtonClickProc",
+                "wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeClassicalBattle:OnButtonClickProc",
+                "wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeClassicalHeart:OnButtonClickProc")));
         EngineHost.RegisterPrefab("wnd_WaitingRoomInvite", "wnd_WaitingRoomInvite:uiWaitingRoomInvite");
         const string Top = "wnd_TopList/RankWindowPanel/anchorRight/Buttons/";
         EngineHost.RegisterPrefab("wnd_TopList", Join(new string[] { "wnd_TopList:uiTopListWnd", "wnd_TopList/RewardWindow:uiTopRewardWnd" },

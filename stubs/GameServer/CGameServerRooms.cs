@@ -37,6 +37,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_CHANGE_ROOM_INFO] = OnChangeRoomInfo;
         m_CustomHandlers[(int)MESSAGE_TYPE.MSG_REQUEST_CHANGESTATE] = OnChangeReadyState;
         m_CustomHandlers[(int)CustomClient.CustomClient_START_DANCE_MANUAL] = OnStartDance;
+        m_CustomHandlers[1094] = OnChooseTeam;
     }
 
     /// <summary>
@@ -249,6 +250,16 @@ public partial class CGameServer
             room.Ready.Add(link.UserID);
         }
         SendToRoom(room, Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID), "ReadyState", (int)units[1]));
+    }
+
+    // A member's heart-mode team (1 red, 2 blue), to every member.
+    void OnChooseTeam(CServerLink link, List<object> units)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        if (null != room && units.Count > 1)
+        {
+            SendToRoom(room, Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID), "TeamId", (int)units[1]));
+        }
     }
 
     // The host starts the dance once every other member is ready: the room dances and each member loads the stage.

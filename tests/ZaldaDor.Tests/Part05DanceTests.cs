@@ -222,28 +222,62 @@ namespace ZaldaDor.Tests
             return done();
         }
 
-        // From the room to the result: the host alone starts song 101; on the stage the keys are tapped as in
-        // the short-song test; the stand-in's section and end results bring the result window with the role's
-        // name and score.
+        const string Cam = "UI Root (2D)/Camera/", Room = "Wnd_WaitingRoom/MainUI/uiRootMin/";
+
+        // A click, then frames for the windows and the stand-in to answer.
+        static void Click(string path, int frames = 0)
+        {
+            UICamera.Click(EngineHost.Find(Cam + path));
+            Frames(() => 0 > --frames);
+        }
+
+        // A newcomer enters the lobby and opens a room of his own.
+        static void OpenRoom(CNetHarness h, string account)
+        {
+            h.EnterLobby(account, "Dancer", 0);
+            CScenes.Register();
+            logicActivityPic.GetInstance().Init();
+            EngineHost.LoadScene("personal");
+            Frames(() => null != EngineHost.Find(Cam + "wnd_Main/btn_createRoom"));
+            Click("wnd_Main/btn_createRoom");
+            Click("wnd_CreateRoom/Panel/rommList/btn_create");
+            EngineHost.Find(Cam + "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/input_name/Label").GetComponent<UILabel>().text = "Five";
+            Click("wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_ok");
+            Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("waitingroom")));
+        }
+
+        // The room's mode window: the classic tab, its normal mode, OK; the room's key mode becomes classic.
+        [Fact]
+        public void RoomModeWindowSwitchesToClassicKeys()
+        {
+            using (CNetHarness h = new CNetHarness())
+            {
+                OpenRoom(h, "dance_mode");
+                Click(Room + "anchorTop/btnChooseMode", 10);
+                Click("wnd_ChooseMode/uiRootMin/anchorLeft/jingdianBtn", 2);
+                Click("wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeClassicalNormal", 2);
+                Click("wnd_ChooseMode/uiRootMin/btnOK");
+                Assert.True(Frames(() => (int)ENUM_KEY_MODE.KEY_MODE_CLASSICS == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("KeyMode", 0)));
+                Assert.Equal(ENUM_PLAY_MODE.PLAY_MODE_NORMAL, (ENUM_PLAY_MODE)IHelp.GetSceneManager().GetSceneNetProperty().GetInt("PlayMode", -1));
+            }
+        }
+
+        // From the room to the result: the host alone picks song 101 in the song window (a newcomer's room plays
+        // it easy) and starts it; on the stage the keys are tapped as in the short-song test; the stand-in's
+        // section and end results bring the result window with the role's name and score.
         [Fact]
         public void RoomSongIsDancedToTheResultWindow()
         {
             using (CNetHarness h = new CNetHarness())
             {
-                h.EnterLobby("dance_result", "Dancer", 0);
-                CScenes.Register();
-                logicActivityPic.GetInstance().Init();
-                EngineHost.LoadScene("personal");
-                const string Cam = "UI Root (2D)/Camera/";
-                Frames(() => null != EngineHost.Find(Cam + "wnd_Main/btn_createRoom"));
-                UICamera.Click(EngineHost.Find(Cam + "wnd_Main/btn_createRoom"));
-                UICamera.Click(EngineHost.Find(Cam + "wnd_CreateRoom/Panel/rommList/btn_create"));
-                EngineHost.Find(Cam + "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/input_name/Label").GetComponent<UILabel>().text = "Five";
-                UICamera.Click(EngineHost.Find(Cam + "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_ok"));
-                Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("waitingroom")));
-                WaitingRoomHelper.RequestChangeDanceMusic(101, 1, 0, enumRandomMusicRange.None);
+                OpenRoom(h, "dance_result");
+                Click(Room + "anchorTop/btnChooseMusic");
+                const string Song = "wnd_ChooseSong/chooseSongs/listPanel/songList/Controler/item0/cd/cd2";
+                Frames(() => null != EngineHost.Find(Cam + Song + "/root/SongName") && "First Step" == EngineHost.Find(Cam + Song + "/root/SongName").GetComponent<UILabel>().text);
+                Click(Song, 10);
+                Click("wnd_ChooseSong/details/uiRootMin/root/btnOK", 20);
                 Assert.True(Frames(() => 101 == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("MusicId", 0)));
-                UICamera.Click(EngineHost.Find(Cam + "Wnd_WaitingRoom/MainUI/uiRootMin/anchorRB/Btn_Start"));
+                Click(Room + "anchorRB/Btn_Start");
                 Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
                 CAnimSystem movie = IHelp.GetMovieSystem();
                 Frames(() =>
