@@ -49,12 +49,34 @@ namespace UnityEngine
         public static void RegisterScene(string sceneName, params string[] scriptTypeNames)
         {
             s_scenes[sceneName] = scriptTypeNames;
+            s_sceneOnly.Clear();
+        }
+
+        // The game's scripts that a scene places and no prefab holds stand only where the scene put them:
+        // GetComponent adds none elsewhere (a search for the top bar's gold window gave every window one).
+        static readonly Dictionary<Type, bool> s_sceneOnly = new Dictionary<Type, bool>();
+        internal static bool SceneOnly(Type t)
+        {
+            bool only;
+            if (!s_sceneOnly.TryGetValue(t, out only))
+            {
+                Func<IEnumerable<string[]>, bool> holds = lists => lists.Any(l => l.Any(s => ScriptType(s) == t.Name));
+                s_sceneOnly[t] = only = t.Assembly.GetName().Name == "ZaldaDor" && holds(s_scenes.Values) && !holds(s_prefabs.Values);
+            }
+            return only;
+        }
+
+        static string ScriptType(string s)
+        {
+            int colon = s.IndexOf(':'), eq = s.IndexOf('=');
+            return eq < 0 ? s.Substring(colon + 1) : s.Substring(colon + 1, s.LastIndexOf('.', eq) - colon - 1);
         }
 
         // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name (any case, as resource paths are lowered); each instance gets them.
         public static void RegisterPrefab(string prefabName, params string[] scriptTypeNames)
         {
             s_prefabs[prefabName] = scriptTypeNames;
+            s_sceneOnly.Clear();
         }
 
         // A prefab saved inactive: its copies wake when the game activates them (after their page init).
@@ -117,8 +139,14 @@ namespace UnityEngine
             foreach (string s in scripts ?? new string[0])
             {
                 int colon = s.IndexOf(':'), eq = s.IndexOf('=');
-                string type = eq < 0 ? s.Substring(colon + 1) : s.Substring(colon + 1, s.LastIndexOf('.', eq) - colon - 1);
+                string type = ScriptType(s);
                 string path = colon < 0 ? type : s.Substring(0, colon);
+                if (type == "GameObject")
+                {
+                    // A child the prefab saves inactive ("PATH:GameObject.activeSelf=false").
+                    at(path).m_active = s.Substring(eq + 1) != "false";
+                    continue;
+                }
                 Type t = ResolveType(type);
                 if (t == null)
                 {
@@ -138,11 +166,26 @@ namespace UnityEngine
                 }
                 string value = s.Substring(eq + 1), member = s.Substring(colon + type.Length + 2, eq - colon - type.Length - 2);
                 FieldInfo f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f == null)
+                if (f == null && member == "childCount")
                 {
-                    // A layout value ("Transform.localScale=600,1,1").
+                    // A prefab's numbered children ("Transform.childCount=8": 1..8) and no others.
+                    for (int i = 1; i <= int.Parse(value); i++)
+                    {
+                        at(path + "/" + i);
+                    }
+                    go.m_sealed = true;
+                    continue;
+                }
+                if (f == null || f.FieldType == typeof(Vector4))
+                {
+                    // A layout value ("Transform.localScale=600,1,1", "UIPanel.clipRange=0,0,900,900").
                     PropertyInfo p = t.GetProperty(member);
                     float[] n = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    if (f != null)
+                    {
+                        f.SetValue(go.GetComponent(t), new Vector4(n[0], n[1], n[2], n[3]));
+                        continue;
+                    }
                     p.SetValue(go.GetComponent(t), p.PropertyType == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : (object)n[0]);
                     continue;
                 }
