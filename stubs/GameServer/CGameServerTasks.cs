@@ -5,8 +5,8 @@ using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    // Tasks: id, type (1 main, 2 daily), steps to finish, activity value it gives.
-    static readonly int[][] s_Tasks = { new int[] { 101, 2, 1, 20 }, new int[] { 102, 1, 1, 0 } };
+    // Tasks: id, type (1 main, 2 daily), steps to finish, activity value it gives, award goods and count.
+    static readonly int[][] s_Tasks = { new int[] { 101, 2, 1, 20, 10001, 1 }, new int[] { 102, 1, 1, 0, 10700001, 1 } };
     const int TASK_BUY = 102;
     const int TASK_NOT_DONE = 2;
     const int TASK_AWARDED = 3;
@@ -43,12 +43,13 @@ public partial class CGameServer
 
     /// <summary>
     /// A task: id, type, steps needed, steps taken, state (2 not done, 3 awarded), order, where to
-    /// go, activity value, task it replaces.
+    /// go, activity value, task it replaces, award count, then the award: goods, validity, count,
+    /// not choosable.
     /// </summary>
     object[] TaskUnits(long userID, int[] task)
     {
         int[] state = TaskState(userID, task[0]);
-        return new object[] { task[0], task[1], task[2], state[0], state[1], 0, 0, task[3], 0 };
+        return new object[] { task[0], task[1], task[2], state[0], state[1], 0, 0, task[3], 0, 1, task[4], 0, task[5], 0 };
     }
 
     /// <summary>
@@ -78,8 +79,8 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: task, chosen award. A finished task not yet awarded gets its award; the task is
-    /// sent back as it is now.
+    /// Request: task, chosen award. A finished task not yet awarded gets its award into the bag;
+    /// the task is sent back as it is now.
     /// </summary>
     void OnTaskAward(CServerLink link, List<object> units)
     {
@@ -89,9 +90,11 @@ public partial class CGameServer
             return;
         }
         int[] state = TaskState(link.UserID, task[0]);
-        if (state[0] >= task[2])
+        if (state[0] >= task[2] && TASK_AWARDED != state[1])
         {
             state[1] = TASK_AWARDED;
+            AddToBag(link.UserID, task[4], task[5]);
+            SendItem(link, task[4]);
         }
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_TASK_ITEM_FRESH };
         reply.AddRange(TaskUnits(link.UserID, task));

@@ -132,16 +132,21 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(1, wnd.transform.Find("wndlist/CellList").GetComponent<DMListView>().GetCount());
     }
 
-    // The task window shows the main task's progress; a purchase completes it and it offers the award.
+    // The task window shows the main task's progress and award; a purchase completes it, and its
+    // award, claimed, is paid into the bag.
     [Fact]
-    public void TaskWindowShowsProgressAndOffersTheAward()
+    public void TaskWindowShowsProgressAndPaysTheAward()
     {
         CTaskManager.GetInstance().ClearAll();
+        CItemManager.GetInstance().ClearAll();
         GameObject wnd = Open("p10task", "btn_task", enumPersonPage.PersonPage_Task);
         Transform right = wnd.transform.Find("PanelShared/uiRootMin/uiRoot/wndMain/right");
         Assert.True(Frames(() => "0/1" == right.Find("LabelFactor").GetComponent<UILabel>().text));
+        Assert.Equal(10700001, CTaskCommonAward.GetInstance().Get(102).GetByIndex(0).AwardID);
         CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 1, 0, 0);
         Assert.True(Frames(() => "1/1" == right.Find("LabelFactor").GetComponent<UILabel>().text && right.Find("btn_GetAward/root/canGetRoot").gameObject.activeSelf));
+        UICamera.Click(right.Find("btn_GetAward").gameObject);
+        Assert.True(Frames(() => null != CItemManager.GetInstance().GetItemByID(10700001)));
     }
 
     // The recharge window lists the goods two to a row; a purchase confirmed ends unpaid at the store.

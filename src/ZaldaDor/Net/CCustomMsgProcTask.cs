@@ -8,7 +8,8 @@ namespace ZaldaDor.Net
     public static class CCustomMsgProcTask
     {
         // One task: id, type, pass value, current value, state, show order, go-to id, activity
-        // value and the id of the task it replaces.
+        // value, the id of the task it replaces, then its awards: a count, then id, validity,
+        // count and choosable (1) each.
         static int ReadTask(CDataArray msg, int pos)
         {
             CTaskItem item = new CTaskItem(msg.GetInt(++pos, 0), (enumTaskType)msg.GetInt(++pos, 0), msg.GetInt(++pos, 0));
@@ -18,6 +19,15 @@ namespace ZaldaDor.Net
             item.GoID = msg.GetInt(++pos, 0);
             item.ActiveValue = msg.GetInt(++pos, 0);
             item.ReplacedTaskID = msg.GetInt(++pos, 0);
+            for (int n = msg.GetInt(++pos, 0); n > 0; --n)
+            {
+                CTaskAwardUnit unit = new CTaskAwardUnit();
+                unit.AwardID = msg.GetInt(++pos, 0);
+                unit.Validation = msg.GetInt(++pos, 0);
+                unit.Count = msg.GetInt(++pos, 0);
+                unit.IsChoosable = 1 == msg.GetInt(++pos, 0);
+                CTaskCommonAward.GetInstance().Add(item.TaskID, unit);
+            }
             CTaskManager.GetInstance().FreshTask(item);
             return pos;
         }
