@@ -53,7 +53,8 @@ public partial class CGameServer
     Dictionary<long, Dictionary<int, int>> m_Bags = new Dictionary<long, Dictionary<int, int>>();
     Dictionary<long, Dictionary<int, int>> m_ItemIDs = new Dictionary<long, Dictionary<int, int>>();
     Dictionary<long, HashSet<int>> m_Worn = new Dictionary<long, HashSet<int>>();
-    int m_NextItemID = 1001;
+    // Item ids run on across the stand-ins of one process, as user ids do.
+    static int s_NextItemID = 1001;
     Dictionary<long, int> m_FruitDraws = new Dictionary<long, int>();
     Dictionary<long, long> m_FruitScores = new Dictionary<long, long>();
 
@@ -324,7 +325,7 @@ public partial class CGameServer
         bag[configID] = owned + amount;
         if (!m_ItemIDs[userID].ContainsKey(configID))
         {
-            m_ItemIDs[userID][configID] = m_NextItemID++;
+            m_ItemIDs[userID][configID] = s_NextItemID++;
         }
     }
 

@@ -139,6 +139,7 @@ public class Part10ActivitiesTests : IDisposable
     {
         CTaskManager.GetInstance().ClearAll();
         CItemManager.GetInstance().ClearAll();
+        CPropManager.GetInstance().ClearAll();
         GameObject wnd = Open("p10task", "btn_task", enumPersonPage.PersonPage_Task);
         Transform right = wnd.transform.Find("PanelShared/uiRootMin/uiRoot/wndMain/right");
         Assert.True(Frames(() => "0/1" == right.Find("LabelFactor").GetComponent<UILabel>().text));
