@@ -81,6 +81,8 @@ public static partial class CScenesPart10
             "helpcell_special/root/award3:UIHelpCell_Special_Column");
         EngineHost.RegisterInactivePrefab("wnd_integralranking", List("wnd_integralranking/list", "integralitem"));
         EngineHost.RegisterInactivePrefab("integralitem", "integralitem:IntegralItem", "integralitem:DMListViewItem");
+        // The pop-up that shows a currency gained before the top bar counts it up.
+        EngineHost.RegisterPrefab("uicurrencyget", "uicurrencyget:uiMyCurrencyGet");
         EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward",
                 "wnd_indiana/uiRootMin/result:GameObject.activeSelf=false", "wnd_indiana/uiRootMin/reward:GameObject.activeSelf=false" }
             .Concat(System.Linq.Enumerable.Range(1, 14).Select(i => "wnd_indiana/uiRootMin/left/BAO/item" + i + ":uiLotteryItem"))

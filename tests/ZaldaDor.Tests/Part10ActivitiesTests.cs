@@ -212,7 +212,8 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => "Dance all night" == info.Find("label_Sign").GetComponent<UILabel>().text));
     }
 
-    // The online award window offers the first grade at once and pays it once; later grades wait.
+    // The online award window offers the first grade at once and pays it once (100 diamonds, shown
+    // by the currency pop-up, then on the top bar); later grades wait.
     [Fact]
     public void OnlineAwardPaysOnce()
     {
@@ -220,8 +221,11 @@ public class Part10ActivitiesTests : IDisposable
         Transform first = wnd.transform.Find("uiRootMin/root/content/progressbarPanel/0/btn/root");
         Assert.True(Frames(() => first.Find("btn").gameObject.activeSelf && !first.Find("ylq").gameObject.activeSelf));
         Assert.True(wnd.transform.Find("uiRootMin/root/content/progressbarPanel/1/btn/root/btnDis").gameObject.activeSelf);
+        UILabel diamonds = EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/diamond/Label_Gold").GetComponent<UILabel>();
+        Assert.Equal("0", diamonds.text);
         UICamera.Click(first.Find("btn").gameObject);
         Assert.True(Frames(() => first.Find("ylq").gameObject.activeSelf));
+        Assert.True(Frames(() => "100" == diamonds.text));
         CActivityManager.GetInstance().GetActivityDetail(5).IsDataReady = false;
         CActivityManager.GetInstance().RequestActivityDetail(5);
         Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(5).IsDataReady));
