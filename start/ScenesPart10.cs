@@ -59,7 +59,14 @@ public static partial class CScenesPart10
             "wnd_card/SubWnd_Main/editCard/btn_save:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
             "wnd_card/SubWnd_Main/editCard/btn_save:UIButtonMessage.functionName=OnClkSave",
             "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/LabelTitle:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
-            "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/LabelTitle:UIButtonMessage.functionName=OnClkShowTitleList");
+            "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/LabelTitle:UIButtonMessage.functionName=OnClkShowTitleList",
+            "wnd_card/SubWnd_Main/viewCard/panel1/wnd/infomation/album:uiPhotoRoot",
+            "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/btn_photo:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/btn_photo:UIButtonMessage.functionName=OnClkPhotoEdit",
+            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_camera:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_camera:UIButtonMessage.functionName=OnClkPhotoDeviceCamera",
+            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_album:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_album:UIButtonMessage.functionName=OnClkPhotoDevicePhotoLib");
         EngineHost.RegisterInactivePrefab("wnd_onlineaward", new string[] { "wnd_onlineaward:uiOnlineAward" }.Concat(
             System.Linq.Enumerable.SelectMany(new string[] { "0", "1", "2", "3", "4" }, i => Join(
                 new string[] { "wnd_onlineaward/uiRootMin/root/content/progressbarPanel/" + i + ":uiAcceptAward" },

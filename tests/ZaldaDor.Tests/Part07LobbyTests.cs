@@ -384,4 +384,26 @@ public class Part07LobbyTests : IDisposable
         long id = IHelp.GetMainRole().GetUserId();
         Assert.True(Frames(0, () => 1 == logicCardManager.GetInstance().GetUserCardInfo(id).GetPropPtr().GetInt(((int)enumCardParams.enumCardParam_TitleID).ToString(), 0)));
     }
+
+    // The card's album shows the role's photos (none yet); a photo to upload is asked of the camera
+    // from the edit card, and the phone's stand-in, having no camera, cancels: no photo is taken.
+    [Fact]
+    public void PhotoAskedOfTheCameraIsCancelledByTheStandIn()
+    {
+        m_Harness.EnterLobbyScene("p07photo");
+        new GameObject("GameController").AddComponent<CGameController>();
+        new GameObject("uiCamera").AddComponent<CMonoSnapLib>();
+        Click("wnd_Main/btn_card");
+        const string card = "Wnd_Card/SubWnd_Main/";
+        Assert.True(Frames(0, () => !EngineHost.Find(Cam + "/" + card + "viewCard/panel1/wnd/infomation/album/photo0/wait0").activeSelf));
+        Click(card + "viewCard/panel1/wnd/subWndMine/btn_edit");
+        Click(card + "editCard/panel1/wndRoot/btn_photo");
+        GameObject devices = EngineHost.Find(Cam + "/" + card + "editCard/XXPanel");
+        Assert.True(devices.activeSelf);
+        CPhotoManager.GetInstance().SetCurActivePhoto(new Texture2D(1, 1), "old");
+        Click(card + "editCard/XXPanel/btn_camera");
+        Assert.False(devices.activeSelf);
+        Assert.True(CPhotoManager.GetInstance().IfCurChooseCamera());
+        Assert.Null(CPhotoManager.GetInstance().GetCurActivePhoto());
+    }
 }
