@@ -417,6 +417,7 @@ namespace UnityEngine
             s_scenes.Clear();
             s_prefabs.Clear();
             s_inactivePrefabs.Clear();
+            s_sceneOnly.Clear();
             s_pendingScene = null;
             s_pendingOp = null;
             s_time = s_levelTime = 0f;
