@@ -263,14 +263,23 @@ namespace ZaldaDor.Tests
         }
 
         // From the room to the result: the host alone picks song 101 in the song window (a newcomer's room plays
-        // it easy) and starts it; on the stage the keys are tapped as in the short-song test; the stand-in's
-        // section and end results bring the result window with the role's name and score.
-        [Fact]
-        public void RoomSongIsDancedToTheResultWindow()
+        // it easy), the play mode in the mode window, and starts it; on the stage the keys are tapped as in the
+        // short-song test; the stand-in's section and end results bring the result window with the role's name
+        // and score (score mode's one part also its best combo).
+        [Theory]
+        [InlineData(null, "")]
+        [InlineData("btnModePaopaoCrown", "6")]
+        public void RoomSongIsDancedToTheResultWindow(string mode, string maxCombo)
         {
             using (CNetHarness h = new CNetHarness())
             {
                 OpenRoom(h, "dance_result");
+                if (null != mode)
+                {
+                    Click(Room + "anchorTop/btnChooseMode", 10);
+                    Click("wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/" + mode, 2);
+                    Click("wnd_ChooseMode/uiRootMin/btnOK", 20);
+                }
                 Click(Room + "anchorTop/btnChooseMusic");
                 const string Song = "wnd_ChooseSong/chooseSongs/listPanel/songList/Controler/item0/cd/cd2";
                 Frames(() => null != EngineHost.Find(Cam + Song + "/root/SongName") && "First Step" == EngineHost.Find(Cam + Song + "/root/SongName").GetComponent<UILabel>().text);
@@ -294,6 +303,7 @@ namespace ZaldaDor.Tests
                 Transform row = EngineHost.Find("DanceScoreRoot/score/role0").transform;
                 Assert.Equal("Dancer", row.Find("root/LabelName").GetComponent<UILabel>().text);
                 Assert.Equal("530", row.Find("root/LabelScore").GetComponent<UILabel>().text);
+                Assert.Equal(maxCombo, row.Find("root/numberPerfect").GetComponent<UILabel>().text);
                 Assert.False(EngineHost.Find("DanceScoreRoot/score/role1").activeSelf);
             }
         }

@@ -154,12 +154,14 @@ namespace ZaldaDor.DanceMode
             return m_Total.m_Score;
         }
 
-        // A section's result is sent once, as its final part begins (or as the next section starts).
+        // A section's result is sent once, as its final part begins (or as the next section starts); score
+        // mode's one part is the last section.
         protected override void OnUpdate()
         {
             CDanceManager dance = CRoot.GetInstance().GetDanceManager();
             CAnimMusicSection section = null != dance ? dance.GetCurMusicSection() : null;
-            OnSendCurSectionResultTick(m_nSubmitted != m_nCurSection && null != section && enumTriggerState.Trigger_Final <= section.GetTriggerState());
+            OnSendCurSectionResultTick(m_nSubmitted != m_nCurSection && m_nCurSection == CDanceModeManager.GetDanceModeIns().GetSectionIndex()
+                && null != section && enumTriggerState.Trigger_Final <= section.GetTriggerState());
         }
 
         // Keeps the section count; every count, the combo and the current section start again
