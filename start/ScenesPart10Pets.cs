@@ -24,7 +24,7 @@ public static partial class CScenesPart10
             List("wnd_levelupreward/leveluprewardlist", "levelupcell"),
             List("wnd_levelupreward/memberleveluplist", "levelupcell")));
         EngineHost.RegisterInactivePrefab("levelupcell", "levelupcell:uiLevelUpCell", "levelupcell:DMListViewItem");
-        string train = "UIPetMain/TrainRoot/HandleRoot/";
+        string train = "UIPetMain/TrainRoot/HandleRoot/", model = "wnd_mainpet/UIPetMain/Pet/PetModelRoot";
         EngineHost.RegisterInactivePrefab("wnd_mainpet", Join(
             new string[] { "wnd_mainpet:petMainUI", "wnd_mainpet/HeartPopPanel:PetBuyEnergy", "wnd_mainpet/UIPetMain/Pet/PetModelRoot:PetRotation" },
             List("wnd_mainpet/PetList/pet", "petitem"),
@@ -35,10 +35,18 @@ public static partial class CScenesPart10
             Button("wnd_mainpet", train + "trainHandle/MaterialsOne/EatMaterial", "OnClickGetMaterialByEat"),
             Button("wnd_mainpet", train + "trainHandle/btn_buyEnergy", "OnClickBuyEnergy"),
             Button("wnd_mainpet/HeartPopPanel", "root/Panel/btn_buy", "OnBtnClickCallback"),
-            Button("wnd_mainpet/HeartPopPanel", "root/Panel/btn_close", "OnPageHide")));
+            Button("wnd_mainpet/HeartPopPanel", "root/Panel/btn_close", "OnPageHide"),
+            Press(model, "OnPress", "OnRootPress"), Press(model, "OnRelease", "OnRootRelese")));
         EngineHost.RegisterInactivePrefab("petitem", "petitem:petUI", "petitem:DMListViewItem");
         Activity(4, "uiLoginAward");
         EngineHost.RegisterPrefab("awarditem", Join(new string[] { "awarditem:uiAwardItem", "awarditem:DMListViewItem" },
             Button("awarditem", "btn", "OnClickItem")));
+    }
+
+    // A message the object sends itself on a press or a release (NGUI's UIButtonMessage trigger).
+    static string[] Press(string path, string trigger, string message)
+    {
+        string at = path + ":UIButtonMessage";
+        return new string[] { at, at + ".target=" + path, at + ".trigger=" + trigger, at + ".functionName=" + message };
     }
 }

@@ -42,8 +42,8 @@ public partial class CGameServer
     // Properties the server sends its objects with: index in this table, name, unit type.
     static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip", "GCash", "DCash", "ConfigID", "Amount", "EquipState",
         "RoomName", "RoomPwd", "RoomHost", "RoomMainType", "RoomLvType", "MusicId", "MusicLevel", "StageModel", "PlayMode", "KeyMode", "State", "RoomId", "ReadyState", "ValidTime",
-        "GuildId", "FruitGCash", "FruitScore", "EmbedGemId", "GuildContribute" };
-    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2, 2, 2, 2, 5, 5, 6, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 6, 6, 2, 2 };
+        "GuildId", "FruitGCash", "FruitScore", "EmbedGemId", "GuildContribute", "ModelID" };
+    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2, 2, 2, 2, 5, 5, 6, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 6, 6, 2, 2, 2 };
 
     TcpListener m_Tcp;
     TcpListener m_Http;

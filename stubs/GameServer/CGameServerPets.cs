@@ -8,7 +8,7 @@ public partial class CGameServer
     class CPetState
     {
         public long ID;
-        public int Model = 10000001, Level = 1, Star = 1, Quality = 1, Energy = 30, Experience;
+        public int Model = 51100001, Level = 1, Star = 1, Quality = 1, Energy = 30, Experience;
         public string Name = "Pet";
     }
 

@@ -357,10 +357,10 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(enumAwardState.Accepted, login.GetAwardInfoByIndex(0).AwardState);
     }
 
-    // The pet window shows the role's pet; eating spends its energy for a material; an energy
-    // purchase (it costs diamonds, which the role lacks) is refused.
+    // The pet window shows the role's pet and its model, which a drag turns; eating spends its energy
+    // for a material; an energy purchase (it costs diamonds, which the role lacks) is refused.
     [Fact]
-    public void PetShownEatsItsEnergyAndAnUnpaidEnergyPurchaseIsRefused()
+    public void PetShownTurnedEatsEnergyAndAnUnpaidEnergyPurchaseIsRefused()
     {
         CPetManager.GetInstance().IsDataReady = false;
         Open("p10pet", null, null);
@@ -371,6 +371,21 @@ public class Part10ActivitiesTests : IDisposable
         UILabel energy = handle.Find("NextQuality 1").GetComponent<UILabel>();
         Assert.True(Frames(() => energy.text.StartsWith("30/")));
         Assert.Equal("Pet", pet.Find("UIPetMain/Pet/title/PetName").GetComponent<UILabel>().text);
+        Assert.True(Frames(() => CPetManager.GetInstance().CurrentSelectedPetObj.IsSubmitAlready));
+        Transform model = CPetManager.GetInstance().CurrentSelectedPetObj.GetTransform();
+        GameObject root = pet.Find("UIPetMain/Pet/PetModelRoot").gameObject;
+        Assert.Equal(180f, model.eulerAngles.y, 1);
+        UICamera.hoveredObject = root;
+        Input.mousePosition = new Vector3(100f, 100f, 0f);
+        Input.SetMouseButton(0, true);
+        root.SendMessage("OnPress", true);
+        EngineHost.Frames(2);
+        Input.mousePosition = new Vector3(200f, 100f, 0f);
+        EngineHost.Frames(2);
+        root.SendMessage("OnPress", false);
+        Input.SetMouseButton(0, false);
+        UICamera.hoveredObject = null;
+        Assert.NotEqual(180f, model.eulerAngles.y, 1);
         UICamera.Click(pet.Find("UIPetMain/tab/train").gameObject);
         UICamera.Click(handle.Find("MaterialsOne/EatMaterial").gameObject);
         Assert.True(Frames(() => "20/100" == energy.text));
