@@ -441,6 +441,7 @@ public partial class CGameServer
         int scoreWon = (int)(bet / 100);
         acc.Gold += won - bet;
         m_FruitScores[link.UserID] = score += scoreWon;
+        m_FruitRuns.Add(new CFruitRun(acc.UserID, units, 1 << (21 - line), won, scoreWon));
         if (won > 0)
         {
             m_FruitWins.Add(new object[] { acc.Name ?? "", System.DateTime.Now.ToString("MM-dd HH:mm"), 1 << (21 - line), won, scoreWon });
