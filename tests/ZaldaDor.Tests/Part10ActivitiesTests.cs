@@ -310,9 +310,10 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The fruit machine, opened from the lobby's lottery button, takes bets on its eight fruits; the
-    // server runs it and the result window shows the winnings, the machine the gold now.
+    // server runs it and the result window shows the winnings, the machine the gold now; its history
+    // shows the run (every role's and the role's own bets) and its ranking the role's score.
     [Fact]
-    public void FruitMachineBetsRunsAndShowsWinnings()
+    public void FruitMachineBetsRunsAndShowsWinningsHistoryAndRanking()
     {
         CFruitMachineCtrllor.GetInstance().OnReset();
         Open("p10fruit", null, null);
@@ -329,6 +330,18 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(string.Format(ZaldaDor.Framework.Misc.CTextHelp.GetInstance().GetText("fruitResultText"), 500, 1),
             EngineHost.Find(Cam + "/wnd_FruitMachineResult/uiRootMin/success/label/count 3").GetComponent<UILabel>().text);
         Assert.Equal("1,400", gold.text);
+        UICamera.Click(wnd.Find("ROOT/anchor/button/btnHistory").gameObject);
+        Transform history = EngineHost.Find(Cam + "/wnd_FruitMachineHistory").transform;
+        DMListView runs = history.Find("recordListView").GetComponent<DMListView>();
+        Assert.True(Frames(() => 1 == runs.GetCount()));
+        UICamera.Click(history.Find("main/uiRootMin/button/btnSelfRecord").gameObject);
+        Assert.True(Frames(() => 1 == runs.GetCount() && "500" == runs.GetChild(0).transform.Find("root/gold").GetComponent<UILabel>().text));
+        UICamera.Click(history.Find("main/uiRootMin/button/btnClose").gameObject);
+        UICamera.Click(wnd.Find("ROOT/anchor/button/btnScore").gameObject);
+        DMListView ranks = EngineHost.Find(Cam + "/wnd_IntegralRanking/list").GetComponent<DMListView>();
+        Assert.True(Frames(() => 1 == ranks.GetCount()));
+        Assert.Equal("p10fruit 1", ranks.GetChild(0).transform.Find("name").GetComponent<UILabel>().text + " "
+            + ranks.GetChild(0).transform.Find("integral").GetComponent<UILabel>().text);
     }
 
     // A level gained in the lobby opens the level-up window with the stand-in's awards of that level;
@@ -363,10 +376,10 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(enumAwardState.Accepted, login.GetAwardInfoByIndex(0).AwardState);
     }
 
-    // The pet window shows the role's pet; eating spends its energy for a material; an energy
-    // purchase (it costs diamonds, which the role lacks) is refused.
+    // The pet window shows the role's pet and its model, which a drag turns; eating spends its energy
+    // for a material; an energy purchase (it costs diamonds, which the role lacks) is refused.
     [Fact]
-    public void PetShownEatsItsEnergyAndAnUnpaidEnergyPurchaseIsRefused()
+    public void PetShownTurnedEatsEnergyAndAnUnpaidEnergyPurchaseIsRefused()
     {
         CPetManager.GetInstance().IsDataReady = false;
         Open("p10pet", null, null);
@@ -377,6 +390,21 @@ public class Part10ActivitiesTests : IDisposable
         UILabel energy = handle.Find("NextQuality 1").GetComponent<UILabel>();
         Assert.True(Frames(() => energy.text.StartsWith("30/")));
         Assert.Equal("Pet", pet.Find("UIPetMain/Pet/title/PetName").GetComponent<UILabel>().text);
+        Assert.True(Frames(() => CPetManager.GetInstance().CurrentSelectedPetObj.IsSubmitAlready));
+        Transform model = CPetManager.GetInstance().CurrentSelectedPetObj.GetTransform();
+        GameObject root = pet.Find("UIPetMain/Pet/PetModelRoot").gameObject;
+        Assert.Equal(180f, model.eulerAngles.y, 1);
+        UICamera.hoveredObject = root;
+        Input.mousePosition = new Vector3(100f, 100f, 0f);
+        Input.SetMouseButton(0, true);
+        root.SendMessage("OnPress", true);
+        EngineHost.Frames(2);
+        Input.mousePosition = new Vector3(200f, 100f, 0f);
+        EngineHost.Frames(2);
+        root.SendMessage("OnPress", false);
+        Input.SetMouseButton(0, false);
+        UICamera.hoveredObject = null;
+        Assert.NotEqual(180f, model.eulerAngles.y, 1);
         UICamera.Click(pet.Find("UIPetMain/tab/train").gameObject);
         UICamera.Click(handle.Find("MaterialsOne/EatMaterial").gameObject);
         Assert.True(Frames(() => "20/100" == energy.text));
