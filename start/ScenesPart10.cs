@@ -53,11 +53,20 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("wnd_achievementmuseum", Join(new string[] { "wnd_achievementmuseum:uiAchievementMuseum" },
             System.Array.ConvertAll(new string[] { "blue/box/1", "blue/box/2", "blue/box/3", "blue/box/4", "blue/box/5", "blue/box/6",
                 "pink/box/1", "pink/box/2", "pink/box/3", "pink/box/4", "pink/box/5", "pink/box/6" }, b => "wnd_achievementmuseum/Panel/" + b + ":uiAchievementMuseumItem")));
-        EngineHost.RegisterInactivePrefab("wnd_card", "wnd_card/pages/view:uiCardWndView", "wnd_card/pages/edit:uiCardWndEdit",
-            "wnd_card/pages/view/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.target=wnd_card/pages/edit",
-            "wnd_card/pages/view/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.functionName=OnOpen",
-            "wnd_card/pages/edit/btn_save:UIButtonMessage.target=wnd_card/pages/edit",
-            "wnd_card/pages/edit/btn_save:UIButtonMessage.functionName=OnClkSave");
+        EngineHost.RegisterInactivePrefab("wnd_card", "wnd_card/SubWnd_Main/viewCard:uiCardWndView", "wnd_card/SubWnd_Main/editCard:uiCardWndEdit",
+            "wnd_card/SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.functionName=OnOpen",
+            "wnd_card/SubWnd_Main/editCard/btn_save:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/editCard/btn_save:UIButtonMessage.functionName=OnClkSave",
+            "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/LabelTitle:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/LabelTitle:UIButtonMessage.functionName=OnClkShowTitleList",
+            "wnd_card/SubWnd_Main/viewCard/panel1/wnd/infomation/album:uiPhotoRoot",
+            "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/btn_photo:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/btn_photo:UIButtonMessage.functionName=OnClkPhotoEdit",
+            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_camera:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_camera:UIButtonMessage.functionName=OnClkPhotoDeviceCamera",
+            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_album:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_album:UIButtonMessage.functionName=OnClkPhotoDevicePhotoLib");
         EngineHost.RegisterInactivePrefab("wnd_onlineaward", new string[] { "wnd_onlineaward:uiOnlineAward" }.Concat(
             System.Linq.Enumerable.SelectMany(new string[] { "0", "1", "2", "3", "4" }, i => Join(
                 new string[] { "wnd_onlineaward/uiRootMin/root/content/progressbarPanel/" + i + ":uiAcceptAward" },
@@ -70,6 +79,17 @@ public static partial class CScenesPart10
         // The fruit machine's eight bet buttons and its ring of 22 fruits (one a result line).
         EngineHost.RegisterInactivePrefab("wnd_fruitmachine", "wnd_fruitmachine/ROOT/anchor/GroupBuy:Transform.childCount=8",
             "wnd_fruitmachine/ROOT/anchor/GroupResult:Transform.childCount=22");
+        // The fruit machine's history rows (all, own, help) and its score ranking's rows.
+        EngineHost.RegisterInactivePrefab("allrecordcell", "allrecordcell:UIHistoryCell_All", "allrecordcell:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("selfrecordcell", "selfrecordcell:UIHistoryCell_Self", "selfrecordcell:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("helpcell_usual", "helpcell_usual:UIHelpCell_Usual", "helpcell_usual:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("helpcell_special", "helpcell_special:UIHelpCell_Special_Row", "helpcell_special:DMListViewItem",
+            "helpcell_special/root/award1:UIHelpCell_Special_Column", "helpcell_special/root/award2:UIHelpCell_Special_Column",
+            "helpcell_special/root/award3:UIHelpCell_Special_Column");
+        EngineHost.RegisterInactivePrefab("wnd_integralranking", List("wnd_integralranking/list", "integralitem"));
+        EngineHost.RegisterInactivePrefab("integralitem", "integralitem:IntegralItem", "integralitem:DMListViewItem");
+        // The pop-up that shows a currency gained before the top bar counts it up.
+        EngineHost.RegisterPrefab("uicurrencyget", "uicurrencyget:uiMyCurrencyGet");
         EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward",
                 "wnd_indiana/uiRootMin/result:GameObject.activeSelf=false", "wnd_indiana/uiRootMin/reward:GameObject.activeSelf=false" }
             .Concat(System.Linq.Enumerable.Range(1, 14).Select(i => "wnd_indiana/uiRootMin/left/BAO/item" + i + ":uiLotteryItem"))

@@ -132,16 +132,22 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(1, wnd.transform.Find("wndlist/CellList").GetComponent<DMListView>().GetCount());
     }
 
-    // The task window shows the main task's progress; a purchase completes it and it offers the award.
+    // The task window shows the main task's progress and award; a purchase completes it, and its
+    // award, claimed, is paid into the bag.
     [Fact]
-    public void TaskWindowShowsProgressAndOffersTheAward()
+    public void TaskWindowShowsProgressAndPaysTheAward()
     {
         CTaskManager.GetInstance().ClearAll();
+        CItemManager.GetInstance().ClearAll();
+        CPropManager.GetInstance().ClearAll();
         GameObject wnd = Open("p10task", "btn_task", enumPersonPage.PersonPage_Task);
         Transform right = wnd.transform.Find("PanelShared/uiRootMin/uiRoot/wndMain/right");
         Assert.True(Frames(() => "0/1" == right.Find("LabelFactor").GetComponent<UILabel>().text));
+        Assert.Equal(10700001, CTaskCommonAward.GetInstance().Get(102).GetByIndex(0).AwardID);
         CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 1, 0, 0);
         Assert.True(Frames(() => "1/1" == right.Find("LabelFactor").GetComponent<UILabel>().text && right.Find("btn_GetAward/root/canGetRoot").gameObject.activeSelf));
+        UICamera.Click(right.Find("btn_GetAward").gameObject);
+        Assert.True(Frames(() => null != CItemManager.GetInstance().GetItemByID(10700001)));
     }
 
     // The recharge window lists the goods two to a row; a purchase confirmed ends unpaid at the store.
@@ -198,15 +204,16 @@ public class Part10ActivitiesTests : IDisposable
     public void CardEditedAndViewed()
     {
         GameObject wnd = Open("p10card", "btn_card", enumPersonPage.PersonPage_Card);
-        Transform info = wnd.transform.Find("pages/view/panel1/wnd/infomation/info");
+        Transform info = wnd.transform.Find("SubWnd_Main/viewCard/panel1/wnd/infomation/info");
         Assert.True(Frames(() => "p10card" == info.Find("label(name)").GetComponent<UILabel>().text));
-        UICamera.Click(wnd.transform.Find("pages/view/panel1/wnd/subWndMine/btn_edit").gameObject);
-        wnd.transform.Find("pages/edit/panel1/wndRoot/info/Input_Sign").GetComponent<UIInput>().value = "Dance all night";
-        UICamera.Click(wnd.transform.Find("pages/edit/btn_save").gameObject);
+        UICamera.Click(wnd.transform.Find("SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit").gameObject);
+        wnd.transform.Find("SubWnd_Main/editCard/panel1/wndRoot/info/Input_Sign").GetComponent<UIInput>().value = "Dance all night";
+        UICamera.Click(wnd.transform.Find("SubWnd_Main/editCard/btn_save").gameObject);
         Assert.True(Frames(() => "Dance all night" == info.Find("label_Sign").GetComponent<UILabel>().text));
     }
 
-    // The online award window offers the first grade at once and pays it once; later grades wait.
+    // The online award window offers the first grade at once and pays it once (100 diamonds, shown
+    // by the currency pop-up, then on the top bar); later grades wait.
     [Fact]
     public void OnlineAwardPaysOnce()
     {
@@ -214,8 +221,11 @@ public class Part10ActivitiesTests : IDisposable
         Transform first = wnd.transform.Find("uiRootMin/root/content/progressbarPanel/0/btn/root");
         Assert.True(Frames(() => first.Find("btn").gameObject.activeSelf && !first.Find("ylq").gameObject.activeSelf));
         Assert.True(wnd.transform.Find("uiRootMin/root/content/progressbarPanel/1/btn/root/btnDis").gameObject.activeSelf);
+        UILabel diamonds = EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/diamond/Label_Gold").GetComponent<UILabel>();
+        Assert.Equal("0", diamonds.text);
         UICamera.Click(first.Find("btn").gameObject);
         Assert.True(Frames(() => first.Find("ylq").gameObject.activeSelf));
+        Assert.True(Frames(() => "100" == diamonds.text));
         CActivityManager.GetInstance().GetActivityDetail(5).IsDataReady = false;
         CActivityManager.GetInstance().RequestActivityDetail(5);
         Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(5).IsDataReady));
@@ -304,9 +314,10 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The fruit machine, opened from the lobby's lottery button, takes bets on its eight fruits; the
-    // server runs it and the result window shows the winnings, the machine the gold now.
+    // server runs it and the result window shows the winnings, the machine the gold now; its history
+    // shows the run (every role's and the role's own bets) and its ranking the role's score.
     [Fact]
-    public void FruitMachineBetsRunsAndShowsWinnings()
+    public void FruitMachineBetsRunsAndShowsWinningsHistoryAndRanking()
     {
         CFruitMachineCtrllor.GetInstance().OnReset();
         Open("p10fruit", null, null);
@@ -323,6 +334,18 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(string.Format(ZaldaDor.Framework.Misc.CTextHelp.GetInstance().GetText("fruitResultText"), 500, 1),
             EngineHost.Find(Cam + "/wnd_FruitMachineResult/uiRootMin/success/label/count 3").GetComponent<UILabel>().text);
         Assert.Equal("1,400", gold.text);
+        UICamera.Click(wnd.Find("ROOT/anchor/button/btnHistory").gameObject);
+        Transform history = EngineHost.Find(Cam + "/wnd_FruitMachineHistory").transform;
+        DMListView runs = history.Find("recordListView").GetComponent<DMListView>();
+        Assert.True(Frames(() => 1 == runs.GetCount()));
+        UICamera.Click(history.Find("main/uiRootMin/button/btnSelfRecord").gameObject);
+        Assert.True(Frames(() => 1 == runs.GetCount() && "500" == runs.GetChild(0).transform.Find("root/gold").GetComponent<UILabel>().text));
+        UICamera.Click(history.Find("main/uiRootMin/button/btnClose").gameObject);
+        UICamera.Click(wnd.Find("ROOT/anchor/button/btnScore").gameObject);
+        DMListView ranks = EngineHost.Find(Cam + "/wnd_IntegralRanking/list").GetComponent<DMListView>();
+        Assert.True(Frames(() => 1 == ranks.GetCount()));
+        Assert.Equal("p10fruit 1", ranks.GetChild(0).transform.Find("name").GetComponent<UILabel>().text + " "
+            + ranks.GetChild(0).transform.Find("integral").GetComponent<UILabel>().text);
     }
 
     // A level gained in the lobby opens the level-up window with the stand-in's awards of that level;
@@ -357,10 +380,10 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(enumAwardState.Accepted, login.GetAwardInfoByIndex(0).AwardState);
     }
 
-    // The pet window shows the role's pet; eating spends its energy for a material; an energy
-    // purchase (it costs diamonds, which the role lacks) is refused.
+    // The pet window shows the role's pet and its model, which a drag turns; eating spends its energy
+    // for a material; an energy purchase (it costs diamonds, which the role lacks) is refused.
     [Fact]
-    public void PetShownEatsItsEnergyAndAnUnpaidEnergyPurchaseIsRefused()
+    public void PetShownTurnedEatsEnergyAndAnUnpaidEnergyPurchaseIsRefused()
     {
         CPetManager.GetInstance().IsDataReady = false;
         Open("p10pet", null, null);
@@ -371,6 +394,21 @@ public class Part10ActivitiesTests : IDisposable
         UILabel energy = handle.Find("NextQuality 1").GetComponent<UILabel>();
         Assert.True(Frames(() => energy.text.StartsWith("30/")));
         Assert.Equal("Pet", pet.Find("UIPetMain/Pet/title/PetName").GetComponent<UILabel>().text);
+        Assert.True(Frames(() => CPetManager.GetInstance().CurrentSelectedPetObj.IsSubmitAlready));
+        Transform model = CPetManager.GetInstance().CurrentSelectedPetObj.GetTransform();
+        GameObject root = pet.Find("UIPetMain/Pet/PetModelRoot").gameObject;
+        Assert.Equal(180f, model.eulerAngles.y, 1);
+        UICamera.hoveredObject = root;
+        Input.mousePosition = new Vector3(100f, 100f, 0f);
+        Input.SetMouseButton(0, true);
+        root.SendMessage("OnPress", true);
+        EngineHost.Frames(2);
+        Input.mousePosition = new Vector3(200f, 100f, 0f);
+        EngineHost.Frames(2);
+        root.SendMessage("OnPress", false);
+        Input.SetMouseButton(0, false);
+        UICamera.hoveredObject = null;
+        Assert.NotEqual(180f, model.eulerAngles.y, 1);
         UICamera.Click(pet.Find("UIPetMain/tab/train").gameObject);
         UICamera.Click(handle.Find("MaterialsOne/EatMaterial").gameObject);
         Assert.True(Frames(() => "20/100" == energy.text));
