@@ -51,11 +51,10 @@ namespace ZaldaDor.Tests
             return IHelp.GetBeatKeyManager();
         }
 
-        // Song 101 (the list's second) as the music list gives it, once the list is read.
+        // Waits until the music list is read (the stage's song, 101, is the dance manager's).
         static void SongOfTheList()
         {
-            CMusicManager.GetInstance().SetActiveMusicIndex(1);
-            for (int i = 0; i < 100 && null == CMusicManager.GetInstance().GetCurMusicDescription(); ++i)
+            for (int i = 0; i < 100 && !CMusicManager.GetInstance().IsReady(); ++i)
             {
                 IResourceManager.GetInstance().PopAsyncTask();
             }
@@ -264,8 +263,8 @@ namespace ZaldaDor.Tests
 
         // From the room to the result: the host alone picks song 101 in the song window (a newcomer's room plays
         // it easy), the play mode in the mode window, and starts it; on the stage the keys are tapped as in the
-        // short-song test; the stand-in's section and end results bring the result window with the role's name
-        // and score (score mode's one part also its best combo).
+        // short-song test; the stand-in's section and end results bring the result window with the song, the
+        // role's name and score (score mode's one part also its best combo).
         [Theory]
         [InlineData(null, "")]
         [InlineData("btnModePaopaoCrown", "6")]
@@ -304,6 +303,7 @@ namespace ZaldaDor.Tests
                 Assert.Equal("Dancer", row.Find("root/LabelName").GetComponent<UILabel>().text);
                 Assert.Equal("530", row.Find("root/LabelScore").GetComponent<UILabel>().text);
                 Assert.Equal(maxCombo, row.Find("root/numberPerfect").GetComponent<UILabel>().text);
+                Assert.Equal("First Step", EngineHost.Find("DanceScoreRoot/score/Label Song").GetComponent<UILabel>().text);
                 Assert.False(EngineHost.Find("DanceScoreRoot/score/role1").activeSelf);
             }
         }

@@ -93,8 +93,14 @@ namespace ZaldaDor.Logic
             return m_Musics.Find(m => m._MusicId == musicID);
         }
 
+        // The stage's song (the dance manager's), else, before that manager is made, the player's active song
         public CMusicDescription GetCurMusicDescription()
         {
+            ZaldaDor.DanceMode.CDanceManager dance = CRoot.GetInstance().GetDanceManager();
+            if (null != dance)
+            {
+                return GetMusicDescription(dance.GetCurMusicID());
+            }
             return (m_ActiveIndex >= 0 && m_ActiveIndex < m_Musics.Count) ? m_Musics[m_ActiveIndex] : null;
         }
 
