@@ -345,8 +345,8 @@ public class Part07LobbyTests : IDisposable
         // Taken, as the guild list would take it (it would close a later test's founding form).
         CGuildManager.GetInstance().IsCreateGuildSuccess = false;
         Click("wnd_Main/btn_guild");
-        Assert.True(Frames(1, () => null != CGuildManager.GetInstance().GetSelfInfo()));
         const string menu = "wnd_Guild/MyGuild/Common/anchorRT/MenuStatic/", cell = "wnd_ContriShop/Panel/PanelList/Controler/item0/WP1";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + menu + "btnSign") && null != CGuildManager.GetInstance().GetSelfInfo()));
         Click(menu + "btnSign");
         Assert.True(Frames(0, () => 30 == Contribution()));
         Click(menu + "btnShop");
