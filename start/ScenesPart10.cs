@@ -53,9 +53,9 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("wnd_achievementmuseum", Join(new string[] { "wnd_achievementmuseum:uiAchievementMuseum" },
             System.Array.ConvertAll(new string[] { "blue/box/1", "blue/box/2", "blue/box/3", "blue/box/4", "blue/box/5", "blue/box/6",
                 "pink/box/1", "pink/box/2", "pink/box/3", "pink/box/4", "pink/box/5", "pink/box/6" }, b => "wnd_achievementmuseum/Panel/" + b + ":uiAchievementMuseumItem")));
-        EngineHost.RegisterInactivePrefab("wnd_card", "wnd_card/SubWnd_Main/viewCard:uiCardWndView", "wnd_card/SubWnd_Main/editCard:uiCardWndEdit",
-            "wnd_card/SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
-            "wnd_card/SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit:UIButtonMessage.functionName=OnOpen",
+        // The card window: its root switches the view, edit, photo edit and photo view pages.
+        EngineHost.RegisterInactivePrefab("wnd_card", Join(new string[] { "wnd_card:ScenePersonalWndCard", "wnd_card/SubWnd_Main/viewCard:uiCardWndView",
+            "wnd_card/SubWnd_Main/editCard:uiCardWndEdit", "wnd_card/SubWnd_EditPhoto:uiPhotoEdit", "wnd_card/SubWnd_ViewPhoto:uiPhotoView",
             "wnd_card/SubWnd_Main/editCard/btn_save:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
             "wnd_card/SubWnd_Main/editCard/btn_save:UIButtonMessage.functionName=OnClkSave",
             "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/LabelTitle:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
@@ -66,7 +66,11 @@ public static partial class CScenesPart10
             "wnd_card/SubWnd_Main/editCard/XXPanel/btn_camera:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
             "wnd_card/SubWnd_Main/editCard/XXPanel/btn_camera:UIButtonMessage.functionName=OnClkPhotoDeviceCamera",
             "wnd_card/SubWnd_Main/editCard/XXPanel/btn_album:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
-            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_album:UIButtonMessage.functionName=OnClkPhotoDevicePhotoLib");
+            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_album:UIButtonMessage.functionName=OnClkPhotoDevicePhotoLib" },
+            Button("wnd_card", "SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit", "OnClkEdit"),
+            Button("wnd_card/SubWnd_EditPhoto", "Panel/rootMin/btn_ok", "OnClkOK"),
+            Button("wnd_card/SubWnd_ViewPhoto", "Panel/anchorRight/rootMin/btn_cancel", "OnClkCancel"),
+            Join(System.Linq.Enumerable.Range(0, 8).Select(i => Button("wnd_card/SubWnd_Main/viewCard", "panel1/wnd/infomation/album/photo" + i, "OnClkPhotoView" + i)).ToArray())));
         EngineHost.RegisterInactivePrefab("wnd_onlineaward", new string[] { "wnd_onlineaward:uiOnlineAward" }.Concat(
             System.Linq.Enumerable.SelectMany(new string[] { "0", "1", "2", "3", "4" }, i => Join(
                 new string[] { "wnd_onlineaward/uiRootMin/root/content/progressbarPanel/" + i + ":uiAcceptAward" },

@@ -100,6 +100,7 @@ public partial class CGameServer
         RegisterIdols();
         RegisterCouples();
         RegisterPart10();
+        RegisterPhotos();
         RegisterWishes();
         RegisterPets();
         RegisterLevelAwards();
@@ -473,14 +474,15 @@ public partial class CGameServer
                 ParseFields(fields, url.Length > 1 ? url[1] : "");
                 ParseFields(fields, Encoding.UTF8.GetString(body));
                 Func<Dictionary<string, string>, string> handler;
-                string answer;
+                byte[] bytes;
                 bool bFound;
                 lock (this)
                 {
                     bFound = m_WebHandlers.TryGetValue(url[0].ToLower(), out handler);
-                    answer = bFound ? handler(fields) : "";
+                    bytes = bFound ? Encoding.UTF8.GetBytes(handler(fields)) : OnPhotoWeb(url[0], body);
+                    bFound |= null != bytes;
                 }
-                byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                bytes = bytes ?? new byte[0];
                 string answerHead = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
                     bFound ? "200 OK" : "404 Not Found", bytes.Length);
                 stream.Write(Encoding.ASCII.GetBytes(answerHead));

@@ -102,7 +102,7 @@ public partial class CGameServer
     /// <summary>
     /// The card of the user asked for: count, then (field id, value) pairs: user id, name, sex, level
     /// and the fields the role has set; then the titles it owns (every role has title 1, the
-    /// newcomer's).
+    /// newcomer's); then its photo list.
     /// </summary>
     void OnCardInfo(CServerLink link, List<object> units)
     {
@@ -122,6 +122,7 @@ public partial class CGameServer
         pairs.Insert(0, (int)CustomServer.CustomServer_Card_Infomation);
         pairs.AddRange(new object[] { 1, 1 });
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(pairs.ToArray()));
+        SendPhotoList(link, userID, 0);
     }
 
     // The role's own card fields, as (field id, value) pairs; the new card is sent back.

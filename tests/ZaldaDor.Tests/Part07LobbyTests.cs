@@ -385,25 +385,30 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => 1 == logicCardManager.GetInstance().GetUserCardInfo(id).GetPropPtr().GetInt(((int)enumCardParams.enumCardParam_TitleID).ToString(), 0)));
     }
 
-    // The card's album shows the role's photos (none yet); a photo to upload is asked of the camera
-    // from the edit card, and the phone's stand-in, having no camera, cancels: no photo is taken.
+    // A photo is taken from the edit card (the phone's stand-in gives a blank picture), cropped and
+    // uploaded; the card's album shows it and a click on it opens it in the photo viewer.
     [Fact]
-    public void PhotoAskedOfTheCameraIsCancelledByTheStandIn()
+    public void PhotoTakenUploadedAndViewedOnTheCard()
     {
         m_Harness.EnterLobbyScene("p07photo");
+        UseServer(m_Harness.m_Server);
         new GameObject("GameController").AddComponent<CGameController>();
-        new GameObject("uiCamera").AddComponent<CMonoSnapLib>();
+        GameObject snap = new GameObject("uiCamera");
+        snap.AddComponent<CMonoSnapLib>();
+        snap.AddComponent<CMonoWWW>();
         Click("wnd_Main/btn_card");
+        Frames(5);
         const string card = "Wnd_Card/SubWnd_Main/";
-        Assert.True(Frames(0, () => !EngineHost.Find(Cam + "/" + card + "viewCard/panel1/wnd/infomation/album/photo0/wait0").activeSelf));
         Click(card + "viewCard/panel1/wnd/subWndMine/btn_edit");
         Click(card + "editCard/panel1/wndRoot/btn_photo");
-        GameObject devices = EngineHost.Find(Cam + "/" + card + "editCard/XXPanel");
-        Assert.True(devices.activeSelf);
-        CPhotoManager.GetInstance().SetCurActivePhoto(new Texture2D(1, 1), "old");
         Click(card + "editCard/XXPanel/btn_camera");
-        Assert.False(devices.activeSelf);
-        Assert.True(CPhotoManager.GetInstance().IfCurChooseCamera());
-        Assert.Null(CPhotoManager.GetInstance().GetCurActivePhoto());
+        Assert.NotNull(CPhotoManager.GetInstance().GetCurActivePhoto());
+        Click("Wnd_Card/SubWnd_EditPhoto/Panel/rootMin/btn_ok");
+        Assert.True(Frames(0, () => EngineHost.Find(Cam + "/" + card + "editCard").activeInHierarchy));
+        Click(card + "editCard/btn_save");
+        GameObject photo = EngineHost.Find(Cam + "/" + card + "viewCard/panel1/wnd/infomation/album/photo0/bg_photo_0");
+        Assert.True(Frames(0, () => photo.activeSelf));
+        Click(card + "viewCard/panel1/wnd/infomation/album/photo0");
+        Assert.True(Frames(1, () => EngineHost.Find(Cam + "/Wnd_Card/SubWnd_ViewPhoto/PhotoPanel/Wnd/item_PhotoTarget0").activeSelf));
     }
 }
