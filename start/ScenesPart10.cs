@@ -11,11 +11,14 @@ public static partial class CScenesPart10
         EngineHost.RegisterPrefab("wnd_activity", Join(
             new string[] { "wnd_activity:ScenePersonalWndActivity" },
             List("wnd_activity/innerList/uiNewServerActivities", "activitylistitem"),
+            new string[] { "wnd_activity/innerList/uiNewServerActivities:UIPanel.clipRange=0,0,200,600" },
             List("wnd_activity/innerList/uiCommonAwardList", "activityawarditem"),
             List("wnd_activity/innerList/uiAdvertiseList", "activityawarditem"),
             List("wnd_activity/innerList/uiMemberAwardList", "activitymembercell"),
             List("wnd_activity/innerList/uiKeppLoginAwardList", "activitykeeplogingroup")));
-        EngineHost.RegisterPrefab("activitylistitem", "activitylistitem:uiActivityListItem", "activitylistitem:DMListViewItem");
+        EngineHost.RegisterPrefab("activitylistitem", "activitylistitem:uiActivityListItem", "activitylistitem:DMListViewItem",
+            "activitylistitem:DMListViewItem.m_ActiveLength=24", "activitylistitem:DMListViewItem.m_DisactiveLength=24",
+            "activitylistitem:BoxCollider.center=0,-12,0", "activitylistitem:BoxCollider.size=200,24,1");
         EngineHost.RegisterPrefab("activityawarditem", "activityawarditem:uiAwardItem", "activityawarditem:DMListViewItem");
         EngineHost.RegisterPrefab("activitymembercell", new string[] { "activitymembercell:uiActivityMemberCell", "activitymembercell:DMListViewItem" }
             .Concat(System.Linq.Enumerable.Range(1, 4).Select(i => "activitymembercell/root/gift" + i + "new:uiActivityMemberAwardCell")).ToArray());

@@ -5,10 +5,19 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-    public static GameObject hoveredObject;
+    static GameObject s_hovered;
+    static int s_hoverFrame = -1;
+
+    // The object under the pointer: the one clicked, till the pointer is up again.
+    public static GameObject hoveredObject
+    {
+        get { return Time.frameCount <= s_hoverFrame ? s_hovered : null; }
+        set { s_hovered = value; s_hoverFrame = null == value ? -1 : Time.frameCount + 1; }
+    }
 
     // What NGUI's camera does when the user clicks the object: a disabled button takes no click,
-    // and UI cameras that are all disabled take no input.
+    // and UI cameras that are all disabled take no input. The engine's pointer taps the centre of
+    // the object's collider on the screen, for what reads the pointer (a list view's rows).
     public static void Click(GameObject go)
     {
         UICamera[] cameras = FindObjectsOfType<UICamera>();
@@ -23,11 +32,16 @@ public class UICamera : MonoBehaviour
                 return;
             }
         }
+        BoxCollider[] box = go.GetComponents<BoxCollider>();
+        if (box.Length > 0)
+        {
+            Vector3 at = go.transform.TransformPoint(box[0].center);
+            Input.Tap(new Vector3(at.x + 0.5f * Screen.width, at.y + 0.5f * Screen.height, 0f));
+        }
         hoveredObject = go;
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-        hoveredObject = null;
     }
 }
 

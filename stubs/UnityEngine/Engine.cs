@@ -29,8 +29,9 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
-        public static int height { get; set; } = 720;
+        // The size the game lays its windows out for.
+        public static int width { get; set; } = 960;
+        public static int height { get; set; } = 640;
         public static int sleepTimeout { get; set; }
     }
 
@@ -47,6 +48,7 @@ namespace UnityEngine
         public static Gyroscope gyro { get; } = new Gyroscope();
         static bool[] s_held = new bool[3];
         static int[] s_downFrame = { -1, -1, -1 };
+        static int s_upFrame = -1;
         // A press from the start or a test: held until released, "down" only in the frame it began.
         public static void SetMouseButton(int button, bool held)
         {
@@ -55,9 +57,17 @@ namespace UnityEngine
                 s_downFrame[button] = Time.frameCount;
             }
             s_held[button] = held;
+            s_upFrame = -1;
         }
-        public static bool GetMouseButton(int button) { return s_held[button]; }
-        public static bool GetMouseButtonDown(int button) { return s_held[button] && s_downFrame[button] == Time.frameCount; }
+        // A tap (a click): the pointer is down at the point in the next frame and up after it.
+        public static void Tap(Vector3 at)
+        {
+            mousePosition = at;
+            SetMouseButton(0, true);
+            s_upFrame = Time.frameCount + 1;
+        }
+        public static bool GetMouseButton(int button) { return s_held[button] && (0 != button || s_upFrame < 0 || Time.frameCount < s_upFrame); }
+        public static bool GetMouseButtonDown(int button) { return GetMouseButton(button) && s_downFrame[button] == Time.frameCount; }
         public static bool GetKeyDown(KeyCode key) { return false; }
     }
 

@@ -176,14 +176,14 @@ namespace UnityEngine
                     go.m_sealed = true;
                     continue;
                 }
-                if (f == null || f.FieldType == typeof(Vector4))
+                if (f == null || f.FieldType == typeof(Vector4) || f.FieldType == typeof(float))
                 {
-                    // A layout value ("Transform.localScale=600,1,1", "UIPanel.clipRange=0,0,900,900").
+                    // A layout value ("Transform.localScale=600,1,1", "UIPanel.clipRange=0,0,900,900", "DMListViewItem.m_ActiveLength=24").
                     PropertyInfo p = t.GetProperty(member);
                     float[] n = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
                     if (f != null)
                     {
-                        f.SetValue(go.GetComponent(t), new Vector4(n[0], n[1], n[2], n[3]));
+                        f.SetValue(go.GetComponent(t), f.FieldType == typeof(float) ? (object)n[0] : new Vector4(n[0], n[1], n[2], n[3]));
                         continue;
                     }
                     p.SetValue(go.GetComponent(t), p.PropertyType == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : (object)n[0]);

@@ -71,7 +71,7 @@ public class Part10ActivitiesTests : IDisposable
         return EngineHost.Find(Cam + "/" + CWndConfig.GetInstance().GetWndName(page.Value));
     }
 
-    // The activity list lists every activity; selecting one opens its page, which shows its data;
+    // The activity list lists every activity; a row clicked opens its page, which shows its data;
     // an award is claimed once; an empty gift code is refused by the page's own check.
     [Fact]
     public void ActivityListOpensEachActivityAndAnAwardIsClaimedOnce()
@@ -88,7 +88,8 @@ public class Part10ActivitiesTests : IDisposable
             {
                 continue;
             }
-            list.SetActive(i);
+            UICamera.Click(list.GetChild(i).gameObject);
+            EngineHost.Frames(2);
             Transform page = wnd.transform.Find("main/uiRootMin/uiActivityPage/activity_" + id);
             Assert.True(page != null && page.gameObject.activeSelf, "activity " + id);
             if (1 != id && 48 != id && 52 != id && 1000 != id)
@@ -400,14 +401,15 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal("x1", result.Find("panel/boxrootone/box8/count").GetComponent<UILabel>().text);
     }
 
-    // Selects the activity in the list, as a click on its row does.
+    // Clicks the activity's row in the list.
     static void Select(GameObject wnd, DMListView list, int id)
     {
         for (int i = 0; i < list.GetCount(); ++i)
         {
             if (CActivityManager.GetInstance().GetActivityDetailByMainTypeAndIndex(0, i).ActivityID == id)
             {
-                list.SetActive(i);
+                UICamera.Click(list.GetChild(i).gameObject);
+                EngineHost.Frames(2);
             }
         }
     }

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace ZaldaDor.Framework.Misc
 {
     /// <summary>
-    /// The touch (or mouse) state of this frame, read once a frame by Detect. Screen positions
-    /// start at the bottom left; logic positions start at the top left, as GUI rects do.
+    /// The touch (or mouse) state of this frame, read once a frame by Detect. Positions start at
+    /// the top left, as GUI rects do (the list views' and the role's hit rects grow downward).
     /// </summary>
     public static class CInputHelp
     {
@@ -16,7 +16,7 @@ namespace ZaldaDor.Framework.Misc
         {
             s_bFirstPressed = Input.GetMouseButtonDown(0);
             s_bPressed = Input.GetMouseButton(0) || s_bFirstPressed;
-            s_Pos = Input.mousePosition;
+            s_Pos = ToLogic(Input.mousePosition);
         }
 
         // Index of the touch held (0), or -1 when nothing is pressed.
@@ -26,7 +26,7 @@ namespace ZaldaDor.Framework.Misc
             {
                 return -1;
             }
-            pos = bLogic ? ToLogic(s_Pos) : s_Pos;
+            pos = s_Pos;
             return 0;
         }
 
@@ -49,19 +49,18 @@ namespace ZaldaDor.Framework.Misc
 
         public static bool IsRectAreaLogicFirstClicked(Rect rect, ref Vector2 ptClk)
         {
-            Vector2 logic = ToLogic(s_Pos);
-            if (!s_bFirstPressed || !rect.Contains(logic))
+            if (!s_bFirstPressed || !rect.Contains(s_Pos))
             {
                 return false;
             }
-            ptClk = logic;
+            ptClk = s_Pos;
             return true;
         }
 
-        // Screen position to the UI's, which has its origin at the centre of the screen.
+        // Screen position to the UI's, which has its origin at the centre of the screen, y up.
         public static Vector2 ToNGUIPosition(Vector2 screenPos)
         {
-            return new Vector2(screenPos.x - 0.5f * Screen.width, screenPos.y - 0.5f * Screen.height);
+            return new Vector2(screenPos.x - 0.5f * Screen.width, 0.5f * Screen.height - screenPos.y);
         }
 
         static Vector2 ToLogic(Vector2 screenPos)
