@@ -1,5 +1,5 @@
 // Part 09's scene and windows: the waiting room (`waitingroom`), the room hall, the room's
-// setting windows, the play modes, the PVE sections, qualifying, the idol show and its gift window, the top lists and the big winners; what their prefabs hold, as a scene's scripts ("object path:script type",
+// setting windows, the play modes, the PVE sections, qualifying, the idol show and its gift window, the top lists, the fashion stars' effect and the big winners; what their prefabs hold, as a scene's scripts ("object path:script type",
 // "path:type.field=value"; a prefab's paths start with its name).
 using UnityEngine;
 
@@ -96,6 +96,7 @@ public static class CScenesPart09
                 "LBZ/card/NR/jdt/Gifts/button:UIButtonMessage.functionName=OnGiveGift" }));
         EngineHost.RegisterPrefab("topListPage", "topListPage:uiTopListOnePage", "topListPage:DMListViewItem");
         EngineHost.RegisterPrefab("topRewardItem", "topRewardItem:uiTopRewardItem", "topRewardItem:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("wnd_FashionStars", "wnd_FashionStars:uiFashionStar");
         EngineHost.RegisterPrefab("wnd_BigWinners", List("wnd_BigWinners/Panelist", "bigWinnerRow"));
         EngineHost.RegisterPrefab("bigWinnerRow", "bigWinnerRow:DMListViewItem");
     }

@@ -43,8 +43,8 @@ public partial class CGameServer
     static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip", "GCash", "DCash", "ConfigID", "Amount", "EquipState",
         "RoomName", "RoomPwd", "RoomHost", "RoomMainType", "RoomLvType", "MusicId", "MusicLevel", "StageModel", "PlayMode", "KeyMode", "State", "RoomId", "ReadyState", "ValidTime",
         "GuildId", "FruitGCash", "FruitScore", "EmbedGemId", "GuildContribute", "RoomHostId1", "RoomHostId2", "RoomHostName1", "RoomHostName2",
-        "RoomHostSex1", "RoomHostSex2", "WatchNum", "WatchNumMax" };
-    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2, 2, 2, 2, 5, 5, 6, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 6, 6, 2, 2, 6, 6, 5, 5, 2, 2, 2, 2 };
+        "RoomHostSex1", "RoomHostSex2", "WatchNum", "WatchNumMax", "Fashion" };
+    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2, 2, 2, 2, 5, 5, 6, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 6, 6, 2, 2, 6, 6, 5, 5, 2, 2, 2, 2, 2 };
 
     TcpListener m_Tcp;
     TcpListener m_Http;
@@ -331,9 +331,10 @@ public partial class CGameServer
         }
         link.Send(table);
         link.Send(Msg(enumS2C.SERVER_ADD_OBJECT).Long(acc.UserID).Short(1).Int(0)
-            .Short(8).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(acc.Level).Short(3).Int(0).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond)
+            .Short(9).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(acc.Level).Short(3).Int(0).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond)
             .Short((short)Array.IndexOf(s_PropNames, "GuildId")).Int(GuildOf(acc.UserID))
-            .Short((short)Array.IndexOf(s_PropNames, "GuildContribute")).Int(Contribution(acc.UserID)));
+            .Short((short)Array.IndexOf(s_PropNames, "GuildContribute")).Int(Contribution(acc.UserID))
+            .Short((short)Array.IndexOf(s_PropNames, "Fashion")).Int(Fashion(acc.UserID)));
         link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
         LoginDays(acc.UserID).Add(DateTime.Today);
         SendTasks(link);

@@ -127,6 +127,13 @@ public partial class CGameServer
         }
     }
 
+    // A role's fashion value: the items it wears.
+    int Fashion(long userID)
+    {
+        Bag(userID);
+        return m_Worn[userID].Count;
+    }
+
     /// <summary>
     /// Request: item, 1 wear or 2 take off. Answer: the item as it is now, then the result (0 done,
     /// 1 no such item).
@@ -146,6 +153,7 @@ public partial class CGameServer
                 m_Worn[link.UserID].Remove(serverID);
             }
             SendItem(link, configID);
+            link.Send(Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID), "Fashion", Fashion(link.UserID)));
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ITEM_EQUIP_RESULT, 0 != configID ? 0 : 1));
     }

@@ -146,30 +146,18 @@ namespace UnityEngine
             return null;
         }
 
-        // A component that the object lacks is added (prefabs are missing), unless it cannot be made,
-        // is a script that only a scene places, or a game script that an object above holds (a window's
-        // parts look their window's script up).
+        // A component that the object lacks is added (prefabs are missing), unless it cannot be made
+        // or is a script that only a scene places.
         public Component GetComponent(Type t)
         {
             Component c = Find(t);
-            if (c == null && !t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t) && !m_dead && !EngineHost.SceneOnly(t) && !HeldAbove(t))
+            if (c == null && !t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t) && !m_dead && !EngineHost.SceneOnly(t))
             {
                 c = AddComponent(t);
             }
             return c;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        bool HeldAbove(Type t)
-        {
-            for (Transform p = m_transform.parent; p != null && t.Assembly.GetName().Name == "ZaldaDor"; p = p.parent)
-            {
-                if (p.gameObject.Find(t) != null)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
         public Component GetComponent(string type) { return GetComponent(EngineHost.ResolveType(type)); }
         public T[] GetComponents<T>() { return m_transform.GetComponents<T>(); }
         public Component[] GetComponents(Type t) { return m_transform.GetComponents(t); }
