@@ -43,8 +43,8 @@ public partial class CGameServer
     static readonly string[] s_PropNames = { "Name", "Sex", "Level", "Vip", "GCash", "DCash", "ConfigID", "Amount", "EquipState",
         "RoomName", "RoomPwd", "RoomHost", "RoomMainType", "RoomLvType", "MusicId", "MusicLevel", "StageModel", "PlayMode", "KeyMode", "State", "RoomId", "ReadyState", "ValidTime",
         "GuildId", "FruitGCash", "FruitScore", "EmbedGemId", "GuildContribute", "RoomHostId1", "RoomHostId2", "RoomHostName1", "RoomHostName2",
-        "RoomHostSex1", "RoomHostSex2", "WatchNum", "WatchNumMax", "Fashion" };
-    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2, 2, 2, 2, 5, 5, 6, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 6, 6, 2, 2, 6, 6, 5, 5, 2, 2, 2, 2, 2 };
+        "RoomHostSex1", "RoomHostSex2", "WatchNum", "WatchNumMax", "TeamId", "ModelID", "Fashion" };
+    static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2, 2, 2, 2, 5, 5, 6, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 6, 6, 2, 2, 6, 6, 5, 5, 2, 2, 2, 2, 2, 2, 2 };
 
     TcpListener m_Tcp;
     TcpListener m_Http;
@@ -100,9 +100,11 @@ public partial class CGameServer
         RegisterIdols();
         RegisterCouples();
         RegisterPart10();
+        RegisterPhotos();
         RegisterWishes();
         RegisterPets();
         RegisterLevelAwards();
+        RegisterFruit();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
@@ -473,14 +475,15 @@ public partial class CGameServer
                 ParseFields(fields, url.Length > 1 ? url[1] : "");
                 ParseFields(fields, Encoding.UTF8.GetString(body));
                 Func<Dictionary<string, string>, string> handler;
-                string answer;
+                byte[] bytes;
                 bool bFound;
                 lock (this)
                 {
                     bFound = m_WebHandlers.TryGetValue(url[0].ToLower(), out handler);
-                    answer = bFound ? handler(fields) : "";
+                    bytes = bFound ? Encoding.UTF8.GetBytes(handler(fields)) : OnPhotoWeb(url[0], body);
+                    bFound |= null != bytes;
                 }
-                byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                bytes = bytes ?? new byte[0];
                 string answerHead = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
                     bFound ? "200 OK" : "404 Not Found", bytes.Length);
                 stream.Write(Encoding.ASCII.GetBytes(answerHead));
