@@ -32,7 +32,7 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// The operator's grant (a test's call, or the console line `diamonds NAME N`): the named role
+    /// A test's own grant: the named role
     /// has N diamonds, and is told when online. False for no such role.
     /// </summary>
     public bool SetDiamonds(string name, int diamonds)

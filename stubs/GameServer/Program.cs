@@ -7,7 +7,7 @@ public static class Program
         int httpPort = args.Length > 1 ? int.Parse(args[1]) : 8080;
         CGameServer server = new CGameServer();
         server.Start(tcpPort, httpPort);
-        System.Console.WriteLine("Stand-in game server: game protocol on 127.0.0.1:{0}, web on 127.0.0.1:{1}. Lines `stop`/`start` stop and restart it (its players kept), `diamonds NAME N` gives a role N diamonds, Ctrl+C quits.", server.TcpPort, server.HttpPort);
+        System.Console.WriteLine("Stand-in game server: game protocol on 127.0.0.1:{0}, web on 127.0.0.1:{1}. Lines `stop`/`start` stop and restart it (its players kept), Ctrl+C quits.", server.TcpPort, server.HttpPort);
         bool bRunning = true;
         string line;
         while (null != (line = System.Console.ReadLine()))
@@ -21,11 +21,6 @@ public static class Program
             {
                 server.Start(tcpPort, httpPort);
                 bRunning = true;
-            }
-            else if (line.StartsWith("diamonds "))
-            {
-                string[] w = line.Split(' ');
-                System.Console.WriteLine(w.Length == 3 && server.SetDiamonds(w[1], int.Parse(w[2])) ? "done" : "no such role");
             }
         }
         System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
