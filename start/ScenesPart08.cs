@@ -9,7 +9,7 @@ public static class CScenesPart08
     public static void Register()
     {
         EngineHost.RegisterInactivePrefab("wnd_Chat", Join(Scripts("wnd_Chat", "uiChatManager"), Scripts(Chat + "voiceInputTips", "uiVoiceInputTips"),
-            Buttons("wnd_Chat", Chat + "btn_Send:OnClkSend", Chat + "Emoticon:OnClkEmoticon", Chat + "Channel/btn_Channel:OnClkChooseChannel",
+            Buttons("wnd_Chat", Chat + "btn_Send:OnClkSend", Chat + "Emoticon:OnClkEmoticon", Chat + "btn_Redbag:OnClkRedbag", Chat + "Channel/btn_Channel:OnClkChooseChannel",
                 "Panel/anchorCenter/btn_Close:OnClkClosePage"),
             Join(System.Array.ConvertAll(new[] { "1/btn_Selection1", "1/btn_Selection2", "2/btn_Selection1", "2/btn_Selection2",
                 "2/btn_Selection3", "3/btn_Selection1", "3/btn_Selection2", "3/btn_Selection3", "3/btn_Selection4" },
@@ -19,6 +19,7 @@ public static class CScenesPart08
             "contactListCell:UIButtonMessage", "contactListCell:UIButtonMessage.functionName=OnClickedProc");
         EngineHost.RegisterInactivePrefab("wnd_Emoticons", Join(Scripts("wnd_Emoticons", "uiChatEmoticons"),
             Buttons("wnd_Emoticons", "GameObject/main/page0/icon01:ClickEmotionIcon")));
+        EngineHost.RegisterInactivePrefab("Redbag", "Redbag:uiRedBagItem", "Redbag:UIButtonMessage", "Redbag:UIButtonMessage.functionName=OnClkRedbag");
         EngineHost.RegisterInactivePrefab("wnd_SpeakerBox", Join(Scripts("wnd_SpeakerBox", "uiSpeakBox"), Buttons("wnd_SpeakerBox", "anchorT/box:OnOpenChat")));
         EngineHost.RegisterInactivePrefab("wnd_ChatCell", "wnd_ChatCell:uiChatCellMgr", "wnd_ChatCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_ChatMe", "wnd_ChatMe:uiChatCell");

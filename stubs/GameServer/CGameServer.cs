@@ -99,6 +99,7 @@ public partial class CGameServer
         RegisterQualifying();
         RegisterIdols();
         RegisterCouples();
+        RegisterRedBags();
         RegisterPart10();
         RegisterWishes();
         RegisterPets();

@@ -34,14 +34,15 @@ public class Part08SocialTests : IDisposable
         CWndController.GetInstance().Clear();
         m_Others.ForEach(o => o.Link.Close());
         m_Harness.Dispose();
-        // The page the lobby opens, the scene, the speaker's box and timer, the chat's channel and
-        // the friends outlive the test's engine.
+        // The page the lobby opens, the scene, the speaker's box and timer, the chat's channel, the
+        // friends and a guild founded outlive the test's engine.
         CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Main);
         IHelp.GetSceneManager().SetSceneID(0);
-        CTimerManager.GetInstance().KillAll();
+        CTimerManager.GetInstance().KillTimer((int)typeof(CSpeaker).GetField("m_timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CSpeaker.GetInstance()));
         typeof(CSpeaker).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         CChatManager.GetInstance().ActiveChannel = enumChatChannel.enumChatChannel_Count;
         CFriendManager.GetInstance().DelFriendAll();
+        CGuildManager.GetInstance().IsCreateGuildSuccess = false;
     }
 
     COtherRole Other(string name, short sex = 1)
@@ -160,6 +161,24 @@ public class Part08SocialTests : IDisposable
         Click(Root + "btn_Send");
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PRIVATE_CALL, u => ((string)u[2]).Contains("just you"))));
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("\"just you\"")));
+    }
+
+    // A red bag sent from the chat window (only members send one: the test makes the role one)
+    // reaches the other role in public chat, and it grabs its share.
+    [Fact]
+    public void RedBagSentAndGrabbed()
+    {
+        m_Harness.EnterLobbyScene("p08bagA");
+        COtherRole b = Other("p08bagB");
+        IHelp.GetMainRole().GetNetProperty().SetInt("Vip", 1);
+        Click("btn_openChat");
+        Click("wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/btn_Redbag");
+        Click("wnd_RedbagSend/panel/jinrubtn");
+        Accept();
+        Accept();
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => 1 == (int)u[1])));
+        b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_RED_PKT_GET, 1);
+        Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_RED_PKT_RESULT, u => 2 == (int)u[2] && 10 == (int)u[3])));
     }
 
     // A friend is searched by name and followed; following back makes both friends, and the
@@ -337,8 +356,10 @@ public class Part08SocialTests : IDisposable
         m_Harness.EnterLobbyScene("p08guildA");
         COtherRole b = Other("p08guildB");
         Click("wnd_Main/btn_guild");
+        // The list is clicked once it has started (its start hides the founding page).
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Guild/GuildList")));
         const string Create = "wnd_Guild/GuildList/root/CreateGuild/";
+        Frames(2);
         Click("wnd_Guild/GuildList/Common/WndMain/btnCreate");
         Type(Create + "guildInfor/input_GuildName", "Dance8");
         Click(Create + "guildInfor/1");
