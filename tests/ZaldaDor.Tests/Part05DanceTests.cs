@@ -51,11 +51,10 @@ namespace ZaldaDor.Tests
             return IHelp.GetBeatKeyManager();
         }
 
-        // Song 101 (the list's second) as the music list gives it, once the list is read.
+        // Waits until the music list is read (the stage's song, 101, is the dance manager's).
         static void SongOfTheList()
         {
-            CMusicManager.GetInstance().SetActiveMusicIndex(1);
-            for (int i = 0; i < 100 && null == CMusicManager.GetInstance().GetCurMusicDescription(); ++i)
+            for (int i = 0; i < 100 && !CMusicManager.GetInstance().IsReady(); ++i)
             {
                 IResourceManager.GetInstance().PopAsyncTask();
             }
@@ -222,28 +221,71 @@ namespace ZaldaDor.Tests
             return done();
         }
 
-        // From the room to the result: the host alone starts song 101; on the stage the keys are tapped as in
-        // the short-song test; the stand-in's section and end results bring the result window with the role's
-        // name and score.
+        const string Cam = "UI Root (2D)/Camera/", Room = "Wnd_WaitingRoom/MainUI/uiRootMin/";
+
+        // A click, then frames for the windows and the stand-in to answer.
+        static void Click(string path, int frames = 0)
+        {
+            UICamera.Click(EngineHost.Find(Cam + path));
+            Frames(() => 0 > --frames);
+        }
+
+        // A newcomer enters the lobby and opens a room of his own.
+        static void OpenRoom(CNetHarness h, string account)
+        {
+            h.EnterLobby(account, "Dancer", 0);
+            CScenes.Register();
+            logicActivityPic.GetInstance().Init();
+            EngineHost.LoadScene("personal");
+            Frames(() => null != EngineHost.Find(Cam + "wnd_Main/btn_createRoom"));
+            Click("wnd_Main/btn_createRoom");
+            Click("wnd_CreateRoom/Panel/rommList/btn_create");
+            EngineHost.Find(Cam + "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/input_name/Label").GetComponent<UILabel>().text = "Five";
+            Click("wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_ok");
+            Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("waitingroom")));
+        }
+
+        // The room's mode window: the classic tab, its normal mode, OK; the room's key mode becomes classic.
         [Fact]
-        public void RoomSongIsDancedToTheResultWindow()
+        public void RoomModeWindowSwitchesToClassicKeys()
         {
             using (CNetHarness h = new CNetHarness())
             {
-                h.EnterLobby("dance_result", "Dancer", 0);
-                CScenes.Register();
-                logicActivityPic.GetInstance().Init();
-                EngineHost.LoadScene("personal");
-                const string Cam = "UI Root (2D)/Camera/";
-                Frames(() => null != EngineHost.Find(Cam + "wnd_Main/btn_createRoom"));
-                UICamera.Click(EngineHost.Find(Cam + "wnd_Main/btn_createRoom"));
-                UICamera.Click(EngineHost.Find(Cam + "wnd_CreateRoom/Panel/rommList/btn_create"));
-                EngineHost.Find(Cam + "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/input_name/Label").GetComponent<UILabel>().text = "Five";
-                UICamera.Click(EngineHost.Find(Cam + "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_ok"));
-                Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("waitingroom")));
-                WaitingRoomHelper.RequestChangeDanceMusic(101, 1, 0, enumRandomMusicRange.None);
+                OpenRoom(h, "dance_mode");
+                Click(Room + "anchorTop/btnChooseMode", 10);
+                Click("wnd_ChooseMode/uiRootMin/anchorLeft/jingdianBtn", 2);
+                Click("wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeClassicalNormal", 2);
+                Click("wnd_ChooseMode/uiRootMin/btnOK");
+                Assert.True(Frames(() => (int)ENUM_KEY_MODE.KEY_MODE_CLASSICS == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("KeyMode", 0)));
+                Assert.Equal(ENUM_PLAY_MODE.PLAY_MODE_NORMAL, (ENUM_PLAY_MODE)IHelp.GetSceneManager().GetSceneNetProperty().GetInt("PlayMode", -1));
+            }
+        }
+
+        // From the room to the result: the host alone picks song 101 in the song window (a newcomer's room plays
+        // it easy), the play mode in the mode window, and starts it; on the stage the keys are tapped as in the
+        // short-song test; the stand-in's section and end results bring the result window with the song, the
+        // role's name and score (score mode's one part also its best combo).
+        [Theory]
+        [InlineData(null, "")]
+        [InlineData("btnModePaopaoCrown", "6")]
+        public void RoomSongIsDancedToTheResultWindow(string mode, string maxCombo)
+        {
+            using (CNetHarness h = new CNetHarness())
+            {
+                OpenRoom(h, "dance_result");
+                if (null != mode)
+                {
+                    Click(Room + "anchorTop/btnChooseMode", 10);
+                    Click("wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/" + mode, 2);
+                    Click("wnd_ChooseMode/uiRootMin/btnOK", 20);
+                }
+                Click(Room + "anchorTop/btnChooseMusic");
+                const string Song = "wnd_ChooseSong/chooseSongs/listPanel/songList/Controler/item0/cd/cd2";
+                Frames(() => null != EngineHost.Find(Cam + Song + "/root/SongName") && "First Step" == EngineHost.Find(Cam + Song + "/root/SongName").GetComponent<UILabel>().text);
+                Click(Song, 10);
+                Click("wnd_ChooseSong/details/uiRootMin/root/btnOK", 20);
                 Assert.True(Frames(() => 101 == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("MusicId", 0)));
-                UICamera.Click(EngineHost.Find(Cam + "Wnd_WaitingRoom/MainUI/uiRootMin/anchorRB/Btn_Start"));
+                Click(Room + "anchorRB/Btn_Start");
                 Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
                 CAnimSystem movie = IHelp.GetMovieSystem();
                 Frames(() =>
@@ -260,6 +302,8 @@ namespace ZaldaDor.Tests
                 Transform row = EngineHost.Find("DanceScoreRoot/score/role0").transform;
                 Assert.Equal("Dancer", row.Find("root/LabelName").GetComponent<UILabel>().text);
                 Assert.Equal("530", row.Find("root/LabelScore").GetComponent<UILabel>().text);
+                Assert.Equal(maxCombo, row.Find("root/numberPerfect").GetComponent<UILabel>().text);
+                Assert.Equal("First Step", EngineHost.Find("DanceScoreRoot/score/Label Song").GetComponent<UILabel>().text);
                 Assert.False(EngineHost.Find("DanceScoreRoot/score/role1").activeSelf);
             }
         }
