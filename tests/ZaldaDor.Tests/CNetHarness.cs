@@ -32,6 +32,9 @@ namespace ZaldaDor.Tests
         {
             m_Net.Close();
             m_Server.Stop();
+            // The speaker's queue and timer would outlive the test's engine.
+            CTimerManager.GetInstance().KillTimer((int)typeof(CSpeaker).GetField("m_timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CSpeaker.GetInstance()));
+            typeof(CSpeaker).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         // Runs the net service's part of each frame until done() holds.

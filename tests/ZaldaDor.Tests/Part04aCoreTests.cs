@@ -125,6 +125,8 @@ namespace ZaldaDor.Tests
             msg.Push(1);
             msg.Push("hello lobby");
             CCustomMsgProcChat.OnChatPublic(msg);
+            // The line also waits for the speaker box; no lobby shows it here.
+            CSpeaker.GetInstance().ClearPublicMessageQueue();
             Assert.Equal(before + 1, publicGroup.GetCount());
             CChatInfo info = publicGroup.GetInfo(publicGroup.GetCount() - 1);
             Assert.Equal("hello lobby", info.MessageInfo.ChatContent);

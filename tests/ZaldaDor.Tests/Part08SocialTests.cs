@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using ZaldaDor;
@@ -34,12 +33,10 @@ public class Part08SocialTests : IDisposable
         CWndController.GetInstance().Clear();
         m_Others.ForEach(o => o.Link.Close());
         m_Harness.Dispose();
-        // The page the lobby opens, the scene, the speaker's box and timer, the chat's channel, the
-        // friends and a guild founded outlive the test's engine.
+        // The page the lobby opens, the scene, the chat's channel, the friends and a guild founded
+        // outlive the test's engine.
         CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Main);
         IHelp.GetSceneManager().SetSceneID(0);
-        CTimerManager.GetInstance().KillTimer((int)typeof(CSpeaker).GetField("m_timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CSpeaker.GetInstance()));
-        typeof(CSpeaker).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         CChatManager.GetInstance().ActiveChannel = enumChatChannel.enumChatChannel_Count;
         CFriendManager.GetInstance().DelFriendAll();
         CGuildManager.GetInstance().IsCreateGuildSuccess = false;
