@@ -30,8 +30,12 @@ public class Part07LobbyTests : IDisposable
     public void Dispose()
     {
         CWndController.GetInstance().Clear();
-        // The workshop keeps the formulas it was told; others' tests ask for them afresh.
-        typeof(CFragmentManager).GetField("s_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        // The workshop keeps the formulas it was told, the contribution shop its goods and window;
+        // others' tests ask for them afresh.
+        foreach (System.Type t in new System.Type[] { typeof(CFragmentManager), typeof(ContriShopManager) })
+        {
+            t.GetField("s_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        }
         m_Harness.Dispose();
     }
 
@@ -337,10 +341,12 @@ public class Part07LobbyTests : IDisposable
     {
         m_Harness.EnterLobbyScene("p07contri");
         CGuildManager.GetInstance().RequestCreateGuild("p07 guild", 1);
-        Assert.True(Frames(1, () => null != CGuildManager.GetInstance().GetSelfGuild()));
+        Assert.True(Frames(1, () => CGuildManager.GetInstance().IsCreateGuildSuccess && null != CGuildManager.GetInstance().GetSelfGuild()));
+        // Taken, as the guild list would take it (it would close a later test's founding form).
+        CGuildManager.GetInstance().IsCreateGuildSuccess = false;
         Click("wnd_Main/btn_guild");
-        Assert.True(Frames(1, () => null != CGuildManager.GetInstance().GetSelfInfo()));
         const string menu = "wnd_Guild/MyGuild/Common/anchorRT/MenuStatic/", cell = "wnd_ContriShop/Panel/PanelList/Controler/item0/WP1";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + menu + "btnSign") && null != CGuildManager.GetInstance().GetSelfInfo()));
         Click(menu + "btnSign");
         Assert.True(Frames(0, () => 30 == Contribution()));
         Click(menu + "btnShop");
@@ -359,6 +365,41 @@ public class Part07LobbyTests : IDisposable
     static int Contribution()
     {
         return IHelp.GetMainRole().GetNetProperty().GetInt("GuildContribute", 0);
+    }
+
+    // The fruit machine's shop button leaves it for the integral mall, whose goods are paid with the
+    // score the machine gave: a rose is bought; without score left the server refuses another.
+    [Fact]
+    public void IntegralMallBuysWithFruitMachineScore()
+    {
+        CFruitMachineCtrllor.GetInstance().OnReset();
+        // What the start keeps: the controller that ticks the fruit machine's pages.
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
+        m_Harness.EnterLobbyScene("p07mall");
+        Assert.True(Frames(0, () => CFruitMachineCtrllor.GetInstance().IsReady()));
+        Click("wnd_Main/btn_lottery");
+        Click("wnd_LotterySelect/uiRootMin/button/button1");
+        const string fruit = "wnd_FruitMachine/ROOT/anchor/", buy = "wnd_FruitMachineIntegralMall/anchorR/list/Controler/item0/root/btn0/";
+        Assert.True(Frames(0, () => !EngineHost.Find(Cam + "/wnd_FruitMachine/bgBlack/bg").activeSelf
+            && EngineHost.Tree(Cam + "/" + fruit + "GroupMine/photo 1/labalGold").Contains("\"1,000\"")));
+        Click(fruit + "GroupBuy/1/btn");
+        Click(fruit + "GroupMine/buttonStart");
+        Assert.True(Frames(0, () => 1 == Score() && null != EngineHost.Find(Cam + "/wnd_FruitMachineResult")));
+        Click(fruit + "button/btnShop");
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + buy + "labal 6")));
+        Assert.Contains("\"Rose\"", EngineHost.Tree(Cam + "/" + buy + "labal 6"));
+        for (int i = 0; i < 2; ++i)
+        {
+            Click(buy + "button");
+            Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/wnd_MessageBox")));
+            Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+            Assert.True(Frames(10, () => 1 == CPropManager.GetInstance().GetPropAmount(30001) && 0 == Score()));
+        }
+    }
+
+    static long Score()
+    {
+        return IHelp.GetMainRole().GetNetProperty().GetLong("FruitScore", 0);
     }
 
     // The card's title opens the title list; the title looked at is worn, shown on the card when the

@@ -199,6 +199,8 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => 1 == friends.GetFriendCount(enumFriendType.enumFriendType_Friend)));
         CGuildManager.GetInstance().RequestCreateGuild("Friends of p08", 1);
         Assert.True(Frames(1, () => CGuildManager.GetInstance().IsCreateGuildSuccess));
+        // Taken, as the guild list would take it (it would close a later test's founding form).
+        CGuildManager.GetInstance().IsCreateGuildSuccess = false;
         Click("wnd_Friend/Panel/uiRootMin/anchorLT/btn_return");
         Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_Friends");
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0")));
@@ -355,6 +357,8 @@ public class Part08SocialTests : IDisposable
         Click("wnd_Main/btn_guild");
         // The list is clicked once it has started (its start hides the founding page).
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Guild/GuildList")));
+        // The list closes the founding form when it starts (its first frame): the form opens after.
+        Frames(2);
         const string Create = "wnd_Guild/GuildList/root/CreateGuild/";
         Frames(2);
         Click("wnd_Guild/GuildList/Common/WndMain/btnCreate");
