@@ -154,8 +154,10 @@ public static class CScenes
         EngineHost.RegisterPrefab("wnd_MessageHint", Scripts("wnd_MessageHint", "uiMessageHint"));
         EngineHost.RegisterInactivePrefab("wnd_WorkShop", Join(Scripts("wnd_WorkShop", "uiFragmentManager"),
             Scripts("wnd_WorkShop/subWnd_Compose/BlueprintList", "DMListView", "m_childPath=Prefab/ui/workshop/blueprintCell"),
+            Scripts("wnd_WorkShop/subWnd_Compose/BlueprintList", "UIPanel", "clipRange=0,0,200,200"),
             Scripts("wnd_WorkShop/subWnd_Compose", "uiFragmentCompose"), Buttons("wnd_WorkShop/subWnd_Compose", "subWnd_Main/btnCompose:OnButtonClickProc"),
             Scripts("wnd_WorkShop/subWnd_Decompose/EquipItemList", "DMListView", "m_childPath=Prefab/ui/workshop/equipListCell"),
+            Scripts("wnd_WorkShop/subWnd_Decompose/EquipItemList", "UIPanel", "clipRange=0,0,200,200"),
             Scripts("wnd_WorkShop/subWnd_Decompose", "uiFragmentDecompose"), Buttons("wnd_WorkShop/subWnd_Decompose", "subWnd_Main/btnDecompose:OnButtonClickProc"),
             Buttons("wnd_WorkShop", "subWnd_Common/btnTabCompose:OnButtonClickProc", "subWnd_Common/btnTabDecompose:OnButtonClickProc")));
         EngineHost.RegisterInactivePrefab("blueprintCell", Join(Scripts("blueprintCell", "DMListViewItem"), Scripts("blueprintCell", "uiBlueprintCell")));
