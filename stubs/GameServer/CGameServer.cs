@@ -94,6 +94,7 @@ public partial class CGameServer
         RegisterStage();
         RegisterFriends();
         RegisterProfess();
+        RegisterFamily();
         RegisterRanks();
         RegisterPve();
         RegisterQualifying();

@@ -379,6 +379,28 @@ public class Part08SocialTests : IDisposable
         Assert.Equal(enumPersonPage.PersonPage_NewGuildChallenge, CWndController.GetInstance().ActivePage);
     }
 
+    // The role opens its family and asks another role to be its older brother (as the other's card
+    // does); the other accepts and each is in the other's family.
+    [Fact]
+    public void FamilyIsChosenByARequestTheOtherAccepts()
+    {
+        m_Harness.EnterLobbyScene("p08famA");
+        COtherRole b = Other("p08famB");
+        // The start scene's game controller updates the windows that ask for frames.
+        new GameObject("GameController").AddComponent<CGameController>();
+        long a = IHelp.GetMainRole().GetUserId();
+        Click("wnd_Main/btn_family");
+        Assert.Equal(enumPersonPage.PersonPage_FamilySelect, CWndController.GetInstance().ActivePage);
+        CFamilyManager.GetInstance().RequsetPingData(b.UserID);
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_FamilyPing/List1/Controler/item0")));
+        Click("wnd_FamilyPing/uiRootMin/root/btn");
+        Assert.True(b.Has((int)CustomServer.SERVER_CUSTOMMSG_FAMILY_ADD_REQUEST));
+        b.Custom(992, 0, 0, 200, a, 0, "p08famA");
+        Assert.True(Frames(1, () => b.UserID == CFamilyManager.GetInstance().GetFamilyDataItem(a, enumFamilyType.enumFamilyType_older_brother)?._userID));
+        Assert.True(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_FamilyConclude));
+        Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_FAMILY_INFO_ACK, u => a == (long)u[4])));
+    }
+
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
     static bool Send(COtherRole b)
     {
