@@ -8,6 +8,7 @@ public partial class CGameServer
     void RegisterPve()
     {
         m_CustomHandlers[(int)CustomClient.CustomClient_PVE_GET_LIST] = OnPveList;
+        m_CustomHandlers[1505] = OnPveBegin;
     }
 
     /// <summary>
@@ -17,5 +18,13 @@ public partial class CGameServer
     void OnPveList(CServerLink link, List<object> units)
     {
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_PVE_LIST, 0));
+    }
+
+    /// <summary>
+    /// Answer to a stage's start (1505, stage id): 1, it may begin; no role's energy is kept here.
+    /// </summary>
+    void OnPveBegin(CServerLink link, List<object> units)
+    {
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_BEGIN_PVE_GAME, 1));
     }
 }

@@ -159,7 +159,7 @@ public class Part09RoomsTests : IDisposable
     }
 
     // The PVE section lists its stages (the first open, the rest locked); a stage's info shows its
-    // song; a sweep is for VIP roles only, which none is here (the store never charges).
+    // song; a sweep is for VIP roles only, which none is here (the store never charges); its start enters the stage.
     [Fact]
     public void PveSectionListsStagesShowsInfoAndRefusesSweepWithoutVip()
     {
@@ -173,6 +173,10 @@ public class Part09RoomsTests : IDisposable
         Assert.Equal("First Step", EngineHost.Find(Cam + "/wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/middle/Label_MusicName").GetComponent<UILabel>().text);
         Click("wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/Btn_Sweep");
         Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_PveSweep));
+        Click("wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/Btn_Start");
+        bool stage = Frames(1, () => InLevel("stage"));
+        CPveManager.GetInstance().StopPveMode();
+        Assert.True(stage);
     }
     // A role of the open level finds the rank list (its own rank among the roles) and the awards
     // by rank in the rules; its match waits until a rival seeks one too, then both are matched.

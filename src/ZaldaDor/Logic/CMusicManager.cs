@@ -104,6 +104,11 @@ namespace ZaldaDor.Logic
             return (m_ActiveIndex >= 0 && m_ActiveIndex < m_Musics.Count) ? m_Musics[m_ActiveIndex] : null;
         }
 
+        public int GetMusicIndex(int musicID)
+        {
+            return m_Musics.FindIndex(m => m._MusicId == musicID);
+        }
+
         public void SetActiveMusicIndex(int index)
         {
             m_ActiveIndex = index;
