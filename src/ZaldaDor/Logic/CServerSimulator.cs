@@ -5,7 +5,7 @@ namespace ZaldaDor.Logic
 {
     /// <summary>
     /// Stands in for the server toward the PVE stage's NPC dancers: they live only on this
-    /// client, so their ready notices are kept here instead of going to the server, and the
+    /// client, so their ready notices are kept here (all in: all are ready) instead of going to the server, and the
     /// sections' results (the player's and the NPCs') are answered here.
     /// </summary>
     public class CServerSimulator
@@ -38,6 +38,10 @@ namespace ZaldaDor.Logic
             if (!m_ReadyNpcs.Contains(userID))
             {
                 m_ReadyNpcs.Add(userID);
+            }
+            if (m_ReadyNpcs.Count == CPveManager.GetInstance().GetCurStage().GetNpcCount())
+            {
+                CCustomMsgProc.OnAllReady(msg);
             }
             return true;
         }

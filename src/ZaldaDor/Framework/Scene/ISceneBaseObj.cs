@@ -8,7 +8,8 @@ namespace ZaldaDor.Framework.Scene
     /// <summary>
     /// Object of the 3D scene: a model loaded from a prefab, the server's properties (net) and the
     /// client's own (user), walk states and the idle animation it returns to. A model asked for by
-    /// LoadFromPrefab enters the scene (SubmitToScene) in the first update after it is ready.
+    /// LoadFromPrefab enters the scene (SubmitToScene) in the first update after it is ready; on the
+    /// stage, CGameMain puts each one in itself.
     /// </summary>
     public class ISceneBaseObj : ILogicBase
     {
@@ -332,7 +333,7 @@ namespace ZaldaDor.Framework.Scene
 
         protected override void OnUpdate()
         {
-            if (!IsValid() && IsReady())
+            if (!IsValid() && IsReady() && "stage" != CRoot.GetInstance().GetLoadingSceneName())
             {
                 SubmitToScene();
             }
