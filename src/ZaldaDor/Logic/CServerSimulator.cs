@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ZaldaDor.DanceMode;
 using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
@@ -6,15 +7,19 @@ namespace ZaldaDor.Logic
     /// <summary>
     /// Stands in for the server toward the PVE stage's NPC dancers: they live only on this
     /// client, so their ready notices are kept here (all in: all are ready) instead of going to the server, and the
-    /// sections' results (the player's and the NPCs') are answered here.
+    /// sections' results (the player's and the NPCs') and, after the last one, the song's are answered here.
     /// </summary>
     public class CServerSimulator
     {
         private List<long> m_ReadyNpcs = new List<long>();
+        private Dictionary<long, int> m_Wins = new Dictionary<long, int>();
+        private int m_Score;
 
         public void Reset()
         {
             m_ReadyNpcs.Clear();
+            m_Wins.Clear();
+            m_Score = 0;
         }
 
         // True when the message (a load-complete notice of an NPC, a section's result) was answered here and must not be sent
@@ -81,6 +86,38 @@ namespace ZaldaDor.Logic
             }
             CCustomMsgProc.OnBeatKeyResult(judge);
             CCustomMsgProc.OnMusicSectionResult(score);
+            m_Score += msg.GetInt(2, 0);
+            long best = self;
+            int bestScore = msg.GetInt(2, 0);
+            for (int i = 0; i < npcs; ++i)
+            {
+                if (stage.GetNpc(i).GetSectionScore() > bestScore)
+                {
+                    best = stage.GetNpc(i).GetUserID();
+                    bestScore = stage.GetNpc(i).GetSectionScore();
+                }
+            }
+            m_Wins[best] = (m_Wins.ContainsKey(best) ? m_Wins[best] : 0) + 1;
+            if (section + 1 < CDanceModeManager.GetDanceModeIns().GetSectionCount())
+            {
+                return;
+            }
+            CDataArray end = new CDataArray();
+            end.Push((int)CustomServer.CustomServer_MusicEndResult);
+            end.Push(1 + npcs);
+            end.Push(self);
+            end.Push(m_Score);
+            end.Push(m_Wins.ContainsKey(self) ? m_Wins[self] : 0);
+            end.Push(msg.GetInt(8, 0));
+            for (int i = 0; i < npcs; ++i)
+            {
+                CDanceNpc npc = stage.GetNpc(i);
+                end.Push(npc.GetUserID());
+                end.Push(npc.GetTotalScore());
+                end.Push(m_Wins.ContainsKey(npc.GetUserID()) ? m_Wins[npc.GetUserID()] : 0);
+                end.Push(npc.GetCombo());
+            }
+            CCustomMsgProc.OnMusicEndResult(end);
         }
     }
 }
