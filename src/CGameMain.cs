@@ -345,9 +345,9 @@ public class CGameMain : MonoBehaviour {
 
         if (m_bDancing)
         {
-            // In PVE with the movie stopped, the logic is ticked with zero time so it is held in
-            // place.
-            if (CPveManager.GetInstance().IsPveMode() &&
+            // In PVE with the movie stopped (paused, not ended), the logic is ticked with zero time so
+            // it is held in place.
+            if (CPveManager.GetInstance().IsPveMode() && CRoot.GetInstance().GetDanceManager().IfDancing() &&
                 !CRoot.GetInstance().GetMovieSystem().IsPlaying())
             {
                 m_bLastPlay = false;
