@@ -23,6 +23,10 @@ public partial class CGameServer
         new int[] { 70001, 0, 50, 0, 2, 2 },
         new int[] { 70101, 0, 20, 0, 2, 1 },
         new int[] { 10403, 0, 30, 0, 2, 1 },
+        new int[] { 20004, 0, 20, 0, 2, 1 },
+        new int[] { 30005, 0, 10, 0, 2, 1 },
+        new int[] { 30006, 0, 10, 0, 2, 1 },
+        new int[] { 30007, 0, 100, 0, 2, 1 },
     };
     // Group buying: goods of this tag are sold at a discount that grows with the roles that bought
     // them (buyers from, discount in percent), out of a stock, for three days.
