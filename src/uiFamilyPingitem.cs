@@ -14,7 +14,7 @@ public class uiFamilyPingitem : MonoBehaviour
     UISprite m_icon;
 
     int m_index;
-    void Awake()
+    public void OnPageInit()
     {
         m_name = (UILabel)base.transform.Find("label").GetComponent<UILabel>();
 
