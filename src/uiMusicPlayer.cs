@@ -226,7 +226,7 @@ public class uiMusicPlayer : MonoBehaviour
 
 
 
- 			CMusicManager.GetInstance().SetActiveMusicIndex(userData);
+ 			CMusicManager.GetInstance().SetActiveMusicIndex(CMusicManager.GetInstance().GetMusicIndex(userData));
 
 			//外部事件改内部事件
 			IHelp.GetEventManager().StopEvent(s_instance.OnMusicPlayEnd);

@@ -644,8 +644,7 @@ public class uiQualifyingMatching : MonoBehaviour
         CPkgResService pkgService = IResourceManager.GetInstance().GetRDDMService();
         int done = pkgService.GetCurTask().GetDoneCount();
         int total = pkgService.GetCurTask().GetTotalCount();
-        // With no download task total is 0 and this share adds nothing, so the step can then reach
-        // at most 40.
+        // With no download task (total 0) there is nothing to wait for: the share is full.
         if ( 0 != total )
         {
             if (total <= done)
@@ -661,6 +660,10 @@ public class uiQualifyingMatching : MonoBehaviour
                 subStep = Mathf.Clamp( subStep, 1, 59 );
                 step += subStep;
             }
+        }
+        else
+        {
+            step += 60;
         }
         // create role -> 20
         step += m_loadingRoleStep;

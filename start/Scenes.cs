@@ -88,6 +88,7 @@ public static class CScenes
             Scripts("Scene3D/Camera", "Camera"),
             Scripts("3DRoot/Camera", "Camera"),
             Scripts("Scene3D/role", "ScenePersonalMainRole"),
+            Scripts(Cam, "uiMusicPlayer"),
             Scripts(Cam + "/wnd_Main", "ScenePersonalWndGameStart"),
             Scripts(Cam + "/wnd_Main/clkRole", "ScenePersonalClkRole"),
             CamButton("topShared/uiRootMin/anchorLT/btn_return", "OnClkReturn2MainPage"),

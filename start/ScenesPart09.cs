@@ -84,6 +84,7 @@ public static class CScenesPart09
         EngineHost.RegisterInactivePrefab("qualifyingMode", Join(new string[] { "qualifyingMode:DMListViewItem", "qualifyingMode/modeCell:uiQualifyingModeItem" },
             Buttons("qualifyingMode/modeCell", "qualifyingMode/modeCell/btn_start:MatchPrepare")));
         EngineHost.RegisterInactivePrefab("qualifyingRank", "qualifyingRank:uiQualifyingRankItem", "qualifyingRank:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("wnd_QualifyingComplete", "wnd_QualifyingComplete:QualifyingStageComplete");
         EngineHost.RegisterPrefab("Wnd_IdolShow", Join(new string[] { "Wnd_IdolShow:ScenePersonalWndIdols", "Wnd_IdolShow/SubWnd_ViewPhoto:uiIdolPhotoView", "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/man:UISprite",
                 "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/woman:UISprite" }, List("Wnd_IdolShow/LB", "idolRow"),
             List("Wnd_IdolShow/Search/LB", "idolRow")));

@@ -15,6 +15,7 @@ public partial class CGameServer
         m_CustomHandlers[1552] = OnQualifyMatch;
         m_CustomHandlers[1553] = OnQualifyStop;
         m_CustomHandlers[1550] = OnQualifyRankList;
+        m_CustomHandlers[1092] = OnQualifyLoading;
     }
 
     // A role's standing in a mode: id, name, sex, photo, head box, mode, level, stars, score, games, wins (none played here).
@@ -70,11 +71,65 @@ public partial class CGameServer
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Start_RankedMatch_Ack, mode, 0, 0));
             return;
         }
+        // Both enter an arena room (scene 2002, main type 3, the room's song); the first seeker hosts;
+        // the roles are there before the match is told.
+        CRoomState room = new CRoomState { ID = m_NextRoomID++, Name = "", SceneModel = 2002, MainType = 3, RoomType = mode, Host = other.UserID };
+        lock (m_Rooms)
+        {
+            m_Rooms.Add(room);
+        }
+        foreach (CServerLink member in new CServerLink[] { other, link })
+        {
+            room.Members.Add(member.UserID);
+            SendRoomScene(member, room);
+        }
         foreach (CServerLink[] pair in new CServerLink[][] { new CServerLink[] { link, other }, new CServerLink[] { other, link } })
         {
             List<object> reply = new List<object> { (int)CustomServer.CustomServer_Start_RankedMatch_Ack, mode, 1, 0 };
             reply.AddRange(Standing(FindUser(pair[1].UserID), mode));
             pair[0].Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+        }
+    }
+
+    // An arena member's loading step, to every member; once all have loaded (100) the song starts on the stage.
+    void OnQualifyLoading(CServerLink link, List<object> units)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        if (null == room || 3 != room.MainType)
+        {
+            return;
+        }
+        SendToRoom(room, Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID), "LoadState", (int)units[1]));
+        if (100 == (int)units[1] && !room.Ready.Contains(link.UserID))
+        {
+            room.Ready.Add(link.UserID);
+        }
+        if (room.Members.TrueForAll(room.Ready.Contains) && 2 != room.State)
+        {
+            room.State = 2;
+            SendToRoom(room, Props(Msg(enumS2C.SERVER_SCENE_PROPERTY), "State", room.State));
+            SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CUSTOMMSG_RESTART_GAME));
+        }
+    }
+
+    /// <summary>
+    /// At an arena song's end each member gets its ladder result: 1 won, 2 lost, 0 drawn (by total
+    /// score), the mode, level and score now and before (unchanged, none is kept here), rank, streak.
+    /// </summary>
+    void SendLadderResult(CRoomState room, Dictionary<long, int> totals)
+    {
+        foreach (CServerLink member in m_Links.ToArray())
+        {
+            if (room.Members.Contains(member.UserID))
+            {
+                int mine = totals[member.UserID], best = 0;
+                foreach (KeyValuePair<long, int> t in totals)
+                {
+                    best = t.Key != member.UserID && t.Value > best ? t.Value : best;
+                }
+                member.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_LADDER_RESULT, mine > best ? 1 : mine < best ? 2 : 0,
+                    room.RoomType, 0, 0, 0, 0, 0, 0));
+            }
         }
     }
 

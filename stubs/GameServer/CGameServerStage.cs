@@ -106,12 +106,18 @@ public partial class CGameServer
             return;
         }
         List<object> end = new List<object> { (int)CustomServer.CustomServer_MusicEndResult, room.Members.Count };
+        Dictionary<long, int> totals = new Dictionary<long, int>();
         foreach (long m in room.Members)
         {
-            end.AddRange(new object[] { m, dance.Scores[m].FindAll(x => 0 < x).Sum(), dance.Wins.ContainsKey(m) ? dance.Wins[m] : 0, dance.MaxCombo[m] });
+            totals[m] = dance.Scores[m].FindAll(x => 0 < x).Sum();
+            end.AddRange(new object[] { m, totals[m], dance.Wins.ContainsKey(m) ? dance.Wins[m] : 0, dance.MaxCombo[m] });
         }
         m_Dances.Remove(room);
         SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units(end.ToArray()));
+        if (3 == room.MainType)
+        {
+            SendLadderResult(room, totals);
+        }
         room.Members.ForEach(m => GainExperience(m, SONG_EXPERIENCE));
     }
 

@@ -175,7 +175,8 @@ public class Part09RoomsTests : IDisposable
         Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_PveSweep));
     }
     // A role of the open level finds the rank list (its own rank among the roles) and the awards
-    // by rank in the rules; its match waits until a rival seeks one too, then both are matched.
+    // by rank in the rules; its match waits until a rival seeks one too, then both are matched,
+    // play the song on the stage and get the ladder result.
     [Fact]
     public void QualifyingShowsRankAndAwardsAndMatchesTwoSeekers()
     {
@@ -201,6 +202,14 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + Qf + "match/uiRootMin/matchsuccess").activeSelf));
         Assert.Equal(rival.UserID, CQualifyingManager.GetInstance().MatchedQuailfyPlayerInfo("two", 0).UserID);
         Assert.True(rival.Has((int)CustomServer.CustomServer_Start_RankedMatch_Ack));
+        // Both load in the arena and dance the song on the stage: the rival wins both sections.
+        rival.Custom(1092, 100);
+        rival.Custom(103);
+        rival.Custom(0x66, 0, 100, 1, 0, 0, 0, 1, 1);
+        rival.Custom(0x66, 1, 100, 1, 0, 0, 0, 1, 1);
+        Assert.True(Frames(1, () => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
+        Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Determine)));
+        Assert.True(EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat").activeSelf);
     }
     // The idol show lists the women by popularity: the first row is a female role's card.
     [Fact]
