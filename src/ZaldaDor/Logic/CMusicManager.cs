@@ -88,11 +88,6 @@ namespace ZaldaDor.Logic
             return (index >= 0 && index < m_Musics.Count) ? m_Musics[index]._MusicId : -1;
         }
 
-        public int GetMusicIndex(int musicID)
-        {
-            return m_Musics.FindIndex(m => m._MusicId == musicID);
-        }
-
         public CMusicDescription GetMusicDescription(int musicID)
         {
             return m_Musics.Find(m => m._MusicId == musicID);
