@@ -53,17 +53,14 @@ public class Part07LobbyTests : IDisposable
     {
         m_Harness.EnterLobbyScene("p07lobby");
         CWndController wnd = CWndController.GetInstance();
-        Assert.Equal(enumPersonPage.PersonPage_Main, wnd.ActivePage);
-        Assert.Equal("1,000", EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text);
+        Assert.True(Frames(1, () => enumPersonPage.PersonPage_Main == wnd.ActivePage));
+        Assert.True(Frames(1, () => "1,000" == EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text));
         Click("wnd_Main/btn_shop");
-        Frames(3);
-        Assert.Equal(enumPersonPage.PersonPage_Shop, wnd.ActivePage);
+        Assert.True(Frames(3, () => enumPersonPage.PersonPage_Shop == wnd.ActivePage));
         Click("topShared/uiRootMin/anchorLT/btn_return");
-        Frames(3);
-        Assert.Equal(enumPersonPage.PersonPage_Main, wnd.ActivePage);
+        Assert.True(Frames(3, () => enumPersonPage.PersonPage_Main == wnd.ActivePage));
         Click("wnd_Main/btn_package");
-        Frames(3);
-        Assert.Equal(enumPersonPage.PersonPage_MyPackage, wnd.ActivePage);
+        Assert.True(Frames(3, () => enumPersonPage.PersonPage_MyPackage == wnd.ActivePage));
     }
 
     // The shop lists the server's goods in rows; a good clicked shows its buttons; the cart button
