@@ -123,7 +123,9 @@ public static class CScenes
                 "Panel/uiRootMin/anchorRight/Shop/Wnd_ShopCartCnt:OnShowShopCartWnd", "Panel/uiRootMin/anchorLT/static_Shop:OnShowShopWnd"),
             Buttons(ShopList + "/PageGroup", "Head_Mark_activity:OnClickActivity", "Head_Mark_VIP:OnClickVip", "Head_Mark_Dress:OnClickEquip",
                 "Head_Mark_Ornament:OnClickJeweler", "Head_Mark_Tool:OnClickProp", "Head_Mark_Personal:OnClickPersonal")));
-        EngineHost.RegisterPrefab("shopItemRow", Join(Scripts("shopItemRow", "DMListViewItem"), Scripts("shopItemRow", "ScenePersonalShopItemGroup")));
+        // A shop row holds no child of its own: its "000" is the goods group or brand showcase it makes.
+        EngineHost.RegisterPrefab("shopItemRow", Join(Scripts("shopItemRow", "DMListViewItem"), Scripts("shopItemRow", "ScenePersonalShopItemGroup"),
+            new string[] { "shopItemRow:Transform.childCount=0" }));
         EngineHost.RegisterPrefab("btnItem", Join(Scripts("btnItem", "DMListViewItem"), Scripts("btnItem", "uiButtonItem"), Buttons("btnItem", "Button:OnBtnClick")));
         EngineHost.RegisterInactivePrefab("ui_ItemGroup", Join(ShopItem("Btn0"), ShopItem("Btn1"), ShopItem("Btn2")));
         EngineHost.RegisterInactivePrefab("wnd_ShopBuying", Join(Scripts("wnd_ShopBuying", "ScenePersonalShopbuying"), Buttons("wnd_ShopBuying",

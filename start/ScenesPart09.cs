@@ -20,12 +20,13 @@ public static class CScenesPart09
             Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback"),
             List(Room + "/anchorLB/ChatContentListView", "roomChatCell"), List(Room + "/anchorLB/MessageListView", "roomMessageCell")));
         EngineHost.RegisterPrefab("roomChatCell", "roomChatCell:uiWaitingRoomChatCell", "roomChatCell:DMListViewItem");
-        EngineHost.RegisterPrefab("roomMessageCell", "roomMessageCell:uiMessageCell", "roomMessageCell:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("roomMessageCell", "roomMessageCell:uiMessageCell", "roomMessageCell:DMListViewItem");
         EngineHost.RegisterPrefab("wnd_CreateRoom", Join(
             new string[] { "wnd_CreateRoom:ScenePersonalDanceHall", "wnd_CreateRoom/Panel/details:uiRoomDetail",
                 "wnd_CreateRoom/Panel/searchRoom:uiSearchRoom", "wnd_CreateRoom/Panel/createRoom:uiCreateRoom",
                 "wnd_CreateRoom/Panel/PageGroup/uiRootMin/anchorRight/PageGroup:ItemPageGroup",
-                "wnd_CreateRoom/Panel/searchRoom/uiRootMin/searchBox/input_SearchKey:UIInput" },
+                "wnd_CreateRoom/Panel/searchRoom/uiRootMin/searchBox/input_SearchKey:UIInput",
+                "wnd_CreateRoom/Panel/searchRoom:GameObject.activeSelf=false", "wnd_CreateRoom/Panel/createRoom:GameObject.activeSelf=false" },
             List("wnd_CreateRoom/GameObject/anchorRight/roomListView", "roomRow"),
             Buttons("wnd_CreateRoom", "wnd_CreateRoom/Panel/rommList/btn_create:OnCreateRoom", "wnd_CreateRoom/Panel/rommList/btn_search:OnSearchRoom",
                 "wnd_CreateRoom/Panel/rommList/btn_quickJoin:OnQuickJoin", "wnd_CreateRoom/Panel/rommList/btn_refresh:OnRefreash"),
@@ -36,10 +37,10 @@ public static class CScenesPart09
             Cell("roomRow/root/room1"), Cell("roomRow/root/room2"), Cell("roomRow/root/room3")));
         EngineHost.RegisterPrefab("wnd_RoomSetting", Join(new string[] { "wnd_RoomSetting:uiRoomSetting" },
             Buttons("wnd_RoomSetting", "wnd_RoomSetting/uiRootMin/btnOK:OnButtonClickedProc")));
-        EngineHost.RegisterPrefab("wnd_ChooseSong", Join(new string[] { "wnd_ChooseSong:uiSongList", "wnd_ChooseSong/details:uiSongDetail" },
+        EngineHost.RegisterInactivePrefab("wnd_ChooseSong", Join(new string[] { "wnd_ChooseSong:uiSongList", "wnd_ChooseSong/details:uiSongDetail" },
             List("wnd_ChooseSong/chooseSongs/listPanel/songList", "songRow"),
             Buttons("wnd_ChooseSong/details", "wnd_ChooseSong/details/uiRootMin/root/btnOK:OnConfirm")));
-        EngineHost.RegisterPrefab("songRow", Join(new string[] { "songRow:uiSongRow", "songRow:DMListViewItem" },
+        EngineHost.RegisterInactivePrefab("songRow", Join(new string[] { "songRow:uiSongRow", "songRow:DMListViewItem" },
             Song("songRow/cd/cd1"), Song("songRow/cd/cd2"), Song("songRow/cd/cd3"), Song("songRow/cd/cd4")));
         EngineHost.RegisterPrefab("wnd_ChooseMode", Join(new string[] { "wnd_ChooseMode:uiChooseMode" },
             Buttons("wnd_ChooseMode", "wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoBattle:OnButtonClickProc",

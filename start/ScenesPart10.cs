@@ -22,8 +22,10 @@ public static partial class CScenesPart10
         EngineHost.RegisterPrefab("activityawarditem", "activityawarditem:uiAwardItem", "activityawarditem:DMListViewItem");
         EngineHost.RegisterPrefab("activitymembercell", new string[] { "activitymembercell:uiActivityMemberCell", "activitymembercell:DMListViewItem" }
             .Concat(System.Linq.Enumerable.Range(1, 4).Select(i => "activitymembercell/root/gift" + i + "new:uiActivityMemberAwardCell")).ToArray());
-        EngineHost.RegisterPrefab("activitykeeplogingroup", "activitykeeplogingroup:uiActivityKeepLoginGroup", "activitykeeplogingroup:DMListViewItem");
-        EngineHost.RegisterInactivePrefab("wnd_signin", Join(new string[] { "wnd_signin:ScenePersonalWndSignIn" },
+        EngineHost.RegisterPrefab("activitykeeplogingroup", new string[] { "activitykeeplogingroup:uiActivityKeepLoginGroup", "activitykeeplogingroup:DMListViewItem" }
+            .Concat(Enumerable.Range(1, 5).Select(i => "activitykeeplogingroup/root/box" + i + ":uiActivityKeepLoginAwardCell")).ToArray());
+        EngineHost.RegisterPrefab("uiactivitycomulcell", "uiactivitycomulcell:uiComulRechargeItem", "uiactivitycomulcell:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("wnd_signin", Join(new string[] { "wnd_signin:ScenePersonalWndSignIn", "wnd_signin/panel/itemDesc/PropName:uiItemDetail" },
             List("wnd_signin/wndlist/CellList", "signingroup")));
         EngineHost.RegisterInactivePrefab("signingroup", Join(new string[] { "signingroup:uiSignInGroup", "signingroup:DMListViewItem" },
             System.Array.ConvertAll(new string[] { "1", "2", "3", "4", "5" }, i => "signingroup/box" + i + ":uiSignInItem")));
@@ -109,13 +111,17 @@ public static partial class CScenesPart10
         Activity(6, "uiFstWinAward", "btn_accept:OnFstWinAward", "m_uiTitle=title", "m_uiDescription=LabelDescription", "m_uiBtnRoot=btn_accept",
             "m_uiBtnDesc=btn_accept/title", "m_uiBtnState=btn_accept/jlbutton", "m_uiAwardDesc=award/desc", "m_uiAwardIcon=award/icon");
         Activity(7, "uiDoubleAward");
-        Activity(10, "uiLevelAward");
+        // The level award cells' and the fast level award cells' parts, as their prefabs set them.
+        Activity(10, "uiLevelAward", Enumerable.Range(1, 7).SelectMany(i => Fields("activity_10/2/awardList/gift" + i, "uiLevelAwardItem",
+            "m_accept_btn=btn_accept", "m_state_tag=tag", "m_state_desc=desc_accepted", "m_award_icon=icon", "m_award_icon_bg=icon_bg", "m_award_desc=desc",
+            "m_award_count=count").Concat(Button("activity_10/2/awardList/gift" + i, "btn_accept", "OnAcceptAward"))));
         Activity(11, "uiValentinesDay", "1/btn_accept:OnValentineAward");
         Activity(12, "uiNewYearEve", "1/btn_accept:OnNewYearAward");
         Activity(14, "uiActivityDayRecharge", "BtnRoot/GetRoot:OnClickAccept");
         Activity(18, "uiActivityInGuild", "btn_accept:OnAcceptAward");
         Activity(22, "uiActivityComulRecharge", "btn_recharge:OnClickRecharge");
-        Activity(25, "uiActivityFastLevel");
+        Activity(25, "uiActivityFastLevel", new string[] { "WP1", "WP2" }.SelectMany(w => Fields("activity_25/1/WP/" + w, "uiLevelFastAwardItem",
+            "m_btn_root=btn", "m_btn_desc=btn/desc", "m_btn_state=btn/state", "m_award_count=count", "m_award_icon=icon").Concat(Button("activity_25/1/WP/" + w, "btn", "OnAcceptAward"))));
         Activity(49, "uiActivityRechargeRebate", "BtnRoot/EnableGetRoot:OnClickAccept");
         Activity(50, "uiActivityKeepLogin");
         Activity(52, "uiDuobaoDiscount");
@@ -138,8 +144,14 @@ public static partial class CScenesPart10
     // An activity's page (activity_ID): its script, its buttons ("path:message") and fields ("field=path").
     static void Activity(int id, string script, params string[] parts)
     {
+        Activity(id, script, new string[0], parts);
+    }
+
+    // The same, with entries of the parts inside the page.
+    static void Activity(int id, string script, System.Collections.Generic.IEnumerable<string> inside, params string[] parts)
+    {
         string name = "activity_" + id;
-        System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string> { name + ":" + script };
+        System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>(inside) { name + ":" + script };
         foreach (string p in parts)
         {
             int colon = p.IndexOf(':');
@@ -160,6 +172,12 @@ public static partial class CScenesPart10
     {
         string at = owner + "/" + path + ":UIButtonMessage";
         return new string[] { at + ".target=" + owner, at + ".functionName=" + message };
+    }
+
+    // A script on an object and its fields ("field=child path" under the object).
+    static string[] Fields(string path, string script, params string[] fields)
+    {
+        return System.Array.ConvertAll(fields, f => path + ":" + script + "." + f.Replace("=", "=" + path + "/"));
     }
 
     // A list view whose items are made from the prefab ITEM.

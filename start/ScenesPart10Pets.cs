@@ -10,7 +10,8 @@ public static partial class CScenesPart10
         string gold = "root0/WndGold/uiRootMin/root/CD/", diamond = "root0/WndDimond/uiRootMin/root/CD/";
         EngineHost.RegisterInactivePrefab("wnd_wish", Join(
             new string[] { "wnd_wish:WishFountainWnd", "wnd_wish/root0/WndGold:uiDrawItem", "wnd_wish/root0/WndDimond:uiDrawItem",
-                "wnd_wish/Draw Panel:RewardWnd", "wnd_wish/Draw Panel/panel/boxrootone/box8:uiRewardItem" },
+                "wnd_wish/Draw Panel:RewardWnd", "wnd_wish/Display:uiItemDisplay", "wnd_wish/Draw Panel/panel/boxrootone/box8:uiRewardItem" },
+            List("wnd_wish/Display/ListContent", "legendrow"),
             Enumerable.Range(1, 10).Select(i => "wnd_wish/Draw Panel/panel/boxrootten/box" + i + ":uiRewardItem").ToArray(),
             Button("wnd_wish", gold + "onebutton", "OnGoldDrawOnceCallBack"),
             Button("wnd_wish", gold + "tenbutton", "OnGoldDrawTenCallBack"),
@@ -23,6 +24,9 @@ public static partial class CScenesPart10
             new string[] { "wnd_levelupreward:uiLevelUpRewardWnd", "wnd_levelupreward/root:uiLevelUpWndManager" },
             List("wnd_levelupreward/leveluprewardlist", "levelupcell"),
             List("wnd_levelupreward/memberleveluplist", "levelupcell")));
+        // The wish fountain's legend prizes, five a row.
+        EngineHost.RegisterInactivePrefab("legendrow", new string[] { "legendrow:DMListViewItem" }
+            .Concat(Enumerable.Range(1, 5).Select(i => "legendrow/box" + i + ":uiLendgeItem")).ToArray());
         EngineHost.RegisterInactivePrefab("levelupcell", "levelupcell:uiLevelUpCell", "levelupcell:DMListViewItem");
         string train = "UIPetMain/TrainRoot/HandleRoot/", model = "wnd_mainpet/UIPetMain/Pet/PetModelRoot";
         EngineHost.RegisterInactivePrefab("wnd_mainpet", Join(

@@ -153,7 +153,7 @@ public partial class CGameServer
                 break;
             case 10:
             case 25:
-                data = Join(new object[] { 2, 1, taken ? 1 : 0, 1, 1, 1 }, goods, new object[] { 10, 0, 0, 1, 1, 1 }, goods);
+                data = Join(new object[] { 2, 1, taken ? 1 : 0, 1, 1 }, goods, new object[] { 10, 0, 0, 1 }, goods);
                 break;
             case 11:
             case 12:

@@ -72,7 +72,7 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The activity list lists every activity; a row clicked opens its page, which shows its data;
-    // an award is claimed once; an empty gift code is refused by the page's own check.
+    // an award is claimed once, the level award from its cell; an empty gift code is refused by the page's own check.
     [Fact]
     public void ActivityListOpensEachActivityAndAnAwardIsClaimedOnce()
     {
@@ -109,6 +109,13 @@ public class Part10ActivitiesTests : IDisposable
         activities.RequestActivityDetail(12);
         Assert.True(Frames(() => eve.IsDataReady));
         Assert.True(eve.HasAccepted);
+
+        // Level award: its first cell shows the level's goods and is claimed from its button.
+        Select(wnd, list, 10);
+        Transform gift = wnd.transform.Find("main/uiRootMin/uiActivityPage/activity_10/2/awardList/gift1");
+        Assert.True(Frames(() => gift.gameObject.activeInHierarchy && "X1" == gift.Find("count").GetComponent<UILabel>().text));
+        UICamera.Click(gift.Find("btn_accept").gameObject);
+        Assert.True(Frames(() => gift.Find("desc_accepted").gameObject.activeSelf));
 
         // Gift code: an empty code is refused before anything is sent; a code is looked up.
         Select(wnd, list, 1);
