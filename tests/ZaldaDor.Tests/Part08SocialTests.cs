@@ -379,8 +379,8 @@ public class Part08SocialTests : IDisposable
         Assert.Equal(enumPersonPage.PersonPage_NewGuildChallenge, CWndController.GetInstance().ActivePage);
     }
 
-    // The role opens its family and asks another role to be its older brother (as the other's card
-    // does); the other accepts and each is in the other's family.
+    // The role opens its family and asks another role from that role's card; a request from the other
+    // is accepted in the box and each is in the other's family.
     [Fact]
     public void FamilyIsChosenByARequestTheOtherAccepts()
     {
@@ -391,12 +391,16 @@ public class Part08SocialTests : IDisposable
         long a = IHelp.GetMainRole().GetUserId();
         Click("wnd_Main/btn_family");
         Assert.Equal(enumPersonPage.PersonPage_FamilySelect, CWndController.GetInstance().ActivePage);
-        CFamilyManager.GetInstance().RequsetPingData(b.UserID);
+        // The other role's card (as a found role's head opens it) asks it from its ping button.
+        IHelp.GetUICamera().SendMessage("OnShowOtherCard", b.UserID);
+        Click("Wnd_Card/SubWnd_Main/viewCard/panel0/bg/ButtonAnchor/Btn_FamilyPing");
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_FamilyPing/List1/Controler/item0")));
         Click("wnd_FamilyPing/uiRootMin/root/btn");
         Assert.True(b.Has((int)CustomServer.SERVER_CUSTOMMSG_FAMILY_ADD_REQUEST));
-        b.Custom(992, 0, 0, 200, a, 0, "p08famA");
-        Assert.True(Frames(1, () => b.UserID == CFamilyManager.GetInstance().GetFamilyDataItem(a, enumFamilyType.enumFamilyType_older_brother)?._userID));
+        // The other role asks back: the role accepts in the box.
+        b.Custom(991, 0, 200, a, "");
+        Accept();
+        Assert.True(Frames(1, () => b.UserID == CFamilyManager.GetInstance().GetFamilyDataItem(a, enumFamilyType.enumFamilyType_younger_brother)?._userID));
         Assert.True(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_FamilyConclude));
         Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_FAMILY_INFO_ACK, u => a == (long)u[4])));
     }
