@@ -261,6 +261,23 @@ namespace ZaldaDor.Tests
             }
         }
 
+        // Once the stage dances, taps the short-song keys as s_Taps until the result window shows the scores.
+        static void DanceToTheResult()
+        {
+            Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
+            CAnimSystem movie = IHelp.GetMovieSystem();
+            Frames(() =>
+            {
+                float next = movie.Tell() + EngineHost.FrameStep;
+                int i = System.Array.FindIndex(s_KeyTimes, k => Mathf.Abs(k + s_Taps[System.Array.IndexOf(s_KeyTimes, k)] - next) < 0.5f * EngineHost.FrameStep);
+                Input.mousePosition = 0 > i ? Vector3.zero : new Vector3(s_KeyX[i] * Screen.width, 0.5f * Screen.height, 0f);
+                Input.SetMouseButton(0, 0 <= i);
+                return null != EngineHost.Find("DanceScoreRoot");
+            });
+            Input.SetMouseButton(0, false);
+            Frames(() => "" != EngineHost.Find("DanceScoreRoot/score/role0/root/LabelScore").GetComponent<UILabel>().text);
+        }
+
         // From the room to the result: the host alone picks song 101 in the song window (a newcomer's room plays
         // it easy), the play mode in the mode window, and starts it; on the stage the keys are tapped as in the
         // short-song test; the stand-in's section and end results bring the result window with the song, the
@@ -286,18 +303,7 @@ namespace ZaldaDor.Tests
                 Click("wnd_ChooseSong/details/uiRootMin/root/btnOK", 20);
                 Assert.True(Frames(() => 101 == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("MusicId", 0)));
                 Click(Room + "anchorRB/Btn_Start");
-                Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
-                CAnimSystem movie = IHelp.GetMovieSystem();
-                Frames(() =>
-                {
-                    float next = movie.Tell() + EngineHost.FrameStep;
-                    int i = System.Array.FindIndex(s_KeyTimes, k => Mathf.Abs(k + s_Taps[System.Array.IndexOf(s_KeyTimes, k)] - next) < 0.5f * EngineHost.FrameStep);
-                    Input.mousePosition = 0 > i ? Vector3.zero : new Vector3(s_KeyX[i] * Screen.width, 0.5f * Screen.height, 0f);
-                    Input.SetMouseButton(0, 0 <= i);
-                    return null != EngineHost.Find("DanceScoreRoot");
-                });
-                Input.SetMouseButton(0, false);
-                Frames(() => "" != EngineHost.Find("DanceScoreRoot/score/role0/root/LabelScore").GetComponent<UILabel>().text);
+                DanceToTheResult();
 
                 Transform row = EngineHost.Find("DanceScoreRoot/score/role0").transform;
                 Assert.Equal("Dancer", row.Find("root/LabelName").GetComponent<UILabel>().text);
@@ -305,6 +311,36 @@ namespace ZaldaDor.Tests
                 Assert.Equal(maxCombo, row.Find("root/numberPerfect").GetComponent<UILabel>().text);
                 Assert.Equal("First Step", EngineHost.Find("DanceScoreRoot/score/Label Song").GetComponent<UILabel>().text);
                 Assert.False(EngineHost.Find("DanceScoreRoot/score/role1").activeSelf);
+            }
+        }
+
+        // PVE stage 1-1 from its window: the stage places the NPC rival (its ready notice goes to the simulator, which
+        // says all ready), the song is danced as above and the simulator's end result brings the result window with
+        // the player's own score; the stage is passed.
+        [Fact]
+        public void PveStageFromItsWindowIsDancedToTheResultWindow()
+        {
+            using (CNetHarness h = new CNetHarness())
+            {
+                CScenes.Register();
+                h.EnterLobbyScene("dance_pve");
+                Click("wnd_Main/btn_start", 3);
+                Click("wnd_PlayMode/btn_pve");
+                Frames(() => true == EngineHost.Find(Cam + "wnd_PVE/Panel/uiRootMin/anchorCenter/chapter1/Panal/1/pass")?.activeSelf);
+                Click("wnd_PVE/Panel/uiRootMin/anchorCenter/chapter1/Panal/1", 3);
+                Click("wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/Btn_Start");
+                try
+                {
+                    DanceToTheResult();
+                    string me = "dance_pve" == EngineHost.Find("DanceScoreRoot/score/role0/root/LabelName").GetComponent<UILabel>().text ? "role0" : "role1";
+                    Assert.Equal("dance_pve", EngineHost.Find("DanceScoreRoot/score/" + me + "/root/LabelName").GetComponent<UILabel>().text);
+                    Assert.Equal("530", EngineHost.Find("DanceScoreRoot/score/" + me + "/root/LabelScore").GetComponent<UILabel>().text);
+                    Assert.True(CPveManager.GetInstance().GetCurStage().IsPassed());
+                }
+                finally
+                {
+                    CPveManager.GetInstance().StopPveMode();
+                }
             }
         }
     }
