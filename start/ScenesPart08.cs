@@ -99,6 +99,11 @@ public static class CScenesPart08
             Scripts("LogicRoot", "CMarriageCtrl", "StoryBoard=LogicRoot/StoryBoard", "CameraUI=" + Cam, "Camera3D=Scene3D/Camera"),
             Buttons(Wedding, RB + "Btn_Start:OnStartMarry", RB + "Btn_Bless:OnBless", RB + "Btn_invite:OnClkShowInvite", RB + "Btn_Joyful:OnClickShowCandy",
                 "ShortcutMenu/anchorTR/btn_Bag:OpenBag", "ShortcutMenu/anchorTR/btn_Shop:OpenShop", "MainUI/uiRootMin/anchorTL/btn_return:OnClick")));
+        const string Mail = "Panel/uiRootMin/anchorRight/wnd_Main/";
+        EngineHost.RegisterInactivePrefab("wnd_Message", Join(Scripts("wnd_Message", "ScenePersonalWndMessage"),
+            Buttons("wnd_Message", Mail + "btnSystemMsg:OnOpenSystemMsgProc", Mail + "btnPlayerMsg:OnOpenPlayerMsgProc", "Panel/uiRootMin/anchorLT/btn_return:OnClkReturn"),
+            List("wnd_Message/anchorRight/PanelListView", "msgCell")));
+        EngineHost.RegisterInactivePrefab("msgCell", "msgCell:uiMsgCell", "msgCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_FamilyPing", List("wnd_FamilyPing/List1", "familyPingItem"));
         EngineHost.RegisterInactivePrefab("familyPingItem", "familyPingItem:uiFamilyPingitem", "familyPingItem:DMListViewItem");
         EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" },

@@ -101,6 +101,7 @@ public partial class CGameServer
         RegisterIdols();
         RegisterCouples();
         RegisterRedBags();
+        RegisterMail();
         RegisterPart10();
         RegisterPhotos();
         RegisterWishes();
@@ -385,8 +386,8 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Private chat: receiver id, its text, the serialised chat content. The receiver gets it if
-    /// online, the sender gets its copy.
+    /// Private chat: receiver id, the same as text, the serialised chat content. The receiver gets it if
+    /// online and keeps it as a letter in its mailbox, the sender gets its copy.
     /// </summary>
     void OnChatPrivate(CServerLink link, List<object> units)
     {
@@ -394,6 +395,7 @@ public partial class CGameServer
         {
             return;
         }
+        KeepLetter((long)units[1], link.UserID, (string)units[3]);
         foreach (CServerLink other in m_Links.ToArray())
         {
             if (other.UserID == (long)units[1])

@@ -136,7 +136,8 @@ public class Part08SocialTests : IDisposable
         Assert.Equal("p08speakB", Find(Box + "bg/root/name").GetComponent<UILabel>().text);
     }
 
-    // A private message from a friend's row: the line is drawn in the chat window and reaches the friend.
+    // A private message from a friend's row: the line is drawn in the chat window and reaches the friend;
+    // the friend's answer is drawn and listed in the message list.
     [Fact]
     public void PrivateMessageToFriendIsDrawn()
     {
@@ -158,6 +159,14 @@ public class Part08SocialTests : IDisposable
         Click(Root + "btn_Send");
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PRIVATE_CALL, u => ((string)u[2]).Contains("just you"))));
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("\"just you\"")));
+        // The friend answers: the message list (mailbox) lists its letter.
+        long a = IHelp.GetMainRole().GetUserId();
+        string info = "1&0&0&0&0&" + b.UserID + "&p08privB";
+        b.Custom(1022, a, a.ToString(), "false|" + a + "|TEXT|2026-12-13 18:00:00|" + b.UserID + "||" + info.Length + "|" + info + "|you too");
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("\"you too\"")));
+        Click("wnd_Chat/Panel/anchorCenter/btn_Close");
+        Click("wnd_Main/btn_message");
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Message/anchorRight/PanelListView").Contains("txtDesc \"you too\"")));
     }
 
     // A red bag sent from the chat window (only members send one: the test makes the role one)
