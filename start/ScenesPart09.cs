@@ -165,13 +165,41 @@ public static class CScenesPart09
     }
 }
 
-// The waiting room's tick: the game's logic, net and timers each frame, as the lobby's and the stage's
-// main scripts run them (the waiting room's own is not in the first commit).
+// The waiting room's tick: the game's logic, net and timers each frame, and the models put in as they
+// load (the scene, then each role on its scene point, and the pets), as the lobby's and the stage's
+// main scripts do (the waiting room's own is not in the first commit).
 public class CSceneTick : MonoBehaviour
 {
     void Update()
     {
         ZaldaDor.CRoot.GetInstance().OnTick(Time.deltaTime);
+        ZaldaDor.Framework.Scene.CSceneService scene = ZaldaDor.CRoot.GetInstance().GetSceneService();
+        ZaldaDor.Framework.Scene.ISceneBaseObj obj = scene.GetSceneObj();
+        if (!Submit(obj) && !obj.IsValid())
+        {
+            return;
+        }
+        for (int i = 0; null != (obj = scene.GetRoleObj(i)); ++i)
+        {
+            if (Submit(obj) && obj is ZaldaDor.Framework.Scene.ISceneRole role)
+            {
+                role.SetScenePoint(role.GetNetProperty().GetInt("PosPoint", 0));
+            }
+        }
+        for (int i = 0; null != (obj = scene.GetSceneBaseObj(i, ZaldaDor.Framework.Scene.enumSceneObjType.SCENE_OBJ_PET)); ++i)
+        {
+            Submit(obj);
+        }
+    }
+
+    static bool Submit(ZaldaDor.Framework.Scene.ISceneBaseObj obj)
+    {
+        if (obj.IsValid() || !obj.IsReady())
+        {
+            return false;
+        }
+        obj.SubmitToScene();
+        return obj.IsValid();
     }
 
     void LateUpdate()

@@ -8,8 +8,8 @@ namespace ZaldaDor.Framework.Scene
     /// <summary>
     /// Object of the 3D scene: a model loaded from a prefab, the server's properties (net) and the
     /// client's own (user), walk states and the idle animation it returns to. A model asked for by
-    /// LoadFromPrefab enters the scene (SubmitToScene) in the first update after it is ready; on the
-    /// stage, CGameMain puts each one in itself.
+    /// LoadFromPrefab is ready once its prefab is loaded; the scene's script that waits for it puts
+    /// it in (SubmitToScene) and places it.
     /// </summary>
     public class ISceneBaseObj : ILogicBase
     {
@@ -329,14 +329,6 @@ namespace ZaldaDor.Framework.Scene
 
         protected virtual void OnNetPropChangeEnd(string key)
         {
-        }
-
-        protected override void OnUpdate()
-        {
-            if (!IsValid() && IsReady() && "stage" != CRoot.GetInstance().GetLoadingSceneName())
-            {
-                SubmitToScene();
-            }
         }
 
         protected Animation GetAnimation()
