@@ -165,9 +165,9 @@ public static class CScenesPart09
     }
 }
 
-// The waiting room's tick: the game's logic, net and timers each frame, and the models put in as they
+// The waiting and wedding rooms' tick: the game's logic, net and timers each frame, and the models put in as they
 // load (the scene, then each role on its scene point, and the pets), as the lobby's and the stage's
-// main scripts do (the waiting room's own is not in the first commit).
+// main scripts do (the rooms' own are not in the first commit).
 public class CSceneTick : MonoBehaviour
 {
     void Update()

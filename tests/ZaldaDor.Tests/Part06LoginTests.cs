@@ -198,6 +198,7 @@ public class Part06LoginTests : IDisposable
         Assert.Equal(1000L, IHelp.GetMainRole().GetNetProperty().GetLong("GCash", 0));
         Assert.Equal("P06Lobby", EngineHost.Find(Cam + "/wnd_Main/uiRootMin/anchorLT/root/Game hall/Label_Name").GetComponent<UILabel>().text);
         Assert.Equal("1", EngineHost.Find(Cam + "/wnd_Main/uiRootMin/anchorLT/root/Game hall/Label_Level").GetComponent<UILabel>().text);
+        Assert.True(Until(() => null != EngineHost.Find("Scene3D/role/mainRole")));
     }
 
     [Fact]
