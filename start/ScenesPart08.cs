@@ -105,6 +105,9 @@ public static class CScenesPart08
             List("wnd_Message/anchorRight/PanelListView", "msgCell")));
         EngineHost.RegisterInactivePrefab("msgCell", "msgCell:uiMsgCell", "msgCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_FamilyPing", List("wnd_FamilyPing/List1", "familyPingItem"));
+        // The family's peer places, each item holding its place (the prefab sets it).
+        EngineHost.RegisterInactivePrefab("wnd_FamilyWnd", Join(System.Array.ConvertAll(new[] { 200, 201, 202, 203, 204, 205, 206, 207, 208 },
+            t => Scripts("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "uiFamilyitem", "m_familyType=" + t))));
         EngineHost.RegisterInactivePrefab("familyPingItem", "familyPingItem:uiFamilyPingitem", "familyPingItem:DMListViewItem");
         EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" },
             Buttons("searchItem", "btn_focus:OnClkFocus", "photoHead:OnClkViewCard")));

@@ -41,7 +41,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: the role to ask. Answer: its id, sex, name and the peer places it may take in the
-    /// asking role's family (older or younger, by its sex) that are still free.
+    /// asking role's family (brother or sister by its sex, 0 male; older or younger) that are still free.
     /// </summary>
     void OnFamilyPositions(CServerLink link, List<object> units)
     {
@@ -51,7 +51,7 @@ public partial class CGameServer
             return;
         }
         List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_PINQIN_POSITIONLIST_ACK, target.UserID, (int)target.Sex, target.Name ?? "" };
-        List<int> free = new List<int>(1 == target.Sex ? new[] { 200, 203 } : new[] { 204, 207 }).FindAll(t => !Family(link.UserID).ContainsKey(t));
+        List<int> free = new List<int>(0 == target.Sex ? new[] { 200, 203 } : new[] { 204, 207 }).FindAll(t => !Family(link.UserID).ContainsKey(t));
         reply.Add(free.Count);
         free.ForEach(t => reply.Add(t));
         link.Send(Custom(reply.ToArray()));
@@ -87,7 +87,7 @@ public partial class CGameServer
         {
             return;
         }
-        int back = (1 == asker.Sex ? 200 : 204) + (200 == type || 204 == type ? 3 : 0);
+        int back = (0 == asker.Sex ? 200 : 204) + (200 == type || 204 == type ? 3 : 0);
         Family(asker.UserID)[type] = me.UserID;
         Family(me.UserID)[back] = asker.UserID;
         CWireWriter formed = Custom((int)CustomServer.SERVER_CUSTOMMSG_FAMILY_AGREEORFEFUSE_ACK, asker.UserID, me.UserID, back, type, 0L, 0L,

@@ -388,8 +388,8 @@ public class Part08SocialTests : IDisposable
         Assert.Equal(enumPersonPage.PersonPage_NewGuildChallenge, CWndController.GetInstance().ActivePage);
     }
 
-    // The role opens its family and asks another role from that role's card; a request from the other
-    // is accepted in the box and each is in the other's family.
+    // The role asks another role from that role's card; a request from the other is accepted in the
+    // box: each is in the other's family, which the family window shows.
     [Fact]
     public void FamilyIsChosenByARequestTheOtherAccepts()
     {
@@ -398,8 +398,6 @@ public class Part08SocialTests : IDisposable
         // The start scene's game controller updates the windows that ask for frames.
         new GameObject("GameController").AddComponent<CGameController>();
         long a = IHelp.GetMainRole().GetUserId();
-        Click("wnd_Main/btn_family");
-        Assert.Equal(enumPersonPage.PersonPage_FamilySelect, CWndController.GetInstance().ActivePage);
         // The other role's card (as a found role's head opens it) asks it from its ping button.
         IHelp.GetUICamera().SendMessage("OnShowOtherCard", b.UserID);
         Click("Wnd_Card/SubWnd_Main/viewCard/panel0/bg/ButtonAnchor/Btn_FamilyPing");
@@ -409,9 +407,15 @@ public class Part08SocialTests : IDisposable
         // The other role asks back: the role accepts in the box.
         b.Custom(991, 0, 200, a, "");
         Accept();
-        Assert.True(Frames(1, () => b.UserID == CFamilyManager.GetInstance().GetFamilyDataItem(a, enumFamilyType.enumFamilyType_younger_brother)?._userID));
+        Assert.True(Frames(1, () => b.UserID == CFamilyManager.GetInstance().GetFamilyDataItem(a, enumFamilyType.enumFamilyType_younger_sister)?._userID));
         Assert.True(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_FamilyConclude));
         Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_FAMILY_INFO_ACK, u => a == (long)u[4])));
+        // Back on the main page, the family window shows the other role in its place.
+        Click("wnd_FamilyConclude/uiRootBoth/bgClider/bg");
+        Click("topShared/uiRootMin/anchorLT/btn_return");
+        Click("wnd_Main/btn_family");
+        Click("wnd_FamilySelect/Button/button_PB");
+        Assert.True(Frames(1, () => "p08famB" == Find("wnd_FamilyWnd/uiRootMin/Peers/peopleitem207/root/LabelName 3").GetComponent<UILabel>().text));
     }
 
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
