@@ -11,7 +11,7 @@ public static class CScenesPart09
     {
         EngineHost.RegisterScene("waitingroom", Join(
             new string[] { "UI Root (2D):CScenePages", Cam + ":UICamera", "GameMain:CSceneTick", Room + ":uiWaitingRoom", Chat + ":uiWaitingRoomChat",
-                Chat + "/root/Input_Other:UIInput" },
+                Chat + "/root/Input_Other:UIInput", Main + "/anchorTL/btn_Return:uiDanceScoreReturn" },
             Buttons(Room, Main + "/anchorRB/Btn_Ready:OnReadyClked", Main + "/anchorRB/Btn_Start:OnStartDance",
                 Main + "/anchorTR/btnRoomSetting:OnClkShowRoomSetting", Main + "/anchorTop/btnChooseMusic:OnClkChooseMusic",
                 Main + "/anchorTop/btnChooseScene:OnClkChooseScene", Main + "/anchorTop/btnChooseMode:OnClkChooseMode",
@@ -181,6 +181,11 @@ public class CSceneTick : MonoBehaviour
         }
         for (int i = 0; null != (obj = scene.GetRoleObj(i)); ++i)
         {
+            // A member who came in after the loading has no model yet: load it, as the stage's CGameMain does.
+            if (!obj.IsValid() && !obj.IsReady() && obj is ZaldaDor.Framework.Scene.ISceneRole other)
+            {
+                other.LoadRoleModel();
+            }
             if (Submit(obj) && obj is ZaldaDor.Framework.Scene.ISceneRole role)
             {
                 role.SetScenePoint(role.GetNetProperty().GetInt("PosPoint", 0));

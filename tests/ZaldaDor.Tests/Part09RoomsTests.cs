@@ -68,7 +68,7 @@ public class Part09RoomsTests : IDisposable
     }
 
     // The host makes a room in the hall, sets its song (easy only in a newcomer room), mode and name, chats; another player
-    // enters and readies; the host's start takes both into the stage.
+    // enters (its model shown) and readies; the host's start takes both into the stage.
     [Fact]
     public void RoomIsCreatedSetChattedAndStartedIntoTheStage()
     {
@@ -99,6 +99,7 @@ public class Part09RoomsTests : IDisposable
         guest.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_ROOM).Int(0).Int(0).Int((int)CRoomMananger.GetInstance().CurRoomType)
             .Int(IHelp.GetMainRole().GetNetProperty().GetInt("RoomId", 0)).Int(0).Int(0).Str(""));
         Assert.True(Frames(1, () => 2 == IHelp.GetSceneManager().GetRoleNum() || null != IHelp.GetSceneManager().GetRoleObj(1)));
+        Assert.True(Frames(1, () => null != EngineHost.Find(guest.UserID.ToString())));
 
         Type(Room + "anchorLB/quickChat/root/Input_Other/Label", "hello room");
         Click(Room + "anchorLB/quickChat/root/Btn_Send");
