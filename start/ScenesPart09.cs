@@ -62,7 +62,8 @@ public static class CScenesPart09
                 Top + "New2-total/child_button_root/fashion:OnClkShowTotalFashion", "wnd_TopList/RankWindowPanel/anchorRight/btn_tips:OnClkTips",
                 "wnd_TopList/RewardWindow/btn_close:OnClickCloseRewardBtn")));
         EngineHost.RegisterPrefab("wnd_PlayMode", Join(new string[] { "wnd_PlayMode:ScenePersonalWndPlayMode" },
-            Buttons("wnd_PlayMode", "wnd_PlayMode/btn_pve:OnClkStartPVE", "wnd_PlayMode/btn_qualifying:OnCllStartLabbr")));
+            Buttons("wnd_PlayMode", "wnd_PlayMode/btn_pve:OnClkStartPVE", "wnd_PlayMode/btn_qualifying:OnCllStartLabbr",
+                "wnd_PlayMode/root/BTList/Btn_PVE:OnClickBt", "wnd_PlayMode/root/BTList/Btn_Laddr:OnClickBt")));
         const string Info = "wnd_PVE/Wnd_PVENEW_details";
         EngineHost.RegisterPrefab("wnd_PVE", Join(new string[] { "wnd_PVE:ScenePersonalWndPVE", Info + ":uiLogicStageInfo", "wnd_PVE/ui_gift:uiLogicSectionAward" },
             Buttons("wnd_PVE", "wnd_PVE/Panel/uiRootMin/anchorLeft/Btn_Pre:MovePreSection", "wnd_PVE/Panel/uiRootMin/anchorRight/Btn_Next:MoveNextSection"),

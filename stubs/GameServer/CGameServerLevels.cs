@@ -24,8 +24,8 @@ public partial class CGameServer
     void OnLevelAwardList(CServerLink link, List<object> units)
     {
         int levels = LevelExperience().Length;
-        List<object> reply = new List<object> { (int)CustomServer.CustomServer_LeveLUp_Award_List, levels * s_LevelAwards.Length };
-        for (int level = 2; level <= levels + 1; ++level)
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_LeveLUp_Award_List, (levels - 1) * s_LevelAwards.Length };
+        for (int level = 2; level <= levels; ++level)
         {
             foreach (int[] a in s_LevelAwards)
             {
@@ -35,7 +35,7 @@ public partial class CGameServer
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
 
-    // The experience that takes a role past each level (text/levelCfg: role levels).
+    // The experience that takes a role to each level from 1 (text/levelCfg: role levels).
     static int[] LevelExperience()
     {
         XmlDocument doc = new XmlDocument();
@@ -57,7 +57,7 @@ public partial class CGameServer
         CAccount acc = FindUser(userID);
         int[] need = LevelExperience();
         acc.Experience += experience;
-        for (; acc.Level <= need.Length && acc.Experience >= need[acc.Level - 1]; ++acc.Level)
+        for (; acc.Level < need.Length && acc.Experience >= need[acc.Level]; ++acc.Level)
         {
             foreach (int[] a in s_LevelAwards)
             {

@@ -215,6 +215,20 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Determine)));
         Assert.True(EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat").activeSelf);
     }
+    // A coat put on in the package raises the role's fashion: the fashion stars' effect shows the rise.
+    [Fact]
+    public void FashionRiseShowsTheFashionStars()
+    {
+        m_Harness.EnterLobbyScene("p09fashion");
+        typeof(FashionStarsManager).GetField("s_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 10700001, 1, 0, 0);
+        Click("wnd_Main/btn_package");
+        const string Item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0";
+        Assert.True(Frames(1, () => "Blue Coat" == EngineHost.Find(Cam + "/" + Item + "/itemUIRoot/Label_Name")?.GetComponent<UILabel>().text));
+        Click(Item);
+        Assert.True(Frames(1, () => true == EngineHost.Find(Cam + "/wnd_FashionStars")?.activeSelf));
+    }
+
     // The idol show lists the women by popularity: the first row is a female role's card.
     [Fact]
     public void IdolShowListsIdols()
