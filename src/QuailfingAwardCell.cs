@@ -10,7 +10,7 @@ public class QuailfingAwardCell : MonoBehaviour
     /// <summary>
     /// Marked loaded, so Update polls nothing until OnInit sets a path.
     /// </summary>
-    public QuailfingAwardCell()
+    void Awake()
     {
         icon = transform.Find("icon").GetComponent<UITexture>();
         label_num = transform.Find("Label_Num").GetComponent<UILabel>();

@@ -198,6 +198,7 @@ public class Part09RoomsTests : IDisposable
         Click(Qf + "rankingList/btn_close");
         Click(Qf + "select/uiRootMin/btn_rule");
         Assert.Contains("Rank 1 to 3", EngineHost.Tree(Cam + "/" + Qf + "help/uiRootMin/Wnd/ItemList/Item0"));
+        Assert.Equal("3", EngineHost.Find(Cam + "/" + Qf + "help/uiRootMin/Wnd/ItemList/Item0/Cell0/Label_Num").GetComponent<UILabel>().text);
         Click(Qf + "help/btn_close");
 
         Click(Qf + "modeList/Controler/item0/modeCell/btn_start");
