@@ -136,7 +136,8 @@ public class Part08SocialTests : IDisposable
         Assert.Equal("p08speakB", Find(Box + "bg/root/name").GetComponent<UILabel>().text);
     }
 
-    // A private message from a friend's row: the line is drawn in the chat window and reaches the friend.
+    // A private message from a friend's row: the line is drawn in the chat window and reaches the friend;
+    // the friend's answer is drawn and listed in the message list.
     [Fact]
     public void PrivateMessageToFriendIsDrawn()
     {
@@ -158,6 +159,14 @@ public class Part08SocialTests : IDisposable
         Click(Root + "btn_Send");
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PRIVATE_CALL, u => ((string)u[2]).Contains("just you"))));
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("\"just you\"")));
+        // The friend answers: the message list (mailbox) lists its letter.
+        long a = IHelp.GetMainRole().GetUserId();
+        string info = "1&0&0&0&0&" + b.UserID + "&p08privB";
+        b.Custom(1022, a, a.ToString(), "false|" + a + "|TEXT|2026-12-13 18:00:00|" + b.UserID + "||" + info.Length + "|" + info + "|you too");
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("\"you too\"")));
+        Click("wnd_Chat/Panel/anchorCenter/btn_Close");
+        Click("wnd_Main/btn_message");
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Message/anchorRight/PanelListView").Contains("txtDesc \"you too\"")));
     }
 
     // A red bag sent from the chat window (only members send one: the test makes the role one)
@@ -379,8 +388,8 @@ public class Part08SocialTests : IDisposable
         Assert.Equal(enumPersonPage.PersonPage_NewGuildChallenge, CWndController.GetInstance().ActivePage);
     }
 
-    // The role opens its family and asks another role to be its older brother (as the other's card
-    // does); the other accepts and each is in the other's family.
+    // The role opens its family and asks another role from that role's card; a request from the other
+    // is accepted in the box and each is in the other's family.
     [Fact]
     public void FamilyIsChosenByARequestTheOtherAccepts()
     {
@@ -391,12 +400,16 @@ public class Part08SocialTests : IDisposable
         long a = IHelp.GetMainRole().GetUserId();
         Click("wnd_Main/btn_family");
         Assert.Equal(enumPersonPage.PersonPage_FamilySelect, CWndController.GetInstance().ActivePage);
-        CFamilyManager.GetInstance().RequsetPingData(b.UserID);
+        // The other role's card (as a found role's head opens it) asks it from its ping button.
+        IHelp.GetUICamera().SendMessage("OnShowOtherCard", b.UserID);
+        Click("Wnd_Card/SubWnd_Main/viewCard/panel0/bg/ButtonAnchor/Btn_FamilyPing");
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_FamilyPing/List1/Controler/item0")));
         Click("wnd_FamilyPing/uiRootMin/root/btn");
         Assert.True(b.Has((int)CustomServer.SERVER_CUSTOMMSG_FAMILY_ADD_REQUEST));
-        b.Custom(992, 0, 0, 200, a, 0, "p08famA");
-        Assert.True(Frames(1, () => b.UserID == CFamilyManager.GetInstance().GetFamilyDataItem(a, enumFamilyType.enumFamilyType_older_brother)?._userID));
+        // The other role asks back: the role accepts in the box.
+        b.Custom(991, 0, 200, a, "");
+        Accept();
+        Assert.True(Frames(1, () => b.UserID == CFamilyManager.GetInstance().GetFamilyDataItem(a, enumFamilyType.enumFamilyType_younger_brother)?._userID));
         Assert.True(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_FamilyConclude));
         Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_FAMILY_INFO_ACK, u => a == (long)u[4])));
     }
