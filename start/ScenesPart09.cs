@@ -11,7 +11,7 @@ public static class CScenesPart09
     {
         EngineHost.RegisterScene("waitingroom", Join(
             new string[] { "UI Root (2D):CScenePages", Cam + ":UICamera", "GameMain:CSceneTick", Room + ":uiWaitingRoom", Chat + ":uiWaitingRoomChat",
-                Chat + "/root/Input_Other:UIInput" },
+                Chat + "/root/Input_Other:UIInput", Main + "/anchorTL/btn_Return:uiDanceScoreReturn" },
             Buttons(Room, Main + "/anchorRB/Btn_Ready:OnReadyClked", Main + "/anchorRB/Btn_Start:OnStartDance",
                 Main + "/anchorTR/btnRoomSetting:OnClkShowRoomSetting", Main + "/anchorTop/btnChooseMusic:OnClkChooseMusic",
                 Main + "/anchorTop/btnChooseScene:OnClkChooseScene", Main + "/anchorTop/btnChooseMode:OnClkChooseMode",
@@ -62,7 +62,8 @@ public static class CScenesPart09
                 Top + "New2-total/child_button_root/fashion:OnClkShowTotalFashion", "wnd_TopList/RankWindowPanel/anchorRight/btn_tips:OnClkTips",
                 "wnd_TopList/RewardWindow/btn_close:OnClickCloseRewardBtn")));
         EngineHost.RegisterPrefab("wnd_PlayMode", Join(new string[] { "wnd_PlayMode:ScenePersonalWndPlayMode" },
-            Buttons("wnd_PlayMode", "wnd_PlayMode/btn_pve:OnClkStartPVE", "wnd_PlayMode/btn_qualifying:OnCllStartLabbr")));
+            Buttons("wnd_PlayMode", "wnd_PlayMode/btn_pve:OnClkStartPVE", "wnd_PlayMode/btn_qualifying:OnCllStartLabbr",
+                "wnd_PlayMode/root/BTList/Btn_PVE:OnClickBt", "wnd_PlayMode/root/BTList/Btn_Laddr:OnClickBt")));
         const string Info = "wnd_PVE/Wnd_PVENEW_details";
         EngineHost.RegisterPrefab("wnd_PVE", Join(new string[] { "wnd_PVE:ScenePersonalWndPVE", Info + ":uiLogicStageInfo", "wnd_PVE/ui_gift:uiLogicSectionAward" },
             Buttons("wnd_PVE", "wnd_PVE/Panel/uiRootMin/anchorLeft/Btn_Pre:MovePreSection", "wnd_PVE/Panel/uiRootMin/anchorRight/Btn_Next:MoveNextSection"),
@@ -181,6 +182,11 @@ public class CSceneTick : MonoBehaviour
         }
         for (int i = 0; null != (obj = scene.GetRoleObj(i)); ++i)
         {
+            // A member who came in after the loading has no model yet: load it, as the stage's CGameMain does.
+            if (!obj.IsValid() && !obj.IsReady() && obj is ZaldaDor.Framework.Scene.ISceneRole other)
+            {
+                other.LoadRoleModel();
+            }
             if (Submit(obj) && obj is ZaldaDor.Framework.Scene.ISceneRole role)
             {
                 role.SetScenePoint(role.GetNetProperty().GetInt("PosPoint", 0));
