@@ -68,7 +68,7 @@ public class Part09RoomsTests : IDisposable
     }
 
     // The host makes a room in the hall, sets its song (easy only in a newcomer room), mode and name, chats; another player
-    // enters and readies; the host's start takes both into the stage.
+    // enters (its model shown) and readies; the host's start takes both into the stage.
     [Fact]
     public void RoomIsCreatedSetChattedAndStartedIntoTheStage()
     {
@@ -99,6 +99,7 @@ public class Part09RoomsTests : IDisposable
         guest.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_ROOM).Int(0).Int(0).Int((int)CRoomMananger.GetInstance().CurRoomType)
             .Int(IHelp.GetMainRole().GetNetProperty().GetInt("RoomId", 0)).Int(0).Int(0).Str(""));
         Assert.True(Frames(1, () => 2 == IHelp.GetSceneManager().GetRoleNum() || null != IHelp.GetSceneManager().GetRoleObj(1)));
+        Assert.True(Frames(1, () => null != EngineHost.Find(guest.UserID.ToString())));
 
         Type(Room + "anchorLB/quickChat/root/Input_Other/Label", "hello room");
         Click(Room + "anchorLB/quickChat/root/Btn_Send");
@@ -198,6 +199,7 @@ public class Part09RoomsTests : IDisposable
         Click(Qf + "rankingList/btn_close");
         Click(Qf + "select/uiRootMin/btn_rule");
         Assert.Contains("Rank 1 to 3", EngineHost.Tree(Cam + "/" + Qf + "help/uiRootMin/Wnd/ItemList/Item0"));
+        Assert.Equal("3", EngineHost.Find(Cam + "/" + Qf + "help/uiRootMin/Wnd/ItemList/Item0/Cell0/Label_Num").GetComponent<UILabel>().text);
         Click(Qf + "help/btn_close");
 
         Click(Qf + "modeList/Controler/item0/modeCell/btn_start");
@@ -215,6 +217,20 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Determine)));
         Assert.True(EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat").activeSelf);
     }
+    // A coat put on in the package raises the role's fashion: the fashion stars' effect shows the rise.
+    [Fact]
+    public void FashionRiseShowsTheFashionStars()
+    {
+        m_Harness.EnterLobbyScene("p09fashion");
+        typeof(FashionStarsManager).GetField("s_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 10700001, 1, 0, 0);
+        Click("wnd_Main/btn_package");
+        const string Item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0";
+        Assert.True(Frames(1, () => "Blue Coat" == EngineHost.Find(Cam + "/" + Item + "/itemUIRoot/Label_Name")?.GetComponent<UILabel>().text));
+        Click(Item);
+        Assert.True(Frames(1, () => true == EngineHost.Find(Cam + "/wnd_FashionStars")?.activeSelf));
+    }
+
     // The idol show lists the women by popularity: the first row is a female role's card.
     [Fact]
     public void IdolShowListsIdols()
