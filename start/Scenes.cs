@@ -159,6 +159,12 @@ public static class CScenes
             Scripts("wnd_WorkShop/subWnd_Compose/BlueprintList", "DMListView", "m_childPath=Prefab/ui/workshop/blueprintCell"),
             Scripts("wnd_WorkShop/subWnd_Compose/BlueprintList", "UIPanel", "clipRange=0,0,200,200"),
             Scripts("wnd_WorkShop/subWnd_Compose", "uiFragmentCompose"), Buttons("wnd_WorkShop/subWnd_Compose", "subWnd_Main/btnCompose:OnButtonClickProc"),
+            // The material cells of both tabs and the upgrade tab, which their pages find by name.
+            Scripts("wnd_WorkShop/subWnd_Compose/subWnd_Main/top/MaterialLeft", "uiComposeMaterialCell"),
+            Scripts("wnd_WorkShop/subWnd_Compose/subWnd_Main/top/MaterialRight", "uiComposeMaterialCell"),
+            Scripts("wnd_WorkShop/subWnd_Decompose/subWnd_Main/product_0", "uiDecomposeMaterialCell"),
+            Scripts("wnd_WorkShop/subWnd_Decompose/subWnd_Main/product_1", "uiDecomposeMaterialCell"),
+            Scripts("wnd_WorkShop/subWnd_HeCheng", "uiFragmentHeCheng"),
             Scripts("wnd_WorkShop/subWnd_Decompose/EquipItemList", "DMListView", "m_childPath=Prefab/ui/workshop/equipListCell"),
             Scripts("wnd_WorkShop/subWnd_Decompose/EquipItemList", "UIPanel", "clipRange=0,0,200,200"),
             Scripts("wnd_WorkShop/subWnd_Decompose", "uiFragmentDecompose"), Buttons("wnd_WorkShop/subWnd_Decompose", "subWnd_Main/btnDecompose:OnButtonClickProc"),

@@ -200,8 +200,8 @@ public class Part07LobbyTests : IDisposable
         Assert.Equal(midi ? 0 : 1, PlayerPrefs.GetInt("acc_playMidi", -1));
     }
 
-    // The workshop, from the lobby's button and its entrance: a blueprint chosen in the list with
-    // its fragments is composed into a coat; on the other tab the coat chosen is taken apart.
+    // The workshop, from the lobby's button and its entrance: a blueprint chosen in the list shows
+    // its fragments (owned/needed) and is composed into a coat; on the other tab the coat chosen is taken apart.
     [Fact]
     public void FragmentsComposedAndDecomposedInTheWorkshop()
     {
@@ -218,6 +218,7 @@ public class Part07LobbyTests : IDisposable
         EngineHost.Find(shop + "Compose/BlueprintList").GetComponent<DMListView>().SetActive(0);
         Assert.Equal(80001, CFragmentManager.GetInstance().SelectedPrintID);
         Assert.True(Frames(0, () => null != CFragmentManager.GetInstance().GetFormula(80001, false)));
+        Assert.True(Frames(0, () => "3/3" == EngineHost.Find(shop + "Compose/subWnd_Main/top/MaterialLeft/count").GetComponent<UILabel>().text));
         Click("wnd_WorkShop/subWnd_Compose/subWnd_Main/btnCompose");
         Assert.True(Frames(0, () => null != CItemManager.GetInstance().GetItemByID(10700001)));
         Assert.Equal(0, CPropManager.GetInstance().GetPropAmount(80101));
