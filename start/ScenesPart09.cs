@@ -35,7 +35,7 @@ public static class CScenesPart09
             Buttons("wnd_CreateRoom/Panel/details", "wnd_CreateRoom/Panel/details/uiRootMin/roomDetail/btn_ok:OnConfirm")));
         EngineHost.RegisterPrefab("roomRow", Join(new string[] { "roomRow:uiRoomRow", "roomRow:DMListViewItem" },
             Cell("roomRow/root/room1"), Cell("roomRow/root/room2"), Cell("roomRow/root/room3")));
-        EngineHost.RegisterPrefab("wnd_RoomSetting", Join(new string[] { "wnd_RoomSetting:uiRoomSetting" },
+        EngineHost.RegisterInactivePrefab("wnd_RoomSetting", Join(new string[] { "wnd_RoomSetting:uiRoomSetting" },
             Buttons("wnd_RoomSetting", "wnd_RoomSetting/uiRootMin/btnOK:OnButtonClickedProc")));
         EngineHost.RegisterInactivePrefab("wnd_ChooseSong", Join(new string[] { "wnd_ChooseSong:uiSongList", "wnd_ChooseSong/details:uiSongDetail" },
             List("wnd_ChooseSong/chooseSongs/listPanel/songList", "songRow"),
