@@ -72,6 +72,18 @@ namespace UnityEngine
             return eq < 0 ? s.Substring(colon + 1) : s.Substring(colon + 1, s.LastIndexOf('.', eq) - colon - 1);
         }
 
+        // A game script that the prefab an object stands in places (on other objects of it).
+        internal static bool PrefabPlaces(GameObject go, Type t)
+        {
+            Transform p = go.transform;
+            while (p != null && p.gameObject.m_prefab == null)
+            {
+                p = p.m_parent;
+            }
+            string[] scripts;
+            return p != null && t.Assembly.GetName().Name == "ZaldaDor" && s_prefabs.TryGetValue(p.gameObject.m_prefab, out scripts) && scripts.Any(s => ScriptType(s) == t.Name);
+        }
+
         // What a prefab holds, as a scene's scripts, its paths starting with the prefab's name (any case, as resource paths are lowered); each instance gets them.
         public static void RegisterPrefab(string prefabName, params string[] scriptTypeNames)
         {
@@ -748,6 +760,7 @@ namespace UnityEngine
             {
                 r.m_active = !s_inactivePrefabs.Contains(go.name);
                 Build(scripts, p => p.Length == go.name.Length ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
+                r.m_prefab = go.name;
             }
             r.name = go.name + "(Clone)";
             return r;

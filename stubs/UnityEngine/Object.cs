@@ -67,6 +67,7 @@ namespace UnityEngine
         internal bool m_active = true;
         internal bool m_keep;
         internal bool m_asset, m_made, m_sealed;
+        internal string m_prefab;
         readonly Transform m_transform;
 
         public GameObject() : this("New Game Object") { }
@@ -146,12 +147,12 @@ namespace UnityEngine
             return null;
         }
 
-        // A component that the object lacks is added (prefabs are missing), unless it cannot be made
-        // or is a script that only a scene places.
+        // A component that the object lacks is added (prefabs are missing), unless it cannot be made,
+        // is a script that only a scene places, or one that the prefab it stands in places elsewhere.
         public Component GetComponent(Type t)
         {
             Component c = Find(t);
-            if (c == null && !t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t) && !m_dead && !EngineHost.SceneOnly(t))
+            if (c == null && !t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t) && !m_dead && !EngineHost.SceneOnly(t) && !EngineHost.PrefabPlaces(this, t))
             {
                 c = AddComponent(t);
             }
