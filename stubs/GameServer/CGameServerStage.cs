@@ -61,7 +61,7 @@ public partial class CGameServer
     /// <summary>
     /// A member's section result (index, score, perfect, cool, hit, miss, combo, max combo). Once every
     /// member has sent it: each one's judge counts and section score (the best wins the section); after the
-    /// song's last section, each one's total, sections won and best combo.
+    /// song's last section, each one's total, sections won and best combo, then the earnings (the song's experience).
     /// </summary>
     void OnSectionScore(CServerLink link, List<object> units)
     {
@@ -112,6 +112,7 @@ public partial class CGameServer
             totals[m] = dance.Scores[m].FindAll(x => 0 < x).Sum();
             end.AddRange(new object[] { m, totals[m], dance.Wins.ContainsKey(m) ? dance.Wins[m] : 0, dance.MaxCombo[m] });
         }
+        end.AddRange(new object[] { SONG_EXPERIENCE, 0, 0, 0 });
         m_Dances.Remove(room);
         SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units(end.ToArray()));
         if (3 == room.MainType)

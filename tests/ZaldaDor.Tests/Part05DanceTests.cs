@@ -311,6 +311,7 @@ namespace ZaldaDor.Tests
                 Assert.Equal(maxCombo, row.Find("root/numberPerfect").GetComponent<UILabel>().text);
                 Assert.Equal("First Step", EngineHost.Find("DanceScoreRoot/score/Label Song").GetComponent<UILabel>().text);
                 Assert.False(EngineHost.Find("DanceScoreRoot/score/role1").activeSelf);
+                Assert.Equal("+100 ", EngineHost.Find("DanceScoreRoot/score/earnings/exp/Label exp").GetComponent<UILabel>().text);
             }
         }
 

@@ -57,7 +57,7 @@ namespace ZaldaDor.Net
             }
         }
 
-        // Count, then user id, score, win count and max combo of each player.
+        // Count, then user id, score, win count and max combo of each player, then the earnings.
         public static void OnMusicEndResult(CDataArray msg)
         {
             int pos = 0;
@@ -72,6 +72,13 @@ namespace ZaldaDor.Net
                 data.maxCombo = msg.GetInt(++pos, 0);
                 mode.SetData_Total(data);
             }
+            // Then the main role's earnings: base and added experience, base and added gold.
+            RevenueDetailData revenue = new RevenueDetailData();
+            revenue.ExpBase = msg.GetInt(++pos, -1);
+            revenue.ExpAdd = msg.GetInt(++pos, -1);
+            revenue.GoldBase = msg.GetInt(++pos, -1);
+            revenue.GoldAdd = msg.GetInt(++pos, -1);
+            IHelp.GetBeatKeyManager().RevenueDetail = revenue;
             mode.SortRoleResult();
             mode.ServerCallMusicEnd();
             CRoot.GetInstance().GetDanceManager().SetDancing(false);
