@@ -121,6 +121,7 @@ public partial class CGameServer
             reply.AddRange(FriendRow(acc));
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+        BackToRoom(link);
     }
 
     /// <summary>

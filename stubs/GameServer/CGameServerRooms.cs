@@ -25,6 +25,7 @@ public partial class CGameServer
     const int ROOM_NAME_MAX = 14;
     List<CRoomState> m_Rooms = new List<CRoomState>();
     int m_NextRoomID = 1;
+    List<long> m_BackToRoom = new List<long>();
 
     void RegisterRooms()
     {
@@ -38,6 +39,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)MESSAGE_TYPE.MSG_REQUEST_CHANGESTATE] = OnChangeReadyState;
         m_CustomHandlers[(int)CustomClient.CustomClient_START_DANCE_MANUAL] = OnStartDance;
         m_CustomHandlers[1094] = OnChooseTeam;
+        m_CustomHandlers[(int)CustomClient.CustomClient_RestartGame] = OnContinueRoom;
     }
 
     /// <summary>
@@ -273,6 +275,25 @@ public partial class CGameServer
         room.State = 2;
         SendToRoom(room, Props(Msg(enumS2C.SERVER_SCENE_PROPERTY), "State", room.State));
         SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CUSTOMMSG_RESTART_GAME));
+    }
+
+    // After a song (101) the member goes back through the lobby; its room follows once the lobby has loaded.
+    void OnContinueRoom(CServerLink link, List<object> units)
+    {
+        m_BackToRoom.Add(link.UserID);
+        link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
+    }
+
+    // As the lobby loads it asks for the friends (929): a member back from a song is in its room again, which waits; the member not ready.
+    void BackToRoom(CServerLink link)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        if (m_BackToRoom.Remove(link.UserID) && null != room)
+        {
+            room.State = 0;
+            room.Ready.Remove(link.UserID);
+            SendRoomScene(link, room);
+        }
     }
 
     // A player back in the lobby leaves its room; an empty room closes.

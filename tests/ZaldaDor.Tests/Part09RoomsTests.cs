@@ -111,6 +111,13 @@ public class Part09RoomsTests : IDisposable
         Click(Room + "anchorRB/Btn_Start");
         Assert.True(guest.Has((int)CustomServer.CustomServer_CUSTOMMSG_RESTART_GAME));
         Assert.True(Frames(1, () => InLevel("stage")));
+
+        // The result window's continue (101, as its countdown ends) goes back through the lobby into the room, the guest there.
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
+        CDataArray next = new CDataArray();
+        next.Push(101);
+        next.Flush();
+        Assert.True(Frames(1, () => InLevel("waitingroom") && null != EngineHost.Find(guest.UserID.ToString())));
     }
 
     // Another player's room is in the hall's list and found by its number; its detail enters it;
@@ -152,6 +159,7 @@ public class Part09RoomsTests : IDisposable
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New2-total/child_button_root/level");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_TopList/AnchorRight/PanelListLevel").Contains("\"p09second\"")));
         Assert.Equal(2, CTopListManager.GetInstance().GetCount(enumTopListType.enumTopList_TotalLevel));
+        Assert.Equal(0L, CTopListManager.GetInstance().GetItem(enumTopListType.enumTopList_TotalLevel, 0)._value);
 
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/btn_growth");
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New1-week/child_button_root/score");
