@@ -35,6 +35,9 @@ public class Part09RoomsTests : IDisposable
         CWndController.GetInstance().Clear();
         m_Others.ForEach(o => o.Link.Close());
         m_Harness.Dispose();
+        // A song's continue goes through the lobby's loading: its page (the room hall) and friend lists outlive the test.
+        CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Main);
+        CFriendManager.GetInstance().DelFriendAll();
     }
 
     COtherRole Other(string name)
