@@ -89,7 +89,9 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("MyGuild", Join(Scripts("MyGuild", "uiMyGuild"), Scripts("MyGuild", "uiMyGuildSubWndMgr"),
             Buttons("MyGuild", "Common/anchorRT/MenuStatic/btnChallenge:OnOpenGuildChallenge", "Common/anchorRT/MenuStatic/btnShop:OnOpenShop",
                 "Common/anchorRT/MenuStatic/btnLog:OnOpenLogWndProc", "Common/anchorRT/MenuStatic/btnSign:OnOpenSignWndProc"),
-            List("MyGuild/Common/MemberListRoot/MemeberListView", "memberListCell"), List("MyGuild/LogListView", "logListCell")));
+            List("MyGuild/Common/MemberListRoot/MemeberListView", "memberListCell"), List("MyGuild/LogListView", "logListCell"),
+            List("MyGuild/JoinRequestListView", "joinRequestListCell")));
+        EngineHost.RegisterInactivePrefab("joinRequestListCell", "joinRequestListCell:uiJoinRequstListCell", "joinRequestListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("memberListCell", "memberListCell:uiMemberListCell", "memberListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("logListCell", "logListCell:uiLogListCell", "logListCell:DMListViewItem");
         // The wedding room: the couple's room window, the scene's tick, the return to the lobby and the storyboard's control.
