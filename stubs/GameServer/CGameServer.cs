@@ -202,6 +202,17 @@ public partial class CGameServer
         }
     }
 
+    // A role's own entry of a per-role table, made empty the first time it is asked for.
+    static T PerRole<T>(Dictionary<long, T> table, long userID) where T : new()
+    {
+        T entry;
+        if (!table.TryGetValue(userID, out entry))
+        {
+            table[userID] = entry = new T();
+        }
+        return entry;
+    }
+
     static CWireWriter Msg(enumS2C id)
     {
         return new CWireWriter((short)id);

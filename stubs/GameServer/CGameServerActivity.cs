@@ -34,32 +34,17 @@ public partial class CGameServer
 
     HashSet<int> Claimed(long userID)
     {
-        HashSet<int> set;
-        if (!m_Claimed.TryGetValue(userID, out set))
-        {
-            m_Claimed[userID] = set = new HashSet<int>();
-        }
-        return set;
+        return PerRole(m_Claimed, userID);
     }
 
     HashSet<DateTime> LoginDays(long userID)
     {
-        HashSet<DateTime> days;
-        if (!m_LoginDays.TryGetValue(userID, out days))
-        {
-            m_LoginDays[userID] = days = new HashSet<DateTime>();
-        }
-        return days;
+        return PerRole(m_LoginDays, userID);
     }
 
     List<DateTime> SignDays(long userID)
     {
-        List<DateTime> days;
-        if (!m_SignDays.TryGetValue(userID, out days))
-        {
-            m_SignDays[userID] = days = new List<DateTime>();
-        }
-        return days;
+        return PerRole(m_SignDays, userID);
     }
 
     /// <summary>

@@ -91,12 +91,7 @@ public partial class CGameServer
 
     Dictionary<int, object> Card(long userID)
     {
-        Dictionary<int, object> card;
-        if (!m_Cards.TryGetValue(userID, out card))
-        {
-            m_Cards[userID] = card = new Dictionary<int, object>();
-        }
-        return card;
+        return PerRole(m_Cards, userID);
     }
 
     /// <summary>

@@ -19,12 +19,7 @@ public partial class CGameServer
 
     SortedDictionary<int, long> Family(long userID)
     {
-        SortedDictionary<int, long> family;
-        if (!m_Families.TryGetValue(userID, out family))
-        {
-            m_Families[userID] = family = new SortedDictionary<int, long>();
-        }
-        return family;
+        return PerRole(m_Families, userID);
     }
 
     // Answer: the role, count, then for each: type, id, name, love, level, photo, sex, vip, online.

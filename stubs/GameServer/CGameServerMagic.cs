@@ -24,12 +24,7 @@ public partial class CGameServer
 
     Dictionary<int, int> Gems(long userID)
     {
-        Dictionary<int, int> gems;
-        if (!m_Gems.TryGetValue(userID, out gems))
-        {
-            m_Gems[userID] = gems = new Dictionary<int, int>();
-        }
-        return gems;
+        return PerRole(m_Gems, userID);
     }
 
     int GemOf(long userID, int clothServerID)

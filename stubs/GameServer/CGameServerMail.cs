@@ -26,12 +26,7 @@ public partial class CGameServer
 
     List<CMail> Mails(long userID)
     {
-        List<CMail> mails;
-        if (!m_Mails.TryGetValue(userID, out mails))
-        {
-            m_Mails[userID] = mails = new List<CMail>();
-        }
-        return mails;
+        return PerRole(m_Mails, userID);
     }
 
     // A chat content: six fields, the sender info's length, the sender info and the text, joined by '|'.

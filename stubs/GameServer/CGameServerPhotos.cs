@@ -19,12 +19,7 @@ public partial class CGameServer
 
     List<long> PhotoIDs(long userID)
     {
-        List<long> ids;
-        if (!m_PhotoIDs.TryGetValue(userID, out ids))
-        {
-            m_PhotoIDs[userID] = ids = new List<long>();
-        }
-        return ids;
+        return PerRole(m_PhotoIDs, userID);
     }
 
     /// <summary>

@@ -36,12 +36,7 @@ public partial class CGameServer
 
     List<int> DrawnSlots(long userID)
     {
-        List<int> slots;
-        if (!m_DrawnSlots.TryGetValue(userID, out slots))
-        {
-            m_DrawnSlots[userID] = slots = new List<int>();
-        }
-        return slots;
+        return PerRole(m_DrawnSlots, userID);
     }
 
     /// <summary>
