@@ -8,15 +8,15 @@ public static class CScenes
     public static void Register()
     {
         EngineHost.RegisterScene("start", "logicRoot:logoState", "versionRoot:CAutoUpdate", "versionRoot:CVersionWWW",
-            "versionRoot:CVersionWWW.m_AutoUpdate=versionRoot", Root + "/Camera:UICamera");
+            "versionRoot:CVersionWWW.m_AutoUpdate=versionRoot", Login + "/Camera:UICamera");
         EngineHost.RegisterScene("login", Join(
-            Scripts(Root, "CScenePages"),
-            Scripts(Root, "UIRoot"),
-            Scripts(Root + "/Camera", "UICamera"),
+            Scripts(Login, "CScenePages"),
+            Scripts(Login, "UIRoot"),
+            Scripts(Login + "/Camera", "UICamera"),
             Scripts(Panel, "logicLogin_main_page", "m_pageMain=" + Panel + "/main", "m_pageAccount=" + Panel + "/account",
                 "m_pageRegister=" + Panel + "/register", "m_pageActivation=" + Panel + "/activation",
                 "m_pageServerChoice=" + Panel + "/serverChoice", "m_effectRoot=" + Panel + "/effect"),
-            Scripts(Root, "CLogin", "m_logicMainPage=" + Panel, "m_btnLoginStart=" + Panel + "/main/otherRoot/GroupBottom/btn_start",
+            Scripts(Login, "CLogin", "m_logicMainPage=" + Panel, "m_btnLoginStart=" + Panel + "/main/otherRoot/GroupBottom/btn_start",
                 "m_btnLoginManager=" + Panel + "/main/otherRoot/GroupRight/btn_account"),
             Scripts(Panel + "/main", "uiLoginMain"),
             Scripts(Panel + "/account", "uiWndLoginAcc", "m_Account=" + Panel + "/account/input_account/Label",
@@ -43,25 +43,25 @@ public static class CScenes
             Scripts("serveritem", "UIButtonMessage", "trigger=OnPress", "functionName=OnPressItem"),
             Scripts("serveritem", "UIButtonMessage", "trigger=OnRelease", "functionName=OnReleaseItem")));
         EngineHost.RegisterScene("loading", Join(
-            Scripts(Root + "/Camera", "UICamera"),
-            Scripts(Root + "/Camera", "CLoadingWatch", "m_LBTips=" + Panel + "/tips", "m_panelClipStep=" + Panel + "/step",
+            Scripts(Login + "/Camera", "UICamera"),
+            Scripts(Login + "/Camera", "CLoadingWatch", "m_LBTips=" + Panel + "/tips", "m_panelClipStep=" + Panel + "/step",
                 "m_labelTotalTips=" + Panel + "/step/tips", "m_stepObj=" + Panel + "/step/bar", "m_spriteStep=" + Panel + "/step/bar/sprite",
                 "m_bg1=" + Panel + "/step/bg", "m_FullDownRoot=" + Panel + "/fullDown", "background=" + Panel + "/background")));
         EngineHost.RegisterScene("createrole", Join(
-            Scripts(Root, "UIRoot"),
-            Scripts(Root + "/Camera", "UICamera"),
-            Scripts(Panel, "uiLoginAvatar", "LabelName=" + Panel + "/inputName/Label", "Obj3DRoot=" + Root + "/Camera3D",
+            Scripts(Login, "UIRoot"),
+            Scripts(Login + "/Camera", "UICamera"),
+            Scripts(Panel, "uiLoginAvatar", "LabelName=" + Panel + "/inputName/Label", "Obj3DRoot=" + Login + "/Camera3D",
                 "BtnRandomName=" + Panel + "/btn_random"),
-            Scripts(Root + "/Camera3D", "uiLogin3DAvatar", "m_TransMale=" + Root + "/Camera3D/male",
-                "m_TransFemale=" + Root + "/Camera3D/female", "m_EffectMale=" + Root + "/Camera3D/male/effect",
-                "m_EffectFemale=" + Root + "/Camera3D/female/effect"),
+            Scripts(Login + "/Camera3D", "uiLogin3DAvatar", "m_TransMale=" + Login + "/Camera3D/male",
+                "m_TransFemale=" + Login + "/Camera3D/female", "m_EffectMale=" + Login + "/Camera3D/male/effect",
+                "m_EffectFemale=" + Login + "/Camera3D/female/effect"),
             Button("btn_male", "", "OnClkChooseMale"),
             Button("btn_female", "", "OnClkChooseFemale"),
             Button("btn_random", "", "OnClkRandom"),
             Button("btn_submit", "", "OnClkSubmit")));
         EngineHost.RegisterScene("introduction", Join(
-            Scripts(Root, "CScenePages"),
-            Scripts(Root + "/Camera", "UICamera"),
+            Scripts(Login, "CScenePages"),
+            Scripts(Login + "/Camera", "UICamera"),
             Scripts(Panel, "monoIntroduction"),
             Button("planStart", "", "CallScenePageEnd"),
             Button("planKeys/key", "", "CallUIPageEnd"),
@@ -88,6 +88,10 @@ public static class CScenes
             Scripts("Scene3D/Camera", "Camera"),
             Scripts("3DRoot/Camera", "Camera"),
             Scripts("Scene3D/role", "ScenePersonalMainRole"),
+            // The role's avatar keeper finds its marker under the UI camera (Scene3D holds no such child; its page init places it).
+            Scripts("Scene3D", "CScenePages"),
+            new string[] { "Scene3D:Transform.childCount=0", Cam + "/AvatarCenter/posRoleCenter0:GameObject.activeSelf=true" },
+            Scripts("Scene3D/role", "DanceScoreRole"),
             Scripts(Cam, "uiMusicPlayer"),
             Scripts(Cam + "/wnd_Main", "ScenePersonalWndGameStart"),
             Scripts(Cam + "/wnd_Main/clkRole", "ScenePersonalClkRole"),
@@ -186,7 +190,9 @@ public static class CScenes
         CScenesPart07Trade.Register();
     }
 
-    const string Root = "UI Root (2D)", Panel = Root + "/Camera/Panel", Cam = Root + "/Camera", Top = Cam + "/topShared";
+    // The start, login, loading, create-role and introduction scenes' root is "UI Root (2D)", as their scripts find it;
+    // the lobby's, rooms' and stage's is "UI Root".
+    const string Login = "UI Root (2D)", Panel = Login + "/Camera/Panel", Root = "UI Root", Cam = Root + "/Camera", Top = Cam + "/topShared";
 
     // A script on an object, then its fields as the scene sets them ("field=object path or text").
     static string[] Scripts(string path, string type, params string[] fields)

@@ -95,8 +95,8 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("memberListCell", "memberListCell:uiMemberListCell", "memberListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("logListCell", "logListCell:uiLogListCell", "logListCell:DMListViewItem");
         // The wedding room: the couple's room window, the scene's tick, the return to the lobby and the storyboard's control.
-        const string Cam = "UI Root (2D)/Camera", Wedding = Cam + "/Wnd_WaittingMarriage", RB = "MainUI/uiRootMin/anchorRB/";
-        EngineHost.RegisterScene("marriage", Join(new[] { "UI Root (2D):CScenePages", Cam + ":UICamera", "GameMain:CSceneTick",
+        const string Cam = "UI Root/Camera", Wedding = Cam + "/Wnd_WaittingMarriage", RB = "MainUI/uiRootMin/anchorRB/";
+        EngineHost.RegisterScene("marriage", Join(new[] { "UI Root:CScenePages", Cam + ":UICamera", "GameMain:CSceneTick",
                 "LogicRoot:uiMarryRoomReturn", Wedding + ":uiMarryRoom" },
             Scripts("LogicRoot", "CMarriageCtrl", "StoryBoard=LogicRoot/StoryBoard", "CameraUI=" + Cam, "Camera3D=Scene3D/Camera"),
             Buttons(Wedding, RB + "Btn_Start:OnStartMarry", RB + "Btn_Bless:OnBless", RB + "Btn_invite:OnClkShowInvite", RB + "Btn_Joyful:OnClickShowCandy",

@@ -5,12 +5,12 @@ using UnityEngine;
 
 public static class CScenesPart09
 {
-    const string Cam = "UI Root (2D)/Camera", Room = Cam + "/Wnd_WaitingRoom", Main = Room + "/MainUI/uiRootMin", Chat = Main + "/anchorLB/quickChat";
+    const string Cam = "UI Root/Camera", Room = Cam + "/Wnd_WaitingRoom", Main = Room + "/MainUI/uiRootMin", Chat = Main + "/anchorLB/quickChat";
 
     public static void Register()
     {
         EngineHost.RegisterScene("waitingroom", Join(
-            new string[] { "UI Root (2D):CScenePages", Cam + ":UICamera", "GameMain:CSceneTick", Room + ":uiWaitingRoom", Chat + ":uiWaitingRoomChat",
+            new string[] { "UI Root:CScenePages", Cam + ":UICamera", "GameMain:CSceneTick", Room + ":uiWaitingRoom", Chat + ":uiWaitingRoomChat",
                 Chat + "/root/Input_Other:UIInput", Main + "/anchorTL/btn_Return:uiDanceScoreReturn" },
             Buttons(Room, Main + "/anchorRB/Btn_Ready:OnReadyClked", Main + "/anchorRB/Btn_Start:OnStartDance",
                 Main + "/anchorTR/btnRoomSetting:OnClkShowRoomSetting", Main + "/anchorTop/btnChooseMusic:OnClkChooseMusic",

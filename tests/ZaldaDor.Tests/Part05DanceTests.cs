@@ -156,7 +156,7 @@ namespace ZaldaDor.Tests
 
         static void Press(string key)
         {
-            UICamera.Click(EngineHost.Find("UI Root (2D)/Camera/wnd_BeatKeyClassical/rootOther/anchor" + key));
+            UICamera.Click(EngineHost.Find("UI Root/Camera/wnd_BeatKeyClassical/rootOther/anchor" + key));
         }
 
         // Classic keys in the stage scene: each queue's direction keys, then the judge key at its judge time
@@ -221,7 +221,7 @@ namespace ZaldaDor.Tests
             return done();
         }
 
-        const string Cam = "UI Root (2D)/Camera/", Room = "Wnd_WaitingRoom/MainUI/uiRootMin/";
+        const string Cam = "UI Root/Camera/", Room = "Wnd_WaitingRoom/MainUI/uiRootMin/";
 
         // A click, then frames for the windows and the stand-in to answer.
         static void Click(string path, int frames = 0)

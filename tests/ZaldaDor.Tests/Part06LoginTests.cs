@@ -15,7 +15,7 @@ using ZaldaDor.Tests;
 [Collection("Engine")]
 public class Part06LoginTests : IDisposable
 {
-    const string Cam = "UI Root (2D)/Camera", Panel = Cam + "/Panel";
+    const string Cam = "UI Root/Camera", Panel = "UI Root (2D)/Camera/Panel";
     CGameServer m_Server = new CGameServer();
 
     public Part06LoginTests()

@@ -14,7 +14,7 @@ using static ZaldaDor.Tests.CNetHarness;
 [Collection("Engine")]
 public class Part07LobbyTests : IDisposable
 {
-    const string Cam = "UI Root (2D)/Camera";
+    const string Cam = "UI Root/Camera";
     CNetHarness m_Harness;
 
     public Part07LobbyTests()

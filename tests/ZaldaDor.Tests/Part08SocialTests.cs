@@ -18,7 +18,7 @@ using static ZaldaDor.Tests.CNetHarness;
 [Collection("Engine")]
 public class Part08SocialTests : IDisposable
 {
-    const string Cam = "UI Root (2D)/Camera";
+    const string Cam = "UI Root/Camera";
     CNetHarness m_Harness;
     List<COtherRole> m_Others = new List<COtherRole>();
 

@@ -20,7 +20,7 @@ using static ZaldaDor.Tests.CNetHarness;
 [Collection("Engine")]
 public class Part09RoomsTests : IDisposable
 {
-    const string Cam = "UI Root (2D)/Camera", Hall = "wnd_CreateRoom/Panel/", Room = "Wnd_WaitingRoom/MainUI/uiRootMin/";
+    const string Cam = "UI Root/Camera", Hall = "wnd_CreateRoom/Panel/", Room = "Wnd_WaitingRoom/MainUI/uiRootMin/";
     CNetHarness m_Harness;
     List<COtherRole> m_Others = new List<COtherRole>();
 

@@ -14,7 +14,7 @@ using ZaldaDor.Tests;
 [Collection("Engine")]
 public class Part10ActivitiesTests : IDisposable
 {
-    const string Cam = "UI Root (2D)/Camera";
+    const string Cam = "UI Root/Camera";
     CNetHarness m_Harness;
 
     public Part10ActivitiesTests()
