@@ -790,7 +790,7 @@ public class uiChatManager : MonoBehaviour
         int selectionIndex = -1;
 		// Remaining channels are packed in enum order into the static SelectionChannel slots 0 to
 		// 3. OnClkChangeChannel maps buttons back through these slots.
-		for (int i = 0; selectionIndex < 4 && i < (int)enumChatChannel.enumChatChannel_Count; ++i) 
+		for (int i = 0; selectionIndex < 3 && i < (int)enumChatChannel.enumChatChannel_Count; ++i) 
 		{
 			if(enumChatChannel.enumChatChannel_Count != channelArray[i])
 			{

@@ -31,8 +31,13 @@ public static class CScenesPart08
                 "Panel/uiRootMin/anchorLT/btn_return:OnClkReturn"),
             List("wnd_Friend/anchorRight/PanelListViewFriends", "friendItem", "wnd_Friend:OnShowMenu"),
             List("wnd_Friend/anchorRight/PanelListViewSearch", "searchItem", "wnd_Friend:OnShowMenu")));
-        EngineHost.RegisterInactivePrefab("friendItem", Join(new[] { "friendItem:LogicFriendItem", "friendItem:DMListViewItem" },
+        EngineHost.RegisterInactivePrefab("friendItem", Join(new[] { "friendItem:LogicFriendItem", "friendItem:DMListViewItem" }, Row("friendItem"),
             Buttons("friendItem", "btn_chat:OnClkChatPrivate", "btn_gift:OnClkSendGift", "btn_delete:OnClkDelete", "HeadPhoto:OnClkShowBusinessCard")));
+        // The players' menu that a friend's or found role's row opens: its items' rows, each clicked through to the menu.
+        EngineHost.RegisterInactivePrefab("wnd_MenuList", Join(Scripts("wnd_MenuList", "uiMonoMenu"),
+            List("wnd_MenuList/ItemList/Root/FirstItemList", "menuItem"), List("wnd_MenuList/ItemList/Root/SecondItemList", "menuItem")));
+        EngineHost.RegisterInactivePrefab("menuItem", Join(new[] { "menuItem:uiMonoMenuItem", "menuItem:DMListViewItem" },
+            Scripts("menuItem", "UIButtonMessage", "target=menuItem", "functionName=OnClickItem")));
         EngineHost.RegisterInactivePrefab("wnd_CoupleWall", Join(List("wnd_CoupleWall/CoupleWallList", "coupleWallItem"),
             List("wnd_CoupleWall/MessageLogList", "messageLogItem")));
         EngineHost.RegisterInactivePrefab("coupleWallItem", Join(new[] { "coupleWallItem:uiCoupleWallItem", "coupleWallItem:DMListViewItem" },
@@ -85,10 +90,17 @@ public static class CScenesPart08
                 Create + "guildInfor/4:OnDistrict4SelectedProc", Create + "guildInfor/5:OnDistrict5SelectedProc"),
             Scripts("GuildList/" + Create + "guildInfor/input_GuildName", "UIInput", "m_label=GuildList/" + Create + "guildInfor/input_GuildName/GuildName"),
             List("GuildList/GuildListView", "guildListItem", "GuildList:OnActiveStateChangedProc")));
-        EngineHost.RegisterInactivePrefab("guildListItem", "guildListItem:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("guildListItem", Join(new[] { "guildListItem:uiGuildListCell", "guildListItem:DMListViewItem" }, Row("guildListItem")));
+        const string Sub = "Common/anchorCenterMin/", Menu = "Common/anchorRT/MenuMgr/";
         EngineHost.RegisterInactivePrefab("MyGuild", Join(Scripts("MyGuild", "uiMyGuild"), Scripts("MyGuild", "uiMyGuildSubWndMgr"),
             Buttons("MyGuild", "Common/anchorRT/MenuStatic/btnChallenge:OnOpenGuildChallenge", "Common/anchorRT/MenuStatic/btnShop:OnOpenShop",
-                "Common/anchorRT/MenuStatic/btnLog:OnOpenLogWndProc", "Common/anchorRT/MenuStatic/btnSign:OnOpenSignWndProc"),
+                "Common/anchorRT/MenuStatic/btnLog:OnOpenLogWndProc", "Common/anchorRT/MenuStatic/btnSign:OnOpenSignWndProc",
+                "Common/anchorRB/btnGuildMgr:OnShowMenuProc", Menu + "btnInvite:OnInviteProc", Menu + "btnQuit:OnQuitProc", Menu + "btnDissolve:OnDissolveProc",
+                Sub + "memberMgr/btnInvite:OnInviteProc", Sub + "memberMgr/btnJoinInfo:OnJoinRequestProc",
+                Sub + "memberMgr/wndInvite/btnSend:OnSendInviteProc", Sub + "memberMgr/wndInvite/btnClose:OnCloseInviteWndProc",
+                Sub + "memberMgr/wndJoinRequest/btnClose:OnCloseJoinRequestWndProc", Sub + "quit/btnOK:OnDoQuitProc", Sub + "quit/btnCancel:OnCancelQuitProc",
+                Sub + "dissolve/request/btnOK:OnDoDissolveProc", Sub + "dissolve/request/btnCancel:OnCancelDoDissolveProc",
+                Sub + "dissolve/waiting/btnOK:OnUnDoDissolveProc", Sub + "dissolve/waiting/btnCancel:OnCloseUnDoDissolveProc", Sub + "Log/btnClose:OnCloseLogWndProc"),
             List("MyGuild/Common/MemberListRoot/MemeberListView", "memberListCell"), List("MyGuild/LogListView", "logListCell"),
             List("MyGuild/JoinRequestListView", "joinRequestListCell")));
         EngineHost.RegisterInactivePrefab("joinRequestListCell", "joinRequestListCell:uiJoinRequstListCell", "joinRequestListCell:DMListViewItem");
@@ -104,14 +116,15 @@ public static class CScenesPart08
         const string Mail = "Panel/uiRootMin/anchorRight/wnd_Main/";
         EngineHost.RegisterInactivePrefab("wnd_Message", Join(Scripts("wnd_Message", "ScenePersonalWndMessage"),
             Buttons("wnd_Message", Mail + "btnSystemMsg:OnOpenSystemMsgProc", Mail + "btnPlayerMsg:OnOpenPlayerMsgProc", "Panel/uiRootMin/anchorLT/btn_return:OnClkReturn"),
-            List("wnd_Message/anchorRight/PanelListView", "msgCell")));
-        EngineHost.RegisterInactivePrefab("msgCell", "msgCell:uiMsgCell", "msgCell:DMListViewItem");
+            List("wnd_Message/anchorRight/PanelListView", "msgCell", "wnd_Message:OnShowMenu")));
+        EngineHost.RegisterInactivePrefab("msgCell", Join(new[] { "msgCell:uiMsgCell", "msgCell:DMListViewItem" }, Row("msgCell")));
         EngineHost.RegisterInactivePrefab("wnd_FamilyPing", List("wnd_FamilyPing/List1", "familyPingItem"));
         // The family's peer places, each item holding its place (the prefab sets it).
         EngineHost.RegisterInactivePrefab("wnd_FamilyWnd", Join(System.Array.ConvertAll(new[] { 200, 201, 202, 203, 204, 205, 206, 207, 208 },
-            t => Scripts("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "uiFamilyitem", "m_familyType=" + t))));
+            t => Join(Scripts("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "uiFamilyitem", "m_familyType=" + t),
+                Buttons("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "activeRoot/btn_polie:OnClkPolie")))));
         EngineHost.RegisterInactivePrefab("familyPingItem", "familyPingItem:uiFamilyPingitem", "familyPingItem:DMListViewItem");
-        EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" },
+        EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" }, Row("searchItem"),
             Buttons("searchItem", "btn_focus:OnClkFocus", "photoHead:OnClkViewCard")));
     }
 
@@ -137,12 +150,19 @@ public static class CScenesPart08
         }));
     }
 
-    // A list view whose rows are made from the named prefab; a row chosen is told to "object:message" when given.
+    // A list view (its clip range the screen's middle) whose rows are made from the named prefab; a row chosen is
+    // told to "object:message" when given.
     static string[] List(string path, string row, string chosen = null)
     {
-        string[] list = Join(Scripts(path, "UIPanel"), Scripts(path, "DMListView", "m_childPath=Prefab/" + row));
-        return null == chosen ? list : Join(list, Scripts(path, "DMListView", "m_ActiveReceiver=" + chosen.Split(':')[0],
-            "m_ActiveReceiverName=" + chosen.Split(':')[1]));
+        string[] fields = null == chosen ? new[] { "m_childPath=Prefab/" + row }
+            : new[] { "m_childPath=Prefab/" + row, "m_ActiveReceiver=" + chosen.Split(':')[0], "m_ActiveReceiverName=" + chosen.Split(':')[1] };
+        return Join(Scripts(path, "UIPanel", "clipRange=0,0,900,600"), Scripts(path, "DMListView", fields));
+    }
+
+    // A row a tap picks: its collider covers the row's 100 high (its top at the row's place).
+    static string[] Row(string row)
+    {
+        return new[] { row + ":BoxCollider.center=0,-50,0", row + ":BoxCollider.size=900,100,1" };
     }
 
     static string[] Join(params string[][] lists)

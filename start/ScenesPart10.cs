@@ -65,6 +65,8 @@ public static partial class CScenesPart10
             "wnd_card/SubWnd_Main/editCard/btn_save:UIButtonMessage.functionName=OnClkSave",
             "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/LabelTitle:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
             "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/LabelTitle:UIButtonMessage.functionName=OnClkShowTitleList",
+            "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/LabelStarSign:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/LabelStarSign:UIButtonMessage.functionName=OnClkShowStarSign",
             "wnd_card/SubWnd_Main/viewCard/panel1/wnd/infomation/album:uiPhotoRoot",
             "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/btn_photo:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
             "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/btn_photo:UIButtonMessage.functionName=OnClkPhotoEdit",

@@ -61,6 +61,11 @@ public partial class CGameServer
     // (tests run many stand-ins) never meets an old role's data under a new role.
     static long s_LastUserID = 10000;
     int m_NextQuestionID = 1;
+    // A speaker or world line takes one of its prop from the bag, else costs this gold (as the cost boxes say).
+    const int SPEAKER_PROP = 20001, WORLD_HORN_PROP = 20002, CHAT_LINE_GOLD = 10;
+    // The world chat channel each role is in.
+    const int WORLD_CHANNELS = 90;
+    Dictionary<long, int> m_ChatChannels = new Dictionary<long, int>();
 
     public int TcpPort { get; private set; }
     public int HttpPort { get; private set; }
@@ -79,9 +84,10 @@ public partial class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_BEAT_HEART] = (link, r) => { };
         m_Handlers[(short)enumC2S.CLIENT_CUSTOM] = OnCustom;
 
-        m_CustomHandlers[1016] = (link, units) => OnChatPublic(link, units, CustomServer.CustomServer_CHAT_PUBLIC_RESULT);
-        m_CustomHandlers[1021] = (link, units) => OnChatPublic(link, units, CustomServer.CustomServer_TRUMPET_CHAT_RESULT);
+        m_CustomHandlers[1016] = (link, units) => OnChatPublic(link, units, CustomServer.CustomServer_CHAT_PUBLIC_RESULT, SPEAKER_PROP);
+        m_CustomHandlers[1021] = (link, units) => OnChatPublic(link, units, CustomServer.CustomServer_TRUMPET_CHAT_RESULT, WORLD_HORN_PROP);
         m_CustomHandlers[1022] = OnChatPrivate;
+        m_CustomHandlers[(int)CustomClient.CustomClient_ENTRY_CHNL] = OnEnterChannel;
         RegisterActivities();
         RegisterRewards();
         RegisterItems();
@@ -371,15 +377,31 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Public chat and the world trumpet: the text goes to every player online, the sender also
-    /// gets the result.
+    /// Public chat and the world trumpet (text, the speaker's count of lines): paid with the
+    /// channel's prop, else with gold; the text goes to every player online, the sender also gets
+    /// the result (0 sent, 1 not sent, 2 cannot pay).
     /// </summary>
-    void OnChatPublic(CServerLink link, List<object> units, CustomServer resultID)
+    void OnChatPublic(CServerLink link, List<object> units, CustomServer resultID, int prop)
     {
         CAccount acc = FindUser(link.UserID);
         if (null == acc || units.Count < 2 || !(units[1] is string))
         {
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)resultID, 1));
+            return;
+        }
+        int lines = Math.Max(1, Arg(units, 2));
+        if (Owned(link.UserID, prop) >= lines)
+        {
+            TakeFromBag(link, prop, lines);
+        }
+        else if (acc.Gold >= (long)CHAT_LINE_GOLD * lines)
+        {
+            acc.Gold -= (long)CHAT_LINE_GOLD * lines;
+            SendMoney(link, acc);
+        }
+        else
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)resultID, 2));
             return;
         }
         // Slots as CCustomMsgProcChat.OnChatPublic stores them: red bag, sender id, name, sex,
@@ -415,6 +437,43 @@ public partial class CGameServer
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PRIVATE_ME, (long)units[1], (string)units[3]));
+    }
+
+    /// <summary>
+    /// Request: a world channel (1..90, 0 lets the server choose: the first). Answer: serial, the
+    /// channel, result (0 in, 1 no such channel); then each role online in the channel it left and
+    /// the one it entered gets that channel's count.
+    /// </summary>
+    void OnEnterChannel(CServerLink link, List<object> units)
+    {
+        int channel = 0 == Arg(units, 1) ? 1 : Arg(units, 1);
+        if (channel < 1 || channel > WORLD_CHANNELS)
+        {
+            link.Send(Custom((int)CustomServer.CustomServer_ENTRY_CHAT_CHNL, 0, channel, 1));
+            return;
+        }
+        int left;
+        lock (m_ChatChannels)
+        {
+            m_ChatChannels.TryGetValue(link.UserID, out left);
+            m_ChatChannels[link.UserID] = channel;
+        }
+        link.Send(Custom((int)CustomServer.CustomServer_ENTRY_CHAT_CHNL, 0, channel, 0));
+        SendChannelCount(left);
+        SendChannelCount(channel);
+    }
+
+    void SendChannelCount(int channel)
+    {
+        CServerLink[] links;
+        lock (m_ChatChannels)
+        {
+            links = Array.FindAll(m_Links.ToArray(), l => m_ChatChannels.TryGetValue(l.UserID, out int c) && c == channel);
+        }
+        foreach (CServerLink l in links)
+        {
+            l.Send(Custom((int)CustomServer.CustomServer_PUMSGCHNL, channel, links.Length));
+        }
     }
 
     CAccount FindUser(long userID)

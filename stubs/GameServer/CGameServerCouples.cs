@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the couple wall (posts, confessions and their answers), lovers,
-// their love log, wedding rooms, their list and blessings; guild invitations and founding terms;
-// membership (see CGameServer).
+// their love log, wedding rooms, their list, blessings and candies; guild invitations and founding
+// terms; membership (see CGameServer).
 using System;
 using System.Collections.Generic;
 using ZaldaDor.Net;
@@ -33,10 +33,15 @@ public partial class CGameServer
         public int CreateTime;
         public List<long> Guests = new List<long>();
         public Dictionary<long, int> Blessings = new Dictionary<long, int>();
+        public int Candies;
     }
 
     const int MARRY_SCENE = 2001;
     const int MARRY_ROOM_GUESTS = 50;
+    // A wall post costs this gold (cash type 0) or these diamonds (1), as the post's confirmation says.
+    const int WALL_POST_GOLD = 100, WALL_POST_DIAMONDS = 10;
+    // The wedding candy and the blessings (small, big) with their values (text small_red_bless, big_red_bless).
+    const int WEDDING_CANDY = 30005, BLESS_SMALL = 30006, BLESS_BIG = 30007, BLESS_SMALL_VALUE = 1, BLESS_BIG_VALUE = 10;
     List<CWallPost> m_WallPosts = new List<CWallPost>();
     Dictionary<long, List<CConfession>> m_Confessions = new Dictionary<long, List<CConfession>>();
     Dictionary<long, long> m_Lovers = new Dictionary<long, long>();
@@ -57,6 +62,8 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_APPLY_MARRY] = OnApplyMarry;
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_MARRAY_BLESS] = OnBless;
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_MARRAY_BLESSLIST] = OnBlessList;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_GIVE_CANDIES] = OnGiveCandies;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_IS_LOVERS] = OnIsLover;
         m_Handlers[(short)enumC2S.CLIENT_QUERY_MARRYLIST] = OnMarryList;
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_MARRYROOM] = OnEntryMarryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_Invite_JoinIn_Guild] = OnGuildInvite;
@@ -158,14 +165,20 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: cash type, high flag, voice, text. A role has one post: a new one replaces its old.
+    /// Request: cash type, high flag, voice, text. A role has one post, paid in gold or diamonds
+    /// by its cash type (refused when it cannot pay): a new one replaces its old.
     /// </summary>
     void OnWallPublish(CServerLink link, List<object> units)
     {
         string text = units.Count > 4 ? units[4] as string : null;
-        bool ok = !string.IsNullOrEmpty(text);
+        CAccount acc = FindUser(link.UserID);
+        int gold = 0 == Arg(units, 1) ? WALL_POST_GOLD : 0, diamonds = 0 == Arg(units, 1) ? 0 : WALL_POST_DIAMONDS;
+        bool ok = !string.IsNullOrEmpty(text) && null != acc && acc.Gold >= gold && acc.Diamond >= diamonds;
         if (ok)
         {
+            acc.Gold -= gold;
+            acc.Diamond -= diamonds;
+            SendMoney(link, acc);
             m_WallPosts.RemoveAll(p => p.UserID == link.UserID);
             m_WallPosts.Insert(0, new CWallPost { UserID = link.UserID, Text = text, CashType = Arg(units, 1), HighFlag = Arg(units, 2) });
         }
@@ -380,20 +393,89 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: gift config, amount, room id. Answer: 0 done, 1 no amount, 2 no such room.
+    /// Goods a role gives (blessings, candies): taken from its bag when it has so many, else bought
+    /// as the client's amount box says: at the shop's prices, or (the wedding room's box) its price
+    /// all in diamonds. False when it cannot pay.
+    /// </summary>
+    bool TakeOrBuy(CServerLink link, int configID, int num, bool inDiamonds)
+    {
+        if (Owned(link.UserID, configID) >= num)
+        {
+            TakeFromBag(link, configID, num);
+            return true;
+        }
+        CAccount acc = FindUser(link.UserID);
+        int[] goods = Array.Find(s_Goods, g => g[0] == configID);
+        if (null == acc || null == goods)
+        {
+            return false;
+        }
+        long gold = inDiamonds ? 0 : (long)Price(goods, 2) * num;
+        int diamonds = (inDiamonds && 0 == Price(goods, 3) ? Price(goods, 2) : Price(goods, 3)) * num;
+        if (acc.Gold < gold || acc.Diamond < diamonds)
+        {
+            return false;
+        }
+        acc.Gold -= gold;
+        acc.Diamond -= diamonds;
+        SendMoney(link, acc);
+        return true;
+    }
+
+    /// <summary>
+    /// Request: blessing (small or big), amount, room id. The blessings leave the bag (or are
+    /// bought) and the room keeps their value. Answer: 0 done, 1 no amount or no blessing, 2 no
+    /// such room, 3 cannot pay.
     /// </summary>
     void OnBless(CServerLink link, List<object> units)
     {
-        int num = Arg(units, 2);
+        int gift = Arg(units, 1), num = Arg(units, 2);
         CMarryRoom room = m_MarryRooms.Find(x => x.ID == Arg(units, 3));
-        int result = num <= 0 ? 1 : null == room ? 2 : 0;
+        int result = num <= 0 || (BLESS_SMALL != gift && BLESS_BIG != gift) ? 1 : null == room ? 2 : !TakeOrBuy(link, gift, num, false) ? 3 : 0;
         if (0 == result)
         {
             int had;
             room.Blessings.TryGetValue(link.UserID, out had);
-            room.Blessings[link.UserID] = had + num;
+            room.Blessings[link.UserID] = had + num * (BLESS_BIG == gift ? BLESS_BIG_VALUE : BLESS_SMALL_VALUE);
         }
         link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_MARRAY_BLESS, result));
+    }
+
+    /// <summary>
+    /// Request: amount. A host of the wedding room it is in gives that many wedding candies from
+    /// its bag (or bought) to the room. Answer: 0 done, 1 no amount or cannot pay, 2 no host of a
+    /// wedding room; then the amount given. The room's other roles get the room's candies.
+    /// </summary>
+    void OnGiveCandies(CServerLink link, List<object> units)
+    {
+        int num = Arg(units, 1);
+        CMarryRoom room = m_MarryRooms.Find(x => x.Guests.Contains(link.UserID) && (x.User1 == link.UserID || x.User2 == link.UserID));
+        int result = null == room ? 2 : num <= 0 || !TakeOrBuy(link, WEDDING_CANDY, num, true) ? 1 : 0;
+        if (0 != result)
+        {
+            link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_GIVE_CANDIES, result, 0));
+            return;
+        }
+        room.Candies += num;
+        link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_GIVE_CANDIES, 0, num));
+        foreach (long guest in room.Guests.ToArray())
+        {
+            if (guest != link.UserID)
+            {
+                SendTo(guest, Custom((int)CustomServer.CustomServer_RESPONSE_REFRESH_CANDIES, room.Candies));
+            }
+        }
+    }
+
+    /// <summary>
+    /// Request: a role. Answer: its state, 0 single, 1 a lover, 2 a partner (the couple has its
+    /// wedding room).
+    /// </summary>
+    void OnIsLover(CServerLink link, List<object> units)
+    {
+        long target = units.Count > 1 && units[1] is long ? (long)units[1] : link.UserID;
+        int state = !m_Lovers.ContainsKey(target) ? 0 : null == FindMarryRoom(target) ? 1 : 2;
+        link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_IS_LOVERS, state));
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: families of peers, joined by a request the other role accepts
-// (see CGameServer).
+// and parted with a break card or diamonds (see CGameServer).
 using System.Collections.Generic;
 using ZaldaDor.Net;
 
@@ -7,6 +7,8 @@ public partial class CGameServer
 {
     // Each role's family: relation type (1xx elder, 2xx peer, 3xx junior) to the role in it.
     Dictionary<long, SortedDictionary<int, long>> m_Families = new Dictionary<long, SortedDictionary<int, long>>();
+    // Parting takes a break card, else these diamonds (as the parting's confirmation says).
+    const int FAMILY_BREAK_CARD = 20007, FAMILY_BREAK_DIAMONDS = 10;
 
     void RegisterFamily()
     {
@@ -98,20 +100,45 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: the role to part from. Both leave each other's family; the leaving role is told.
+    /// Request: the role in the family to part from. Paid with a break card, else with diamonds
+    /// (nothing happens when the role cannot pay): both leave each other's family and get their freed places; the
+    /// leaving role is told.
     /// </summary>
     void OnFamilyBreak(CServerLink link, List<object> units)
     {
         long other = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
+        CAccount acc = FindUser(link.UserID);
+        if (!Family(link.UserID).ContainsValue(other))
+        {
+            return;
+        }
+        if (Owned(link.UserID, FAMILY_BREAK_CARD) > 0)
+        {
+            TakeFromBag(link, FAMILY_BREAK_CARD, 1);
+        }
+        else if (null != acc && acc.Diamond >= FAMILY_BREAK_DIAMONDS)
+        {
+            acc.Diamond -= FAMILY_BREAK_DIAMONDS;
+            SendMoney(link, acc);
+        }
+        else
+        {
+            return;
+        }
+        // A freed place goes as an empty one: the client keeps a place it is not sent.
         foreach (long[] pair in new[] { new[] { link.UserID, other }, new[] { other, link.UserID } })
         {
+            List<object> freed = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_FAMILY_INFO_ACK, pair[0], 0 };
             foreach (KeyValuePair<int, long> kin in new List<KeyValuePair<int, long>>(Family(pair[0])))
             {
                 if (kin.Value == pair[1])
                 {
                     Family(pair[0]).Remove(kin.Key);
+                    freed.AddRange(new object[] { kin.Key, 0L, "", 0, 0, 0L, 0, 0, 0 });
+                    freed[2] = (int)freed[2] + 1;
                 }
             }
+            SendTo(pair[0], Custom(freed.ToArray()));
         }
         link.Send(Custom((int)CustomServer.SERVER_CUSTOMMSG_FAMILY_BROKEN_ACK, other));
     }

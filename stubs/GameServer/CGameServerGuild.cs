@@ -1,4 +1,5 @@
-// Stand-in for the game's servers: guilds, listed, founded and applied to (see CGameServer).
+// Stand-in for the game's servers: guilds, listed, searched, founded, applied to, left and
+// dissolved, with their logs (see CGameServer).
 using System;
 using System.Collections.Generic;
 using ZaldaDor.Net;
@@ -15,9 +16,20 @@ public partial class CGameServer
         public string CreateDate;
         public List<long> Members = new List<long>();
         public HashSet<long> Applicants = new HashSet<long>();
+        // When the guild goes ("" while none is asked) and its log: type, time, who, whom, parameters.
+        public string DissolveTime = "";
+        public List<object[]> Log = new List<object[]>();
+
+        public void AddLog(int type, string who)
+        {
+            Log.Add(new object[] { type, DateTime.Now.ToString("yyyy-MM-dd HH:mm"), who, "", "" });
+        }
     }
 
     const int GUILD_MAX_MEMBERS = 30;
+    // Log types (text guild_log_N): founded, joined, left, dissolve asked; a guild goes a day after its dissolve is asked.
+    const int GUILD_LOG_FOUNDED = 1, GUILD_LOG_JOINED = 2, GUILD_LOG_LEFT = 3, GUILD_LOG_DISSOLVE = 4;
+    static readonly TimeSpan s_GuildDissolveDelay = TimeSpan.FromDays(1);
     List<CGuildState> m_Guilds = new List<CGuildState>();
     int m_NextGuildID = 1;
     // Contribution a member's sign-in earns; per role: contribution, signed in.
@@ -32,6 +44,12 @@ public partial class CGameServer
     void RegisterGuilds()
     {
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_List_Data] = OnGuildList;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Search_Target_Guild] = OnGuildSearch;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Log_Info] = OnGuildLog;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Quit_Self_Guild] = OnGuildQuit;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Open_Requst_JoninIn_List] = OnGuildJoinRequests;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Dissolve_Self_Guild] = (link, units) => OnGuildDissolve(link, true);
+        m_CustomHandlers[(int)CustomClient.CustomClient_Cancel_Dissolve_Self_Guild] = (link, units) => OnGuildDissolve(link, false);
         // What founding needs: gold, level, name length. Here it is free, from level 1, any length (0).
         m_CustomHandlers[(int)CustomClient.CustomClient_Get_Create_Guild_Condition] = (link, units) =>
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CREATE_GUILD_CONDITON, 0, 1, 0));
@@ -123,19 +141,144 @@ public partial class CGameServer
     {
         int page = Math.Max(1, Arg(units, 1));
         int size = Math.Max(1, Arg(units, 2));
+        lock (m_Guilds)
+        {
+            DropDissolvedGuilds();
+            int first = (page - 1) * size;
+            SendGuilds(link, page, (m_Guilds.Count + size - 1) / size, m_Guilds.GetRange(first, Math.Max(0, Math.Min(size, m_Guilds.Count - first))));
+        }
+    }
+
+    /// <summary>
+    /// Request: a key. Answer: as the list's, one page of the guilds whose name holds the key or
+    /// whose id it is.
+    /// </summary>
+    void OnGuildSearch(CServerLink link, List<object> units)
+    {
+        string key = units.Count > 1 ? units[1] as string ?? "" : "";
+        lock (m_Guilds)
+        {
+            DropDissolvedGuilds();
+            SendGuilds(link, 1, 1, m_Guilds.FindAll(g => g.Name.Contains(key) || g.ID.ToString() == key));
+        }
+    }
+
+    void SendGuilds(CServerLink link, int page, int pages, List<CGuildState> guilds)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_REPONSE_GUILD_LIST, page, pages, guilds.Count };
+        foreach (CGuildState g in guilds)
+        {
+            reply.AddRange(new object[] { g.ID, 0L, g.Name, 1, g.Owner, g.District, g.Members.Count, GUILD_MAX_MEMBERS,
+                g.Applicants.Contains(link.UserID) ? 1 : 0, g.CreateDate });
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    // Guilds whose dissolve time has passed go; their members are in none.
+    void DropDissolvedGuilds()
+    {
+        foreach (CGuildState g in m_Guilds.FindAll(x => "" != x.DissolveTime && DateTime.Parse(x.DissolveTime) <= DateTime.Now))
+        {
+            m_Guilds.Remove(g);
+            g.Members.ForEach(m => SetGuildId(m, 0));
+        }
+    }
+
+    /// <summary>
+    /// Answer: the asker's guild id, count, then each entry: type, time, who, whom, parameters.
+    /// </summary>
+    void OnGuildLog(CServerLink link, List<object> units)
+    {
         List<object> reply;
         lock (m_Guilds)
         {
-            int first = (page - 1) * size;
-            int count = Math.Max(0, Math.Min(size, m_Guilds.Count - first));
-            reply = new List<object> { (int)CustomServer.CustomServer_REPONSE_GUILD_LIST, page, (m_Guilds.Count + size - 1) / size, count };
-            foreach (CGuildState g in m_Guilds.GetRange(first, count))
+            CGuildState g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            if (null == g)
             {
-                reply.AddRange(new object[] { g.ID, 0L, g.Name, 1, g.Owner, g.District, g.Members.Count, GUILD_MAX_MEMBERS,
-                    g.Applicants.Contains(link.UserID) ? 1 : 0, g.CreateDate });
+                return;
+            }
+            reply = new List<object> { (int)CustomServer.CustomServer_SELF_GUILD_LOG_INFO, g.ID, g.Log.Count };
+            g.Log.ForEach(l => reply.AddRange(l));
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Answer: the asker's guild id, count, then each role asking to join and not taken in yet
+    /// (none here: applicants are taken in at once): id, name, level, fashion, popularity, vip,
+    /// member level.
+    /// </summary>
+    void OnGuildJoinRequests(CServerLink link, List<object> units)
+    {
+        List<object> reply;
+        lock (m_Guilds)
+        {
+            CGuildState g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            if (null == g)
+            {
+                return;
+            }
+            reply = new List<object> { (int)CustomServer.CustomServer_REQUEST_JOININ_LIST, g.ID, 0 };
+            foreach (long id in g.Applicants)
+            {
+                CAccount acc = FindUser(id);
+                if (!g.Members.Contains(id) && null != acc)
+                {
+                    reply.AddRange(new object[] { id, acc.Name ?? "", acc.Level, 0, 0, 0, 0 });
+                    reply[2] = (int)reply[2] + 1;
+                }
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// A member leaves its guild (its president cannot: the client asks it to hand the guild on
+    /// first); its GuildId becomes 0. No answer.
+    /// </summary>
+    void OnGuildQuit(CServerLink link, List<object> units)
+    {
+        CAccount acc = FindUser(link.UserID);
+        lock (m_Guilds)
+        {
+            CGuildState g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            if (null == g || null == acc || acc.Name == g.Owner)
+            {
+                return;
+            }
+            g.Members.Remove(link.UserID);
+            g.Applicants.Remove(link.UserID);
+            g.AddLog(GUILD_LOG_LEFT, acc.Name);
+        }
+        SetGuildId(link.UserID, 0);
+    }
+
+    /// <summary>
+    /// The president asks to dissolve its guild (it goes a day later) or takes the ask back.
+    /// Answer: result (0 done, 1 not the president), the time it goes.
+    /// </summary>
+    void OnGuildDissolve(CServerLink link, bool bDissolve)
+    {
+        CAccount acc = FindUser(link.UserID);
+        CGuildState g;
+        lock (m_Guilds)
+        {
+            g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            if (null != g && null != acc && acc.Name == g.Owner)
+            {
+                g.DissolveTime = bDissolve ? (DateTime.Now + s_GuildDissolveDelay).ToString("yyyy-MM-dd HH:mm:ss") : "";
+                if (bDissolve)
+                {
+                    g.AddLog(GUILD_LOG_DISSOLVE, acc.Name);
+                }
+            }
+            else
+            {
+                g = null;
+            }
+        }
+        CustomServer reply = bDissolve ? CustomServer.CustomServer_REQUEST_DISSOLVE_RESULT : CustomServer.CustomServer_CANCEL_DISSOLVE_RESULT;
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)reply, null == g ? 1 : 0, null == g ? "" : g.DissolveTime));
     }
 
     /// <summary>
@@ -162,6 +305,7 @@ public partial class CGameServer
             {
                 CGuildState guild = new CGuildState { ID = m_NextGuildID++, Name = name, Owner = acc.Name, District = Arg(units, 2), CreateDate = DateTime.Now.ToString("yyyy-MM-dd") };
                 guild.Members.Add(link.UserID);
+                guild.AddLog(GUILD_LOG_FOUNDED, acc.Name);
                 m_Guilds.Add(guild);
                 id = guild.ID;
                 SetGuildId(link.UserID, id);
@@ -188,6 +332,7 @@ public partial class CGameServer
                 if (!guild.Members.Contains(link.UserID))
                 {
                     guild.Members.Add(link.UserID);
+                    guild.AddLog(GUILD_LOG_JOINED, FindUser(link.UserID)?.Name ?? "");
                     SetGuildId(link.UserID, id);
                 }
             }
@@ -206,12 +351,13 @@ public partial class CGameServer
         CGuildState g;
         lock (m_Guilds)
         {
+            DropDissolvedGuilds();
             g = m_Guilds.Find(x => 0 == id ? x.Members.Contains(link.UserID) : x.ID == id);
         }
         if (null != g)
         {
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SELF_GUILD_BASE_INFO, g.ID, 0L, g.Name, 1, 0, 100,
-                g.Owner, g.District, g.Members.Count, GUILD_MAX_MEMBERS, g.CreateDate, "", "", "", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
+                g.Owner, g.District, g.Members.Count, GUILD_MAX_MEMBERS, g.CreateDate, "", "", g.DissolveTime, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
         }
     }
 
@@ -250,7 +396,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: the serialised chat content. Every online member of the sender's guild, the
-    /// sender too, gets the sender's duty, id and the content.
+    /// sender too, gets the line's red bag (0: none), the sender's id and the content.
     /// </summary>
     void OnGuildChat(CServerLink link, List<object> units)
     {
@@ -267,7 +413,7 @@ public partial class CGameServer
             }
             members = g.Members.ToArray();
         }
-        CWireWriter chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_GUILD, acc.Name == g.Owner ? 1 : 3, link.UserID, content);
+        CWireWriter chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_GUILD, 0, link.UserID, content);
         foreach (CServerLink other in m_Links.ToArray())
         {
             if (Array.IndexOf(members, other.UserID) >= 0)

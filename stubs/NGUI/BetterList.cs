@@ -84,7 +84,14 @@ public class BetterList<T>
         return true;
     }
 
-    public void RemoveAt(int index) { RemoveRange(index, 1); }
+    // As NGUI's: an index out of range is left alone.
+    public void RemoveAt(int index)
+    {
+        if (index >= 0 && index < size)
+        {
+            RemoveRange(index, 1);
+        }
+    }
 
     public void RemoveRange(int index, int count)
     {

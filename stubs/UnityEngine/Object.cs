@@ -463,9 +463,9 @@ namespace UnityEngine
                 Transform next = t.Child(part);
                 if (next == null)
                 {
-                    // None under a camera or an object whose children the prefab names, and at most 64
-                    // made up under one object, so that a loop looking for numbered children until one is missing ends.
-                    if (t.gameObject.m_sealed || t.gameObject.Find(typeof(Camera)) != null || t.m_children.FindAll(c => c.gameObject.m_made).Count >= 64)
+                    // None under a camera or an object whose children the prefab names, no "(Clone)" (only Instantiate makes
+                    // one), and at most 64 made up under one object, so that a loop looking for numbered children until one is missing ends.
+                    if (t.gameObject.m_sealed || part.EndsWith("(Clone)") || t.gameObject.Find(typeof(Camera)) != null || t.m_children.FindAll(c => c.gameObject.m_made).Count >= 64)
                     {
                         return null;
                     }

@@ -137,7 +137,7 @@ public class Part08SocialTests : IDisposable
     }
 
     // A private message from a friend's row: the line is drawn in the chat window and reaches the friend;
-    // the friend's answer is drawn and listed in the message list.
+    // the friend's answer is drawn and listed in the message list, where the letter tapped is read.
     [Fact]
     public void PrivateMessageToFriendIsDrawn()
     {
@@ -167,6 +167,10 @@ public class Part08SocialTests : IDisposable
         Click("wnd_Chat/Panel/anchorCenter/btn_Close");
         Click("wnd_Main/btn_message");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Message/anchorRight/PanelListView").Contains("txtDesc \"you too\"")));
+        const string Letter = "wnd_Message/anchorRight/PanelListView/Controler/item0";
+        Assert.True(Find(Letter + "/contentL/new").activeSelf);
+        Click(Letter);
+        Assert.True(Frames(1, () => !Find(Letter + "/contentL/new").activeSelf));
     }
 
     // A red bag sent from the chat window (only members send one: the test makes the role one)
@@ -226,13 +230,17 @@ public class Part08SocialTests : IDisposable
         Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
     }
 
-    // The couple wall takes the role's post; another role confesses to it, the role agrees in the
-    // letter's detail and the two are lovers.
+    // The couple wall takes the role's post; its filters show the role's own and the girls' posts, and
+    // the role confesses to the other's post with a love letter; the other confesses to the role, which
+    // agrees in the letter's detail: the two are lovers.
     [Fact]
     public void CoupleWallTakesPostAndExpressFormsCouple()
     {
         m_Harness.EnterLobbyScene("p08wallA");
-        COtherRole b = Other("p08wallB", 0);
+        COtherRole b = Other("p08wallB");
+        b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_ISSUE_INFO, 0, 0, "", "dance with me");
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 20004, 1, 0, 0);
+        Assert.True(Frames(1, () => 1 == CPropManager.GetInstance().GetPropAmount(20004)));
         Click("wnd_Main/btn_marry");
         Click("wnd_CoupleEntrance/uiRootMin/icon/icon1");
         Assert.Equal(enumPersonPage.PersonPage_CoupleWall, CWndController.GetInstance().ActivePage);
@@ -243,6 +251,18 @@ public class Part08SocialTests : IDisposable
         const string Post = "wnd_CoupleWall/CoupleWallList/Controler/item0/root/name1/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Post + "context") && "looking for a partner" == Find(Post + "context").GetComponent<UILabel>().text));
         Assert.Equal("p08wallA", Find(Post + "userName").GetComponent<UILabel>().text);
+        const string Filter = "wnd_CoupleWall/Pannel/uiRootMin/MarryList/other/btn", Row = "wnd_CoupleWall/CoupleWallList/Controler/item0/root/";
+        DMListView posts = Find("wnd_CoupleWall/CoupleWallList").GetComponent<DMListView>();
+        Click(Filter + "4");
+        Assert.True(Frames(1, () => 1 == posts.GetCount() && "p08wallA" == Find(Post + "userName").GetComponent<UILabel>().text));
+        Click(Filter + "3");
+        Assert.True(Frames(1, () => 1 == posts.GetCount() && "p08wallB" == Find(Post + "userName").GetComponent<UILabel>().text));
+        Click(Row + "btn1");
+        Accept();
+        Type("wnd_CoupleWallExpress/uiRootMin/uiRoot/text_Input", "me!");
+        Click("wnd_CoupleWallExpress/uiRootMin/uiRoot/btnSend");
+        Assert.True(Frames(1, () => Find(Row + "btn5").activeSelf));
+        Click(Filter + "1");
         b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_CONFESSION, IHelp.GetMainRole().GetUserId(), "be mine", "");
         Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_LOVEWALL_CONFESSION_ACK, u => 1 == (int)u[1])));
         Click("wnd_CoupleWall/Pannel/uiRootMin/MarryList/other/labe2");
@@ -389,7 +409,7 @@ public class Part08SocialTests : IDisposable
     }
 
     // The role asks another role from that role's card; a request from the other is accepted in the
-    // box: each is in the other's family, which the family window shows.
+    // box: each is in the other's family, which the family window shows; parting there frees the place.
     [Fact]
     public void FamilyIsChosenByARequestTheOtherAccepts()
     {
@@ -415,7 +435,35 @@ public class Part08SocialTests : IDisposable
         Click("topShared/uiRootMin/anchorLT/btn_return");
         Click("wnd_Main/btn_family");
         Click("wnd_FamilySelect/Button/button_PB");
-        Assert.True(Frames(1, () => "p08famB" == Find("wnd_FamilyWnd/uiRootMin/Peers/peopleitem207/root/LabelName 3").GetComponent<UILabel>().text));
+        const string Place = "wnd_FamilyWnd/uiRootMin/Peers/peopleitem207/";
+        Assert.True(Frames(1, () => "p08famB" == Find(Place + "root/LabelName 3").GetComponent<UILabel>().text));
+        // Parting with no break card costs diamonds: the first online grade's are taken first.
+        CDataArray award = new CDataArray();
+        award.Push((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD);
+        award.Push(5);
+        award.Push(0);
+        award.Flush();
+        Click(Place.TrimEnd('/'));
+        Click(Place + "activeRoot/btn_polie");
+        Accept();
+        Accept();
+        Assert.True(Frames(1, () => CTextHelp.GetInstance().GetText("PingBtn") == Find(Place + "root/LabelName 3").GetComponent<UILabel>().text));
+    }
+
+    // A guild chosen in the guild list is joined with the list's join button.
+    [Fact]
+    public void GuildJoinedFromItsList()
+    {
+        m_Harness.EnterLobbyScene("p08listA");
+        COtherRole b = Other("p08listB");
+        b.Custom((int)CustomClient.CustomClient_Request_Create_Guild, "List8", 1);
+        Assert.True(b.Has((int)CustomServer.CustomServer_CREATE_GUILD_RESULT));
+        Click("wnd_Main/btn_guild");
+        const string Row = "wnd_Guild/GuildList/GuildListView/Controler/item0";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Row + "/name")));
+        Click(Row);
+        Click("wnd_Guild/GuildList/Common/WndMain/btnJoin");
+        Assert.True(Frames(1, () => CGuildManager.GetInstance().IsAlreayInGuild()));
     }
 
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
