@@ -17,10 +17,17 @@ public static class CScenesPart09
                 Main + "/anchorTop/btnChooseScene:OnClkChooseScene", Main + "/anchorTop/btnChooseMode:OnClkChooseMode",
                 Main + "/anchorTR/btnInvite:OnClkShowInvite", Main + "/anchorRB/rootHeart/Btn_Red:OnClkChooseHeartRed",
                 Main + "/anchorRB/rootHeart/Btn_Blue:OnClkChooseHeartBlue"),
-            Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback"),
-            List(Room + "/anchorLB/ChatContentListView", "roomChatCell"), List(Room + "/anchorLB/MessageListView", "roomMessageCell")));
+            Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback", Chat + "/root/Btn_ChooseMsg:OnClickCallback"),
+            List(Room + "/anchorLB/ChatContentListView", "roomChatCell"), List(Room + "/anchorLB/MessageListView", "roomMessageCell"),
+            new string[] { Room + "/anchorLB/MessageListView:UIPanel.clipRange=0,0,200,240", Room + "/anchorLB/MessageListView:GameObject.activeSelf=false",
+                Room + "/anchorLB/ChatContentListView:UIPanel.clipRange=0,0,200,240" }));
         EngineHost.RegisterPrefab("roomChatCell", "roomChatCell:uiWaitingRoomChatCell", "roomChatCell:DMListViewItem");
-        EngineHost.RegisterInactivePrefab("roomMessageCell", "roomMessageCell:uiMessageCell", "roomMessageCell:DMListViewItem");
+        // A quick chat phrase row: 24 high with a collider, so a click picks it in the list (its clip 200x240, as the chat's:
+        // rows outside a list's clip are hidden).
+        EngineHost.RegisterInactivePrefab("roomMessageCell", "roomMessageCell:uiMessageCell", "roomMessageCell:DMListViewItem",
+            "roomMessageCell:DMListViewItem.m_ActiveLength=24", "roomMessageCell:DMListViewItem.m_DisactiveLength=24",
+            "roomMessageCell:BoxCollider.center=0,-12,0", "roomMessageCell:BoxCollider.size=200,24,1");
+        const string Pwd = "wnd_CreateRoom/Panel/uiPasswordCheck";
         EngineHost.RegisterPrefab("wnd_CreateRoom", Join(
             new string[] { "wnd_CreateRoom:ScenePersonalDanceHall", "wnd_CreateRoom/Panel/details:uiRoomDetail",
                 "wnd_CreateRoom/Panel/searchRoom:uiSearchRoom", "wnd_CreateRoom/Panel/createRoom:uiCreateRoom",
@@ -32,7 +39,10 @@ public static class CScenesPart09
                 "wnd_CreateRoom/Panel/rommList/btn_quickJoin:OnQuickJoin", "wnd_CreateRoom/Panel/rommList/btn_refresh:OnRefreash"),
             Buttons("wnd_CreateRoom/Panel/createRoom", "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_ok:OnConfirm"),
             Buttons("wnd_CreateRoom/Panel/searchRoom", "wnd_CreateRoom/Panel/searchRoom/uiRootMin/searchBox/btn_ok:OnConfirm"),
-            Buttons("wnd_CreateRoom/Panel/details", "wnd_CreateRoom/Panel/details/uiRootMin/roomDetail/btn_ok:OnConfirm")));
+            Buttons("wnd_CreateRoom/Panel/details", "wnd_CreateRoom/Panel/details/uiRootMin/roomDetail/btn_ok:OnConfirm"),
+            // A locked room's password box (beside the detail, which opens it).
+            new string[] { Pwd + ":uiPassWordCheck", Pwd + "/uiRootMin/checkBox/input_SearchKey:UIInput", Pwd + ":GameObject.activeSelf=false" },
+            Buttons(Pwd, Pwd + "/uiRootMin/checkBox/btn_ok:OnConfirm", Pwd + "/uiRootMin/checkBox/btn_close:OnClose")));
         EngineHost.RegisterPrefab("roomRow", Join(new string[] { "roomRow:uiRoomRow", "roomRow:DMListViewItem" },
             Cell("roomRow/root/room1"), Cell("roomRow/root/room2"), Cell("roomRow/root/room3")));
         EngineHost.RegisterInactivePrefab("wnd_RoomSetting", Join(new string[] { "wnd_RoomSetting:uiRoomSetting" },
@@ -52,7 +62,27 @@ public static class CScenesPart09
                 "wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeCrownlNormal:OnButtonClickProc",
                 "wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeClassicalBattle:OnButtonClickProc",
                 "wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeClassicalHeart:OnButtonClickProc")));
-        EngineHost.RegisterPrefab("wnd_WaitingRoomInvite", "wnd_WaitingRoomInvite:uiWaitingRoomInvite");
+        // The scene choice: five scene slots turned by the last/next buttons; OK sends the scene in the middle.
+        const string Scene = "wnd_ChooseScene";
+        EngineHost.RegisterInactivePrefab(Scene, Join(new string[] { Scene + ":uiChooseScene", Scene + ":DMCDCirculateScrollView" },
+            System.Array.ConvertAll(new int[] { 0, 1, 2, 3, 4 }, i => Scene + "/Panel/scene/scene" + i + ":DMCDScrollViewItem"),
+            Buttons(Scene, Scene + "/Panel/btnOK:OnButtonClicked", Scene + "/Panel/btnClose:OnButtonClicked",
+                Scene + "/Panel/btnLastScene:OnButtonClicked", Scene + "/Panel/btnNextScene:OnButtonClicked")));
+        // The invite window: its system and friend tabs, rows of invitees, select all and invite.
+        const string Invite = "wnd_WaitingRoomInvite";
+        EngineHost.RegisterPrefab(Invite, Join(new string[] { Invite + ":uiWaitingRoomInvite" }, List(Invite + "/InviteeListView", "inviteeRow"),
+            Buttons(Invite, Invite + "/uiRootMin/lblSystem:OnClkInviteLabel", Invite + "/uiRootMin/lblFriend:OnClkInviteLabel",
+                Invite + "/uiRootMin/btnSelectAll:OnClkSelectAll", Invite + "/uiRootMin/btnInvite:OnClkInvite", Invite + "/uiRootMin/btnClose:OnClkHideInvite")));
+        // An invitee row: a tap (press and release) on its unselected face selects it, on its selected face unselects it.
+        EngineHost.RegisterInactivePrefab("inviteeRow", "inviteeRow:uiWaitingRoomInviteItem", "inviteeRow:DMListViewItem",
+            "inviteeRow/root/subWndNotSelected:UIButtonMessage", "inviteeRow/root/subWndNotSelected:UIButtonMessage.target=inviteeRow",
+            "inviteeRow/root/subWndNotSelected:UIButtonMessage.trigger=OnPress", "inviteeRow/root/subWndNotSelected:UIButtonMessage.functionName=OnPressItem",
+            "inviteeRow/root/subWndNotSelected:UIButtonMessage", "inviteeRow/root/subWndNotSelected:UIButtonMessage.target=inviteeRow",
+            "inviteeRow/root/subWndNotSelected:UIButtonMessage.trigger=OnRelease", "inviteeRow/root/subWndNotSelected:UIButtonMessage.functionName=OnReleaseItemSel",
+            "inviteeRow/root/subWndSelected:UIButtonMessage", "inviteeRow/root/subWndSelected:UIButtonMessage.target=inviteeRow",
+            "inviteeRow/root/subWndSelected:UIButtonMessage.trigger=OnPress", "inviteeRow/root/subWndSelected:UIButtonMessage.functionName=OnPressItem",
+            "inviteeRow/root/subWndSelected:UIButtonMessage", "inviteeRow/root/subWndSelected:UIButtonMessage.target=inviteeRow",
+            "inviteeRow/root/subWndSelected:UIButtonMessage.trigger=OnRelease", "inviteeRow/root/subWndSelected:UIButtonMessage.functionName=OnReleaseItemUnSel");
         const string Top = "wnd_TopList/RankWindowPanel/anchorRight/Buttons/";
         EngineHost.RegisterPrefab("wnd_TopList", Join(new string[] { "wnd_TopList:uiTopListWnd", "wnd_TopList/RewardWindow:uiTopRewardWnd" },
             List("wnd_TopList/RewardWindow/ItemListRoot/PanelListItem", "topRewardItem"),
@@ -88,8 +118,14 @@ public static class CScenesPart09
         EngineHost.RegisterInactivePrefab("qualifyingRank", "qualifyingRank:uiQualifyingRankItem", "qualifyingRank:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_QualifyingComplete", "wnd_QualifyingComplete:QualifyingStageComplete");
         EngineHost.RegisterPrefab("Wnd_IdolShow", Join(new string[] { "Wnd_IdolShow:ScenePersonalWndIdols", "Wnd_IdolShow/SubWnd_ViewPhoto:uiIdolPhotoView", "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/man:UISprite",
-                "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/woman:UISprite" }, List("Wnd_IdolShow/LB", "idolRow"),
-            List("Wnd_IdolShow/Search/LB", "idolRow")));
+                "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/woman:UISprite", "Wnd_IdolShow/SubWnd_EditPhoto:uiPhotoEdit",
+                "Wnd_IdolShow/XXPanel:GameObject.activeSelf=false", "Wnd_IdolShow/SubWnd_EditPhoto:GameObject.activeSelf=false" },
+            List("Wnd_IdolShow/LB", "idolRow"), List("Wnd_IdolShow/Search/LB", "idolRow"),
+            // The sex tab shown switches to the other sex; the own card's upload opens the camera/album choice, whose photo is cropped and sent.
+            Buttons("Wnd_IdolShow", "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/man:ChooseWomanOrManData",
+                "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/woman:ChooseWomanOrManData", "Wnd_IdolShow/XXPanel/btn_camera:OnClkPhotoDeviceCamera",
+                "Wnd_IdolShow/XXPanel/btn_album:OnClkPhotoDevicePhotoLib", "Wnd_IdolShow/XXPanel/btn_cancel:OnClkCanclePhotoDevice"),
+            Buttons("Wnd_IdolShow/SubWnd_EditPhoto", "Wnd_IdolShow/SubWnd_EditPhoto/Panel/rootMin/btn_ok:OnClkOK")));
         EngineHost.RegisterPrefab("idolRow", "idolRow:uiIdolCellMng", "idolRow:DMListViewItem");
         // The gift window: two pages of eight gift cells, each a click to give it.
         const string Gift = "wnd_IdolShowGift";
@@ -102,7 +138,7 @@ public static class CScenesPart09
         // An unfolded idol card: its collect button's two states, the photo albums' slots (5, own 4).
         EngineHost.RegisterInactivePrefab("LBZ", Join(new string[] { "LBZ/card/NR/shoucang/off:UISprite", "LBZ/card/NR/shoucang/on:UISprite" },
             Album("LBZ/card/photoAlbum", 5), Album("LBZ/card/photoSelfAlbum", 4), new string[] { "LBZ/card:uiIdolCell",
-                "LBZ/card/NR/jdt/Gifts/button:UIButtonMessage.functionName=OnGiveGift" }));
+                "LBZ/card/NR/jdt/Gifts/button:UIButtonMessage.functionName=OnGiveGift", "LBZ/card/NR/upLoadBt:UIButtonMessage.functionName=UpLoadPhoto" }));
         EngineHost.RegisterPrefab("topListPage", "topListPage:uiTopListOnePage", "topListPage:DMListViewItem");
         EngineHost.RegisterPrefab("topRewardItem", "topRewardItem:uiTopRewardItem", "topRewardItem:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_FashionStars", "wnd_FashionStars:uiFashionStar");

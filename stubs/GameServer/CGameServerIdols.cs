@@ -6,7 +6,7 @@ using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    // Gifts an idol has been given (no photos are kept: nothing here uploads one).
+    // Gifts an idol has been given.
     Dictionary<long, int> m_IdolGifts = new Dictionary<long, int>();
 
     void RegisterIdols()
@@ -52,12 +52,18 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: page, idol. Answer: the idol, praises, praised, gifts, clothes and its photos (none).
+    /// Request: page, idol. Answer: the idol, praises, praised, gifts, clothes, then the count and ids
+    /// of the photos kept for it (uploaded from the card or the idol show).
     /// </summary>
     void OnIdolDetail(CServerLink link, List<object> units)
     {
         long idol = (long)units[2];
-        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Response_Idol_Details, idol, 0, 0, IdolGifts(idol), 0, 0));
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_Response_Idol_Details, idol, 0, 0, IdolGifts(idol), 0, PhotoIDs(idol).Count };
+        foreach (long id in PhotoIDs(idol))
+        {
+            reply.Add(id);
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
 
     /// <summary>

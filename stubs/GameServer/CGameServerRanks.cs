@@ -41,20 +41,20 @@ public partial class CGameServer
     /// <summary>
     /// Request: list (type + 1), version. Answer: the list, version 1 (the whole list), the
     /// asker's rank (0 none), count, then each role: rank, id, name, photo, sex, vip, value,
-    /// guild, guild name, member level, head box. Roles rank by value (the experience on the level
-    /// list, else 0), then in the order they came; guild and couple lists are empty here.
+    /// guild, guild name, member level, head box. Roles rank by value (the level on the level list,
+    /// else 0), then in the order they came; guild and couple lists are empty here.
     /// </summary>
     void OnTopList(CServerLink link, List<object> units)
     {
         int type = (int)units[1];
         List<CAccount> roles = TOP_GUILD == type || TOP_GUILD_WEEK == type || TOP_LOVERS == type ? new List<CAccount>()
             : new List<CAccount>(m_Accounts.Values).FindAll(x => null != x.Name);
-        roles.Sort((a, b) => TOP_LEVEL == type && a.Experience != b.Experience ? b.Experience.CompareTo(a.Experience) : a.UserID.CompareTo(b.UserID));
+        roles.Sort((a, b) => TOP_LEVEL == type && a.Level != b.Level ? b.Level.CompareTo(a.Level) : a.UserID.CompareTo(b.UserID));
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_TOPLIST_INFORMATION, type, 1,
             roles.FindIndex(x => x.UserID == link.UserID) + 1, roles.Count };
         for (int i = 0; i < roles.Count; ++i)
         {
-            reply.AddRange(new object[] { i + 1, roles[i].UserID, roles[i].Name, 0L, (int)roles[i].Sex, 0, TOP_LEVEL == type ? (long)roles[i].Experience : 0L, 0, "", 0, -1 });
+            reply.AddRange(new object[] { i + 1, roles[i].UserID, roles[i].Name, 0L, (int)roles[i].Sex, 0, TOP_LEVEL == type ? (long)roles[i].Level : 0L, 0, "", 0, -1 });
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }

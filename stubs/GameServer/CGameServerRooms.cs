@@ -23,6 +23,8 @@ public partial class CGameServer
     const int ROOM_MAX_MEMBERS = 4;
     const int ROOM_PAGE_SIZE = 6;
     const int ROOM_NAME_MAX = 14;
+    // Classic keys, their song level, and the newcomer rooms that play easy only.
+    const int KEY_MODE_CLASSICS = 1, MUSIC_LEVEL_CLASSICAL = 10, ROOM_ONLY_EASY = 1;
     List<CRoomState> m_Rooms = new List<CRoomState>();
     int m_NextRoomID = 1;
     List<long> m_BackToRoom = new List<long>();
@@ -40,6 +42,26 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_START_DANCE_MANUAL] = OnStartDance;
         m_CustomHandlers[1094] = OnChooseTeam;
         m_CustomHandlers[(int)CustomClient.CustomClient_RestartGame] = OnContinueRoom;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_INVITE_LIST] = OnInviteList;
+    }
+
+    /// <summary>
+    /// The invite window's system list (1018). Answer: count, then each other role online in the
+    /// lobby (in no room) as a friend row.
+    /// </summary>
+    void OnInviteList(CServerLink link, List<object> units)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_GET_INVITE_LIST, 0 };
+        foreach (CServerLink other in m_Links.ToArray())
+        {
+            CAccount acc = FindUser(other.UserID);
+            if (other.UserID != link.UserID && null != acc && null != acc.Name && null == RoomOf(other.UserID) && !reply.Contains(other.UserID))
+            {
+                reply.AddRange(FriendRow(acc));
+                reply[1] = (int)reply[1] + 1;
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
 
     /// <summary>
@@ -190,7 +212,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: room id, level, main type. Answer: 1 no such room, else 0, host, level, id, name,
-    /// state (1 waiting, 2 dancing), men, women, password flag, play mode, song, song level,
+    /// state (0 waiting, 1 dancing), men, women, password flag, play mode, song, song level,
     /// random range, key mode, master, scene, main type (the name a fixed field of 32 characters), then each member: id, name, sex, level, host flag.
     /// </summary>
     void OnQueryRoom(CServerLink link, CWireReader r)
@@ -203,7 +225,7 @@ public partial class CGameServer
             return;
         }
         List<long> men = room.Members.FindAll(x => 1 != FindUser(x).Sex), women = room.Members.FindAll(x => 1 == FindUser(x).Sex);
-        CWireWriter w = Msg(enumS2C.SERVER_ROOM_INFO).Byte(0).Long(room.Host).Int(room.RoomType).Int(room.ID).Fixed(room.Name, 32).Int(2 == room.State ? 2 : 1)
+        CWireWriter w = Msg(enumS2C.SERVER_ROOM_INFO).Byte(0).Long(room.Host).Int(room.RoomType).Int(room.ID).Fixed(room.Name, 32).Int(2 == room.State ? 1 : 0)
             .Int(men.Count).Int(women.Count).Int(string.IsNullOrEmpty(room.Password) ? 0 : 1).Int(room.PlayMode).Int(room.MusicId).Int(room.MusicLevel)
             .Int(0).Int(room.KeyMode).Long(0).Int(room.StageModel).Int(room.MainType);
         men.AddRange(women);
@@ -215,8 +237,9 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// The host's change of the room: 1 stage (id), 2 song (id, level), 3 modes (play, key),
-    /// 5 name, 6 password; the new scene properties go to every member.
+    /// The host's change of the room: 1 stage (id), 2 song (id, level), 3 modes (play, key; a change of
+    /// key mode sets the song's level as the song choice would: 10 classic, else easy in a newcomer
+    /// room, normal otherwise), 5 name, 6 password; the new scene properties go to every member.
     /// </summary>
     void OnChangeRoomInfo(CServerLink link, List<object> units)
     {
@@ -230,7 +253,15 @@ public partial class CGameServer
         {
             case 1: room.StageModel = (int)units[2]; Props(w, "StageModel", room.StageModel); break;
             case 2: room.MusicId = (int)units[2]; room.MusicLevel = (int)units[3]; Props(w, "MusicId", room.MusicId, "MusicLevel", room.MusicLevel); break;
-            case 3: room.PlayMode = (int)units[2]; room.KeyMode = (int)units[3]; Props(w, "PlayMode", room.PlayMode, "KeyMode", room.KeyMode); break;
+            case 3:
+                if (room.KeyMode != (int)units[3])
+                {
+                    room.MusicLevel = KEY_MODE_CLASSICS == (int)units[3] ? MUSIC_LEVEL_CLASSICAL : ROOM_ONLY_EASY == room.RoomType ? 0 : 1;
+                }
+                room.PlayMode = (int)units[2];
+                room.KeyMode = (int)units[3];
+                Props(w, "PlayMode", room.PlayMode, "KeyMode", room.KeyMode, "MusicLevel", room.MusicLevel);
+                break;
             case 5: room.Name = (string)units[2]; Props(w, "RoomName", room.Name); break;
             case 6: room.Password = (string)units[2]; Props(w, "RoomPwd", room.Password); break;
             default: return;

@@ -70,7 +70,7 @@ public class Part09RoomsTests : IDisposable
         return IHelp.GetSceneManager().GetSceneNetProperty().GetWideStr(name, "");
     }
 
-    // The host makes a room in the hall, sets its song (easy only in a newcomer room), mode and name, chats; another player
+    // The host makes a room in the hall, sets its song (easy only in a newcomer room), stage, mode and name, chats; another player
     // enters (its model shown) and readies; the host's start takes both into the stage.
     [Fact]
     public void RoomIsCreatedSetChattedAndStartedIntoTheStage()
@@ -91,12 +91,19 @@ public class Part09RoomsTests : IDisposable
         Frames(20);
         Click("wnd_ChooseSong/chooseSongs/listPanel/songList/Controler/item0/cd/cd2");
         Click("wnd_ChooseSong/details/uiRootMin/root/btnOK");
+        Click(Room + "anchorTop/btnChooseScene");
+        Click("wnd_ChooseScene/Panel/btnNextScene");
+        Frames(10); // a turn of the scenes takes a quarter second
+        Click("wnd_ChooseScene/Panel/btnNextScene");
+        Assert.Equal("Garden Stage", EngineHost.Find(Cam + "/wnd_ChooseScene/Panel/scene/sceneName").GetComponent<UILabel>().text);
+        Click("wnd_ChooseScene/Panel/btnOK");
         Click(Room + "anchorTop/btnChooseMode");
         Click("wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoBattle");
         Click("wnd_ChooseMode/uiRootMin/btnOK");
         CProperty scene = IHelp.GetSceneManager().GetSceneNetProperty();
         Assert.True(Frames(1, () => "Hall Ten" == SceneText("RoomName") && 101 == scene.GetInt("MusicId", 0) && 0 == scene.GetInt("MusicLevel", -1)
-            && (int)ENUM_PLAY_MODE.PLAY_MODE_BATTLE == scene.GetInt("PlayMode", 0)));
+            && (int)ENUM_PLAY_MODE.PLAY_MODE_BATTLE == scene.GetInt("PlayMode", 0) && 2 == scene.GetInt("StageModel", 0)));
+        Assert.Equal("Garden Stage", EngineHost.Find(Cam + "/" + Room + "anchorTop/btnChooseScene/root/Label").GetComponent<UILabel>().text);
 
         COtherRole guest = Other("p09guest");
         guest.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_ROOM).Int(0).Int(0).Int((int)CRoomMananger.GetInstance().CurRoomType)
@@ -123,15 +130,16 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => InLevel("waitingroom") && null != EngineHost.Find(guest.UserID.ToString())));
     }
 
-    // Another player's room is in the hall's list and found by its number; its detail enters it;
-    // the ready button readies; the owner's start takes the guest into the stage.
+    // Another player's locked room is in the hall's list and found by its number; its detail asks for
+    // the password, which refuses a wrong one and enters with the right one; the ready button readies;
+    // the owner's start takes the guest into the stage.
     [Fact]
     public void RoomIsListedFoundEnteredReadiedAndStarted()
     {
         m_Harness.EnterLobbyScene("p09guest");
         COtherRole owner = Other("p09owner");
         owner.Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROOM).Int(2000).Int(0).Int((int)CRoomMananger.RoomType.RoomType_NewPlayer)
-            .Int(0).Int(0).Str("Guest Hall").Str(""));
+            .Int(0).Int(0).Str("Guest Hall").Str("12"));
         Assert.True(owner.Has((short)enumS2C.SERVER_ENTRY_SCENE));
         Click("wnd_Main/btn_createRoom");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_CreateRoom/GameObject").Contains("\"Guest Hall\"")));
@@ -141,6 +149,20 @@ public class Part09RoomsTests : IDisposable
         Click(Hall + "searchRoom/uiRootMin/searchBox/btn_ok");
         Assert.True(Frames(1, () => "Guest Hall" == EngineHost.Find(Cam + "/" + Hall + "details/uiRootMin/roomDetail/left/left3/name").GetComponent<UILabel>().text));
         Click(Hall + "details/uiRootMin/roomDetail/btn_ok");
+        // The box takes one try in two seconds (of the clock since the start, whose frames the engine counts).
+        const string Pwd = Hall + "uiPasswordCheck/uiRootMin/checkBox/";
+        Frames(40);
+        EngineHost.Find(Cam + "/" + Pwd + "input_SearchKey").GetComponent<UIInput>().value = "99";
+        Click(Pwd + "btn_ok");
+        // The root's tick (the game controller's, in the game) shows the hint.
+        Assert.True(Frames(1, () =>
+        {
+            CRoot.GetInstance().OnTick(0.05f);
+            return "Wrong password." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text;
+        }));
+        Frames(40);
+        EngineHost.Find(Cam + "/" + Pwd + "input_SearchKey").GetComponent<UIInput>().value = "12";
+        Click(Pwd + "btn_ok");
         Assert.True(Frames(1, () => InLevel("waitingroom")));
         Frames(5);
 
@@ -162,7 +184,7 @@ public class Part09RoomsTests : IDisposable
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New2-total/child_button_root/level");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_TopList/AnchorRight/PanelListLevel").Contains("\"p09second\"")));
         Assert.Equal(2, CTopListManager.GetInstance().GetCount(enumTopListType.enumTopList_TotalLevel));
-        Assert.Equal(0L, CTopListManager.GetInstance().GetItem(enumTopListType.enumTopList_TotalLevel, 0)._value);
+        Assert.Equal(1L, CTopListManager.GetInstance().GetItem(enumTopListType.enumTopList_TotalLevel, 0)._value);
 
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/btn_growth");
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New1-week/child_button_root/score");

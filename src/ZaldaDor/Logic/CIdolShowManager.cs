@@ -520,13 +520,13 @@ namespace ZaldaDor.Logic
         public void ChooseWomanOrMan(bool isWoman)
         {
             // The cached list is cleared before the request so the interface does not show the
-            // other sex's entries while the reply is pending. On the HitRank page, HitRankList
-            // must exist or Clear throws.
+            // other sex's entries while the reply is pending. The popularity list's page is
+            // HitRankList (the window's) or HitRank.
             if (isWoman == true)
             {
-                if (CurrentPage == enumIdolShowPage.enumIdowShowPageHitRank)
+                if (CurrentPage == enumIdolShowPage.enumIdowShowPageHitRank || CurrentPage == enumIdolShowPage.enumIdolShowPageHitRankList)
                 {
-                    s_listIdols[enumIdolShowPage.enumIdolShowPageHitRankList].Clear();
+                    ClearPerList(enumIdolShowPage.enumIdolShowPageHitRankList);
                     RequestHitRankList((int)enumRankOrderSex.Woman);
                 }
                 if (CurrentPage == enumIdolShowPage.enumIdolShowPageTop10)
@@ -537,9 +537,9 @@ namespace ZaldaDor.Logic
             }
             else
             {
-                if (CurrentPage == enumIdolShowPage.enumIdowShowPageHitRank)
+                if (CurrentPage == enumIdolShowPage.enumIdowShowPageHitRank || CurrentPage == enumIdolShowPage.enumIdolShowPageHitRankList)
                 {
-                    s_listIdols[enumIdolShowPage.enumIdolShowPageHitRankList].Clear();
+                    ClearPerList(enumIdolShowPage.enumIdolShowPageHitRankList);
                     RequestHitRankList((int)enumRankOrderSex.Man);
                 }
                 if (CurrentPage == enumIdolShowPage.enumIdolShowPageTop10)

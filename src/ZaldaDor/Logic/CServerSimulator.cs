@@ -7,7 +7,8 @@ namespace ZaldaDor.Logic
     /// <summary>
     /// Stands in for the server toward the PVE stage's NPC dancers: they live only on this
     /// client, so their ready notices are kept here (all in: all are ready) instead of going to the server, and the
-    /// sections' results (the player's and the NPCs') and, after the last one, the song's are answered here.
+    /// sections' results (the player's and the NPCs') and, after the last one, the song's are answered here;
+    /// the stage's result then goes to the server.
     /// </summary>
     public class CServerSimulator
     {
@@ -117,7 +118,29 @@ namespace ZaldaDor.Logic
                 end.Push(m_Wins.ContainsKey(npc.GetUserID()) ? m_Wins[npc.GetUserID()] : 0);
                 end.Push(npc.GetCombo());
             }
+            // The earnings: PVE pays no experience or gold of itself (base and added each).
+            for (int i = 0; i < 4; ++i)
+            {
+                end.Push(0);
+            }
             CCustomMsgProc.OnMusicEndResult(end);
+            if (null != stage && PVE_MODE.PVE_MODE_PERSONAL == CPveManager.CurMode)
+            {
+                SendStageResult(stage);
+            }
+        }
+
+        // The stage's result goes to the server, which keeps the stages passed: stage id, stars (none if failed), score.
+        void SendStageResult(CPveStage stage)
+        {
+            int mainLevel = 0, subLevel = 0;
+            CPveManager.GetInstance().GetCurLevel(ref mainLevel, ref subLevel);
+            CDataArray result = new CDataArray();
+            result.Push((int)CustomClient.CustomClient_PVE_SET_RESULT);
+            result.Push(CPveManager.LevelToStageID(mainLevel, subLevel));
+            result.Push(stage.IsPassed() ? stage.GetPassStarCount() : 0);
+            result.Push(m_Score);
+            result.Flush();
         }
     }
 }
