@@ -135,11 +135,15 @@ public static class CScenes
         EngineHost.RegisterInactivePrefab("wnd_ShopBuying", Join(Scripts("wnd_ShopBuying", "ScenePersonalShopbuying"), Buttons("wnd_ShopBuying",
             "uiRootMin/btn_ok:OnConfirm", "uiRootMin/btn_close:OnClose", "uiRootMin/Infor/day7:OnClk7", "uiRootMin/Infor/day999:OnClkForever",
             "uiRootMin/Infor/paywayroot/point1BT:OnClkDimond", "uiRootMin/Infor/paywayroot/point2BT:OnClkBindDimond")));
-        EngineHost.RegisterInactivePrefab("wnd_SendEquip", Join(Scripts("wnd_SendEquip/subWnd_TargetList", "DMListView"),
+        // The present's target list: a role's cell clicked (the list's clip range picks the row under the pointer) is the target.
+        EngineHost.RegisterInactivePrefab("wnd_SendEquip", Join(Scripts("wnd_SendEquip/subWnd_TargetList", "DMListView", "m_childPath=Prefab/ui/avatar/sendEquipCell"),
+            Scripts("wnd_SendEquip/subWnd_TargetList", "UIPanel", "clipRange=0,0,200,600"),
             Scripts("wnd_SendEquip", "ScenePersonalSendEquip"), Buttons("wnd_SendEquip", "subWnd_main/uiRootMin/btnSearch:OnBtnClickedProc",
             "subWnd_main/uiRootMin/btnOK:OnBtnClickedProc", "subWnd_main/uiRootMin/btnCancel:OnBtnClickedProc",
             "subWnd_main/uiRootMin/label/btnFriend:OnBtnClickedProc", "subWnd_main/uiRootMin/label/btnFocused:OnBtnClickedProc",
             "subWnd_main/uiRootMin/label/btnFans:OnBtnClickedProc")));
+        EngineHost.RegisterInactivePrefab("sendEquipCell", Join(Scripts("sendEquipCell", "DMListViewItem", "m_ActiveLength=24", "m_DisactiveLength=24"),
+            Scripts("sendEquipCell", "ScenePersonalSendEquipCell"), Scripts("sendEquipCell", "BoxCollider", "center=0,-12,0", "size=200,24,1")));
         EngineHost.RegisterInactivePrefab("wnd_ChangeName", Join(Scripts("wnd_ChangeName", "uiChangeName"), Buttons("wnd_ChangeName",
             "Panel/root/Min/Button/Random:OnClickButton", "Panel/root/Min/Button/Confirm:OnClickButton", "Panel/root/Min/Button/Cancel:OnClickButton")));
         EngineHost.RegisterInactivePrefab("wnd_Balance", Scripts("wnd_Balance", "BalanceWnd"));
@@ -150,12 +154,18 @@ public static class CScenes
             Scripts(PkgList + "/PanelBtnList", "uiBtnList"),
             Scripts(PkgList + "/PageGroup", "ItemPageGroup"),
             Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"),
+            // Its shop button opens the shop and the small shop over it.
+            Buttons("wnd_MyPackage", "Panel/Wnd_PkgRoot/anchorRight/btn_shop:OnClkToShop"),
             Buttons(PkgList + "/PageGroup", "Head_Mark_Tool:OnClickProp", "Head_Mark_Dress:OnClickEquip", "Head_Mark_Ornament:OnClickJeweler")));
         EngineHost.RegisterInactivePrefab("pkgItemRow", Join(Scripts("pkgItemRow", "DMListViewItem"), PkgItem("Btn0"), PkgItem("Btn1"), PkgItem("Btn2"),
             Scripts("pkgItemRow", "ScenePersonalPkgItemGroup")));
         EngineHost.RegisterInactivePrefab("wnd_SystemSet", Join(Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"),
             Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept"), CScenesPart10.ContactCustomer("wnd_SystemSet"),
-            Buttons("wnd_SystemSet", "Root/anchorRB/btn_ChangeAccout:OnClickChangeAccout")));
+            // The question pages are hidden until the contact button opens them.
+            new string[] { "wnd_SystemSet/ContactCustomer:GameObject.activeSelf=false" },
+            Buttons("wnd_SystemSet", "Root/anchorRB/btn_ChangeAccout:OnClickChangeAccout", "Root/anchorRB/btn_Introduction:OnClkIntroduction",
+                "Root/anchorRB/btn_OfficialReport:OnClkOfficialReport", "Root/anchorRB/btn_TrueNameAuthenticate:OnClkTrueNameAuthenticate",
+                "Root/anchorRB/btn_DownLoadFull:OnClkDownLoadFull")));
         EngineHost.RegisterPrefab("wnd_MessageBox", Join(Scripts("wnd_MessageBox", "uiMessageBox"),
             Buttons("wnd_MessageBox", "uiRootMin/uiRoot/Button/btnOK:OnClkOK", "uiRootMin/uiRoot/Button/btnClose:OnClkCancel")));
         EngineHost.RegisterPrefab("wnd_MessageHint", Scripts("wnd_MessageHint", "uiMessageHint"));
@@ -188,6 +198,7 @@ public static class CScenes
         CScenesPart09.Register();
         CScenesPart08.Register();
         CScenesPart07Trade.Register();
+        CScenesPart07Lobby.Register();
     }
 
     // The start, login, loading, create-role and introduction scenes' root is "UI Root (2D)", as their scripts find it;

@@ -135,7 +135,7 @@ public static partial class CScenesPart10
         string at = wnd + "/ContactCustomer";
         return Join(new string[] { at + ":uiManageQuestion", at + "/root/SubmitUI:uiSubmitQuestion", at + "/root/QuestionList:uiQuestionList",
                 at + "/root/ChatList:uiChatDetail" },
-            Button(wnd, "btn_contact", "OnClkContact"),
+            Button(wnd, "Root/anchorRB/btn_Contact", "OnClkContact"),
             Button(at + "/root/SubmitUI", "Button/send", "SubmitQuestion"),
             Button(at + "/root/SubmitUI", "Button/feedback", "MyQuestionClicked"),
             List(at + "/ListRoot/QuestionList", "questionitem"),

@@ -97,14 +97,20 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: goods, count. Paid with contribution while the stock lasts: the goods go to the
-    /// bag and their entry is sent again; nothing happens when the role cannot pay.
+    /// bag and their entry is sent again. A refusal is a hint: sold out or not enough contribution.
     /// </summary>
     void OnContriBuy(CServerLink link, List<object> units)
     {
         int i = Array.FindIndex(s_ContriGoods, g => g[0] == Arg(units, 1));
         int count = Arg(units, 2);
-        if (i < 0 || count <= 0 || count > m_ContriLeft[i] || Contribution(link.UserID) < s_ContriGoods[i][2] * count)
+        if (i < 0 || count <= 0 || count > m_ContriLeft[i])
         {
+            SendHint(link, "Sorrygoodshavebeensoldout");
+            return;
+        }
+        if (Contribution(link.UserID) < s_ContriGoods[i][2] * count)
+        {
+            SendHint(link, "contri_shop_error");
             return;
         }
         m_Contributions[link.UserID] = Contribution(link.UserID) - s_ContriGoods[i][2] * count;

@@ -7,27 +7,31 @@ using ZaldaDor.Net.Protocol;
 public partial class CGameServer
 {
     // Goods on sale: config id (also the goods' id, as the shop's windows send it), equip type (the
-    // shop page), gold price, diamond price, tag (2 normal, 4 hot, 13 group buying), quality. Clothes
-    // of 2xxxxxxx are for women, 1xxxxxxx for men, props for both.
+    // shop page: clothes 1-16, props 31 presents, 33 workshop, 34 interaction, 35 functions), gold
+    // price, diamond price, tag (2 normal, 4 hot, 13 group buying), quality. Clothes of 2xxxxxxx are
+    // for women, 1xxxxxxx for men, props for both.
     static readonly int[][] s_Goods =
     {
         new int[] { 10700001, 3, 300, 0, GROUP_TAG, 2 },
         new int[] { 11300001, 4, 200, 0, 4, 1 },
         new int[] { 20700001, 3, 0, 50, 2, 3 },
-        new int[] { 30001, 0, 20, 0, 2, 1 },
-        new int[] { 10001, 0, 100, 0, 2, 1 },
-        new int[] { 80001, 0, 50, 0, 2, 1 },
-        new int[] { 80101, 0, 10, 0, 2, 1 },
-        new int[] { 6, 0, 100, 0, 2, 1 },
+        new int[] { 30001, 31, 20, 0, 2, 1 },
+        new int[] { 10001, 35, 100, 0, 2, 1 },
+        new int[] { 80001, 33, 50, 0, 2, 1 },
+        new int[] { 80101, 33, 10, 0, 2, 1 },
+        new int[] { 6, 35, 100, 0, 2, 1 },
         new int[] { 10700002, BRAND_PAGE, 500, 0, 4, 3 },
-        new int[] { 70001, 0, 50, 0, 2, 2 },
-        new int[] { 70101, 0, 20, 0, 2, 1 },
-        new int[] { 10403, 0, 30, 0, 2, 1 },
-        new int[] { 20004, 0, 20, 0, 2, 1 },
-        new int[] { 30005, 0, 10, 0, 2, 1 },
-        new int[] { 30006, 0, 10, 0, 2, 1 },
-        new int[] { 30007, 0, 100, 0, 2, 1 },
+        new int[] { 70001, 33, 50, 0, 2, 2 },
+        new int[] { 70101, 33, 20, 0, 2, 1 },
+        new int[] { 10403, 33, 30, 0, 2, 1 },
+        new int[] { 20004, 34, 20, 0, 2, 1 },
+        new int[] { 30005, 34, 10, 0, 2, 1 },
+        new int[] { 30006, 34, 10, 0, 2, 1 },
+        new int[] { 30007, 34, 100, 0, 2, 1 },
     };
+    // Days a good is sold for: a prop for ever, clothes for the 7 days their page price is for.
+    const int PROP_DAYS = 999;
+    const int CLOTHES_DAYS = 7;
     // Group buying: goods of this tag are sold at a discount that grows with the roles that bought
     // them (buyers from, discount in percent), out of a stock, for three days.
     const int GROUP_TAG = 13;
@@ -194,7 +198,7 @@ public partial class CGameServer
     /// <summary>
     /// Request: sex, equip type (a brand's page too), first, last. Answer: sex, equip type, goods
     /// on that page in all, count, then for each: server id, config id, gold, diamonds, days valid
-    /// (0 for ever), tag, quality, owned, a prop's lasting gold and diamond prices.
+    /// (999 for ever), tag, quality, owned, a prop's lasting gold and diamond prices.
     /// </summary>
     void OnShopPage(CServerLink link, List<object> units)
     {
@@ -205,7 +209,9 @@ public partial class CGameServer
         List<int[]> page = new List<int[]>();
         foreach (int[] goods in s_Goods)
         {
-            if (goods[1] == equipType && (goods[0] < 100000 || (goods[0] >= 20000000) == (1 == sex)))
+            // A tab's "All" page (0 dress, 10 ornaments, 30 props) holds the goods of its types.
+            bool onPage = goods[1] == equipType || (0 == equipType % 10 && goods[1] > equipType && goods[1] < equipType + 10);
+            if (onPage && (goods[0] < 100000 || (goods[0] >= 20000000) == (1 == sex)))
             {
                 page.Add(goods);
             }
@@ -218,7 +224,7 @@ public partial class CGameServer
         {
             int[] g = page[i];
             bool prop = g[0] < 10000000;
-            items.AddRange(new object[] { g[0], g[0], g[2], g[3], 0, g[4], g[5], Bag(link.UserID).ContainsKey(g[0]) ? 1 : 0, prop ? g[2] : 0, prop ? g[3] : 0 });
+            items.AddRange(new object[] { g[0], g[0], g[2], g[3], prop ? PROP_DAYS : CLOTHES_DAYS, g[4], g[5], Bag(link.UserID).ContainsKey(g[0]) ? 1 : 0, prop ? g[2] : 0, prop ? g[3] : 0 });
         }
         reply.Add(count);
         reply.AddRange(items);
@@ -226,14 +232,20 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: an item the role must buy to go on. Answer: its goods entry, as on a shop page.
+    /// Request: an item the role must buy to go on. Answer: its goods entry, as on a shop page, or
+    /// the quick buy's result 3 (no such goods).
     /// </summary>
     void OnNeedBuyItem(CServerLink link, List<object> units)
     {
         int[] g = System.Array.Find(s_Goods, x => x[0] == Arg(units, 1));
-        if (null != g)
+        if (null == g)
         {
-            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SIGLE_ITEM_INFO, g[0], g[0], g[2], g[3], 0, g[4], g[5],
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CUSTOMMSG_TEST_BUY_ITEM, 3));
+        }
+        else
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SIGLE_ITEM_INFO, g[0], g[0], g[2], g[3],
+                g[0] < 10000000 ? PROP_DAYS : CLOTHES_DAYS, g[4], g[5],
                 Bag(link.UserID).ContainsKey(g[0]) ? 1 : 0, g[2], g[3]));
         }
     }
@@ -333,6 +345,14 @@ public partial class CGameServer
     void SendMoney(CServerLink link, CAccount acc)
     {
         link.Send(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(acc.UserID).Short(2).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond));
+    }
+
+    /// <summary>
+    /// A system message the client shows as a hint: the text key (of textItem) and no parameters.
+    /// </summary>
+    void SendHint(CServerLink link, string key)
+    {
+        link.Send(Msg(enumS2C.SERVER_SYSTEM_INFO).Short(0).Short(0).Str(key).Byte(0));
     }
 
     void AddToBag(long userID, int configID, int amount)
@@ -487,7 +507,8 @@ public partial class CGameServer
     /// <summary>
     /// Request: config id (then a postal address, for goods sent by post). Paid with the fruit
     /// machine's score and gold while the stock lasts: the goods go to the bag, the score and the
-    /// mall are sent again; nothing happens when the role cannot pay.
+    /// mall are sent again. A refusal is a hint (the client reads no result of its own): sold out,
+    /// not enough score or not enough gold.
     /// </summary>
     void OnMallBuy(CServerLink link, List<object> units)
     {
@@ -495,8 +516,11 @@ public partial class CGameServer
         CAccount acc = FindUser(link.UserID);
         long score;
         m_FruitScores.TryGetValue(link.UserID, out score);
-        if (i < 0 || null == acc || m_MallLeft[i] <= 0 || score < s_MallGoods[i][3] || acc.Gold < s_MallGoods[i][4])
+        string refusal = i < 0 || null == acc || m_MallLeft[i] <= 0 ? "Sorrygoodshavebeensoldout"
+            : score < s_MallGoods[i][3] ? "integral_mall_score_lack" : acc.Gold < s_MallGoods[i][4] ? "fruitNotEnough" : null;
+        if (null != refusal)
         {
+            SendHint(link, refusal);
             return;
         }
         m_FruitScores[link.UserID] = score - s_MallGoods[i][3];

@@ -83,7 +83,8 @@ public partial class CGameServer
     /// <summary>
     /// The shop's present: target name, config id, count, target id, ... The sender pays the goods'
     /// price; the target gets them, and both, when online, are told (sender, target, order 0, one
-    /// present: id, count, 0 days).
+    /// present: id, count, 0 days). A refusal is a hint to the sender: no such target or goods, or
+    /// not enough money.
     /// </summary>
     void OnGiveItem(CServerLink link, List<object> units)
     {
@@ -93,9 +94,14 @@ public partial class CGameServer
         CAccount acc = FindUser(link.UserID);
         CAccount to = FindUser(target);
         int[] goods = System.Array.Find(s_Goods, g => g[0] == gift);
-        if (null == acc || null == to || null == goods || count <= 0 || target == link.UserID
-            || acc.Gold < (long)goods[2] * count || acc.Diamond < goods[3] * count)
+        if (null == acc || null == to || null == goods || count <= 0 || target == link.UserID)
         {
+            SendHint(link, "send_equipment_target_invalid");
+            return;
+        }
+        if (acc.Gold < (long)goods[2] * count || acc.Diamond < goods[3] * count)
+        {
+            SendHint(link, "shop_buy_result_2");
             return;
         }
         acc.Gold -= (long)goods[2] * count;

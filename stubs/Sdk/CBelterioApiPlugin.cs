@@ -28,7 +28,8 @@ namespace ZaldaDor.Framework.Plugin
         public string GetChannelId() { return string.Empty; }
         public string GetAppKey() { return string.Empty; }
         public string GetSecret() { return string.Empty; }
-        public void JumpWebURL(string url) { Log("JumpWebURL " + url); }
+        // A web page opens as the engine opens one (the engine stand-in logs it).
+        public void JumpWebURL(string url) { Application.OpenURL(url); }
         public void ShowLogin(string extraInfo) { Log("ShowLogin: no platform account here"); }
         // The platform logs its account out and tells the game so; with no account logged in here, "0".
         public void SwitchAccount(string extraInfo)

@@ -56,6 +56,8 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(1, () => enumPersonPage.PersonPage_Main == wnd.ActivePage));
         Assert.True(Frames(1, () => "1,000" == EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text));
         Click("wnd_Main/btn_shop");
+        Assert.True(Frames(3, () => enumPersonPage.PersonPage_SmallShop == wnd.ActivePage));
+        Click("wnd_SmallShop/Panel/uiRootMin/closebutton/btn");
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_Shop == wnd.ActivePage));
         Click("topShared/uiRootMin/anchorLT/btn_return");
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_Main == wnd.ActivePage));
@@ -63,17 +65,19 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_MyPackage == wnd.ActivePage));
     }
 
-    // The shop lists the server's goods in rows; a good clicked shows its buttons; the cart button
-    // asks the amount, the balance buys it (the top bar's gold goes down), and an amount the role
-    // cannot pay for is stopped there.
+    // The shop lists the server's goods in rows, props on the tool tab with their price; a good
+    // clicked shows its buttons; the cart button asks the amount, the balance buys it (the top bar's
+    // gold goes down), and an amount the role cannot pay for is stopped there.
     [Fact]
     public void ShopBuysAGoodAndStopsWhatTheRoleCannotPay()
     {
         m_Harness.EnterLobbyScene("p07shop");
         Click("wnd_Main/btn_shop");
+        Click(Tools);
         const string good = "wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item0/000/Btn0";
         Assert.True(Frames(0, () => Gold() > 0 && null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
         Assert.Contains("\"Rose\"", EngineHost.Tree(Cam + "/" + good + "/itemUIRoot/Label_Name"));
+        Assert.Equal("20", EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Price").GetComponent<UILabel>().text);
         long gold = Gold();
         int roses = CPropManager.GetInstance().GetPropAmount(30001);
         BuyFromCart(good, false);
@@ -85,6 +89,8 @@ public class Part07LobbyTests : IDisposable
         Assert.Equal(enumPersonPage.PersonPage_Blance, CWndController.GetInstance().ActivePage);
         Assert.Equal(gold - 20, Gold());
     }
+
+    const string Tools = "wnd_Shop/anchorRight/WndListShop/PageGroup/Head_Mark_Tool";
 
     static long Gold()
     {
@@ -133,7 +139,8 @@ public class Part07LobbyTests : IDisposable
     }
 
     // A rose is sent from the shop to a followed role: the gift button opens the send window, the
-    // role is found by its id and the present confirmed; the sender pays and the target owns it.
+    // role is picked from the followed list, the count chosen and the present confirmed; the sender
+    // pays.
     [Fact]
     public void GiftBoughtInTheShopAndSentToAFollowedRole()
     {
@@ -148,6 +155,7 @@ public class Part07LobbyTests : IDisposable
         follow.Push(friendID);
         follow.Flush();
         Click("wnd_Main/btn_shop");
+        Click(Tools);
         const string good = "wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item0/000/Btn0";
         Assert.True(Frames(0, () => Gold() > 0 && null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
         long gold = Gold();
@@ -155,13 +163,19 @@ public class Part07LobbyTests : IDisposable
         Click(good + "/itemUIRoot/activeRoot/Btn_gift");
         Frames(5);
         Assert.Equal(enumPersonPage.PersonPage_SendEquip, CWndController.GetInstance().ActivePage);
-        EngineHost.Find(Cam + "/wnd_SendEquip/subWnd_main/uiRootMin/inputSearchKey/Label").GetComponent<UILabel>().text = friendID.ToString();
-        Click("wnd_SendEquip/subWnd_main/uiRootMin/btnSearch");
+        Click("Wnd_SendEquip/subWnd_main/uiRootMin/label/btnFocused");
+        const string targets = Cam + "/Wnd_SendEquip/subWnd_TargetList";
+        Assert.True(Frames(0, () => null != EngineHost.Find(targets + "/Controler/item0/root/lblName")));
+        EngineHost.Find(targets).GetComponent<DMListView>().SetActive(0);
+        Assert.True(Frames(0, () => enumPersonPage.PersonPage_Amount == CWndController.GetInstance().ActivePage));
         Assert.Equal("p07friend", shopSendGiftTarget.GetInstance().TargetUserName);
-        Click("wnd_SendEquip/subWnd_main/uiRootMin/btnOK");
+        Click("wnd_Amount/uiRootMin/confirmButton");
         Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/wnd_MessageBox")));
         Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
         Assert.True(Frames(0, () => Gold() == gold - 20));
+        // The sender is told of the present in a box of its own.
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/wnd_MessageBox") && EngineHost.Tree(Cam + "/wnd_MessageBox").Contains("p07giver sent Rose X 1 to p07friend.")));
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnClose");
     }
 
     // A rename card used from the package opens the name window; the name typed there is the

@@ -249,12 +249,12 @@ public class Part10ActivitiesTests : IDisposable
         CNetHarness.UseServer(m_Harness.m_Server);
         try
         {
-            UICamera.Click(wnd.transform.Find("btn_contact").gameObject);
+            UICamera.Click(wnd.transform.Find("Root/anchorRB/btn_Contact").gameObject);
             Transform contact = wnd.transform.Find("ContactCustomer");
             contact.Find("root/SubmitUI/bugContent").GetComponent<UIInput>().value = "The music stops";
             UICamera.Click(contact.Find("root/SubmitUI/Button/send").gameObject);
             Assert.True(Frames(() => !contact.gameObject.activeSelf));
-            UICamera.Click(wnd.transform.Find("btn_contact").gameObject);
+            UICamera.Click(wnd.transform.Find("Root/anchorRB/btn_Contact").gameObject);
             UICamera.Click(contact.Find("root/SubmitUI/Button/feedback").gameObject);
             DMListView list = contact.Find("ListRoot/QuestionList").GetComponent<DMListView>();
             Assert.True(Frames(() => 1 == list.GetCount() && "The music stops" == list.GetChild(0).Find("root/content").GetComponent<UILabel>().text));
