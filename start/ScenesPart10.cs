@@ -35,12 +35,20 @@ public static partial class CScenesPart10
             List("wnd_task/listRoot/Wnd_Daily", "taskitemother"),
             List("wnd_task/listRoot/Wnd_Weekly", "taskitemother"),
             List("wnd_task/listRoot/Wnd_Couple", "taskitemother"),
-            Button("wnd_task", "PanelShared/uiRootMin/uiRoot/wndMain/right/btn_GetAward", "OnClkGetAward")));
+            Button("wnd_task", "PanelShared/uiRootMin/uiRoot/wndMain/right/btn_GetAward", "OnClkGetAward"),
+            // The tabs (main, daily, weekly, couple) and the daily activity's three chests, which open their gift list.
+            Join(new string[] { "main", "day", "weekly", "couple" }.Select(t => Button("wnd_task/PanelShared/uiRootMin/uiRoot/PageGroup", "btn_" + t, "OnClickPage")).ToArray()),
+            Join(new string[] { "1", "2", "3" }.Select(i => Button("wnd_task", "PanelShared/uiRootMin/uiRoot/wndOther/content/btn" + i, "OpenAward")).ToArray())));
         EngineHost.RegisterInactivePrefab("taskawardcell", "taskawardcell:uiAwardcell", "taskawardcell:DMListViewItem");
-        EngineHost.RegisterInactivePrefab("taskitemother", "taskitemother:uiTaskItemOther", "taskitemother:DMListViewItem");
+        // A daily task's row holds its three award cells.
+        EngineHost.RegisterInactivePrefab("taskitemother", "taskitemother:uiTaskItemOther", "taskitemother:DMListViewItem",
+            "taskitemother/gift1:uiAwardcell", "taskitemother/gift2:uiAwardcell", "taskitemother/gift3:uiAwardcell");
+        // The recharge list shows rows 160 high (two goods each) in its clip.
         EngineHost.RegisterInactivePrefab("wnd_recharge", Join(new string[] { "wnd_recharge:uiRechargeNew" },
-            List("wnd_recharge/RechargeCellList", "Dualcurrency/NewRechargeRow")));
+            List("wnd_recharge/RechargeCellList", "Dualcurrency/NewRechargeRow"),
+            new string[] { "wnd_recharge/RechargeCellList:UIPanel.clipRange=0,0,700,520" }));
         EngineHost.RegisterInactivePrefab("newrechargerow", "newrechargerow:uiRechargeRow", "newrechargerow:DMListViewItem",
+            "newrechargerow:DMListViewItem.m_ActiveLength=160", "newrechargerow:DMListViewItem.m_DisactiveLength=160",
             "newrechargerow/cellLeft:uiRechargeCell", "newrechargerow/cellRight:uiRechargeCell",
             "newrechargerow/cellLeft:UIButtonMessage.functionName=_BuyProduct", "newrechargerow/cellRight:UIButtonMessage.functionName=_BuyProduct",
             "newrechargerow/cellLeft:uiRechargeCell.m_RechargeReturn=newrechargerow/cellLeft/Infor/return",
@@ -53,7 +61,8 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("wnd_achievement", Join(new string[] { "wnd_achievement:uiAchievementWnd" },
             List("wnd_achievement/middle/WndItemList", "achievementitem"),
             Button("wnd_achievement", "middle/detail/root/drawbtn", "OnDrawAward"),
-            Button("wnd_achievement", "btnPanel/root/btn/museum", "OpenAchievementMuseum")));
+            Button("wnd_achievement", "btnPanel/root/btn/museum", "OpenAchievementMuseum"),
+            Button("wnd_achievement", "btnPanel/root/btn/changebtn", "OnChangeClick")));
         EngineHost.RegisterInactivePrefab("achievementitem", "achievementitem:uiSubItem", "achievementitem:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_achievementmuseum", Join(new string[] { "wnd_achievementmuseum:uiAchievementMuseum" },
             System.Array.ConvertAll(new string[] { "blue/box/1", "blue/box/2", "blue/box/3", "blue/box/4", "blue/box/5", "blue/box/6",
@@ -85,6 +94,14 @@ public static partial class CScenesPart10
             Button("questionitem", "root", "DetailClicked")));
         EngineHost.RegisterInactivePrefab("chatitem", "chatitem:uiChatItem", "chatitem:DMListViewItem");
         EngineHost.RegisterInactivePrefab("userguide", "userguide:UserGuideManager");
+        // The gift list (page 37): a gift code's or a daily activity chest's goods, its confirm and close.
+        EngineHost.RegisterInactivePrefab("wnd_giftlist", Join(new string[] { "wnd_giftlist:uiActivityGiftList" },
+            List("wnd_giftlist/uiGiftList", "activitygiftcell"),
+            new string[] { "wnd_giftlist/uiGiftList:UIPanel.clipRange=0,0,400,320" },
+            Button("wnd_giftlist", "uiRoot/uiRootGiftWnd/uiRoot/confirm", "OnAcceptGifts"),
+            Button("wnd_giftlist", "uiRoot/uiRootGiftWnd/uiRoot/close", "OnCloseWnd")));
+        EngineHost.RegisterInactivePrefab("activitygiftcell", "activitygiftcell:uiActivityGiftCelll", "activitygiftcell:DMListViewItem",
+            "activitygiftcell:DMListViewItem.m_ActiveLength=80", "activitygiftcell:DMListViewItem.m_DisactiveLength=80");
         EngineHost.RegisterInactivePrefab("wnd_lotteryselect");
         // The fruit machine's eight bet buttons and its ring of 22 fruits (one a result line).
         EngineHost.RegisterInactivePrefab("wnd_fruitmachine", "wnd_fruitmachine/ROOT/anchor/GroupBuy:Transform.childCount=8",
@@ -103,7 +120,9 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward",
                 "wnd_indiana/uiRootMin/result:GameObject.activeSelf=false", "wnd_indiana/uiRootMin/reward:GameObject.activeSelf=false" }
             .Concat(System.Linq.Enumerable.Range(1, 14).Select(i => "wnd_indiana/uiRootMin/left/BAO/item" + i + ":uiLotteryItem"))
-            .Concat(System.Linq.Enumerable.Range(1, 5).Select(i => "wnd_indiana/uiRootMin/right/baoxiang/" + i + ":uiBoxItem")).ToArray());
+            .Concat(System.Linq.Enumerable.Range(1, 5).Select(i => "wnd_indiana/uiRootMin/right/baoxiang/" + i + ":uiBoxItem"))
+            // The draw's result window closes with its button (the top bar's currencies wait for it).
+            .Concat(Button("wnd_indiana/uiRootMin/result", "btnClose", "OnClose")).ToArray());
         EngineHost.RegisterInactivePrefab("wnd_lotteryshop", List("wnd_lotteryshop/BAO/List", "lotteryshopitem"));
         EngineHost.RegisterInactivePrefab("lotteryshopitem", "lotteryshopitem:uiLotteryShopItem", "lotteryshopitem:DMListViewItem");
         Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
@@ -129,7 +148,7 @@ public static partial class CScenesPart10
         Activity(1000, "uiActivityMember");
     }
 
-    // The settings window's customer contact: a question written and sent, the list of questions, a question's thread.
+    // The settings window's customer contact: a question written and sent, the list of questions, a question's thread and its reply.
     public static string[] ContactCustomer(string wnd)
     {
         string at = wnd + "/ContactCustomer";
@@ -138,8 +157,10 @@ public static partial class CScenesPart10
             Button(wnd, "btn_contact", "OnClkContact"),
             Button(at + "/root/SubmitUI", "Button/send", "SubmitQuestion"),
             Button(at + "/root/SubmitUI", "Button/feedback", "MyQuestionClicked"),
+            Button(at + "/root/ChatList", "Button/send", "SubmitReply"),
             List(at + "/ListRoot/QuestionList", "questionitem"),
-            List(at + "/ListRoot/ChatItemList", "chatitem"));
+            List(at + "/ListRoot/ChatItemList", "chatitem"),
+            new string[] { at + "/ListRoot/ChatItemList:UIPanel.clipRange=0,0,600,400" });
     }
 
     // An activity's page (activity_ID): its script, its buttons ("path:message") and fields ("field=path").

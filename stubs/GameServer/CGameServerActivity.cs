@@ -19,6 +19,14 @@ public partial class CGameServer
     // The first online grade pays diamonds (award goods 5, CItemBase.DiamondID).
     const int ONLINE_DIAMONDS = 100;
     const string GIFT_CODE = "DANCE2026";
+    // The gift bag the code gives (text/giftbag's section).
+    const string GIFT_CODE_BAG = "30001";
+    // The gift bags the stand-in pays, as text/giftbag holds them: goods, count, sex (0 male, 1 female, 2 either).
+    static readonly Dictionary<string, int[][]> s_GiftBags = new Dictionary<string, int[][]>
+    {
+        { "30001", new int[][] { new int[] { 10001, 1, 2 }, new int[] { 30001, 2, 2 } } },
+        { "30002", new int[][] { new int[] { 10700001, 1, 0 }, new int[] { 20700001, 1, 1 } } }
+    };
 
     // Per role: the activities whose award it has taken today, and the days it has signed in.
     Dictionary<long, HashSet<int>> m_Claimed = new Dictionary<long, HashSet<int>>();
@@ -68,7 +76,8 @@ public partial class CGameServer
 
     /// <summary>
     /// The activity's data after its id, as its detail class reads it; awards only paid against a
-    /// recharge stay closed, as nothing here is ever paid. First win: state (1 may take, 0 taken),
+    /// recharge stay closed, as nothing here is ever paid. Gift code: the code, 1 if used, type, its
+    /// gift bag (an unknown code gets no data). First win: state (1 may take, 0 taken),
     /// a spare field, goods, count, days. Sign-in: 1 if signed today, days signed, award count, goods.
     /// </summary>
     void OnActivityData(CServerLink link, List<object> units)
@@ -81,7 +90,13 @@ public partial class CGameServer
         {
             case 1:
                 string key = units.Count > 2 ? units[2] as string ?? "" : "";
-                data = new object[] { key, Claimed(link.UserID).Contains(key.GetHashCode()) ? 1 : 0, 1, GIFT_CODE == key ? "30001" : "" };
+                if (GIFT_CODE != key)
+                {
+                    // An unknown code is refused with the client's own text, as a hint.
+                    link.Send(Msg(enumS2C.SERVER_SYSTEM_INFO).Short(0).Short(0).Str("Activity_InValid_GiftKey").Byte(0));
+                    return;
+                }
+                data = new object[] { key, Claimed(link.UserID).Contains(key.GetHashCode()) ? 1 : 0, 1, GIFT_CODE_BAG };
                 break;
             case 2:
                 data = Join(new object[] { 0f, 0, 0L, 0L }, goods, goods, goods, new object[] { 0 });
@@ -167,6 +182,20 @@ public partial class CGameServer
         }
     }
 
+    // Puts a gift bag's goods for the role's sex into its bag.
+    void PayGiftBag(CServerLink link, string bag)
+    {
+        CAccount acc = FindUser(link.UserID);
+        foreach (int[] goods in s_GiftBags[bag])
+        {
+            if (2 == goods[2] || (null != acc && acc.Sex == goods[2]))
+            {
+                AddToBag(link.UserID, goods[0], goods[1]);
+                SendItem(link, goods[0]);
+            }
+        }
+    }
+
     static object[] Join(params object[][] parts)
     {
         List<object> all = new List<object>();
@@ -179,7 +208,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Id, result (1 given, 0 refused), new state (the level or value claimed). An award is given
-    /// once: a second claim is refused; a gift code once per code, an unknown code is refused;
+    /// once: a second claim is refused; a gift code once per code (its bag's goods into the bag), an unknown code is refused;
     /// sign-in once a day; an award paid against a recharge never (nothing is paid here).
     /// </summary>
     void OnActivityAward(CServerLink link, List<object> units)
@@ -190,6 +219,10 @@ public partial class CGameServer
         if (1 == id)
         {
             bGiven = GIFT_CODE == ext as string && Claimed(link.UserID).Add(GIFT_CODE.GetHashCode());
+            if (bGiven)
+            {
+                PayGiftBag(link, GIFT_CODE_BAG);
+            }
         }
         else if (5 == id)
         {

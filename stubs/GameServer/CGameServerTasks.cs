@@ -121,7 +121,7 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: tier level. Answer: 0 given, 1 not reached or already taken.
+    /// Request: tier level; a tier given pays its gift into the bag. Answer: 0 given, 1 not reached or already taken.
     /// </summary>
     void OnActiveAward(CServerLink link, List<object> units)
     {
@@ -132,6 +132,10 @@ public partial class CGameServer
             value += TASK_AWARDED == TaskState(link.UserID, task[0])[1] ? task[3] : 0;
         }
         bool bGiven = level >= 1 && level <= s_ActiveNeeds.Length && value >= s_ActiveNeeds[level - 1] && m_ActiveTaken[link.UserID].Add(level);
+        if (bGiven)
+        {
+            PayGiftBag(link, s_ActiveGifts[level - 1]);
+        }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CutomServer_GET_VITALITY_AWARD_ACK, bGiven ? 0 : 1));
     }
 }

@@ -72,7 +72,7 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The activity list lists every activity; a row clicked opens its page, which shows its data;
-    // an award is claimed once, the level award from its cell; an empty gift code is refused by the page's own check.
+    // an award is claimed once, the level award from its cell; a gift code pays its goods once.
     [Fact]
     public void ActivityListOpensEachActivityAndAnAwardIsClaimedOnce()
     {
@@ -117,16 +117,27 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(gift.Find("btn_accept").gameObject);
         Assert.True(Frames(() => gift.Find("desc_accepted").gameObject.activeSelf));
 
-        // Gift code: an empty code is refused before anything is sent; a code is looked up.
+        // Gift code: an empty code is refused before anything is sent, a wrong one by the server with
+        // the client's text; the right one lists its goods, whose confirm pays them into the bag once.
         Select(wnd, list, 1);
         Transform code = wnd.transform.Find("main/uiRootMin/uiActivityPage/activity_1");
         UICamera.Click(code.Find("1/btn_exchange").gameObject);
         EngineHost.Frames(20);
         Assert.False(activities.GetActivityDetail(1).IsDataReady);
-        code.Find("1/input_giftCode/Label").GetComponent<UILabel>().text = "DANCE2026";
+        UILabel input = code.Find("1/input_giftCode/Label").GetComponent<UILabel>();
+        input.text = "WRONG123";
         UICamera.Click(code.Find("1/btn_exchange").gameObject);
-        Assert.True(Frames(() => activities.GetActivityDetail(1).IsDataReady));
-        Assert.Equal("DANCE2026", ((CActivityGiftExchange)activities.GetActivityDetail(1)).m_giftKey);
+        Assert.True(Frames(() => "Invalid gift code." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text));
+        input.text = "DANCE2026";
+        UICamera.Click(code.Find("1/btn_exchange").gameObject);
+        GameObject confirm = null;
+        Assert.True(Frames(() => null != (confirm = EngineHost.Find(Cam + "/wnd_GiftList/uiRoot/uiRootGiftWnd/uiRoot/confirm"))));
+        int roses = CPropManager.GetInstance().GetPropAmount(30001);
+        UICamera.Click(confirm);
+        Assert.True(Frames(() => roses + 2 == CPropManager.GetInstance().GetPropAmount(30001)));
+        UICamera.Click(confirm);
+        Frames(() => false);
+        Assert.Equal(roses + 2, CPropManager.GetInstance().GetPropAmount(30001));
     }
 
     // The sign-in window shows the month's days and signs today once.
@@ -241,9 +252,9 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // A question is written and sent from the settings window's contact page, shows in the list of
-    // the role's questions, and its thread is read.
+    // the role's questions, its thread is read, and a reply typed there is sent and shows in it.
     [Fact]
-    public void QuestionWrittenSubmittedAndItsThreadRead()
+    public void QuestionWrittenSubmittedItsThreadReadAndReplied()
     {
         GameObject wnd = Open("p10ask", "btn_systemSet", enumPersonPage.PersonPage_SystemSet);
         CNetHarness.UseServer(m_Harness.m_Server);
@@ -262,6 +273,9 @@ public class Part10ActivitiesTests : IDisposable
             DMListView thread = contact.Find("ListRoot/ChatItemList").GetComponent<DMListView>();
             Assert.True(Frames(() => 1 == thread.GetCount()));
             Assert.Equal("The music stops", thread.GetChild(0).Find("root/ChatItemRight/GamerMsg").GetComponent<UILabel>().text);
+            contact.Find("root/ChatList/Button/inputbox").GetComponent<UIInput>().value = "Still silent";
+            UICamera.Click(contact.Find("root/ChatList/Button/send").gameObject);
+            Assert.True(Frames(() => 2 == thread.GetCount() && "Still silent" == thread.GetChild(1).Find("root/ChatItemRight/GamerMsg").GetComponent<UILabel>().text));
         }
         finally
         {
