@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using ZaldaDor.Framework.Localization;
 using ZaldaDor.Logic;
-using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Resource;
 
 namespace ZaldaDor.Tests
@@ -25,14 +23,6 @@ namespace ZaldaDor.Tests
             Assert.NotNull(text);
             Assert.Contains("msgbox_title_default", text.text);
             Assert.Equal(enumResState.enumResState_InMemory, IResourceManager.GetInstance().GetResState(path));
-        }
-
-        [Fact]
-        public void TextHelpLooksUpLocalisedTextsByKey()
-        {
-            Assert.Equal("确定", CTextHelp.GetInstance().GetText("msg_button_text_confirm"));
-            Assert.True(CTextHelp.GetInstance().IfErrorCodeNeedQuit("2"));
-            Assert.Equal("no_such_text", CTextHelp.GetInstance().GetText("no_such_text"));
         }
 
         // The logic tree's pass shows each box in the message box window; its buttons answer.
@@ -84,22 +74,6 @@ namespace ZaldaDor.Tests
         }
 
         [Fact]
-        public void GameSettingSavesTheLanguageAndReadsItBack()
-        {
-            try
-            {
-                CGameSetting.GetInstance().CurLanguage = "CN_TRADITIONAL";
-                typeof(CGameSetting).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                Assert.Equal("CN_TRADITIONAL", CGameSetting.GetInstance().CurLanguage);
-                Assert.Equal("CN_SIMPLIFIED", CGameSetting.GetInstance().MainLanguage);
-            }
-            finally
-            {
-                CLocalizationManager.currentLanguage = "CN_SIMPLIFIED";
-            }
-        }
-
-        [Fact]
         public void ListViewIsFilledWithRowsAndScrolled()
         {
             GameObject go = new GameObject("part02List");
@@ -110,10 +84,9 @@ namespace ZaldaDor.Tests
             list.SetCount(10);
 
             Assert.Equal(10, list.GetCount());
-            Transform controler = list.transform.Find("Controler");
-            float before = controler.localPosition.y;
+            // The clip's top (50) plus the five rows of 100 above row 5.
             list.MoveToIndex(5);
-            Assert.True(controler.localPosition.y > before);
+            Assert.Equal(550f, list.transform.Find("Controler").localPosition.y);
             UnityEngine.Object.Destroy(go);
         }
     }

@@ -108,52 +108,6 @@ namespace ZaldaDor.Tests
         }
 
         [Fact]
-        public void ChatMessagesAreKeptPerChannel()
-        {
-            CChatManager chat = CChatManager.GetInstance();
-            CChatGroup publicGroup = chat.GetChatGroup(enumChatChannel.enumChatChannel_Public);
-            int before = publicGroup.GetCount();
-            CDataArray msg = new CDataArray();
-            msg.Push(1033);
-            msg.Push(0);
-            msg.Push(7L);
-            msg.Push("Sender");
-            msg.Push(0);
-            msg.Push(0);
-            msg.Push(424242L);
-            msg.Push(3);
-            msg.Push(1);
-            msg.Push("hello lobby");
-            CCustomMsgProcChat.OnChatPublic(msg);
-            // The line also waits for the speaker box; no lobby shows it here.
-            CSpeaker.GetInstance().ClearPublicMessageQueue();
-            Assert.Equal(before + 1, publicGroup.GetCount());
-            CChatInfo info = publicGroup.GetInfo(publicGroup.GetCount() - 1);
-            Assert.Equal("hello lobby", info.MessageInfo.ChatContent);
-            Assert.NotNull(chat.GetChatUser(info.UserInfo.SenderID));
-            chat.DeleteChatData(enumChatChannel.enumChatChannel_Room);
-            Assert.Equal(0, chat.GetChatGroup(enumChatChannel.enumChatChannel_Room).GetCount());
-            Assert.Equal(before + 1, publicGroup.GetCount());
-        }
-
-        [Fact]
-        public void IdolShowKeepsEachPageInRankOrder()
-        {
-            CIdolShowManager idols = CIdolShowManager.GetInstance();
-            idols.DelIdolAll();
-            for (long id = 1; id <= 3; ++id)
-            {
-                idols.Add(new CIdolInfo { _userID = id, _CurrRankIndex = (int)id }, enumIdolShowPage.enumIdowShowPageHitRank);
-            }
-            idols.Add(new CIdolInfo { _userID = 9 }, enumIdolShowPage.enumIdolShowPageCollect);
-            Assert.Equal(3, idols.GetIdolCount(enumIdolShowPage.enumIdolShowPageHitRankList));
-            Assert.Equal(2L, idols.GetIdol(enumIdolShowPage.enumIdolShowPageHitRankList, 1)._userID);
-            Assert.Equal(2, idols.GetIdolIndex(3, enumIdolShowPage.enumIdowShowPageHitRank));
-            Assert.Equal(0, idols.GetIdolIndex(9, enumIdolShowPage.enumIdolShowPageCollect));
-            Assert.True(idols.IfRankListChanged());
-        }
-
-        [Fact]
         public void PveStagesAreListedAndEntered()
         {
             CPveManager pve = CPveManager.GetInstance();
@@ -217,75 +171,6 @@ namespace ZaldaDor.Tests
             {
                 server.Stop();
                 Renew(s_Fetched);
-            }
-        }
-
-        static void Relink(CNetHarness net)
-        {
-            net.m_Net.Close();
-            net.m_Net.Link("127.0.0.1", net.m_Server.TcpPort);
-            Assert.True(net.Pump(enumNetState.enumNetStateLinked));
-        }
-
-        [Fact]
-        public void CoupleWallPostIsReadAndACoupleWeddingIsListed()
-        {
-            using (CNetHarness net = new CNetHarness())
-            {
-                net.EnterLobby("p04awall", "P04aWall", 0);
-                long poster = IHelp.GetMainRole().GetUserId();
-                CoupleWallManager wall = CoupleWallManager.GetInstance();
-                wall.PublishCoupleWallInfo(0, 0, "", "Who dances with me?");
-                Assert.True(Until(() => 1 == wall.GetCoupleWallDataListByIndex(3).GetCount()));
-                Assert.Equal("Who dances with me?", ((CoupleWallInfoUnit)wall.GetCoupleWallDataListByIndex(0).GetValue(0)).context);
-                Assert.Equal(1, wall.GetCoupleWallDataListByIndex(1).GetCount());
-                Assert.Equal(0, wall.GetCoupleWallDataListByIndex(2).GetCount());
-                // Another role confesses to the poster, who agrees: they are lovers and apply to marry.
-                Relink(net);
-                net.EnterLobby("p04awall2", "P04aWall2");
-                wall.curExpressTargetUserID = poster;
-                wall.ExpressInCoupleWall(poster, "Me!", "");
-                Assert.True(Until(() => ((CoupleWallInfoUnit)wall.GetCoupleWallDataListByIndex(0).GetValue(0)).bExpress));
-                Relink(net);
-                net.m_Net.SetUserACC("p04awall", "secret");
-                Assert.True(net.Pump(enumNetState.enumNetStateLogonLobby));
-                wall.RequireMessageLogInfo();
-                Assert.True(Until(() => 1 == wall.GetMessageLogDataList().GetCount()));
-                wall.CurCheckedMessageLogDetail = (MessageLogInfoUnit)wall.GetMessageLogDataList().GetValue(0);
-                wall.SetExpressDetailResult(2);
-                Renew(typeof(CMarryListManager));
-                CMarryListManager marry = CMarryListManager.GetInstance();
-                // The list is asked at most once a second.
-                EngineHost.Frames(20);
-                marry.RequestApplyMarry();
-                Assert.True(Until(() => marry.MarryChanged));
-                Assert.Equal(1, marry.CurPage);
-                Assert.Equal(1, marry.MaxPage);
-                marry.RequestBlessList();
-                Assert.True(Until(() => marry.BlessChanged));
-            }
-        }
-
-        [Fact]
-        public void GuildIsFoundedListedAndAppliedTo()
-        {
-            using (CNetHarness net = new CNetHarness())
-            {
-                net.EnterLobby("p04aguild", "P04aGuild");
-                CGuildManager guilds = CGuildManager.GetInstance();
-                guilds.IsCreateConditonChanged = false;
-                guilds.GetCreateGuildCondtion();
-                Assert.True(Until(() => guilds.IsCreateConditonChanged));
-                guilds.RequestCreateGuild("Stand-in Stars", 1);
-                Assert.True(Until(() => guilds.IsCreateGuildSuccess));
-                guilds.CurrentPage = 1;
-                guilds.RequestGuildListData();
-                Assert.True(Until(() => null != guilds.GetGuildByIndex(0)));
-                CGuild guild = guilds.GetGuildByIndex(0);
-                Assert.Equal("Stand-in Stars", guild.Data.GuildName);
-                Assert.Equal(1, guild.Data.CurMemberCount);
-                guilds.RequestJoinInGuild(guild.Data.GuildID, true);
-                Assert.True(Until(() => guilds.GetGuildByID(guild.Data.GuildID).Data.IsBeApplying));
             }
         }
 

@@ -125,7 +125,7 @@ public class Part06LoginTests : IDisposable
     {
         ToLogin();
         Click(Panel + "/main/otherRoot/GroupBottom/btn_Server");
-        Until(() => Shown("stand-in") && null != EngineHost.Find(Panel + "/serverChoice/serverList/Controler/item0"));        Assert.True(Until(() => Shown("stand-in") && null != EngineHost.Find(Panel + "/serverChoice/serverList/Controler/item0")));
+        Assert.True(Until(() => Shown("stand-in") && null != EngineHost.Find(Panel + "/serverChoice/serverList/Controler/item0")));
         Assert.Equal("stand-in", EngineHost.Find(Panel + "/serverChoice/serverList/Controler/item0/root/Label").GetComponent<UILabel>().text);
     }
 
@@ -152,14 +152,17 @@ public class Part06LoginTests : IDisposable
         Assert.Equal(enumNetState.enumNetStateRegisterAccSuccess, Net.GetNetState());
     }
 
+    // An empty secret is stopped by the page, a wrong one refused by the server (its hint shown).
     [Fact]
-    public void EmptySecretIsRefusedThenAccountLogsIn()
+    public void EmptyOrWrongSecretIsRefusedThenAccountLogsIn()
     {
         ToLogin();
         Register("p06login", "pw06");
         Login("p06login", "");
         EngineHost.Frames(10);
         Assert.Equal(enumNetState.enumNetStateRegisterAccSuccess, Net.GetNetState());
+        Login("p06login", "wrong");
+        Assert.True(Until(() => Shown("密码错误")));
         Login("p06login", "pw06");
         Assert.True(Until(() => CLevelManager.GetInstance().IsLevel("createrole")));
         string acc = "", pwd = "";

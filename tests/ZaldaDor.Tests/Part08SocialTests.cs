@@ -226,13 +226,17 @@ public class Part08SocialTests : IDisposable
         Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
     }
 
-    // The couple wall takes the role's post; another role confesses to it, the role agrees in the
-    // letter's detail and the two are lovers.
+    // The couple wall takes the role's post; its filters show the role's own and the girls' posts, and
+    // the role confesses to the other's post with a love letter; the other confesses to the role, which
+    // agrees in the letter's detail: the two are lovers.
     [Fact]
     public void CoupleWallTakesPostAndExpressFormsCouple()
     {
         m_Harness.EnterLobbyScene("p08wallA");
-        COtherRole b = Other("p08wallB", 0);
+        COtherRole b = Other("p08wallB");
+        b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_ISSUE_INFO, 0, 0, "", "dance with me");
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 20004, 1, 0, 0);
+        Assert.True(Frames(1, () => 1 == CPropManager.GetInstance().GetPropAmount(20004)));
         Click("wnd_Main/btn_marry");
         Click("wnd_CoupleEntrance/uiRootMin/icon/icon1");
         Assert.Equal(enumPersonPage.PersonPage_CoupleWall, CWndController.GetInstance().ActivePage);
@@ -243,6 +247,18 @@ public class Part08SocialTests : IDisposable
         const string Post = "wnd_CoupleWall/CoupleWallList/Controler/item0/root/name1/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Post + "context") && "looking for a partner" == Find(Post + "context").GetComponent<UILabel>().text));
         Assert.Equal("p08wallA", Find(Post + "userName").GetComponent<UILabel>().text);
+        const string Filter = "wnd_CoupleWall/Pannel/uiRootMin/MarryList/other/btn", Row = "wnd_CoupleWall/CoupleWallList/Controler/item0/root/";
+        DMListView posts = Find("wnd_CoupleWall/CoupleWallList").GetComponent<DMListView>();
+        Click(Filter + "4");
+        Assert.True(Frames(1, () => 1 == posts.GetCount() && "p08wallA" == Find(Post + "userName").GetComponent<UILabel>().text));
+        Click(Filter + "3");
+        Assert.True(Frames(1, () => 1 == posts.GetCount() && "p08wallB" == Find(Post + "userName").GetComponent<UILabel>().text));
+        Click(Row + "btn1");
+        Accept();
+        Type("wnd_CoupleWallExpress/uiRootMin/uiRoot/text_Input", "me!");
+        Click("wnd_CoupleWallExpress/uiRootMin/uiRoot/btnSend");
+        Assert.True(Frames(1, () => Find(Row + "btn5").activeSelf));
+        Click(Filter + "1");
         b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_CONFESSION, IHelp.GetMainRole().GetUserId(), "be mine", "");
         Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_LOVEWALL_CONFESSION_ACK, u => 1 == (int)u[1])));
         Click("wnd_CoupleWall/Pannel/uiRootMin/MarryList/other/labe2");

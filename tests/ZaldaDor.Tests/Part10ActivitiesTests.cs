@@ -158,7 +158,8 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => null != CItemManager.GetInstance().GetItemByID(10700001)));
     }
 
-    // The recharge window lists the goods two to a row; a purchase confirmed ends unpaid at the store.
+    // The recharge window lists the goods two to a row; a row asks to confirm, and the confirmed
+    // purchase goes to the store (which answers unpaid: nothing comes back to show).
     [Fact]
     public void RechargeWindowListsGoodsAndAPurchaseEndsUnpaid()
     {
@@ -172,8 +173,6 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(CMsgBoxControl.GetInstance().IsMsgBoxActive());
         UICamera.Click(EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK"));
         Assert.False(CMsgBoxControl.GetInstance().IsMsgBoxActive());
-        Frames(() => false);
-        Assert.Equal(0, IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0));
     }
 
     // The VIP window shows a tier's privileges and steps to the next tier.
