@@ -72,7 +72,9 @@ public static class CScenes
             Button("userExecute/PauseButton", "", "OnClkPause"),
             Button("userExecute/pauseWnd/btn_continue", "", "OnClkContinue"),
             Button("userExecute/pauseWnd/btn_restart", "", "OnClkRestart"),
-            Button("userExecute/pauseWnd/btn_end", "", "OnClkEnd")));
+            Button("userExecute/pauseWnd/btn_end", "", "OnClkEnd"),
+            // The pause window is saved hidden: the pause button shows it.
+            new string[] { Panel + "/userExecute/pauseWnd:GameObject.activeSelf=false" }));
         EngineHost.RegisterScene("personal", Join(
             Scripts(Root, "UIRoot"),
             Scripts(Root, "CScenePages"),
@@ -155,7 +157,9 @@ public static class CScenes
             Scripts("pkgItemRow", "ScenePersonalPkgItemGroup")));
         EngineHost.RegisterInactivePrefab("wnd_SystemSet", Join(Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"),
             Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept"), CScenesPart10.ContactCustomer("wnd_SystemSet"),
-            Buttons("wnd_SystemSet", "Root/anchorRB/btn_ChangeAccout:OnClickChangeAccout")));
+            Buttons("wnd_SystemSet", "Root/anchorRB/btn_ChangeAccout:OnClickChangeAccout", "Root/anchorRB/btn_LanguageSelect:OnClkLanguageSelect")));
+        // The language list: its first entry, which the page copies for each further language.
+        EngineHost.RegisterPrefab("wnd_LanguageSelect", "wnd_LanguageSelect/uiMin/lanItem0/Text:UILabel");
         EngineHost.RegisterPrefab("wnd_MessageBox", Join(Scripts("wnd_MessageBox", "uiMessageBox"),
             Buttons("wnd_MessageBox", "uiRootMin/uiRoot/Button/btnOK:OnClkOK", "uiRootMin/uiRoot/Button/btnClose:OnClkCancel")));
         EngineHost.RegisterPrefab("wnd_MessageHint", Scripts("wnd_MessageHint", "uiMessageHint"));

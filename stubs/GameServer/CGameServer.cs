@@ -55,7 +55,8 @@ public partial class CGameServer
     Dictionary<string, CAccount> m_Accounts = new Dictionary<string, CAccount>();
     List<CServerLink> m_Links = new List<CServerLink>();
     List<CQuestion> m_Questions = new List<CQuestion>();
-    string m_AppVersion = "1.0.0";
+    // In the client's own form (Application.version): CAutoUpdate compares versions of as many parts.
+    string m_AppVersion = "1.0";
     string m_Notice = "Welcome to the stand-in server.";
     // User ids run on across the stand-ins of one process, so a client that keeps data by user id
     // (tests run many stand-ins) never meets an old role's data under a new role.
@@ -271,6 +272,19 @@ public partial class CGameServer
             return;
         }
         link.UserID = m_Accounts[link.Account].UserID;
+        // An older link of the same user is put out: told the account logged in elsewhere (server
+        // text 2), then dropped a moment later, so that the client reads the code before the drop.
+        foreach (CServerLink old in m_Links.ToArray())
+        {
+            if (old != link && old.UserID == link.UserID)
+            {
+                old.UserID = 0;
+                old.Account = null;
+                old.Send(Msg(enumS2C.SERVER_ERROR_CODE).Int(2));
+                System.Threading.Tasks.Task.Delay(1000).ContinueWith(t => old.Close());
+                Console.WriteLine("[GameServer] user " + link.UserID + " logged in again: the older link is put out");
+            }
+        }
         link.Send(Msg(enumS2C.SERVER_LOGIN).Byte(0).Long(link.UserID));
     }
 

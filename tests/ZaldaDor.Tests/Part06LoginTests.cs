@@ -1,11 +1,17 @@
 using System;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 using ZaldaDor;
+using ZaldaDor.Framework.IO;
 using ZaldaDor.Framework.Level;
+using ZaldaDor.Framework.Localization;
+using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
 using ZaldaDor.Tests;
 
 /// <summary>
@@ -212,5 +218,42 @@ public class Part06LoginTests : IDisposable
         Click(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
         Assert.True(Until(() => CLevelManager.GetInstance().IsLevel("start")));
         Assert.False(Net.IsLinkAlive());
+    }
+
+    // The settings' language list: the other language reloads the lobby through loading and is kept for the next start.
+    [Fact]
+    public void OtherLanguageReloadsTheLobbyAndIsKept()
+    {
+        ToLobby("p06lan", "P06Lan");
+        try
+        {
+            Click(Cam + "/wnd_Main/btn_systemSet");
+            EngineHost.Frames(2);
+            Click(Cam + "/wnd_SystemSet/Root/anchorRB/btn_LanguageSelect");
+            EngineHost.Frames(2);
+            Click(Cam + "/wnd_LanguageSelect/uiMin/lanItem1");
+            Assert.True(CLevelManager.GetInstance().IsLevel("loading"));
+            Assert.True(Until(() => CLevelManager.GetInstance().IsLevel("personal") && Shown("P06Lan")));
+            Assert.Equal("CN_TRADITIONAL", CLocalizationManager.currentLanguage);
+            Assert.Equal("CN_TRADITIONAL", Encoding.UTF8.GetString(CReadVar.ReadFile("GameSetting/UserLan.cfg")));
+        }
+        finally
+        {
+            CLocalizationManager.currentLanguage = "CN_SIMPLIFIED";
+        }
+    }
+
+    // A second login of the same account puts the first out: server text 2 in a box, its link closed.
+    [Fact]
+    public void SecondLoginPutsTheFirstOut()
+    {
+        ToLobby("p06twice", "P06Twice");
+        CServerLink other = new CServerLink(new TcpClient("127.0.0.1", m_Server.TcpPort));
+        new Thread(() => other.Run((link, body) => { })) { IsBackground = true }.Start();
+        other.Send(new CWireWriter((short)enumC2S.CLIENT_VALID_ACC).Int(0).Str("p06twice").Str("pw06"));
+        other.Send(new CWireWriter((short)enumC2S.CLIENT_LOGIN));
+        Assert.True(Until(() => Shown(CTextHelp.GetInstance().GetText("2"))));
+        Assert.False(Net.IsLinkAlive());
+        other.Close();
     }
 }
