@@ -796,7 +796,11 @@ namespace UnityEngine
                 {
                     foreach (FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        f.SetValue(n, f.GetValue(c));
+                        // Delegates are not serialized, so a copy gets none (a listener's onClick stays the original's alone).
+                        if (!typeof(Delegate).IsAssignableFrom(f.FieldType))
+                        {
+                            f.SetValue(n, f.GetValue(c));
+                        }
                     }
                 }
                 r.m_comps.Add(n);
