@@ -72,7 +72,9 @@ public static class CScenes
             Button("userExecute/PauseButton", "", "OnClkPause"),
             Button("userExecute/pauseWnd/btn_continue", "", "OnClkContinue"),
             Button("userExecute/pauseWnd/btn_restart", "", "OnClkRestart"),
-            Button("userExecute/pauseWnd/btn_end", "", "OnClkEnd")));
+            Button("userExecute/pauseWnd/btn_end", "", "OnClkEnd"),
+            // The pause window is saved hidden: the pause button shows it.
+            new string[] { Panel + "/userExecute/pauseWnd:GameObject.activeSelf=false" }));
         EngineHost.RegisterScene("personal", Join(
             Scripts(Root, "UIRoot"),
             Scripts(Root, "CScenePages"),
@@ -163,9 +165,11 @@ public static class CScenes
             Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept"), CScenesPart10.ContactCustomer("wnd_SystemSet"),
             // The question pages are hidden until the contact button opens them.
             new string[] { "wnd_SystemSet/ContactCustomer:GameObject.activeSelf=false" },
-            Buttons("wnd_SystemSet", "Root/anchorRB/btn_ChangeAccout:OnClickChangeAccout", "Root/anchorRB/btn_Introduction:OnClkIntroduction",
-                "Root/anchorRB/btn_OfficialReport:OnClkOfficialReport", "Root/anchorRB/btn_TrueNameAuthenticate:OnClkTrueNameAuthenticate",
-                "Root/anchorRB/btn_DownLoadFull:OnClkDownLoadFull")));
+            Buttons("wnd_SystemSet", "Root/anchorRB/btn_ChangeAccout:OnClickChangeAccout", "Root/anchorRB/btn_LanguageSelect:OnClkLanguageSelect",
+                "Root/anchorRB/btn_Introduction:OnClkIntroduction", "Root/anchorRB/btn_OfficialReport:OnClkOfficialReport",
+                "Root/anchorRB/btn_TrueNameAuthenticate:OnClkTrueNameAuthenticate", "Root/anchorRB/btn_DownLoadFull:OnClkDownLoadFull")));
+        // The language list: its first entry, which the page copies for each further language.
+        EngineHost.RegisterPrefab("wnd_LanguageSelect", "wnd_LanguageSelect/uiMin/lanItem0/Text:UILabel");
         EngineHost.RegisterPrefab("wnd_MessageBox", Join(Scripts("wnd_MessageBox", "uiMessageBox"),
             Buttons("wnd_MessageBox", "uiRootMin/uiRoot/Button/btnOK:OnClkOK", "uiRootMin/uiRoot/Button/btnClose:OnClkCancel")));
         EngineHost.RegisterPrefab("wnd_MessageHint", Scripts("wnd_MessageHint", "uiMessageHint"));
