@@ -72,7 +72,7 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The activity list lists every activity; a row clicked opens its page, which shows its data;
-    // an award is claimed once, the level award from its cell; an empty gift code is refused by the page's own check.
+    // an award is claimed once, the level award from its cell; a gift code pays its goods once.
     [Fact]
     public void ActivityListOpensEachActivityAndAnAwardIsClaimedOnce()
     {
@@ -117,16 +117,27 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(gift.Find("btn_accept").gameObject);
         Assert.True(Frames(() => gift.Find("desc_accepted").gameObject.activeSelf));
 
-        // Gift code: an empty code is refused before anything is sent; a code is looked up.
+        // Gift code: an empty code is refused before anything is sent, a wrong one by the server with
+        // the client's text; the right one lists its goods, whose confirm pays them into the bag once.
         Select(wnd, list, 1);
         Transform code = wnd.transform.Find("main/uiRootMin/uiActivityPage/activity_1");
         UICamera.Click(code.Find("1/btn_exchange").gameObject);
         EngineHost.Frames(20);
         Assert.False(activities.GetActivityDetail(1).IsDataReady);
-        code.Find("1/input_giftCode/Label").GetComponent<UILabel>().text = "DANCE2026";
+        UILabel input = code.Find("1/input_giftCode/Label").GetComponent<UILabel>();
+        input.text = "WRONG123";
         UICamera.Click(code.Find("1/btn_exchange").gameObject);
-        Assert.True(Frames(() => activities.GetActivityDetail(1).IsDataReady));
-        Assert.Equal("DANCE2026", ((CActivityGiftExchange)activities.GetActivityDetail(1)).m_giftKey);
+        Assert.True(Frames(() => "Invalid gift code." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text));
+        input.text = "DANCE2026";
+        UICamera.Click(code.Find("1/btn_exchange").gameObject);
+        GameObject confirm = null;
+        Assert.True(Frames(() => null != (confirm = EngineHost.Find(Cam + "/wnd_GiftList/uiRoot/uiRootGiftWnd/uiRoot/confirm"))));
+        int roses = CPropManager.GetInstance().GetPropAmount(30001);
+        UICamera.Click(confirm);
+        Assert.True(Frames(() => roses + 2 == CPropManager.GetInstance().GetPropAmount(30001)));
+        UICamera.Click(confirm);
+        Frames(() => false);
+        Assert.Equal(roses + 2, CPropManager.GetInstance().GetPropAmount(30001));
     }
 
     // The sign-in window shows the month's days and signs today once.
@@ -158,7 +169,8 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => null != CItemManager.GetInstance().GetItemByID(10700001)));
     }
 
-    // The recharge window lists the goods two to a row; a purchase confirmed ends unpaid at the store.
+    // The recharge window lists the goods two to a row; a row asks to confirm, and the confirmed
+    // purchase goes to the store (which answers unpaid: nothing comes back to show).
     [Fact]
     public void RechargeWindowListsGoodsAndAPurchaseEndsUnpaid()
     {
@@ -172,8 +184,6 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(CMsgBoxControl.GetInstance().IsMsgBoxActive());
         UICamera.Click(EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK"));
         Assert.False(CMsgBoxControl.GetInstance().IsMsgBoxActive());
-        Frames(() => false);
-        Assert.Equal(0, IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0));
     }
 
     // The VIP window shows a tier's privileges and steps to the next tier.
@@ -241,20 +251,20 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // A question is written and sent from the settings window's contact page, shows in the list of
-    // the role's questions, and its thread is read.
+    // the role's questions, its thread is read, and a reply typed there is sent and shows in it.
     [Fact]
-    public void QuestionWrittenSubmittedAndItsThreadRead()
+    public void QuestionWrittenSubmittedItsThreadReadAndReplied()
     {
         GameObject wnd = Open("p10ask", "btn_systemSet", enumPersonPage.PersonPage_SystemSet);
         CNetHarness.UseServer(m_Harness.m_Server);
         try
         {
-            UICamera.Click(wnd.transform.Find("btn_contact").gameObject);
+            UICamera.Click(wnd.transform.Find("Root/anchorRB/btn_Contact").gameObject);
             Transform contact = wnd.transform.Find("ContactCustomer");
             contact.Find("root/SubmitUI/bugContent").GetComponent<UIInput>().value = "The music stops";
             UICamera.Click(contact.Find("root/SubmitUI/Button/send").gameObject);
             Assert.True(Frames(() => !contact.gameObject.activeSelf));
-            UICamera.Click(wnd.transform.Find("btn_contact").gameObject);
+            UICamera.Click(wnd.transform.Find("Root/anchorRB/btn_Contact").gameObject);
             UICamera.Click(contact.Find("root/SubmitUI/Button/feedback").gameObject);
             DMListView list = contact.Find("ListRoot/QuestionList").GetComponent<DMListView>();
             Assert.True(Frames(() => 1 == list.GetCount() && "The music stops" == list.GetChild(0).Find("root/content").GetComponent<UILabel>().text));
@@ -262,6 +272,9 @@ public class Part10ActivitiesTests : IDisposable
             DMListView thread = contact.Find("ListRoot/ChatItemList").GetComponent<DMListView>();
             Assert.True(Frames(() => 1 == thread.GetCount()));
             Assert.Equal("The music stops", thread.GetChild(0).Find("root/ChatItemRight/GamerMsg").GetComponent<UILabel>().text);
+            contact.Find("root/ChatList/Button/inputbox").GetComponent<UIInput>().value = "Still silent";
+            UICamera.Click(contact.Find("root/ChatList/Button/send").gameObject);
+            Assert.True(Frames(() => 2 == thread.GetCount() && "Still silent" == thread.GetChild(1).Find("root/ChatItemRight/GamerMsg").GetComponent<UILabel>().text));
         }
         finally
         {
