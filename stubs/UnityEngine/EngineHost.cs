@@ -434,6 +434,8 @@ namespace UnityEngine
             s_pendingOp = null;
             s_time = s_levelTime = 0f;
             s_frame = 0;
+            // A tap of the last run is over (its release frame counted on the old frames).
+            Input.SetMouseButton(0, false);
             s_level = "";
             Time.timeScale = 1f;
             PlayerPrefs.DeleteAll();
