@@ -188,8 +188,8 @@ public class uiProfess : MonoBehaviour
             mLabelProfessInfo.text = str;
         }
         // Started only after mWaitTime is reset, so the tick count and Timer's arithmetic both use
-        // 30.
-        mCountDownTimerID = CTimerManager.GetInstance().CreateTimer(1.0f, Timer, mWaitTime);
+        // 30; the one tick more is the one that closes the page.
+        mCountDownTimerID = CTimerManager.GetInstance().CreateTimer(1.0f, Timer, mWaitTime + 1);
     }
 
     void Timer()

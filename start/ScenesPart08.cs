@@ -91,6 +91,9 @@ public static class CScenesPart08
             Scripts("GuildList/" + Create + "guildInfor/input_GuildName", "UIInput", "m_label=GuildList/" + Create + "guildInfor/input_GuildName/GuildName"),
             List("GuildList/GuildListView", "guildListItem", "GuildList:OnActiveStateChangedProc")));
         EngineHost.RegisterInactivePrefab("guildListItem", Join(new[] { "guildListItem:uiGuildListCell", "guildListItem:DMListViewItem" }, Row("guildListItem")));
+        // The guild detail (page 38, from a guild list row or the players' menu): its join button and its background, which closes it.
+        EngineHost.RegisterInactivePrefab("wnd_GuildInfo", Join(Scripts("wnd_GuildInfo", "uiTopGuildInfoWnd"),
+            Buttons("wnd_GuildInfo", "uiRootMin/button_Apply:OnRequestJoinInProc", "uiRootBoth/Background:OnCloseDetailWndProc")));
         const string Sub = "Common/anchorCenterMin/", Menu = "Common/anchorRT/MenuMgr/";
         EngineHost.RegisterInactivePrefab("MyGuild", Join(Scripts("MyGuild", "uiMyGuild"), Scripts("MyGuild", "uiMyGuildSubWndMgr"),
             Buttons("MyGuild", "Common/anchorRT/MenuStatic/btnChallenge:OnOpenGuildChallenge", "Common/anchorRT/MenuStatic/btnShop:OnOpenShop",
@@ -117,7 +120,8 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("wnd_Message", Join(Scripts("wnd_Message", "ScenePersonalWndMessage"),
             Buttons("wnd_Message", Mail + "btnSystemMsg:OnOpenSystemMsgProc", Mail + "btnPlayerMsg:OnOpenPlayerMsgProc", "Panel/uiRootMin/anchorLT/btn_return:OnClkReturn"),
             List("wnd_Message/anchorRight/PanelListView", "msgCell", "wnd_Message:OnShowMenu")));
-        EngineHost.RegisterInactivePrefab("msgCell", Join(new[] { "msgCell:uiMsgCell", "msgCell:DMListViewItem" }, Row("msgCell")));
+        EngineHost.RegisterInactivePrefab("msgCell", Join(new[] { "msgCell:uiMsgCell", "msgCell:DMListViewItem" }, Row("msgCell"),
+            Buttons("msgCell", "contentR/Btn_Get:OnClkGet")));
         EngineHost.RegisterInactivePrefab("wnd_FamilyPing", List("wnd_FamilyPing/List1", "familyPingItem"));
         // The family's peer places, each item holding its place (the prefab sets it).
         EngineHost.RegisterInactivePrefab("wnd_FamilyWnd", Join(System.Array.ConvertAll(new[] { 200, 201, 202, 203, 204, 205, 206, 207, 208 },

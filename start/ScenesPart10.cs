@@ -85,6 +85,7 @@ public static partial class CScenesPart10
             "wnd_card/SubWnd_Main/editCard/XXPanel/btn_album:UIButtonMessage.functionName=OnClkPhotoDevicePhotoLib" },
             Button("wnd_card", "SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit", "OnClkEdit"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_FamilyPing", "OnClkPing"),
+            Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_Follow", "OnClkFollow"),
             Button("wnd_card/SubWnd_EditPhoto", "Panel/rootMin/btn_ok", "OnClkOK"),
             Button("wnd_card/SubWnd_ViewPhoto", "Panel/anchorRight/rootMin/btn_cancel", "OnClkCancel"),
             Join(System.Linq.Enumerable.Range(0, 8).Select(i => Button("wnd_card/SubWnd_Main/viewCard", "panel1/wnd/infomation/album/photo" + i, "OnClkPhotoView" + i)).ToArray())));

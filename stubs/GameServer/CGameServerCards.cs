@@ -15,10 +15,39 @@ public partial class CGameServer
     void RegisterPart10()
     {
         m_CustomHandlers[1011] = OnCardInfo;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Request_User_Card_RoomInfo] = OnCardRoomInfo;
         m_CustomHandlers[(int)enumClientOp.enumWndCtrl_SetCardInfo] = OnSetCardInfo;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_CONFIG] = OnDuobaoConfig;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_STORE_OPEN] = OnDuobaoStore;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO] = OnDuobaoDraw;
+    }
+
+    /// <summary>
+    /// Another role's card asks the room it is in (its follow button). Request: the role. Answer:
+    /// the room's host (a wedding room's: the role when it is one of the couple), id (0 in none),
+    /// level, password flag, main type (1 a wedding room).
+    /// </summary>
+    void OnCardRoomInfo(CServerLink link, List<object> units)
+    {
+        long target = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
+        CRoomState room;
+        lock (m_Rooms)
+        {
+            room = RoomOf(target);
+        }
+        CMarryRoom wedding = m_MarryRooms.Find(x => x.Guests.Contains(target));
+        if (null != room)
+        {
+            link.Send(Custom((int)CustomServer.CustomServer_Card_RoomInfo, room.Host, room.ID, room.RoomType, string.IsNullOrEmpty(room.Password) ? 0 : 1, room.MainType));
+        }
+        else if (null != wedding)
+        {
+            link.Send(Custom((int)CustomServer.CustomServer_Card_RoomInfo, wedding.User2 == target ? target : wedding.User1, wedding.ID, 0, 0, 1));
+        }
+        else
+        {
+            link.Send(Custom((int)CustomServer.CustomServer_Card_RoomInfo, target, 0, 0, 0, 0));
+        }
     }
 
     /// <summary>

@@ -16,6 +16,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_Add_Player_Focus] = OnFriendFollow;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Friends_List] = OnFriendList;
         m_CustomHandlers[(int)CustomClient.CustomClient_GET_USERINFO_SIMPLE] = OnUserInfoSimple;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Search_Near_Roles] = OnNearRoles;
     }
 
     bool Follows(long who, long whom)
@@ -49,6 +50,26 @@ public partial class CGameServer
                     reply.Add(0);
                     reply[1] = (int)reply[1] + 1;
                 }
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// The search page's own list (on opening, or a search with no name): as a search's answer, the
+    /// other roles online, each at distance 0 (the stand-in knows no place).
+    /// </summary>
+    void OnNearRoles(CServerLink link, List<object> units)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_PUSH_NEAR_PLAYERS, 0 };
+        foreach (CServerLink other in m_Links.ToArray())
+        {
+            CAccount acc = FindUser(other.UserID);
+            if (other.UserID != link.UserID && null != acc && null != acc.Name && !reply.Contains(acc.UserID))
+            {
+                reply.AddRange(FriendRow(acc));
+                reply.Add(0);
+                reply[1] = (int)reply[1] + 1;
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));

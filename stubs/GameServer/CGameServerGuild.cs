@@ -56,6 +56,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Create_Guild] = OnGuildCreate;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_JoinIn_Guild] = OnGuildApply;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Base_Info] = OnGuildBaseInfo;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_GUILD_BASE_INFO] = OnGuildRedBagTerms;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Member_Info] = OnGuildMembers;
         m_CustomHandlers[(int)CustomClient.CustomClient_CHAT_GUILD] = OnGuildChat;
         m_CustomHandlers[(int)CustomClient.CustomClient_Guild_Member_SignIn] = OnGuildSignIn;
@@ -364,6 +365,24 @@ public partial class CGameServer
         {
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SELF_GUILD_BASE_INFO, g.ID, 0L, g.Name, 1, 0, 100,
                 g.Owner, g.District, g.Members.Count, GUILD_MAX_MEMBERS, g.CreateDate, "", "", g.DissolveTime, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
+        }
+    }
+
+    /// <summary>
+    /// What the chat's guild red bag asks of the asker's guild (the chat window asks on show):
+    /// its id, level (1, as every guild here) and members. Nothing when the asker is in none.
+    /// </summary>
+    void OnGuildRedBagTerms(CServerLink link, List<object> units)
+    {
+        CGuildState g;
+        lock (m_Guilds)
+        {
+            DropDissolvedGuilds();
+            g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+        }
+        if (null != g)
+        {
+            link.Send(Custom((int)CustomServer.SERVER_CUSTOMMSG_GUILD_BASE_INFO, g.ID, 1, g.Members.Count));
         }
     }
 

@@ -81,6 +81,7 @@ public partial class CGameServer
             + "\"introduction\":[{\"store_url\":\"http://127.0.0.1/\",\"intro_file\":\"brand3_intro.png\"}]}]";
         m_CustomHandlers[(int)CustomClient.CustomClient_Give_Gift] = OnGiveGift;
         m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_TEST_BUY_ITEM] = OnNeedBuyItem;
+        m_CustomHandlers[(int)CustomClient.CustomClient_SIGLE_ITEM_INFO] = OnGoodsInfo;
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_ITEM_EQUIP_DATA] = OnBagList;
         m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_Equip_ITEM] = OnItemEquip;
         m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_USE_ITEM] = OnItemUse;
@@ -228,6 +229,27 @@ public partial class CGameServer
         }
         reply.Add(count);
         reply.AddRange(items);
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: config ids (the magic upgrade's materials, whose lacking ones its box prices).
+    /// Answer: count, then the goods entry of each on sale, as on a shop page.
+    /// </summary>
+    void OnGoodsInfo(CServerLink link, List<object> units)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_ITEM_INFO, 0 };
+        for (int i = 1; i < units.Count; ++i)
+        {
+            int[] g = System.Array.Find(s_Goods, x => x[0] == Arg(units, i));
+            if (null != g)
+            {
+                bool prop = g[0] < 10000000;
+                reply.AddRange(new object[] { g[0], g[0], g[2], g[3], prop ? PROP_DAYS : CLOTHES_DAYS, g[4], g[5],
+                    Bag(link.UserID).ContainsKey(g[0]) ? 1 : 0, prop ? g[2] : 0, prop ? g[3] : 0 });
+                reply[1] = (int)reply[1] + 1;
+            }
+        }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
 

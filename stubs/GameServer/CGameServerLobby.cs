@@ -82,9 +82,9 @@ public partial class CGameServer
 
     /// <summary>
     /// The shop's present: target name, config id, count, target id, ... The sender pays the goods'
-    /// price; the target gets them, and both, when online, are told (sender, target, order 0, one
-    /// present: id, count, 0 days). A refusal is a hint to the sender: no such target or goods, or
-    /// not enough money.
+    /// price; the target gets them in its bag when online, else in a letter (the order) it takes
+    /// them from; both, when online, are told (sender, target, order (0 the bag), one present: id,
+    /// count, 0 days). A refusal is a hint to the sender: no such target or goods, or not enough money.
     /// </summary>
     void OnGiveItem(CServerLink link, List<object> units)
     {
@@ -107,12 +107,20 @@ public partial class CGameServer
         acc.Gold -= (long)goods[2] * count;
         acc.Diamond -= goods[3] * count;
         SendMoney(link, acc);
-        AddToBag(target, gift, count);
+        int order = 0;
+        if (System.Array.Exists(m_Links.ToArray(), l => l.UserID == target))
+        {
+            AddToBag(target, gift, count);
+        }
+        else
+        {
+            order = KeepPresent(target, link.UserID, gift, count);
+        }
         foreach (CServerLink other in m_Links.ToArray())
         {
             if (other.UserID == target || other == link)
             {
-                other.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_STORE_PRESENT, target, to.Name, acc.UserID, acc.Name, 0, 1, gift, count, 0));
+                other.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_STORE_PRESENT, target, to.Name, acc.UserID, acc.Name, order, 1, gift, count, 0));
             }
             if (other.UserID == target)
             {

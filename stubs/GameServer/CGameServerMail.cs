@@ -1,18 +1,21 @@
 // Stand-in for the game's servers: the mailbox, where a private message to a role is kept as its
-// player letter (see CGameServer).
+// player letter, and a present to a role offline as a letter holding the goods (see CGameServer).
 using System;
 using System.Collections.Generic;
 using ZaldaDor.Net;
 
 public partial class CGameServer
 {
-    // A mail: id, type (0 system, 1 player), sender, text, time, read.
+    // A mail: id, type (0 system, 1 player), sender, text, time, read; the goods attached (config
+    // id, count; 0 none) and whether they were taken.
     class CMail
     {
         public int ID, Type;
         public long From;
         public string Text, Time;
         public bool Read;
+        public int Goods, Count;
+        public bool Received;
     }
 
     Dictionary<long, List<CMail>> m_Mails = new Dictionary<long, List<CMail>>();
@@ -22,6 +25,7 @@ public partial class CGameServer
     {
         m_CustomHandlers[(int)CustomClient.CustomClient_QUEST_MAIL_LIST] = OnMailList;
         m_CustomHandlers[(int)CustomClient.CustomClient_OPEN_MAIL] = OnMailOpen;
+        m_CustomHandlers[(int)CustomClient.CustomClient_GET_MAIL_ATTACHMENT] = OnMailAttachment;
     }
 
     List<CMail> Mails(long userID)
@@ -40,6 +44,15 @@ public partial class CGameServer
         }
     }
 
+    // A present for a role offline: a player letter from the sender holding the goods; its id.
+    int KeepPresent(long to, long from, int goods, int count)
+    {
+        CMail mail = new CMail { ID = ++m_LastMailID, Type = 1, From = from, Text = "", Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm"),
+            Goods = goods, Count = count };
+        Mails(to).Add(mail);
+        return mail.ID;
+    }
+
     /// <summary>
     /// Request: type, first, count. Answer: type, the type's total, the page's count, then each:
     /// id, sub type (0 a player's letter), sender id, photo, name, sex, title, text, time,
@@ -54,19 +67,39 @@ public partial class CGameServer
         foreach (CMail m in page)
         {
             CAccount from = FindUser(m.From);
-            reply.AddRange(new object[] { m.ID, 0, m.From, 0L, from?.Name ?? "", (int)(from?.Sex ?? 0), from?.Name ?? "", m.Text, m.Time, 0, m.Read ? 1 : 0, 0 });
+            reply.AddRange(new object[] { m.ID, 0, m.From, 0L, from?.Name ?? "", (int)(from?.Sex ?? 0), from?.Name ?? "", m.Text, m.Time, 0 != m.Goods ? 1 : 0, m.Read ? 1 : 0, m.Received ? 1 : 0 });
         }
         link.Send(Custom(reply.ToArray()));
     }
 
-    // Request: the mail's id. It is read; answer: id, text, no attachment.
+    // Request: the mail's id. It is read; answer: id, text, its attachments (goods: type 1, id, count, days).
     void OnMailOpen(CServerLink link, List<object> units)
     {
         CMail mail = Mails(link.UserID).Find(m => m.ID == Arg(units, 1));
         if (null != mail)
         {
             mail.Read = true;
-            link.Send(Custom((int)CustomServer.CustomServer_MAIL_INFO, mail.ID, mail.Text, 0));
+            link.Send(0 == mail.Goods ? Custom((int)CustomServer.CustomServer_MAIL_INFO, mail.ID, mail.Text, 0)
+                : Custom((int)CustomServer.CustomServer_MAIL_INFO, mail.ID, mail.Text, 1, 1, mail.Goods, mail.Count, PROP_DAYS));
         }
+    }
+
+    /// <summary>
+    /// Request: the id of a letter in the asker's mailbox (a present's order). Its goods go into
+    /// the bag once and the letter is read; a letter with none, or taken, or not the asker's is
+    /// refused with a hint (the client reads no result of its own).
+    /// </summary>
+    void OnMailAttachment(CServerLink link, List<object> units)
+    {
+        CMail mail = Mails(link.UserID).Find(m => m.ID == Arg(units, 1));
+        if (null == mail || 0 == mail.Goods || mail.Received)
+        {
+            SendHint(link, "mail_attachment_none");
+            return;
+        }
+        mail.Received = true;
+        mail.Read = true;
+        AddToBag(link.UserID, mail.Goods, mail.Count);
+        SendItem(link, mail.Goods);
     }
 }

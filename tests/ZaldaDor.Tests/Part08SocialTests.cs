@@ -450,7 +450,7 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => CTextHelp.GetInstance().GetText("PingBtn") == Find(Place + "root/LabelName 3").GetComponent<UILabel>().text));
     }
 
-    // A guild chosen in the guild list is joined with the list's join button.
+    // A guild chosen in the guild list shows its detail and is joined with the list's join button.
     [Fact]
     public void GuildJoinedFromItsList()
     {
@@ -462,6 +462,8 @@ public class Part08SocialTests : IDisposable
         const string Row = "wnd_Guild/GuildList/GuildListView/Controler/item0";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Row + "/name")));
         Click(Row);
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_GuildInfo/uiRootMin/title/GuildName")
+            && Find("wnd_GuildInfo/uiRootMin/title/GuildName").GetComponent<UILabel>().text.StartsWith("List8")));
         Click("wnd_Guild/GuildList/Common/WndMain/btnJoin");
         Assert.True(Frames(1, () => CGuildManager.GetInstance().IsAlreayInGuild()));
     }
