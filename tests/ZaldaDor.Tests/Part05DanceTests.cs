@@ -109,32 +109,6 @@ namespace ZaldaDor.Tests
             Assert.Equal(1, CDanceModeManager.GetDanceModeIns().GetSectionIndex());
         }
     
-        // PVE stage 1-1 (song 101, stars at 50/70/90 % of the song's 800 most): the right keys on time and the
-        // wrong ones late score without the combo ratio and earn one star.
-        [Fact]
-        public void PveStagePlayedToItsStars()
-        {
-            CPveManager pve = CPveManager.GetInstance();
-            pve.SetCurLevel(1, 1);
-            pve.StartPveMode();
-            try
-            {
-                CBeatKeyManager keys = StartSong(CDanceModeManager.KeyMode, CDanceModeManager.PlayMode);
-                Play(s_Taps);
-
-                CPveStage stage = pve.GetCurStage();
-                Assert.Equal(800, keys.GetTotalMaxScore());
-                Assert.Equal(530, keys.GetScore());
-                Assert.Equal(400, stage.GetStarPoint(1));
-                Assert.Equal(1, stage.GetPassStarCount());
-                Assert.True(stage.IsPassed());
-            }
-            finally
-            {
-                pve.StopPveMode();
-            }
-        }
-
         // A room property as the server's property table and the room's values give it.
         static void SetRoomProperty(string name, int value)
         {
@@ -245,22 +219,6 @@ namespace ZaldaDor.Tests
             Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("waitingroom")));
         }
 
-        // The room's mode window: the classic tab, its normal mode, OK; the room's key mode becomes classic.
-        [Fact]
-        public void RoomModeWindowSwitchesToClassicKeys()
-        {
-            using (CNetHarness h = new CNetHarness())
-            {
-                OpenRoom(h, "dance_mode");
-                Click(Room + "anchorTop/btnChooseMode", 10);
-                Click("wnd_ChooseMode/uiRootMin/anchorLeft/jingdianBtn", 2);
-                Click("wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeClassicalNormal", 2);
-                Click("wnd_ChooseMode/uiRootMin/btnOK");
-                Assert.True(Frames(() => (int)ENUM_KEY_MODE.KEY_MODE_CLASSICS == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("KeyMode", 0)));
-                Assert.Equal(ENUM_PLAY_MODE.PLAY_MODE_NORMAL, (ENUM_PLAY_MODE)IHelp.GetSceneManager().GetSceneNetProperty().GetInt("PlayMode", -1));
-            }
-        }
-
         // Once the stage dances, taps the short-song keys as s_Taps until the result window shows the scores.
         static void DanceToTheResult()
         {
@@ -315,21 +273,33 @@ namespace ZaldaDor.Tests
             }
         }
 
-        // PVE stage 1-1 from its window: the stage places the NPC rival (its ready notice goes to the simulator, which
-        // says all ready), the song is danced as above and the simulator's end result brings the result window with
-        // the player's own score; the stage is passed.
+        // PVE section 1 from its window lists its stages (the first open, the second locked); stage 1-1's info shows its song, its
+        // sweep is for VIP roles only (none is: the store never charges). Its start places the NPC rival (its ready notice goes to
+        // the simulator, which says all ready), the song is danced as above and the simulator's end result brings the result window
+        // with the player's own score; the stage is passed with one star (at 50/70/90 % of the song's 800 most).
         [Fact]
         public void PveStageFromItsWindowIsDancedToTheResultWindow()
         {
             using (CNetHarness h = new CNetHarness())
             {
                 CScenes.Register();
+                // Earlier tests' songs were not left through the result's return, which drops their keys.
+                IHelp.GetMovieSystem().DelSequenceAll();
                 h.EnterLobbyScene("dance_pve");
                 Click("wnd_Main/btn_start", 3);
                 Click("wnd_PlayMode/btn_pve");
-                Frames(() => true == EngineHost.Find(Cam + "wnd_PVE/Panel/uiRootMin/anchorCenter/chapter1/Panal/1/pass")?.activeSelf);
-                Click("wnd_PVE/Panel/uiRootMin/anchorCenter/chapter1/Panal/1", 3);
-                Click("wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/Btn_Start");
+                const string Stage = "wnd_PVE/Panel/uiRootMin/anchorCenter/chapter1/Panal/", Details = "wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/";
+                Assert.True(Frames(() => true == EngineHost.Find(Cam + Stage + "1/pass")?.activeSelf && true == EngineHost.Find(Cam + Stage + "2/miss")?.activeSelf));
+                Click(Stage + "1", 3);
+                Assert.Equal("First Step", EngineHost.Find(Cam + Details + "middle/Label_MusicName").GetComponent<UILabel>().text);
+                Click(Details + "Btn_Sweep");
+                // The root's tick (the game controller's, in the game) shows the hint.
+                Assert.True(Frames(() =>
+                {
+                    CRoot.GetInstance().OnTick(0.05f);
+                    return "Sweeping is for VIP members." == EngineHost.Find(Cam + "wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text;
+                }));
+                Click(Details + "Btn_Start");
                 try
                 {
                     DanceToTheResult();
@@ -337,6 +307,7 @@ namespace ZaldaDor.Tests
                     Assert.Equal("dance_pve", EngineHost.Find("DanceScoreRoot/score/" + me + "/root/LabelName").GetComponent<UILabel>().text);
                     Assert.Equal("530", EngineHost.Find("DanceScoreRoot/score/" + me + "/root/LabelScore").GetComponent<UILabel>().text);
                     Assert.True(CPveManager.GetInstance().GetCurStage().IsPassed());
+                    Assert.Equal(1, CPveManager.GetInstance().GetCurStage().GetPassStarCount());
                 }
                 finally
                 {

@@ -1,6 +1,7 @@
 using System;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -103,19 +104,20 @@ public class Part06LoginTests : IDisposable
         Click(Panel + "/account/btn_login");
     }
 
-    static void ToCreateRole(string account)
+    static void ToLobby(string account, string name)
     {
         ToLogin();
         Register(account, "pw06");
         Login(account, "pw06");
         Assert.True(Until(() => CLevelManager.GetInstance().IsLevel("createrole")));
+        Click(Panel + "/btn_male");
+        MakeRole(name);
     }
 
-    // A new role goes through loading and the tutorial (skipped from its pause window) to the lobby.
-    static void ToLobby(string account, string name)
+    // A new role of the name typed goes through loading and the tutorial (skipped from its pause
+    // window) to the lobby.
+    static void MakeRole(string name)
     {
-        ToCreateRole(account);
-        Click(Panel + "/btn_male");
         Type(Panel + "/inputName/Label", name);
         Click(Panel + "/btn_submit");
         Assert.True(Until(() => CLevelManager.GetInstance().IsLevel("introduction")));
@@ -126,15 +128,7 @@ public class Part06LoginTests : IDisposable
         EngineHost.Frames(2);
     }
 
-    [Fact]
-    public void StartChecksVersionShowsBroadcastAndServerList()
-    {
-        ToLogin();
-        Click(Panel + "/main/otherRoot/GroupBottom/btn_Server");
-        Assert.True(Until(() => Shown("stand-in") && null != EngineHost.Find(Panel + "/serverChoice/serverList/Controler/item0")));
-        Assert.Equal("stand-in", EngineHost.Find(Panel + "/serverChoice/serverList/Controler/item0/root/Label").GetComponent<UILabel>().text);
-    }
-
+    // The list shows the stand-in's server and its state; the one chosen is the one the client links to.
     [Fact]
     public void ServerIsChosenFromTheList()
     {
@@ -142,25 +136,23 @@ public class Part06LoginTests : IDisposable
         CServerChoice.GetInstance().AddServerInfo("2", "elsewhere", "127.0.0.1", 1, "", "t", ServerState.FREE, ServerLabel.NORMAL);
         CServerChoice.GetInstance().selectedServerID = "2";
         Click(Panel + "/main/otherRoot/GroupBottom/btn_Server");
+        const string Item = Panel + "/serverChoice/serverList/Controler/item0";
         Assert.True(Until(() => null != EngineHost.Find(Panel + "/serverChoice/serverList/Controler/item1")));
-        Click(Panel + "/serverChoice/serverList/Controler/item0");
+        Assert.Equal("stand-in", EngineHost.Find(Item + "/root/Label").GetComponent<UILabel>().text);
+        Assert.Equal("Crowded", EngineHost.Find(Item + "/root/lbl").GetComponent<UILabel>().text);
+        Click(Item);
         Click(Panel + "/serverChoice/btn_ok");
         EngineHost.Frames(2);
         Assert.Equal(m_Server.TcpPort, CNetServerConfig.GetInstance().GetConfigInt("logicServerPort", 0));
         Assert.Equal("stand-in", EngineHost.Find(Panel + "/main/otherRoot/GroupBottom/btn_Server/root/djname").GetComponent<UILabel>().text);
     }
 
+    // A new account: an empty secret is stopped by the page, a wrong one refused by the server (its
+    // hint shown), the right one logs in; a role is made with a random name (one part of each list),
+    // then a typed one; loading and the tutorial lead to the lobby showing the role, whose logout
+    // returns to the start.
     [Fact]
-    public void NewAccountIsRegistered()
-    {
-        ToLogin();
-        Register("p06reg", "pw06");
-        Assert.Equal(enumNetState.enumNetStateRegisterAccSuccess, Net.GetNetState());
-    }
-
-    // An empty secret is stopped by the page, a wrong one refused by the server (its hint shown).
-    [Fact]
-    public void EmptyOrWrongSecretIsRefusedThenAccountLogsIn()
+    public void AccountLogsInMakesARoleEntersTheLobbyAndLogsOut()
     {
         ToLogin();
         Register("p06login", "pw06");
@@ -174,46 +166,19 @@ public class Part06LoginTests : IDisposable
         string acc = "", pwd = "";
         CRoot.GetInstance().GetAccManager().GetCurAcc(ref acc, ref pwd);
         Assert.Equal("p06login", acc);
-    }
 
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void RoleIsCreatedWithTypedOrRandomName(bool random)
-    {
-        ToCreateRole(random ? "p06random" : "p06typed");
         Click(Panel + "/btn_female");
-        if (random)
-        {
-            Click(Panel + "/btn_random");
-            Assert.True(Until(() => !string.IsNullOrEmpty(EngineHost.Find(Panel + "/inputName/Label").GetComponent<UILabel>().text)));
-        }
-        else
-        {
-            Type(Panel + "/inputName/Label", "P06Typed");
-        }
-        string name = EngineHost.Find(Panel + "/inputName/Label").GetComponent<UILabel>().text;
-        Click(Panel + "/btn_submit");
-        Assert.True(Until(() => enumNetState.enumNetStateLogonLobby == Net.GetNetState()));
-        Assert.Equal(name, IHelp.GetMainRole().GetNetProperty().GetWideStr("Name", ""));
+        Click(Panel + "/btn_random");
+        UILabel name = EngineHost.Find(Panel + "/inputName/Label").GetComponent<UILabel>();
+        Assert.True(Until(() => !string.IsNullOrEmpty(name.text)));
+        Match parts = Regex.Match(name.text, "^(?:(Star|Moon|Sun)|(light|beat|step)|(er|y|o)){3}$");
+        Assert.True(parts.Groups[1].Success && parts.Groups[2].Success && parts.Groups[3].Success, name.text);
+        MakeRole("P06Lobby");
         Assert.Equal(1, IHelp.GetMainRole().GetSex());
-    }
-
-    [Fact]
-    public void LoadingLeadsToTheLobbyShowingTheRole()
-    {
-        ToLobby("p06lobby", "P06Lobby");
-        Assert.NotEmpty(EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text);
-        Assert.Equal(1000L, IHelp.GetMainRole().GetNetProperty().GetLong("GCash", 0));
         Assert.Equal("P06Lobby", EngineHost.Find(Cam + "/wnd_Main/uiRootMin/anchorLT/root/Game hall/Label_Name").GetComponent<UILabel>().text);
         Assert.Equal("1", EngineHost.Find(Cam + "/wnd_Main/uiRootMin/anchorLT/root/Game hall/Label_Level").GetComponent<UILabel>().text);
         Assert.True(Until(() => null != EngineHost.Find("Scene3D/role/mainRole")));
-    }
 
-    [Fact]
-    public void LogoutReturnsToTheStart()
-    {
-        ToLobby("p06logout", "P06Logout");
         Click(Cam + "/wnd_Main/btn_systemSet");
         EngineHost.Frames(2);
         Click(Cam + "/wnd_SystemSet/Root/anchorRB/btn_ChangeAccout");

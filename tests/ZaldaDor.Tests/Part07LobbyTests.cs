@@ -113,27 +113,35 @@ public class Part07LobbyTests : IDisposable
         Click("wnd_Balance/uiRootMin/btn_ok");
     }
 
-    // The package lists the role's items by tab; a coat clicked is put on and clicked again taken
-    // off; a prop's use button uses one.
+    // The package lists the items the server says the role owns, by tab; a coat clicked is put on
+    // (the fashion rise shows the fashion stars) and clicked again taken off; a prop clicked is put
+    // on, its use button uses one.
     [Fact]
     public void PackageWearsTakesOffAndUsesItems()
     {
         m_Harness.EnterLobbyScene("p07bag");
+        typeof(FashionStarsManager).GetField("s_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         CShopManager.GetInstance().SendBuyRequestToServer(false, 10700001, 1, 0, 0);
         CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 2, 0, 0);
         Assert.True(Frames(0, () => 2 == CPropManager.GetInstance().GetPropAmount(10001)));
+        // The bag the client kept goes, as at a new login: the window asks the server's list.
+        CItemManager.GetInstance().ClearAll();
+        CPropManager.GetInstance().ClearAll();
+        CPropItemPool.GetInstance().ClearAll();
+        cbPackage.ResetRequestState();
         Click("wnd_Main/btn_package");
         const string item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0";
         Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Label_Name")));
         Assert.Contains("\"Blue Coat\"", EngineHost.Tree(Cam + "/" + item + "/itemUIRoot/Label_Name"));
         GameObject worn = EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Equiped");
         Click(item);
-        Assert.True(Frames(0, () => worn.activeSelf));
+        Assert.True(Frames(0, () => worn.activeSelf && true == EngineHost.Find(Cam + "/wnd_FashionStars")?.activeSelf));
         Click(item);
         Assert.True(Frames(0, () => !worn.activeSelf));
         Click("wnd_MyPackage/anchorRight/PageGroup/Head_Mark_Tool");
         Frames(5);
         Click(item);
+        Assert.True(Frames(0, () => EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Equiped").activeSelf));
         Click(item + "/itemUIRoot/activeRoot/Btn_use");
         Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(10001)));
     }

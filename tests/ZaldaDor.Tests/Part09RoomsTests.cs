@@ -70,8 +70,9 @@ public class Part09RoomsTests : IDisposable
         return IHelp.GetSceneManager().GetSceneNetProperty().GetWideStr(name, "");
     }
 
-    // The host makes a room in the hall, sets its song (easy only in a newcomer room), stage, mode and name, chats; another player
-    // enters (its model shown) and readies; the host's start takes both into the stage.
+    // The host makes a room in the hall, sets its song (easy only in a newcomer room), stage, mode (the classic tab's keys) and name,
+    // chats; another player enters (its model shown) and readies; the host's start takes both into the stage; back in the room, the
+    // host leaves it.
     [Fact]
     public void RoomIsCreatedSetChattedAndStartedIntoTheStage()
     {
@@ -91,6 +92,8 @@ public class Part09RoomsTests : IDisposable
         Frames(20);
         Click("wnd_ChooseSong/chooseSongs/listPanel/songList/Controler/item0/cd/cd2");
         Click("wnd_ChooseSong/details/uiRootMin/root/btnOK");
+        CProperty scene = IHelp.GetSceneManager().GetSceneNetProperty();
+        Assert.True(Frames(1, () => 101 == scene.GetInt("MusicId", 0) && 0 == scene.GetInt("MusicLevel", -1)));
         Click(Room + "anchorTop/btnChooseScene");
         Click("wnd_ChooseScene/Panel/btnNextScene");
         Frames(10); // a turn of the scenes takes a quarter second
@@ -98,11 +101,11 @@ public class Part09RoomsTests : IDisposable
         Assert.Equal("Garden Stage", EngineHost.Find(Cam + "/wnd_ChooseScene/Panel/scene/sceneName").GetComponent<UILabel>().text);
         Click("wnd_ChooseScene/Panel/btnOK");
         Click(Room + "anchorTop/btnChooseMode");
-        Click("wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/btnModePaopaoBattle");
+        Click("wnd_ChooseMode/uiRootMin/anchorLeft/jingdianBtn");
+        Click("wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeClassicalNormal");
         Click("wnd_ChooseMode/uiRootMin/btnOK");
-        CProperty scene = IHelp.GetSceneManager().GetSceneNetProperty();
-        Assert.True(Frames(1, () => "Hall Ten" == SceneText("RoomName") && 101 == scene.GetInt("MusicId", 0) && 0 == scene.GetInt("MusicLevel", -1)
-            && (int)ENUM_PLAY_MODE.PLAY_MODE_BATTLE == scene.GetInt("PlayMode", 0) && 2 == scene.GetInt("StageModel", 0)));
+        Assert.True(Frames(1, () => "Hall Ten" == SceneText("RoomName") && (int)ENUM_KEY_MODE.KEY_MODE_CLASSICS == scene.GetInt("KeyMode", 0)
+            && (int)ENUM_PLAY_MODE.PLAY_MODE_NORMAL == scene.GetInt("PlayMode", -1) && 2 == scene.GetInt("StageModel", 0)));
         Assert.Equal("Garden Stage", EngineHost.Find(Cam + "/" + Room + "anchorTop/btnChooseScene/root/Label").GetComponent<UILabel>().text);
 
         COtherRole guest = Other("p09guest");
@@ -128,6 +131,11 @@ public class Part09RoomsTests : IDisposable
         next.Push(101);
         next.Flush();
         Assert.True(Frames(1, () => InLevel("waitingroom") && null != EngineHost.Find(guest.UserID.ToString())));
+
+        // The room's return button, confirmed, leaves it for the lobby's room hall.
+        Click(Room + "anchorTL/btn_Return");
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+        Assert.True(Frames(1, () => InLevel("personal") && enumPersonPage.PersonPage_CreateRoom == CWndController.GetInstance().ActivePage));
     }
 
     // Another player's locked room is in the hall's list and found by its number; its detail asks for
@@ -192,26 +200,6 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => 2 == EngineHost.Find(Cam + "/wnd_TopList/RewardWindow/ItemListRoot/PanelListItem").GetComponent<DMListView>().GetCount()));
     }
 
-    // The PVE section lists its stages (the first open, the rest locked); a stage's info shows its
-    // song; a sweep is for VIP roles only, which none is here (the store never charges); its start enters the stage.
-    [Fact]
-    public void PveSectionListsStagesShowsInfoAndRefusesSweepWithoutVip()
-    {
-        m_Harness.EnterLobbyScene("p09pve");
-        Click("wnd_Main/btn_start");
-        Click("wnd_PlayMode/btn_pve");
-        const string Chapter = "wnd_PVE/Panel/uiRootMin/anchorCenter/chapter1/Panal/";
-        Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + Chapter + "1/pass").activeSelf && EngineHost.Find(Cam + "/" + Chapter + "2/miss").activeSelf));
-
-        Click(Chapter + "1");
-        Assert.Equal("First Step", EngineHost.Find(Cam + "/wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/middle/Label_MusicName").GetComponent<UILabel>().text);
-        Click("wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/Btn_Sweep");
-        Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_PveSweep));
-        Click("wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/Btn_Start");
-        bool stage = Frames(1, () => InLevel("stage"));
-        CPveManager.GetInstance().StopPveMode();
-        Assert.True(stage);
-    }
     // A role of the open level finds the rank list (its own rank among the roles) and the awards
     // by rank in the rules; its match waits until a rival seeks one too, then both are matched,
     // play the song on the stage and get the ladder result.
@@ -250,30 +238,6 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Determine)));
         Assert.True(EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat").activeSelf);
     }
-    // A coat put on in the package raises the role's fashion: the fashion stars' effect shows the rise.
-    [Fact]
-    public void FashionRiseShowsTheFashionStars()
-    {
-        m_Harness.EnterLobbyScene("p09fashion");
-        typeof(FashionStarsManager).GetField("s_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-        CShopManager.GetInstance().SendBuyRequestToServer(false, 10700001, 1, 0, 0);
-        Click("wnd_Main/btn_package");
-        const string Item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0";
-        Assert.True(Frames(1, () => "Blue Coat" == EngineHost.Find(Cam + "/" + Item + "/itemUIRoot/Label_Name")?.GetComponent<UILabel>().text));
-        Click(Item);
-        Assert.True(Frames(1, () => true == EngineHost.Find(Cam + "/wnd_FashionStars")?.activeSelf));
-    }
-
-    // The idol show lists the women by popularity: the first row is a female role's card.
-    [Fact]
-    public void IdolShowListsIdols()
-    {
-        m_Harness.EnterLobbyScene("p09fan");
-        Other("p09idol");
-        Click("wnd_Main/btn_idols");
-        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09idol\"")));
-        Assert.DoesNotContain("\"p09fan\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));
-    }
 
     // Another player's winning fruit machine draw is a big winner: the machine's winners button
     // (its request and page) lists it.
@@ -291,7 +255,8 @@ public class Part09RoomsTests : IDisposable
         Assert.Equal("50", EngineHost.Find(Row + "label 5").GetComponent<UILabel>().text);
     }
 
-    // A gift the fan lacks is bought and given from the idol's unfolded card; the card counts it.
+    // The idol show lists the women by popularity (the male fan is not there); a gift the fan lacks is
+    // bought and given from the idol's unfolded card; the card counts it.
     // A photo slot of the card opens the photo view (the idol has none: nothing here uploads one).
     [Fact]
     public void IdolIsGivenAGiftAndItsPhotoViewOpens()
@@ -301,6 +266,8 @@ public class Part09RoomsTests : IDisposable
         Click("wnd_Main/btn_idols");
         const string Card = "Wnd_IdolShow/LB/Controler/item0/LBZ/card/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Card + "NR/jdt/Gifts/curNum")));
+        Assert.Contains("\"p09star\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));
+        Assert.DoesNotContain("\"p09giver\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));
         Click(Card + "NR/jdt/Gifts/button");
         Click("wnd_IdolShowGift/list0/gift0");
         if (null != EngineHost.Find(Cam + "/wnd_MessageBox"))

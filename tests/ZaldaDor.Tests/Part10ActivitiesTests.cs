@@ -140,17 +140,6 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(roses + 2, CPropManager.GetInstance().GetPropAmount(30001));
     }
 
-    // The sign-in window shows the month's days and signs today once.
-    [Fact]
-    public void SignInWindowSignsToday()
-    {
-        GameObject wnd = Open("p10sign", "btn_signIn", enumPersonPage.PersonPage_SignIn);
-        Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(13) is CSignInNewActivity s && s.IsDataReady && s.nSignInDay == 1));
-        CSignInNewActivity sign = (CSignInNewActivity)CActivityManager.GetInstance().GetActivityDetail(13);
-        Assert.False(sign.bIsSignIn);
-        Assert.Equal(1, wnd.transform.Find("wndlist/CellList").GetComponent<DMListView>().GetCount());
-    }
-
     // The task window shows the main task's progress and award; a purchase completes it, and its
     // award, claimed, is paid into the bag.
     [Fact]
@@ -200,7 +189,7 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The achievement window lists the growth achievement, done, which offers its award and pays
-    // it; the museum shows the done one.
+    // it; the museum shows the done one, not the special one still under way.
     [Fact]
     public void AchievementWindowAndMuseumShowTheirState()
     {
@@ -215,6 +204,7 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(enumPersonPage.PersonPage_AchievementMuseum, CWndController.GetInstance().ActivePage);
         UITexture first = EngineHost.Find(Cam + "/wnd_AchievementMuseum/Panel/blue/box/1/iconTexture").GetComponent<UITexture>();
         Assert.True(Frames(() => first.mainTexture != null && "1001" == first.mainTexture.name));
+        Assert.False(EngineHost.Find(Cam + "/wnd_AchievementMuseum/Panel/pink/box/1/iconTexture").activeSelf);
     }
 
     // The card window shows the role's card; its sign edited and saved shows on the card.
@@ -283,7 +273,8 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The new player's guide points at the lobby's buttons one step after another; a step is taken
-    // by clicking what it points at, which still does its own work, and the guide ends after the last.
+    // by clicking what it points at, which still does its own work (the sign-in window shows the
+    // month's days, today not signed), and the guide ends after the last.
     [Fact]
     public void GuideStepsThrough()
     {
@@ -293,6 +284,8 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => "Sign in every day" == text.text));
         UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_signIn"));
         Assert.Equal(enumPersonPage.PersonPage_SignIn, CWndController.GetInstance().ActivePage);
+        Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(13) is CSignInNewActivity s && s.IsDataReady && !s.IsNewUpdate && s.nSignInDay == 1 && !s.bIsSignIn));
+        Assert.Equal(1, EngineHost.Find(Cam + "/wnd_SignIn/wndlist/CellList").GetComponent<DMListView>().GetCount());
         UICamera.Click(EngineHost.Find(Cam + "/topShared/uiRootMin/anchorLT/btn_return"));
         Assert.True(Frames(() => "Your tasks" == text.text));
         UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_task"));
