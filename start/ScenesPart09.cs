@@ -97,7 +97,9 @@ public static class CScenesPart09
                 "wnd_PlayMode/root/BTList/Btn_PVE:OnClickBt", "wnd_PlayMode/root/BTList/Btn_Laddr:OnClickBt")));
         const string Info = "wnd_PVE/Wnd_PVENEW_details";
         EngineHost.RegisterPrefab("wnd_PVE", Join(new string[] { "wnd_PVE:ScenePersonalWndPVE", Info + ":uiLogicStageInfo", "wnd_PVE/ui_gift:uiLogicSectionAward" },
-            Buttons("wnd_PVE", "wnd_PVE/Panel/uiRootMin/anchorLeft/Btn_Pre:MovePreSection", "wnd_PVE/Panel/uiRootMin/anchorRight/Btn_Next:MoveNextSection"),
+            // Its return: from the stage info back to the sections, from there to the lobby (the stage info's own, shown where a stage cannot start, too).
+            Buttons("wnd_PVE", "wnd_PVE/Panel/uiRootMin/anchorLeft/Btn_Pre:MovePreSection", "wnd_PVE/Panel/uiRootMin/anchorRight/Btn_Next:MoveNextSection",
+                "wnd_PVE/Panel/uiRootMin/anchorLT/btn_return:OnClkReturn", Info + "/Panel/uiRootMin/Btn_Return:OnClkReturn"),
             Buttons(Info, Info + "/Panel/uiRootMin/Btn_Start:OnClkStart", Info + "/Panel/uiRootMin/Btn_Sweep:OnClkSweep")));
         for (int c = 1; c <= 8; ++c)
         {
@@ -125,7 +127,8 @@ public static class CScenesPart09
             Buttons("Wnd_IdolShow", "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/man:ChooseWomanOrManData",
                 "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/woman:ChooseWomanOrManData", "Wnd_IdolShow/XXPanel/btn_camera:OnClkPhotoDeviceCamera",
                 "Wnd_IdolShow/XXPanel/btn_album:OnClkPhotoDevicePhotoLib", "Wnd_IdolShow/XXPanel/btn_cancel:OnClkCanclePhotoDevice"),
-            Buttons("Wnd_IdolShow/SubWnd_EditPhoto", "Wnd_IdolShow/SubWnd_EditPhoto/Panel/rootMin/btn_ok:OnClkOK")));
+            Buttons("Wnd_IdolShow/SubWnd_EditPhoto", "Wnd_IdolShow/SubWnd_EditPhoto/Panel/rootMin/btn_ok:OnClkOK"),
+            Buttons("Wnd_IdolShow/SubWnd_ViewPhoto", "Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorRight/rootMin/btn_cancel:OnClkCancel")));
         EngineHost.RegisterPrefab("idolRow", "idolRow:uiIdolCellMng", "idolRow:DMListViewItem");
         // The gift window: two pages of eight gift cells, each a click to give it.
         const string Gift = "wnd_IdolShowGift";

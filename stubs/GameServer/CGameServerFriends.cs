@@ -29,7 +29,7 @@ public partial class CGameServer
     object[] FriendRow(CAccount acc)
     {
         bool online = Array.Exists(m_Links.ToArray(), l => l.UserID == acc.UserID);
-        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 1, 0, online ? 1 : 0, 0L, 0, 0, 0, 0 };
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, acc.Level, 0, online ? 1 : 0, 0L, 0, 0, 0, 0 };
     }
 
     /// <summary>

@@ -1,5 +1,8 @@
 // Stand-in for the game's servers: dance rooms, listed, opened, entered and left (see CGameServer).
 using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using UnityEngine;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
@@ -28,6 +31,9 @@ public partial class CGameServer
     List<CRoomState> m_Rooms = new List<CRoomState>();
     int m_NextRoomID = 1;
     List<long> m_BackToRoom = new List<long>();
+    // A random pick's range (negative) by song area (text/musicCfg: 1 Japanese and Korean, 2 Chinese, 3 western); -1 all, -2 hot, -3 new.
+    static readonly int[] s_AreaRanges = { 0, -6, -4, -5 };
+    const int RANGE_HOT = -2, RANGE_NEW = -3;
 
     void RegisterRooms()
     {
@@ -231,7 +237,7 @@ public partial class CGameServer
         men.AddRange(women);
         foreach (long m in men)
         {
-            w.Long(m).Str(FindUser(m).Name).Int(FindUser(m).Sex).Int(1).Int(m == room.Host ? 1 : 0);
+            w.Long(m).Str(FindUser(m).Name).Int(FindUser(m).Sex).Int(FindUser(m).Level).Int(m == room.Host ? 1 : 0);
         }
         link.Send(w);
     }
@@ -252,7 +258,13 @@ public partial class CGameServer
         switch ((int)units[1])
         {
             case 1: room.StageModel = (int)units[2]; Props(w, "StageModel", room.StageModel); break;
-            case 2: room.MusicId = (int)units[2]; room.MusicLevel = (int)units[3]; Props(w, "MusicId", room.MusicId, "MusicLevel", room.MusicLevel); break;
+            case 2:
+                // A random pick (its range, negative) lands on a song of the range: the client's draw when it is one, else one of them.
+                List<int> songs = units.Count > 5 && 0 > (int)units[5] ? RangeSongs((int)units[5]) : new List<int>();
+                room.MusicId = 0 == songs.Count || songs.Contains((int)units[2]) ? (int)units[2] : songs[System.Random.Shared.Next(songs.Count)];
+                room.MusicLevel = (int)units[3];
+                Props(w, "MusicId", room.MusicId, "MusicLevel", room.MusicLevel);
+                break;
             case 3:
                 if (room.KeyMode != (int)units[3])
                 {
@@ -267,6 +279,26 @@ public partial class CGameServer
             default: return;
         }
         SendToRoom(room, w);
+    }
+
+    // The songs of a random range in the client's song list (text/musicCfg), as its song window groups them; the stand-in
+    // keeps no hot list, so hot is all.
+    static List<int> RangeSongs(int range)
+    {
+        XmlDocument doc = new XmlDocument();
+        doc.Load(Path.Combine(EngineHost.DataPath, "Localization", "CN_SIMPLIFIED", "text", "musicCfg.xml"));
+        List<int> songs = new List<int>();
+        foreach (XmlElement s in doc.SelectNodes("/music/song"))
+        {
+            int area;
+            int.TryParse(s.GetAttribute("area"), out area);
+            bool inRange = RANGE_NEW == range ? "1" == s.GetAttribute("new") : range >= RANGE_HOT || (area > 0 && area < s_AreaRanges.Length && s_AreaRanges[area] == range);
+            if (inRange && "1" != s.GetAttribute("random") && "1" != s.GetAttribute("excepted"))
+            {
+                songs.Add(int.Parse(s.GetAttribute("id")));
+            }
+        }
+        return songs;
     }
 
     // A member's ready state (1 ready, 0 not), to every member.
