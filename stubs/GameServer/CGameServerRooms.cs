@@ -31,7 +31,7 @@ public partial class CGameServer
     List<CRoomState> m_Rooms = new List<CRoomState>();
     int m_NextRoomID = 1;
     List<long> m_BackToRoom = new List<long>();
-    // A random pick's range (negative) by song area (text/musicCfg: 1 Japanese and Korean, 2 Chinese, 3 western); -1 all, -2 hot, -3 new.
+    // The random ranges (negative: -1 all, -2 hot, -3 new) of the song areas in text/musicCfg: 1 Japanese and Korean -6, 2 Chinese -4, 3 western -5.
     static readonly int[] s_AreaRanges = { 0, -6, -4, -5 };
     const int RANGE_HOT = -2, RANGE_NEW = -3;
 
@@ -243,7 +243,7 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// The host's change of the room: 1 stage (id), 2 song (id, level), 3 modes (play, key; a change of
+    /// The host's change of the room: 1 stage (id), 2 song (id, level, stars, random range), 3 modes (play, key; a change of
     /// key mode sets the song's level as the song choice would: 10 classic, else easy in a newcomer
     /// room, normal otherwise), 5 name, 6 password; the new scene properties go to every member.
     /// </summary>

@@ -193,7 +193,8 @@ public class Part09RoomsTests : IDisposable
     }
 
     // The PVE section lists its stages (the first open, the rest locked); a stage's info shows its
-    // song; a sweep is for VIP roles only, which none is here (the store never charges); its start enters the stage.
+    // song; a sweep is for VIP roles only, which none is here (the store never charges); the return goes back to the
+    // stages; its start enters the stage.
     [Fact]
     public void PveSectionListsStagesShowsInfoAndRefusesSweepWithoutVip()
     {
@@ -207,6 +208,9 @@ public class Part09RoomsTests : IDisposable
         Assert.Equal("First Step", EngineHost.Find(Cam + "/wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/middle/Label_MusicName").GetComponent<UILabel>().text);
         Click("wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/Btn_Sweep");
         Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_PveSweep));
+        Click("wnd_PVE/Panel/uiRootMin/anchorLT/btn_return");
+        Assert.False(EngineHost.Find(Cam + "/wnd_PVE/Wnd_PVENEW_details").activeSelf);
+        Click(Chapter + "1");
         Click("wnd_PVE/Wnd_PVENEW_details/Panel/uiRootMin/Btn_Start");
         bool stage = Frames(1, () => InLevel("stage"));
         CPveManager.GetInstance().StopPveMode();
@@ -292,7 +296,7 @@ public class Part09RoomsTests : IDisposable
     }
 
     // A gift the fan lacks is bought and given from the idol's unfolded card; the card counts it.
-    // A photo slot of the card opens the photo view (the idol has none: nothing here uploads one).
+    // A photo slot of the card opens the photo view (the idol has none: nothing here uploads one); its cancel closes it.
     [Fact]
     public void IdolIsGivenAGiftAndItsPhotoViewOpens()
     {
@@ -316,5 +320,7 @@ public class Part09RoomsTests : IDisposable
         Click(Card + "photoAlbum/photoSlot0/photo/avatarBox1");
         Assert.True(EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto").activeSelf);
         Assert.Equal("/0", EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorBottom/rootMin/NumTotal").GetComponent<UILabel>().text);
+        Click("Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorRight/rootMin/btn_cancel");
+        Assert.False(EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto").activeSelf);
     }
 }
