@@ -274,9 +274,10 @@ namespace ZaldaDor.Tests
         }
 
         // PVE section 1 from its window lists its stages (the first open, the second locked); stage 1-1's info shows its song, its
-        // sweep is for VIP roles only (none is: the store never charges). Its start places the NPC rival (its ready notice goes to
-        // the simulator, which says all ready), the song is danced as above and the simulator's end result brings the result window
-        // with the player's own score; the stage is passed with one star (at 50/70/90 % of the song's 800 most).
+        // sweep is for VIP roles only (none is: the store never charges), its return goes back to the stages. Its start places the
+        // NPC rival (its ready notice goes to the simulator, which says all ready), the song is danced as above and the simulator's
+        // end result brings the result window with the player's own score; the stage is passed with one star (at 50/70/90 % of the
+        // song's 800 most).
         [Fact]
         public void PveStageFromItsWindowIsDancedToTheResultWindow()
         {
@@ -299,6 +300,9 @@ namespace ZaldaDor.Tests
                     CRoot.GetInstance().OnTick(0.05f);
                     return "Sweeping is for VIP members." == EngineHost.Find(Cam + "wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text;
                 }));
+                Click("wnd_PVE/Panel/uiRootMin/anchorLT/btn_return", 3);
+                Assert.False(EngineHost.Find(Cam + "wnd_PVE/Wnd_PVENEW_details").activeSelf);
+                Click(Stage + "1", 3);
                 Click(Details + "Btn_Start");
                 try
                 {

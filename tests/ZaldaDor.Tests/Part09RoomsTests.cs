@@ -136,6 +136,8 @@ public class Part09RoomsTests : IDisposable
         Click(Room + "anchorTL/btn_Return");
         Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
         Assert.True(Frames(1, () => InLevel("personal") && enumPersonPage.PersonPage_CreateRoom == CWndController.GetInstance().ActivePage));
+        // The answers to the loading's last requests (the friends) come in before the test ends.
+        Frames(20);
     }
 
     // Another player's locked room is in the hall's list and found by its number; its detail asks for
@@ -257,7 +259,7 @@ public class Part09RoomsTests : IDisposable
 
     // The idol show lists the women by popularity (the male fan is not there); a gift the fan lacks is
     // bought and given from the idol's unfolded card; the card counts it.
-    // A photo slot of the card opens the photo view (the idol has none: nothing here uploads one).
+    // A photo slot of the card opens the photo view (the idol has none: nothing here uploads one); its cancel closes it.
     [Fact]
     public void IdolIsGivenAGiftAndItsPhotoViewOpens()
     {
@@ -283,5 +285,7 @@ public class Part09RoomsTests : IDisposable
         Click(Card + "photoAlbum/photoSlot0/photo/avatarBox1");
         Assert.True(EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto").activeSelf);
         Assert.Equal("/0", EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorBottom/rootMin/NumTotal").GetComponent<UILabel>().text);
+        Click("Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorRight/rootMin/btn_cancel");
+        Assert.False(EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto").activeSelf);
     }
 }
