@@ -61,6 +61,8 @@ public class Part10ActivitiesTests : IDisposable
         {
             return null;
         }
+        // The main page's own ask for the activity list is answered first: a late answer rebuilt an open activity list.
+        Frames(() => CActivityManager.GetInstance().IsActivityListReady());
         UICamera.Click(EngineHost.Find(Cam + (button == null ? "/topShared/uiRootMin/anchorRT/diamond/btn_add" : "/wnd_Main/" + button)));
         EngineHost.Frames(2);
         if (null == page)
