@@ -84,11 +84,7 @@ public partial class CGameServer
     void OnGuildInvite(CServerLink link, List<object> units)
     {
         long target = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
-        CGuildState guild;
-        lock (m_Guilds)
-        {
-            guild = m_Guilds.Find(g => g.Members.Contains(link.UserID));
-        }
+        CGuildState guild = OwnGuild(link.UserID);
         if (null != guild && null != FindUser(target))
         {
             SendTo(target, Custom((int)CustomServer.CustomServer_BEINVITED_JOININ_GUILD, guild.ID, guild.Name, link.UserID,
@@ -98,11 +94,8 @@ public partial class CGameServer
 
     int GuildOf(long userID)
     {
-        lock (m_Guilds)
-        {
-            CGuildState guild = m_Guilds.Find(g => g.Members.Contains(userID));
-            return null == guild ? 0 : guild.ID;
-        }
+        CGuildState guild = OwnGuild(userID);
+        return null == guild ? 0 : guild.ID;
     }
 
     // A role's guild, as its "GuildId" property (0 none).

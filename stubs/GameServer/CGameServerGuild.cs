@@ -181,6 +181,15 @@ public partial class CGameServer
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
 
+    // The guild a role is a member of (null: none); callers hold m_Guilds' lock or take it here.
+    CGuildState OwnGuild(long userID)
+    {
+        lock (m_Guilds)
+        {
+            return m_Guilds.Find(x => x.Members.Contains(userID));
+        }
+    }
+
     // Guilds whose dissolve time has passed go; their members are in none.
     void DropDissolvedGuilds()
     {
@@ -199,7 +208,7 @@ public partial class CGameServer
         List<object> reply;
         lock (m_Guilds)
         {
-            CGuildState g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            CGuildState g = OwnGuild(link.UserID);
             if (null == g)
             {
                 return;
@@ -220,7 +229,7 @@ public partial class CGameServer
         List<object> reply;
         lock (m_Guilds)
         {
-            CGuildState g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            CGuildState g = OwnGuild(link.UserID);
             if (null == g)
             {
                 return;
@@ -248,7 +257,7 @@ public partial class CGameServer
         CAccount acc = FindUser(link.UserID);
         lock (m_Guilds)
         {
-            CGuildState g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            CGuildState g = OwnGuild(link.UserID);
             if (null == g || null == acc || acc.Name == g.Owner)
             {
                 return;
@@ -270,7 +279,7 @@ public partial class CGameServer
         CGuildState g;
         lock (m_Guilds)
         {
-            g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            g = OwnGuild(link.UserID);
             if (null != g && null != acc && acc.Name == g.Owner)
             {
                 g.DissolveTime = bDissolve ? (DateTime.Now + s_GuildDissolveDelay).ToString("yyyy-MM-dd HH:mm:ss") : "";
@@ -378,7 +387,7 @@ public partial class CGameServer
         lock (m_Guilds)
         {
             DropDissolvedGuilds();
-            g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            g = OwnGuild(link.UserID);
         }
         if (null != g)
         {
@@ -397,7 +406,7 @@ public partial class CGameServer
         long[] members;
         lock (m_Guilds)
         {
-            g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            g = OwnGuild(link.UserID);
             if (null == g)
             {
                 return;
@@ -431,7 +440,7 @@ public partial class CGameServer
         long[] members;
         lock (m_Guilds)
         {
-            g = m_Guilds.Find(x => x.Members.Contains(link.UserID));
+            g = OwnGuild(link.UserID);
             if (null == g || null == content || null == acc)
             {
                 return;
