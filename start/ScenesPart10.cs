@@ -25,7 +25,10 @@ public static partial class CScenesPart10
         EngineHost.RegisterPrefab("activitykeeplogingroup", new string[] { "activitykeeplogingroup:uiActivityKeepLoginGroup", "activitykeeplogingroup:DMListViewItem" }
             .Concat(Enumerable.Range(1, 5).Select(i => "activitykeeplogingroup/root/box" + i + ":uiActivityKeepLoginAwardCell")).ToArray());
         EngineHost.RegisterPrefab("uiactivitycomulcell", "uiactivitycomulcell:uiComulRechargeItem", "uiactivitycomulcell:DMListViewItem");
-        EngineHost.RegisterInactivePrefab("wnd_signin", Join(new string[] { "wnd_signin:ScenePersonalWndSignIn", "wnd_signin/panel/itemDesc/PropName:uiItemDetail" },
+        // The month title and the signed days count keep their format text, which the window fills.
+        EngineHost.RegisterInactivePrefab("wnd_signin", Join(new string[] { "wnd_signin:ScenePersonalWndSignIn", "wnd_signin/panel/itemDesc/PropName:uiItemDetail",
+                "wnd_signin/panel/uiRootMin/root/Title/title:UILabel.m_text=Sign-in of month {0}",
+                "wnd_signin/panel/uiRootMin/root/Qiandaotxt/bgtxt01:UILabel.m_text=Sign-in days: {0}" },
             List("wnd_signin/wndlist/CellList", "signingroup")));
         EngineHost.RegisterInactivePrefab("signingroup", Join(new string[] { "signingroup:uiSignInGroup", "signingroup:DMListViewItem" },
             System.Array.ConvertAll(new string[] { "1", "2", "3", "4", "5" }, i => "signingroup/box" + i + ":uiSignInItem")));
@@ -60,10 +63,14 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("privilegecell", "privilegecell:uiPrivilegeCell", "privilegecell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_achievement", Join(new string[] { "wnd_achievement:uiAchievementWnd" },
             List("wnd_achievement/middle/WndItemList", "achievementitem"),
+            new string[] { "wnd_achievement/middle/WndItemList:UIPanel.clipRange=0,0,300,600" },
             Button("wnd_achievement", "middle/detail/root/drawbtn", "OnDrawAward"),
             Button("wnd_achievement", "btnPanel/root/btn/museum", "OpenAchievementMuseum"),
             Button("wnd_achievement", "btnPanel/root/btn/changebtn", "OnChangeClick")));
-        EngineHost.RegisterInactivePrefab("achievementitem", "achievementitem:uiSubItem", "achievementitem:DMListViewItem");
+        // An achievement row is chosen by a click (its message OnClkItem), as the rows of the activity list.
+        EngineHost.RegisterInactivePrefab("achievementitem", "achievementitem:uiSubItem", "achievementitem:DMListViewItem",
+            "achievementitem:DMListViewItem.m_ActiveLength=100", "achievementitem:DMListViewItem.m_DisactiveLength=100",
+            "achievementitem:BoxCollider.center=0,-50,0", "achievementitem:BoxCollider.size=300,100,1", "achievementitem:UIButtonMessage.functionName=OnClkItem");
         EngineHost.RegisterInactivePrefab("wnd_achievementmuseum", Join(new string[] { "wnd_achievementmuseum:uiAchievementMuseum" },
             System.Array.ConvertAll(new string[] { "blue/box/1", "blue/box/2", "blue/box/3", "blue/box/4", "blue/box/5", "blue/box/6",
                 "pink/box/1", "pink/box/2", "pink/box/3", "pink/box/4", "pink/box/5", "pink/box/6" }, b => "wnd_achievementmuseum/Panel/" + b + ":uiAchievementMuseumItem")));
@@ -163,7 +170,7 @@ public static partial class CScenesPart10
             Button(at + "/root/ChatList", "Button/send", "SubmitReply"),
             List(at + "/ListRoot/QuestionList", "questionitem"),
             List(at + "/ListRoot/ChatItemList", "chatitem"),
-            new string[] { at + "/ListRoot/ChatItemList:UIPanel.clipRange=0,0,600,400" });
+            new string[] { at + "/ListRoot/ChatItemList:UIPanel.clipRange=0,0,600,400", at + "/ListRoot/QuestionList:UIPanel.clipRange=0,0,600,400" });
     }
 
     // An activity's page (activity_ID): its script, its buttons ("path:message") and fields ("field=path").

@@ -28,7 +28,7 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("legendrow", new string[] { "legendrow:DMListViewItem" }
             .Concat(Enumerable.Range(1, 5).Select(i => "legendrow/box" + i + ":uiLendgeItem")).ToArray());
         EngineHost.RegisterInactivePrefab("levelupcell", "levelupcell:uiLevelUpCell", "levelupcell:DMListViewItem");
-        string train = "UIPetMain/TrainRoot/HandleRoot/", model = "wnd_mainpet/UIPetMain/Pet/PetModelRoot";
+        string train = "UIPetMain/TrainRoot/HandleRoot/", potion = "UIPetMain/UpgradeRoot/MedicineRoot/experienceRoot/", model = "wnd_mainpet/UIPetMain/Pet/PetModelRoot";
         EngineHost.RegisterInactivePrefab("wnd_mainpet", Join(
             new string[] { "wnd_mainpet:petMainUI", "wnd_mainpet/HeartPopPanel:PetBuyEnergy", "wnd_mainpet/UIPetMain/Pet/PetModelRoot:PetRotation" },
             List("wnd_mainpet/PetList/pet", "petitem"),
@@ -38,6 +38,10 @@ public static partial class CScenesPart10
             Button("wnd_mainpet", "UIPetMain/tab/train", "ChangeToUpQuality"),
             Button("wnd_mainpet", train + "trainHandle/MaterialsOne/EatMaterial", "OnClickGetMaterialByEat"),
             Button("wnd_mainpet", train + "trainHandle/btn_buyEnergy", "OnClickBuyEnergy"),
+            // The three experience potions: bought and used, the owned middle and big ones used.
+            Button("wnd_mainpet", potion + "MedicineLittle", "OnClickUseGoldLevelupPetPress"),
+            Button("wnd_mainpet", potion + "MedicineMore", "OnClickLittleLevelupPetPress"),
+            Button("wnd_mainpet", potion + "MedicineMost", "OnClickBigLevelupPetPress"),
             Button("wnd_mainpet/HeartPopPanel", "root/Panel/btn_buy", "OnBtnClickCallback"),
             Button("wnd_mainpet/HeartPopPanel", "root/Panel/btn_close", "OnPageHide"),
             Press(model, "OnPress", "OnRootPress"), Press(model, "OnRelease", "OnRootRelese")));

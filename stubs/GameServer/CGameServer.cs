@@ -30,7 +30,7 @@ public partial class CGameServer
     class CQuestion
     {
         public int id;
-        public string openId;
+        public string userId;
         public int type;
         public string content;
         public string createTime;
@@ -126,7 +126,7 @@ public partial class CGameServer
         m_WebHandlers["/question/add"] = OnQuestionAdd;
         m_WebHandlers["/question/reply"] = OnQuestionReply;
         m_WebHandlers["/question/delete"] = q => Result(1 == m_Questions.RemoveAll(x => x.id.ToString() == Get(q, "id")));
-        m_WebHandlers["/question/signs"] = q => m_Questions.Exists(x => 1 == x.isRead) ? "1" : "0";
+        m_WebHandlers["/question/signs"] = q => m_Questions.Exists(x => 1 == x.isRead && x.userId == Get(q, "userId")) ? "1" : "0";
         m_WebHandlers["/question/signsremove"] = OnQuestionSignsRemove;
     }
 
@@ -637,7 +637,7 @@ public partial class CGameServer
     string OnQuestionList(Dictionary<string, string> q)
     {
         List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
-        foreach (CQuestion x in m_Questions.FindAll(x => x.openId == Get(q, "openid")))
+        foreach (CQuestion x in m_Questions.FindAll(x => x.userId == Get(q, "userId")))
         {
             list.Add(new Dictionary<string, object> { { "id", x.id }, { "content", x.content }, { "createTime", x.createTime },
                 { "status", x.status }, { "type", x.type }, { "isRead", x.isRead } });
@@ -661,7 +661,7 @@ public partial class CGameServer
         {
             return Result(false);
         }
-        CQuestion x = new CQuestion { id = m_NextQuestionID++, openId = Get(q, "openid"), content = Get(q, "content"), createTime = Now() };
+        CQuestion x = new CQuestion { id = m_NextQuestionID++, userId = Get(q, "userId"), content = Get(q, "content"), createTime = Now() };
         int.TryParse(Get(q, "type"), out x.type);
         // fUser 0: a line the player wrote (the client shows any other as the service's).
         x.chats.Add(new Dictionary<string, string> { { "fUser", "0" }, { "content", x.content }, { "createTime", x.createTime } });

@@ -38,14 +38,20 @@ public partial class CGameServer
     // The experience that takes a role to each level from 1 (text/levelCfg: role levels).
     static int[] LevelExperience()
     {
+        return ReadInts("levelCfg.xml", "/level/role/l", "exp");
+    }
+
+    // An attribute of each row of a text file (data's text/FILE).
+    static int[] ReadInts(string file, string rows, string attribute)
+    {
         XmlDocument doc = new XmlDocument();
-        doc.Load(Path.Combine(EngineHost.DataPath, "Localization", "CN_SIMPLIFIED", "text", "levelCfg.xml"));
-        List<int> exp = new List<int>();
-        foreach (XmlElement l in doc.SelectNodes("/level/role/l"))
+        doc.Load(Path.Combine(EngineHost.DataPath, "Localization", "CN_SIMPLIFIED", "text", file));
+        List<int> values = new List<int>();
+        foreach (XmlElement l in doc.SelectNodes(rows))
         {
-            exp.Add(int.Parse(l.GetAttribute("exp")));
+            values.Add(int.Parse(l.GetAttribute(attribute)));
         }
-        return exp.ToArray();
+        return values.ToArray();
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: the role's pets (see CGameServer).
 using System.Collections.Generic;
+using System.IO;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
@@ -17,6 +18,8 @@ public partial class CGameServer
         new int[] { 2, 20, 200, 1, 20, 80101, 1, 30, 80001, 1, 40, 30001 } };
     // Energy purchases a day: purchase, diamonds, energy.
     static readonly int[][] s_PetEnergyBuys = { new int[] { 1, 10, 50 }, new int[] { 2, 20, 50 } };
+    // Experience potions: what the client sends (14, bound diamonds: the small one, bought as used), experience each.
+    static readonly int[][] s_PetPotions = { new int[] { 14, 10 }, new int[] { 11, 100 }, new int[] { 12, 500 } };
 
     // Per role: its pets (each role starts with one grown pet), energy bought, the pet following it.
     Dictionary<long, List<CPetState>> m_Pets = new Dictionary<long, List<CPetState>>();
@@ -30,6 +33,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_But_PetEnergy] = OnPetBuyEnergy;
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_Pet_UpQuality] = OnPetMaterial;
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_PetCarryBack] = OnPetFollow;
+        m_CustomHandlers[(int)CustomClient.Client_CustomMsg_UseExpMedicion] = OnPetPotion;
     }
 
     List<CPetState> Pets(long userID)
@@ -141,5 +145,39 @@ public partial class CGameServer
         long following;
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Pet_Carry_Back,
             m_PetFollowing.TryGetValue(link.UserID, out following) ? following : -1L));
+    }
+
+    /// <summary>
+    /// Request: pet, potion, count. Small potions are bought as used, in diamonds for the bound diamonds
+    /// the role lacks (a role here has none), the others taken from the bag; the pet gains their
+    /// experience and levels by text/Pet/PetLevelExperienceCfg up to its quality's top level.
+    /// Answer: the potion, the pet and its units (pet 0 when refused).
+    /// </summary>
+    void OnPetPotion(CServerLink link, List<object> units)
+    {
+        CAccount acc = FindUser(link.UserID);
+        CPetState pet = FindPet(link.UserID, units.Count > 1 ? units[1] : null);
+        int[] potion = System.Array.Find(s_PetPotions, p => p[0] == Arg(units, 2));
+        int count = Arg(units, 3);
+        if (null == pet || null == potion || count <= 0 || (14 == potion[0] ? acc.Diamond : Owned(link.UserID, potion[0])) < count)
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Pet_Upgrade, Arg(units, 2), 0L));
+            return;
+        }
+        if (14 == potion[0])
+        {
+            acc.Diamond -= count;
+            SendMoney(link, acc);
+        }
+        else
+        {
+            TakeFromBag(link, potion[0], count);
+        }
+        int[] need = ReadInts(Path.Combine("Pet", "PetLevelExperienceCfg.xml"), "/root/l", "needExperience");
+        for (pet.Experience += potion[1] * count; pet.Level < s_PetQualities[pet.Quality - 1][1] && pet.Experience >= need[pet.Level - 1]; ++pet.Level)
+        {
+            pet.Experience -= need[pet.Level - 1];
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(Join(new object[] { (int)CustomServer.CustomServer_Pet_Upgrade, potion[0], pet.ID }, PetUnits(pet))));
     }
 }

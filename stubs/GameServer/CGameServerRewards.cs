@@ -147,7 +147,7 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// The award of a completed achievement is given once. Answer: id, steps, completed, taken.
+    /// The award of a completed achievement is paid into the bag once. Answer: id, steps, completed, taken.
     /// </summary>
     void OnAchievementAward(CServerLink link, List<object> units)
     {
@@ -158,9 +158,10 @@ public partial class CGameServer
         }
         int[] steps = AchSteps(link.UserID);
         bool bComp = steps[i] >= s_AchSteps[i];
-        if (bComp)
+        if (bComp && m_AchTaken[link.UserID].Add(s_AchIDs[i]))
         {
-            m_AchTaken[link.UserID].Add(s_AchIDs[i]);
+            AddToBag(link.UserID, ACH_AWARD_GOODS, 1);
+            SendItem(link, ACH_AWARD_GOODS);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_UPDATE_COND_ACK,
             s_AchIDs[i], steps[i], bComp ? 1 : 0, m_AchTaken[link.UserID].Contains(s_AchIDs[i]) ? 1 : 0));

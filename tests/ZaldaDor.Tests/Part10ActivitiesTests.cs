@@ -191,7 +191,7 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The achievement window lists the growth achievement, done, which offers its award and pays
-    // it; the museum shows the done one, not the special one still under way.
+    // it into the bag; the museum shows the done one, not the special one still under way.
     [Fact]
     public void AchievementWindowAndMuseumShowTheirState()
     {
@@ -200,8 +200,9 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => 1 == list.GetCount()));
         GameObject canGet = list.GetChild(0).Find("ToReach 1").gameObject;
         Assert.True(Frames(() => canGet.activeSelf));
+        int roses = CPropManager.GetInstance().GetPropAmount(30001);
         UICamera.Click(wnd.transform.Find("middle/detail/root/drawbtn").gameObject);
-        Assert.True(Frames(() => !canGet.activeSelf));
+        Assert.True(Frames(() => !canGet.activeSelf && roses + 1 == CPropManager.GetInstance().GetPropAmount(30001)));
         UICamera.Click(wnd.transform.Find("btnPanel/root/btn/museum").gameObject);
         Assert.Equal(enumPersonPage.PersonPage_AchievementMuseum, CWndController.GetInstance().ActivePage);
         UITexture first = EngineHost.Find(Cam + "/wnd_AchievementMuseum/Panel/blue/box/1/iconTexture").GetComponent<UITexture>();
@@ -243,7 +244,7 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // A question is written and sent from the settings window's contact page, shows in the list of
-    // the role's questions, its thread is read, and a reply typed there is sent and shows in it.
+    // the role's questions (not another role's), its thread is read, and a reply typed there is sent and shows in it.
     [Fact]
     public void QuestionWrittenSubmittedItsThreadReadAndReplied()
     {
@@ -251,6 +252,8 @@ public class Part10ActivitiesTests : IDisposable
         CNetHarness.UseServer(m_Harness.m_Server);
         try
         {
+            // Another role's question is not listed.
+            new System.Net.Http.HttpClient().GetStringAsync("http://127.0.0.1:" + m_Harness.m_Server.HttpPort + "/question/add?userId=1&content=Other").Wait();
             UICamera.Click(wnd.transform.Find("Root/anchorRB/btn_Contact").gameObject);
             Transform contact = wnd.transform.Find("ContactCustomer");
             contact.Find("root/SubmitUI/bugContent").GetComponent<UIInput>().value = "The music stops";
@@ -314,10 +317,7 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(wheel.Find("middle/BUTTON 1").gameObject);
         Frames(() => false);
         Assert.False(EngineHost.Find(Cam + "/wnd_Indiana/uiRootMin/result").activeSelf);
-        CActivityManager.CurrentActivityID = 5;
-        CActivityManager.GetInstance().AcceptAward(0);
-        Assert.True(Frames(() => 100 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
-        CActivityManager.CurrentActivityID = -1;
+        GainDiamonds();
         UICamera.Click(wheel.Find("middle/BUTTON 1").gameObject);
         Transform result = EngineHost.Find(Cam + "/wnd_Indiana/uiRootMin/result").transform;
         Assert.True(Frames(() => result.gameObject.activeSelf));
@@ -397,7 +397,7 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The pet window shows the role's pet and its model, which a drag turns; eating spends its energy
-    // for a material; an energy purchase (it costs diamonds, which the role lacks) is refused.
+    // for a material; an energy purchase (it costs diamonds, which the role lacks) is refused; potions raise its level.
     [Fact]
     public void PetShownTurnedEatsEnergyAndAnUnpaidEnergyPurchaseIsRefused()
     {
@@ -433,6 +433,15 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(pet.Find("HeartPopPanel/root/Panel/btn_buy").gameObject);
         Frames(() => false);
         Assert.Equal("20/100", energy.text);
+        // Twelve small potions, paid in diamonds for the bound diamonds the role lacks, raise its level.
+        GainDiamonds();
+        UICamera.Click(pet.Find("UIPetMain/tab/upgrade").gameObject);
+        UICamera.Click(pet.Find("UIPetMain/UpgradeRoot/MedicineRoot/experienceRoot/MedicineLittle").gameObject);
+        EngineHost.Find(Cam + "/wnd_Amount/uiRootMin/box3").GetComponent<UIInput>().text = "12";
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Amount/uiRootMin/confirmButton"));
+        EngineHost.Frames(3);
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK"));
+        Assert.True(Frames(() => 2 == CPetManager.GetInstance().GetCurrentSelectPet().Level));
     }
 
     // The wish fountain shows its free wishes; a free gold wish brings a prize, shown in the result panel.
@@ -446,6 +455,15 @@ public class Part10ActivitiesTests : IDisposable
         Transform result = wnd.transform.Find("Draw Panel");
         Assert.True(Frames(() => result.gameObject.activeSelf && "Free wishes 4/5" == free.text));
         Assert.Equal("x1", result.Find("panel/boxrootone/box8/count").GetComponent<UILabel>().text);
+    }
+
+    // Takes the first online award's 100 diamonds.
+    void GainDiamonds()
+    {
+        CActivityManager.CurrentActivityID = 5;
+        CActivityManager.GetInstance().AcceptAward(0);
+        Assert.True(Frames(() => 100 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
+        CActivityManager.CurrentActivityID = -1;
     }
 
     // Clicks the activity's row in the list.
