@@ -104,13 +104,16 @@ public static class CScenes
             CamButton("btn_openChat", "OnClkToChatPage"),
             MainButtons("btn_start:OnClkBeginGame", "btn_createRoom:OnClkToCreateRoom", "btn_shop:OnClkToShop",
                 "btn_package:OnClkToMyPackage", "btn_friends:OnClkToFriends", "btn_message:OnClkToMessage",
-                "btn_systemSet:OnClkToSystemSet", "btn_workShop:OnClkToWorkShop", "btn_task:OnClkToTask",
-                "btn_topList:OnClkToTopList", "btn_guild:OnClkToGuild", "btn_vip:OnClkToVIP", "btn_member:OnClkMember",
-                "btn_lottery:OnClkToLottery", "btn_activity:OnClkToActivity", "btn_pet:OnClkToPet", "btn_signIn:OnClkToSignIn",
-                "btn_achievement:OnClkToAchievement", "btn_idols:OnClkToIdols", "btn_family:OnClkToFamily",
-                "btn_marry:OnClkToMarry", "btn_card:OnClkMyCard", "btn_wish:OnClkToWish", "btn_contriShop:OnClkToContriShop",
-                "btn_firstRecharge:OnClkFirstRecharge", "btn_onlineReward:OnClkOnlineReward", "btn_dayRecharge:OnClkDayRecharge",
-                "btn_getEnergy:OnClkGetEnergy")));
+                "btn_systemSet:OnClkToSystemSet", "btn_workShop:OnClkToWorkShop",
+                "btn_topList:OnClkToTopList", "btn_guild:OnClkToGuild",
+                "btn_achievement:OnClkToAchievement", "btn_family:OnClkToFamily",
+                "btn_marry:OnClkToMarry", "btn_card:OnClkMyCard", "btn_contriShop:OnClkToContriShop"),
+            // The top-right icons that ScenePersonalWndGameStart shows or hides by the role's state.
+            MainButtons(System.Array.ConvertAll(new string[] { "btn_Singin:OnClkToSignIn", "btn_Vip:OnClkToVIP", "btn_Task:OnClkToTask",
+                "btn_Pet:OnClkToPet", "btn_Lottery:OnClkToLottery", "btn_Wish:OnClkToWish", "btn_huiyuan:OnClkMember",
+                "btn_First:OnClkFirstRecharge", "btn_DayRecharge:OnClkDayRecharge", "btn_Activity:OnClkToActivity",
+                "btn_OnlineAward:OnClkOnlineReward", "btn_Idolshow:OnClkToIdols", "btn_Download:OnClkFullDown",
+                "btn_GetTili:OnClkGetEnergy" }, b => "uiRootMin/anchorRT/root/" + b))));
         EngineHost.RegisterInactivePrefab("wnd_Shop", Join(
             Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow"),
             Scripts(ShopList + "/PanelListView", "ScenePersonalShopList"),

@@ -6,9 +6,9 @@ using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    // Activities on offer: id, name, list (2) or own entry (1); 6 is the daily first win, 9 the sign-in.
-    static readonly int[] s_ActivityIDs = { 1, 2, 3, 4, 6, 7, 9, 10, 11, 12, 14, 18, 22, 25, 48, 49, 50, 52 };
-    static readonly string[] s_ActivityNames = { "Gift code", "First recharge", "New player", "Login award", "First win", "Double award", "Sign in",
+    // Activities on offer: id, name, list (2) or own entry (1: 5, the online award, has the lobby's icon); 6 is the daily first win, 9 the sign-in.
+    static readonly int[] s_ActivityIDs = { 1, 2, 3, 4, 5, 6, 7, 9, 10, 11, 12, 14, 18, 22, 25, 48, 49, 50, 52 };
+    static readonly string[] s_ActivityNames = { "Gift code", "First recharge", "New player", "Login award", "Online award", "First win", "Double award", "Sign in",
         "Level award", "Valentine", "New year eve", "Day recharge", "In guild", "Cumulative recharge", "Fast level", "Gift package",
         "Rebate", "Keep login", "Duobao discount" };
     static readonly int[] s_OnlineMinutes = { 0, 10, 30, 60, 120 };
@@ -57,7 +57,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Count, then per activity: id, award type 3 (always shown), valid start and end, display
-    /// type 2 (listed), activity type 0 (the first tab), six start and six end time fields, name, description.
+    /// type (2 listed, 1 own entry), activity type 0 (the first tab), six start and six end time fields, name, description.
     /// </summary>
     void OnActivityList(CServerLink link, List<object> units)
     {
@@ -65,7 +65,7 @@ public partial class CGameServer
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_MSG_GET_ACTIVITY_LIST_ACK, s_ActivityIDs.Length };
         for (int i = 0; i < s_ActivityIDs.Length; ++i)
         {
-            reply.AddRange(new object[] { s_ActivityIDs[i], 3, 1, 0, 2, 0 });
+            reply.AddRange(new object[] { s_ActivityIDs[i], 3, 1, 0, 5 == s_ActivityIDs[i] ? 1 : 2, 0 });
             reply.AddRange(new object[] { now.Year, now.Month, now.Day, 0, 0, 0 });
             reply.AddRange(new object[] { now.Year, now.Month, now.Day, 23, 59, 59 });
             reply.Add(s_ActivityNames[i]);

@@ -7,8 +7,9 @@ using ZaldaDor.Net.Protocol;
 public partial class CGameServer
 {
     // Goods on sale: config id (also the goods' id, as the shop's windows send it), equip type (the
-    // shop page: clothes 1-16, props 31 presents, 33 workshop, 34 interaction, 35 functions), gold
-    // price, diamond price, tag (2 normal, 4 hot, 13 group buying), quality. Clothes of 2xxxxxxx are
+    // shop page: clothes 1-16, props 31 presents, 33 workshop, 34 interaction, 35 functions, 71 the
+    // special offers), gold price, diamond price, tag (2 normal, 4 hot, 6 discount, 12 limited, 13
+    // group buying), quality. Clothes of 2xxxxxxx are
     // for women, 1xxxxxxx for men, props for both.
     static readonly int[][] s_Goods =
     {
@@ -28,7 +29,13 @@ public partial class CGameServer
         new int[] { 30005, 34, 10, 0, 2, 1 },
         new int[] { 30006, 34, 10, 0, 2, 1 },
         new int[] { 30007, 34, 100, 0, 2, 1 },
+        new int[] { 10002, SPECIAL_PAGE, 80, 0, 12, 2 },
+        new int[] { 70002, SPECIAL_PAGE, 0, 40, 6, 3 },
     };
+    // The special offers (page 71): config id, stock (0 none), discount in percent; on sale till
+    // the day's end.
+    const int SPECIAL_PAGE = 71;
+    static readonly int[][] s_Offers = { new int[] { 10002, 5, 100 }, new int[] { 70002, 0, 80 } };
     // Days a good is sold for: a prop for ever, clothes for the 7 days their page price is for.
     const int PROP_DAYS = 999;
     const int CLOTHES_DAYS = 7;
@@ -73,6 +80,8 @@ public partial class CGameServer
     void RegisterItems()
     {
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_SHOP_DATA] = OnShopPage;
+        m_CustomHandlers[(int)CustomClient.CustomClient_SPECIAL_STORE_ITEM] = (link, units) =>
+            SendShopPage(link, CustomServer.CustomServer_SPECIAL_STORE_ITEM, Arg(units, 1), SPECIAL_PAGE, 0, s_Offers.Length - 1);
         m_CustomHandlers[(int)CustomClient.CustomClient_BUY_SHOP_ITEM] = OnShopBuy;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_BrandStore_Info] = OnShopPage;
         m_CustomHandlers[(int)CustomClient.CustomClient_GROUP_BUYING_DATA] = OnGroupBuying;
@@ -197,16 +206,19 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: sex, equip type (a brand's page too), first, last. Answer: sex, equip type, goods
-    /// on that page in all, count, then for each: server id, config id, gold, diamonds, days valid
-    /// (999 for ever), tag, quality, owned, a prop's lasting gold and diamond prices.
+    /// Request: sex, equip type (a brand's page too), first, last.
     /// </summary>
     void OnShopPage(CServerLink link, List<object> units)
     {
-        int sex = Arg(units, 1);
-        int equipType = Arg(units, 2);
-        int first = Arg(units, 3);
-        int last = Arg(units, 4);
+        CustomServer ack = (int)CustomClient.CustomClient_Request_BrandStore_Info == (int)units[0] ? CustomServer.CustomServer_BrandStore_Item : CustomServer.CustomServer_SHOP_PAGE_DATA_RESULT;
+        SendShopPage(link, ack, Arg(units, 1), Arg(units, 2), Arg(units, 3), Arg(units, 4));
+    }
+
+    /// <summary>
+    /// Sex, equip type, goods on that page in all, count, then the goods entry of each from first to last.
+    /// </summary>
+    void SendShopPage(CServerLink link, CustomServer ack, int sex, int equipType, int first, int last)
+    {
         List<int[]> page = new List<int[]>();
         foreach (int[] goods in s_Goods)
         {
@@ -217,15 +229,12 @@ public partial class CGameServer
                 page.Add(goods);
             }
         }
-        CustomServer ack = (int)CustomClient.CustomClient_Request_BrandStore_Info == (int)units[0] ? CustomServer.CustomServer_BrandStore_Item : CustomServer.CustomServer_SHOP_PAGE_DATA_RESULT;
         List<object> reply = new List<object> { (int)ack, sex, equipType, page.Count };
         List<object> items = new List<object>();
         int count = 0;
         for (int i = first; i <= last && i < page.Count; ++i, ++count)
         {
-            int[] g = page[i];
-            bool prop = g[0] < 10000000;
-            items.AddRange(new object[] { g[0], g[0], g[2], g[3], prop ? PROP_DAYS : CLOTHES_DAYS, g[4], g[5], Bag(link.UserID).ContainsKey(g[0]) ? 1 : 0, prop ? g[2] : 0, prop ? g[3] : 0 });
+            items.AddRange(GoodsEntry(link.UserID, page[i]));
         }
         reply.Add(count);
         reply.AddRange(items);
@@ -244,9 +253,7 @@ public partial class CGameServer
             int[] g = System.Array.Find(s_Goods, x => x[0] == Arg(units, i));
             if (null != g)
             {
-                bool prop = g[0] < 10000000;
-                reply.AddRange(new object[] { g[0], g[0], g[2], g[3], prop ? PROP_DAYS : CLOTHES_DAYS, g[4], g[5],
-                    Bag(link.UserID).ContainsKey(g[0]) ? 1 : 0, prop ? g[2] : 0, prop ? g[3] : 0 });
+                reply.AddRange(GoodsEntry(link.UserID, g));
                 reply[1] = (int)reply[1] + 1;
             }
         }
@@ -266,9 +273,7 @@ public partial class CGameServer
         }
         else
         {
-            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SIGLE_ITEM_INFO, g[0], g[0], g[2], g[3],
-                g[0] < 10000000 ? PROP_DAYS : CLOTHES_DAYS, g[4], g[5],
-                Bag(link.UserID).ContainsKey(g[0]) ? 1 : 0, g[2], g[3]));
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(Join(new object[] { (int)CustomServer.CustomServer_SIGLE_ITEM_INFO }, GoodsEntry(link.UserID, g))));
         }
     }
 
@@ -337,10 +342,32 @@ public partial class CGameServer
         return System.Array.FindLast(s_GroupTiers, t => buyers >= t[0])[1];
     }
 
-    // A goods' gold (column 2) or diamond (3) price, a group good's at its discount.
+    // A goods' gold (column 2) or diamond (3) price, at its discount.
     int Price(int[] goods, int column)
     {
-        return GROUP_TAG == goods[4] ? goods[column] * GroupDiscount(goods[0]) / 100 : goods[column];
+        return goods[column] * Discount(goods) / 100;
+    }
+
+    // A group good's discount for its buyers, a special offer's, else none (percent).
+    int Discount(int[] goods)
+    {
+        int[] offer = System.Array.Find(s_Offers, o => o[0] == goods[0]);
+        return GROUP_TAG == goods[4] ? GroupDiscount(goods[0]) : null != offer ? offer[2] : 100;
+    }
+
+    /// <summary>
+    /// A goods entry: server id, config id, gold, diamonds, days valid (999 for ever), tag, quality,
+    /// owned, a prop's lasting gold and diamond prices, count left (a group good's or a limited
+    /// offer's stock less its buyers), seconds left (an offer's till the day's end), discount (percent).
+    /// </summary>
+    object[] GoodsEntry(long userID, int[] g)
+    {
+        bool prop = g[0] < 10000000;
+        int[] offer = System.Array.Find(s_Offers, o => o[0] == g[0]);
+        int stock = GROUP_TAG == g[4] ? GROUP_STOCK : null != offer ? offer[1] : 0;
+        int seconds = null != offer ? (int)(System.DateTime.Today.AddDays(1) - System.DateTime.Now).TotalSeconds : 0;
+        return new object[] { g[0], g[0], g[2], g[3], prop ? PROP_DAYS : CLOTHES_DAYS, g[4], g[5], Bag(userID).ContainsKey(g[0]) ? 1 : 0,
+            prop ? g[2] : 0, prop ? g[3] : 0, 0 == stock ? 0 : stock - GroupBuyers(g[0]), seconds, Discount(g) };
     }
 
     /// <summary>

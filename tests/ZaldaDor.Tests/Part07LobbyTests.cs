@@ -47,7 +47,7 @@ public class Part07LobbyTests : IDisposable
     }
 
     // The lobby shows the main page and the role's gold in the top bar's currency window; its
-    // buttons open their windows.
+    // buttons open their windows; the shop's small shop and its page 71 show the special offers.
     [Fact]
     public void LobbyMainPageShowsRoleAndButtonsOpenWindows()
     {
@@ -57,8 +57,12 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(1, () => "1,000" == EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text));
         Click("wnd_Main/btn_shop");
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_SmallShop == wnd.ActivePage));
+        Assert.True(Frames(3, () => EngineHost.Tree(Cam + "/wnd_SmallShop/LimitRoot").Contains("Label_Remaining \"5 left\"")));
+        Assert.Contains("Label_Price \"32\"", EngineHost.Tree(Cam + "/wnd_SmallShop/ForsaleRoot"));
         Click("wnd_SmallShop/Panel/uiRootMin/closebutton/btn");
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_Shop == wnd.ActivePage));
+        Click("wnd_Shop/anchorRight/WndListShop/PageGroup/Head_Mark_activity");
+        Assert.True(Frames(3, () => EngineHost.Tree(Cam + "/wnd_Shop/anchorRight/WndListShop/PanelListView").Contains("\"Star Jewel II\"")));
         Click("topShared/uiRootMin/anchorLT/btn_return");
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_Main == wnd.ActivePage));
         Click("wnd_Main/btn_package");
@@ -397,7 +401,7 @@ public class Part07LobbyTests : IDisposable
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
         m_Harness.EnterLobbyScene("p07mall");
         Assert.True(Frames(0, () => CFruitMachineCtrllor.GetInstance().IsReady()));
-        Click("wnd_Main/btn_lottery");
+        Click("wnd_Main/uiRootMin/anchorRT/root/btn_Lottery");
         Click("wnd_LotterySelect/uiRootMin/button/button1");
         const string fruit = "wnd_FruitMachine/ROOT/anchor/", buy = "wnd_FruitMachineIntegralMall/anchorR/list/Controler/item0/root/btn0/";
         Assert.True(Frames(0, () => !EngineHost.Find(Cam + "/wnd_FruitMachine/bgBlack/bg").activeSelf

@@ -348,7 +348,7 @@ public class Part08SocialTests : IDisposable
     public void MembershipWindowShowsItsLevels()
     {
         m_Harness.EnterLobbyScene("p08member");
-        Click("wnd_Main/btn_member");
+        Click("wnd_Main/uiRootMin/anchorRT/root/btn_huiyuan");
         Assert.Equal(enumPersonPage.PersonPage_Member, CWndController.GetInstance().ActivePage);
         Assert.True(Frames(1, () => CTextHelp.GetInstance().GetText("NotMember") == Find("wnd_Member/Panal/uiRootMin/Llabel 2").GetComponent<UILabel>().text));
         foreach (string level in new[] { "HJ:2", "ZS:3", "BY:1" })

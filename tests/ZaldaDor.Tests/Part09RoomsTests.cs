@@ -265,7 +265,7 @@ public class Part09RoomsTests : IDisposable
     {
         m_Harness.EnterLobbyScene("p09giver");
         Other("p09star");
-        Click("wnd_Main/btn_idols");
+        Click("wnd_Main/uiRootMin/anchorRT/root/btn_Idolshow");
         const string Card = "Wnd_IdolShow/LB/Controler/item0/LBZ/card/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Card + "NR/jdt/Gifts/curNum")));
         Assert.Contains("\"p09star\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));

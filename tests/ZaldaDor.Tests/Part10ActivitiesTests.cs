@@ -15,6 +15,8 @@ using ZaldaDor.Tests;
 public class Part10ActivitiesTests : IDisposable
 {
     const string Cam = "UI Root/Camera";
+    // The lobby's top-right icons, under its main page.
+    const string Icons = "uiRootMin/anchorRT/root/";
     CNetHarness m_Harness;
 
     public Part10ActivitiesTests()
@@ -78,7 +80,7 @@ public class Part10ActivitiesTests : IDisposable
     [Fact]
     public void ActivityListOpensEachActivityAndAnAwardIsClaimedOnce()
     {
-        GameObject wnd = Open("p10act", "btn_activity", enumPersonPage.PersonPage_Activity);
+        GameObject wnd = Open("p10act", Icons + "btn_Activity", enumPersonPage.PersonPage_Activity);
         CActivityManager activities = CActivityManager.GetInstance();
         DMListView list = wnd.transform.Find("innerList/uiNewServerActivities").GetComponent<DMListView>();
         Frames(() => activities.IsActivityListReady() && list.GetCount() > 17);
@@ -150,7 +152,7 @@ public class Part10ActivitiesTests : IDisposable
         CTaskManager.GetInstance().ClearAll();
         CItemManager.GetInstance().ClearAll();
         CPropManager.GetInstance().ClearAll();
-        GameObject wnd = Open("p10task", "btn_task", enumPersonPage.PersonPage_Task);
+        GameObject wnd = Open("p10task", Icons + "btn_Task", enumPersonPage.PersonPage_Task);
         Transform right = wnd.transform.Find("PanelShared/uiRootMin/uiRoot/wndMain/right");
         Assert.True(Frames(() => "0/1" == right.Find("LabelFactor").GetComponent<UILabel>().text));
         Assert.Equal(10700001, CTaskCommonAward.GetInstance().Get(102).GetByIndex(0).AwardID);
@@ -181,7 +183,7 @@ public class Part10ActivitiesTests : IDisposable
     [Fact]
     public void VipWindowShowsPrivileges()
     {
-        GameObject wnd = Open("p10vip", "btn_vip", enumPersonPage.PersonPage_VIP);
+        GameObject wnd = Open("p10vip", Icons + "btn_Vip", enumPersonPage.PersonPage_VIP);
         DMListView list = wnd.transform.Find("privilegeList").GetComponent<DMListView>();
         Assert.Equal(1, list.GetCount());
         Assert.Equal("More experience after each dance", list.GetChild(0).Find("Label_MyGold").GetComponent<UILabel>().text);
@@ -227,7 +229,7 @@ public class Part10ActivitiesTests : IDisposable
     [Fact]
     public void OnlineAwardPaysOnce()
     {
-        GameObject wnd = Open("p10online", "btn_onlineReward", enumPersonPage.PersonPage_OnlineReward);
+        GameObject wnd = Open("p10online", Icons + "btn_OnlineAward", enumPersonPage.PersonPage_OnlineReward);
         Transform first = wnd.transform.Find("uiRootMin/root/content/progressbarPanel/0/btn/root");
         Assert.True(Frames(() => first.Find("btn").gameObject.activeSelf && !first.Find("ylq").gameObject.activeSelf));
         Assert.True(wnd.transform.Find("uiRootMin/root/content/progressbarPanel/1/btn/root/btnDis").gameObject.activeSelf);
@@ -275,8 +277,7 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The new player's guide points at the lobby's buttons one step after another; a step is taken
-    // by clicking what it points at, which still does its own work (the sign-in window shows the
-    // month's days, today not signed), and the guide ends after the last.
+    // by clicking what it points at, which still does its own work, and the guide ends after the last.
     [Fact]
     public void GuideStepsThrough()
     {
@@ -284,15 +285,24 @@ public class Part10ActivitiesTests : IDisposable
         Open("p10guide", null, null, true);
         UILabel text = EngineHost.Find("UserGuide/Camera/AnchorCenter/GuidePage/other/Label").GetComponent<UILabel>();
         Assert.True(Frames(() => "Sign in every day" == text.text));
-        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_signIn"));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/" + Icons + "btn_Singin"));
         Assert.Equal(enumPersonPage.PersonPage_SignIn, CWndController.GetInstance().ActivePage);
-        Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(13) is CSignInNewActivity s && s.IsDataReady && !s.IsNewUpdate && s.nSignInDay == 1 && !s.bIsSignIn));
-        Assert.Equal(1, EngineHost.Find(Cam + "/wnd_SignIn/wndlist/CellList").GetComponent<DMListView>().GetCount());
         UICamera.Click(EngineHost.Find(Cam + "/topShared/uiRootMin/anchorLT/btn_return"));
         Assert.True(Frames(() => "Your tasks" == text.text));
-        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_task"));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/" + Icons + "btn_Task"));
         Assert.Equal(enumPersonPage.PersonPage_Task, CWndController.GetInstance().ActivePage);
         Assert.True(CUserGuideHelp.GetInstance().CheckStepOver(0));
+    }
+
+    // The lobby's sign-in icon opens the month's days: today is signed on opening, its cell stamped.
+    [Fact]
+    public void SignInIconStampsToday()
+    {
+        GameObject wnd = Open("p10sign", Icons + "btn_Singin", enumPersonPage.PersonPage_SignIn);
+        Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(13) is CSignInNewActivity s && s.nSignInDay == 1 && !s.bIsSignIn));
+        DMListView days = wnd.transform.Find("wndlist/CellList").GetComponent<DMListView>();
+        Assert.Equal(1, days.GetCount());
+        Assert.True(days.GetChild(0).Find("box1/zhang").gameObject.activeSelf);
     }
 
     // The treasure wheel shows its fourteen goods; a draw the role cannot pay for (a new role has
@@ -301,7 +311,7 @@ public class Part10ActivitiesTests : IDisposable
     [Fact]
     public void LotteryDrawsWithAwardedDiamondsAndOpensItsShop()
     {
-        Open("p10lottery", "btn_lottery", null);
+        Open("p10lottery", Icons + "btn_Lottery", null);
         if (CWndController.GetInstance().ActivePage == enumPersonPage.PersonPage_LotterySelect)
         {
             UICamera.Click(EngineHost.Find(Cam + "/wnd_LotterySelect/uiRootMin/button/button2"));
@@ -314,7 +324,10 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(wheel.Find("middle/BUTTON 1").gameObject);
         Frames(() => false);
         Assert.False(EngineHost.Find(Cam + "/wnd_Indiana/uiRootMin/result").activeSelf);
+        // The online award's data first, as its window asks it.
         CActivityManager.CurrentActivityID = 5;
+        CActivityManager.GetInstance().RequestIndependentActivityDetail();
+        Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(5).IsDataReady));
         CActivityManager.GetInstance().AcceptAward(0);
         Assert.True(Frames(() => 100 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
         CActivityManager.CurrentActivityID = -1;
@@ -338,7 +351,7 @@ public class Part10ActivitiesTests : IDisposable
         CFruitMachineCtrllor.GetInstance().OnReset();
         Open("p10fruit", null, null);
         Assert.True(Frames(() => CFruitMachineCtrllor.GetInstance().IsReady()));
-        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_lottery"));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/" + Icons + "btn_Lottery"));
         UICamera.Click(EngineHost.Find(Cam + "/wnd_LotterySelect/uiRootMin/button/button1"));
         Transform wnd = EngineHost.Find(Cam + "/wnd_FruitMachine").transform;
         UILabel gold = wnd.Find("ROOT/anchor/GroupMine/photo 1/labalGold").GetComponent<UILabel>();
@@ -380,7 +393,7 @@ public class Part10ActivitiesTests : IDisposable
         EngineHost.Frames(2);
         Assert.Null(EngineHost.Find(Cam + "/wnd_LevelUpReward"));
 
-        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_activity"));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/" + Icons + "btn_Activity"));
         GameObject wnd = EngineHost.Find(Cam + "/wnd_Activity");
         DMListView list = wnd.transform.Find("innerList/uiNewServerActivities").GetComponent<DMListView>();
         Assert.True(Frames(() => CActivityManager.GetInstance().IsActivityListReady() && list.GetCount() > 17));
@@ -404,7 +417,7 @@ public class Part10ActivitiesTests : IDisposable
         CPetManager.GetInstance().IsDataReady = false;
         Open("p10pet", null, null);
         Assert.True(Frames(() => CPetManager.GetInstance().IsDataReady));
-        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/btn_pet"));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/" + Icons + "btn_Pet"));
         Assert.Equal(enumPersonPage.PersonPage_MainPet, CWndController.GetInstance().ActivePage);
         Transform pet = EngineHost.Find(Cam + "/wnd_MainPet").transform, handle = pet.Find("UIPetMain/TrainRoot/HandleRoot/trainHandle");
         UILabel energy = handle.Find("NextQuality 1").GetComponent<UILabel>();
@@ -439,7 +452,7 @@ public class Part10ActivitiesTests : IDisposable
     [Fact]
     public void WishMadeAndItsPrizeShown()
     {
-        GameObject wnd = Open("p10wish", "btn_wish", enumPersonPage.PersonPage_Wish);
+        GameObject wnd = Open("p10wish", Icons + "btn_Wish", enumPersonPage.PersonPage_Wish);
         UILabel free = wnd.transform.Find("root0/WndGold/uiRootMin/root/CD/time").GetComponent<UILabel>();
         Assert.True(Frames(() => "Free wishes 5/5" == free.text));
         UICamera.Click(wnd.transform.Find("root0/WndGold/uiRootMin/root/CD/onebutton").gameObject);

@@ -47,7 +47,8 @@ namespace ZaldaDor.Logic
         EquipFace = 15,	    //脸谱
         EquipJeweler = 16,	//首饰
         Equip_Max = 17,
-        enumShopClothingType_activity,
+        // The special offers: the shop list's page 71.
+        enumShopClothingType_activity = 71,
     }
 
     public enum enumMainType

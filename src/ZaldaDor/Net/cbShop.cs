@@ -9,7 +9,7 @@ namespace ZaldaDor.Net
     public static class cbShop
     {
         // One goods entry: server id, config id, gold, diamonds, days valid, tag, quality, owned,
-        // then a prop's lasting gold and diamond prices.
+        // a prop's lasting gold and diamond prices, count left, seconds left, discount in percent.
         static CShopItemData ReadItem(CDataArray msg, ref int pos)
         {
             CShopItemData item = new CShopItemData();
@@ -23,14 +23,17 @@ namespace ZaldaDor.Net
             item.itemOwnd = 0 != msg.GetInt(++pos, 0);
             item.permanentCoinPrise = msg.GetInt(++pos, 0);
             item.permanentDiamondPrise = msg.GetInt(++pos, 0);
+            item.nleftNum = msg.GetInt(++pos, 0);
+            item.nLeftTime = msg.GetInt(++pos, 0);
+            item.DisCount = msg.GetInt(++pos, 100) / 100f;
             return item;
         }
 
         /// <summary>
         /// Sex (0 male), equip type, goods in the group in all, count, then each entry; they go to
-        /// the group of the equip type, or to the given one.
+        /// the group of the equip type, or to the given one, and to the list given (if any).
         /// </summary>
-        static void ReadPage(CDataArray msg, int group)
+        static void ReadPage(CDataArray msg, int group, Func<CShopItemData, System.Collections.Generic.List<CShopItemData>> list = null)
         {
             int pos = 0;
             bool male = 0 == msg.GetInt(++pos, 0);
@@ -43,6 +46,10 @@ namespace ZaldaDor.Net
                 CShopItemData item = ReadItem(msg, ref pos);
                 CShopConfig.GetInstance().AddGoodsConfig(item);
                 CShopManager.GetInstance().PushGroupItem(group, item, male);
+                if (null != list)
+                {
+                    list(item).Add(item);
+                }
             }
             CShopManager.GetInstance().m_isNeedRefreshUI.Data = true;
         }
@@ -57,9 +64,17 @@ namespace ZaldaDor.Net
             ReadPage(msg, -1);
         }
 
+        /// <summary>
+        /// The special offers: page 71's group, and the small shop's lists: a limited good (a count
+        /// left) is limited, the others on sale.
+        /// </summary>
         public static void OnShopAcitvityData(CDataArray msg)
         {
-            ReadPage(msg, (int)enumShopClothingType.enumShopClothingType_activity);
+            CShopManager shop = CShopManager.GetInstance();
+            shop.limitList.Clear();
+            shop.forSaleList.Clear();
+            ReadPage(msg, (int)enumShopClothingType.enumShopClothingType_activity,
+                item => ItemTag.LIMTN == item.itemTag || ItemTag.DAYLIMTN == item.itemTag ? shop.limitList : shop.forSaleList);
         }
 
         /// <summary>
