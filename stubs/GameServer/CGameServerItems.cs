@@ -23,7 +23,7 @@ public partial class CGameServer
         new int[] { 6, 35, 100, 0, 2, 1 },
         new int[] { 10700002, BRAND_PAGE, 500, 0, 4, 3 },
         new int[] { 70001, 33, 50, 0, 2, 2 },
-        new int[] { 70101, 33, 20, 0, 2, 1 },
+        new int[] { 70101, 33, 20, 2, 2, 1 },
         new int[] { 10403, 33, 30, 0, 2, 1 },
         new int[] { 20004, 34, 20, 0, 2, 1 },
         new int[] { 30005, 34, 10, 0, 2, 1 },
@@ -72,6 +72,8 @@ public partial class CGameServer
     Dictionary<long, Dictionary<int, int>> m_Bags = new Dictionary<long, Dictionary<int, int>>();
     Dictionary<long, Dictionary<int, int>> m_ItemIDs = new Dictionary<long, Dictionary<int, int>>();
     Dictionary<long, HashSet<int>> m_Worn = new Dictionary<long, HashSet<int>>();
+    // Per role: the clothes it bought in the shop, kept for the days they were sold for (the rest for ever).
+    Dictionary<long, HashSet<int>> m_BoughtClothes = new Dictionary<long, HashSet<int>>();
     // Item ids run on across the stand-ins of one process, as user ids do.
     static int s_NextItemID = 1001;
     Dictionary<long, int> m_FruitDraws = new Dictionary<long, int>();
@@ -116,7 +118,7 @@ public partial class CGameServer
 
     /// <summary>
     /// An item of the bag as its properties: server id, then config id, amount, whether it is
-    /// worn, days valid (999 for ever) and the jewel in it.
+    /// worn, days valid (999 for ever, clothes bought in the shop their days) and the jewel in it.
     /// </summary>
     void SendItem(CServerLink link, int configID)
     {
@@ -125,7 +127,7 @@ public partial class CGameServer
         int serverID = m_ItemIDs[link.UserID][configID];
         link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(5).Short(PROP_CONFIG_ID).Int(configID)
             .Short(PROP_AMOUNT).Int(amount).Short(PROP_EQUIP_STATE).Int(m_Worn[link.UserID].Contains(serverID) ? 1 : 0)
-            .Short(PROP_VALID_TIME).Int(999).Short((short)System.Array.IndexOf(s_PropNames, "EmbedGemId")).Int(GemOf(link.UserID, serverID)));
+            .Short(PROP_VALID_TIME).Int(PerRole(m_BoughtClothes, link.UserID).Contains(configID) ? CLOTHES_DAYS : PROP_DAYS).Short((short)System.Array.IndexOf(s_PropNames, "EmbedGemId")).Int(GemOf(link.UserID, serverID)));
     }
 
     int FindItem(long userID, int serverID)
@@ -308,15 +310,25 @@ public partial class CGameServer
         CAccount acc = FindUser(link.UserID);
         int[] goods = System.Array.Find(s_Goods, g => g[0] == configID);
         int result = 3;
+        long gold = 0;
+        int diamonds = 0;
         if (null != acc && null != goods)
         {
-            result = acc.Gold < (long)Price(goods, 2) * amount || acc.Diamond < Price(goods, 3) * amount ? 2 : 1;
+            // Goods priced both ways are paid as chosen (5 diamonds, else gold).
+            bool both = 0 != goods[2] && 0 != goods[3];
+            gold = both && 5 == Arg(units, 8) ? 0 : (long)Price(goods, 2) * amount;
+            diamonds = both && 5 != Arg(units, 8) ? 0 : Price(goods, 3) * amount;
+            result = acc.Gold < gold || acc.Diamond < diamonds ? 2 : 1;
         }
         if (1 == result)
         {
-            acc.Gold -= (long)Price(goods, 2) * amount;
-            acc.Diamond -= Price(goods, 3) * amount;
+            acc.Gold -= gold;
+            acc.Diamond -= diamonds;
             AddToBag(link.UserID, configID, amount);
+            if (configID >= 10000000)
+            {
+                PerRole(m_BoughtClothes, link.UserID).Add(configID);
+            }
             SendItem(link, configID);
             SendMoney(link, acc);
             AdvanceTask(link, TASK_BUY);

@@ -48,17 +48,17 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: cloth server id. The material is taken and the jewel goes up a level. Answer:
-    /// result (0 done, 1 no next level or no material) and the cloth.
+    /// Request: cloth server id. The material is taken (bought in diamonds when lacking, as the
+    /// upgrade's box offers) and the jewel goes up a level. Answer: result (0 done, 1 no next level
+    /// or no material) and the cloth.
     /// </summary>
     void OnUpgrade(CServerLink link, List<object> units)
     {
         int cloth = Arg(units, 1);
         int level = System.Array.IndexOf(s_Jewels, GemOf(link.UserID, cloth));
-        int result = level >= 0 && level + 1 < s_Jewels.Length && Owned(link.UserID, UPGRADE_MATERIAL) > 0 ? 0 : 1;
+        int result = level >= 0 && level + 1 < s_Jewels.Length && TakeOrBuy(link, UPGRADE_MATERIAL, 1, true) ? 0 : 1;
         if (0 == result)
         {
-            TakeFromBag(link, UPGRADE_MATERIAL, 1);
             SetGem(link, cloth, s_Jewels[level + 1]);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.SERVER_CUSTOMMSG_AVATAR_SYNTHESIS, result, cloth));

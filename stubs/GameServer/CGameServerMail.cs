@@ -44,10 +44,10 @@ public partial class CGameServer
         }
     }
 
-    // A present for a role offline: a player letter from the sender holding the goods; its id.
+    // A present for a role offline: a player letter from the sender holding the goods, saying who sent it; its id.
     int KeepPresent(long to, long from, int goods, int count)
     {
-        CMail mail = new CMail { ID = ++m_LastMailID, Type = 1, From = from, Text = "", Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm"),
+        CMail mail = new CMail { ID = ++m_LastMailID, Type = 1, From = from, Text = FindUser(from)?.Name + " sent you a present.", Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm"),
             Goods = goods, Count = count };
         Mails(to).Add(mail);
         return mail.ID;

@@ -65,12 +65,11 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Asked by the bag item's server id, answered for its config id.
+    /// Asked and answered by the bag item's server id (the coat's has a formula).
     /// </summary>
     void OnDecomposeFormula(CServerLink link, List<object> units)
     {
-        int configID = FindItem(link.UserID, Arg(units, 1));
-        SendFormula(link, CustomServer.CustomServer_RESPONSE_DECOMPOSE_FORMULA, configID, CLOTH_COAT == configID, 0);
+        SendFormula(link, CustomServer.CustomServer_RESPONSE_DECOMPOSE_FORMULA, Arg(units, 1), CLOTH_COAT == FindItem(link.UserID, Arg(units, 1)), 0);
     }
 
     int Owned(long userID, int configID)

@@ -93,6 +93,16 @@ namespace ZaldaDor.Tests
             Frames(5);
         }
 
+        // The first online grade's diamonds, claimed as its window claims them: once the award's data is in.
+        public static void ClaimFirstOnlineAward()
+        {
+            CActivityManager.CurrentActivityID = 5;
+            CActivityManager.GetInstance().RequestIndependentActivityDetail();
+            Assert.True(Frames(0, () => true == CActivityManager.GetInstance().GetActivityDetail(5)?.IsDataReady));
+            CActivityManager.GetInstance().AcceptAward(0);
+            CActivityManager.CurrentActivityID = -1;
+        }
+
         // Runs at least n frames (logic ticks and net included), then until done holds.
         public static bool Frames(int n, Func<bool> done = null)
         {

@@ -227,7 +227,8 @@ public class Part07LobbyTests : IDisposable
     }
 
     // The workshop, from the lobby's button and its entrance: a blueprint chosen in the list shows
-    // its fragments (owned/needed) and is composed into a coat; on the other tab the coat chosen is taken apart.
+    // its fragments (owned/needed) and is composed into a coat; on the other tab the coat chosen shows
+    // what it gives and is taken apart.
     [Fact]
     public void FragmentsComposedAndDecomposedInTheWorkshop()
     {
@@ -251,7 +252,7 @@ public class Part07LobbyTests : IDisposable
         Click("wnd_WorkShop/subWnd_Common/btnTabDecompose");
         Frames(2);
         EngineHost.Find(shop + "Decompose/EquipItemList").GetComponent<DMListView>().SetActive(0);
-        Frames(2);
+        Assert.True(Frames(0, () => EngineHost.Tree(shop + "Decompose/subWnd_Main/product_0").Contains("\"Coat Fragment\"")));
         Click("wnd_WorkShop/subWnd_Decompose/subWnd_Main/btnDecompose");
         Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/wnd_MessageBox")));
         Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
@@ -267,11 +268,14 @@ public class Part07LobbyTests : IDisposable
         m_Harness.EnterLobbyScene("p07magic");
         // The controller that ticks the pages, as the start makes it.
         new GameObject("GameController").AddComponent<CGameController>();
-        foreach (int goods in new int[] { 10700001, 70001, 70101, 10403 })
+        // A coat for ever (from the workshop: one bought is for 7 days), a jewel, its material, the chisel.
+        foreach (int goods in new int[] { 80001, 80101, 70001, 70101, 10403 })
         {
-            CShopManager.GetInstance().SendBuyRequestToServer(false, goods, 1, 0, 0);
+            CShopManager.GetInstance().SendBuyRequestToServer(false, goods, 80101 == goods ? 3 : 1, 0, 0);
         }
         Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(10403)));
+        CPropManager.GetInstance().RequestComposeCloth(80001);
+        Assert.True(Frames(0, () => null != CItemManager.GetInstance().GetItemByID(10700001)));
         CItemData coat = CItemManager.GetInstance().GetItemByID(10700001);
         Click("wnd_Main/btn_workShop");
         Frames(2);

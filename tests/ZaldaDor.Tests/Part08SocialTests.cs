@@ -438,11 +438,7 @@ public class Part08SocialTests : IDisposable
         const string Place = "wnd_FamilyWnd/uiRootMin/Peers/peopleitem207/";
         Assert.True(Frames(1, () => "p08famB" == Find(Place + "root/LabelName 3").GetComponent<UILabel>().text));
         // Parting with no break card costs diamonds: the first online grade's are taken first.
-        CDataArray award = new CDataArray();
-        award.Push((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD);
-        award.Push(5);
-        award.Push(0);
-        award.Flush();
+        CNetHarness.ClaimFirstOnlineAward();
         Click(Place.TrimEnd('/'));
         Click(Place + "activeRoot/btn_polie");
         Accept();

@@ -324,13 +324,8 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(wheel.Find("middle/BUTTON 1").gameObject);
         Frames(() => false);
         Assert.False(EngineHost.Find(Cam + "/wnd_Indiana/uiRootMin/result").activeSelf);
-        // The online award's data first, as its window asks it.
-        CActivityManager.CurrentActivityID = 5;
-        CActivityManager.GetInstance().RequestIndependentActivityDetail();
-        Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(5).IsDataReady));
-        CActivityManager.GetInstance().AcceptAward(0);
+        CNetHarness.ClaimFirstOnlineAward();
         Assert.True(Frames(() => 100 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
-        CActivityManager.CurrentActivityID = -1;
         UICamera.Click(wheel.Find("middle/BUTTON 1").gameObject);
         Transform result = EngineHost.Find(Cam + "/wnd_Indiana/uiRootMin/result").transform;
         Assert.True(Frames(() => result.gameObject.activeSelf));
