@@ -47,7 +47,7 @@ public class Part07LobbyTests : IDisposable
     }
 
     // The lobby shows the main page and the role's gold in the top bar's currency window; its
-    // buttons open their windows.
+    // buttons open their windows; the shop's small shop and its page 71 show the special offers.
     [Fact]
     public void LobbyMainPageShowsRoleAndButtonsOpenWindows()
     {
@@ -57,8 +57,12 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(1, () => "1,000" == EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/gold/Label_Gold").GetComponent<UILabel>().text));
         Click("wnd_Main/btn_shop");
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_SmallShop == wnd.ActivePage));
+        Assert.True(Frames(3, () => EngineHost.Tree(Cam + "/wnd_SmallShop/LimitRoot").Contains("Label_Remaining \"5 left\"")));
+        Assert.Contains("Label_Price \"32\"", EngineHost.Tree(Cam + "/wnd_SmallShop/ForsaleRoot"));
         Click("wnd_SmallShop/Panel/uiRootMin/closebutton/btn");
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_Shop == wnd.ActivePage));
+        Click("wnd_Shop/anchorRight/WndListShop/PageGroup/Head_Mark_activity");
+        Assert.True(Frames(3, () => EngineHost.Tree(Cam + "/wnd_Shop/anchorRight/WndListShop/PanelListView").Contains("\"Star Jewel II\"")));
         Click("topShared/uiRootMin/anchorLT/btn_return");
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_Main == wnd.ActivePage));
         Click("wnd_Main/btn_package");
@@ -223,7 +227,8 @@ public class Part07LobbyTests : IDisposable
     }
 
     // The workshop, from the lobby's button and its entrance: a blueprint chosen in the list shows
-    // its fragments (owned/needed) and is composed into a coat; on the other tab the coat chosen is taken apart.
+    // its fragments (owned/needed) and is composed into a coat; on the other tab the coat chosen shows
+    // what it gives and is taken apart.
     [Fact]
     public void FragmentsComposedAndDecomposedInTheWorkshop()
     {
@@ -247,7 +252,7 @@ public class Part07LobbyTests : IDisposable
         Click("wnd_WorkShop/subWnd_Common/btnTabDecompose");
         Frames(2);
         EngineHost.Find(shop + "Decompose/EquipItemList").GetComponent<DMListView>().SetActive(0);
-        Frames(2);
+        Assert.True(Frames(0, () => EngineHost.Tree(shop + "Decompose/subWnd_Main/product_0").Contains("\"Coat Fragment\"")));
         Click("wnd_WorkShop/subWnd_Decompose/subWnd_Main/btnDecompose");
         Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/wnd_MessageBox")));
         Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
@@ -263,11 +268,14 @@ public class Part07LobbyTests : IDisposable
         m_Harness.EnterLobbyScene("p07magic");
         // The controller that ticks the pages, as the start makes it.
         new GameObject("GameController").AddComponent<CGameController>();
-        foreach (int goods in new int[] { 10700001, 70001, 70101, 10403 })
+        // A coat for ever (from the workshop: one bought is for 7 days), a jewel, its material, the chisel.
+        foreach (int goods in new int[] { 80001, 80101, 70001, 70101, 10403 })
         {
-            CShopManager.GetInstance().SendBuyRequestToServer(false, goods, 1, 0, 0);
+            CShopManager.GetInstance().SendBuyRequestToServer(false, goods, 80101 == goods ? 3 : 1, 0, 0);
         }
         Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(10403)));
+        CPropManager.GetInstance().RequestComposeCloth(80001);
+        Assert.True(Frames(0, () => null != CItemManager.GetInstance().GetItemByID(10700001)));
         CItemData coat = CItemManager.GetInstance().GetItemByID(10700001);
         Click("wnd_Main/btn_workShop");
         Frames(2);
@@ -397,7 +405,7 @@ public class Part07LobbyTests : IDisposable
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
         m_Harness.EnterLobbyScene("p07mall");
         Assert.True(Frames(0, () => CFruitMachineCtrllor.GetInstance().IsReady()));
-        Click("wnd_Main/btn_lottery");
+        Click("wnd_Main/uiRootMin/anchorRT/root/btn_Lottery");
         Click("wnd_LotterySelect/uiRootMin/button/button1");
         const string fruit = "wnd_FruitMachine/ROOT/anchor/", buy = "wnd_FruitMachineIntegralMall/anchorR/list/Controler/item0/root/btn0/";
         Assert.True(Frames(0, () => !EngineHost.Find(Cam + "/wnd_FruitMachine/bgBlack/bg").activeSelf

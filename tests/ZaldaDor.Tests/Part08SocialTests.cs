@@ -348,7 +348,7 @@ public class Part08SocialTests : IDisposable
     public void MembershipWindowShowsItsLevels()
     {
         m_Harness.EnterLobbyScene("p08member");
-        Click("wnd_Main/btn_member");
+        Click("wnd_Main/uiRootMin/anchorRT/root/btn_huiyuan");
         Assert.Equal(enumPersonPage.PersonPage_Member, CWndController.GetInstance().ActivePage);
         Assert.True(Frames(1, () => CTextHelp.GetInstance().GetText("NotMember") == Find("wnd_Member/Panal/uiRootMin/Llabel 2").GetComponent<UILabel>().text));
         foreach (string level in new[] { "HJ:2", "ZS:3", "BY:1" })
@@ -438,11 +438,7 @@ public class Part08SocialTests : IDisposable
         const string Place = "wnd_FamilyWnd/uiRootMin/Peers/peopleitem207/";
         Assert.True(Frames(1, () => "p08famB" == Find(Place + "root/LabelName 3").GetComponent<UILabel>().text));
         // Parting with no break card costs diamonds: the first online grade's are taken first.
-        CDataArray award = new CDataArray();
-        award.Push((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD);
-        award.Push(5);
-        award.Push(0);
-        award.Flush();
+        CNetHarness.ClaimFirstOnlineAward();
         Click(Place.TrimEnd('/'));
         Click(Place + "activeRoot/btn_polie");
         Accept();
