@@ -26,6 +26,7 @@ public static class CScenes
             Scripts(Panel + "/activation", "uiWndActivation"),
             Scripts(Panel + "/serverChoice", "uiServerChoice"),
             Scripts(Panel + "/serverChoice/serverList", "DMListView", "m_childPath=Prefab/ui/login/serveritem"),
+            Scripts(Panel + "/serverChoice/serverList", "UIPanel", "clipRange=0,0,900,600"),
             Button("main/otherRoot/GroupBottom/btn_start", "/main", "OnClickGoLoginInGame"),
             Button("main/otherRoot/GroupRight/btn_account", "/main", "OnClkOpenAccPage"),
             Button("main/otherRoot/GroupBottom/btn_Server", "/main", "OnClickServerList"),
@@ -113,6 +114,7 @@ public static class CScenes
                 "btn_getEnergy:OnClkGetEnergy")));
         EngineHost.RegisterInactivePrefab("wnd_Shop", Join(
             Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow"),
+            Scripts(ShopList + "/PanelListView", "UIPanel", "clipRange=0,0,900,600"),
             Scripts(ShopList + "/PanelListView", "ScenePersonalShopList"),
             Scripts(ShopList + "/PanelListView", "ScenePersonalShopListViewAnim"),
             Scripts(ShopList + "/PanelBtnList", "DMListView", "m_childPath=Prefab/ui/avatar/btnItem"),
@@ -151,9 +153,11 @@ public static class CScenes
         EngineHost.RegisterInactivePrefab("wnd_Balance", Scripts("wnd_Balance", "BalanceWnd"));
         EngineHost.RegisterInactivePrefab("wnd_MyPackage", Join(
             Scripts(PkgList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/pkgItemRow"),
+            Scripts(PkgList + "/PanelListView", "UIPanel", "clipRange=0,0,900,600"),
             Scripts(PkgList + "/PanelListView", "ScenePersonalPkgList"),
             Scripts(PkgList + "/PanelBtnList", "DMListView", "m_childPath=Prefab/ui/avatar/btnItem"),
             Scripts(PkgList + "/PanelBtnList", "uiBtnList"),
+            Scripts(PkgList + "/PanelBtnList", "UIPanel", "clipRange=0,0,900,900"),
             Scripts(PkgList + "/PageGroup", "ItemPageGroup"),
             Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"),
             // Its shop button opens the shop and the small shop over it.

@@ -21,7 +21,7 @@ public static class CScenesPart07Lobby
         // The small shop (uiSmallShop, from the lobby's shop button and the package's): its limited and for-sale lists,
         // the detail window; it binds its close button itself.
         EngineHost.RegisterInactivePrefab(Small, new string[] { "LimitRoot", "ForsaleRoot" }.SelectMany(l => new string[] { Small + "/" + l + ":DMListView",
-                Small + "/" + l + ":DMListView.m_childPath=Prefab/ui/avatar/" + Cell, Small + "/" + l + ":UIPanel" })
+                Small + "/" + l + ":DMListView.m_childPath=Prefab/ui/avatar/" + Cell, Small + "/" + l + ":UIPanel.clipRange=0,0,900,600" })
             .Concat(new string[] { Small + "/wnd_Detail:DetailWnd" }).ToArray());
         EngineHost.RegisterInactivePrefab(Cell, new string[] { Cell + ":DMListViewItem", Cell + ":uiSmallShopItemCell" }.Concat(Buttons(Cell, ":OnItemClickedProc",
             "root/itemUIRoot/activeRoot/Btn_shopcart:OnClkShopCart", "root/itemUIRoot/activeRoot/Btn_gift:OnClkSendGift",

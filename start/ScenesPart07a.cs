@@ -12,13 +12,15 @@ public static class CScenesPart07a
         EngineHost.RegisterInactivePrefab("wnd_MagicUpgrade", Enumerable.Range(1, 5).Select(i => "wnd_MagicUpgrade/uiRootMin/AdvancedMagic/icon/icon " + i + ":UpgradeMaterialCell").ToArray());
         // The picker: its sub-type buttons and its list of rows of three cells, each pressed to be chosen.
         EngineHost.RegisterInactivePrefab(Choose, Choose + "/buttonlist:DMListView", Choose + "/buttonlist:DMListView.m_childPath=Prefab/ui/avatar/btnItem",
-            Choose + "/buttonlist:uiBtnList", Choose + "/PanelListView:DMListView", Choose + "/PanelListView:DMListView.m_childPath=Prefab/ui/magic/" + Row);
+            Choose + "/buttonlist:uiBtnList", Choose + "/PanelListView:DMListView", Choose + "/PanelListView:DMListView.m_childPath=Prefab/ui/magic/" + Row,
+            Choose + "/buttonlist:UIPanel.clipRange=0,0,900,900", Choose + "/PanelListView:UIPanel.clipRange=0,0,900,600");
         EngineHost.RegisterInactivePrefab(Row, new string[] { Row + ":DMListViewItem", Row + ":uiMagicWrokShopChooseItemGroup" }
             .Concat(new string[] { "1", "2", "3" }.SelectMany(c => new string[] { Row + "/" + c + ":uiMagicWorkShopChooseItemCell", Row + "/" + c + ":UIButtonMessage",
                 Row + "/" + c + ":UIButtonMessage.target=" + Row + "/" + c, Row + "/" + c + ":UIButtonMessage.functionName=OnItemPress" })).ToArray());
         // The title list (a cell clicked is looked at, the button wears it or takes it off) and its close button.
         EngineHost.RegisterInactivePrefab(Title, Title + ":uiTitleSeletect", Title + "/ItemList/ItemDMViewList:DMListView",
-            Title + "/ItemList/ItemDMViewList:DMListView.m_childPath=Prefab/ui/card/titleCell", Wear + ":UIButtonMessage", Wear + ":UIButtonMessage.target=" + Title,
+            Title + "/ItemList/ItemDMViewList:DMListView.m_childPath=Prefab/ui/card/titleCell", Title + "/ItemList/ItemDMViewList:UIPanel.clipRange=0,0,900,600",
+            Wear + ":UIButtonMessage", Wear + ":UIButtonMessage.target=" + Title,
             Wear + ":UIButtonMessage.functionName=OnClickWearButton", Title + "/btn_close:UIButtonMessage", Title + "/btn_close:UIButtonMessage.target=" + Title,
             Title + "/btn_close:UIButtonMessage.functionName=OnCloseTitleList");
         EngineHost.RegisterInactivePrefab("titleCell", "titleCell:uiTitleCell", "titleCell:UIButtonMessage", "titleCell:UIButtonMessage.target=titleCell",

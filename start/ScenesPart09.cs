@@ -41,8 +41,7 @@ public static class CScenesPart09
             Buttons("wnd_CreateRoom/Panel/searchRoom", "wnd_CreateRoom/Panel/searchRoom/uiRootMin/searchBox/btn_ok:OnConfirm"),
             Buttons("wnd_CreateRoom/Panel/details", "wnd_CreateRoom/Panel/details/uiRootMin/roomDetail/btn_ok:OnConfirm"),
             // A locked room's password box (beside the detail, which opens it).
-            new string[] { Pwd + ":uiPassWordCheck", Pwd + "/uiRootMin/checkBox/input_SearchKey:UIInput", Pwd + ":GameObject.activeSelf=false" },
-            Buttons(Pwd, Pwd + "/uiRootMin/checkBox/btn_ok:OnConfirm", Pwd + "/uiRootMin/checkBox/btn_close:OnClose")));
+            PasswordBox(Pwd)));
         EngineHost.RegisterPrefab("roomRow", Join(new string[] { "roomRow:uiRoomRow", "roomRow:DMListViewItem" },
             Cell("roomRow/root/room1"), Cell("roomRow/root/room2"), Cell("roomRow/root/room3")));
         EngineHost.RegisterInactivePrefab("wnd_RoomSetting", Join(new string[] { "wnd_RoomSetting:uiRoomSetting" },
@@ -162,10 +161,17 @@ public static class CScenesPart09
         return list.ToArray();
     }
 
-    // A list view whose items are made from the prefab ITEM.
+    // A locked room's password box at PWD (saved inactive): its input, confirm and close.
+    internal static string[] PasswordBox(string pwd)
+    {
+        return Join(new string[] { pwd + ":uiPassWordCheck", pwd + "/uiRootMin/checkBox/input_SearchKey:UIInput", pwd + ":GameObject.activeSelf=false" },
+            Buttons(pwd, pwd + "/uiRootMin/checkBox/btn_ok:OnConfirm", pwd + "/uiRootMin/checkBox/btn_close:OnClose"));
+    }
+
+    // A list view whose items are made from the prefab ITEM, in its panel's clip (rows outside it are hidden).
     static string[] List(string path, string item)
     {
-        return new string[] { path + ":DMListView", path + ":UIPanel", path + ":DMListView.m_childPath=Prefab/ui/" + item };
+        return new string[] { path + ":DMListView", path + ":UIPanel.clipRange=0,0,900,600", path + ":DMListView.m_childPath=Prefab/ui/" + item };
     }
 
     // A room cell of the hall's list; a click asks for the room's detail.

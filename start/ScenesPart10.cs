@@ -86,6 +86,7 @@ public static partial class CScenesPart10
             Button("wnd_card", "SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit", "OnClkEdit"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_FamilyPing", "OnClkPing"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_Follow", "OnClkFollow"),
+            CScenesPart09.PasswordBox("wnd_card/SubWnd_Main/viewCard/uiPasswordCheck"),
             Button("wnd_card/SubWnd_EditPhoto", "Panel/rootMin/btn_ok", "OnClkOK"),
             Button("wnd_card/SubWnd_ViewPhoto", "Panel/anchorRight/rootMin/btn_cancel", "OnClkCancel"),
             Join(System.Linq.Enumerable.Range(0, 8).Select(i => Button("wnd_card/SubWnd_Main/viewCard", "panel1/wnd/infomation/album/photo" + i, "OnClkPhotoView" + i)).ToArray())));
@@ -205,10 +206,10 @@ public static partial class CScenesPart10
         return System.Array.ConvertAll(fields, f => path + ":" + script + "." + f.Replace("=", "=" + path + "/"));
     }
 
-    // A list view whose items are made from the prefab ITEM.
+    // A list view whose items are made from the prefab ITEM, in its panel's clip (rows outside it are hidden).
     static string[] List(string path, string item)
     {
-        return new string[] { path + ":DMListView", path + ":UIPanel", path + ":DMListView.m_childPath=Prefab/ui/" + item };
+        return new string[] { path + ":DMListView", path + ":UIPanel.clipRange=0,0,900,600", path + ":DMListView.m_childPath=Prefab/ui/" + item };
     }
 
     static string[] Join(params string[][] lists)

@@ -327,12 +327,18 @@ public partial class CGameServer
         }
     }
 
-    // The host starts the dance once every other member is ready: the room dances and each member loads the stage.
+    // The host starts the dance once every other member is ready: the room dances and each member loads the stage;
+    // a member not ready refuses the start with a hint.
     void OnStartDance(CServerLink link, List<object> units)
     {
         CRoomState room = RoomOf(link.UserID);
-        if (null == room || room.Host != link.UserID || room.Members.Exists(x => x != room.Host && !room.Ready.Contains(x)))
+        if (null == room || room.Host != link.UserID)
         {
+            return;
+        }
+        if (room.Members.Exists(x => x != room.Host && !room.Ready.Contains(x)))
+        {
+            SendHint(link, "Room_Start_Not_All_Ready");
             return;
         }
         room.State = 2;
@@ -359,7 +365,8 @@ public partial class CGameServer
         }
     }
 
-    // A player back in the lobby leaves its room; an empty room closes.
+    // A player back in the lobby (or whose link closed) leaves its room; the host's seat passes to the
+    // next member; an empty room closes.
     void LeaveRoom(long userID)
     {
         lock (m_Rooms)
@@ -370,6 +377,11 @@ public partial class CGameServer
                 {
                     room.Ready.Remove(userID);
                     SendToRoom(room, Msg(enumS2C.SERVER_REMOVE_OBJECT).Long(userID));
+                    if (room.Host == userID && 0 < room.Members.Count)
+                    {
+                        room.Host = room.Members[0];
+                        SendToRoom(room, Props(Msg(enumS2C.SERVER_SCENE_PROPERTY), "RoomHost", room.Host));
+                    }
                 }
             }
             m_Rooms.RemoveAll(x => 0 == x.Members.Count);

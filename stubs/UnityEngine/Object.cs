@@ -155,6 +155,11 @@ namespace UnityEngine
             if (c == null && !t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t) && !m_dead && !EngineHost.SceneOnly(t) && !EngineHost.PrefabPlaces(this, t))
             {
                 c = AddComponent(t);
+                if (c is Animation)
+                {
+                    // A prefab's animation holds its clip: a blank one here.
+                    ((Animation)c).clip = new AnimationClip { name = name };
+                }
             }
             return c;
         }

@@ -65,6 +65,13 @@ public class Part09RoomsTests : IDisposable
         return CLevelManager.GetInstance().IsLevel(name);
     }
 
+    // The hint shown, as the root's tick (the game controller's, in the game) shows it.
+    static bool Hint(string text)
+    {
+        CRoot.GetInstance().OnTick(0.05f);
+        return text == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text;
+    }
+
     static string SceneText(string name)
     {
         return IHelp.GetSceneManager().GetSceneNetProperty().GetWideStr(name, "");
@@ -119,6 +126,9 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_WaitingRoom/anchorLB/ChatContentListView").Contains("hello room")));
         Assert.True(guest.Has((int)CustomServer.CustomServer_CHAT_SCENE));
 
+        // A start while the guest is not ready is refused with a hint.
+        Click(Room + "anchorRB/Btn_Start");
+        Assert.True(Frames(1, () => Hint("Everyone must be ready before the start.")));
         guest.Custom((int)MESSAGE_TYPE.MSG_REQUEST_CHANGESTATE, (int)enumWaitingRoomState.IsReadyState);
         Frames(10);
         Click(Room + "anchorRB/Btn_Start");
@@ -142,7 +152,7 @@ public class Part09RoomsTests : IDisposable
 
     // Another player's locked room is in the hall's list and found by its number; its detail asks for
     // the password, which refuses a wrong one and enters with the right one; the ready button readies;
-    // the owner's start takes the guest into the stage.
+    // the owner's link drops, and the guest, host now, starts into the stage.
     [Fact]
     public void RoomIsListedFoundEnteredReadiedAndStarted()
     {
@@ -164,12 +174,7 @@ public class Part09RoomsTests : IDisposable
         Frames(40);
         EngineHost.Find(Cam + "/" + Pwd + "input_SearchKey").GetComponent<UIInput>().value = "99";
         Click(Pwd + "btn_ok");
-        // The root's tick (the game controller's, in the game) shows the hint.
-        Assert.True(Frames(1, () =>
-        {
-            CRoot.GetInstance().OnTick(0.05f);
-            return "Wrong password." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text;
-        }));
+        Assert.True(Frames(1, () => Hint("Wrong password.")));
         Frames(40);
         EngineHost.Find(Cam + "/" + Pwd + "input_SearchKey").GetComponent<UIInput>().value = "12";
         Click(Pwd + "btn_ok");
@@ -178,8 +183,30 @@ public class Part09RoomsTests : IDisposable
 
         Click(Room + "anchorRB/Btn_Ready");
         Assert.True(Frames(1, () => 1 == IHelp.GetMainRole().GetNetProperty().GetInt("ReadyState", 0)));
-        owner.Custom((int)CustomClient.CustomClient_START_DANCE_MANUAL);
+        // The owner's link drops: it leaves the room, whose host the guest is now; its start takes it into the stage.
+        owner.Link.Close();
+        Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + Room + "anchorRB/Btn_Start").activeSelf));
+        Click(Room + "anchorRB/Btn_Start");
         Assert.True(Frames(1, () => InLevel("loading") && "stage" == CRoot.GetInstance().GetLoadingSceneName()));
+    }
+
+    // A locked room's host is followed from its card: the card's password box enters with the password.
+    [Fact]
+    public void LockedRoomIsFollowedFromItsHostsCard()
+    {
+        m_Harness.EnterLobbyScene("p09fan");
+        COtherRole owner = Other("p09followed");
+        owner.Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROOM).Int(2000).Int(0).Int((int)CRoomMananger.RoomType.RoomType_NewPlayer)
+            .Int(0).Int(0).Str("Card Hall").Str("34"));
+        Assert.True(owner.Has((short)enumS2C.SERVER_ENTRY_SCENE));
+        IHelp.GetUICamera().SendMessage("OnShowOtherCard", owner.UserID);
+        const string View = "Wnd_Card/SubWnd_Main/viewCard/";
+        Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + View + "panel0/bg/ButtonAnchor/Btn_Follow").activeInHierarchy));
+        Click(View + "panel0/bg/ButtonAnchor/Btn_Follow");
+        Frames(40);
+        EngineHost.Find(Cam + "/" + View + "uiPasswordCheck/uiRootMin/checkBox/input_SearchKey").GetComponent<UIInput>().value = "34";
+        Click(View + "uiPasswordCheck/uiRootMin/checkBox/btn_ok");
+        Assert.True(Frames(1, () => InLevel("waitingroom")));
     }
 
     // The top lists show the roles page by page (the first page holds the top three) and each
@@ -241,25 +268,32 @@ public class Part09RoomsTests : IDisposable
         Assert.True(EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat").activeSelf);
     }
 
-    // Another player's winning fruit machine draw is a big winner: the machine's winners button
-    // (its request and page) lists it.
+    // Two players' winning fruit machine draws are big winners: the machine's winners button lists them, the biggest first.
     [Fact]
     public void BigWinnersListTheFruitMachinesWins()
     {
+        CFruitMachineCtrllor.GetInstance().OnReset();
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
         m_Harness.EnterLobbyScene("p09lucky");
-        COtherRole winner = Other("p09winner");
-        winner.Custom((int)CustomClient.CustomClient_FRUIT_LOTTERY_DRAW, 10, 0, 0);
-        Assert.True(winner.Has((int)CustomServer.CustomServer_FRUIT_LOTTERY_DRAW_RESULT));
-        BigWinnerManager.GetInstance().TryGetBigWinnerData();
-        CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_BigWinner);
-        const string Row = Cam + "/wnd_BigWinners/Panelist/Controler/item0/label/";
-        Assert.True(Frames(1, () => null != EngineHost.Find(Row + "label 2") && "p09winner" == EngineHost.Find(Row + "label 2").GetComponent<UILabel>().text));
-        Assert.Equal("50", EngineHost.Find(Row + "label 5").GetComponent<UILabel>().text);
+        COtherRole small = Other("p09small"), big = Other("p09big");
+        small.Custom((int)CustomClient.CustomClient_FRUIT_LOTTERY_DRAW, 10, 0, 0);
+        big.Custom((int)CustomClient.CustomClient_FRUIT_LOTTERY_DRAW, 20, 0, 0);
+        Assert.True(small.Has((int)CustomServer.CustomServer_FRUIT_LOTTERY_DRAW_RESULT) && big.Has((int)CustomServer.CustomServer_FRUIT_LOTTERY_DRAW_RESULT));
+        Assert.True(Frames(1, () => CFruitMachineCtrllor.GetInstance().IsReady()));
+        Click("wnd_Main/btn_lottery");
+        Click("wnd_LotterySelect/uiRootMin/button/button1");
+        Assert.True(Frames(1, () => !EngineHost.Find(Cam + "/wnd_FruitMachine/bgBlack/bg").activeSelf));
+        Click("wnd_FruitMachine/ROOT/anchor/button/btnWinner");
+        const string Rows = Cam + "/wnd_BigWinners/Panelist/Controler/item";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Rows + "1/label/label 2")));
+        Assert.True(EngineHost.Find(Rows + "1").activeInHierarchy);
+        Assert.Equal(new[] { "p09big", "100", "p09small", "50" }, Array.ConvertAll(new[] { "0/label/label 2", "0/label/label 5", "1/label/label 2", "1/label/label 5" },
+            p => EngineHost.Find(Rows + p).GetComponent<UILabel>().text));
     }
 
     // The idol show lists the women by popularity (the male fan is not there); a gift the fan lacks is
     // bought and given from the idol's unfolded card; the card counts it.
-    // A photo slot of the card opens the photo view (the idol has none: nothing here uploads one); its cancel closes it.
+    // A photo slot of the card opens the photo view (the idol has none); its cancel closes it.
     [Fact]
     public void IdolIsGivenAGiftAndItsPhotoViewOpens()
     {
