@@ -280,7 +280,7 @@ public class Part09RoomsTests : IDisposable
         big.Custom((int)CustomClient.CustomClient_FRUIT_LOTTERY_DRAW, 20, 0, 0);
         Assert.True(small.Has((int)CustomServer.CustomServer_FRUIT_LOTTERY_DRAW_RESULT) && big.Has((int)CustomServer.CustomServer_FRUIT_LOTTERY_DRAW_RESULT));
         Assert.True(Frames(1, () => CFruitMachineCtrllor.GetInstance().IsReady()));
-        Click("wnd_Main/btn_lottery");
+        Click("wnd_Main/uiRootMin/anchorRT/root/btn_Lottery");
         Click("wnd_LotterySelect/uiRootMin/button/button1");
         Assert.True(Frames(1, () => !EngineHost.Find(Cam + "/wnd_FruitMachine/bgBlack/bg").activeSelf));
         Click("wnd_FruitMachine/ROOT/anchor/button/btnWinner");

@@ -305,7 +305,7 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(13) is CSignInNewActivity s && s.nSignInDay == 1 && !s.bIsSignIn));
         DMListView days = wnd.transform.Find("wndlist/CellList").GetComponent<DMListView>();
         Assert.Equal(1, days.GetCount());
-        Assert.True(days.GetChild(0).Find("box1/zhang").gameObject.activeSelf);
+        Assert.True(Frames(() => days.GetChild(0).Find("box1/zhang").gameObject.activeSelf));
     }
 
     // The treasure wheel shows its fourteen goods; a draw the role cannot pay for (a new role has
