@@ -117,7 +117,7 @@ public class Part07LobbyTests : IDisposable
         Click("wnd_Balance/uiRootMin/btn_ok");
     }
 
-    // The package lists the items the server says the role owns, by tab; a coat clicked is put on
+    // The package lists the items the server says the role owns, by tab (a coat bought for its 7 days); a coat clicked is put on
     // (the fashion rise shows the fashion stars) and clicked again taken off; a prop clicked is put
     // on, its use button uses one.
     [Fact]
@@ -137,6 +137,7 @@ public class Part07LobbyTests : IDisposable
         const string item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0";
         Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Label_Name")));
         Assert.Contains("\"Blue Coat\"", EngineHost.Tree(Cam + "/" + item + "/itemUIRoot/Label_Name"));
+        Assert.Equal("7 days", EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Label_DayLeft").GetComponent<UILabel>().text);
         GameObject worn = EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Equiped");
         Click(item);
         Assert.True(Frames(0, () => worn.activeSelf && true == EngineHost.Find(Cam + "/wnd_FashionStars")?.activeSelf));
@@ -261,15 +262,15 @@ public class Part07LobbyTests : IDisposable
     }
 
     // The magic workshop, from the lobby's workshop button: a coat and a jewel chosen in the picker,
-    // the jewel put in; the jewel upgraded with its material; taken out whole with the chisel.
+    // the jewel put in; the jewel upgraded, its lacking material bought in diamonds from the box; taken out whole with the chisel.
     [Fact]
     public void MagicWorkshopFloodsUpgradesAndRemovesAJewel()
     {
         m_Harness.EnterLobbyScene("p07magic");
         // The controller that ticks the pages, as the start makes it.
         new GameObject("GameController").AddComponent<CGameController>();
-        // A coat for ever (from the workshop: one bought is for 7 days), a jewel, its material, the chisel.
-        foreach (int goods in new int[] { 80001, 80101, 70001, 70101, 10403 })
+        // A coat for ever (from the workshop: one bought is for 7 days), a jewel, the chisel.
+        foreach (int goods in new int[] { 80001, 80101, 70001, 10403 })
         {
             CShopManager.GetInstance().SendBuyRequestToServer(false, goods, 80101 == goods ? 3 : 1, 0, 0);
         }
@@ -295,9 +296,14 @@ public class Part07LobbyTests : IDisposable
         Choose("wnd_MagicUpgrade/uiRootMin/AdvancedMagic/MFQ/bg 3");
         Assert.True(Frames(0, () => null != MagicWorkShopConfig.GetInstance().GetMaterialList(coat.serverID)));
         Frames(2);
+        ClaimFirstOnlineAward();
+        Assert.True(Frames(0, () => 100 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
         Click("wnd_MagicUpgrade/uiRootMin/AdvancedMagic/GZButton/button 3");
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/wnd_MessageBox")));
+        Assert.Contains("Lacking Magic Powder x1, buy them for 2 diamonds?", EngineHost.Tree(Cam + "/wnd_MessageBox"));
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
         Assert.True(Frames(0, () => 70002 == coat.property.GetInt("EmbedGemId", 0)));
-        Assert.Equal(0, CPropManager.GetInstance().GetPropAmount(70101));
+        Assert.Equal(98, IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0));
         Click("wnd_MagicUpgrade/uiRootMin/Closebutton");
         Frames(2);
         Click("wnd_MagicWorkShop/uiRootMin/icon/icon1");
@@ -321,8 +327,8 @@ public class Part07LobbyTests : IDisposable
         Frames(3);
     }
 
-    // A group-buying good's cart button opens the group window with the server's offer; its confirm
-    // buys the good at the offer's price.
+    // A group-buying good's row shows its stock left; its cart button opens the group window with the
+    // server's offer; its confirm buys the good at the offer's price.
     [Fact]
     public void GroupBuyingWindowShowsTheOfferAndBuys()
     {
@@ -332,6 +338,7 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => Gold() > 0 && null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
         Click(list + "PanelBtnList/Controler/item3/Button");
         Assert.True(Frames(0, () => EngineHost.Tree(Cam + "/" + good + "/itemUIRoot/Label_Name").Contains("\"Blue Coat\"")));
+        Assert.Equal("100 left", EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Remaining").GetComponent<UILabel>().text);
         Click(good);
         Click(good + "/itemUIRoot/activeRoot/Btn_shopcart");
         Assert.True(Frames(0, () => 10700001 == CShopManager.GetInstance().GetGroupBuyingData().nConfigid));
