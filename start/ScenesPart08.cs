@@ -61,6 +61,8 @@ public static class CScenesPart08
             Join(System.Array.ConvertAll(new[] { "room0", "room1", "room2" }, r => Join(Scripts("marryListCell/" + r, "MarryListCellItem"),
                 Buttons("marryListCell/" + r, "bg:OnClickThis", "selected/btnWish:OnClickBless", "selected/btnVisit:OnClickGetIn"))))));
         EngineHost.RegisterInactivePrefab("blessListCell", "blessListCell:BlessListCell", "blessListCell:DMListViewItem");
+        // The wedding room's candy window (page 41): the room's candies and the button that takes one.
+        EngineHost.RegisterInactivePrefab("wnd_Candies", Join(Scripts("wnd_Candies", "uiCandies"), Buttons("wnd_Candies", "btnGet:OnClickGetCandies")));
         EngineHost.RegisterInactivePrefab("wnd_Bless", Join(Scripts("wnd_Bless", "uiMarryBless"),
             Buttons("wnd_Bless", "Pannel/root/gift1:OnClickSmall", "Pannel/root/gift2:OnClickBig", "Pannel/btnClose:OnClickCloseBless")));
         EngineHost.RegisterInactivePrefab("wnd_LoveCard", Join(Scripts("wnd_LoveCard", "uiCouples"),
@@ -127,7 +129,9 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("wnd_FamilyWnd", Join(System.Array.ConvertAll(new[] { 200, 201, 202, 203, 204, 205, 206, 207, 208 },
             t => Join(Scripts("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "uiFamilyitem", "m_familyType=" + t),
                 Buttons("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "activeRoot/btn_polie:OnClkPolie")))));
-        EngineHost.RegisterInactivePrefab("familyPingItem", "familyPingItem:uiFamilyPingitem", "familyPingItem:DMListViewItem");
+        // A place row of the ask (a horizontal list: its 100 wide, from the row's place) is chosen by a tap.
+        EngineHost.RegisterInactivePrefab("familyPingItem", "familyPingItem:uiFamilyPingitem", "familyPingItem:DMListViewItem",
+            "familyPingItem:BoxCollider.center=50,0,0", "familyPingItem:BoxCollider.size=100,100,1");
         EngineHost.RegisterInactivePrefab("searchItem", Join(new[] { "searchItem:logicSearchItem", "searchItem:DMListViewItem" }, Row("searchItem"),
             Buttons("searchItem", "btn_focus:OnClkFocus", "photoHead:OnClkViewCard")));
     }

@@ -206,11 +206,16 @@ public static class CScenesPart09
     }
 }
 
-// The waiting and wedding rooms' tick: the game's logic, net and timers each frame, and the models put in as they
-// load (the scene, then each role on its scene point, and the pets), as the lobby's and the stage's
+// The waiting and wedding rooms' tick: the scene's loaded end, the game's logic, net and timers each frame, and the
+// models put in as they load (the scene, then each role on its scene point, and the pets), as the lobby's and the stage's
 // main scripts do (the rooms' own are not in the first commit).
 public class CSceneTick : MonoBehaviour
 {
+    void Start()
+    {
+        ZaldaDor.CRoot.GetInstance().OnSceneLoadedEnd();
+    }
+
     void Update()
     {
         ZaldaDor.CRoot.GetInstance().OnTick(Time.deltaTime);

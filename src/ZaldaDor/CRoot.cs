@@ -175,8 +175,8 @@ namespace ZaldaDor
         public void OnSceneLoadedEnd()
         {
             CSpeaker.GetInstance().IsEnable = false;
-            // Speaker starts disabled and is turned back on only in the character, personal and
-            // waiting room scenes.
+            // Speaker starts disabled and is turned back on only in the character, personal, waiting
+            // room and wedding scenes.
             switch (CLevelManager.GetInstance().loadedLevelName)
             {
                 case CLevelManager.stStage:
@@ -210,6 +210,7 @@ namespace ZaldaDor
                         CSpeaker.GetInstance().IsEnable = true;
                     } break;
                 case CLevelManager.stWaitingroom:
+                case CLevelManager.stMarriage:
                     {
                         CCandyManager.GetInstance().IsMarriySceneReady = true;
                         CreateTouchEffect();

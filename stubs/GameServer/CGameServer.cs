@@ -10,6 +10,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
+using ZaldaDor.Framework.Plugin;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
@@ -392,8 +393,8 @@ public partial class CGameServer
 
     /// <summary>
     /// Public chat and the world trumpet (text, the speaker's count of lines): paid with the
-    /// channel's prop, else with gold; the text goes to every player online, the sender also gets
-    /// the result (0 sent, 1 not sent, 2 cannot pay).
+    /// channel's prop, else with gold; a speaker line goes to every player online, a world line to
+    /// the roles in the sender's channel; the sender also gets the result (0 sent, 1 not sent, 2 cannot pay).
     /// </summary>
     void OnChatPublic(CServerLink link, List<object> units, CustomServer resultID, int prop)
     {
@@ -422,7 +423,21 @@ public partial class CGameServer
         // level, photo, status, member level, text, idol, robot.
         CWireWriter chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC,
             0, acc.UserID, acc.Name, (int)acc.Sex, 1, 0L, 0, 0, (string)units[1], 0, 0);
-        foreach (CServerLink other in m_Links.ToArray())
+        // A world line is scene chat to the channel ("scene" and its number), as the voice SDK's channel.
+        CServerLink[] links = m_Links.ToArray();
+        if (WORLD_HORN_PROP == prop)
+        {
+            int channel;
+            lock (m_ChatChannels)
+            {
+                m_ChatChannels.TryGetValue(link.UserID, out channel);
+                links = Array.FindAll(links, l => m_ChatChannels.TryGetValue(l.UserID, out int c) && c == channel);
+            }
+            string info = CYunvaSDK.SerialUserInfo(0L, (int)acc.Sex, 0, 0, acc.Name, 0, acc.UserID);
+            chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_SCENE, acc.UserID, new CYunvaSDK.ChatContent(false,
+                CYunvaSDK.CHAT_TYPE_SCENE + channel, CYunvaSDK.CHAT_MSG_TEXT, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), acc.UserID.ToString(), "", info, (string)units[1]).Serialize());
+        }
+        foreach (CServerLink other in links)
         {
             if (0 != other.UserID)
             {

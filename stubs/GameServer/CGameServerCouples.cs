@@ -63,6 +63,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_MARRAY_BLESS] = OnBless;
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_MARRAY_BLESSLIST] = OnBlessList;
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_GIVE_CANDIES] = OnGiveCandies;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_GET_CANDIES] = OnGetCandies;
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_IS_LOVERS] = OnIsLover;
         m_Handlers[(short)enumC2S.CLIENT_QUERY_MARRYLIST] = OnMarryList;
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_MARRYROOM] = OnEntryMarryRoom;
@@ -458,6 +459,23 @@ public partial class CGameServer
                 SendTo(guest, Custom((int)CustomServer.CustomServer_RESPONSE_REFRESH_CANDIES, room.Candies));
             }
         }
+    }
+
+    /// <summary>
+    /// A role in a wedding room takes one of the candies its hosts gave into its bag. Answer:
+    /// 0 taken, 1 none left, 2 in no wedding room; then the room's candies left.
+    /// </summary>
+    void OnGetCandies(CServerLink link, List<object> units)
+    {
+        CMarryRoom room = m_MarryRooms.Find(x => x.Guests.Contains(link.UserID));
+        int result = null == room ? 2 : 0 == room.Candies ? 1 : 0;
+        if (0 == result)
+        {
+            room.Candies--;
+            AddToBag(link.UserID, WEDDING_CANDY, 1);
+            SendItem(link, WEDDING_CANDY);
+        }
+        link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_GET_CANDIES, result, null == room ? 0 : room.Candies));
     }
 
     /// <summary>

@@ -55,6 +55,7 @@ public partial class CGameServer
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CREATE_GUILD_CONDITON, 0, 1, 0));
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Create_Guild] = OnGuildCreate;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_JoinIn_Guild] = OnGuildApply;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Process_JoinIn_Request] = OnGuildProcessApply;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Base_Info] = OnGuildBaseInfo;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_GUILD_BASE_INFO] = OnGuildRedBagTerms;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Member_Info] = OnGuildMembers;
@@ -220,9 +221,8 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Answer: the asker's guild id, count, then each role asking to join and not taken in yet
-    /// (none here: applicants are taken in at once): id, name, level, fashion, popularity, vip,
-    /// member level.
+    /// Answer: the asker's guild id, count, then each role asking to join and not taken in yet:
+    /// id, name, level, fashion, popularity, vip, member level.
     /// </summary>
     void OnGuildJoinRequests(CServerLink link, List<object> units)
     {
@@ -331,8 +331,8 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: guild id. Answer: result (0 applied, 1 no such guild), guild id. The stand-in's
-    /// guilds take every applicant in at once.
+    /// Request: guild id. Answer: result (0 applied, 1 no such guild), guild id. The applicant
+    /// waits in the guild's join requests till its president answers.
     /// </summary>
     void OnGuildApply(CServerLink link, List<object> units)
     {
@@ -345,15 +345,36 @@ public partial class CGameServer
             {
                 result = 0;
                 guild.Applicants.Add(link.UserID);
-                if (!guild.Members.Contains(link.UserID))
-                {
-                    guild.Members.Add(link.UserID);
-                    guild.AddLog(GUILD_LOG_JOINED, FindUser(link.UserID)?.Name ?? "");
-                    SetGuildId(link.UserID, id);
-                }
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_REQUEST_JOININ_RESULT, result, id));
+    }
+
+    /// <summary>
+    /// The president answers a join request. Request: the applicant, 1 takes it in, 0 refuses.
+    /// Answer: result (0 done, 1 no such request or the applicant is in a guild now), the applicant.
+    /// </summary>
+    void OnGuildProcessApply(CServerLink link, List<object> units)
+    {
+        long applicant = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
+        CAccount acc = FindUser(link.UserID);
+        int result = 1;
+        lock (m_Guilds)
+        {
+            CGuildState g = OwnGuild(link.UserID);
+            if (null != g && null != acc && acc.Name == g.Owner && g.Applicants.Remove(applicant))
+            {
+                bool bTaken = 1 == Arg(units, 2);
+                result = bTaken && null != OwnGuild(applicant) ? 1 : 0;
+                if (bTaken && 0 == result)
+                {
+                    g.Members.Add(applicant);
+                    g.AddLog(GUILD_LOG_JOINED, FindUser(applicant)?.Name ?? "");
+                    SetGuildId(applicant, g.ID);
+                }
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_JOINREQUEST_PROCESS_RESULT, result, applicant));
     }
 
     /// <summary>

@@ -76,7 +76,7 @@ public class Part08SocialTests : IDisposable
     }
 
     // Chat in the lobby: an empty message is not sent; the speaker channel (after its cost is
-    // accepted) reaches the other role, a private message reaches only the partner.
+    // accepted) reaches the other role, a world line the role's channel, a private message only the partner.
     [Fact]
     public void ChatSendsInEachChannelButNotEmpty()
     {
@@ -100,6 +100,12 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "hello lobby".Equals(u[9]))));
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("hello lobby")));
         Assert.True(Frames(1, () => null != chat.GetChatUser(b.UserID) || 0 < b.Customs.Count && Send(b)));
+        // A world line reaches the roles in the sender's channel (the first, which the loading scene joins), filed under World.
+        chat.joinChannel();
+        b.Custom((int)CustomClient.CustomClient_ENTRY_CHNL, 0);
+        Assert.True(Frames(1, () => 2 == chat.GetCurChannelNum()));
+        b.Custom(1021, "hello world");
+        Assert.True(Frames(1, () => 1 == chat.GetChatGroup(enumChatChannel.enumChatChannel_World).GetCount()));
         chat.PrivateTargetID = b.UserID;
         chat.SwitchChannelForced(enumChatChannel.enumChatChannel_Private);
         Frames(60);
@@ -291,7 +297,7 @@ public class Part08SocialTests : IDisposable
     }
 
     // A couple applies to marry: its wedding room is listed, another role's blessing shows in the
-    // blessing list, the love history lists both, the couple enters the room.
+    // blessing list, the love history lists both, the couple enters the room, where candies are taken.
     [Fact]
     public void MarriageListRoomBlessingAndLoveHistory()
     {
@@ -320,6 +326,15 @@ public class Part08SocialTests : IDisposable
         const string Info = "Wnd_WaittingMarriage/MainUI/uiRootMin/anchorTL/roomInfo/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Info + "boyName") && "p08marryA" == Find(Info + "boyName").GetComponent<UILabel>().text));
         Assert.Equal("p08marryB", Find(Info + "name2").GetComponent<UILabel>().text);
+        // The other host comes in and hands out two candies (paid with its first online grade's
+        // diamonds): the candy window shows them, and its button takes one into the bag.
+        b.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_MARRYROOM).Int(0).Int(0).Int(0).Int(roomID));
+        b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD, 5, 0);
+        b.Custom((int)CustomClient.CustomClient_REQUEST_GIVE_CANDIES, 2);
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Candies/numbers") && "X2" == Find("wnd_Candies/numbers").GetComponent<UILabel>().text));
+        Click("wnd_Candies/btnGet");
+        Assert.True(Frames(1, () => "X1" == Find("wnd_Candies/numbers").GetComponent<UILabel>().text));
+        Assert.Equal(1, CPropManager.GetInstance().GetPropAmount(30005));
     }
 
     // A profession of love from a found role's menu: confirmed, it reaches the other role and the
@@ -376,8 +391,9 @@ public class Part08SocialTests : IDisposable
         Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Constellation));
     }
 
-    // A guild founded in the guild window (name, district, terms accepted); another role joins it,
-    // the member list shows both, and the guild challenge opens.
+    // A guild founded in the guild window (name, district, terms accepted); two roles apply, the
+    // president refuses one and takes the other in from the join requests, the member list shows
+    // both, and the guild challenge opens.
     [Fact]
     public void GuildFoundedJoinedMembersListedAndChallengeShown()
     {
@@ -396,15 +412,30 @@ public class Part08SocialTests : IDisposable
         Click(Create + "btnCreate");
         Accept();
         Assert.True(Frames(1, () => CGuildManager.GetInstance().IsAlreayInGuild() && null != CGuildManager.GetInstance().GetSelfGuild()));
+        COtherRole c = Other("p08guildC");
         b.Custom((int)CustomClient.CustomClient_Request_JoinIn_Guild, CGuildManager.GetInstance().GetSelfGuild().Data.GuildID, 1);
-        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_REQUEST_JOININ_RESULT, u => 0 == (int)u[1])));
+        c.Custom((int)CustomClient.CustomClient_Request_JoinIn_Guild, CGuildManager.GetInstance().GetSelfGuild().Data.GuildID, 1);
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_REQUEST_JOININ_RESULT, u => 0 == (int)u[1]) && c.Has((int)CustomServer.CustomServer_REQUEST_JOININ_RESULT)));
         Click("topShared/uiRootMin/anchorLT/btn_return");
         Click("wnd_Main/btn_guild");
+        // The applicants wait in the join requests: the president refuses the second, takes the first in.
+        const string G = "wnd_Guild/MyGuild/", Requests = G + "JoinRequestListView/Controler/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + G + "Common/anchorRB/btnGuildMgr")));
+        Click(G + "Common/anchorRB/btnGuildMgr");
+        Click(G + "Common/anchorRT/MenuMgr/btnInvite");
+        Click(G + "Common/anchorCenterMin/memberMgr/btnJoinInfo");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Requests + "item1/name")));
+        Click(Requests + ("p08guildC" == Find(Requests + "item1/name").GetComponent<UILabel>().text ? "item1" : "item0") + "/btnRefuse");
+        Assert.True(Frames(1, () => null == EngineHost.Find(Cam + "/" + Requests + "item1")));
+        Click(Requests + "item0/btnAgree");
         const string Members = "wnd_Guild/MyGuild/Common/MemberListRoot/MemeberListView/Controler/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Members + "item1/name")));
         Assert.Equal("p08guildA", Find(Members + "item0/name").GetComponent<UILabel>().text);
         Assert.Equal("p08guildB", Find(Members + "item1/name").GetComponent<UILabel>().text);
-        Click("wnd_Guild/MyGuild/Common/anchorRT/MenuStatic/btnChallenge");
+        Assert.Null(EngineHost.Find(Cam + "/" + Members + "item2"));
+        Click(G + "Common/anchorCenterMin/memberMgr/wndJoinRequest/btnClose");
+        Click(G + "Common/anchorRB/btnGuildMgr");
+        Click(G + "Common/anchorRT/MenuStatic/btnChallenge");
         Assert.Equal(enumPersonPage.PersonPage_NewGuildChallenge, CWndController.GetInstance().ActivePage);
     }
 
@@ -450,7 +481,8 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => CTextHelp.GetInstance().GetText("PingBtn") == Find(Place + "root/LabelName 3").GetComponent<UILabel>().text));
     }
 
-    // A guild chosen in the guild list shows its detail and is joined with the list's join button.
+    // A guild chosen in the guild list shows its detail and is asked with the list's join button;
+    // the role is in once its president takes it in.
     [Fact]
     public void GuildJoinedFromItsList()
     {
@@ -465,6 +497,10 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_GuildInfo/uiRootMin/title/GuildName")
             && Find("wnd_GuildInfo/uiRootMin/title/GuildName").GetComponent<UILabel>().text.StartsWith("List8")));
         Click("wnd_Guild/GuildList/Common/WndMain/btnJoin");
+        // The role waits till the president takes it in.
+        Assert.True(Frames(1, () => true == CGuildManager.GetInstance().GetGuildByIndex(0)?.Data.IsBeApplying));
+        Assert.False(CGuildManager.GetInstance().IsAlreayInGuild());
+        b.Custom((int)CustomClient.CustomClient_Process_JoinIn_Request, IHelp.GetMainRole().GetUserId(), 1);
         Assert.True(Frames(1, () => CGuildManager.GetInstance().IsAlreayInGuild()));
     }
 

@@ -30,11 +30,13 @@ namespace ZaldaDor.Logic
         }
 
         /// <summary>
-        /// Room and guild chat; the receiver id is the chat type followed by the channel id.
+        /// Room, guild and world (scene) chat; the receiver id is the chat type followed by the channel id.
         /// </summary>
         public static void OnReceiveChannel(CYunvaSDK.ChatContent content)
         {
-            enumChatChannel channel = content.GetReceiveId().StartsWith(CYunvaSDK.CHAT_TYPE_GUILD) ? enumChatChannel.enumChatChannel_Guild : enumChatChannel.enumChatChannel_Room;
+            string id = content.GetReceiveId();
+            enumChatChannel channel = id.StartsWith(CYunvaSDK.CHAT_TYPE_GUILD) ? enumChatChannel.enumChatChannel_Guild
+                : id.StartsWith(CYunvaSDK.CHAT_TYPE_SCENE) ? enumChatChannel.enumChatChannel_World : enumChatChannel.enumChatChannel_Room;
             CChatManager.GetInstance().AddPublicChatData(channel, ToChatInfo(content));
         }
 

@@ -21,13 +21,14 @@ namespace ZaldaDor.Net
         }
 
         /// <summary>
-        /// Result and the player's candy count.
+        /// Result and the candies the window shows; each reader marks the count changed for it.
         /// </summary>
         public static void OnGetCandies(CDataArray msg)
         {
             if (IsDone(msg, "marry_get_candies"))
             {
                 CCandyManager.GetInstance().SetCandyInfo(msg.GetInt(2, 0));
+                CCandyManager.GetInstance().Changed = true;
             }
         }
 
@@ -39,12 +40,14 @@ namespace ZaldaDor.Net
             if (IsDone(msg, "marry_give_candies"))
             {
                 CCandyManager.GetInstance().SetGiveNum(msg.GetInt(2, 0));
+                CCandyManager.GetInstance().Changed = true;
             }
         }
 
         public static void OnRefreshCandies(CDataArray msg)
         {
             CCandyManager.GetInstance().SetCandyInfo(msg.GetInt(1, 0));
+            CCandyManager.GetInstance().Changed = true;
         }
 
         public static void OnMarryApply(CDataArray msg)
