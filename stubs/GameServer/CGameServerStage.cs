@@ -114,11 +114,12 @@ public partial class CGameServer
         }
         end.AddRange(new object[] { SONG_EXPERIENCE, 0, 0, 0 });
         m_Dances.Remove(room);
-        SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units(end.ToArray()));
+        // An arena's ladder result goes first: the result window that the song's end opens reads it.
         if (3 == room.MainType)
         {
             SendLadderResult(room, totals);
         }
+        SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units(end.ToArray()));
         room.Members.ForEach(m => GainExperience(m, SONG_EXPERIENCE));
     }
 

@@ -231,7 +231,7 @@ public class Part09RoomsTests : IDisposable
 
     // A role of the open level finds the rank list (its own rank among the roles) and the awards
     // by rank in the rules; its match waits until a rival seeks one too, then both are matched,
-    // play the song on the stage and get the ladder result.
+    // play the song on the stage and get the ladder result, each its own.
     [Fact]
     public void QualifyingShowsRankAndAwardsAndMatchesTwoSeekers()
     {
@@ -256,6 +256,8 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => CQualifyingManager.GetInstance().IsInMatchQueue && EngineHost.Find(Cam + "/" + Qf + "match").activeSelf));
         rival.Custom(1552, 0, 0, 0);
         Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + Qf + "match/uiRootMin/matchsuccess").activeSelf));
+        // The success picture goes as its (blank) clip ends.
+        Assert.True(Frames(1, () => !EngineHost.Find(Cam + "/" + Qf + "match/uiRootMin/succeed/successful").activeSelf));
         Assert.Equal(rival.UserID, CQualifyingManager.GetInstance().MatchedQuailfyPlayerInfo("two", 0).UserID);
         Assert.True(rival.Has((int)CustomServer.CustomServer_Start_RankedMatch_Ack));
         // Both load in the arena and dance the song on the stage: the rival wins both sections.
@@ -266,6 +268,12 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Determine)));
         Assert.True(EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat").activeSelf);
+        // The rival has its win; the song's result window shows the role's grade lost with the defeat.
+        Assert.True(rival.Got(CustomServer.CustomServer_LADDER_RESULT, u => 1 == (int)u[1]));
+        const string Score = "DanceScoreRoot/score/";
+        Assert.True(Frames(1, () => "" != (EngineHost.Find(Score + "LadderLevel/duanweiSign")?.GetComponent<UILabel>().text ?? "")));
+        Assert.Equal("[#red]-[-]", EngineHost.Find(Score + "LadderLevel/duanweiSign").GetComponent<UILabel>().text);
+        Assert.True(EngineHost.Find(Score + "lose").activeSelf && !EngineHost.Find(Score + "win").activeSelf);
     }
 
     // Two players' winning fruit machine draws are big winners: the machine's winners button lists them, the biggest first.
