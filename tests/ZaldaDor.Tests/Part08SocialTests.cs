@@ -130,7 +130,8 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "/smile".Equals(u[9]))));
     }
 
-    // Another role's speaker message shows in the lobby's speaker box under its name.
+    // Another role's speaker message shows in the lobby's speaker box under its name; the chat closed
+    // under the box returns to the lobby.
     [Fact]
     public void SpeakerMessageShowsInSpeakerBox()
     {
@@ -140,6 +141,12 @@ public class Part08SocialTests : IDisposable
         const string Box = "wnd_SpeakerBox/anchorT/box/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Box + "content/root/content") && "hear me" == Find(Box + "content/root/content").GetComponent<UILabel>().text));
         Assert.Equal("p08speakB", Find(Box + "bg/root/name").GetComponent<UILabel>().text);
+        // A line that comes while the chat is open: the chat closed under its box returns to the lobby.
+        Click("btn_openChat");
+        b.Custom(1016, "again", 1);
+        Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_SpeakerBox)));
+        Click("wnd_Chat/Panel/anchorCenter/btn_Close");
+        Assert.True(Find("wnd_Main").activeSelf);
     }
 
     // A private message from a friend's row: the line is drawn in the chat window and reaches the friend;
@@ -439,8 +446,8 @@ public class Part08SocialTests : IDisposable
         Assert.Equal(enumPersonPage.PersonPage_NewGuildChallenge, CWndController.GetInstance().ActivePage);
     }
 
-    // The role asks another role from that role's card; a request from the other is accepted in the
-    // box: each is in the other's family, which the family window shows; parting there frees the place.
+    // The role asks another role from that role's card as the place chosen (younger sister); a request
+    // from the other is accepted in the box: each is in the other's family, which the family window shows; parting there frees the place.
     [Fact]
     public void FamilyIsChosenByARequestTheOtherAccepts()
     {
@@ -452,9 +459,10 @@ public class Part08SocialTests : IDisposable
         // The other role's card (as a found role's head opens it) asks it from its ping button.
         IHelp.GetUICamera().SendMessage("OnShowOtherCard", b.UserID);
         Click("Wnd_Card/SubWnd_Main/viewCard/panel0/bg/ButtonAnchor/Btn_FamilyPing");
-        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_FamilyPing/List1/Controler/item0")));
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_FamilyPing/List1/Controler/item1")));
+        Click("wnd_FamilyPing/List1/Controler/item1");
         Click("wnd_FamilyPing/uiRootMin/root/btn");
-        Assert.True(b.Has((int)CustomServer.SERVER_CUSTOMMSG_FAMILY_ADD_REQUEST));
+        Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_FAMILY_ADD_REQUEST, u => 207 == (int)u[2])));
         // The other role asks back: the role accepts in the box.
         b.Custom(991, 0, 200, a, "");
         Accept();
