@@ -150,6 +150,16 @@ public class Part09RoomsTests : IDisposable
         Frames(20);
     }
 
+    // Another player creates a locked room of that name and password.
+    COtherRole LockedRoomOf(string name, string title, string password)
+    {
+        COtherRole owner = Other(name);
+        owner.Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROOM).Int(2000).Int(0).Int((int)CRoomMananger.RoomType.RoomType_NewPlayer)
+            .Int(0).Int(0).Str(title).Str(password));
+        Assert.True(owner.Has((short)enumS2C.SERVER_ENTRY_SCENE));
+        return owner;
+    }
+
     // Another player's locked room is in the hall's list and found by its number; its detail asks for
     // the password, which refuses a wrong one and enters with the right one; the ready button readies;
     // the owner's link drops, and the guest, host now, starts into the stage.
@@ -157,10 +167,7 @@ public class Part09RoomsTests : IDisposable
     public void RoomIsListedFoundEnteredReadiedAndStarted()
     {
         m_Harness.EnterLobbyScene("p09guest");
-        COtherRole owner = Other("p09owner");
-        owner.Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROOM).Int(2000).Int(0).Int((int)CRoomMananger.RoomType.RoomType_NewPlayer)
-            .Int(0).Int(0).Str("Guest Hall").Str("12"));
-        Assert.True(owner.Has((short)enumS2C.SERVER_ENTRY_SCENE));
+        COtherRole owner = LockedRoomOf("p09owner", "Guest Hall", "12");
         Click("wnd_Main/btn_createRoom");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_CreateRoom/GameObject").Contains("\"Guest Hall\"")));
 
@@ -195,10 +202,7 @@ public class Part09RoomsTests : IDisposable
     public void LockedRoomIsFollowedFromItsHostsCard()
     {
         m_Harness.EnterLobbyScene("p09fan");
-        COtherRole owner = Other("p09followed");
-        owner.Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROOM).Int(2000).Int(0).Int((int)CRoomMananger.RoomType.RoomType_NewPlayer)
-            .Int(0).Int(0).Str("Card Hall").Str("34"));
-        Assert.True(owner.Has((short)enumS2C.SERVER_ENTRY_SCENE));
+        COtherRole owner = LockedRoomOf("p09followed", "Card Hall", "34");
         IHelp.GetUICamera().SendMessage("OnShowOtherCard", owner.UserID);
         const string View = "Wnd_Card/SubWnd_Main/viewCard/";
         Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + View + "panel0/bg/ButtonAnchor/Btn_Follow").activeInHierarchy));
