@@ -266,6 +266,8 @@ public class Part09RoomsTests : IDisposable
         rival.Custom(0x66, 0, 100, 1, 0, 0, 0, 1, 1);
         rival.Custom(0x66, 1, 100, 1, 0, 0, 0, 1, 1);
         Assert.True(Frames(1, () => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
+        // The role the match screen hid dances in sight.
+        Assert.True(IHelp.GetMainRole().GetTransform().gameObject.activeSelf);
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Determine)));
         Assert.True(EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat").activeSelf);
         // The rival has its win; the song's result window shows the role's grade lost with the defeat.

@@ -156,6 +156,7 @@ namespace ZaldaDor.Framework.Scene
             LoadFromPrefab(m_PrefabPath);
         }
 
+        // A hidden model is hidden no longer once it is gone: the next one loaded shows.
         public virtual void Destroy()
         {
             if (null != m_pGameObject)
@@ -163,6 +164,7 @@ namespace ZaldaDor.Framework.Scene
                 CMiscHelp.Destroy(m_pGameObject);
                 m_pGameObject = null;
             }
+            m_bVisible = true;
         }
 
         // Keeps the model's prefab loaded when caches are cleared.
