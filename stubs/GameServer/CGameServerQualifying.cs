@@ -18,10 +18,28 @@ public partial class CGameServer
         m_CustomHandlers[1092] = OnQualifyLoading;
     }
 
-    // A role's standing in a mode: id, name, sex, photo, head box, mode, level, stars, score, games, wins (none played here).
+    // Each role's ladder in each mode: level (0 before its first match), games, wins, win streak.
+    Dictionary<long, Dictionary<int, int[]>> m_Ladders = new Dictionary<long, Dictionary<int, int[]>>();
+
+    int[] Ladder(long userID, int mode)
+    {
+        lock (m_Ladders)
+        {
+            Dictionary<int, int[]> modes = PerRole(m_Ladders, userID);
+            int[] ladder;
+            if (!modes.TryGetValue(mode, out ladder))
+            {
+                modes[mode] = ladder = new int[4];
+            }
+            return ladder;
+        }
+    }
+
+    // A role's standing in a mode: id, name, sex, photo, head box, mode, level, stars, score, games, wins.
     object[] Standing(CAccount acc, int mode)
     {
-        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0L, 0, mode, 0, 0, 0, 0, 0 };
+        int[] ladder = Ladder(acc.UserID, mode);
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0L, 0, mode, ladder[0], 0, 0, ladder[1], ladder[2] };
     }
 
     /// <summary>
@@ -114,7 +132,8 @@ public partial class CGameServer
 
     /// <summary>
     /// At an arena song's end each member gets its ladder result: 1 won, 2 lost, 0 drawn (by total
-    /// score), the mode, level and score now and before (unchanged, none is kept here), rank, streak.
+    /// score), the mode, level now and before (a win goes up one, a loss down one, never below 1),
+    /// score now and before (none), rank (none), win streak.
     /// </summary>
     void SendLadderResult(CRoomState room, Dictionary<long, int> totals)
     {
@@ -127,8 +146,15 @@ public partial class CGameServer
                 {
                     best = t.Key != member.UserID && t.Value > best ? t.Value : best;
                 }
-                member.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_LADDER_RESULT, mine > best ? 1 : mine < best ? 2 : 0,
-                    room.RoomType, 0, 0, 0, 0, 0, 0));
+                int result = mine > best ? 1 : mine < best ? 2 : 0;
+                int[] ladder = Ladder(member.UserID, room.RoomType);
+                int before = ladder[0];
+                ladder[0] = System.Math.Max(1, System.Math.Max(1, before) + (1 == result ? 1 : 2 == result ? -1 : 0));
+                ladder[1]++;
+                ladder[2] += 1 == result ? 1 : 0;
+                ladder[3] = 1 == result ? ladder[3] + 1 : 0;
+                member.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_LADDER_RESULT, result,
+                    room.RoomType, ladder[0], before, 0, 0, 0, ladder[3]));
             }
         }
     }

@@ -274,11 +274,12 @@ public class Part09RoomsTests : IDisposable
         Assert.True(IHelp.GetMainRole().GetTransform().gameObject.activeSelf);
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Determine)));
         Assert.True(EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat").activeSelf);
-        // The rival has its win; the song's result window shows the role's grade lost with the defeat.
-        Assert.True(rival.Got(CustomServer.CustomServer_LADDER_RESULT, u => 1 == (int)u[1]));
+        // The rival has its win, a level up from its first; the song's result window shows the role's
+        // first defeat with its grade kept (level 1, as before any match).
+        Assert.True(rival.Got(CustomServer.CustomServer_LADDER_RESULT, u => 1 == (int)u[1] && 2 == (int)u[3] && 0 == (int)u[4]));
         const string Score = "DanceScoreRoot/score/";
         Assert.True(Frames(1, () => "" != (EngineHost.Find(Score + "LadderLevel/duanweiSign")?.GetComponent<UILabel>().text ?? "")));
-        Assert.Equal("[#red]-[-]", EngineHost.Find(Score + "LadderLevel/duanweiSign").GetComponent<UILabel>().text);
+        Assert.Equal("[#red]+ 0[-]", EngineHost.Find(Score + "LadderLevel/duanweiSign").GetComponent<UILabel>().text);
         Assert.True(EngineHost.Find(Score + "lose").activeSelf && !EngineHost.Find(Score + "win").activeSelf);
     }
 
