@@ -29,9 +29,13 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("wnd_signin", Join(new string[] { "wnd_signin:ScenePersonalWndSignIn", "wnd_signin/panel/itemDesc/PropName:uiItemDetail",
                 "wnd_signin/panel/uiRootMin/root/Title/title:UILabel.m_text=Sign-in of month {0}",
                 "wnd_signin/panel/uiRootMin/root/Qiandaotxt/bgtxt01:UILabel.m_text=Sign-in days: {0}" },
-            List("wnd_signin/wndlist/CellList", "signingroup")));
+            List("wnd_signin/wndlist/CellList", "signingroup"),
+            // A day's award detail, shown by a day's box, hidden by its close.
+            new string[] { "wnd_signin/panel/itemDesc/PropName:GameObject.activeSelf=false" },
+            Button("wnd_signin/panel/itemDesc/PropName", "uiRootMin/GameObject/btnClose", "OnClose")));
         EngineHost.RegisterInactivePrefab("signingroup", Join(new string[] { "signingroup:uiSignInGroup", "signingroup:DMListViewItem" },
-            System.Array.ConvertAll(new string[] { "1", "2", "3", "4", "5" }, i => "signingroup/box" + i + ":uiSignInItem")));
+            System.Array.ConvertAll(new string[] { "1", "2", "3", "4", "5" }, i => "signingroup/box" + i + ":uiSignInItem"),
+            System.Array.ConvertAll(new string[] { "1", "2", "3", "4", "5" }, i => "signingroup/box" + i + ":UIButtonMessage.functionName=OnOpenDaetil")));
         EngineHost.RegisterInactivePrefab("wnd_task", Join(
             new string[] { "wnd_task:ScenePersonalWndTask", "wnd_task:uiMainTask", "wnd_task:uiDailyTask" },
             List("wnd_task/listRoot/MainAwardList", "taskawardcell"),
@@ -169,6 +173,9 @@ public static partial class CScenesPart10
             Button(at + "/root/SubmitUI", "Button/send", "SubmitQuestion"),
             Button(at + "/root/SubmitUI", "Button/feedback", "MyQuestionClicked"),
             Button(at + "/root/ChatList", "Button/send", "SubmitReply"),
+            // Back one level (thread, list, form, closed), and the thread's own back to the list.
+            Button(at, "root/btnClose", "OnClose"),
+            Button(at + "/root/ChatList", "btnBack", "SubClose"),
             List(at + "/ListRoot/QuestionList", "questionitem"),
             List(at + "/ListRoot/ChatItemList", "chatitem"),
             new string[] { at + "/ListRoot/ChatItemList:UIPanel.clipRange=0,0,600,400", at + "/ListRoot/QuestionList:UIPanel.clipRange=0,0,600,400" });

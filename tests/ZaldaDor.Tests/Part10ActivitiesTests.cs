@@ -272,6 +272,13 @@ public class Part10ActivitiesTests : IDisposable
             contact.Find("root/ChatList/Button/inputbox").GetComponent<UIInput>().value = "Still silent";
             UICamera.Click(contact.Find("root/ChatList/Button/send").gameObject);
             Assert.True(Frames(() => 2 == thread.GetCount() && "Still silent" == thread.GetChild(1).Find("root/ChatItemRight/GamerMsg").GetComponent<UILabel>().text));
+            // The thread's back shows the list; back again the form, then closes.
+            UICamera.Click(contact.Find("root/ChatList/btnBack").gameObject);
+            Assert.True(list.gameObject.activeSelf && !thread.gameObject.activeSelf);
+            UICamera.Click(contact.Find("root/btnClose").gameObject);
+            Assert.True(contact.Find("root/SubmitUI").gameObject.activeSelf && !list.gameObject.activeSelf);
+            UICamera.Click(contact.Find("root/btnClose").gameObject);
+            Assert.False(contact.gameObject.activeSelf);
         }
         finally
         {
@@ -306,6 +313,14 @@ public class Part10ActivitiesTests : IDisposable
         DMListView days = wnd.transform.Find("wndlist/CellList").GetComponent<DMListView>();
         Assert.Equal(1, days.GetCount());
         Assert.True(Frames(() => days.GetChild(0).Find("box1/zhang").gameObject.activeSelf));
+        // A day's box opens its award's detail; its close hides it.
+        GameObject detail = wnd.transform.Find("panel/itemDesc/PropName").gameObject;
+        Assert.False(detail.activeSelf);
+        UICamera.Click(days.GetChild(0).Find("box1").gameObject);
+        Assert.True(detail.activeSelf);
+        Assert.Equal("Rose", detail.transform.Find("uiRootMin/GameObject/NR/NR/title/BT").GetComponent<UILabel>().text);
+        UICamera.Click(detail.transform.Find("uiRootMin/GameObject/btnClose").gameObject);
+        Assert.False(detail.activeSelf);
     }
 
     // The treasure wheel shows its fourteen goods; a draw the role cannot pay for (a new role has
