@@ -114,7 +114,8 @@ public static class CScenes
                 "btn_Pet:OnClkToPet", "btn_Lottery:OnClkToLottery", "btn_Wish:OnClkToWish", "btn_huiyuan:OnClkMember",
                 "btn_First:OnClkFirstRecharge", "btn_DayRecharge:OnClkDayRecharge", "btn_Activity:OnClkToActivity",
                 "btn_OnlineAward:OnClkOnlineReward", "btn_Idolshow:OnClkToIdols", "btn_Download:OnClkFullDown",
-                "btn_GetTili:OnClkGetEnergy" }, b => "uiRootMin/anchorRT/root/" + b))));
+                "btn_GetTili:OnClkGetEnergy" }, b => "uiRootMin/anchorRT/root/" + b)),
+            new string[] { Cam + "/wnd_Main/uiRootMin/anchorRT/root/btn_Download:GameObject.activeSelf=false" }));
         EngineHost.RegisterInactivePrefab("wnd_Shop", Join(
             Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow"),
             Scripts(ShopList + "/PanelListView", "UIPanel", "clipRange=0,0,900,600"),
@@ -129,6 +130,8 @@ public static class CScenes
             Scripts("wnd_Shop/acitivtyBuying", "ScenePersonalShopActivitybuying"),
             Scripts("wnd_Shop/subWndQuickBuy", "ScenePersonalShopQuickBuy"),
             Buttons("wnd_Shop/subWndQuickBuy", "panel/uiRootMin/Btn_Buy:OnClkBuy"),
+            new string[] { "wnd_Shop/Group-buying:GameObject.activeSelf=false", "wnd_Shop/acitivtyBuying:GameObject.activeSelf=false",
+                "wnd_Shop/subWndQuickBuy:GameObject.activeSelf=false" },
             Scripts("wnd_Shop", "ScenePersonalWndShop"),
             Buttons("wnd_Shop", "Panel/uiRootMin/anchorRight/Shop/Btn_QuickBuy:OnClkQuickBuy", "Panel/uiRootMin/anchorRight/Shop/Btn_Sex:OnClkChangeShowModel",
                 "Panel/uiRootMin/anchorRight/Shop/Wnd_ShopCartCnt:OnShowShopCartWnd", "Panel/uiRootMin/anchorLT/static_Shop:OnShowShopWnd"),

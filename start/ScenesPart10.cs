@@ -63,7 +63,6 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("privilegecell", "privilegecell:uiPrivilegeCell", "privilegecell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_achievement", Join(new string[] { "wnd_achievement:uiAchievementWnd" },
             List("wnd_achievement/middle/WndItemList", "achievementitem"),
-            new string[] { "wnd_achievement/middle/WndItemList:UIPanel.clipRange=0,0,300,600" },
             Button("wnd_achievement", "middle/detail/root/drawbtn", "OnDrawAward"),
             Button("wnd_achievement", "btnPanel/root/btn/museum", "OpenAchievementMuseum"),
             Button("wnd_achievement", "btnPanel/root/btn/changebtn", "OnChangeClick")));

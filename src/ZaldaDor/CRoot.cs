@@ -210,7 +210,7 @@ namespace ZaldaDor
                         CSpeaker.GetInstance().IsEnable = true;
                     } break;
                 case CLevelManager.stWaitingroom:
-                case CLevelManager.stMarriage:
+                case CSceneNameEnum.MarriageLevel:
                     {
                         CCandyManager.GetInstance().IsMarriySceneReady = true;
                         CreateTouchEffect();

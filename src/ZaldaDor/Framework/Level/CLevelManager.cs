@@ -11,7 +11,6 @@ namespace ZaldaDor.Framework.Level
         public const string stStage = "stage";
         public const string stPersonal = "personal";
         public const string stWaitingroom = "waitingroom";
-        public const string stMarriage = "marriage";
         public const string stCharacter = "character";
         public const string stIntroduction = "introduction";
         public const string stRehearse = "rehearse";
