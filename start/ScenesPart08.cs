@@ -11,6 +11,9 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("wnd_Chat", Join(Scripts("wnd_Chat", "uiChatManager"), Scripts(Chat + "voiceInputTips", "uiVoiceInputTips"),
             Buttons("wnd_Chat", Chat + "btn_Send:OnClkSend", Chat + "Emoticon:OnClkEmoticon", Chat + "btn_Redbag:OnClkRedbag", Chat + "Channel/btn_Channel:OnClkChooseChannel",
                 "Panel/anchorCenter/btn_Close:OnClkClosePage"),
+            // The world channel's number button opens the channel box, whose button enters the channel typed.
+            Buttons("wnd_Chat", Chat + "1/btn_Channel:OnClkShowChannelFrame", "pindaotanchu/panel/btn_ok:OnSubmitChannel",
+                "pindaotanchu/panel/btn_close:OnClkHideChannelFrame"), new[] { "wnd_Chat/pindaotanchu:GameObject.activeSelf=false" },
             Join(System.Array.ConvertAll(new[] { "1/btn_Selection1", "1/btn_Selection2", "2/btn_Selection1", "2/btn_Selection2",
                 "2/btn_Selection3", "3/btn_Selection1", "3/btn_Selection2", "3/btn_Selection3", "3/btn_Selection4" },
                 b => Buttons("wnd_Chat", Chat + "Channel/wnd_Choose" + b + ":OnClkChangeChannel"))),

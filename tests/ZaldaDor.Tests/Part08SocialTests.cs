@@ -100,12 +100,17 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "hello lobby".Equals(u[9]))));
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("hello lobby")));
         Assert.True(Frames(1, () => null != chat.GetChatUser(b.UserID) || 0 < b.Customs.Count && Send(b)));
-        // A world line reaches the roles in the sender's channel (the first, which the loading scene joins), filed under World.
-        chat.joinChannel();
+        // World chosen in the channel list (its second choice in the lobby) and channel 1 entered in its box: another
+        // role's world line in that channel shows in the World list.
+        Click(Root + "Channel/btn_Channel");
+        Click(Root + "Channel/wnd_Choose1/btn_Selection2");
+        Click(Root + "1/btn_Channel");
+        Find("wnd_Chat/pindaotanchu/panel/Input/channel").GetComponent<UILabel>().text = "1";
+        Click("wnd_Chat/pindaotanchu/panel/btn_ok");
         b.Custom((int)CustomClient.CustomClient_ENTRY_CHNL, 0);
         Assert.True(Frames(1, () => 2 == chat.GetCurChannelNum()));
         b.Custom(1021, "hello world");
-        Assert.True(Frames(1, () => 1 == chat.GetChatGroup(enumChatChannel.enumChatChannel_World).GetCount()));
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("hello world")));
         chat.PrivateTargetID = b.UserID;
         chat.SwitchChannelForced(enumChatChannel.enumChatChannel_Private);
         Frames(60);
