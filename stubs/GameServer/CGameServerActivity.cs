@@ -21,11 +21,11 @@ public partial class CGameServer
     const string GIFT_CODE = "DANCE2026";
     // The gift bag the code gives (text/giftbag's section).
     const string GIFT_CODE_BAG = "30001";
-    // The gift bags the stand-in pays, as text/giftbag holds them: goods, count, sex (0 male, 1 female, 2 either).
+    // The gift bags the stand-in pays, as text/giftbag holds them: goods, count, days (999 for ever), sex (0 male, 1 female, 2 either).
     static readonly Dictionary<string, int[][]> s_GiftBags = new Dictionary<string, int[][]>
     {
-        { "30001", new int[][] { new int[] { 10001, 1, 2 }, new int[] { 30001, 2, 2 } } },
-        { "30002", new int[][] { new int[] { 10700001, 1, 0 }, new int[] { 20700001, 1, 1 } } }
+        { "30001", new int[][] { new int[] { 10001, 1, 7, 2 }, new int[] { 30001, 2, 999, 2 } } },
+        { "30002", new int[][] { new int[] { 10700001, 1, 30, 0 }, new int[] { 20700001, 1, 30, 1 } } }
     };
 
     // Per role: the activities whose award it has taken today, and the days it has signed in.
@@ -182,15 +182,16 @@ public partial class CGameServer
         }
     }
 
-    // Puts a gift bag's goods for the role's sex into its bag.
+    // Puts a gift bag's goods for the role's sex into its bag, for their days.
     void PayGiftBag(CServerLink link, string bag)
     {
         CAccount acc = FindUser(link.UserID);
         foreach (int[] goods in s_GiftBags[bag])
         {
-            if (2 == goods[2] || (null != acc && acc.Sex == goods[2]))
+            if (2 == goods[3] || (null != acc && acc.Sex == goods[3]))
             {
                 AddToBag(link.UserID, goods[0], goods[1]);
+                PerRole(m_ItemDays, link.UserID)[goods[0]] = goods[2];
                 SendItem(link, goods[0]);
             }
         }

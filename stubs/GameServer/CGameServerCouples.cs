@@ -332,7 +332,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: select type, page (from 1). Answer: pages, page, count, unit count, then each
-    /// room: id, name, state, password, created, time left, guests, most guests, then both roles
+    /// room: id, name, state, password, seconds since it opened, time left, guests, most guests, then both roles
     /// (id, name, sex, photo, vip, head box).
     /// </summary>
     void OnMarryList(CServerLink link, CWireReader r)
@@ -345,7 +345,7 @@ public partial class CGameServer
         foreach (CMarryRoom room in m_MarryRooms.GetRange(first, count))
         {
             CAccount a = FindUser(room.User1), b = FindUser(room.User2);
-            reply.Int(room.ID).Str("").Int(room.Guests.Count > 0 ? 2 : 1).Int(0).Int(room.CreateTime).Int(0).Int(room.Guests.Count).Int(MARRY_ROOM_GUESTS)
+            reply.Int(room.ID).Str("").Int(room.Guests.Count > 0 ? 2 : 1).Int(0).Int((int)DateTimeOffset.Now.ToUnixTimeSeconds() - room.CreateTime).Int(0).Int(room.Guests.Count).Int(MARRY_ROOM_GUESTS)
                 .Long(a.UserID).Str(a.Name ?? "").Int(a.Sex).Long(0).Int(0).Int(0)
                 .Long(b.UserID).Str(b.Name ?? "").Int(b.Sex).Long(0).Int(0).Int(0);
         }

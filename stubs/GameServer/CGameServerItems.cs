@@ -26,7 +26,7 @@ public partial class CGameServer
         new int[] { 70101, 33, 20, 2, 2, 1 },
         new int[] { 10403, 33, 30, 0, 2, 1 },
         new int[] { 20004, 34, 20, 0, 2, 1 },
-        new int[] { 30005, 34, 10, 0, 2, 1 },
+        new int[] { 30005, 34, 0, 10, 2, 1 },
         new int[] { 30006, 34, 10, 0, 2, 1 },
         new int[] { 30007, 34, 100, 0, 2, 1 },
         new int[] { 10002, SPECIAL_PAGE, 80, 0, 12, 2 },
@@ -39,8 +39,8 @@ public partial class CGameServer
     // Days a good is sold for: a prop for ever, clothes for the 7 days their page price is for.
     const int PROP_DAYS = 999;
     const int CLOTHES_DAYS = 7;
-    // Group buying: goods of this tag are sold at a discount that grows with the roles that bought
-    // them (buyers from, discount in percent), out of a stock, for three days.
+    // Group buying: goods of this tag are sold at a discount that grows with the amount the shop sold
+    // of them (sold from, discount in percent), out of a stock, for three days.
     const int GROUP_TAG = 13;
     const int GROUP_STOCK = 100;
     static readonly int[][] s_GroupTiers = { new int[] { 0, 100 }, new int[] { 10, 95 }, new int[] { 30, 90 }, new int[] { 50, 85 }, new int[] { 70, 80 }, new int[] { 100, 75 } };
@@ -72,8 +72,11 @@ public partial class CGameServer
     Dictionary<long, Dictionary<int, int>> m_Bags = new Dictionary<long, Dictionary<int, int>>();
     Dictionary<long, Dictionary<int, int>> m_ItemIDs = new Dictionary<long, Dictionary<int, int>>();
     Dictionary<long, HashSet<int>> m_Worn = new Dictionary<long, HashSet<int>>();
-    // Per role: the clothes it bought in the shop, kept for the days they were sold for (the rest for ever).
-    Dictionary<long, HashSet<int>> m_BoughtClothes = new Dictionary<long, HashSet<int>>();
+    // Per role: the items kept for some days (clothes bought in the shop, goods of a gift bag), and
+    // their days (the rest for ever).
+    Dictionary<long, Dictionary<int, int>> m_ItemDays = new Dictionary<long, Dictionary<int, int>>();
+    // The amount the shop sold of each good (a group good's buyers, an offer's stock taken).
+    Dictionary<int, int> m_Sold = new Dictionary<int, int>();
     // Item ids run on across the stand-ins of one process, as user ids do.
     static int s_NextItemID = 1001;
     Dictionary<long, int> m_FruitDraws = new Dictionary<long, int>();
@@ -127,7 +130,7 @@ public partial class CGameServer
         int serverID = m_ItemIDs[link.UserID][configID];
         link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(5).Short(PROP_CONFIG_ID).Int(configID)
             .Short(PROP_AMOUNT).Int(amount).Short(PROP_EQUIP_STATE).Int(m_Worn[link.UserID].Contains(serverID) ? 1 : 0)
-            .Short(PROP_VALID_TIME).Int(PerRole(m_BoughtClothes, link.UserID).Contains(configID) ? CLOTHES_DAYS : PROP_DAYS).Short((short)System.Array.IndexOf(s_PropNames, "EmbedGemId")).Int(GemOf(link.UserID, serverID)));
+            .Short(PROP_VALID_TIME).Int(PerRole(m_ItemDays, link.UserID).GetValueOrDefault(configID, PROP_DAYS)).Short((short)System.Array.IndexOf(s_PropNames, "EmbedGemId")).Int(GemOf(link.UserID, serverID)));
     }
 
     int FindItem(long userID, int serverID)
@@ -325,9 +328,10 @@ public partial class CGameServer
             acc.Gold -= gold;
             acc.Diamond -= diamonds;
             AddToBag(link.UserID, configID, amount);
+            m_Sold[configID] = Sold(configID) + amount;
             if (configID >= 10000000)
             {
-                PerRole(m_BoughtClothes, link.UserID).Add(configID);
+                PerRole(m_ItemDays, link.UserID)[configID] = CLOTHES_DAYS;
             }
             SendItem(link, configID);
             SendMoney(link, acc);
@@ -337,20 +341,15 @@ public partial class CGameServer
             result, configID, amount, null != acc ? acc.Gold : 0L, null != acc ? acc.Diamond : 0));
     }
 
-    // Roles that bought a group good, and its discount (percent) for that many.
-    int GroupBuyers(int configID)
+    // The amount the shop sold of a good, and a group good's discount (percent) for that many.
+    int Sold(int configID)
     {
-        int buyers = 0;
-        foreach (Dictionary<int, int> bag in m_Bags.Values)
-        {
-            buyers += bag.ContainsKey(configID) ? 1 : 0;
-        }
-        return buyers;
+        return m_Sold.GetValueOrDefault(configID);
     }
 
     int GroupDiscount(int configID)
     {
-        int buyers = GroupBuyers(configID);
+        int buyers = Sold(configID);
         return System.Array.FindLast(s_GroupTiers, t => buyers >= t[0])[1];
     }
 
@@ -370,7 +369,7 @@ public partial class CGameServer
     /// <summary>
     /// A goods entry: server id, config id, gold, diamonds, days valid (999 for ever), tag, quality,
     /// owned, a prop's lasting gold and diamond prices, count left (a group good's or a limited
-    /// offer's stock less its buyers), seconds left (an offer's till the day's end), discount (percent).
+    /// offer's stock less what was sold), seconds left (an offer's till the day's end), discount (percent).
     /// </summary>
     object[] GoodsEntry(long userID, int[] g)
     {
@@ -379,7 +378,7 @@ public partial class CGameServer
         int stock = GROUP_TAG == g[4] ? GROUP_STOCK : null != offer ? offer[1] : 0;
         int seconds = null != offer ? (int)(System.DateTime.Today.AddDays(1) - System.DateTime.Now).TotalSeconds : 0;
         return new object[] { g[0], g[0], g[2], g[3], prop ? PROP_DAYS : CLOTHES_DAYS, g[4], g[5], Bag(userID).ContainsKey(g[0]) ? 1 : 0,
-            prop ? g[2] : 0, prop ? g[3] : 0, 0 == stock ? 0 : stock - GroupBuyers(g[0]), seconds, Discount(g) };
+            prop ? g[2] : 0, prop ? g[3] : 0, 0 == stock ? 0 : stock - Sold(g[0]), seconds, Discount(g) };
     }
 
     /// <summary>
@@ -394,7 +393,7 @@ public partial class CGameServer
         {
             return;
         }
-        int buyers = GroupBuyers(goods[0]);
+        int buyers = Sold(goods[0]);
         string tiers = string.Join(";", System.Array.ConvertAll(s_GroupTiers, t => t[0] + "-" + t[1]));
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GROUP_BUYING_DATA, goods[0], GROUP_STOCK - buyers, 3 * 24 * 3600,
             buyers, goods[2], Price(goods, 2), goods[3], Price(goods, 3), tiers));

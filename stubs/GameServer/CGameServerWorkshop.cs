@@ -95,7 +95,7 @@ public partial class CGameServer
         bag.Remove(configID);
         m_Worn[link.UserID].Remove(m_ItemIDs[link.UserID][configID]);
         m_ItemIDs[link.UserID].Remove(configID);
-        PerRole(m_BoughtClothes, link.UserID).Remove(configID);
+        PerRole(m_ItemDays, link.UserID).Remove(configID);
     }
 
     /// <summary>

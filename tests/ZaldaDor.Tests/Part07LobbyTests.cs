@@ -59,10 +59,21 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_SmallShop == wnd.ActivePage));
         Assert.True(Frames(3, () => EngineHost.Tree(Cam + "/wnd_SmallShop/LimitRoot").Contains("Label_Remaining \"5 left\"")));
         Assert.Contains("Label_Price \"32\"", EngineHost.Tree(Cam + "/wnd_SmallShop/ForsaleRoot"));
+        // Two of the limited offer bought from its cart: page 71 shows two fewer left.
+        const string offer = "wnd_SmallShop/LimitRoot/Controler/item0";
+        Click(offer);
+        Click(offer + "/root/itemUIRoot/activeRoot/Btn_shopcart");
+        Frames(2);
+        Click("wnd_Amount/uiRootMin/addButton");
+        Click("wnd_Amount/uiRootMin/confirmButton");
+        Frames(2);
+        Click("wnd_Balance/uiRootMin/btn_ok");
+        Assert.True(Frames(3, () => 840 == Gold()));
         Click("wnd_SmallShop/Panel/uiRootMin/closebutton/btn");
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_Shop == wnd.ActivePage));
         Click("wnd_Shop/anchorRight/WndListShop/PageGroup/Head_Mark_activity");
         Assert.True(Frames(3, () => EngineHost.Tree(Cam + "/wnd_Shop/anchorRight/WndListShop/PanelListView").Contains("\"Star Jewel II\"")));
+        Assert.Contains("Label_Remaining \"3 left\"", EngineHost.Tree(Cam + "/wnd_Shop/anchorRight/WndListShop/PanelListView"));
         Click("topShared/uiRootMin/anchorLT/btn_return");
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_Main == wnd.ActivePage));
         Click("wnd_Main/btn_package");
@@ -71,7 +82,7 @@ public class Part07LobbyTests : IDisposable
 
     // The shop lists the server's goods in rows, props on the tool tab with their price; a good
     // clicked shows its buttons; the cart button asks the amount, the balance buys it (the top bar's
-    // gold goes down), and an amount the role cannot pay for is stopped there.
+    // gold goes down), and an amount the role cannot pay for is stopped there; a wedding candy takes diamonds.
     [Fact]
     public void ShopBuysAGoodAndStopsWhatTheRoleCannotPay()
     {
@@ -91,6 +102,15 @@ public class Part07LobbyTests : IDisposable
         BuyFromCart(good, true);
         Frames(10);
         Assert.Equal(enumPersonPage.PersonPage_Blance, CWndController.GetInstance().ActivePage);
+        Assert.Equal(gold - 20, Gold());
+        // The wedding candy (interaction tab) is paid in diamonds, as the wedding room charges it.
+        Click("wnd_Balance/uiRootMin/btn_cancel");
+        Assert.True(m_Harness.m_Server.SetDiamonds("p07shop", 10));
+        Click("wnd_Shop/anchorRight/WndListShop/PanelBtnList/Controler/item4/Button");
+        const string candy = "wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item0/000/Btn1";
+        Assert.True(Frames(0, () => EngineHost.Tree(Cam + "/" + candy + "/itemUIRoot/Label_Name").Contains("\"Wedding Candy\"")));
+        BuyFromCart(candy, false);
+        Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(30005) && 0 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
         Assert.Equal(gold - 20, Gold());
     }
 

@@ -327,6 +327,11 @@ public class Part08SocialTests : IDisposable
         CoupleCardManager.GetInstance().RequestLoveLog();
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_LoveHis/GameObject/PanelList/Controler/item1")));
         Click("wnd_MarryList/Pannel/uiRootMin/MarryList/other/labe1");
+        // With a guest in the room, the list's row tells how long ago it opened.
+        guest.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_MARRYROOM).Int(0).Int(0).Int(0).Int(roomID));
+        Frames(25);
+        CMarryListManager.GetInstance().RequestRoomPage(1);
+        Assert.True(Frames(1, () => System.Text.RegularExpressions.Regex.IsMatch(Find(Room + "starttime").GetComponent<UILabel>().text, "^Opened [0-9]+ seconds ago$")));
         // The couple enters its room: the lobby leaves through the loading scene for the wedding
         // scene, whose room names the couple.
         UICamera.Click(Find(Room + "bg"));

@@ -139,6 +139,8 @@ public class Part10ActivitiesTests : IDisposable
         int roses = CPropManager.GetInstance().GetPropAmount(30001);
         UICamera.Click(confirm);
         Assert.True(Frames(() => roses + 2 == CPropManager.GetInstance().GetPropAmount(30001)));
+        // The small horn lasts its 7 days in the bag, as the list shows it.
+        Assert.Contains(7, CPropManager.GetInstance().GetAllItemByConfigId(10001, (int)enumPropType.enumPropType_All).ConvertAll(i => i.validation));
         UICamera.Click(confirm);
         Frames(() => false);
         Assert.Equal(roses + 2, CPropManager.GetInstance().GetPropAmount(30001));
