@@ -483,6 +483,10 @@ public class Part08SocialTests : IDisposable
         Accept();
         Accept();
         Assert.True(Frames(1, () => CTextHelp.GetInstance().GetText("PingBtn") == Find(Place + "root/LabelName 3").GetComponent<UILabel>().text));
+        // The free place asks on the speaker channel: the chat input holds the ask's text.
+        Click(Place.TrimEnd('/'));
+        Accept();
+        Assert.True(Frames(1, () => "Looking for a younger sister to join my family." == Find("wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/1/Input/input_Other/Label").GetComponent<UILabel>().text));
     }
 
     // A guild chosen in the guild list shows its detail and is asked with the list's join button;
