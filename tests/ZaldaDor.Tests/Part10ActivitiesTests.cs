@@ -179,7 +179,7 @@ public class Part10ActivitiesTests : IDisposable
         Assert.False(CMsgBoxControl.GetInstance().IsMsgBoxActive());
     }
 
-    // The VIP window shows a tier's privileges and steps to the next tier.
+    // The VIP window shows a tier's privileges and steps to the next tier, not past the last.
     [Fact]
     public void VipWindowShowsPrivileges()
     {
@@ -190,6 +190,9 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(wnd.transform.Find("Pannel/uiRootMin/center/btnNextLevel").gameObject);
         Assert.Equal(2, list.GetCount());
         Assert.Equal("A golden name in chat", list.GetChild(1).Find("Label_MyGold").GetComponent<UILabel>().text);
+        // Tier 2 is the last: next stays on it.
+        UICamera.Click(wnd.transform.Find("Pannel/uiRootMin/center/btnNextLevel").gameObject);
+        Assert.Equal(2, list.GetCount());
     }
 
     // The achievement window lists the growth achievement, done, which offers its award and pays
