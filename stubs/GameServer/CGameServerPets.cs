@@ -151,7 +151,7 @@ public partial class CGameServer
     /// Request: pet, potion, count. Small potions are bought as used, in diamonds for the bound diamonds
     /// the role lacks (a role here has none), the others taken from the bag; the pet gains their
     /// experience and levels by text/Pet/PetLevelExperienceCfg up to its quality's top level.
-    /// Answer: the potion, the pet and its units (pet 0 when refused).
+    /// Answer: the potion, the pet and its units (pet 0 when refused, after a hint of why).
     /// </summary>
     void OnPetPotion(CServerLink link, List<object> units)
     {
@@ -161,6 +161,7 @@ public partial class CGameServer
         int count = Arg(units, 3);
         if (null == pet || null == potion || count <= 0 || (14 == potion[0] ? acc.Diamond : Owned(link.UserID, potion[0])) < count)
         {
+            SendHint(link, null != potion && 14 == potion[0] ? "shop_buy_result_2" : "PetExpMedNotEnough");
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Pet_Upgrade, Arg(units, 2), 0L));
             return;
         }

@@ -446,15 +446,25 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(pet.Find("HeartPopPanel/root/Panel/btn_buy").gameObject);
         Frames(() => false);
         Assert.Equal("20/100", energy.text);
-        // Twelve small potions, paid in diamonds for the bound diamonds the role lacks, raise its level.
-        GainDiamonds();
+        // Twelve small potions, paid in diamonds for the bound diamonds the role lacks: refused with a
+        // hint while it has no diamonds, then they raise its level.
         UICamera.Click(pet.Find("UIPetMain/tab/upgrade").gameObject);
-        UICamera.Click(pet.Find("UIPetMain/UpgradeRoot/MedicineRoot/experienceRoot/MedicineLittle").gameObject);
-        EngineHost.Find(Cam + "/wnd_Amount/uiRootMin/box3").GetComponent<UIInput>().text = "12";
-        UICamera.Click(EngineHost.Find(Cam + "/wnd_Amount/uiRootMin/confirmButton"));
-        EngineHost.Frames(3);
-        UICamera.Click(EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK"));
-        Assert.True(Frames(() => 2 == CPetManager.GetInstance().GetCurrentSelectPet().Level));
+        foreach (bool paid in new[] { false, true })
+        {
+            if (paid)
+            {
+                // The diamonds come once the hint has gone (gained under it, their count ran on into the next test).
+                Assert.True(Frames(() => true != EngineHost.Find(Cam + "/wnd_MessageHint")?.activeInHierarchy));
+                GainDiamonds();
+            }
+            UICamera.Click(pet.Find("UIPetMain/UpgradeRoot/MedicineRoot/experienceRoot/MedicineLittle").gameObject);
+            EngineHost.Find(Cam + "/wnd_Amount/uiRootMin/box3").GetComponent<UIInput>().text = "12";
+            UICamera.Click(EngineHost.Find(Cam + "/wnd_Amount/uiRootMin/confirmButton"));
+            EngineHost.Frames(3);
+            UICamera.Click(EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK"));
+            Assert.True(Frames(() => paid ? 2 == CPetManager.GetInstance().GetCurrentSelectPet().Level
+                : "Not enough gold or diamonds." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text));
+        }
     }
 
     // The wish fountain shows its free wishes; a free gold wish brings a prize, shown in the result panel.
