@@ -240,7 +240,8 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => first.Find("btn").gameObject.activeSelf && !first.Find("ylq").gameObject.activeSelf));
         Assert.True(wnd.transform.Find("uiRootMin/root/content/progressbarPanel/1/btn/root/btnDis").gameObject.activeSelf);
         UILabel diamonds = EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/diamond/Label_Gold").GetComponent<UILabel>();
-        Assert.Equal("0", diamonds.text);
+        // A count-up of an earlier test's top bar may still run: the new role's own diamonds show once it ends.
+        Assert.True(Frames(() => "0" == diamonds.text));
         UICamera.Click(first.Find("btn").gameObject);
         Assert.True(Frames(() => first.Find("ylq").gameObject.activeSelf));
         Assert.True(Frames(() => "100" == diamonds.text));

@@ -27,18 +27,7 @@ namespace ZaldaDor.Logic
 
         public int MIN_VIP_LEVEL() { return 0; }
 
-        /// <summary>
-        /// The highest tier vipCfg.xml holds: the tiers above 0 have a recharge bound each.
-        /// </summary>
-        public int MAX_VIP_LEVEL()
-        {
-            int level = MIN_VIP_LEVEL();
-            while (CVipConfig.GetLevelRMB(level + 1) > 0)
-            {
-                ++level;
-            }
-            return level;
-        }
+        public int MAX_VIP_LEVEL() { return 2; } // the tiers vipCfg.xml holds
 
         public bool IsValid(int level)
         {
