@@ -39,15 +39,30 @@ public partial class CGameServer
     object[] Standing(CAccount acc, int mode)
     {
         int[] ladder = Ladder(acc.UserID, mode);
-        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0L, 0, mode, ladder[0], 0, 0, ladder[1], ladder[2] };
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0L, 0, mode, ladder[0], LevelEntry(ladder[0])[2], 0, ladder[1], ladder[2] };
+    }
+
+    static readonly string[] s_Tiers = { "Bronze", "Silver", "Gold", "Diamond" };
+
+    // A level's entry: grade, stars in all, star, grade name. Levels 0 to 95 (96 on are legend), three a
+    // grade (stars 0 to 2), eight grades a tier: level 0 is Bronze 1, level 95 Diamond 8.
+    static object[] LevelEntry(int level)
+    {
+        return new object[] { level / 3 + 1, 3, level % 3, s_Tiers[level / 24 % 4] + " " + (level / 3 % 8 + 1) };
     }
 
     /// <summary>
-    /// Answer: opening time from and to, the count of modes, each mode's cool-down (none).
+    /// Answer: opening time from and to, the count of modes, each mode's cool-down (none), the count
+    /// of levels, each level's entry.
     /// </summary>
     void OnQualifyConfig(CServerLink link, List<object> units)
     {
-        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GET_RANKEDMATCH_CONFIG_ACK, "10:00", "22:00", 2, 0, 0));
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_GET_RANKEDMATCH_CONFIG_ACK, "10:00", "22:00", 2, 0, 0, 96 };
+        for (int level = 0; level < 96; ++level)
+        {
+            reply.AddRange(LevelEntry(level));
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
 
     /// <summary>

@@ -263,6 +263,8 @@ public class Part09RoomsTests : IDisposable
         // The success picture goes as its (blank) clip ends.
         Assert.True(Frames(1, () => !EngineHost.Find(Cam + "/" + Qf + "match/uiRootMin/succeed/successful").activeSelf));
         Assert.Equal(rival.UserID, CQualifyingManager.GetInstance().MatchedQuailfyPlayerInfo("two", 0).UserID);
+        // The rival's cell names its grade from the server's level table (level 0: Bronze 1).
+        Assert.Equal("Bronze 1", EngineHost.Find(Cam + "/" + Qf + "match/uiRootMin/matchsuccess/right/RightMatchInfoItem/Information/gradeinfo").GetComponent<UILabel>().text);
         Assert.True(rival.Has((int)CustomServer.CustomServer_Start_RankedMatch_Ack));
         // Both load in the arena and dance the song on the stage: the rival wins both sections.
         rival.Custom(1092, 100);
@@ -274,6 +276,7 @@ public class Part09RoomsTests : IDisposable
         Assert.True(IHelp.GetMainRole().GetTransform().gameObject.activeSelf);
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Determine)));
         Assert.True(EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat").activeSelf);
+        Assert.True(Frames(1, () => "Your grade: Bronze 1" == EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat/gift/grade")?.GetComponent<UILabel>().text));
         // The rival has its win, a level up from its first; the song's result window shows the role's
         // first defeat with its grade kept (level 1, as before any match).
         Assert.True(rival.Got(CustomServer.CustomServer_LADDER_RESULT, u => 1 == (int)u[1] && 2 == (int)u[3] && 0 == (int)u[4]));

@@ -148,7 +148,8 @@ namespace ZaldaDor.Net
         }
 
         /// <summary>
-        /// Opening time from and to, a count, then each mode's cool-down seconds.
+        /// Opening time from and to, a count, then each mode's cool-down seconds; a count, then each
+        /// level's (from 0) grade, stars in all, star and grade name.
         /// </summary>
         public static void OnReceQualifyCfg(CDataArray msg)
         {
@@ -164,6 +165,16 @@ namespace ZaldaDor.Net
                 {
                     mgr.MatchCDTime[i] = cd;
                 }
+            }
+            count = msg.GetInt(++pos, 0);
+            for (int i = 0; i < count; ++i)
+            {
+                QualifyLevelInfo level = new QualifyLevelInfo();
+                level.Grade = msg.GetInt(++pos, 0);
+                level.Starall = msg.GetInt(++pos, 0);
+                level.Star = msg.GetInt(++pos, 0);
+                level.Gradename = msg.GetWideStr(++pos, "");
+                QualifyingCfgManager.GetInstance().SerSeverQualifyLevelInfo(i, level);
             }
         }
     }
