@@ -35,6 +35,8 @@ namespace ZaldaDor.Tests
             // The speaker's queue and timer would outlive the test's engine.
             CTimerManager.GetInstance().KillTimer((int)typeof(CSpeaker).GetField("m_timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CSpeaker.GetInstance()));
             typeof(CSpeaker).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // So would the root's timed events (a top bar's count-up), as the program's scene change drops them.
+            CRoot.GetInstance().GetEventManager().Reset();
         }
 
         // Runs the net service's part of each frame until done() holds.

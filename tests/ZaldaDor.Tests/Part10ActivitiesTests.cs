@@ -240,8 +240,7 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => first.Find("btn").gameObject.activeSelf && !first.Find("ylq").gameObject.activeSelf));
         Assert.True(wnd.transform.Find("uiRootMin/root/content/progressbarPanel/1/btn/root/btnDis").gameObject.activeSelf);
         UILabel diamonds = EngineHost.Find(Cam + "/topShared/uiRootMin/anchorRT/diamond/Label_Gold").GetComponent<UILabel>();
-        // A count-up of an earlier test's top bar may still run: the new role's own diamonds show once it ends.
-        Assert.True(Frames(() => "0" == diamonds.text));
+        Assert.Equal("0", diamonds.text);
         UICamera.Click(first.Find("btn").gameObject);
         Assert.True(Frames(() => first.Find("ylq").gameObject.activeSelf));
         Assert.True(Frames(() => "100" == diamonds.text));
@@ -471,8 +470,6 @@ public class Part10ActivitiesTests : IDisposable
         {
             if (paid)
             {
-                // The diamonds come once the hint has gone (gained under it, their count ran on into the next test).
-                Assert.True(Frames(() => true != EngineHost.Find(Cam + "/wnd_MessageHint")?.activeInHierarchy));
                 GainDiamonds();
             }
             UICamera.Click(pet.Find("UIPetMain/UpgradeRoot/MedicineRoot/experienceRoot/MedicineLittle").gameObject);
