@@ -43,6 +43,8 @@ public partial class CGameServer
     }
 
     static readonly string[] s_Tiers = { "Bronze", "Silver", "Gold", "Diamond" };
+    // The levels of the server's table (three a grade, eight grades a tier).
+    const int LADDER_LEVELS = 96;
 
     // A level's entry: grade, stars in all, star, grade name. Levels 0 to 95 (96 on are legend), three a
     // grade (stars 0 to 2), eight grades a tier: level 0 is Bronze 1, level 95 Diamond 8.
@@ -57,8 +59,8 @@ public partial class CGameServer
     /// </summary>
     void OnQualifyConfig(CServerLink link, List<object> units)
     {
-        List<object> reply = new List<object> { (int)CustomServer.CustomServer_GET_RANKEDMATCH_CONFIG_ACK, "10:00", "22:00", 2, 0, 0, 96 };
-        for (int level = 0; level < 96; ++level)
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_GET_RANKEDMATCH_CONFIG_ACK, "10:00", "22:00", 2, 0, 0, LADDER_LEVELS };
+        for (int level = 0; level < LADDER_LEVELS; ++level)
         {
             reply.AddRange(LevelEntry(level));
         }
