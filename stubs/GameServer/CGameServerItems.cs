@@ -339,6 +339,18 @@ public partial class CGameServer
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SHOP_BUY_RESULT,
             result, configID, amount, null != acc ? acc.Gold : 0L, null != acc ? acc.Diamond : 0));
+        // A buy that took from a stock sends the good's pages again (a limited offer's, a group good's
+        // and its tab's All), as their requests' answers, so an open shop shows the count left.
+        int[] offer = System.Array.Find(s_Offers, o => o[0] == configID);
+        if (1 == result && null != offer && 0 != offer[1])
+        {
+            SendShopPage(link, CustomServer.CustomServer_SPECIAL_STORE_ITEM, acc.Sex, SPECIAL_PAGE, 0, s_Offers.Length - 1);
+        }
+        else if (1 == result && GROUP_TAG == goods[4])
+        {
+            SendShopPage(link, CustomServer.CustomServer_SHOP_PAGE_DATA_RESULT, acc.Sex, goods[1], 0, s_Goods.Length);
+            SendShopPage(link, CustomServer.CustomServer_SHOP_PAGE_DATA_RESULT, acc.Sex, goods[1] / 10 * 10, 0, s_Goods.Length);
+        }
     }
 
     // The amount the shop sold of a good, and a group good's discount (percent) for that many.

@@ -15,9 +15,10 @@ public class UICamera : MonoBehaviour
         set { s_hovered = value; s_hoverFrame = null == value ? -1 : Time.frameCount + 1; }
     }
 
-    // What NGUI's camera does when the user clicks the object: a disabled button takes no click,
-    // and UI cameras that are all disabled take no input. The engine's pointer taps the centre of
-    // the object's collider on the screen, for what reads the pointer (a list view's rows).
+    // What NGUI's camera does when the user clicks the object: a disabled button, or an object whose
+    // colliders are all turned off, takes no click, and UI cameras that are all disabled take no
+    // input. The engine's pointer taps the centre of the object's collider on the screen, for what
+    // reads the pointer (a list view's rows).
     public static void Click(GameObject go)
     {
         UICamera[] cameras = FindObjectsOfType<UICamera>();
@@ -33,6 +34,10 @@ public class UICamera : MonoBehaviour
             }
         }
         BoxCollider[] box = go.GetComponents<BoxCollider>();
+        if (box.Length > 0 && !System.Array.Exists(box, b => b.enabled))
+        {
+            return;
+        }
         if (box.Length > 0)
         {
             Vector3 at = go.transform.TransformPoint(box[0].center);

@@ -19,8 +19,10 @@ public class Part07LobbyTests : IDisposable
 
     public Part07LobbyTests()
     {
-        // Each test's stand-in numbers its items afresh, so the bag the client kept goes.
+        // Each test's stand-in numbers its items and counts its sales afresh, so the bag and the shop
+        // pages the client kept go.
         CItemManager.GetInstance().ClearAll();
+        CShopManager.GetInstance().ClearAll();
         CPropManager.GetInstance().ClearAll();
         CPropItemPool.GetInstance().ClearAll();
         m_Harness = new CNetHarness();
@@ -59,7 +61,7 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_SmallShop == wnd.ActivePage));
         Assert.True(Frames(3, () => EngineHost.Tree(Cam + "/wnd_SmallShop/LimitRoot").Contains("Label_Remaining \"5 left\"")));
         Assert.Contains("Label_Price \"32\"", EngineHost.Tree(Cam + "/wnd_SmallShop/ForsaleRoot"));
-        // Two of the limited offer bought from its cart: page 71 shows two fewer left.
+        // Two of the limited offer bought from its cart: the open small shop, then page 71, show two fewer left.
         const string offer = "wnd_SmallShop/LimitRoot/Controler/item0";
         Click(offer);
         Click(offer + "/root/itemUIRoot/activeRoot/Btn_shopcart");
@@ -69,6 +71,7 @@ public class Part07LobbyTests : IDisposable
         Frames(2);
         Click("wnd_Balance/uiRootMin/btn_ok");
         Assert.True(Frames(3, () => 840 == Gold()));
+        Assert.True(Frames(3, () => EngineHost.Tree(Cam + "/wnd_SmallShop/LimitRoot").Contains("Label_Remaining \"3 left\"")));
         Click("wnd_SmallShop/Panel/uiRootMin/closebutton/btn");
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_Shop == wnd.ActivePage));
         Click("wnd_Shop/anchorRight/WndListShop/PageGroup/Head_Mark_activity");
@@ -82,7 +85,7 @@ public class Part07LobbyTests : IDisposable
 
     // The shop lists the server's goods in rows, props on the tool tab with their price; a good
     // clicked shows its buttons; the cart button asks the amount, the balance buys it (the top bar's
-    // gold goes down), and an amount the role cannot pay for is stopped there; a wedding candy takes diamonds.
+    // gold goes down), and an amount the role cannot pay for is stopped there.
     [Fact]
     public void ShopBuysAGoodAndStopsWhatTheRoleCannotPay()
     {
@@ -102,15 +105,6 @@ public class Part07LobbyTests : IDisposable
         BuyFromCart(good, true);
         Frames(10);
         Assert.Equal(enumPersonPage.PersonPage_Blance, CWndController.GetInstance().ActivePage);
-        Assert.Equal(gold - 20, Gold());
-        // The wedding candy (interaction tab) is paid in diamonds, as the wedding room charges it.
-        Click("wnd_Balance/uiRootMin/btn_cancel");
-        Assert.True(m_Harness.m_Server.SetDiamonds("p07shop", 10));
-        Click("wnd_Shop/anchorRight/WndListShop/PanelBtnList/Controler/item4/Button");
-        const string candy = "wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item0/000/Btn1";
-        Assert.True(Frames(0, () => EngineHost.Tree(Cam + "/" + candy + "/itemUIRoot/Label_Name").Contains("\"Wedding Candy\"")));
-        BuyFromCart(candy, false);
-        Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(30005) && 0 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
         Assert.Equal(gold - 20, Gold());
     }
 
@@ -348,7 +342,7 @@ public class Part07LobbyTests : IDisposable
     }
 
     // A group-buying good's row shows its stock left; its cart button opens the group window with the
-    // server's offer; its confirm buys the good at the offer's price.
+    // server's offer; its confirm buys the good at the offer's price, and the row shows one fewer left.
     [Fact]
     public void GroupBuyingWindowShowsTheOfferAndBuys()
     {
@@ -366,6 +360,7 @@ public class Part07LobbyTests : IDisposable
         Assert.True(EngineHost.Find(Cam + "/wnd_Shop/Group-buying").activeSelf);
         Click("wnd_Shop/Group-buying/uiRootMin/btn_ok");
         Assert.True(Frames(0, () => null != CItemManager.GetInstance().GetItemByID(10700001) && 700 == Gold()));
+        Assert.True(Frames(0, () => "99 left" == EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Remaining").GetComponent<UILabel>().text));
     }
 
     // The top bar's gold button opens the exchange: without diamonds the client's own check stops

@@ -332,21 +332,24 @@ public class Part08SocialTests : IDisposable
         CoupleCardManager.GetInstance().RequestLoveLog();
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_LoveHis/GameObject/PanelList/Controler/item1")));
         Click("wnd_MarryList/Pannel/uiRootMin/MarryList/other/labe1");
-        // With a guest in the room, the list's row tells how long ago it opened.
+        // With a guest in the room, the list's row tells how long ago it opened: moments ago.
         guest.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_MARRYROOM).Int(0).Int(0).Int(0).Int(roomID));
         Frames(25);
         CMarryListManager.GetInstance().RequestRoomPage(1);
-        Assert.True(Frames(1, () => System.Text.RegularExpressions.Regex.IsMatch(Find(Room + "starttime").GetComponent<UILabel>().text, "^Opened [0-9]+ seconds ago$")));
+        Assert.True(Frames(1, () => System.Text.RegularExpressions.Regex.IsMatch(Find(Room + "starttime").GetComponent<UILabel>().text, "^Opened [0-9]{1,2} seconds ago$")));
         // The couple enters its room: the lobby leaves through the loading scene for the wedding
         // scene, whose room names the couple.
         UICamera.Click(Find(Room + "bg"));
         const string Info = "Wnd_WaittingMarriage/MainUI/uiRootMin/anchorTL/roomInfo/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Info + "boyName") && "p08marryA" == Find(Info + "boyName").GetComponent<UILabel>().text));
         Assert.Equal("p08marryB", Find(Info + "name2").GetComponent<UILabel>().text);
-        // The other host comes in and hands out two candies (paid with its first online grade's
-        // diamonds): the candy window shows them, and its button takes one into the bag.
+        // The other host comes in and hands out two candies, 10 diamonds each (19 diamonds are refused,
+        // 20 pay): the candy window shows them, and its button takes one into the bag.
         b.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_MARRYROOM).Int(0).Int(0).Int(0).Int(roomID));
-        b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD, 5, 0);
+        Assert.True(m_Harness.m_Server.SetDiamonds("p08marryB", 19));
+        b.Custom((int)CustomClient.CustomClient_REQUEST_GIVE_CANDIES, 2);
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_RESPONSE_GIVE_CANDIES, u => 1 == (int)u[1])));
+        Assert.True(m_Harness.m_Server.SetDiamonds("p08marryB", 20));
         b.Custom((int)CustomClient.CustomClient_REQUEST_GIVE_CANDIES, 2);
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Candies/numbers") && "X2" == Find("wnd_Candies/numbers").GetComponent<UILabel>().text));
         Click("wnd_Candies/btnGet");

@@ -311,12 +311,16 @@ public class Part09RoomsTests : IDisposable
 
     // The idol show lists the women by popularity (the male fan is not there); a gift the fan lacks is
     // bought and given from the idol's unfolded card; the card counts it.
-    // A photo slot of the card opens the photo view (the idol has none); its cancel closes it.
+    // A photo slot of the card opens the photo view (the idol has one); its cancel closes it.
     [Fact]
     public void IdolIsGivenAGiftAndItsPhotoViewOpens()
     {
         m_Harness.EnterLobbyScene("p09giver");
-        Other("p09star");
+        COtherRole star = Other("p09star");
+        // The idol's one photo, posted as the client's upload posts it: an empty slot takes no tap.
+        string part = "-----------------------------***********\r\nContent-Disposition: form-data; name=\"";
+        string form = part + "userId\"\r\n\r\n" + star.UserID + "\r\n" + part + "bigFileData\"\r\n\r\nx\r\n" + part + "smallFileData\"\r\n\r\nx\r\n";
+        new System.Net.Http.HttpClient().PostAsync("http://127.0.0.1:" + m_Harness.m_Server.HttpPort + "/photo/post", new System.Net.Http.StringContent(form)).Wait();
         Click("wnd_Main/uiRootMin/anchorRT/root/btn_Idolshow");
         const string Card = "Wnd_IdolShow/LB/Controler/item0/LBZ/card/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Card + "NR/jdt/Gifts/curNum")));
@@ -336,7 +340,7 @@ public class Part09RoomsTests : IDisposable
         Click("wnd_IdolShowGift/btn_close");
         Click(Card + "photoAlbum/photoSlot0/photo/avatarBox1");
         Assert.True(EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto").activeSelf);
-        Assert.Equal("/0", EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorBottom/rootMin/NumTotal").GetComponent<UILabel>().text);
+        Assert.Equal("/1", EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorBottom/rootMin/NumTotal").GetComponent<UILabel>().text);
         Click("Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorRight/rootMin/btn_cancel");
         Assert.False(EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto").activeSelf);
     }

@@ -192,9 +192,11 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(wnd.transform.Find("Pannel/uiRootMin/center/btnNextLevel").gameObject);
         Assert.Equal(2, list.GetCount());
         Assert.Equal("A golden name in chat", list.GetChild(1).Find("Label_MyGold").GetComponent<UILabel>().text);
-        // Tier 2 is the last: next stays on it.
+        // Tier 2 is the last: next (its collider turned off) stays on it, and pre goes back in one tap.
         UICamera.Click(wnd.transform.Find("Pannel/uiRootMin/center/btnNextLevel").gameObject);
         Assert.Equal(2, list.GetCount());
+        UICamera.Click(wnd.transform.Find("Pannel/uiRootMin/center/btnPreLevel").gameObject);
+        Assert.Equal(1, list.GetCount());
     }
 
     // The achievement window lists the growth achievement, done, which offers its award and pays
