@@ -331,6 +331,7 @@ public class Part08SocialTests : IDisposable
         // The love history, as the couple card's button asks it: lovers, then the wedding.
         CoupleCardManager.GetInstance().RequestLoveLog();
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_LoveHis/GameObject/PanelList/Controler/item1")));
+        Assert.Equal("p08marryB and p08marryA became lovers.", Find("wnd_LoveHis/GameObject/PanelList/Controler/item0/NR").GetComponent<UILabel>().text);
         Click("wnd_MarryList/Pannel/uiRootMin/MarryList/other/labe1");
         // With a guest in the room, the list's row tells how long ago it opened.
         guest.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_MARRYROOM).Int(0).Int(0).Int(0).Int(roomID));

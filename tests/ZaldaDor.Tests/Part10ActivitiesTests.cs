@@ -274,6 +274,7 @@ public class Part10ActivitiesTests : IDisposable
             DMListView thread = contact.Find("ListRoot/ChatItemList").GetComponent<DMListView>();
             Assert.True(Frames(() => 1 == thread.GetCount()));
             Assert.Equal("The music stops", thread.GetChild(0).Find("root/ChatItemRight/GamerMsg").GetComponent<UILabel>().text);
+            Assert.Equal("Me", thread.GetChild(0).Find("root/ChatItemRight/GamerName").GetComponent<UILabel>().text);
             contact.Find("root/ChatList/Button/inputbox").GetComponent<UIInput>().value = "Still silent";
             UICamera.Click(contact.Find("root/ChatList/Button/send").gameObject);
             Assert.True(Frames(() => 2 == thread.GetCount() && "Still silent" == thread.GetChild(1).Find("root/ChatItemRight/GamerMsg").GetComponent<UILabel>().text));
