@@ -52,7 +52,7 @@ public partial class CGameServer
 
     /// <summary>
     /// The treasure wheel of a cost type (0 bound diamonds, 1 diamonds): luck, draws, time left,
-    /// price of one and of five draws, fourteen slots (slot, goods, count, days, rare, owned), five
+    /// price of one and of five draws, fourteen slots (slot, goods, count, days, rare (0: the last slot), owned), five
     /// chests by draws made (draws, goods count, taken, goods), the five-draw discounts and the
     /// discount time.
     /// </summary>
@@ -63,7 +63,7 @@ public partial class CGameServer
         List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_CONFIG_ACK, type, 0, draws, 3600, DUOBAO_ONE, DUOBAO_FIVE, 14 };
         for (int slot = 1; slot <= 14; ++slot)
         {
-            reply.AddRange(new object[] { slot, DuobaoGoods(slot), slot, 7, 14 == slot ? 1 : 0, 0 });
+            reply.AddRange(new object[] { slot, DuobaoGoods(slot), slot, 7, 14 == slot ? 0 : 1, 0 });
         }
         reply.Add(5);
         for (int chest = 1; chest <= 5; ++chest)
