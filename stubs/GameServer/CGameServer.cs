@@ -148,6 +148,7 @@ public partial class CGameServer
             lock (this) { m_Links.Add(link); }
             link.Run(OnMessage);
             lock (this) { m_Links.Remove(link); }
+            OnQualifyStop(link, null);
             LeaveRoom(link.UserID);
         });
         Accept(m_Http, ServeHttp);

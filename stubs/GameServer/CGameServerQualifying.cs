@@ -106,9 +106,13 @@ public partial class CGameServer
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Start_RankedMatch_Ack, mode, 0, 0));
             return;
         }
-        // Both enter an arena room (scene 2002, main type 3, the room's song); the first seeker hosts;
-        // the roles are there before the match is told.
-        CRoomState room = new CRoomState { ID = m_NextRoomID++, Name = "", SceneModel = 2002, MainType = 3, RoomType = mode, Host = other.UserID };
+        // Both leave any room they are in and enter an arena room (scene 2002, main type 3, the room's song, the
+        // ladder's mode its key mode: 0 bubble, 1 classic, whose song level is as a room's setting makes it);
+        // the first seeker hosts; the roles are there before the match is told.
+        LeaveRoom(other.UserID);
+        LeaveRoom(link.UserID);
+        CRoomState room = new CRoomState { ID = m_NextRoomID++, Name = "", SceneModel = 2002, MainType = 3, RoomType = mode, Host = other.UserID,
+            KeyMode = mode, MusicLevel = KEY_MODE_CLASSICS == mode ? MUSIC_LEVEL_CLASSICAL : 1 };
         lock (m_Rooms)
         {
             m_Rooms.Add(room);
@@ -149,7 +153,7 @@ public partial class CGameServer
 
     /// <summary>
     /// At an arena song's end each member gets its ladder result: 1 won, 2 lost, 0 drawn (by total
-    /// score), the mode, level now and before (a win goes up one, a loss down one, never below 1),
+    /// score), the mode, level now and before (a win goes up one, a loss down one, never below 0),
     /// score now and before (none), rank (none), win streak.
     /// </summary>
     void SendLadderResult(CRoomState room, Dictionary<long, int> totals)
@@ -166,7 +170,7 @@ public partial class CGameServer
                 int result = mine > best ? 1 : mine < best ? 2 : 0;
                 int[] ladder = Ladder(member.UserID, room.RoomType);
                 int before = ladder[0];
-                ladder[0] = System.Math.Max(1, System.Math.Max(1, before) + (1 == result ? 1 : 2 == result ? -1 : 0));
+                ladder[0] = System.Math.Max(0, before + (1 == result ? 1 : 2 == result ? -1 : 0));
                 ladder[1]++;
                 ladder[2] += 1 == result ? 1 : 0;
                 ladder[3] = 1 == result ? ladder[3] + 1 : 0;
@@ -176,6 +180,7 @@ public partial class CGameServer
         }
     }
 
+    // A seeker who stops (or whose link closed) leaves the queue.
     void OnQualifyStop(CServerLink link, List<object> units)
     {
         lock (m_QualifyQueue)
