@@ -106,14 +106,15 @@ public static class CScenesPart09
             EngineHost.RegisterPrefab(chapter, Join(new string[] { chapter + ":uiLogicSection" },
                 Buttons(chapter, System.Array.ConvertAll(new int[] { 1, 2, 3, 4, 5, 6, 7, 8 }, i => chapter + "/Panal/" + i + ":OnClkStage"))));
         }
-        const string Qf = "wnd_Qualifying/", Match = Qf + "match/uiRootMin/";
+        const string Qf = "wnd_Qualifying/", Match = Qf + "match/uiRootMin/", Rank = Qf + "rankingList/uiRootMin/uiRoot/";
         EngineHost.RegisterInactivePrefab("wnd_Qualifying", Join(new string[] { "wnd_Qualifying:ScenePersonalQualifyingWnd", Qf + "match:uiQualifyingMatching",
                 Qf + "rankingList:uiQualifyingRankPanel", Qf + "help:uiQuailfingAwardDescription", Match + "matchsimulate/left/LeftMatchInfoItem:uiQuailfyMatchSucessInfoCell",
                 Match + "matchsuccess/left/LeftMatchInfoItem:uiQuailfyMatchSucessInfoCell", Match + "matchsuccess/right/RightMatchInfoItem:uiQuailfyMatchSucessInfoCell" },
             List(Qf + "modeList", "qualifyingMode"), List(Qf + "rankingList/rankList", "qualifyingRank"),
             Buttons("wnd_Qualifying", Qf + "select/uiRootMin/btn_rank:OpenRankListPanel", Qf + "select/uiRootMin/btn_rule:OpenRulerPanel",
                 Qf + "help/btn_close:CloseRulerPanel", Qf + "rankingList/btn_close:OnPressCloseRankPanelBt"),
-            Buttons(Qf + "match", Match + "matchsimulate/btn_leave:OnCancelBtClick")));
+            Buttons(Qf + "rankingList", Rank + "classicTap:OnPressClassicTap", Rank + "bubbleTap:OnPressBubbleTap", Rank + "btn_Now:RequestLastOrThisRankList"),
+            Buttons(Qf + "match", Match + "matchsimulate/btn_leave:OnCancelBtClick", Match + "matchsuccess/btn_leave:OnQuitBtClick")));
         EngineHost.RegisterInactivePrefab("qualifyingMode", Join(new string[] { "qualifyingMode:DMListViewItem", "qualifyingMode/modeCell:uiQualifyingModeItem" },
             Buttons("qualifyingMode/modeCell", "qualifyingMode/modeCell/btn_start:MatchPrepare")));
         EngineHost.RegisterInactivePrefab("qualifyingRank", "qualifyingRank:uiQualifyingRankItem", "qualifyingRank:DMListViewItem");

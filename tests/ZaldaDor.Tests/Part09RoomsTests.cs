@@ -250,6 +250,11 @@ public class Part09RoomsTests : IDisposable
         Click(Qf + "select/uiRootMin/btn_rank");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/" + Qf + "rankingList/rankList").Contains("\"p09rival\"")));
         Assert.Equal("1", EngineHost.Find(Cam + "/" + Qf + "rankingList/uiRootMin/uiRoot/bg/information/rankNum").GetComponent<UILabel>().text);
+        // The bubble tab lists the bubble ladder's standings; the list button turns to the last list.
+        Click(Qf + "rankingList/uiRootMin/uiRoot/bubbleTap");
+        Assert.True(Frames(1, () => CQualifyingManager.GetInstance().QualifyInfoList.Exists(x => "p09rival" == x.PlayerName && 0 == x.ModeName)));
+        Click(Qf + "rankingList/uiRootMin/uiRoot/btn_Now");
+        Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + Qf + "rankingList/uiRootMin/uiRoot/btn_Now/cur").activeSelf));
         Click(Qf + "rankingList/btn_close");
         Click(Qf + "select/uiRootMin/btn_rule");
         Assert.Contains("Rank 1 to 3", EngineHost.Tree(Cam + "/" + Qf + "help/uiRootMin/Wnd/ItemList/Item0"));
@@ -266,6 +271,15 @@ public class Part09RoomsTests : IDisposable
         // The rival's cell names its grade from the server's level table (level 0: Bronze 1).
         Assert.Equal("Bronze 1", EngineHost.Find(Cam + "/" + Qf + "match/uiRootMin/matchsuccess/right/RightMatchInfoItem/Information/gradeinfo").GetComponent<UILabel>().text);
         Assert.True(rival.Has((int)CustomServer.CustomServer_Start_RankedMatch_Ack));
+        // "Give up" takes the role out of the arena (the rival hears it go); the seek it sends again 10 s on is cancelled,
+        // and a new one and the rival's match them anew, the rival out of its old arena.
+        Click(Qf + "match/uiRootMin/matchsuccess/btn_leave");
+        Assert.True(rival.Has((short)enumS2C.SERVER_REMOVE_OBJECT));
+        Assert.True(Frames(1, () => CQualifyingManager.GetInstance().IsInMatchQueue));
+        Click(Qf + "match/uiRootMin/matchsimulate/btn_leave");
+        Click(Qf + "modeList/Controler/item0/modeCell/btn_start");
+        rival.Custom(1552, 0, 0, 0);
+        Assert.True(Frames(1, () => !CQualifyingManager.GetInstance().IsInMatchQueue));
         // Both load in the arena and dance the song on the stage: the rival wins both sections.
         rival.Custom(1092, 100);
         rival.Custom(103);
