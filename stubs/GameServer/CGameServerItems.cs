@@ -85,8 +85,7 @@ public partial class CGameServer
     void RegisterItems()
     {
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_SHOP_DATA] = OnShopPage;
-        m_CustomHandlers[(int)CustomClient.CustomClient_SPECIAL_STORE_ITEM] = (link, units) =>
-            SendShopPage(link, CustomServer.CustomServer_SPECIAL_STORE_ITEM, Arg(units, 1), SPECIAL_PAGE, 0, s_Offers.Length - 1);
+        m_CustomHandlers[(int)CustomClient.CustomClient_SPECIAL_STORE_ITEM] = (link, units) => SendSpecialPage(link, Arg(units, 1));
         m_CustomHandlers[(int)CustomClient.CustomClient_BUY_SHOP_ITEM] = OnShopBuy;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_BrandStore_Info] = OnShopPage;
         m_CustomHandlers[(int)CustomClient.CustomClient_GROUP_BUYING_DATA] = OnGroupBuying;
@@ -219,6 +218,12 @@ public partial class CGameServer
         SendShopPage(link, ack, Arg(units, 1), Arg(units, 2), Arg(units, 3), Arg(units, 4));
     }
 
+    // The limited offers' page (71), all of it.
+    void SendSpecialPage(CServerLink link, int sex)
+    {
+        SendShopPage(link, CustomServer.CustomServer_SPECIAL_STORE_ITEM, sex, SPECIAL_PAGE, 0, s_Offers.Length - 1);
+    }
+
     /// <summary>
     /// Sex, equip type, goods on that page in all, count, then the goods entry of each from first to last.
     /// </summary>
@@ -344,7 +349,7 @@ public partial class CGameServer
         int[] offer = System.Array.Find(s_Offers, o => o[0] == configID);
         if (1 == result && null != offer && 0 != offer[1])
         {
-            SendShopPage(link, CustomServer.CustomServer_SPECIAL_STORE_ITEM, acc.Sex, SPECIAL_PAGE, 0, s_Offers.Length - 1);
+            SendSpecialPage(link, acc.Sex);
         }
         else if (1 == result && GROUP_TAG == goods[4])
         {

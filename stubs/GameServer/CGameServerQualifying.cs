@@ -112,7 +112,7 @@ public partial class CGameServer
         LeaveRoom(other.UserID);
         LeaveRoom(link.UserID);
         CRoomState room = new CRoomState { ID = m_NextRoomID++, Name = "", SceneModel = 2002, MainType = 3, RoomType = mode, Host = other.UserID,
-            KeyMode = mode, MusicLevel = KEY_MODE_CLASSICS == mode ? MUSIC_LEVEL_CLASSICAL : 1 };
+            KeyMode = mode, MusicLevel = MusicLevel(mode, mode) };
         lock (m_Rooms)
         {
             m_Rooms.Add(room);

@@ -28,6 +28,12 @@ public partial class CGameServer
     const int ROOM_NAME_MAX = 14;
     // Classic keys, their song level, and the newcomer rooms that play easy only.
     const int KEY_MODE_CLASSICS = 1, MUSIC_LEVEL_CLASSICAL = 10, ROOM_ONLY_EASY = 1;
+
+    // The song level a key mode gives a room: classic songs' own, else an easy-only room's 0 or 1.
+    static int MusicLevel(int keyMode, int roomType)
+    {
+        return KEY_MODE_CLASSICS == keyMode ? MUSIC_LEVEL_CLASSICAL : ROOM_ONLY_EASY == roomType ? 0 : 1;
+    }
     List<CRoomState> m_Rooms = new List<CRoomState>();
     int m_NextRoomID = 1;
     List<long> m_BackToRoom = new List<long>();
@@ -268,7 +274,7 @@ public partial class CGameServer
             case 3:
                 if (room.KeyMode != (int)units[3])
                 {
-                    room.MusicLevel = KEY_MODE_CLASSICS == (int)units[3] ? MUSIC_LEVEL_CLASSICAL : ROOM_ONLY_EASY == room.RoomType ? 0 : 1;
+                    room.MusicLevel = MusicLevel((int)units[3], room.RoomType);
                 }
                 room.PlayMode = (int)units[2];
                 room.KeyMode = (int)units[3];
