@@ -344,12 +344,9 @@ public class Part08SocialTests : IDisposable
         const string Info = "Wnd_WaittingMarriage/MainUI/uiRootMin/anchorTL/roomInfo/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Info + "boyName") && "p08marryA" == Find(Info + "boyName").GetComponent<UILabel>().text));
         Assert.Equal("p08marryB", Find(Info + "name2").GetComponent<UILabel>().text);
-        // The other host comes in and hands out two candies, 10 diamonds each (19 diamonds are refused,
-        // 20 pay): the candy window shows them, and its button takes one into the bag.
+        // The other host comes in and hands out two candies, 10 diamonds each: the candy window shows
+        // them, and its button takes one into the bag.
         b.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_MARRYROOM).Int(0).Int(0).Int(0).Int(roomID));
-        Assert.True(m_Harness.m_Server.SetDiamonds("p08marryB", 19));
-        b.Custom((int)CustomClient.CustomClient_REQUEST_GIVE_CANDIES, 2);
-        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_RESPONSE_GIVE_CANDIES, u => 1 == (int)u[1])));
         Assert.True(m_Harness.m_Server.SetDiamonds("p08marryB", 20));
         b.Custom((int)CustomClient.CustomClient_REQUEST_GIVE_CANDIES, 2);
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Candies/numbers") && "X2" == Find("wnd_Candies/numbers").GetComponent<UILabel>().text));

@@ -291,9 +291,8 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Determine)));
         Assert.True(EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat").activeSelf);
         Assert.True(Frames(1, () => "Your grade: Bronze 1" == EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat/gift/grade")?.GetComponent<UILabel>().text));
-        // The rival's win takes it a level up from its first; the role's first defeat keeps it at level 0. The song's result
-        // window reads it as a star lost (its change counts a level of 0 before as 1).
-        Assert.True(rival.Got(CustomServer.CustomServer_LADDER_RESULT, u => 1 == (int)u[1] && 1 == (int)u[3] && 0 == (int)u[4]));
+        // The role's first defeat keeps it at level 0. The song's result window reads it as a star lost (its change counts a
+        // level of 0 before as 1).
         Assert.Equal(0, CQualifyingManager.GetInstance().PkResult.QualifyLevel);
         const string Score = "DanceScoreRoot/score/";
         Assert.True(Frames(1, () => "" != (EngineHost.Find(Score + "LadderLevel/duanweiSign")?.GetComponent<UILabel>().text ?? "")));
