@@ -6,11 +6,21 @@ using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    // Activities on offer: id, name, list (2) or own entry (1: 5, the online award, has the lobby's icon); 6 is the daily first win, 9 the sign-in.
-    static readonly int[] s_ActivityIDs = { 1, 2, 3, 4, 5, 6, 7, 9, 10, 11, 12, 14, 18, 22, 25, 48, 49, 50, 52 };
-    static readonly string[] s_ActivityNames = { "Gift code", "First recharge", "New player", "Login award", "Online award", "First win", "Double award", "Sign in",
-        "Level award", "Valentine", "New year eve", "Day recharge", "In guild", "Cumulative recharge", "Fast level", "Gift package",
-        "Rebate", "Keep login", "Duobao discount" };
+    // Activities on offer: id, name, list (2) or own entry (1: 5, the online award, has the lobby's icon); 6 is the daily first win, 9 the sign-in;
+    // 38 and 100-102 take their page from activityCfg's template (grades by count, single award, grades by recharge, adverts); -1 stands for activities to come.
+    static readonly int[] s_ActivityIDs = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 14, 18, 22, 25, 38, 48, 49, 50, 52, 100, 101, 102, -1 };
+    static readonly string[] s_ActivityNames = { "Gift code", "First recharge", "New player", "Login award", "Online award", "First win", "Double award", "Month card",
+        "Sign in", "Level award", "Valentine", "New year eve", "Day recharge", "In guild", "Cumulative recharge", "Fast level", "Wishes", "Gift package",
+        "Rebate", "Keep login", "Duobao discount", "Welcome gift", "Recharge gifts", "News", "More to come" };
+    // The activity page's tabs (eActivtyType) by the activities' kind: highlights, for new players, for a new server, special (festivals, wishes, discounts).
+    static readonly int[][] s_ActivityTabs = { new int[] { 1, 2, 8, 9, 14, 101, 102 }, new int[] { 3, 4, 5, 6, 10, 25, 50, 100 },
+        new int[] { 18, 22, 48, 49, -1 }, new int[] { 7, 11, 12, 38, 52 } };
+    // Awards paid only against a recharge (nothing is paid here): never given.
+    static readonly int[] s_RechargeAwards = { 2, 8, 14, 22, 48, 49, 101 };
+    // Wishes (38): the wishes a grade needs, and its goods.
+    static readonly int[] s_WishGrades = { 1, 10 };
+    // Make-up sign-ins a role has.
+    const int MAKE_UPS = 2;
     static readonly int[] s_OnlineMinutes = { 0, 10, 30, 60, 120 };
     // The login award's grades: days logged in.
     const int LOGIN_GRADES = 3;
@@ -32,12 +42,14 @@ public partial class CGameServer
     Dictionary<long, HashSet<int>> m_Claimed = new Dictionary<long, HashSet<int>>();
     Dictionary<long, List<DateTime>> m_SignDays = new Dictionary<long, List<DateTime>>();
     Dictionary<long, HashSet<DateTime>> m_LoginDays = new Dictionary<long, HashSet<DateTime>>();
+    Dictionary<long, HashSet<DateTime>> m_MadeUpDays = new Dictionary<long, HashSet<DateTime>>();
 
     void RegisterActivities()
     {
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_GET_ACTIVITY_LIST] = OnActivityList;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_GET_ACTIVITY_DATA] = OnActivityData;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD] = OnActivityAward;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_GET_VIP_GIFT] = OnVipGift;
     }
 
     HashSet<int> Claimed(long userID)
@@ -57,7 +69,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Count, then per activity: id, award type 3 (always shown), valid start and end, display
-    /// type (2 listed, 1 own entry), activity type 0 (the first tab), six start and six end time fields, name, description.
+    /// type (2 listed, 1 own entry), activity type (its tab), six start and six end time fields, name, description.
     /// </summary>
     void OnActivityList(CServerLink link, List<object> units)
     {
@@ -65,11 +77,12 @@ public partial class CGameServer
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_MSG_GET_ACTIVITY_LIST_ACK, s_ActivityIDs.Length };
         for (int i = 0; i < s_ActivityIDs.Length; ++i)
         {
-            reply.AddRange(new object[] { s_ActivityIDs[i], 3, 1, 0, 5 == s_ActivityIDs[i] ? 1 : 2, 0 });
+            int tab = Array.FindIndex(s_ActivityTabs, t => Array.IndexOf(t, s_ActivityIDs[i]) >= 0);
+            reply.AddRange(new object[] { s_ActivityIDs[i], 3, 1, 0, 5 == s_ActivityIDs[i] ? 1 : 2, tab });
             reply.AddRange(new object[] { now.Year, now.Month, now.Day, 0, 0, 0 });
             reply.AddRange(new object[] { now.Year, now.Month, now.Day, 23, 59, 59 });
             reply.Add(s_ActivityNames[i]);
-            reply.Add(s_ActivityNames[i]);
+            reply.Add(-1 == s_ActivityIDs[i] ? "New activities are on their way." : s_ActivityNames[i]);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
@@ -79,6 +92,8 @@ public partial class CGameServer
     /// recharge stay closed, as nothing here is ever paid. Gift code: the code, 1 if used, type, its
     /// gift bag (an unknown code gets no data). First win: state (1 may take, 0 taken),
     /// a spare field, goods, count, days. Sign-in: 1 if signed today, days signed, award count, goods.
+    /// Month card: days left (-1: no card, a recharge good), state, its days, goods. Wishes: wishes made, each grade's
+    /// wishes and 1 if taken, its goods. Recharge gifts: recharged (nothing), each grade's amount. News: none (adverts in activityCfg).
     /// </summary>
     void OnActivityData(CServerLink link, List<object> units)
     {
@@ -138,6 +153,26 @@ public partial class CGameServer
             case 7:
                 data = new object[] { id, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, "00:00", "23:59", 1, 3600 };
                 break;
+            case 8:
+                data = Join(new object[] { -1, 0, 30 }, goods);
+                break;
+            case 38:
+                data = new object[] { Wishes(link.UserID)[2], s_WishGrades.Length };
+                for (int grade = 0; grade < s_WishGrades.Length; ++grade)
+                {
+                    data = Join(data, new object[] { s_WishGrades[grade], Claimed(link.UserID).Contains(38000 + grade) ? 1 : 0 });
+                }
+                data = Join(data, new object[] { s_WishGrades.Length }, new object[] { 1, SIGN_GOODS, 1, 999 }, new object[] { 1 }, goods);
+                break;
+            case 100:
+                data = Join(new object[] { taken ? 0 : 1, 1 }, goods);
+                break;
+            case 101:
+                data = Join(new object[] { 0f, 2, 10f, 0, 100f, 0, 2, 1 }, goods, new object[] { 1, SIGN_GOODS, 10, 999 });
+                break;
+            case 102:
+                data = new object[0];
+                break;
             case 9:
                 List<DateTime> days = SignDays(link.UserID);
                 data = new object[] { days.Contains(DateTime.Today) ? 1 : 0, days.Count, 1, SIGN_GOODS, 1, 7 };
@@ -149,7 +184,7 @@ public partial class CGameServer
                 {
                     data = Join(data, new object[] { day, 0, 0, 1, 1, SIGN_GOODS, day, 7, 0 });
                 }
-                data = Join(data, new object[] { 0 });
+                data = Join(data, new object[] { MAKE_UPS - PerRole(m_MadeUpDays, link.UserID).Count });
                 break;
             case 10:
             case 25:
@@ -210,7 +245,8 @@ public partial class CGameServer
     /// <summary>
     /// Id, result (1 given, 0 refused), new state (the level or value claimed). An award is given
     /// once: a second claim is refused; a gift code once per code (its bag's goods into the bag), an unknown code is refused;
-    /// sign-in once a day; an award paid against a recharge never (nothing is paid here).
+    /// sign-in once a day, a make-up (op 1) after it signs the latest day missed while the role has make-ups;
+    /// a wishes grade (its index) once the role has made its wishes; an award paid against a recharge never (nothing is paid here).
     /// </summary>
     void OnActivityAward(CServerLink link, List<object> units)
     {
@@ -244,6 +280,21 @@ public partial class CGameServer
             int grade = ext is int ? (int)ext : -1;
             bGiven = grade >= 0 && grade < LOGIN_GRADES && grade < LoginDays(link.UserID).Count && Claimed(link.UserID).Add(4000 + grade);
         }
+        else if (13 == id && 1 == (ext as int? ?? 0))
+        {
+            List<DateTime> days = SignDays(link.UserID);
+            HashSet<DateTime> madeUp = PerRole(m_MadeUpDays, link.UserID);
+            DateTime missed = DateTime.Today;
+            while (days.Contains(missed))
+            {
+                missed = missed.AddDays(-1);
+            }
+            bGiven = days.Contains(DateTime.Today) && madeUp.Count < MAKE_UPS && madeUp.Add(missed);
+            if (bGiven)
+            {
+                days.Add(missed);
+            }
+        }
         else if (9 == id || 13 == id)
         {
             bGiven = !SignDays(link.UserID).Contains(DateTime.Today);
@@ -252,10 +303,29 @@ public partial class CGameServer
                 SignDays(link.UserID).Add(DateTime.Today);
             }
         }
-        else if (Array.IndexOf(s_ActivityIDs, id) >= 0 && Array.IndexOf(new int[] { 2, 14, 22, 48, 49 }, id) < 0)
+        else if (38 == id)
+        {
+            int grade = ext is int ? (int)ext : -1;
+            bGiven = grade >= 0 && grade < s_WishGrades.Length && Wishes(link.UserID)[2] >= s_WishGrades[grade] && Claimed(link.UserID).Add(38000 + grade);
+        }
+        else if (Array.IndexOf(s_ActivityIDs, id) >= 0 && Array.IndexOf(s_RechargeAwards, id) < 0)
         {
             bGiven = Claimed(link.UserID).Add(id);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_MSG_RECEIVE_ACTIVITY_AWARD_ACK, id, bGiven ? 1 : 0, ext is int || ext is float ? ext : 0));
+        if (bGiven && 13 == id)
+        {
+            // The client takes a make-up off on any sign-in it is given: the month's days again, as they stand.
+            OnActivityData(link, new List<object> { units[0], id });
+        }
+    }
+
+    /// <summary>
+    /// A VIP tier's gift: the tier, then 0 if given or a reason. Tiers come from recharge, which never
+    /// passes here, so no role has one and every request is refused (1).
+    /// </summary>
+    void OnVipGift(CServerLink link, List<object> units)
+    {
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GET_VIP_GIFT_RESULT, Arg(units, 1), 1));
     }
 }
