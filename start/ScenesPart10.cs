@@ -13,9 +13,13 @@ public static partial class CScenesPart10
             List("wnd_activity/innerList/uiNewServerActivities", "activitylistitem"),
             new string[] { "wnd_activity/innerList/uiNewServerActivities:UIPanel.clipRange=0,0,200,600" },
             List("wnd_activity/innerList/uiCommonAwardList", "activityawarditem"),
-            List("wnd_activity/innerList/uiAdvertiseList", "activityawarditem"),
+            List("wnd_activity/innerList/uiAdvertiseList", "activityadvertisecell"),
             List("wnd_activity/innerList/uiMemberAwardList", "activitymembercell"),
-            List("wnd_activity/innerList/uiKeppLoginAwardList", "activitykeeplogingroup")));
+            List("wnd_activity/innerList/uiKeppLoginAwardList", "activitykeeplogingroup"),
+            // The category tabs, the first one shown chosen.
+            Join(new string[] { "Marvellous", "NewPlayer", "NewServer", "Special" }.Select((t, i) => Join(
+                Button("wnd_activity", "main/uiRootMin/uiCommon/bg/whole/SpriteTaskICON/" + t, "OnClk" + t + "Btn"),
+                new string[] { "wnd_activity/main/uiRootMin/uiCommon/bg/whole/SpriteTaskICON/" + t + (0 == i ? "/disactiveRoot" : "/activeRoot") + ":GameObject.activeSelf=false" })).ToArray())));
         EngineHost.RegisterPrefab("activitylistitem", "activitylistitem:uiActivityListItem", "activitylistitem:DMListViewItem",
             "activitylistitem:DMListViewItem.m_ActiveLength=24", "activitylistitem:DMListViewItem.m_DisactiveLength=24",
             "activitylistitem:BoxCollider.center=0,-12,0", "activitylistitem:BoxCollider.size=200,24,1");
@@ -25,6 +29,14 @@ public static partial class CScenesPart10
         EngineHost.RegisterPrefab("activitykeeplogingroup", new string[] { "activitykeeplogingroup:uiActivityKeepLoginGroup", "activitykeeplogingroup:DMListViewItem" }
             .Concat(Enumerable.Range(1, 5).Select(i => "activitykeeplogingroup/root/box" + i + ":uiActivityKeepLoginAwardCell")).ToArray());
         EngineHost.RegisterPrefab("uiactivitycomulcell", "uiactivitycomulcell:uiComulRechargeItem", "uiactivitycomulcell:DMListViewItem");
+        // A grade of the multi-level award pages (TML, TMLF): its goods, count and claim button (its collider off while it cannot be taken).
+        EngineHost.RegisterPrefab("multilevelcell", Join(new string[] { "multilevelcell:uiMultiLevelCell", "multilevelcell:DMListViewItem",
+                "multilevelcell/root/state:BoxCollider.size=120,40,1" },
+            Join(new string[] { "1", "2", "3" }.Select(i => Fields("multilevelcell/root/gift" + i, "uiAwardUnit", "m_resIcon=icon", "m_resName=name", "m_resCount=count")).ToArray()),
+            Button("multilevelcell", "root/state", "OnClickAccept")));
+        // An advert's picture, which opens its link.
+        EngineHost.RegisterPrefab("activityadvertisecell", Join(new string[] { "activityadvertisecell:uiAdvertiseModelCell", "activityadvertisecell:DMListViewItem" },
+            Button("activityadvertisecell", "panel", "OnClickImage")));
         // The month title and the signed days count keep their format text, which the window fills.
         EngineHost.RegisterInactivePrefab("wnd_signin", Join(new string[] { "wnd_signin:ScenePersonalWndSignIn", "wnd_signin/panel/itemDesc/PropName:uiItemDetail",
                 "wnd_signin/panel/uiRootMin/root/Title/title:UILabel.m_text=Sign-in of month {0}",
@@ -32,7 +44,14 @@ public static partial class CScenesPart10
             List("wnd_signin/wndlist/CellList", "signingroup"),
             // A day's award detail, shown by a day's box, hidden by its close.
             new string[] { "wnd_signin/panel/itemDesc/PropName:GameObject.activeSelf=false" },
-            Button("wnd_signin/panel/itemDesc/PropName", "uiRootMin/GameObject/btnClose", "OnClose")));
+            Button("wnd_signin/panel/itemDesc/PropName", "uiRootMin/GameObject/btnClose", "OnClose"),
+            // The make-up sign-in and the help (the tips page).
+            Button("wnd_signin", "panel/uiRootMin/root/Jianglismbtn", "OnClkSignAgain"),
+            Button("wnd_signin", "panel/uiRootMin/root/btn_help", "OnOpenDescription")));
+        // The tips page (72) that help buttons open: a row a tip.
+        EngineHost.RegisterInactivePrefab("wnd_pagetips", Join(List("wnd_pagetips/PanelList", "pagetipsrow"),
+            new string[] { "wnd_pagetips/PanelList:UIPanel.clipRange=0,0,600,400" }));
+        EngineHost.RegisterInactivePrefab("pagetipsrow", "pagetipsrow:DMListViewItem", "pagetipsrow:DMListViewItem.m_ActiveLength=40", "pagetipsrow:DMListViewItem.m_DisactiveLength=40");
         EngineHost.RegisterInactivePrefab("signingroup", Join(new string[] { "signingroup:uiSignInGroup", "signingroup:DMListViewItem" },
             System.Array.ConvertAll(new string[] { "1", "2", "3", "4", "5" }, i => "signingroup/box" + i + ":uiSignInItem"),
             System.Array.ConvertAll(new string[] { "1", "2", "3", "4", "5" }, i => "signingroup/box" + i + ":UIButtonMessage.functionName=OnOpenDaetil")));
@@ -53,7 +72,8 @@ public static partial class CScenesPart10
         // The recharge list shows rows 160 high (two goods each) in its clip.
         EngineHost.RegisterInactivePrefab("wnd_recharge", Join(new string[] { "wnd_recharge:uiRechargeNew" },
             List("wnd_recharge/RechargeCellList", "Dualcurrency/NewRechargeRow"),
-            new string[] { "wnd_recharge/RechargeCellList:UIPanel.clipRange=0,0,700,520" }));
+            new string[] { "wnd_recharge/RechargeCellList:UIPanel.clipRange=0,0,700,520" },
+            Button("wnd_recharge", "root/uiRootMin/root/title/btnPrivilege", "OnBtnClickCallback")));
         EngineHost.RegisterInactivePrefab("newrechargerow", "newrechargerow:uiRechargeRow", "newrechargerow:DMListViewItem",
             "newrechargerow:DMListViewItem.m_ActiveLength=160", "newrechargerow:DMListViewItem.m_DisactiveLength=160",
             "newrechargerow/cellLeft:uiRechargeCell", "newrechargerow/cellRight:uiRechargeCell",
@@ -63,7 +83,13 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("wnd_vip", Join(new string[] { "wnd_vip:ScenePersonalWndVip" },
             List("wnd_vip/privilegeList", "privilegecell"),
             Button("wnd_vip", "Pannel/uiRootMin/center/btnPreLevel", "OnPreLevelProc"),
-            Button("wnd_vip", "Pannel/uiRootMin/center/btnNextLevel", "OnNextLevelProc")));
+            Button("wnd_vip", "Pannel/uiRootMin/center/btnNextLevel", "OnNextLevelProc"),
+            // The tier's gift detail (its close, its fetch, its goods' previews) and the recharge page.
+            Button("wnd_vip", "Pannel/uiRootMin/center/gift/btnDetail", "OnOpenGiftDetailWndProc"),
+            Button("wnd_vip", "Pannel/giftDetail/uiRootMin/btnClose", "OnCloseGiftDetailWndProc"),
+            Button("wnd_vip", "Pannel/giftDetail/uiRootMin/btnFetch", "OnRequestGetGiftProc"),
+            Join(Enumerable.Range(0, 8).Select(i => Button("wnd_vip", "Pannel/giftDetail/uiRootMin/gift/gift" + i + "/texture", "OnClickItem")).ToArray()),
+            Button("wnd_vip", "Pannel/uiRootMin/center/RechargeProgress/btnRecharge", "OnOpenRechargedWndProc")));
         EngineHost.RegisterInactivePrefab("privilegecell", "privilegecell:uiPrivilegeCell", "privilegecell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_achievement", Join(new string[] { "wnd_achievement:uiAchievementWnd" },
             List("wnd_achievement/middle/WndItemList", "achievementitem"),
@@ -145,6 +171,9 @@ public static partial class CScenesPart10
         Activity(6, "uiFstWinAward", "btn_accept:OnFstWinAward", "m_uiTitle=title", "m_uiDescription=LabelDescription", "m_uiBtnRoot=btn_accept",
             "m_uiBtnDesc=btn_accept/title", "m_uiBtnState=btn_accept/jlbutton", "m_uiAwardDesc=award/desc", "m_uiAwardIcon=award/icon");
         Activity(7, "uiDoubleAward");
+        // The month card: its award page, or its recharge page while the role holds no card.
+        Activity(8, "uiCardAward", "m_awardPage=awardPage", "m_rechargePage=rechargePage", "m_leftDay=awardPage/leftDay",
+            "m_awardCount=awardPage/Awards/count", "awardPage/Awards/bg3/btn:OnClickAccept", "rechargePage/btn_recharge:OnClickRecharge");
         // The level award cells' and the fast level award cells' parts, as their prefabs set them.
         Activity(10, "uiLevelAward", Enumerable.Range(1, 7).SelectMany(i => Fields("activity_10/2/awardList/gift" + i, "uiLevelAwardItem",
             "m_accept_btn=btn_accept", "m_state_tag=tag", "m_state_desc=desc_accepted", "m_award_icon=icon", "m_award_icon_bg=icon_bg", "m_award_desc=desc",
@@ -160,6 +189,12 @@ public static partial class CScenesPart10
         Activity(50, "uiActivityKeepLogin");
         Activity(52, "uiDuobaoDiscount");
         Activity(1000, "uiActivityMember");
+        Activity(-1, "uiWaitForMore");
+        // The template pages (activityCfg's templete_name): one award of up to five goods, grades of goods (by counts, by money), adverts.
+        Activity("SML", "uiSingleLevelTemplete", Enumerable.Range(1, 5).Select(i => "activity_SML/Awards/gift" + i + ":uiAwardcell"), "Awards/btn/root:OnClickAccept");
+        Activity("TML", "uiMultiLevelTemplete");
+        Activity("TMLF", "uiMultiLevelTempleteWithMoney");
+        Activity("APT", "uiAdvertiseModel");
     }
 
     // The settings window's customer contact: a question written and sent, the list of questions, a question's thread and its reply.
@@ -180,14 +215,14 @@ public static partial class CScenesPart10
             new string[] { at + "/ListRoot/ChatItemList:UIPanel.clipRange=0,0,600,400", at + "/ListRoot/QuestionList:UIPanel.clipRange=0,0,600,400" });
     }
 
-    // An activity's page (activity_ID): its script, its buttons ("path:message") and fields ("field=path").
-    static void Activity(int id, string script, params string[] parts)
+    // An activity's page (activity_ID, or activity_TEMPLATE for a template page): its script, its buttons ("path:message") and fields ("field=path").
+    static void Activity(object id, string script, params string[] parts)
     {
         Activity(id, script, new string[0], parts);
     }
 
     // The same, with entries of the parts inside the page.
-    static void Activity(int id, string script, System.Collections.Generic.IEnumerable<string> inside, params string[] parts)
+    static void Activity(object id, string script, System.Collections.Generic.IEnumerable<string> inside, params string[] parts)
     {
         string name = "activity_" + id;
         System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>(inside) { name + ":" + script };

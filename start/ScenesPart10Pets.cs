@@ -19,7 +19,12 @@ public static partial class CScenesPart10
             Button("wnd_wish", diamond + "tenbutton", "OnDiamondDrawTenCallBack"),
             Button("wnd_wish/Draw Panel", "panel/oneBtn", "OnOnceAgain"),
             Button("wnd_wish/Draw Panel", "panel/tenBtn", "OnTenTimeAgain"),
-            Button("wnd_wish/Draw Panel", "panel/closeBtn", "OnCloseCallBack")));
+            Button("wnd_wish/Draw Panel", "panel/closeBtn", "OnCloseCallBack"),
+            // The legend prizes (shown by their button, hidden by their close) and the help (the tips page).
+            new string[] { "wnd_wish/Display:GameObject.activeSelf=false" },
+            Button("wnd_wish", "Panel 1/anchorLT/btnDisplay", "OpenDisplay"),
+            Button("wnd_wish/Display", "btnClose", "OnCloseCallBack"),
+            Button("wnd_wish", "Panel 1/anchorLT/btnTips", "OnPageTips")));
         EngineHost.RegisterInactivePrefab("wnd_levelupreward", Join(
             new string[] { "wnd_levelupreward:uiLevelUpRewardWnd", "wnd_levelupreward/root:uiLevelUpWndManager" },
             List("wnd_levelupreward/leveluprewardlist", "levelupcell"),
