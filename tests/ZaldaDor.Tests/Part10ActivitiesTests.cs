@@ -75,7 +75,7 @@ public class Part10ActivitiesTests : IDisposable
         return EngineHost.Find(Cam + "/" + CWndConfig.GetInstance().GetWndName(page.Value));
     }
 
-    // The activity list lists every activity; a row clicked opens its page, which shows its data;
+    // Each tab lists the activities of its kind; a row clicked opens its page, which shows its data;
     // an award is claimed once, the level award from its cell; a gift code pays its goods once.
     [Fact]
     public void ActivityListOpensEachActivityAndAnAwardIsClaimedOnce()
@@ -83,22 +83,38 @@ public class Part10ActivitiesTests : IDisposable
         GameObject wnd = Open("p10act", Icons + "btn_Activity", enumPersonPage.PersonPage_Activity);
         CActivityManager activities = CActivityManager.GetInstance();
         DMListView list = wnd.transform.Find("innerList/uiNewServerActivities").GetComponent<DMListView>();
-        Frames(() => activities.IsActivityListReady() && list.GetCount() > 17);
-        Assert.True(activities.IsActivityListReady() && list.GetCount() > 17);
-        for (int i = 0; i < list.GetCount(); ++i)
+        Frames(() => activities.IsActivityListReady() && list.GetCount() > 8);
+        Assert.True(activities.IsActivityListReady() && list.GetCount() > 8);
+        for (int tab = 0; tab < s_Tabs.Length; ++tab)
         {
-            int id = activities.GetActivityDetailByMainTypeAndIndex(0, i).ActivityID;
-            if (-1 == id || 9 == id)
-            {
-                continue;
-            }
-            UICamera.Click(list.GetChild(i).gameObject);
+            UICamera.Click(wnd.transform.Find(TabPath + s_Tabs[tab]).gameObject);
             EngineHost.Frames(2);
-            Transform page = wnd.transform.Find("main/uiRootMin/uiActivityPage/activity_" + id);
-            Assert.True(page != null && page.gameObject.activeSelf, "activity " + id);
-            if (1 != id && 48 != id && 52 != id && 1000 != id)
+            string ids = "";
+            for (int i = 0; i < activities.GetActiviCountByActivityType(tab); ++i)
             {
-                Assert.True(Frames(() => activities.GetActivityDetail(id).IsDataReady), "activity " + id);
+                ids += activities.GetActivityDetailByMainTypeAndIndex(tab, i).ActivityID + " ";
+            }
+            string rows = "";
+            for (int i = 0; i < list.GetCount(); ++i)
+            {
+                rows += list.GetChild(i).name + " ";
+            }
+            Assert.Equal(ids, rows);
+            for (int i = 0; i < list.GetCount(); ++i)
+            {
+                int id = activities.GetActivityDetailByMainTypeAndIndex(tab, i).ActivityID;
+                if (-1 == id || 9 == id)
+                {
+                    continue;
+                }
+                UICamera.Click(list.GetChild(i).gameObject);
+                EngineHost.Frames(2);
+                Transform page = wnd.transform.Find("main/uiRootMin/uiActivityPage/activity_" + id);
+                Assert.True(page != null && page.gameObject.activeSelf, "activity " + id);
+                if (1 != id && 48 != id && 52 != id && 1000 != id)
+                {
+                    Assert.True(Frames(() => activities.GetActivityDetail(id).IsDataReady), "activity " + id);
+                }
             }
         }
 
@@ -189,6 +205,10 @@ public class Part10ActivitiesTests : IDisposable
         DMListView list = wnd.transform.Find("privilegeList").GetComponent<DMListView>();
         Assert.Equal(1, list.GetCount());
         Assert.Equal("More experience after each dance", list.GetChild(0).Find("Label_MyGold").GetComponent<UILabel>().text);
+        // The tier's gift detail lists its goods; its close goes back to the privileges.
+        UICamera.Click(wnd.transform.Find("Pannel/uiRootMin/center/gift/btnDetail").gameObject);
+        Assert.Equal("X 2", wnd.transform.Find("Pannel/giftDetail/uiRootMin/gift/gift0/Label_Name").GetComponent<UILabel>().text);
+        UICamera.Click(wnd.transform.Find("Pannel/giftDetail/uiRootMin/btnClose").gameObject);
         UICamera.Click(wnd.transform.Find("Pannel/uiRootMin/center/btnNextLevel").gameObject);
         Assert.Equal(2, list.GetCount());
         Assert.Equal("A golden name in chat", list.GetChild(1).Find("Label_MyGold").GetComponent<UILabel>().text);
@@ -329,6 +349,11 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal("Rose", detail.transform.Find("uiRootMin/GameObject/NR/NR/title/BT").GetComponent<UILabel>().text);
         UICamera.Click(detail.transform.Find("uiRootMin/GameObject/btnClose").gameObject);
         Assert.False(detail.activeSelf);
+        // A make-up sign-in, confirmed, signs a missed day: the next cell is stamped.
+        UICamera.Click(wnd.transform.Find("panel/uiRootMin/root/Jianglismbtn").gameObject);
+        EngineHost.Frames(3);
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK"));
+        Assert.True(Frames(() => days.GetChild(0).Find("box2/zhang").gameObject.activeSelf));
     }
 
     // The treasure wheel shows its fourteen goods; a draw the role cannot pay for (a new role has
@@ -416,7 +441,7 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/" + Icons + "btn_Activity"));
         GameObject wnd = EngineHost.Find(Cam + "/wnd_Activity");
         DMListView list = wnd.transform.Find("innerList/uiNewServerActivities").GetComponent<DMListView>();
-        Assert.True(Frames(() => CActivityManager.GetInstance().IsActivityListReady() && list.GetCount() > 17));
+        Assert.True(Frames(() => CActivityManager.GetInstance().IsActivityListReady() && list.GetCount() > 8));
         Select(wnd, list, 4);
         CActivityLoginAward login = (CActivityLoginAward)CActivityManager.GetInstance().GetActivityDetail(4);
         Assert.True(Frames(() => login.IsDataReady && 3 == CActivityManager.CommonActivityAwardList.GetCount()));
@@ -505,12 +530,19 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => 100 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
     }
 
-    // Clicks the activity's row in the list.
+    // The activity window's tabs (eActivtyType).
+    static readonly string[] s_Tabs = { "Marvellous", "NewPlayer", "NewServer", "Special" };
+    const string TabPath = "main/uiRootMin/uiCommon/bg/whole/SpriteTaskICON/";
+
+    // Clicks the activity's tab, then its row in the list.
     static void Select(GameObject wnd, DMListView list, int id)
     {
+        int tab = CActivityManager.GetInstance().GetActivityDetail(id).ActivityType;
+        UICamera.Click(wnd.transform.Find(TabPath + s_Tabs[tab]).gameObject);
+        EngineHost.Frames(2);
         for (int i = 0; i < list.GetCount(); ++i)
         {
-            if (CActivityManager.GetInstance().GetActivityDetailByMainTypeAndIndex(0, i).ActivityID == id)
+            if (CActivityManager.GetInstance().GetActivityDetailByMainTypeAndIndex(tab, i).ActivityID == id)
             {
                 UICamera.Click(list.GetChild(i).gameObject);
                 EngineHost.Frames(2);
