@@ -8,6 +8,7 @@ public static partial class CScenesPart10
 {
     public static void Register()
     {
+        string tabs = "main/uiRootMin/uiCommon/bg/whole/SpriteTaskICON/";
         EngineHost.RegisterPrefab("wnd_activity", Join(
             new string[] { "wnd_activity:ScenePersonalWndActivity" },
             List("wnd_activity/innerList/uiNewServerActivities", "activitylistitem"),
@@ -17,9 +18,12 @@ public static partial class CScenesPart10
             List("wnd_activity/innerList/uiMemberAwardList", "activitymembercell"),
             List("wnd_activity/innerList/uiKeppLoginAwardList", "activitykeeplogingroup"),
             // The category tabs, the first one shown chosen.
-            Join(new string[] { "Marvellous", "NewPlayer", "NewServer", "Special" }.Select((t, i) => Join(
-                Button("wnd_activity", "main/uiRootMin/uiCommon/bg/whole/SpriteTaskICON/" + t, "OnClk" + t + "Btn"),
-                new string[] { "wnd_activity/main/uiRootMin/uiCommon/bg/whole/SpriteTaskICON/" + t + (0 == i ? "/disactiveRoot" : "/activeRoot") + ":GameObject.activeSelf=false" })).ToArray())));
+            Button("wnd_activity", tabs + "Marvellous", "OnClkMarvellousBtn"),
+            Button("wnd_activity", tabs + "NewPlayer", "OnClkNewPlayerBtn"),
+            Button("wnd_activity", tabs + "NewServer", "OnClkNewServerBtn"),
+            Button("wnd_activity", tabs + "Special", "OnClkSpecialBtn"),
+            System.Array.ConvertAll(new string[] { "Marvellous/disactiveRoot", "NewPlayer/activeRoot", "NewServer/activeRoot", "Special/activeRoot" },
+                t => "wnd_activity/" + tabs + t + ":GameObject.activeSelf=false")));
         EngineHost.RegisterPrefab("activitylistitem", "activitylistitem:uiActivityListItem", "activitylistitem:DMListViewItem",
             "activitylistitem:DMListViewItem.m_ActiveLength=24", "activitylistitem:DMListViewItem.m_DisactiveLength=24",
             "activitylistitem:BoxCollider.center=0,-12,0", "activitylistitem:BoxCollider.size=200,24,1");
@@ -102,7 +106,17 @@ public static partial class CScenesPart10
             "achievementitem:BoxCollider.center=0,-50,0", "achievementitem:BoxCollider.size=300,100,1", "achievementitem:UIButtonMessage.functionName=OnClkItem");
         EngineHost.RegisterInactivePrefab("wnd_achievementmuseum", Join(new string[] { "wnd_achievementmuseum:uiAchievementMuseum" },
             System.Array.ConvertAll(new string[] { "blue/box/1", "blue/box/2", "blue/box/3", "blue/box/4", "blue/box/5", "blue/box/6",
-                "pink/box/1", "pink/box/2", "pink/box/3", "pink/box/4", "pink/box/5", "pink/box/6" }, b => "wnd_achievementmuseum/Panel/" + b + ":uiAchievementMuseumItem")));
+                "pink/box/1", "pink/box/2", "pink/box/3", "pink/box/4", "pink/box/5", "pink/box/6" }, b => "wnd_achievementmuseum/Panel/" + b + ":uiAchievementMuseumItem"),
+            // Its close, the arrows of its two groups and a swipe on each group (press, then release) turn their pages.
+            Button("wnd_achievementmuseum", "Panel/btnClose", "OnClose"),
+            Button("wnd_achievementmuseum", "Panel/blue/leftbtn", "OnGrowBtnClick"),
+            Button("wnd_achievementmuseum", "Panel/blue/rightBtn", "OnGrowBtnClick"),
+            Button("wnd_achievementmuseum", "Panel/pink/leftbtn", "OnSpecialBtnClick"),
+            Button("wnd_achievementmuseum", "Panel/pink/rightbtn", "OnSpecialBtnClick"),
+            Press("wnd_achievementmuseum/Panel/blue", "OnPress", "OnGrowthPressPage", "wnd_achievementmuseum"),
+            Press("wnd_achievementmuseum/Panel/blue", "OnRelease", "OnReleasePage", "wnd_achievementmuseum"),
+            Press("wnd_achievementmuseum/Panel/pink", "OnPress", "OnSpecialPressPage", "wnd_achievementmuseum"),
+            Press("wnd_achievementmuseum/Panel/pink", "OnRelease", "OnReleasePage", "wnd_achievementmuseum")));
         // The card window: its root switches the view, edit, photo edit and photo view pages.
         EngineHost.RegisterInactivePrefab("wnd_card", Join(new string[] { "wnd_card:ScenePersonalWndCard", "wnd_card/SubWnd_Main/viewCard:uiCardWndView",
             "wnd_card/SubWnd_Main/editCard:uiCardWndEdit", "wnd_card/SubWnd_EditPhoto:uiPhotoEdit", "wnd_card/SubWnd_ViewPhoto:uiPhotoView",
