@@ -1,19 +1,31 @@
-// Stand-in for the game's servers: the idol show's popularity list, an idol's detail and the gifts
-// given to idols (see CGameServer).
+// Stand-in for the game's servers: the idol show's popularity list, its week's top ten, search and
+// favourites, an idol's detail, and the praises and gifts given to idols (see CGameServer).
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    // Gifts an idol has been given.
+    // Gifts an idol has been given; who praised it (once each praise, within the day's most); each
+    // role's favourite idols.
     Dictionary<long, int> m_IdolGifts = new Dictionary<long, int>();
+    Dictionary<long, List<long>> m_IdolPraises = new Dictionary<long, List<long>>();
+    Dictionary<long, List<long>> m_IdolFavourites = new Dictionary<long, List<long>>();
+    // The most clothes, praises and gifts an idol takes a day (sent as 1545); the top ten's size.
+    const int IDOL_MAX_CLOTHES = 10, IDOL_MAX_PRAISES = 10, IDOL_MAX_GIFTS = 99, IDOL_TOP = 10;
 
     void RegisterIdols()
     {
         m_CustomHandlers[1531] = OnIdolRank;
+        m_CustomHandlers[1532] = OnIdolTop10;
+        m_CustomHandlers[1533] = OnIdolCollect;
+        m_CustomHandlers[1534] = OnIdolFavourites;
+        m_CustomHandlers[1535] = OnIdolSearch;
         m_CustomHandlers[1538] = OnIdolDetail;
         m_CustomHandlers[1556] = OnIdolGift;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Prise_Player] = OnPraise;
     }
 
     int IdolGifts(long userID)
@@ -23,47 +35,152 @@ public partial class CGameServer
         return gifts;
     }
 
-    // An idol: id, name, sex, head box, photo, rank now, last week, best, weeks listed, popularity,
-    // praises, praised, gifts, clothes, collected (a gift adds one popularity).
-    object[] Idol(CAccount acc, int rank)
+    // A gift or a praise adds one popularity.
+    int Popularity(long userID)
     {
-        int gifts = IdolGifts(acc.UserID);
-        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0, 0L, rank, 0, rank, 0, gifts, 0, 0, gifts, 0, 0 };
+        return IdolGifts(userID) + PerRole(m_IdolPraises, userID).Count;
+    }
+
+    // The idols of a sex (1 women, 0 men): the named roles, by popularity, then in the order they came.
+    List<CAccount> Idols(int sex)
+    {
+        List<CAccount> roles = new List<CAccount>(m_Accounts.Values).FindAll(x => null != x.Name && sex == x.Sex);
+        roles.Sort((a, b) => Popularity(a.UserID) != Popularity(b.UserID) ? Popularity(b.UserID).CompareTo(Popularity(a.UserID)) : a.UserID.CompareTo(b.UserID));
+        return roles;
+    }
+
+    // An idol as the asker sees it: id, name, sex, head box, photo, rank now (among its sex), rank
+    // in the week shown (the top ten's), best, weeks listed, popularity, praises, praised by the
+    // asker, gifts, clothes, collected by the asker.
+    object[] Idol(CAccount acc, long asker, int week = 0)
+    {
+        int rank = Idols(acc.Sex).FindIndex(x => x.UserID == acc.UserID) + 1;
+        List<long> praises = PerRole(m_IdolPraises, acc.UserID);
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0, 0L, rank, week, rank, 0 == week ? 0 : 1, Popularity(acc.UserID), praises.Count,
+            praises.Contains(asker) ? 1 : 0, IdolGifts(acc.UserID), 0, PerRole(m_IdolFavourites, asker).Contains(acc.UserID) ? 1 : 0 };
+    }
+
+    // The count, then the idols.
+    void AddIdols(List<object> reply, List<CAccount> idols, long asker, bool week)
+    {
+        reply.Add(idols.Count);
+        for (int i = 0; i < idols.Count; ++i)
+        {
+            reply.AddRange(Idol(idols[i], asker, week ? i + 1 : 0));
+        }
     }
 
     /// <summary>
     /// Request: sex (1 women, 0 men). Answer: the most clothes, praises and gifts an idol takes a
-    /// day; the asker as an idol, then the count and the roles of that sex, in the order they came.
+    /// day; the asker as an idol, then the idols of that sex.
     /// </summary>
     void OnIdolRank(CServerLink link, List<object> units)
     {
-        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Response_Idol_config_Data, 10, 10, 99));
-        int sex = (int)units[1];
-        List<CAccount> roles = new List<CAccount>(m_Accounts.Values).FindAll(x => null != x.Name && sex == x.Sex);
-        roles.Sort((a, b) => a.UserID.CompareTo(b.UserID));
+        link.Send(Custom((int)CustomServer.CustomServer_Response_Idol_config_Data, IDOL_MAX_CLOTHES, IDOL_MAX_PRAISES, IDOL_MAX_GIFTS));
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_Response_Idol_Rank };
-        reply.AddRange(Idol(FindUser(link.UserID), roles.FindIndex(x => x.UserID == link.UserID) + 1));
-        reply.Add(roles.Count);
-        for (int i = 0; i < roles.Count; ++i)
-        {
-            reply.AddRange(Idol(roles[i], i + 1));
-        }
-        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+        reply.AddRange(Idol(FindUser(link.UserID), link.UserID));
+        AddIdols(reply, Idols(Arg(units, 1)), link.UserID, false);
+        link.Send(Custom(reply.ToArray()));
     }
 
     /// <summary>
-    /// Request: page, idol. Answer: the idol, praises, praised, gifts, clothes, then the count and ids
-    /// of the photos kept for it (uploaded from the card or the idol show).
+    /// Request: year, volume, page (0 this week, 1 the one before, 2 the one after), sex. The
+    /// stand-in keeps this week alone: its year, volume (the week of the year), dates, both ends
+    /// reached (1, 1), then the top ten of the sex with any popularity.
+    /// </summary>
+    void OnIdolTop10(CServerLink link, List<object> units)
+    {
+        DateTime monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
+        List<CAccount> top = Idols(Arg(units, 4)).FindAll(x => Popularity(x.UserID) > 0);
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_Response_Idol_Top_Rank, monday.Year, ISOWeek.GetWeekOfYear(monday),
+            monday.ToString("yyyy.MM.dd") + "-" + monday.AddDays(6).ToString("MM.dd"), 1, 1 };
+        AddIdols(reply, top.GetRange(0, Math.Min(IDOL_TOP, top.Count)), link.UserID, true);
+        link.Send(Custom(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: 1 collect (again: uncollect, as the card's collect button turns), 2 uncollect; the
+    /// idol. Answer: 1 collected or 0 not, the idol, the count of favourites; after an uncollect,
+    /// the favourites (the favourites tab drops a row as they come).
+    /// </summary>
+    void OnIdolCollect(CServerLink link, List<object> units)
+    {
+        long idol = units.Count > 2 && units[2] is long ? (long)units[2] : 0;
+        List<long> favourites = PerRole(m_IdolFavourites, link.UserID);
+        bool collect = 1 == Arg(units, 1) && !favourites.Contains(idol) && null != FindUser(idol) && idol != link.UserID;
+        favourites.Remove(idol);
+        if (collect)
+        {
+            favourites.Add(idol);
+        }
+        link.Send(Custom((int)CustomServer.CustomServer_Response_Idol_Collection, collect ? 1 : 0, idol, favourites.Count));
+        if (!collect)
+        {
+            OnIdolFavourites(link, units);
+        }
+    }
+
+    /// <summary>
+    /// Answer: the asker's favourites, in the order collected.
+    /// </summary>
+    void OnIdolFavourites(CServerLink link, List<object> units)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_Response_Get_Idol_Collection };
+        AddIdols(reply, PerRole(m_IdolFavourites, link.UserID).ConvertAll(FindUser), link.UserID, false);
+        link.Send(Custom(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: a role's id (the client takes a number only). Answer: 0 and the idol, or 1 no such role.
+    /// </summary>
+    void OnIdolSearch(CServerLink link, List<object> units)
+    {
+        CAccount acc = FindUser(units.Count > 1 && units[1] is long ? (long)units[1] : 0);
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_Response_Query_Idol_Info, null == acc || null == acc.Name ? 1 : 0 };
+        if (null != acc && null != acc.Name)
+        {
+            reply.AddRange(Idol(acc, link.UserID));
+        }
+        link.Send(Custom(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: page, idol. Answer: the idol, praises, praised by the asker, gifts, clothes, then the
+    /// count and ids of the photos kept for it (uploaded from the card or the idol show).
     /// </summary>
     void OnIdolDetail(CServerLink link, List<object> units)
     {
         long idol = (long)units[2];
-        List<object> reply = new List<object> { (int)CustomServer.CustomServer_Response_Idol_Details, idol, 0, 0, IdolGifts(idol), 0, PhotoIDs(idol).Count };
+        List<long> praises = PerRole(m_IdolPraises, idol);
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_Response_Idol_Details, idol, praises.Count, praises.Contains(link.UserID) ? 1 : 0,
+            IdolGifts(idol), 0, PhotoIDs(idol).Count };
         foreach (long id in PhotoIDs(idol))
         {
             reply.Add(id);
         }
-        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+        link.Send(Custom(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// A role praises another (from the idol show or the other's card). Request: the role (then 1,
+    /// the idol show's count). Up to the day's most (1545) each praise adds one to the role's
+    /// praises and popularity; past it, none. Answer: the present (1 praise), the role, the
+    /// popularity added, its praises now.
+    /// </summary>
+    void OnPraise(CServerLink link, List<object> units)
+    {
+        long target = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
+        if (null == FindUser(target) || target == link.UserID)
+        {
+            return;
+        }
+        List<long> praises = PerRole(m_IdolPraises, target);
+        int added = praises.Count < IDOL_MAX_PRAISES ? 1 : 0;
+        if (0 != added)
+        {
+            praises.Add(link.UserID);
+        }
+        link.Send(Custom((int)CustomServer.CustomServer_Response_Ballot_Idol, 1, target, added, praises.Count));
     }
 
     /// <summary>
