@@ -1,14 +1,17 @@
 // Stand-in for the game's servers: the top lists and their rewards, the fruit machine's big winners
 // (see CGameServer).
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
     const int TOP_LEVEL = 1, TOP_GUILD = 9, TOP_GUILD_WEEK = 12, TOP_LOVERS = 13, TOP_LISTS = 15;
-    // Every list's rewards: first and last rank, then an item (config id, count, days).
-    static readonly int[][] s_TopRewards = { new int[] { 1, 3, 30001, 3, 7 }, new int[] { 4, 10, 30001, 1, 7 } };
+    // Every list's rewards: first and last rank, then the items (config id, count, days each); the top
+    // three's five take two pages of the reward row.
+    static readonly int[][] s_TopRewards = { new int[] { 1, 3, 30001, 3, 7, 10001, 3, 7, 30005, 3, 7, 30006, 3, 7, 30007, 1, 7 }, new int[] { 4, 10, 30001, 1, 7 } };
 
     void RegisterRanks()
     {
@@ -40,23 +43,66 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: list (type + 1), version. Answer: the list, version 1 (the whole list), the
-    /// asker's rank (0 none), count, then each role: rank, id, name, photo, sex, vip, value,
-    /// guild, guild name, member level, head box. Roles rank by value (the level on the level list,
-    /// else 0), then in the order they came; guild and couple lists are empty here.
+    /// asker's rank (0 none), count, then each entry. A role's: rank, id, name, photo, sex, vip,
+    /// value, guild, guild name, member level, head box; roles rank by value (the level on the
+    /// level list, else 0), then in the order they came. The guild lists' entries hold the guild
+    /// level before the head box: the guilds by their members' contribution (each led by its
+    /// founder), and the week's by the members' own. The couples' (in the order they were
+    /// formed): rank, couple, intimacy (0 here), then each lover's id, name, photo, sex, vip,
+    /// member level.
     /// </summary>
     void OnTopList(CServerLink link, List<object> units)
     {
         int type = (int)units[1];
-        List<CAccount> roles = TOP_GUILD == type || TOP_GUILD_WEEK == type || TOP_LOVERS == type ? new List<CAccount>()
-            : new List<CAccount>(m_Accounts.Values).FindAll(x => null != x.Name);
-        roles.Sort((a, b) => TOP_LEVEL == type && a.Level != b.Level ? b.Level.CompareTo(a.Level) : a.UserID.CompareTo(b.UserID));
-        List<object> reply = new List<object> { (int)CustomServer.CustomServer_TOPLIST_INFORMATION, type, 1,
-            roles.FindIndex(x => x.UserID == link.UserID) + 1, roles.Count };
-        for (int i = 0; i < roles.Count; ++i)
+        List<object[]> rows = TOP_LOVERS == type ? TopCouples() : TOP_GUILD == type || TOP_GUILD_WEEK == type ? TopGuilds(TOP_GUILD == type) : TopRoles(type);
+        int mine = rows.FindIndex(x => Array.IndexOf(x, link.UserID) >= 0 || TOP_GUILD == type && OwnGuild(link.UserID)?.ID == (int)x[6]) + 1;
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_TOPLIST_INFORMATION, type, 1, mine, rows.Count };
+        for (int i = 0; i < rows.Count; ++i)
         {
-            reply.AddRange(new object[] { i + 1, roles[i].UserID, roles[i].Name, 0L, (int)roles[i].Sex, 0, TOP_LEVEL == type ? (long)roles[i].Level : 0L, 0, "", 0, -1 });
+            reply.Add(i + 1);
+            reply.AddRange(rows[i]);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    List<object[]> TopRoles(int type)
+    {
+        List<CAccount> roles = new List<CAccount>(m_Accounts.Values).FindAll(x => null != x.Name);
+        roles.Sort((a, b) => TOP_LEVEL == type && a.Level != b.Level ? b.Level.CompareTo(a.Level) : a.UserID.CompareTo(b.UserID));
+        return roles.ConvertAll(x => new object[] { x.UserID, x.Name, 0L, (int)x.Sex, 0, TOP_LEVEL == type ? (long)x.Level : 0L, 0, "", 0, -1 });
+    }
+
+    List<object[]> TopGuilds(bool total)
+    {
+        List<object[]> rows = new List<object[]>();
+        lock (m_Guilds)
+        {
+            DropDissolvedGuilds();
+            foreach (CGuildState g in m_Guilds)
+            {
+                foreach (long id in total ? g.Members.GetRange(0, Math.Min(1, g.Members.Count)) : g.Members)
+                {
+                    CAccount acc = FindUser(id);
+                    rows.Add(new object[] { id, acc.Name ?? "", 0L, (int)acc.Sex, 0, (long)(total ? g.Members.ConvertAll(Contribution).Sum() : Contribution(id)), g.ID, g.Name, 0, 1, -1 });
+                }
+            }
+        }
+        rows.Sort((a, b) => ((long)b[5]).CompareTo((long)a[5]));
+        return rows;
+    }
+
+    List<object[]> TopCouples()
+    {
+        List<object[]> rows = new List<object[]>();
+        foreach (KeyValuePair<long, long> pair in m_Lovers)
+        {
+            CAccount a = FindUser(pair.Key), b = FindUser(pair.Value);
+            if (pair.Key < pair.Value)
+            {
+                rows.Add(new object[] { a.UserID, 0, a.UserID, a.Name ?? "", 0L, (int)a.Sex, 0, 0, b.UserID, b.Name ?? "", 0L, (int)b.Sex, 0, 0 });
+            }
+        }
+        return rows;
     }
 
     /// <summary>
@@ -72,7 +118,8 @@ public partial class CGameServer
             reply.Add(s_TopRewards.Length);
             foreach (int[] r in s_TopRewards)
             {
-                reply.AddRange(new object[] { r[0], r[1], 1, r[2], r[3], r[4] });
+                reply.AddRange(new object[] { r[0], r[1], (r.Length - 2) / 3 });
+                reply.AddRange(r.Skip(2).Cast<object>());
             }
             reply.Add(0);
         }
