@@ -86,11 +86,14 @@ public static class CScenesPart09
         EngineHost.RegisterPrefab("wnd_TopList", Join(new string[] { "wnd_TopList:uiTopListWnd", "wnd_TopList/RewardWindow:uiTopRewardWnd" },
             List("wnd_TopList/RewardWindow/ItemListRoot/PanelListItem", "topRewardItem"),
             Join(System.Array.ConvertAll(new string[] { "Level", "Fashion", "Charm", "Music", "Money", "Score", "WeekWin", "Fans", "Guild", "Magnate",
-                "WeekConsume", "GuildWeek", "WeekCouple", "WeekHorn", "WeekRecharge" }, l => List("wnd_TopList/AnchorRight/PanelList" + l, "topListPage"))),
-            Buttons("wnd_TopList", Top + "btn_growth:OnClickGrowth", Top + "btn_power:OnClickPower", Top + "New1-week/child_button_root/score:OnClkShowWeekScore",
-                Top + "New1-week/child_button_root/charm:OnClkShowWeekCharm", Top + "New2-total/child_button_root/level:OnClkShowTotalLevel",
-                Top + "New2-total/child_button_root/fashion:OnClkShowTotalFashion", "wnd_TopList/RankWindowPanel/anchorRight/btn_tips:OnClkTips",
-                "wnd_TopList/RewardWindow/btn_close:OnClickCloseRewardBtn")));
+                "WeekConsume", "GuildWeek", "WeekCouple", "WeekHorn", "WeekRecharge" }, l => List("wnd_TopList/AnchorRight/PanelList" + l, "WeekCouple" == l ? "topListCoupleItem" : "topListPage"))),
+            Buttons("wnd_TopList", Top + "btn_growth:OnClickGrowth", Top + "btn_power:OnClickPower", Top + "btn_interactivity:OnClickInteractivity",
+                Top + "New1-week/child_button_root/score:OnClkShowWeekScore", Top + "New1-week/child_button_root/charm:OnClkShowWeekCharm",
+                Top + "New1-week/child_button_root/consume:OnClkShowWeekConsume", Top + "New1-week/child_button_root/guild_contribution:OnClkShowWeekGuildContribution",
+                Top + "New1-week/child_button_root/horn:OnClkShowWeekHorn", Top + "New1-week/child_button_root/couple:OnClkShowWeekLovers",
+                Top + "New2-total/child_button_root/level:OnClkShowTotalLevel", Top + "New2-total/child_button_root/fashion:OnClkShowTotalFashion",
+                Top + "New2-total/child_button_root/consume:OnClkShowTotalConsume", Top + "New2-total/child_button_root/guild:OnClkShowTotalGuild",
+                "wnd_TopList/RankWindowPanel/anchorRight/btn_tips:OnClkTips", "wnd_TopList/RewardWindow/btn_close:OnClickCloseRewardBtn")));
         EngineHost.RegisterPrefab("wnd_PlayMode", Join(new string[] { "wnd_PlayMode:ScenePersonalWndPlayMode" },
             Buttons("wnd_PlayMode", "wnd_PlayMode/btn_pve:OnClkStartPVE", "wnd_PlayMode/btn_qualifying:OnCllStartLabbr",
                 "wnd_PlayMode/root/BTList/Btn_PVE:OnClickBt", "wnd_PlayMode/root/BTList/Btn_Laddr:OnClickBt")));
@@ -119,17 +122,33 @@ public static class CScenesPart09
             Buttons("qualifyingMode/modeCell", "qualifyingMode/modeCell/btn_start:MatchPrepare")));
         EngineHost.RegisterInactivePrefab("qualifyingRank", "qualifyingRank:uiQualifyingRankItem", "qualifyingRank:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_QualifyingComplete", "wnd_QualifyingComplete:QualifyingStageComplete");
+        const string Idols = "Wnd_IdolShow/anchoCenter/main/", Rules = "Wnd_IdolShow/Pop_Describe/uiRootMin/AwardDescription/";
         EngineHost.RegisterPrefab("Wnd_IdolShow", Join(new string[] { "Wnd_IdolShow:ScenePersonalWndIdols", "Wnd_IdolShow/SubWnd_ViewPhoto:uiIdolPhotoView", "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/man:UISprite",
                 "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/woman:UISprite", "Wnd_IdolShow/SubWnd_EditPhoto:uiPhotoEdit",
-                "Wnd_IdolShow/XXPanel:GameObject.activeSelf=false", "Wnd_IdolShow/SubWnd_EditPhoto:GameObject.activeSelf=false" },
-            List("Wnd_IdolShow/LB", "idolRow"), List("Wnd_IdolShow/Search/LB", "idolRow"),
+                "Wnd_IdolShow/XXPanel:GameObject.activeSelf=false", "Wnd_IdolShow/SubWnd_EditPhoto:GameObject.activeSelf=false",
+                "Wnd_IdolShow/Search/RealSearch/main/INput:UIInput",
+                // The rules: the top ten's and the day's awards (a row each) and the rest, from idolCfg.
+                "Wnd_IdolShow/Pop_Describe:uiIdolShowDescribe", "Wnd_IdolShow/Pop_Describe:uiIdolShowDescribe.m_top10awardDesc=" + Rules + "top10/desc",
+                "Wnd_IdolShow/Pop_Describe:uiIdolShowDescribe.m_everydayAwardDesc=" + Rules + "everyday/desc",
+                "Wnd_IdolShow/Pop_Describe:uiIdolShowDescribe.ohterAwardDesc=" + Rules + "other/desc",
+                "Wnd_IdolShow/Pop_Describe:uiIdolShowDescribe.top10ItemList=" + Rules + "top10/list", Rules + "top10/list/award0/content:UILabel",
+                "Wnd_IdolShow/Pop_Describe:uiIdolShowDescribe.everyDayAwardItemList=" + Rules + "everyday/list", Rules + "everyday/list/award0/content:UILabel",
+                "Wnd_IdolShow/Pop_Describe:GameObject.activeSelf=false" },
+            // A row tapped in the list unfolds its card.
+            List("Wnd_IdolShow/LB", "idolRow"), new string[] { "Wnd_IdolShow/LB:DMListView.m_ActiveReceiver=Wnd_IdolShow", "Wnd_IdolShow/LB:DMListView.m_ActiveReceiverName=OnUnfold" },
+            List("Wnd_IdolShow/Search/LB", "idolRow"),
             // The sex tab shown switches to the other sex; the own card's upload opens the camera/album choice, whose photo is cropped and sent.
+            // The tabs (popularity, the week's top ten with its weeks before and after, favourites), the refresh, the search
+            // and its confirm, the rules and their close.
             Buttons("Wnd_IdolShow", "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/man:ChooseWomanOrManData",
                 "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/woman:ChooseWomanOrManData", "Wnd_IdolShow/XXPanel/btn_camera:OnClkPhotoDeviceCamera",
-                "Wnd_IdolShow/XXPanel/btn_album:OnClkPhotoDevicePhotoLib", "Wnd_IdolShow/XXPanel/btn_cancel:OnClkCanclePhotoDevice"),
+                "Wnd_IdolShow/XXPanel/btn_album:OnClkPhotoDevicePhotoLib", "Wnd_IdolShow/XXPanel/btn_cancel:OnClkCanclePhotoDevice",
+                Idols + "YQ/hitRank:ClkShowHitRankList", Idols + "YQ/top10:ClkShowTop10", Idols + "YQ/wodsc:ClkShowCollect",
+                Idols + "TitleTop10/previous:Top10ListPre", Idols + "TitleTop10/next:Top10ListNext", Idols + "btn_refresh:Refresh", Idols + "btn_search:ChangeSearchPanel",
+                "Wnd_IdolShow/Search/RealSearch/main/btn_ok:SearchId", Idols + "btn_rule:OnShowRule", "Wnd_IdolShow/Pop_Describe/uiRootMin/btn_close:CloseRulePanel"),
             Buttons("Wnd_IdolShow/SubWnd_EditPhoto", "Wnd_IdolShow/SubWnd_EditPhoto/Panel/rootMin/btn_ok:OnClkOK"),
             Buttons("Wnd_IdolShow/SubWnd_ViewPhoto", "Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorRight/rootMin/btn_cancel:OnClkCancel")));
-        EngineHost.RegisterPrefab("idolRow", "idolRow:uiIdolCellMng", "idolRow:DMListViewItem");
+        EngineHost.RegisterPrefab("idolRow", "idolRow:uiIdolCellMng", "idolRow:DMListViewItem", "idolRow:BoxCollider.center=0,-50,0", "idolRow:BoxCollider.size=900,100,1");
         // The gift window: two pages of eight gift cells, each a click to give it.
         const string Gift = "wnd_IdolShowGift";
         EngineHost.RegisterPrefab(Gift, Join(new string[] { Gift + ":uiIdolShowGift", Gift + ":uiIdolShowGift.m_GiftList0=" + Gift + "/list0",
@@ -137,13 +156,29 @@ public static class CScenesPart09
                 Gift + ":uiIdolShowGift.pointIndex0=" + Gift + "/point0", Gift + ":uiIdolShowGift.pointIndex1=" + Gift + "/point1",
                 Gift + ":uiIdolShowGift.pointIndex2=" + Gift + "/point2" }, Buttons(Gift, Gift + "/btn_close:CloseSendGiftPanel"),
             Join(System.Array.ConvertAll(new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 10, 11, 12, 13, 14, 15, 16, 17 }, i => GiftCell(Gift + "/list" + i / 10 + "/gift" + i % 10)))));
-        EngineHost.RegisterInactivePrefab("LBB", "LBB/card:uiIdolCell");
-        // An unfolded idol card: its collect button's two states, the photo albums' slots (5, own 4).
-        EngineHost.RegisterInactivePrefab("LBZ", Join(new string[] { "LBZ/card/NR/shoucang/off:UISprite", "LBZ/card/NR/shoucang/on:UISprite" },
+        // A folded idol card: its delete takes a favourite off.
+        EngineHost.RegisterInactivePrefab("LBB", Join(new string[] { "LBB/card:uiIdolCell" }, Buttons("LBB/card", "LBB/card/NR/deleteBt:DeleteCollect")));
+        // An unfolded idol card: its collect button's two states (collected first), the photo albums' slots (5, own 4), its
+        // praise, clothes, gift, upload, avatar (the players' menu) and fold arrow (the card sends them to the window), its collect.
+        EngineHost.RegisterInactivePrefab("LBZ", Join(new string[] { "LBZ/card/NR/shoucang/on:UISprite", "LBZ/card/NR/shoucang/off:UISprite" },
             Album("LBZ/card/photoAlbum", 5), Album("LBZ/card/photoSelfAlbum", 4), new string[] { "LBZ/card:uiIdolCell",
-                "LBZ/card/NR/jdt/Gifts/button:UIButtonMessage.functionName=OnGiveGift", "LBZ/card/NR/upLoadBt:UIButtonMessage.functionName=UpLoadPhoto" }));
-        EngineHost.RegisterPrefab("topListPage", "topListPage:uiTopListOnePage", "topListPage:DMListViewItem");
-        EngineHost.RegisterPrefab("topRewardItem", "topRewardItem:uiTopRewardItem", "topRewardItem:DMListViewItem");
+                "LBZ/card/NR/jdt/Gifts/button:UIButtonMessage.functionName=OnGiveGift", "LBZ/card/NR/upLoadBt:UIButtonMessage.functionName=UpLoadPhoto",
+                "LBZ/card/NR/jdt/praise/button:UIButtonMessage.functionName=OnGivePraise", "LBZ/card/NR/jdt/clothes/button:UIButtonMessage.functionName=OnGiveClothes",
+                "LBZ/card/NR/photo/Head/texture:UIButtonMessage.functionName=ShowRightMenu", "LBZ/card/NR/xl:UIButtonMessage.functionName=OnFold" },
+            Buttons("LBZ/card", "LBZ/card/NR/shoucang:CollectIdol")));
+        // A top list page: a press and release on one of its roles (three on the first page, four on
+        // the others) opens the players' menu for it.
+        EngineHost.RegisterPrefab("topListPage", Join(new string[] { "topListPage:uiTopListOnePage", "topListPage:DMListViewItem" },
+            Join(System.Array.ConvertAll(new string[] { "Special/RankItem0", "Special/RankItem1", "Special/RankItem2", "Common/RankItem0", "Common/RankItem1",
+                "Common/RankItem2", "Common/RankItem3" }, r => Press("topListPage/root/RankItem" + r, "topListPage", "OnPressButton", "OnReleaseButton")))));
+        // A couple's row: a lover's photo opens the players' menu for that lover.
+        const string Couple = "topListCoupleItem";
+        EngineHost.RegisterPrefab(Couple, Join(new string[] { Couple + ":uiTopListCoupleItem", Couple + ":DMListViewItem" }, Buttons(Couple,
+            Couple + "/special/HeadPhoto1:OnClickItem", Couple + "/special/HeadPhoto2:OnClickItem", Couple + "/commom/disactive/HeadPhoto1:OnClickItem",
+            Couple + "/commom/disactive/HeadPhoto2:OnClickItem")));
+        // A reward row: its arrows page a rank range's goods, four at a time.
+        EngineHost.RegisterPrefab("topRewardItem", Join(new string[] { "topRewardItem:uiTopRewardItem", "topRewardItem:DMListViewItem" }, Buttons("topRewardItem",
+            "topRewardItem/root/rankitems/icons/BtnLeft:OnClickLRBtn", "topRewardItem/root/rankitems/icons/BtnRight:OnClickLRBtn")));
         EngineHost.RegisterInactivePrefab("wnd_FashionStars", "wnd_FashionStars:uiFashionStar");
         EngineHost.RegisterPrefab("wnd_BigWinners", List("wnd_BigWinners/Panelist", "bigWinnerRow"));
         EngineHost.RegisterPrefab("bigWinnerRow", "bigWinnerRow:DMListViewItem");
@@ -160,6 +195,14 @@ public static class CScenesPart09
             list.Add(at + ".functionName=" + b.Substring(b.IndexOf(':') + 1));
         }
         return list.ToArray();
+    }
+
+    // An object whose press sends PRESS and whose release sends RELEASE to the target.
+    static string[] Press(string path, string target, string press, string release)
+    {
+        string at = path + ":UIButtonMessage";
+        return new string[] { at, at + ".target=" + target, at + ".trigger=OnPress", at + ".functionName=" + press,
+            at, at + ".target=" + target, at + ".trigger=OnRelease", at + ".functionName=" + release };
     }
 
     // A locked room's password box at PWD (saved inactive): its input, confirm and close.
@@ -194,7 +237,8 @@ public static class CScenesPart09
             path + ":uiIdolGiftCell.num=" + path + "/num", path + ":uiIdolGiftCell.popularValueAdd=" + path + "/add" }, Buttons(path, path + ":UseGift"));
     }
 
-    // An idol's photo album: its slots (each a photo) first, then its script; a slot's click shows the photo big.
+    // An idol's photo album: its slots (each a photo) first, then its script; a slot's click shows the photo big; its arrows
+    // turn its pages.
     static string[] Album(string path, int slots)
     {
         string[] list = new string[slots + 1], clicks = new string[slots];
@@ -204,7 +248,7 @@ public static class CScenesPart09
             clicks[i] = path + "/photoSlot" + i + "/photo/avatarBox1:OnShowBigPhoto";
         }
         list[slots] = path + ":uiIdolAlbum";
-        return Join(list, Buttons("LBZ/card", clicks));
+        return Join(list, Buttons("LBZ/card", clicks), Buttons(path, path + "/Left:OnClkPreBt", path + "/Right:OnClkNextBt"));
     }
 
     static string[] Join(params string[][] lists)
