@@ -414,12 +414,12 @@ public class uiTopRewardItem : MonoBehaviour
                 CTopRewardManager.TopReward reward = CTopRewardManager.GetInstance().GetRewardsByGrade(_rank_type, _grade);
                 if (reward != null)
                 {
-                    // Continues from where page 0 stopped; later pages leave _item_count at 0, so
-                    // they show "X0".
+                    // Continues from where page 0 stopped.
                     int number = (reward._items.Count - count < MAX_ITEMS_ONE_COLUMN) ? reward._items.Count - count : MAX_ITEMS_ONE_COLUMN;
                     for (int j = 0; j < number; j++)
                     {
                         ItemInformation temp = new ItemInformation();
+                        temp._item_count = reward._items[count]._item_count;
                         temp._item_id = reward._items[count++]._item_id;
                         temp._is_tile = false;
                         items.Add(temp);

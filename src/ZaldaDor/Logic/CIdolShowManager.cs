@@ -141,9 +141,10 @@ namespace ZaldaDor.Logic
         //请求 刷新当前排行列表
         public void RequestCurrentList()
         {
-            // Only the three list pages refresh; search, card and HitRankList pages send nothing.
+            // Only the three list pages refresh (the popularity list's page is HitRankList, the
+            // window's, or HitRank); search and card pages send nothing.
             // The sex and type saved by the last request are reused.
-            if (CurrentPage == enumIdolShowPage.enumIdowShowPageHitRank)
+            if (CurrentPage == enumIdolShowPage.enumIdowShowPageHitRank || CurrentPage == enumIdolShowPage.enumIdolShowPageHitRankList)
             {
                 RequestHitRankList(curHitRankSex);
             }
