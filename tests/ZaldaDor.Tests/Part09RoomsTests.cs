@@ -219,7 +219,7 @@ public class Part09RoomsTests : IDisposable
     public void TopListsShowPagesAndRewards()
     {
         m_Harness.EnterLobbyScene("p09top");
-        Other("p09second");
+        COtherRole second = Other("p09second");
         Click("wnd_Main/btn_topList");
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/btn_power");
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New2-total/child_button_root/level");
@@ -231,6 +231,16 @@ public class Part09RoomsTests : IDisposable
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New1-week/child_button_root/score");
         Click("wnd_TopList/RankWindowPanel/anchorRight/btn_tips");
         Assert.True(Frames(1, () => 2 == EngineHost.Find(Cam + "/wnd_TopList/RewardWindow/ItemListRoot/PanelListItem").GetComponent<DMListView>().GetCount()));
+
+        // Two others become a couple (one confesses, the other agrees): the couple board lists them.
+        COtherRole lover = Other("p09lover");
+        lover.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_CONFESSION, second.UserID, "be mine", "");
+        Frames(1, () => lover.Got(CustomServer.SERVER_CUSTOMMSG_LOVEWALL_CONFESSION_ACK));
+        second.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALLRECORD_ISREAD, lover.UserID, 2);
+        Frames(1, () => second.Got(CustomServer.SERVER_CUSTOMMSG_LOVEWALLRECORD_PROCESSACK));
+        Click("wnd_TopList/RewardWindow/btn_close");
+        Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New1-week/child_button_root/couple");
+        Assert.True(Frames(1, () => "p09lover" == EngineHost.Find(Cam + "/wnd_TopList/AnchorRight/PanelListWeekCouple/Controler/item0/special/labelNamemale2")?.GetComponent<UILabel>().text));
     }
 
     // A role of the open level finds the rank list (its own rank among the roles) and the awards
@@ -324,8 +334,9 @@ public class Part09RoomsTests : IDisposable
     }
 
     // The idol show lists the women by popularity (the male fan is not there); a gift the fan lacks is
-    // bought and given from the idol's unfolded card; the card counts it.
+    // bought and given from the idol's unfolded card; the card counts it, and its praise.
     // A photo slot of the card opens the photo view (the idol has one); its cancel closes it.
+    // The idol collected is on the favourites tab.
     [Fact]
     public void IdolIsGivenAGiftAndItsPhotoViewOpens()
     {
@@ -357,5 +368,12 @@ public class Part09RoomsTests : IDisposable
         Assert.Equal("/1", EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorBottom/rootMin/NumTotal").GetComponent<UILabel>().text);
         Click("Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorRight/rootMin/btn_cancel");
         Assert.False(EngineHost.Find(Cam + "/Wnd_IdolShow/SubWnd_ViewPhoto").activeSelf);
+        Click(Card + "NR/jdt/praise/button");
+        Assert.True(Frames(1, () => "1" == EngineHost.Find(Cam + "/" + Card + "NR/jdt/praise/curNum").GetComponent<UILabel>().text));
+
+        Click(Card + "NR/shoucang");
+        Click("Wnd_IdolShow/anchoCenter/main/YQ/wodsc");
+        Assert.True(Frames(1, () => 1 == CIdolShowManager.GetInstance().GetIdolCount(enumIdolShowPage.enumIdolShowPageCollect)
+            && EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09star\"")));
     }
 }
