@@ -85,15 +85,16 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: year, volume, page (0 this week, 1 the one before, 2 the one after), sex. The
-    /// stand-in keeps this week alone: its year, volume (the week of the year), dates, both ends
-    /// reached (1, 1), then the top ten of the sex with any popularity.
+    /// stand-in keeps this week alone: its year, volume (the week of the year), dates (none while
+    /// no one has popularity: the client shows its empty list's prompt), both ends reached (1, 1),
+    /// then the top ten of the sex with any popularity.
     /// </summary>
     void OnIdolTop10(CServerLink link, List<object> units)
     {
         DateTime monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
         List<CAccount> top = Idols(Arg(units, 4)).FindAll(x => Popularity(x.UserID) > 0);
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_Response_Idol_Top_Rank, monday.Year, ISOWeek.GetWeekOfYear(monday),
-            monday.ToString("yyyy.MM.dd") + "-" + monday.AddDays(6).ToString("MM.dd"), 1, 1 };
+            0 == top.Count ? "" : monday.ToString("yyyy.MM.dd") + "-" + monday.AddDays(6).ToString("MM.dd"), 1, 1 };
         AddIdols(reply, top.GetRange(0, Math.Min(IDOL_TOP, top.Count)), link.UserID, true);
         link.Send(Custom(reply.ToArray()));
     }
