@@ -36,6 +36,17 @@ public static class CScenesPart08
             List("wnd_Friend/anchorRight/PanelListViewSearch", "searchItem", "wnd_Friend:OnShowMenu")));
         EngineHost.RegisterInactivePrefab("friendItem", Join(new[] { "friendItem:LogicFriendItem", "friendItem:DMListViewItem" }, Row("friendItem"),
             Buttons("friendItem", "btn_chat:OnClkChatPrivate", "btn_gift:OnClkSendGift", "btn_delete:OnClkDelete", "HeadPhoto:OnClkShowBusinessCard")));
+        // The gift window (page 24): the four gifts (one chosen goes to the amount box, or to the quick buy first) and its close.
+        // Its three boxes, their backdrop and the gifts' count rows are saved hidden (the window only ever hides them).
+        const string Gift = "wnd_Gift/Panel/", Box = Gift + "uiRootMin/";
+        EngineHost.RegisterInactivePrefab("wnd_Gift", Join(new[] { "wnd_Gift:uiGiftManager", Box + "Wnd_Enough:uiGiftEnough", Box + "Wnd_BuyAndSend:uiGiftBuyAndSend",
+                Box + "Wnd_NotEnough:uiGiftNotEnough" },
+            Buttons("wnd_Gift", Gift + "btn_Rose:OnClkRose", Gift + "btn_Lily:OnClkLily", Gift + "btn_Perfume:OnClkPerfume", Gift + "btn_Crystal:OnClkCryStal",
+                Gift + "btn_Close:OnCloseGiftWnd", Box + "Wnd_Enough/btn_Send:OnClkDirGiveGift", Box + "Wnd_Enough/btn_Cancel:OnClkBuyCancel",
+                Box + "Wnd_BuyAndSend/btn_BuyAndSend:OnClkBuyAndSend", Box + "Wnd_BuyAndSend/btn_Cancel:OnClkBuyCancel",
+                Box + "Wnd_NotEnough/btn_Recharge:OnClkRecharge", Box + "Wnd_NotEnough/btn_Cancel:OnClkBuyCancel"),
+            System.Array.ConvertAll(new[] { Box + "Wnd_Enough", Box + "Wnd_BuyAndSend", Box + "Wnd_NotEnough", Gift + "uiRootBoth/bg", Gift + "btn_Rose/Quantity",
+                Gift + "btn_Lily/Quantity", Gift + "btn_Perfume/Quantity", Gift + "btn_Crystal/Quantity" }, o => o + ":GameObject.activeSelf=false")));
         // The players' menu that a friend's or found role's row opens: its items' rows, each clicked through to the menu.
         EngineHost.RegisterInactivePrefab("wnd_MenuList", Join(Scripts("wnd_MenuList", "uiMonoMenu"),
             List("wnd_MenuList/ItemList/Root/FirstItemList", "menuItem"), List("wnd_MenuList/ItemList/Root/SecondItemList", "menuItem")));
@@ -131,7 +142,8 @@ public static class CScenesPart08
         // The family's peer places, each item holding its place (the prefab sets it).
         EngineHost.RegisterInactivePrefab("wnd_FamilyWnd", Join(System.Array.ConvertAll(new[] { 200, 201, 202, 203, 204, 205, 206, 207, 208 },
             t => Join(Scripts("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "uiFamilyitem", "m_familyType=" + t),
-                Buttons("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "activeRoot/btn_polie:OnClkPolie")))));
+                Buttons("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "activeRoot/btn_polie:OnClkPolie", "activeRoot/Btn_send:OnClkSendGift",
+                    "activeRoot/Btn_chat:OnClkChat", "activeRoot/Btn_detail:OnClickDetail")))));
         // A place row of the ask (a horizontal list: its 100 wide, from the row's place) is chosen by a tap.
         EngineHost.RegisterInactivePrefab("familyPingItem", "familyPingItem:uiFamilyPingitem", "familyPingItem:DMListViewItem",
             "familyPingItem:BoxCollider.center=50,0,0", "familyPingItem:BoxCollider.size=100,100,1");

@@ -96,6 +96,7 @@ public static partial class CScenesPart10
             Button("wnd_card", "SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit", "OnClkEdit"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_FamilyPing", "OnClkPing"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_Follow", "OnClkFollow"),
+            Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_Gift", "OnClkGift"),
             CScenesPart09.PasswordBox("wnd_card/SubWnd_Main/viewCard/uiPasswordCheck"),
             Button("wnd_card/SubWnd_EditPhoto", "Panel/rootMin/btn_ok", "OnClkOK"),
             Button("wnd_card/SubWnd_ViewPhoto", "Panel/anchorRight/rootMin/btn_cancel", "OnClkCancel"),
