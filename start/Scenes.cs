@@ -103,6 +103,8 @@ public static class CScenes
             CamButton("topShared/uiRootMin/anchorRT/diamond/btn_add", "ShowRechargeWnd"),
             CamButton("topShared/uiRootMin/anchorRT/heart/btn_add", "ShowEnergyValueWnd"),
             CamButton("btn_openChat", "OnClkToChatPage"),
+            // The pop-up of a new world line or private message (Part 08).
+            Scripts(Cam + "/chatShortcut", "uiChatShortcut"),
             MainButtons("btn_start:OnClkBeginGame", "btn_createRoom:OnClkToCreateRoom", "btn_shop:OnClkToShop",
                 "btn_package:OnClkToMyPackage", "btn_friends:OnClkToFriends", "btn_message:OnClkToMessage",
                 "btn_systemSet:OnClkToSystemSet", "btn_workShop:OnClkToWorkShop",

@@ -25,8 +25,9 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("Redbag", "Redbag:uiRedBagItem", "Redbag:UIButtonMessage", "Redbag:UIButtonMessage.functionName=OnClkRedbag");
         EngineHost.RegisterInactivePrefab("wnd_SpeakerBox", Join(Scripts("wnd_SpeakerBox", "uiSpeakBox"), Buttons("wnd_SpeakerBox", "anchorT/box:OnOpenChat")));
         EngineHost.RegisterInactivePrefab("wnd_ChatCell", "wnd_ChatCell:uiChatCellMgr", "wnd_ChatCell:DMListViewItem");
-        EngineHost.RegisterInactivePrefab("wnd_ChatMe", "wnd_ChatMe:uiChatCell");
-        EngineHost.RegisterInactivePrefab("wnd_ChatOther", "wnd_ChatOther:uiChatCell");
+        // A chat line's head photo opens its sender's card.
+        EngineHost.RegisterInactivePrefab("wnd_ChatMe", Join(new[] { "wnd_ChatMe:uiChatCell" }, Buttons("wnd_ChatMe", "photo:OnHeadPhotoClick")));
+        EngineHost.RegisterInactivePrefab("wnd_ChatOther", Join(new[] { "wnd_ChatOther:uiChatCell" }, Buttons("wnd_ChatOther", "photo:OnHeadPhotoClick")));
         const string Friends = "Panel/uiRootMin/anchorRight/UIFriends/", Search = "Panel/uiRootMin/anchorRight/UISearch/";
         EngineHost.RegisterInactivePrefab("wnd_Friend", Join(Scripts("wnd_Friend", "ScenePersonalWndFriends"),
             Buttons("wnd_Friend", Friends + "Btn_Friends:ClkShowFriends", Friends + "Btn_Focus:ClkShowFocus", Friends + "Btn_Fans:ClkShowFans",
@@ -128,7 +129,7 @@ public static class CScenesPart08
         // The wedding room: the couple's room window, the scene's tick, the return to the lobby and the storyboard's control.
         const string Cam = "UI Root/Camera", Wedding = Cam + "/Wnd_WaittingMarriage", RB = "MainUI/uiRootMin/anchorRB/";
         EngineHost.RegisterScene("marriage", Join(new[] { "UI Root:CScenePages", Cam + ":UICamera", "GameMain:CSceneTick",
-                "LogicRoot:uiMarryRoomReturn", Wedding + ":uiMarryRoom" },
+                "LogicRoot:uiMarryRoomReturn", Wedding + ":uiMarryRoom", Cam + "/chatShortcut:uiChatShortcut" },
             Scripts("LogicRoot", "CMarriageCtrl", "StoryBoard=LogicRoot/StoryBoard", "CameraUI=" + Cam, "Camera3D=Scene3D/Camera"),
             Buttons(Wedding, RB + "Btn_Start:OnStartMarry", RB + "Btn_Bless:OnBless", RB + "Btn_invite:OnClkShowInvite", RB + "Btn_Joyful:OnClickShowCandy",
                 "ShortcutMenu/anchorTR/btn_Bag:OpenBag", "ShortcutMenu/anchorTR/btn_Shop:OpenShop", "MainUI/uiRootMin/anchorTL/btn_return:OnClick")));

@@ -18,6 +18,7 @@ public static class CScenesPart09
                 Main + "/anchorTR/btnInvite:OnClkShowInvite", Main + "/anchorRB/rootHeart/Btn_Red:OnClkChooseHeartRed",
                 Main + "/anchorRB/rootHeart/Btn_Blue:OnClkChooseHeartBlue"),
             Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback", Chat + "/root/Btn_ChooseMsg:OnClickCallback"),
+            new string[] { Cam + "/chatShortcut:uiChatShortcut" }, // the pop-up of a new world line or private message (Part 08)
             List(Room + "/anchorLB/ChatContentListView", "roomChatCell"), List(Room + "/anchorLB/MessageListView", "roomMessageCell"),
             new string[] { Room + "/anchorLB/MessageListView:UIPanel.clipRange=0,0,200,240", Room + "/anchorLB/MessageListView:GameObject.activeSelf=false",
                 Room + "/anchorLB/ChatContentListView:UIPanel.clipRange=0,0,200,240" }));

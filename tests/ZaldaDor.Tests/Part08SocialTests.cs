@@ -111,6 +111,10 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => 2 == chat.GetCurChannelNum()));
         b.Custom(1021, "hello world");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("hello world")));
+        // The line's head photo opens its sender's card; the card's return goes back to the chat.
+        Click("wnd_Chat/anchorCenter/ChatContentList/Controler/item0/wnd_ChatOther/photo");
+        Assert.Equal(b.UserID, logicCardManager.GetInstance().GetTargetUserID());
+        Click("topShared/uiRootMin/anchorLT/btn_return");
         chat.PrivateTargetID = b.UserID;
         chat.SwitchChannelForced(enumChatChannel.enumChatChannel_Private);
         Frames(60);
