@@ -48,17 +48,19 @@ public static class CScenesPart08
                 Box + "Wnd_NotEnough/btn_Recharge:OnClkRecharge", Box + "Wnd_NotEnough/btn_Cancel:OnClkBuyCancel"),
             System.Array.ConvertAll(new[] { Box + "Wnd_Enough", Box + "Wnd_BuyAndSend", Box + "Wnd_NotEnough", Gift + "uiRootBoth/bg", Gift + "btn_Rose/Quantity",
                 Gift + "btn_Lily/Quantity", Gift + "btn_Perfume/Quantity", Gift + "btn_Crystal/Quantity" }, o => o + ":GameObject.activeSelf=false")));
-        // The players' menu that a friend's or found role's row opens: its items' rows, each clicked through to the menu.
-        EngineHost.RegisterInactivePrefab("wnd_MenuList", Join(Scripts("wnd_MenuList", "uiMonoMenu"),
+        // The players' menu that a friend's or found role's row opens: its items' rows, each clicked through to the menu; its
+        // background closes it with no choice.
+        EngineHost.RegisterInactivePrefab("wnd_MenuList", Join(Scripts("wnd_MenuList", "uiMonoMenu"), Buttons("wnd_MenuList", "AnchorCenter/BoxClideerBG:OnHideMenu"),
             List("wnd_MenuList/ItemList/Root/FirstItemList", "menuItem"), List("wnd_MenuList/ItemList/Root/SecondItemList", "menuItem")));
         EngineHost.RegisterInactivePrefab("menuItem", Join(new[] { "menuItem:uiMonoMenuItem", "menuItem:DMListViewItem" },
             Scripts("menuItem", "UIButtonMessage", "target=menuItem", "functionName=OnClickItem")));
         EngineHost.RegisterInactivePrefab("wnd_CoupleWall", Join(List("wnd_CoupleWall/CoupleWallList", "coupleWallItem"),
             List("wnd_CoupleWall/MessageLogList", "messageLogItem")));
         EngineHost.RegisterInactivePrefab("coupleWallItem", Join(new[] { "coupleWallItem:uiCoupleWallItem", "coupleWallItem:DMListViewItem" },
-            Buttons("coupleWallItem", "root/btn1:OnClickExpressBtn", "root/btn2:OnClickFollowBtn", "root/btn4:OnClickDeleteBtn", "root/yuyinButton:OnClickPlayAudioBtn")));
+            Buttons("coupleWallItem", "root/btn1:OnClickExpressBtn", "root/btn2:OnClickFollowBtn", "root/btn4:OnClickDeleteBtn", "root/yuyinButton:OnClickPlayAudioBtn",
+                "root/name1/photo:OnClickPhoto")));
         EngineHost.RegisterInactivePrefab("messageLogItem", Join(new[] { "messageLogItem:uiMessageLogItem", "messageLogItem:DMListViewItem" },
-            Buttons("messageLogItem", "root 1/btn2:OnClickCheckBtn")));
+            Buttons("messageLogItem", "root 1/btn2:OnClickCheckBtn", "root 1/name1/photo:OnClickPhoto", "root 1/name2/photo:OnClickMyPhoto")));
         EngineHost.RegisterInactivePrefab("wnd_PublishCoupleWallInfo", Join(Scripts("wnd_PublishCoupleWallInfo", "uiPublishCoupleWallInfo"),
             Scripts("wnd_PublishCoupleWallInfo/uiRootMin/uiRoot/voiceInputTips", "uiVoiceInputTips"),
             Buttons("wnd_PublishCoupleWallInfo", "uiRootMin/uiRoot/btnGold:OnClickGoldPublishBtn", "uiRootMin/uiRoot/btnDiamond:OnClickDiamondPublishBtn",
