@@ -142,9 +142,11 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("msgCell", Join(new[] { "msgCell:uiMsgCell", "msgCell:DMListViewItem" }, Row("msgCell"),
             Buttons("msgCell", "contentR/Btn_Get:OnClkGet")));
         EngineHost.RegisterInactivePrefab("wnd_FamilyPing", List("wnd_FamilyPing/List1", "familyPingItem"));
-        // The family's peer places, each item holding its place (the prefab sets it).
+        // The family's peer places, each item holding its place (the prefab sets it); a filled place tapped shows its buttons
+        // (saved hidden): parting, gift, chat and card.
         EngineHost.RegisterInactivePrefab("wnd_FamilyWnd", Join(System.Array.ConvertAll(new[] { 200, 201, 202, 203, 204, 205, 206, 207, 208 },
             t => Join(Scripts("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "uiFamilyitem", "m_familyType=" + t),
+                new[] { "wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t + "/activeRoot:GameObject.activeSelf=false" },
                 Buttons("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "activeRoot/btn_polie:OnClkPolie", "activeRoot/Btn_send:OnClkSendGift",
                     "activeRoot/Btn_chat:OnClkChat", "activeRoot/Btn_detail:OnClickDetail")))));
         // A place row of the ask (a horizontal list: its 100 wide, from the row's place) is chosen by a tap.
