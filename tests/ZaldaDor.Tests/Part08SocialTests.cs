@@ -243,10 +243,11 @@ public class Part08SocialTests : IDisposable
         Find("wnd_Friend").SendMessage("OnShowMenu", new Vector3(100f, 100f, 0f));
         CMenuManager.GetInstance().OnClickItem(MenuItemID.MENU_ITEM_TYPE_INVITE_JOIN_GUILD);
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_BEINVITED_JOININ_GUILD, u => "Friends of p08".Equals(u[2]))));
-        // The row's gift button: a rose, bought as the gift window asks, reaches the friend.
+        // The row's gift button: a rose the role owns, chosen in the gift window and its amount confirmed, reaches the friend.
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 30001, 1, 0, 0);
+        Assert.True(Frames(1, () => 0 < CPropManager.GetInstance().GetPropAmount(30001)));
         Click("wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0/btn_gift");
         Click("wnd_Gift/Panel/btn_Rose");
-        Accept();
         Click("wnd_Amount/uiRootMin/confirmButton");
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_GIVE_ITEM_GLAMOUR)));
     }
