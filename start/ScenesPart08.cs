@@ -25,8 +25,9 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("Redbag", "Redbag:uiRedBagItem", "Redbag:UIButtonMessage", "Redbag:UIButtonMessage.functionName=OnClkRedbag");
         EngineHost.RegisterInactivePrefab("wnd_SpeakerBox", Join(Scripts("wnd_SpeakerBox", "uiSpeakBox"), Buttons("wnd_SpeakerBox", "anchorT/box:OnOpenChat")));
         EngineHost.RegisterInactivePrefab("wnd_ChatCell", "wnd_ChatCell:uiChatCellMgr", "wnd_ChatCell:DMListViewItem");
-        EngineHost.RegisterInactivePrefab("wnd_ChatMe", "wnd_ChatMe:uiChatCell");
-        EngineHost.RegisterInactivePrefab("wnd_ChatOther", "wnd_ChatOther:uiChatCell");
+        // A chat line's head photo opens its sender's card.
+        EngineHost.RegisterInactivePrefab("wnd_ChatMe", Join(new[] { "wnd_ChatMe:uiChatCell" }, Buttons("wnd_ChatMe", "photo:OnHeadPhotoClick")));
+        EngineHost.RegisterInactivePrefab("wnd_ChatOther", Join(new[] { "wnd_ChatOther:uiChatCell" }, Buttons("wnd_ChatOther", "photo:OnHeadPhotoClick")));
         const string Friends = "Panel/uiRootMin/anchorRight/UIFriends/", Search = "Panel/uiRootMin/anchorRight/UISearch/";
         EngineHost.RegisterInactivePrefab("wnd_Friend", Join(Scripts("wnd_Friend", "ScenePersonalWndFriends"),
             Buttons("wnd_Friend", Friends + "Btn_Friends:ClkShowFriends", Friends + "Btn_Focus:ClkShowFocus", Friends + "Btn_Fans:ClkShowFans",
@@ -36,17 +37,30 @@ public static class CScenesPart08
             List("wnd_Friend/anchorRight/PanelListViewSearch", "searchItem", "wnd_Friend:OnShowMenu")));
         EngineHost.RegisterInactivePrefab("friendItem", Join(new[] { "friendItem:LogicFriendItem", "friendItem:DMListViewItem" }, Row("friendItem"),
             Buttons("friendItem", "btn_chat:OnClkChatPrivate", "btn_gift:OnClkSendGift", "btn_delete:OnClkDelete", "HeadPhoto:OnClkShowBusinessCard")));
-        // The players' menu that a friend's or found role's row opens: its items' rows, each clicked through to the menu.
-        EngineHost.RegisterInactivePrefab("wnd_MenuList", Join(Scripts("wnd_MenuList", "uiMonoMenu"),
+        // The gift window (page 24): the four gifts (one chosen goes to the amount box, or to the quick buy first) and its close.
+        // Its three boxes, their backdrop and the gifts' count rows are saved hidden (the window only ever hides them).
+        const string Gift = "wnd_Gift/Panel/", Box = Gift + "uiRootMin/";
+        EngineHost.RegisterInactivePrefab("wnd_Gift", Join(new[] { "wnd_Gift:uiGiftManager", Box + "Wnd_Enough:uiGiftEnough", Box + "Wnd_BuyAndSend:uiGiftBuyAndSend",
+                Box + "Wnd_NotEnough:uiGiftNotEnough" },
+            Buttons("wnd_Gift", Gift + "btn_Rose:OnClkRose", Gift + "btn_Lily:OnClkLily", Gift + "btn_Perfume:OnClkPerfume", Gift + "btn_Crystal:OnClkCryStal",
+                Gift + "btn_Close:OnCloseGiftWnd", Box + "Wnd_Enough/btn_Send:OnClkDirGiveGift", Box + "Wnd_Enough/btn_Cancel:OnClkBuyCancel",
+                Box + "Wnd_BuyAndSend/btn_BuyAndSend:OnClkBuyAndSend", Box + "Wnd_BuyAndSend/btn_Cancel:OnClkBuyCancel",
+                Box + "Wnd_NotEnough/btn_Recharge:OnClkRecharge", Box + "Wnd_NotEnough/btn_Cancel:OnClkBuyCancel"),
+            System.Array.ConvertAll(new[] { Box + "Wnd_Enough", Box + "Wnd_BuyAndSend", Box + "Wnd_NotEnough", Gift + "uiRootBoth/bg", Gift + "btn_Rose/Quantity",
+                Gift + "btn_Lily/Quantity", Gift + "btn_Perfume/Quantity", Gift + "btn_Crystal/Quantity" }, o => o + ":GameObject.activeSelf=false")));
+        // The players' menu that a friend's or found role's row opens: its items' rows, each clicked through to the menu; its
+        // background closes it with no choice.
+        EngineHost.RegisterInactivePrefab("wnd_MenuList", Join(Scripts("wnd_MenuList", "uiMonoMenu"), Buttons("wnd_MenuList", "AnchorCenter/BoxClideerBG:OnHideMenu"),
             List("wnd_MenuList/ItemList/Root/FirstItemList", "menuItem"), List("wnd_MenuList/ItemList/Root/SecondItemList", "menuItem")));
         EngineHost.RegisterInactivePrefab("menuItem", Join(new[] { "menuItem:uiMonoMenuItem", "menuItem:DMListViewItem" },
             Scripts("menuItem", "UIButtonMessage", "target=menuItem", "functionName=OnClickItem")));
         EngineHost.RegisterInactivePrefab("wnd_CoupleWall", Join(List("wnd_CoupleWall/CoupleWallList", "coupleWallItem"),
             List("wnd_CoupleWall/MessageLogList", "messageLogItem")));
         EngineHost.RegisterInactivePrefab("coupleWallItem", Join(new[] { "coupleWallItem:uiCoupleWallItem", "coupleWallItem:DMListViewItem" },
-            Buttons("coupleWallItem", "root/btn1:OnClickExpressBtn", "root/btn2:OnClickFollowBtn", "root/btn4:OnClickDeleteBtn", "root/yuyinButton:OnClickPlayAudioBtn")));
+            Buttons("coupleWallItem", "root/btn1:OnClickExpressBtn", "root/btn2:OnClickFollowBtn", "root/btn4:OnClickDeleteBtn", "root/yuyinButton:OnClickPlayAudioBtn",
+                "root/name1/photo:OnClickPhoto")));
         EngineHost.RegisterInactivePrefab("messageLogItem", Join(new[] { "messageLogItem:uiMessageLogItem", "messageLogItem:DMListViewItem" },
-            Buttons("messageLogItem", "root 1/btn2:OnClickCheckBtn")));
+            Buttons("messageLogItem", "root 1/btn2:OnClickCheckBtn", "root 1/name1/photo:OnClickPhoto", "root 1/name2/photo:OnClickMyPhoto")));
         EngineHost.RegisterInactivePrefab("wnd_PublishCoupleWallInfo", Join(Scripts("wnd_PublishCoupleWallInfo", "uiPublishCoupleWallInfo"),
             Scripts("wnd_PublishCoupleWallInfo/uiRootMin/uiRoot/voiceInputTips", "uiVoiceInputTips"),
             Buttons("wnd_PublishCoupleWallInfo", "uiRootMin/uiRoot/btnGold:OnClickGoldPublishBtn", "uiRootMin/uiRoot/btnDiamond:OnClickDiamondPublishBtn",
@@ -117,7 +131,7 @@ public static class CScenesPart08
         // The wedding room: the couple's room window, the scene's tick, the return to the lobby and the storyboard's control.
         const string Cam = "UI Root/Camera", Wedding = Cam + "/Wnd_WaittingMarriage", RB = "MainUI/uiRootMin/anchorRB/";
         EngineHost.RegisterScene("marriage", Join(new[] { "UI Root:CScenePages", Cam + ":UICamera", "GameMain:CSceneTick",
-                "LogicRoot:uiMarryRoomReturn", Wedding + ":uiMarryRoom" },
+                "LogicRoot:uiMarryRoomReturn", Wedding + ":uiMarryRoom", Cam + "/chatShortcut:uiChatShortcut" },
             Scripts("LogicRoot", "CMarriageCtrl", "StoryBoard=LogicRoot/StoryBoard", "CameraUI=" + Cam, "Camera3D=Scene3D/Camera"),
             Buttons(Wedding, RB + "Btn_Start:OnStartMarry", RB + "Btn_Bless:OnBless", RB + "Btn_invite:OnClkShowInvite", RB + "Btn_Joyful:OnClickShowCandy",
                 "ShortcutMenu/anchorTR/btn_Bag:OpenBag", "ShortcutMenu/anchorTR/btn_Shop:OpenShop", "MainUI/uiRootMin/anchorTL/btn_return:OnClick")));
@@ -128,10 +142,13 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("msgCell", Join(new[] { "msgCell:uiMsgCell", "msgCell:DMListViewItem" }, Row("msgCell"),
             Buttons("msgCell", "contentR/Btn_Get:OnClkGet")));
         EngineHost.RegisterInactivePrefab("wnd_FamilyPing", List("wnd_FamilyPing/List1", "familyPingItem"));
-        // The family's peer places, each item holding its place (the prefab sets it).
+        // The family's peer places, each item holding its place (the prefab sets it); a filled place tapped shows its buttons
+        // (saved hidden): parting, gift, chat and card.
         EngineHost.RegisterInactivePrefab("wnd_FamilyWnd", Join(System.Array.ConvertAll(new[] { 200, 201, 202, 203, 204, 205, 206, 207, 208 },
             t => Join(Scripts("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "uiFamilyitem", "m_familyType=" + t),
-                Buttons("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "activeRoot/btn_polie:OnClkPolie")))));
+                new[] { "wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t + "/activeRoot:GameObject.activeSelf=false" },
+                Buttons("wnd_FamilyWnd/uiRootMin/Peers/peopleitem" + t, "activeRoot/btn_polie:OnClkPolie", "activeRoot/Btn_send:OnClkSendGift",
+                    "activeRoot/Btn_chat:OnClkChat", "activeRoot/Btn_detail:OnClickDetail")))));
         // A place row of the ask (a horizontal list: its 100 wide, from the row's place) is chosen by a tap.
         EngineHost.RegisterInactivePrefab("familyPingItem", "familyPingItem:uiFamilyPingitem", "familyPingItem:DMListViewItem",
             "familyPingItem:BoxCollider.center=50,0,0", "familyPingItem:BoxCollider.size=100,100,1");

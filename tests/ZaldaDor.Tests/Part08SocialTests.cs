@@ -111,6 +111,10 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => 2 == chat.GetCurChannelNum()));
         b.Custom(1021, "hello world");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("hello world")));
+        // The line's head photo opens its sender's card; the card's return goes back to the chat.
+        Click("wnd_Chat/anchorCenter/ChatContentList/Controler/item0/wnd_ChatOther/photo");
+        Assert.Equal(b.UserID, logicCardManager.GetInstance().GetTargetUserID());
+        Click("topShared/uiRootMin/anchorLT/btn_return");
         chat.PrivateTargetID = b.UserID;
         chat.SwitchChannelForced(enumChatChannel.enumChatChannel_Private);
         Frames(60);
@@ -239,6 +243,13 @@ public class Part08SocialTests : IDisposable
         Find("wnd_Friend").SendMessage("OnShowMenu", new Vector3(100f, 100f, 0f));
         CMenuManager.GetInstance().OnClickItem(MenuItemID.MENU_ITEM_TYPE_INVITE_JOIN_GUILD);
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_BEINVITED_JOININ_GUILD, u => "Friends of p08".Equals(u[2]))));
+        // The row's gift button: a rose the role owns, chosen in the gift window and its amount confirmed, reaches the friend.
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 30001, 1, 0, 0);
+        Assert.True(Frames(1, () => 0 < CPropManager.GetInstance().GetPropAmount(30001)));
+        Click("wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0/btn_gift");
+        Click("wnd_Gift/Panel/btn_Rose");
+        Click("wnd_Amount/uiRootMin/confirmButton");
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_GIVE_ITEM_GLAMOUR)));
     }
 
     // Clicks OK on the message box the window opened.
