@@ -186,18 +186,45 @@ public static class CScenes
         EngineHost.RegisterInactivePrefab("wnd_WorkShop", Join(Scripts("wnd_WorkShop", "uiFragmentManager"),
             Scripts("wnd_WorkShop/subWnd_Compose/BlueprintList", "DMListView", "m_childPath=Prefab/ui/workshop/blueprintCell"),
             Scripts("wnd_WorkShop/subWnd_Compose/BlueprintList", "UIPanel", "clipRange=0,0,200,200"),
-            Scripts("wnd_WorkShop/subWnd_Compose", "uiFragmentCompose"), Buttons("wnd_WorkShop/subWnd_Compose", "subWnd_Main/btnCompose:OnButtonClickProc"),
-            // The material cells of both tabs and the upgrade tab, which their pages find by name.
+            Scripts("wnd_WorkShop/subWnd_Compose", "uiFragmentCompose"), Buttons("wnd_WorkShop/subWnd_Compose", "subWnd_Main/btnCompose:OnButtonClickProc",
+                "subWnd_Main/btnBuyMore:OnButtonClickProc"),
+            // The material cells of both tabs and the upgrade tab, which their pages find by name; a compose cell's
+            // get-more button opens where the material comes from.
             Scripts("wnd_WorkShop/subWnd_Compose/subWnd_Main/top/MaterialLeft", "uiComposeMaterialCell"),
+            Buttons("wnd_WorkShop/subWnd_Compose/subWnd_Main/top/MaterialLeft", "btnGetMore:OnButtonClickProc"),
             Scripts("wnd_WorkShop/subWnd_Compose/subWnd_Main/top/MaterialRight", "uiComposeMaterialCell"),
+            Buttons("wnd_WorkShop/subWnd_Compose/subWnd_Main/top/MaterialRight", "btnGetMore:OnButtonClickProc"),
             Scripts("wnd_WorkShop/subWnd_Decompose/subWnd_Main/product_0", "uiDecomposeMaterialCell"),
             Scripts("wnd_WorkShop/subWnd_Decompose/subWnd_Main/product_1", "uiDecomposeMaterialCell"),
             Scripts("wnd_WorkShop/subWnd_HeCheng", "uiFragmentHeCheng"),
+            // The upgrade tab: its list of the materials that upgrade, its two material cells, the amount and upgrade buttons.
+            Scripts("wnd_WorkShop/subWnd_HeCheng/HeChengList", "DMListView", "m_childPath=Prefab/ui/workshop/heChengCell"),
+            Scripts("wnd_WorkShop/subWnd_HeCheng/HeChengList", "UIPanel", "clipRange=0,0,200,200"),
+            Scripts("wnd_WorkShop/subWnd_HeCheng/subWnd_Main/top/MaterialLeft", "uiHeChengMaterialCell"),
+            Scripts("wnd_WorkShop/subWnd_HeCheng/subWnd_Main/top/MaterialRight", "uiHeChengMaterialCell"),
+            Buttons("wnd_WorkShop/subWnd_HeCheng", "subWnd_Main/btnAdd:OnButtonClickProc", "subWnd_Main/btnReduce:OnButtonClickProc",
+                "subWnd_Main/btnMax:OnButtonClickProc", "subWnd_Main/btnCompose:OnButtonClickProc"),
             Scripts("wnd_WorkShop/subWnd_Decompose/EquipItemList", "DMListView", "m_childPath=Prefab/ui/workshop/equipListCell"),
             Scripts("wnd_WorkShop/subWnd_Decompose/EquipItemList", "UIPanel", "clipRange=0,0,200,200"),
-            Scripts("wnd_WorkShop/subWnd_Decompose", "uiFragmentDecompose"), Buttons("wnd_WorkShop/subWnd_Decompose", "subWnd_Main/btnDecompose:OnButtonClickProc"),
-            Buttons("wnd_WorkShop", "subWnd_Common/btnTabCompose:OnButtonClickProc", "subWnd_Common/btnTabDecompose:OnButtonClickProc")));
+            Scripts("wnd_WorkShop/subWnd_Decompose", "uiFragmentDecompose"), Buttons("wnd_WorkShop/subWnd_Decompose", "subWnd_Main/btnDecompose:OnButtonClickProc",
+                "subWnd_Main/btnDecomposeSevenDaysClothes:OnButtonClickProc"),
+            Buttons("wnd_WorkShop", "subWnd_Common/btnTabCompose:OnButtonClickProc", "subWnd_Common/btnTabDecompose:OnButtonClickProc",
+                "subWnd_Common/btnTabHeCheng:OnButtonClickProc")));
         EngineHost.RegisterInactivePrefab("blueprintCell", Join(Scripts("blueprintCell", "DMListViewItem"), Scripts("blueprintCell", "uiBlueprintCell")));
+        EngineHost.RegisterInactivePrefab("heChengCell", Join(Scripts("heChengCell", "DMListViewItem"), Scripts("heChengCell", "uiHeChengCell")));
+        // Where a material comes from (page 107, from a compose cell's get-more): the stages that drop it, each with its
+        // go button, its upgrade (page 108) and the take-apart tab.
+        EngineHost.RegisterInactivePrefab("wnd_MaterialGet", Join(Scripts("wnd_MaterialGet", "uiMaterialGet"),
+            Scripts("wnd_MaterialGet/MaterialStageList", "DMListView", "m_childPath=Prefab/ui/workshop/materialStageCell"),
+            Scripts("wnd_MaterialGet/MaterialStageList", "UIPanel", "clipRange=0,0,900,600"),
+            Buttons("wnd_MaterialGet", "main/uiRootMin/btnCloseGetMore:OnButtonClickProc", "main/uiRootMin/goUpdate/btnGoUpdate:OnButtonClickProc",
+                "main/uiRootMin/goDecompose/btnGoDecompose:OnButtonClickProc")));
+        EngineHost.RegisterInactivePrefab("materialStageCell", Join(Scripts("materialStageCell", "DMListViewItem"),
+            Scripts("materialStageCell", "uiMaterialStageCell"), Buttons("materialStageCell", "root/btnGetMore:OnButtonClickProc")));
+        // A material's upgrade (page 108): the amount's buttons, the upgrade and the close.
+        EngineHost.RegisterInactivePrefab("wnd_MaterialUpdate", Join(Scripts("wnd_MaterialUpdate", "uiMaterialUpdate"),
+            Buttons("wnd_MaterialUpdate", "uiRootMin/materialNew/btnDecreaseNewM:OnButtonClickProc", "uiRootMin/materialNew/btnIncreaseNewM:OnButtonClickProc",
+                "uiRootMin/btnUpdateConfirm:OnButtonClickProc", "uiRootMin/btnCloseUpdate:OnButtonClickProc")));
         EngineHost.RegisterInactivePrefab("equipListCell", Join(Scripts("equipListCell", "DMListViewItem"), Scripts("equipListCell", "uiEquipListCell")));
         EngineHost.RegisterScene("stage", Join(
             Scripts(Root, "CScenePages"),

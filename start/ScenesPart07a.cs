@@ -4,7 +4,8 @@ using UnityEngine;
 
 public static class CScenesPart07a
 {
-    const string Choose = "wnd_MagicChooseItem", Row = "magicChooseRow", Title = "TileList", Wear = Title + "/TitleMenu/leftPanel/peidaiPanel/btn";
+    const string Book = "wnd_MagicWorkShopHandBook", Choose = "wnd_MagicChooseItem", Row = "magicChooseRow", Title = "TileList",
+        Wear = Title + "/TitleMenu/leftPanel/peidaiPanel/btn";
 
     public static void Register()
     {
@@ -17,6 +18,12 @@ public static class CScenesPart07a
         EngineHost.RegisterInactivePrefab(Row, new string[] { Row + ":DMListViewItem", Row + ":uiMagicWrokShopChooseItemGroup" }
             .Concat(new string[] { "1", "2", "3" }.SelectMany(c => new string[] { Row + "/" + c + ":uiMagicWorkShopChooseItemCell", Row + "/" + c + ":UIButtonMessage",
                 Row + "/" + c + ":UIButtonMessage.target=" + Row + "/" + c, Row + "/" + c + ":UIButtonMessage.functionName=OnItemPress" })).ToArray());
+        // The handbook (page 114, the magic workshop's third icon): the jewels and their levels, a row chosen as the pointer picks it.
+        EngineHost.RegisterInactivePrefab(Book, Book + "/Right/jewelList:DMListView", Book + "/Right/jewelList:DMListView.m_childPath=Prefab/ui/magic/jewelItem",
+            Book + "/Right/jewelList:UIPanel.clipRange=0,0,300,300", Book + "/Left/Left:DMListView",
+            Book + "/Left/Left:DMListView.m_childPath=Prefab/ui/magic/jewelLevelItem", Book + "/Left/Left:UIPanel.clipRange=0,0,200,600");
+        EngineHost.RegisterInactivePrefab("jewelItem", "jewelItem:DMListViewItem", "jewelItem:uiJewelItem");
+        EngineHost.RegisterInactivePrefab("jewelLevelItem", "jewelLevelItem:DMListViewItem", "jewelLevelItem:uiJewelLevelItem");
         // The title list (a cell clicked is looked at, the button wears it or takes it off) and its close button.
         EngineHost.RegisterInactivePrefab(Title, Title + ":uiTitleSeletect", Title + "/ItemList/ItemDMViewList:DMListView",
             Title + "/ItemList/ItemDMViewList:DMListView.m_childPath=Prefab/ui/card/titleCell", Title + "/ItemList/ItemDMViewList:UIPanel.clipRange=0,0,900,600",

@@ -1,12 +1,12 @@
-// Stand-in for the game's servers: the workshop, where fragments are composed into clothes and
-// clothes taken apart into fragments (see CGameServer).
+// Stand-in for the game's servers: the workshop, where fragments are composed into clothes,
+// clothes taken apart into fragments and materials upgraded (see CGameServer).
 using System.Collections.Generic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    // The one formula: with the blueprint, the fragments and the gold fee it makes the coat; the
+    // The coat's formula: with the blueprint, the fragments and the gold fee it makes the coat; the
     // coat taken apart gives the fragments back.
     const int BLUEPRINT_COAT = 80001;
     const int FRAGMENT_COAT = 80101;
@@ -14,6 +14,16 @@ public partial class CGameServer
     const int CLOTH_COAT = 10700001;
     const int COMPOSE_FEE_GOLD = 100;
     const int FEE_TYPE_GOLD = 0;
+    // The upgrade tab's formula: a material's upgrade is asked by its id + 10; three Star Dust make
+    // one Bright Star Dust, for no fee.
+    const int MATERIAL_DUST = 70011;
+    const int MATERIAL_BRIGHT_DUST = MATERIAL_DUST + 10;
+    // Each formula: what it is asked by, its fragment, how many one takes, the gold fee, what it makes.
+    static readonly int[][] s_Formulas =
+    {
+        new int[] { BLUEPRINT_COAT, FRAGMENT_COAT, FRAGMENTS_FOR_COAT, COMPOSE_FEE_GOLD, CLOTH_COAT },
+        new int[] { MATERIAL_BRIGHT_DUST, MATERIAL_DUST, 3, 0, MATERIAL_BRIGHT_DUST },
+    };
 
     void RegisterWorkshop()
     {
@@ -42,15 +52,20 @@ public partial class CGameServer
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
 
+    static int[] Formula(int askedBy)
+    {
+        return System.Array.Find(s_Formulas, f => f[0] == askedBy);
+    }
+
     /// <summary>
     /// The formula of what it is for: that id, one formula, fee type and fee, one fragment and
     /// how many; no formula for anything else.
     /// </summary>
-    void SendFormula(CServerLink link, CustomServer ack, int destID, bool bKnown, int fee)
+    void SendFormula(CServerLink link, CustomServer ack, int destID, int[] formula, int fee)
     {
-        if (bKnown)
+        if (null != formula)
         {
-            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)ack, destID, 1, FEE_TYPE_GOLD, fee, 1, FRAGMENT_COAT, FRAGMENTS_FOR_COAT));
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)ack, destID, 1, FEE_TYPE_GOLD, fee, 1, formula[1], formula[2]));
         }
         else
         {
@@ -60,8 +75,8 @@ public partial class CGameServer
 
     void OnComposeFormula(CServerLink link, List<object> units)
     {
-        int blueprint = Arg(units, 1);
-        SendFormula(link, CustomServer.CustomServer_RESPONSE_COMPOSE_FORMULA, blueprint, BLUEPRINT_COAT == blueprint, COMPOSE_FEE_GOLD);
+        int[] formula = Formula(Arg(units, 1));
+        SendFormula(link, CustomServer.CustomServer_RESPONSE_COMPOSE_FORMULA, Arg(units, 1), formula, null != formula ? formula[3] : 0);
     }
 
     /// <summary>
@@ -69,7 +84,8 @@ public partial class CGameServer
     /// </summary>
     void OnDecomposeFormula(CServerLink link, List<object> units)
     {
-        SendFormula(link, CustomServer.CustomServer_RESPONSE_DECOMPOSE_FORMULA, Arg(units, 1), CLOTH_COAT == FindItem(link.UserID, Arg(units, 1)), 0);
+        SendFormula(link, CustomServer.CustomServer_RESPONSE_DECOMPOSE_FORMULA, Arg(units, 1),
+            CLOTH_COAT == FindItem(link.UserID, Arg(units, 1)) ? Formula(BLUEPRINT_COAT) : null, 0);
     }
 
     int Owned(long userID, int configID)
@@ -99,22 +115,23 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: blueprint, count. Result: 0 made, 1 no such formula or not enough fragments,
-    /// 2 not enough gold. The blueprint is kept.
+    /// Request: blueprint (or upgraded material), count. Result: 0 made, 1 no such formula, blueprint
+    /// or not enough fragments, 2 not enough gold. The blueprint is kept.
     /// </summary>
     void OnCompose(CServerLink link, List<object> units)
     {
         int count = Arg(units, 2);
+        int[] formula = Formula(Arg(units, 1));
         CAccount acc = FindUser(link.UserID);
-        int result = null == acc || BLUEPRINT_COAT != Arg(units, 1) || count <= 0 || Owned(link.UserID, BLUEPRINT_COAT) <= 0
-            || Owned(link.UserID, FRAGMENT_COAT) < FRAGMENTS_FOR_COAT * count ? 1 : acc.Gold < COMPOSE_FEE_GOLD * count ? 2 : 0;
+        int result = null == acc || null == formula || count <= 0 || (BLUEPRINT_COAT == formula[0] && Owned(link.UserID, BLUEPRINT_COAT) <= 0)
+            || Owned(link.UserID, formula[1]) < formula[2] * count ? 1 : acc.Gold < formula[3] * count ? 2 : 0;
         if (0 == result)
         {
-            acc.Gold -= COMPOSE_FEE_GOLD * count;
+            acc.Gold -= formula[3] * count;
             SendMoney(link, acc);
-            TakeFromBag(link, FRAGMENT_COAT, FRAGMENTS_FOR_COAT * count);
-            AddToBag(link.UserID, CLOTH_COAT, count);
-            SendItem(link, CLOTH_COAT);
+            TakeFromBag(link, formula[1], formula[2] * count);
+            AddToBag(link.UserID, formula[4], count);
+            SendItem(link, formula[4]);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_RESPONSE_COMPOSE, result));
     }

@@ -243,7 +243,7 @@ public class Part07LobbyTests : IDisposable
 
     // The workshop, from the lobby's button and its entrance: a blueprint chosen in the list shows
     // its fragments (owned/needed) and is composed into a coat; on the other tab the coat chosen shows
-    // what it gives and is taken apart.
+    // what it gives and is taken apart; on the upgrade tab three Star Dust chosen make one Bright Star Dust.
     [Fact]
     public void FragmentsComposedAndDecomposedInTheWorkshop()
     {
@@ -273,6 +273,16 @@ public class Part07LobbyTests : IDisposable
         Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
         Assert.True(Frames(0, () => 3 == CPropManager.GetInstance().GetPropAmount(80101)));
         Assert.Null(CItemManager.GetInstance().GetItemByID(10700001));
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 70011, 3, 0, 0);
+        Assert.True(Frames(0, () => 3 == CPropManager.GetInstance().GetPropAmount(70011)));
+        Click("wnd_WorkShop/subWnd_Common/btnTabHeCheng");
+        Frames(2);
+        EngineHost.Find(shop + "HeCheng/HeChengList").GetComponent<DMListView>().SetActive(0);
+        Assert.True(Frames(0, () => null != CFragmentManager.GetInstance().GetFormula(70021, false)));
+        Click("wnd_WorkShop/subWnd_HeCheng/subWnd_Main/btnAdd");
+        Frames(1);
+        Click("wnd_WorkShop/subWnd_HeCheng/subWnd_Main/btnCompose");
+        Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(70021)));
     }
 
     // The magic workshop, from the lobby's workshop button: a coat and a jewel chosen in the picker,
