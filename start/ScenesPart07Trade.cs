@@ -11,7 +11,8 @@ public static class CScenesPart07Trade
         const string Ex = "wnd_Exchange/uiRootMin/root/cellLeft/";
         EngineHost.RegisterInactivePrefab("wnd_Exchange", new string[] { "wnd_Exchange:uiExchange" }.Concat(Buttons("wnd_Exchange",
             Ex + "btnExchange0:OnBtnClickCallback", "wnd_Exchange/uiRootMin/btnClose:OnBtnClickCallback", Ex + "btnAdd:OnAdd",
-            Ex + "btnSubtract:OnSubtract", Ex + "btnMax:OnClickMaxButton", Ex + "btn100:OnClickOneButton")).ToArray());
+            Ex + "btnSubtract:OnSubtract", Ex + "btnMax:OnClickMaxButton", Ex + "btn100:OnClickOneButton",
+            Ex + "btn200:OnClickTwoButton", Ex + "btn500:OnClickFiveButton")).ToArray());
         // The guild's contribution shop (from the guild's shop button): goods two to a row, each bought with its buy
         // button through the amount window (props) or the window's own confirm (clothes).
         const string Contri = "wnd_ContriShop", Row = "contriShopCell";

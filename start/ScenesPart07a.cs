@@ -5,7 +5,8 @@ using UnityEngine;
 public static class CScenesPart07a
 {
     const string Book = "wnd_MagicWorkShopHandBook", Choose = "wnd_MagicChooseItem", Row = "magicChooseRow", Title = "TileList",
-        Wear = Title + "/TitleMenu/leftPanel/peidaiPanel/btn";
+        Wear = Title + "/TitleMenu/leftPanel/peidaiPanel/btn",
+        Info = Title + "/TitleMenu/leftPanel/peidaiPanel/btn_close";
 
     public static void Register()
     {
@@ -24,12 +25,14 @@ public static class CScenesPart07a
             Book + "/Left/Left:DMListView.m_childPath=Prefab/ui/magic/jewelLevelItem", Book + "/Left/Left:UIPanel.clipRange=0,0,200,600");
         EngineHost.RegisterInactivePrefab("jewelItem", "jewelItem:DMListViewItem", "jewelItem:uiJewelItem");
         EngineHost.RegisterInactivePrefab("jewelLevelItem", "jewelLevelItem:DMListViewItem", "jewelLevelItem:uiJewelLevelItem");
-        // The title list (a cell clicked is looked at, the button wears it or takes it off) and its close button.
+        // The title list (a cell clicked is looked at, the button wears it or takes it off), its close button and the
+        // close of the title's detail panel.
         EngineHost.RegisterInactivePrefab(Title, Title + ":uiTitleSeletect", Title + "/ItemList/ItemDMViewList:DMListView",
             Title + "/ItemList/ItemDMViewList:DMListView.m_childPath=Prefab/ui/card/titleCell", Title + "/ItemList/ItemDMViewList:UIPanel.clipRange=0,0,900,600",
             Wear + ":UIButtonMessage", Wear + ":UIButtonMessage.target=" + Title,
             Wear + ":UIButtonMessage.functionName=OnClickWearButton", Title + "/btn_close:UIButtonMessage", Title + "/btn_close:UIButtonMessage.target=" + Title,
-            Title + "/btn_close:UIButtonMessage.functionName=OnCloseTitleList");
+            Title + "/btn_close:UIButtonMessage.functionName=OnCloseTitleList", Info + ":UIButtonMessage", Info + ":UIButtonMessage.target=" + Title,
+            Info + ":UIButtonMessage.functionName=OnHideInformationWnd");
         EngineHost.RegisterInactivePrefab("titleCell", "titleCell:uiTitleCell", "titleCell:UIButtonMessage", "titleCell:UIButtonMessage.target=titleCell",
             "titleCell:UIButtonMessage.functionName=OnClickTitleItem");
     }
