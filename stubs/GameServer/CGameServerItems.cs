@@ -44,6 +44,7 @@ public partial class CGameServer
     // of them (sold from, discount in percent), out of a stock, for three days.
     const int GROUP_TAG = 13;
     const int GROUP_STOCK = 100;
+    const int GROUP_SECONDS = 3 * 24 * 3600;
     static readonly int[][] s_GroupTiers = { new int[] { 0, 100 }, new int[] { 10, 95 }, new int[] { 30, 90 }, new int[] { 50, 85 }, new int[] { 70, 80 }, new int[] { 100, 75 } };
     // The fruit machine's integral mall: index, type (0 goods, 1 sent by post), config id, score and
     // gold asked, label, stock.
@@ -387,14 +388,14 @@ public partial class CGameServer
     /// <summary>
     /// A goods entry: server id, config id, gold, diamonds, days valid (999 for ever), tag, quality,
     /// owned, a prop's lasting gold and diamond prices, count left (a group good's or a limited
-    /// offer's stock less what was sold), seconds left (an offer's till the day's end), discount (percent).
+    /// offer's stock less what was sold), seconds left (a group good's three days, an offer's till the day's end), discount (percent).
     /// </summary>
     object[] GoodsEntry(long userID, int[] g)
     {
         bool prop = g[0] < 10000000;
         int[] offer = System.Array.Find(s_Offers, o => o[0] == g[0]);
         int stock = GROUP_TAG == g[4] ? GROUP_STOCK : null != offer ? offer[1] : 0;
-        int seconds = null != offer ? (int)(System.DateTime.Today.AddDays(1) - System.DateTime.Now).TotalSeconds : 0;
+        int seconds = GROUP_TAG == g[4] ? GROUP_SECONDS : null != offer ? (int)(System.DateTime.Today.AddDays(1) - System.DateTime.Now).TotalSeconds : 0;
         return new object[] { g[0], g[0], g[2], g[3], prop ? PROP_DAYS : CLOTHES_DAYS, g[4], g[5], Bag(userID).ContainsKey(g[0]) ? 1 : 0,
             prop ? g[2] : 0, prop ? g[3] : 0, 0 == stock ? 0 : stock - Sold(g[0]), seconds, Discount(g) };
     }
@@ -413,7 +414,7 @@ public partial class CGameServer
         }
         int buyers = Sold(goods[0]);
         string tiers = string.Join(";", System.Array.ConvertAll(s_GroupTiers, t => t[0] + "-" + t[1]));
-        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GROUP_BUYING_DATA, goods[0], GROUP_STOCK - buyers, 3 * 24 * 3600,
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GROUP_BUYING_DATA, goods[0], GROUP_STOCK - buyers, GROUP_SECONDS,
             buyers, goods[2], Price(goods, 2), goods[3], Price(goods, 3), tiers));
     }
 
