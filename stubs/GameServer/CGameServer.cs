@@ -120,7 +120,7 @@ public partial class CGameServer
         m_WebHandlers["/version"] = q => m_AppVersion;
         m_WebHandlers["/broadcast"] = q => "notice.txt";
         m_WebHandlers["/broadcast/notice.txt"] = q => m_Notice;
-        m_WebHandlers["/serverlist"] = q => "list\n1;stand-in;0;127.0.0.1:" + TcpPort + ";127.0.0.1:" + HttpPort + ";t\n";
+        m_WebHandlers["/serverlist"] = q => "list\n1;stand-in;" + (int)ZaldaDor.Logic.ServerLabel.NEW + ";127.0.0.1:" + TcpPort + ";127.0.0.1:" + HttpPort + ";t\n";
         m_WebHandlers["/serverstate"] = q => "state\n1;1\n";
         m_WebHandlers["/question/list"] = OnQuestionList;
         m_WebHandlers["/question/detail"] = OnQuestionDetail;
