@@ -89,7 +89,7 @@ namespace ZaldaDor.Logic
         /// <summary>
         /// Replaces the whole list, and element 0 is skipped. Each later element is
         /// "id;name;label;host:port;web;environment". Elements with fewer than six fields are
-        /// dropped. Example: "7;Alpha;0;host:2001;web;env" gives ID "7", label NEW and port 2001.
+        /// dropped. Example: "7;Alpha;1;host:2001;web;env" gives ID "7", label NEW and port 2001.
         /// Fewer than two elements leaves the current list untouched.
         /// </summary>
         public void DeserialServerListInfo(string[] packedServerList)
