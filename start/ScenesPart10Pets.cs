@@ -34,10 +34,19 @@ public static partial class CScenesPart10
             List("wnd_mainpet/PetList/pet", "petitem"),
             Button("wnd_mainpet", "UIPetMain/button/BtnFollow", "OnClickFollow"),
             Button("wnd_mainpet", "UIPetMain/button/BtnUnload", "OnClickUnload"),
+            Button("wnd_mainpet", "UIPetMain/button/BtnRelease", "OnClickRelese"),
+            // An egg's buttons (to follow, to hatch at once).
+            Button("wnd_mainpet", "UIPetMain/button/BtnEggFollow", "OnClickEggFollow"),
+            Button("wnd_mainpet", "UIPetMain/button/BtnQuickHatch", "OnClickQuickTime"),
+            // The pet's name is tapped to rename it.
+            Button("wnd_mainpet", "UIPetMain/Pet/title/PetName", "OnClickChangeName"),
             Button("wnd_mainpet", "UIPetMain/tab/upgrade", "ChangeToUpgrade"),
             Button("wnd_mainpet", "UIPetMain/tab/train", "ChangeToUpQuality"),
             Button("wnd_mainpet", train + "trainHandle/MaterialsOne/EatMaterial", "OnClickGetMaterialByEat"),
+            Button("wnd_mainpet", train + "trainHandle/MaterialsSecond/StudyMaterial", "OnClickGetMaterialByStudy"),
+            Button("wnd_mainpet", train + "trainHandle/MaterialsTrd/DrillMaterial", "OnClickGetMaterialByDrill"),
             Button("wnd_mainpet", train + "trainHandle/btn_buyEnergy", "OnClickBuyEnergy"),
+            Button("wnd_mainpet", train + "upgradeQuality", "OnClickUpQuality"),
             // The three experience potions: bought and used, the owned middle and big ones used.
             Button("wnd_mainpet", potion + "MedicineLittle", "OnClickUseGoldLevelupPetPress"),
             Button("wnd_mainpet", potion + "MedicineMore", "OnClickLittleLevelupPetPress"),
@@ -45,7 +54,12 @@ public static partial class CScenesPart10
             Button("wnd_mainpet/HeartPopPanel", "root/Panel/btn_buy", "OnBtnClickCallback"),
             Button("wnd_mainpet/HeartPopPanel", "root/Panel/btn_close", "OnPageHide"),
             Press(model, "OnPress", "OnRootPress"), Press(model, "OnRelease", "OnRootRelese")));
-        EngineHost.RegisterInactivePrefab("petitem", "petitem:petUI", "petitem:DMListViewItem");
+        // A pet's cell, its children in the prefab's order (the page hides 1, 2 and 4-6 of the empty
+        // slot and shows its add button, child 7, saved hidden).
+        EngineHost.RegisterInactivePrefab("petitem", Join(new string[] { "petitem:petUI", "petitem:DMListViewItem", "petitem/bg:UISprite",
+                "petitem/PetPhoto:UITexture", "petitem/PetFollow:UITexture", "petitem/BgSelect:UISprite", "petitem/PetLevel:UILabel",
+                "petitem/PetStar:UILabel", "petitem/star:UISprite", "petitem/BtnAddPet:GameObject.activeSelf=false" },
+            Button("petitem", "BtnAddPet", "OnClkAddPetBtn")));
         Activity(4, "uiLoginAward");
         EngineHost.RegisterPrefab("awarditem", Join(new string[] { "awarditem:uiAwardItem", "awarditem:DMListViewItem" },
             Button("awarditem", "btn", "OnClickItem")));

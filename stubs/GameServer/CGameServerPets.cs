@@ -14,12 +14,14 @@ public partial class CGameServer
     }
 
     // Quality rows: quality, top level, most energy, then eat, study and drill: count, energy, material.
-    static readonly int[][] s_PetQualities = { new int[] { 1, 10, 100, 1, 10, 80101, 1, 20, 80001, 1, 30, 30001 },
+    static readonly int[][] s_PetQualities = { new int[] { 1, 3, 100, 1, 10, 80101, 1, 20, 80001, 1, 30, 30001 },
         new int[] { 2, 20, 200, 1, 20, 80101, 1, 30, 80001, 1, 40, 30001 } };
     // Energy purchases a day: purchase, diamonds, energy.
     static readonly int[][] s_PetEnergyBuys = { new int[] { 1, 10, 50 }, new int[] { 2, 20, 50 } };
     // Experience potions: what the client sends (14, bound diamonds: the small one, bought as used), experience each.
     static readonly int[][] s_PetPotions = { new int[] { 14, 10 }, new int[] { 11, 100 }, new int[] { 12, 500 } };
+    // Pets a role may keep (the list shows an empty slot while it has fewer).
+    const int PET_SLOTS = 3;
 
     // Per role: its pets (each role starts with one grown pet), energy bought, the pet following it.
     Dictionary<long, List<CPetState>> m_Pets = new Dictionary<long, List<CPetState>>();
@@ -29,6 +31,11 @@ public partial class CGameServer
     void RegisterPets()
     {
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_GetPetList] = OnPetList;
+        // A quick hatch is an egg's: no pet here is one, so the list is sent as it stands.
+        m_CustomHandlers[(int)CustomClient.Client_CustomMsg_HatchTime] = OnPetList;
+        m_CustomHandlers[(int)CustomClient.Client_CustomMsg_ChangePetName] = OnPetRename;
+        // The pet page's release (CPetManager's C_PetRelese, 0x618).
+        m_CustomHandlers[0x618] = OnPetRelease;
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_Pet_Config] = OnPetConfig;
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_But_PetEnergy] = OnPetBuyEnergy;
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_Pet_UpQuality] = OnPetMaterial;
@@ -58,10 +65,11 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Count, then each pet's id and units.
+    /// The role's pet slots, then the list: count, then each pet's id and units.
     /// </summary>
     void OnPetList(CServerLink link, List<object> units)
     {
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.SERVER_CUSTOMMSG_PETCELL_NUM, PET_SLOTS));
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_PetList_Result, Pets(link.UserID).Count };
         foreach (CPetState p in Pets(link.UserID))
         {
@@ -113,23 +121,70 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: pet, material kind (1 eat, 2 study, 3 drill). The pet spends the kind's energy for
-    /// its material, put in the bag; answer: the kind, the pet and its units (pet 0 when refused).
+    /// Request: pet, material kind (1 eat, 2 study, 3 drill, 4 quality up). The pet spends the
+    /// kind's energy for its material, put in the bag; a pet at its quality's top level takes the
+    /// quality up for the three materials (the counts its quality row asks) from the bag. Answer:
+    /// the kind, the pet and its units (pet 0 when refused).
     /// </summary>
     void OnPetMaterial(CServerLink link, List<object> units)
     {
         CPetState pet = FindPet(link.UserID, units.Count > 1 ? units[1] : null);
         int kind = Arg(units, 2);
         int[] q = null != pet ? s_PetQualities[pet.Quality - 1] : null;
-        if (null == q || kind < 1 || kind > 3 || pet.Energy < q[1 + 3 * kind])
+        bool bUp = 4 == kind && null != q && pet.Level >= q[1] && pet.Quality < s_PetQualities.Length
+            && System.Array.TrueForAll(new int[] { 1, 2, 3 }, k => Owned(link.UserID, q[2 + 3 * k]) >= q[3 * k]);
+        if (!bUp && (null == q || kind < 1 || kind > 3 || pet.Energy < q[1 + 3 * kind]))
         {
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Pet_UpQuality, kind, 0L));
             return;
         }
-        pet.Energy -= q[1 + 3 * kind];
-        AddToBag(link.UserID, q[2 + 3 * kind], 1);
-        SendItem(link, q[2 + 3 * kind]);
+        if (bUp)
+        {
+            for (int k = 1; k <= 3; ++k)
+            {
+                TakeFromBag(link, q[2 + 3 * k], q[3 * k]);
+            }
+            ++pet.Quality;
+        }
+        else
+        {
+            pet.Energy -= q[1 + 3 * kind];
+            AddToBag(link.UserID, q[2 + 3 * kind], 1);
+            SendItem(link, q[2 + 3 * kind]);
+        }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(Join(new object[] { (int)CustomServer.CustomServer_Pet_UpQuality, kind, pet.ID }, PetUnits(pet))));
+    }
+
+    /// <summary>
+    /// Request: pet, new name. Answer: the pet and its name (pet 0 when there is no such pet or name).
+    /// </summary>
+    void OnPetRename(CServerLink link, List<object> units)
+    {
+        CPetState pet = FindPet(link.UserID, units.Count > 1 ? units[1] : null);
+        string name = units.Count > 2 ? units[2] as string : null;
+        if (null == pet || string.IsNullOrEmpty(name))
+        {
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ChangePetName_Result, 0L, ""));
+            return;
+        }
+        pet.Name = name;
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ChangePetName_Result, pet.ID, name));
+    }
+
+    /// <summary>
+    /// Request: pet. The pet is let go (it no longer follows the role); answer: the pet following
+    /// (-1 none), then the list.
+    /// </summary>
+    void OnPetRelease(CServerLink link, List<object> units)
+    {
+        CPetState pet = FindPet(link.UserID, units.Count > 1 ? units[1] : null);
+        long following;
+        if (null != pet && Pets(link.UserID).Remove(pet) && m_PetFollowing.TryGetValue(link.UserID, out following) && following == pet.ID)
+        {
+            m_PetFollowing[link.UserID] = -1;
+        }
+        OnPetFollow(link, new List<object>());
+        OnPetList(link, units);
     }
 
     /// <summary>

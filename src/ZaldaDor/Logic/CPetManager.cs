@@ -161,6 +161,9 @@ namespace ZaldaDor.Logic
                 CPet pet = GetCurrentSelectPet();
                 info.OperationType = enumChangeNameModule.PetName;
                 info.CurrentName = null != pet ? pet.PetName : "";
+                // A name typed (not a random role name), and free: the server takes nothing for it.
+                info.IsRandomType = false;
+                info.DiamondCount = 0;
                 info.IsUnique = false;
                 info.Requestor = RequestChangeName;
                 info.Responsor = ResponseChangeName;
