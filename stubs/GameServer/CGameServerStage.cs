@@ -121,6 +121,8 @@ public partial class CGameServer
         }
         SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units(end.ToArray()));
         room.Members.ForEach(m => GainExperience(m, SONG_EXPERIENCE));
+        // A song danced to its end moves the daily dance task on.
+        m_Links.FindAll(l => room.Members.Contains(l.UserID)).ForEach(l => AdvanceTask(l, TASK_DANCE));
     }
 
     // The sections of the song's beat map (data/SoundInfo/<song>.xml).

@@ -5,10 +5,11 @@ using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    // Tasks: id, type (1 main, 2 daily), steps to finish, activity value it gives, award goods and count.
-    static readonly int[][] s_Tasks = { new int[] { 101, 2, 1, 20, 10001, 1 }, new int[] { 102, 1, 1, 0, 10700001, 1 } };
-    const int TASK_BUY = 102;
-    const int TASK_NOT_DONE = 2;
+    // Tasks: id, type (1 main, 2 daily), steps to finish, activity value it gives, award goods and count,
+    // where to go to do it (CTaskNavigator: 1 a quick join of a room, 2 the shop).
+    static readonly int[][] s_Tasks = { new int[] { 101, 2, 1, 20, 10001, 1, 1 }, new int[] { 102, 1, 1, 0, 10700001, 1, 2 } };
+    const int TASK_DANCE = 101, TASK_BUY = 102;
+    const int TASK_DONE = 1, TASK_NOT_DONE = 2;
     const int TASK_AWARDED = 3;
     // Daily activity tiers: level, activity value needed, gift.
     static readonly int[] s_ActiveNeeds = { 20, 50 };
@@ -42,14 +43,15 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// A task: id, type, steps needed, steps taken, state (2 not done, 3 awarded), order, where to
-    /// go, activity value, task it replaces, award count, then the award: goods, validity, count,
-    /// not choosable.
+    /// A task: id, type, steps needed, steps taken, state (1 done, its award waiting, 2 not done,
+    /// 3 awarded), order, where to go, activity value, task it replaces, award count, then the
+    /// award: goods, validity, count, not choosable.
     /// </summary>
     object[] TaskUnits(long userID, int[] task)
     {
         int[] state = TaskState(userID, task[0]);
-        return new object[] { task[0], task[1], task[2], state[0], state[1], 0, 0, task[3], 0, 1, task[4], 0, task[5], 0 };
+        int shown = TASK_AWARDED == state[1] ? TASK_AWARDED : state[0] >= task[2] ? TASK_DONE : TASK_NOT_DONE;
+        return new object[] { task[0], task[1], task[2], state[0], shown, 0, task[6], task[3], 0, 1, task[4], 0, task[5], 0 };
     }
 
     /// <summary>
