@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: part 10's requests (the role's card, the treasure wheel's
-// config, draws and shop) (see CGameServer).
+// config, draws, chests and shop) (see CGameServer).
 using System.Collections.Generic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
@@ -11,6 +11,10 @@ public partial class CGameServer
     // Per role: treasure wheel draws made. A draw of one and of five cost these diamonds.
     Dictionary<long, int> m_DuobaoDraws = new Dictionary<long, int>();
     const int DUOBAO_ONE = 20, DUOBAO_FIVE = 90;
+    // The wheel's five chests, reached at 2, 4, ... 10 draws, each holding this good for 30 days;
+    // per role, the chests taken (by the draws they need).
+    const int DUOBAO_CHEST_DRAWS = 2, DUOBAO_CHEST_GOODS = 10700001;
+    Dictionary<long, HashSet<int>> m_DuobaoChests = new Dictionary<long, HashSet<int>>();
 
     void RegisterPart10()
     {
@@ -20,6 +24,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_CONFIG] = OnDuobaoConfig;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_STORE_OPEN] = OnDuobaoStore;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO] = OnDuobaoDraw;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_EXTRAITEM_GET] = OnDuobaoChest;
     }
 
     /// <summary>
@@ -53,7 +58,7 @@ public partial class CGameServer
     /// <summary>
     /// The treasure wheel of a cost type (0 bound diamonds, 1 diamonds): luck, draws, time left,
     /// price of one and of five draws, fourteen slots (slot, goods, count, days, rare (0: the last slot), owned), five
-    /// chests by draws made (draws, goods count, taken, goods), the five-draw discounts and the
+    /// chests by draws made (draws, goods count, taken, goods: id, count, days), the five-draw discounts and the
     /// discount time.
     /// </summary>
     void OnDuobaoConfig(CServerLink link, List<object> units)
@@ -68,7 +73,8 @@ public partial class CGameServer
         reply.Add(5);
         for (int chest = 1; chest <= 5; ++chest)
         {
-            reply.AddRange(new object[] { chest * 10, 1, 0, 10700001, 1, 30 });
+            reply.AddRange(new object[] { chest * DUOBAO_CHEST_DRAWS, 1, PerRole(m_DuobaoChests, link.UserID).Contains(chest * DUOBAO_CHEST_DRAWS) ? 1 : 0,
+                DUOBAO_CHEST_GOODS, 1, 30 });
         }
         reply.AddRange(new object[] { 10, 10, 0 });
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
@@ -106,6 +112,25 @@ public partial class CGameServer
         m_DuobaoDraws[link.UserID] = draws + num;
         reply.Add(0);
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: type, the chest's draws. A chest reached by the role's draws and not taken yet pays
+    /// its good into the bag. Answer: the chest's draws, 1 taken (0 not).
+    /// </summary>
+    void OnDuobaoChest(CServerLink link, List<object> units)
+    {
+        int need = Arg(units, 2), draws;
+        m_DuobaoDraws.TryGetValue(link.UserID, out draws);
+        bool bTaken = need > 0 && 0 == need % DUOBAO_CHEST_DRAWS && need <= 5 * DUOBAO_CHEST_DRAWS && draws >= need
+            && PerRole(m_DuobaoChests, link.UserID).Add(need);
+        if (bTaken)
+        {
+            AddToBag(link.UserID, DUOBAO_CHEST_GOODS, 1);
+            SendItem(link, DUOBAO_CHEST_GOODS);
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_GETEXITEM_ACK, need,
+            PerRole(m_DuobaoChests, link.UserID).Contains(need) ? 1 : 0));
     }
 
     /// <summary>
