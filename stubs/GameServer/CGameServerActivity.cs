@@ -167,7 +167,7 @@ public partial class CGameServer
                 data = new object[] { 0f, 1, 100f, 2, FIRST_WIN_GOODS + ";1|" };
                 break;
             case 48:
-                data = Join(new object[] { 0, 60, 0, 1 }, goods);
+                data = Join(new object[] { 0, 68, 0, 1 }, goods);
                 break;
             case 49:
                 data = new object[] { 1, 0, 0, 10, 7 };

@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the shop, the role's bag, gifts and the fruit machine (see
 // CGameServer). Goods are paid with the role's gold or diamonds; nothing is charged for real.
 using System.Collections.Generic;
+using System.Linq;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
@@ -104,6 +105,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_CLOSE_FORCE] = OnFruitClose;
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_GET_STORE_ITEMS] = (link, units) => SendMall(link);
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_BUY_ITEM] = OnMallBuy;
+        m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_GET_HOT_ITEM_LIST] = OnMallPopular;
     }
 
     Dictionary<int, int> Bag(long userID)
@@ -608,6 +610,22 @@ public partial class CGameServer
         SendMoney(link, acc);
         SendFruitCash(link, acc);
         SendMall(link);
+    }
+
+    /// <summary>
+    /// The integral mall's popularity prizes: its goods by how many were taken, most first. Answer:
+    /// 0 (the whole list), count, fields an entry (3), then for each: rank (from 0), config id, taken.
+    /// </summary>
+    void OnMallPopular(CServerLink link, List<object> units)
+    {
+        // A stable sort: goods taken as often keep the mall's order.
+        int[] order = Enumerable.Range(0, s_MallGoods.Length).OrderByDescending(i => s_MallGoods[i][6] - m_MallLeft[i]).ToArray();
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_FRUIT_SEND_HOT_ITEM_LIST, 0, order.Length, 3 };
+        for (int rank = 0; rank < order.Length; ++rank)
+        {
+            reply.AddRange(new object[] { rank, s_MallGoods[order[rank]][2], s_MallGoods[order[rank]][6] - m_MallLeft[order[rank]] });
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
 
     void SendFruitCash(CServerLink link, CAccount acc)
