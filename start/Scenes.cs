@@ -115,7 +115,12 @@ public static class CScenes
                 "btn_First:OnClkFirstRecharge", "btn_DayRecharge:OnClkDayRecharge", "btn_Activity:OnClkToActivity",
                 "btn_OnlineAward:OnClkOnlineReward", "btn_Idolshow:OnClkToIdols", "btn_Download:OnClkFullDown",
                 "btn_GetTili:OnClkGetEnergy" }, b => "uiRootMin/anchorRT/root/" + b)),
-            new string[] { Cam + "/wnd_Main/uiRootMin/anchorRT/root/btn_Download:GameObject.activeSelf=false" }));
+            new string[] { Cam + "/wnd_Main/uiRootMin/anchorRT/root/btn_Download:GameObject.activeSelf=false" },
+            // The top-left icons that wnd_Main's own script answers: the limited gift pack (shown while activity 48 is
+            // held), the activity posters (none are served) and the screenshot share.
+            Join(System.Array.ConvertAll(new string[] { "btnBuyGiftPackage:OnClickBuyGiftPackage", "btnActivityNotice:OnClickActivityNotice",
+                "btnShare:OnClickShare" }, b => Scripts(Cam + "/wnd_Main/uiRootMin/anchorLT/root/" + b.Substring(0, b.IndexOf(':')), "UIButtonMessage",
+                "target=" + Cam + "/wnd_Main", "functionName=" + b.Substring(b.IndexOf(':') + 1))))));
         EngineHost.RegisterInactivePrefab("wnd_Shop", Join(
             Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow"),
             Scripts(ShopList + "/PanelListView", "UIPanel", "clipRange=0,0,900,600"),

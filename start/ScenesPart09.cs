@@ -127,7 +127,8 @@ public static class CScenesPart09
             Buttons("Wnd_IdolShow", "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/man:ChooseWomanOrManData",
                 "Wnd_IdolShow/anchoCenter/main/Title 1/ChooseSex/woman:ChooseWomanOrManData", "Wnd_IdolShow/XXPanel/btn_camera:OnClkPhotoDeviceCamera",
                 "Wnd_IdolShow/XXPanel/btn_album:OnClkPhotoDevicePhotoLib", "Wnd_IdolShow/XXPanel/btn_cancel:OnClkCanclePhotoDevice"),
-            Buttons("Wnd_IdolShow/SubWnd_EditPhoto", "Wnd_IdolShow/SubWnd_EditPhoto/Panel/rootMin/btn_ok:OnClkOK"),
+            Buttons("Wnd_IdolShow/SubWnd_EditPhoto", "Wnd_IdolShow/SubWnd_EditPhoto/Panel/rootMin/btn_ok:OnClkOK",
+                "Wnd_IdolShow/SubWnd_EditPhoto/Panel/rootMin/btn_rechoose:OnClkRechoose"),
             Buttons("Wnd_IdolShow/SubWnd_ViewPhoto", "Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorRight/rootMin/btn_cancel:OnClkCancel")));
         EngineHost.RegisterPrefab("idolRow", "idolRow:uiIdolCellMng", "idolRow:DMListViewItem");
         // The gift window: two pages of eight gift cells, each a click to give it.

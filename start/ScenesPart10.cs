@@ -48,8 +48,13 @@ public static partial class CScenesPart10
             Join(new string[] { "1", "2", "3" }.Select(i => Button("wnd_task", "PanelShared/uiRootMin/uiRoot/wndOther/content/btn" + i, "OpenAward")).ToArray())));
         EngineHost.RegisterInactivePrefab("taskawardcell", "taskawardcell:uiAwardcell", "taskawardcell:DMListViewItem");
         // A daily task's row holds its three award cells.
-        EngineHost.RegisterInactivePrefab("taskitemother", "taskitemother:uiTaskItemOther", "taskitemother:DMListViewItem",
-            "taskitemother/gift1:uiAwardcell", "taskitemother/gift2:uiAwardcell", "taskitemother/gift3:uiAwardcell");
+        EngineHost.RegisterInactivePrefab("taskitemother", Join(new string[] { "taskitemother:uiTaskItemOther", "taskitemother:DMListViewItem",
+                "taskitemother/gift1:uiAwardcell", "taskitemother/gift2:uiAwardcell", "taskitemother/gift3:uiAwardcell",
+                "taskitemother/button/btn_UnDo:GameObject.activeSelf=false" },
+            // Its state's button: go where the task is done, take the award, or (taken) nothing more.
+            Button("taskitemother", "button/btn_Go", "OnButtonClicked"),
+            Button("taskitemother", "button/btn_CanGet", "OnButtonClicked"),
+            Button("taskitemother", "button/btn_Getted", "OnButtonClicked")));
         // The recharge list shows rows 160 high (two goods each) in its clip.
         EngineHost.RegisterInactivePrefab("wnd_recharge", Join(new string[] { "wnd_recharge:uiRechargeNew" },
             List("wnd_recharge/RechargeCellList", "Dualcurrency/NewRechargeRow"),
@@ -97,7 +102,14 @@ public static partial class CScenesPart10
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_FamilyPing", "OnClkPing"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_Follow", "OnClkFollow"),
             CScenesPart09.PasswordBox("wnd_card/SubWnd_Main/viewCard/uiPasswordCheck"),
+            Button("wnd_card/SubWnd_Main/viewCard", "panel1/wnd/subWndOther/Btn_Prise", "OnClkPrise"),
+            // The edit page's name opens the rename box; its eight photo slots upload or show a photo.
+            Button("wnd_card/SubWnd_Main/editCard", "panel1/wndRoot/info/label(nickname)", "OnClkShowChangeName"),
+            Join(System.Linq.Enumerable.Range(0, 8).Select(i => Join(new string[] { "wnd_card/SubWnd_Main/editCard/panel1/wndRoot/album/photo" + i + ":uiPhotoItem" },
+                Button("wnd_card/SubWnd_Main/editCard", "panel1/wndRoot/album/photo" + i + "/btn_Submit0", "OnClkPhotoEdit"),
+                Button("wnd_card/SubWnd_Main/editCard", "panel1/wndRoot/album/photo" + i + "/btn_ShowPhoto", "OnClkPhotoView" + i))).ToArray()),
             Button("wnd_card/SubWnd_EditPhoto", "Panel/rootMin/btn_ok", "OnClkOK"),
+            Button("wnd_card/SubWnd_EditPhoto", "Panel/rootMin/btn_rechoose", "OnClkRechoose"),
             Button("wnd_card/SubWnd_ViewPhoto", "Panel/anchorRight/rootMin/btn_cancel", "OnClkCancel"),
             Join(System.Linq.Enumerable.Range(0, 8).Select(i => Button("wnd_card/SubWnd_Main/viewCard", "panel1/wnd/infomation/album/photo" + i, "OnClkPhotoView" + i)).ToArray())));
         EngineHost.RegisterInactivePrefab("wnd_onlineaward", new string[] { "wnd_onlineaward:uiOnlineAward" }.Concat(
@@ -129,6 +141,13 @@ public static partial class CScenesPart10
             "helpcell_special/root/award3:UIHelpCell_Special_Column");
         EngineHost.RegisterInactivePrefab("wnd_integralranking", List("wnd_integralranking/list", "integralitem"));
         EngineHost.RegisterInactivePrefab("integralitem", "integralitem:IntegralItem", "integralitem:DMListViewItem");
+        // The integral mall's popularity prizes (page 102) and the role's orders (page 103: no row of the
+        // prefab reads an order), and the machine's waiting cover (page 201), shown while joining or leaving.
+        EngineHost.RegisterInactivePrefab("wnd_fruitmachinepopaward", List("wnd_fruitmachinepopaward/list", "popawarditem"));
+        EngineHost.RegisterInactivePrefab("popawarditem", "popawarditem:uiIntergraPopAwardItem", "popawarditem:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("wnd_fruitmachinemyorder", "wnd_fruitmachinemyorder/list:DMListView",
+            "wnd_fruitmachinemyorder/list:UIPanel.clipRange=0,0,900,600");
+        EngineHost.RegisterInactivePrefab("wnd_waitting");
         // The pop-up that shows a currency gained before the top bar counts it up.
         EngineHost.RegisterPrefab("uicurrencyget", "uicurrencyget:uiMyCurrencyGet");
         EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward",
@@ -136,9 +155,21 @@ public static partial class CScenesPart10
             .Concat(System.Linq.Enumerable.Range(1, 14).Select(i => "wnd_indiana/uiRootMin/left/BAO/item" + i + ":uiLotteryItem"))
             .Concat(System.Linq.Enumerable.Range(1, 5).Select(i => "wnd_indiana/uiRootMin/right/baoxiang/" + i + ":uiBoxItem"))
             // The draw's result window closes with its button (the top bar's currencies wait for it).
-            .Concat(Button("wnd_indiana/uiRootMin/result", "btnClose", "OnClose")).ToArray());
+            .Concat(Button("wnd_indiana/uiRootMin/result", "btnClose", "OnClose"))
+            // A chest's pop-up: its background hides it, its first button takes the chest (when reached) and closes, its second draws once.
+            .Concat(Button("wnd_indiana/uiRootMin/reward", "bg", "OnBgClick"))
+            .Concat(Button("wnd_indiana/uiRootMin/reward", "BUTTON 1", "OnClose"))
+            .Concat(Button("wnd_indiana/uiRootMin/reward", "BUTTON 2", "OnConfirm")).ToArray());
         EngineHost.RegisterInactivePrefab("wnd_lotteryshop", List("wnd_lotteryshop/BAO/List", "lotteryshopitem"));
         EngineHost.RegisterInactivePrefab("lotteryshopitem", "lotteryshopitem:uiLotteryShopItem", "lotteryshopitem:DMListViewItem");
+        // A good looked at (as a shop row tapped): a prop's detail (page 144), or a clothing tried on in the full-screen
+        // preview (page 125), which turns the lobby's UI camera off and takes its background's tap with its own.
+        EngineHost.RegisterInactivePrefab("wnd_propsdetail");
+        EngineHost.RegisterInactivePrefab("wnd_firstrechargedisplay", "wnd_firstrechargedisplay/PreviewCamera:UICamera");
+        // The limited gift pack (page 142, activity 48, from the lobby's icon): its goods in a row.
+        EngineHost.RegisterInactivePrefab("wnd_buygiftpackage", List("wnd_buygiftpackage/ItemList", "buygiftpackagecell"));
+        EngineHost.RegisterInactivePrefab("buygiftpackagecell", "buygiftpackagecell:uiBuyGiftPackageCell", "buygiftpackagecell:DMListViewItem",
+            "buygiftpackagecell/jiangli1:uiItemIcon");
         Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
         Activity(2, "uiActivityFstRecharge", "BtnRoot/GetRoot:OnClickAccept");
         Activity(3, "uiNewPlayerPackage", "btn_accept:OnAcceptAward");
@@ -171,6 +202,11 @@ public static partial class CScenesPart10
             Button(wnd, "Root/anchorRB/btn_Contact", "OnClkContact"),
             Button(at + "/root/SubmitUI", "Button/send", "SubmitQuestion"),
             Button(at + "/root/SubmitUI", "Button/feedback", "MyQuestionClicked"),
+            // The question's type boxes.
+            Button(at + "/root/SubmitUI", "selection/bug", "SelectTypeBug"),
+            Button(at + "/root/SubmitUI", "selection/Complaint", "SelectTypeComplaint"),
+            Button(at + "/root/SubmitUI", "selection/Proposal", "SelectTypeProposal"),
+            Button(at + "/root/SubmitUI", "selection/Other", "SelectTypeOther"),
             Button(at + "/root/ChatList", "Button/send", "SubmitReply"),
             // Back one level (thread, list, form, closed), and the thread's own back to the list.
             Button(at, "root/btnClose", "OnClose"),
