@@ -252,7 +252,7 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(enumAwardState.Accepted, ((CActivityOnlineAward)CActivityManager.GetInstance().GetActivityDetail(5)).GetAwardInfoByIndex(0).AwardState);
     }
 
-    // A question is written and sent from the settings window's contact page, shows in the list of
+    // A question is written and sent (of the type chosen) from the settings window's contact page, shows in the list of
     // the role's questions (not another role's), its thread is read, and a reply typed there is sent and shows in it.
     [Fact]
     public void QuestionWrittenSubmittedItsThreadReadAndReplied()
@@ -266,12 +266,14 @@ public class Part10ActivitiesTests : IDisposable
             UICamera.Click(wnd.transform.Find("Root/anchorRB/btn_Contact").gameObject);
             Transform contact = wnd.transform.Find("ContactCustomer");
             contact.Find("root/SubmitUI/bugContent").GetComponent<UIInput>().value = "The music stops";
+            UICamera.Click(contact.Find("root/SubmitUI/selection/Complaint").gameObject);
             UICamera.Click(contact.Find("root/SubmitUI/Button/send").gameObject);
             Assert.True(Frames(() => !contact.gameObject.activeSelf));
             UICamera.Click(wnd.transform.Find("Root/anchorRB/btn_Contact").gameObject);
             UICamera.Click(contact.Find("root/SubmitUI/Button/feedback").gameObject);
             DMListView list = contact.Find("ListRoot/QuestionList").GetComponent<DMListView>();
             Assert.True(Frames(() => 1 == list.GetCount() && "The music stops" == list.GetChild(0).Find("root/content").GetComponent<UILabel>().text));
+            Assert.Equal(QuestionType.Complaint, CQuestionManger.GetInstance().GetQuestionList()[0].QuestionType);
             UICamera.Click(list.GetChild(0).Find("root").gameObject);
             DMListView thread = contact.Find("ListRoot/ChatItemList").GetComponent<DMListView>();
             Assert.True(Frames(() => 1 == thread.GetCount()));
@@ -364,7 +366,7 @@ public class Part10ActivitiesTests : IDisposable
 
     // The fruit machine, opened from the lobby's lottery button, takes bets on its eight fruits; the
     // server runs it and the result window shows the winnings, the machine the gold now; its history
-    // shows the run (every role's and the role's own bets) and its ranking the role's score.
+    // shows the run (every role's and the role's own bets) and its ranking the role's score; its shop's popularity prizes list the mall's goods.
     [Fact]
     public void FruitMachineBetsRunsAndShowsWinningsHistoryAndRanking()
     {
@@ -395,6 +397,11 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => 1 == ranks.GetCount()));
         Assert.Equal("p10fruit 1", ranks.GetChild(0).transform.Find("name").GetComponent<UILabel>().text + " "
             + ranks.GetChild(0).transform.Find("integral").GetComponent<UILabel>().text);
+        // The machine's shop, its integral mall, shows the popularity prizes: the mall's two goods.
+        UICamera.Click(wnd.Find("ROOT/anchor/button/btnShop").gameObject);
+        Assert.True(Frames(() => null != EngineHost.Find(Cam + "/wnd_FruitMachineIntegralMall")));
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_FruitMachineIntegralMall/uiRootBoth/AnchorRight/popularityPrizeBtn"));
+        Assert.True(Frames(() => 2 == EngineHost.Find(Cam + "/wnd_FruitMachinePopAward/list")?.GetComponent<DMListView>().GetCount()));
     }
 
     // A level gained in the lobby opens the level-up window with the stand-in's awards of that level;
@@ -430,7 +437,8 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The pet window shows the role's pet and its model, which a drag turns; eating spends its energy
-    // for a material; an energy purchase (it costs diamonds, which the role lacks) is refused; potions raise its level.
+    // for a material; an energy purchase (it costs diamonds, which the role lacks) is refused; potions raise its level;
+    // its name tapped renames it.
     [Fact]
     public void PetShownTurnedEatsEnergyAndAnUnpaidEnergyPurchaseIsRefused()
     {
@@ -483,6 +491,10 @@ public class Part10ActivitiesTests : IDisposable
             Assert.True(Frames(() => paid ? 2 == CPetManager.GetInstance().GetCurrentSelectPet().Level
                 : "Not enough gold or diamonds." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text));
         }
+        UICamera.Click(pet.Find("UIPetMain/Pet/title/PetName").gameObject);
+        EngineHost.Find(Cam + "/wnd_ChangeName/Panel/root/Min/Button/Input/inputbox").GetComponent<UILabel>().text = "Fluffy";
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_ChangeName/Panel/root/Min/Button/Confirm"));
+        Assert.True(Frames(() => "Fluffy" == pet.Find("UIPetMain/Pet/title/PetName").GetComponent<UILabel>().text));
     }
 
     // The wish fountain shows its free wishes; a free gold wish brings a prize, shown in the result panel.
