@@ -147,7 +147,8 @@ public static class CScenesPart09
                 Idols + "YQ/hitRank:ClkShowHitRankList", Idols + "YQ/top10:ClkShowTop10", Idols + "YQ/wodsc:ClkShowCollect",
                 Idols + "TitleTop10/previous:Top10ListPre", Idols + "TitleTop10/next:Top10ListNext", Idols + "btn_refresh:Refresh", Idols + "btn_search:ChangeSearchPanel",
                 "Wnd_IdolShow/Search/RealSearch/main/btn_ok:SearchId", Idols + "btn_rule:OnShowRule", "Wnd_IdolShow/Pop_Describe/uiRootMin/btn_close:CloseRulePanel"),
-            Buttons("Wnd_IdolShow/SubWnd_EditPhoto", "Wnd_IdolShow/SubWnd_EditPhoto/Panel/rootMin/btn_ok:OnClkOK"),
+            Buttons("Wnd_IdolShow/SubWnd_EditPhoto", "Wnd_IdolShow/SubWnd_EditPhoto/Panel/rootMin/btn_ok:OnClkOK",
+                "Wnd_IdolShow/SubWnd_EditPhoto/Panel/rootMin/btn_rechoose:OnClkRechoose"),
             Buttons("Wnd_IdolShow/SubWnd_ViewPhoto", "Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorRight/rootMin/btn_cancel:OnClkCancel")));
         EngineHost.RegisterPrefab("idolRow", "idolRow:uiIdolCellMng", "idolRow:DMListViewItem", "idolRow:BoxCollider.center=0,-50,0", "idolRow:BoxCollider.size=900,100,1");
         // The gift window: two pages of eight gift cells, each a click to give it.
