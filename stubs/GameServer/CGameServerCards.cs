@@ -149,8 +149,9 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// The card of the user asked for: count, then (field id, value) pairs: user id, name, sex, level
-    /// and the fields the role has set; then the titles it owns (every role has title 1, the
+    /// The card of the user asked for: count, then (field id, value) pairs: user id, name, sex, level,
+    /// its praises and whether the asker may praise it (another role, under the most), and the fields
+    /// the role has set; then the titles it owns (every role has title 1, the
     /// newcomer's); then its photo list.
     /// </summary>
     void OnCardInfo(CServerLink link, List<object> units)
@@ -161,7 +162,9 @@ public partial class CGameServer
         {
             return;
         }
-        List<object> pairs = new List<object> { 1, userID, 2, acc.Name ?? "", 3, (int)acc.Sex, 6, 1 };
+        int praises = PerRole(m_IdolPraises, userID).Count;
+        List<object> pairs = new List<object> { 1, userID, 2, acc.Name ?? "", 3, (int)acc.Sex, 6, 1,
+            11, praises, 12, userID != link.UserID && praises < IDOL_MAX_PRAISES ? 1 : 0 };
         foreach (KeyValuePair<int, object> field in Card(userID))
         {
             pairs.Add(field.Key);

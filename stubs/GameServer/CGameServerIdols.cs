@@ -165,8 +165,9 @@ public partial class CGameServer
     /// <summary>
     /// A role praises another (from the idol show or the other's card). Request: the role (then 1,
     /// the idol show's count). Up to the day's most (1545) each praise adds one to the role's
-    /// praises and popularity; past it, none. Answer: the present (1 praise), the role, the
-    /// popularity added, its praises now.
+    /// praises and popularity; past it, none. Answer to the idol show: the present (1 praise), the
+    /// role, the popularity added, its praises now; to the card (no count): the result, 0 praised or
+    /// 1 past the most.
     /// </summary>
     void OnPraise(CServerLink link, List<object> units)
     {
@@ -180,6 +181,11 @@ public partial class CGameServer
         if (0 != added)
         {
             praises.Add(link.UserID);
+        }
+        if (units.Count < 3)
+        {
+            link.Send(Custom((int)CustomServer.CustomServer_PRISE_PLAYER_RESULT, 1 - added));
+            return;
         }
         link.Send(Custom((int)CustomServer.CustomServer_Response_Ballot_Idol, 1, target, added, praises.Count));
     }
