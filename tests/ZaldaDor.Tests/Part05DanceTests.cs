@@ -132,17 +132,19 @@ namespace ZaldaDor.Tests
         }
 
         // Classic keys in the stage scene: each queue's direction keys, then the judge key at its judge time
-        // (queue 1 on time, 2 a little late, 3 after a wrong key, 4 later still).
-        [Fact]
-        public void ClassicQueuesJudgeTheBeatPressAfterTheRightKeys()
+        // (queue 1 on time, 2 a little late, 3 after a wrong key, 4 later still); a score room's queues are its own sequence.
+        [Theory]
+        [InlineData(ENUM_PLAY_MODE.PLAY_MODE_NORMAL)]
+        [InlineData(ENUM_PLAY_MODE.PLAY_MODE_SCORE)]
+        public void ClassicQueuesJudgeTheBeatPressAfterTheRightKeys(ENUM_PLAY_MODE playMode)
         {
             EngineHost.Reset();
             CScenes.Register();
             SongOfTheList();
             SetRoomProperty("KeyMode", (int)ENUM_KEY_MODE.KEY_MODE_CLASSICS);
-            SetRoomProperty("PlayMode", (int)ENUM_PLAY_MODE.PLAY_MODE_NORMAL);
+            SetRoomProperty("PlayMode", (int)playMode);
             CDanceModeManager.KeyMode = ENUM_KEY_MODE.KEY_MODE_CLASSICS;
-            CDanceModeManager.PlayMode = ENUM_PLAY_MODE.PLAY_MODE_NORMAL;
+            CDanceModeManager.PlayMode = playMode;
             CRoot.GetInstance().SetLoadingSceneName("stage");
             CAnimSystem movie = CRoot.GetInstance().GetMovieSystem();
             movie.DelSequenceAll();
@@ -172,6 +174,9 @@ namespace ZaldaDor.Tests
                 Press(beat);
             }
             RunTo(16f);
+            // The stage made the qualifying manager, which asks for its config as it is made: here, with no server, a later
+            // test's ladder would never have it.
+            typeof(CQualifyingManager).GetField("s_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 
             CBeatKeyManager mgr = IHelp.GetBeatKeyManager();
             BeatKeyResult total = mgr.GetCtrlNode().GetBeatkeyTotalResult();
