@@ -204,6 +204,8 @@ public static class CScenes
             Scripts(Root + "/Camera", "UICamera"),
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
+            CScenesPart05.ModePanels(Root + "/Camera/GameStage"),
+            Scripts(Root, "DMUIContainer"),
             Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage")));
         CScenesPart05.Register();
         CScenesPart07a.Register();

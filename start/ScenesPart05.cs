@@ -23,5 +23,35 @@ public static class CScenesPart05
         // The result window: my score, a row per role (the slot is the name's fifth character) and the return button.
         EngineHost.RegisterInactivePrefab(Result, new string[] { Result + "/score:uiDanceScoreMyScore", Result + "/score/earnings:uiDanceRevenue", Result + "/score/btn_Return:uiDanceScoreReturn" }
             .Concat(Enumerable.Range(0, 4).Select(i => Result + "/score/role" + i + ":uiDanceScorePlayerScore")).ToArray());
+        // The song banner at a song's start (page 73).
+        EngineHost.RegisterPrefab("wnd_MusicInfo", "wnd_MusicInfo:uiMusicInfo");
+        // The props bar of a dance (CGameMain.OnStartDanceGame makes it): three prop slots and four emotes, each sent to the room.
+        // Saved inactive: its slots' Awake reads what their page init finds.
+        const string Props = "UIprops", Face = Props + "/Panel/uiRootMin/anchorRB/root/faceRoot/face";
+        EngineHost.RegisterInactivePrefab(Props, new string[] { Props + ":uiPropEquipInDance" }
+            .Concat(new string[] { "icon1", "icon11", "icon111" }.Select(i => Props + "/Panel/uiRootMin/anchorLB/root/props/" + i + ":uiEquipItemInDance"))
+            .Concat(CScenesPart09.Buttons(Props, Face + "0:OnClkFace0", Face + "1:OnClkFace1", Face + "2:OnClkFace2", Face + "3:OnClkFace3")).ToArray());
+    }
+
+    // The stage's mode panels under GameStage/Panel, one shown by play mode: the normal and battle stages with their section
+    // rankings, the teams' hearts and cards, the score seats, and the PVE overlay (saved hidden: a PVE stage shows it) with its
+    // pause button and pause window (restart, resume, quit); the crowns that a section won lights are saved hidden.
+    public static string[] ModePanels(string stage)
+    {
+        string p = stage + "/Panel/", heart = p + "DanceModeHeart/anchorTop/root/", pve = p + "GameStagePVE", pause = pve + "/pauseWnd/uiRootMain/";
+        string[] ranked = { "DanceModeNormal", "DanceModeBattle" };
+        return new string[] { p + "DanceModeNormal:uiDanceModeNormal", p + "DanceModeNormal/uiRootMin/anchorTop/GameStage1:GameStage1",
+                p + "DanceModeBattle:uiDanceModeBattle", p + "DanceModeHeart:uiDanceModeHeart", heart + "teamBlue:GameStageHeart", heart + "teamRed:GameStageHeart",
+                heart + "teamBlue/roleBlue0:GameStageRoleHeart", heart + "teamBlue/roleBlue1:GameStageRoleHeart", heart + "teamRed/roleRed0:GameStageRoleHeart",
+                heart + "teamRed/roleRed1:GameStageRoleHeart", p + "DanceModeScore:uiDanceModeScore", pve + ":GameStagePVE", pve + ":GameObject.activeSelf=false",
+                pve + "/pauseWnd:GameObject.activeSelf=false" }
+            .Concat(CScenesPart09.Buttons(pve, pve + "/anchorTopRight/uiRootMin/btn_Pause:OnClkShowPauseWnd", pause + "btn_Restart:OnClkRestartPVE",
+                pause + "btn_Resume:OnClkResumePVE", pause + "btn_Quit:OnClkQuitPVE"))
+            .Concat(ranked.SelectMany(m => new string[] { p + m + "/uiRootMin/anchorTop/GameStage0:GameStage0", p + m + "/uiRootMin/anchorLeft/StageRanking:GameStageSectionResult" }
+                .Concat(Enumerable.Range(1, 4).Select(i => p + m + "/uiRootMin/anchorLeft/StageRanking/ranking" + i + ":GameStageSectionRole"))))
+            .Concat(Enumerable.Range(0, 5).Select(i => p + "DanceModeBattle/uiRootMin/anchorBottom/scoreRoot/score" + i + ":GameObject.activeSelf=false"))
+            .Concat(Enumerable.Range(0, 3).Select(i => p + "DanceModeNormal/uiRootMin/anchorBottom/scoreRoot/score" + i + ":GameObject.activeSelf=false"))
+            .Concat(Enumerable.Range(0, 4).Select(i => p + "DanceModeScore/uiRootMin/anchorTop/root/group" + i + ":GameStageRoleScore"))
+            .ToArray();
     }
 }

@@ -117,7 +117,7 @@ public static class CScenesPart08
         // The wedding room: the couple's room window, the scene's tick, the return to the lobby and the storyboard's control.
         const string Cam = "UI Root/Camera", Wedding = Cam + "/Wnd_WaittingMarriage", RB = "MainUI/uiRootMin/anchorRB/";
         EngineHost.RegisterScene("marriage", Join(new[] { "UI Root:CScenePages", Cam + ":UICamera", "GameMain:CSceneTick",
-                "LogicRoot:uiMarryRoomReturn", Wedding + ":uiMarryRoom" },
+                "LogicRoot:uiMarryRoomReturn", Wedding + ":uiMarryRoom", "UI Root:DMUIContainer" },
             Scripts("LogicRoot", "CMarriageCtrl", "StoryBoard=LogicRoot/StoryBoard", "CameraUI=" + Cam, "Camera3D=Scene3D/Camera"),
             Buttons(Wedding, RB + "Btn_Start:OnStartMarry", RB + "Btn_Bless:OnBless", RB + "Btn_invite:OnClkShowInvite", RB + "Btn_Joyful:OnClickShowCandy",
                 "ShortcutMenu/anchorTR/btn_Bag:OpenBag", "ShortcutMenu/anchorTR/btn_Shop:OpenShop", "MainUI/uiRootMin/anchorTL/btn_return:OnClick")));

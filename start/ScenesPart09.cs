@@ -12,6 +12,7 @@ public static class CScenesPart09
         EngineHost.RegisterScene("waitingroom", Join(
             new string[] { "UI Root:CScenePages", Cam + ":UICamera", "GameMain:CSceneTick", Room + ":uiWaitingRoom", Chat + ":uiWaitingRoomChat",
                 Chat + "/root/Input_Other:UIInput", Main + "/anchorTL/btn_Return:uiDanceScoreReturn" },
+            PropsBar(Room + "/MainUI/PropsEquipBar"), new string[] { "UI Root:DMUIContainer" },
             Buttons(Room, Main + "/anchorRB/Btn_Ready:OnReadyClked", Main + "/anchorRB/Btn_Start:OnStartDance",
                 Main + "/anchorTR/btnRoomSetting:OnClkShowRoomSetting", Main + "/anchorTop/btnChooseMusic:OnClkChooseMusic",
                 Main + "/anchorTop/btnChooseScene:OnClkChooseScene", Main + "/anchorTop/btnChooseMode:OnClkChooseMode",
@@ -150,7 +151,7 @@ public static class CScenesPart09
     }
 
     // Buttons ("path:message") whose click sends the message to the target.
-    static string[] Buttons(string target, params string[] buttons)
+    internal static string[] Buttons(string target, params string[] buttons)
     {
         System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
         foreach (string b in buttons)
@@ -160,6 +161,17 @@ public static class CScenesPart09
             list.Add(at + ".functionName=" + b.Substring(b.IndexOf(':') + 1));
         }
         return list.ToArray();
+    }
+
+    // The props bar at BAR: its three props (each a button to put it on or take it off); a tap on the small bar opens the full
+    // one, a tap on the background (saved hidden) closes it.
+    static string[] PropsBar(string bar)
+    {
+        string props = bar + "/uiRootMin/anchorRB/props/";
+        return Join(new string[] { bar + ":uiPropEquipList", bar + "/uiRootBoth/bk:GameObject.activeSelf=false" },
+            Join(System.Array.ConvertAll(new string[] { "", "1", "2" }, i => Join(new string[] { props + "panel2/PropsEquipItem" + i + ":uiPropEquipItem" },
+                Buttons(props + "panel2/PropsEquipItem" + i, props + "panel2/PropsEquipItem" + i + "/btn:OnEquipOrNo")))),
+            Buttons(bar, props + "propsPanel1:OnToFull", bar + "/uiRootBoth/bk:OnToSmall"));
     }
 
     // A locked room's password box at PWD (saved inactive): its input, confirm and close.

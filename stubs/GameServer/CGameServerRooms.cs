@@ -18,6 +18,8 @@ public partial class CGameServer
         public int RoomType;
         public List<long> Members = new List<long>();
         public List<long> Ready = new List<long>();
+        // Each member's seat (its PosPoint).
+        public Dictionary<long, int> Seats = new Dictionary<long, int>();
         // The host, the song (101: the beat map in data/SoundInfo), its level, the stage, play and key modes, 2 while dancing.
         public long Host;
         public int MusicId = 101, MusicLevel = 1, StageModel = 1, PlayMode, KeyMode, State;
@@ -187,7 +189,22 @@ public partial class CGameServer
     {
         CAccount acc = FindUser(id);
         return Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(id).Short(1).Int(0), "Name", acc.Name, "Sex", (int)acc.Sex, "RoomId", room.ID,
-            "ReadyState", room.Ready.Contains(id) ? 1 : 0);
+            "ReadyState", room.Ready.Contains(id) ? 1 : 0, "PosPoint", Seat(room, id));
+    }
+
+    // A member's seat, kept while it stays: the first that no other member holds. It is where the role stands, and its card
+    // and score seat on the stage.
+    static int Seat(CRoomState room, long id)
+    {
+        int seat;
+        if (!room.Seats.TryGetValue(id, out seat))
+        {
+            for (seat = 0; room.Seats.ContainsValue(seat); ++seat)
+            {
+            }
+            room.Seats[id] = seat;
+        }
+        return seat;
     }
 
     // A property stream: count, then each property's index in the table and its value.
@@ -382,6 +399,7 @@ public partial class CGameServer
                 if (room.Members.Remove(userID))
                 {
                     room.Ready.Remove(userID);
+                    room.Seats.Remove(userID);
                     SendToRoom(room, Msg(enumS2C.SERVER_REMOVE_OBJECT).Long(userID));
                     if (room.Host == userID && 0 < room.Members.Count)
                     {

@@ -25,6 +25,21 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_LOAD_COMPLETE] = OnLoadComplete;
         m_CustomHandlers[(int)CustomClient.CustomClient_MusicSectionResult] = OnSectionScore;
         m_CustomHandlers[(int)CustomClient.CustomClient_MusicSectionResult_EN] = OnSectionScore;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_BROADCAST_MSG] = OnDanceBroadcast;
+    }
+
+    /// <summary>
+    /// A dancer's broadcast to its room (106: kind, user id, value). An emote (kind 2, its number) goes to the room's other
+    /// members as a broadcast line of that kind with the dancer's name and the emote's number.
+    /// </summary>
+    void OnDanceBroadcast(CServerLink link, List<object> units)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        if (null == room || (int)CCustomMsgBroadCastID.BroadCastID_UseDanceFace != Arg(units, 1))
+        {
+            return;
+        }
+        SendToRoom(room, Custom((int)CustomServer.CustomServer_CUSTOMMSG_BROADCAST_MSG, Arg(units, 1), FindUser(link.UserID).Name, Arg(units, 3).ToString()), link.UserID);
     }
 
     CDance DanceOf(CRoomState room)

@@ -22,6 +22,8 @@ namespace ZaldaDor.Tests
         public CNetHarness()
         {
             EngineHost.Reset();
+            // The other roles a former test left on its stage go, as the stage's return takes them (a room's stage waits for each).
+            IHelp.GetSceneManager().DestroyRoles();
             m_Server.Start(0, 0);
             m_Net = CRoot.GetInstance().GetNetControl();
             m_Net.Link("127.0.0.1", m_Server.TcpPort);

@@ -242,11 +242,13 @@ namespace ZaldaDor.Tests
         // From the room to the result: the host alone picks song 101 in the song window (a newcomer's room plays
         // it easy), the play mode in the mode window, and starts it; on the stage the keys are tapped as in the
         // short-song test; the stand-in's section and end results bring the result window with the song, the
-        // role's name and score (score mode's one part also its best combo, under its column's title).
+        // role's name and score (score mode's one part also its best combo, battle mode the sections won, under their column's
+        // title); the battle panel's crown shows the sections won.
         [Theory]
-        [InlineData(null, "")]
-        [InlineData("btnModePaopaoCrown", "6")]
-        public void RoomSongIsDancedToTheResultWindow(string mode, string maxCombo)
+        [InlineData(null, "", "")]
+        [InlineData("btnModePaopaoCrown", "6", "Best combo")]
+        [InlineData("btnModePaopaoBattle", "", "Sections won")]
+        public void RoomSongIsDancedToTheResultWindow(string mode, string maxCombo, string column)
         {
             using (CNetHarness h = new CNetHarness())
             {
@@ -270,7 +272,8 @@ namespace ZaldaDor.Tests
                 Assert.Equal("Dancer", row.Find("root/LabelName").GetComponent<UILabel>().text);
                 Assert.Equal("530", row.Find("root/LabelScore").GetComponent<UILabel>().text);
                 Assert.Equal(maxCombo, row.Find("root/numberPerfect").GetComponent<UILabel>().text);
-                Assert.Equal(null == mode ? "" : "Best combo", EngineHost.Find("DanceScoreRoot/score/static/SpriteResultAllBG/type").GetComponent<UILabel>().text);
+                Assert.Equal(column, EngineHost.Find("DanceScoreRoot/score/static/SpriteResultAllBG/type").GetComponent<UILabel>().text);
+                Assert.Equal("btnModePaopaoBattle" == mode, EngineHost.Find(Cam + "GameStage/Panel/DanceModeBattle/uiRootMin/anchorBottom/scoreRoot/score1").activeSelf);
                 Assert.Equal("First Step", EngineHost.Find("DanceScoreRoot/score/Label Song").GetComponent<UILabel>().text);
                 Assert.False(EngineHost.Find("DanceScoreRoot/score/role1").activeSelf);
                 Assert.Equal("+100 ", EngineHost.Find("DanceScoreRoot/score/earnings/exp/Label exp").GetComponent<UILabel>().text);

@@ -134,6 +134,13 @@ public class Part09RoomsTests : IDisposable
         Click(Room + "anchorRB/Btn_Start");
         Assert.True(guest.Has((int)CustomServer.CustomServer_CUSTOMMSG_RESTART_GAME));
         Assert.True(Frames(1, () => InLevel("stage")));
+        // The guest loads too: the song starts (the roles' entry and the banner take 10 s), and the host's emote on its props bar
+        // (up a frame on) reaches the guest with the host's name.
+        guest.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOAD_COMPLETE);
+        Assert.True(Frames(200, () => null != EngineHost.Find(Cam + "/uiEquipProp")));
+        Frames(1);
+        Click("uiEquipProp/Panel/uiRootMin/anchorRB/root/faceRoot/face0");
+        Assert.True(Frames(1, () => guest.Got(CustomServer.CustomServer_CUSTOMMSG_BROADCAST_MSG, u => "p09host" == (string)u[2])));
 
         // The result window's continue (101, as its countdown ends) goes back through the lobby into the room, the guest there.
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
