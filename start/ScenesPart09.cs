@@ -96,7 +96,11 @@ public static class CScenesPart09
             Buttons("wnd_PlayMode", "wnd_PlayMode/btn_pve:OnClkStartPVE", "wnd_PlayMode/btn_qualifying:OnCllStartLabbr",
                 "wnd_PlayMode/root/BTList/Btn_PVE:OnClickBt", "wnd_PlayMode/root/BTList/Btn_Laddr:OnClickBt")));
         const string Info = "wnd_PVE/Wnd_PVENEW_details";
-        EngineHost.RegisterPrefab("wnd_PVE", Join(new string[] { "wnd_PVE:ScenePersonalWndPVE", Info + ":uiLogicStageInfo", "wnd_PVE/ui_gift:uiLogicSectionAward" },
+        EngineHost.RegisterPrefab("wnd_PVE", Join(new string[] { "wnd_PVE:ScenePersonalWndPVE", Info + ":uiLogicStageInfo", "wnd_PVE/ui_gift:uiLogicSectionAward",
+                "wnd_PVE/ui_gift:GameObject.activeSelf=false", "wnd_PVE/Panel/PropsEquipBar:GameObject.activeSelf=false" }, PropsBar("wnd_PVE/Panel/PropsEquipBar"),
+            // The section's star award: its gift opens it, its claim asks for the award.
+            Buttons("wnd_PVE", "wnd_PVE/Panel/uiRootMin/anchorRB/gift/btn_Award:ShowSectionAward"),
+            Buttons("wnd_PVE/ui_gift", "wnd_PVE/ui_gift/uiRootMin/uiRoot/btnGetAward:OnGetAwardProc"),
             // Its return: from the stage info back to the sections, from there to the lobby (the stage info's own, shown where a stage cannot start, too).
             Buttons("wnd_PVE", "wnd_PVE/Panel/uiRootMin/anchorLeft/Btn_Pre:MovePreSection", "wnd_PVE/Panel/uiRootMin/anchorRight/Btn_Next:MoveNextSection",
                 "wnd_PVE/Panel/uiRootMin/anchorLT/btn_return:OnClkReturn", Info + "/Panel/uiRootMin/Btn_Return:OnClkReturn"),

@@ -1,5 +1,8 @@
 // Stand-in for the game's servers: the PVE stages a role has passed (see CGameServer).
 using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using UnityEngine;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
@@ -7,12 +10,15 @@ public partial class CGameServer
 {
     // Per role: each stage passed, its best stars and score.
     Dictionary<long, SortedDictionary<int, int[]>> m_PvePassed = new Dictionary<long, SortedDictionary<int, int[]>>();
+    // Per role: the sections whose star award it has taken.
+    Dictionary<long, HashSet<int>> m_PveAwards = new Dictionary<long, HashSet<int>>();
 
     void RegisterPve()
     {
         m_CustomHandlers[(int)CustomClient.CustomClient_PVE_GET_LIST] = OnPveList;
         m_CustomHandlers[(int)CustomClient.CustomClient_PVE_SET_RESULT] = OnPveResult;
         m_CustomHandlers[1505] = OnPveBegin;
+        m_CustomHandlers[(int)CustomClient.CustomClient_GET_PVE_AWARD] = OnPveAward;
     }
 
     /// <summary>
@@ -31,6 +37,52 @@ public partial class CGameServer
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+        SendPveAward(link, 1);
+    }
+
+    // The role's IsPVEAward<section>: 1 once the section's star award is taken.
+    void SendPveAward(CServerLink link, int section)
+    {
+        link.Send(Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID), "IsPVEAward" + section, PerRole(m_PveAwards, link.UserID).Contains(section) ? 1 : 0));
+    }
+
+    // The first row of a PVE file (data's text/PVE/FILE) that the path picks, or null.
+    static XmlElement PveRow(string file, string path)
+    {
+        XmlDocument doc = new XmlDocument();
+        doc.Load(Path.Combine(EngineHost.DataPath, "Localization", "CN_SIMPLIFIED", "text", "PVE", file));
+        return doc.SelectSingleNode(path) as XmlElement;
+    }
+
+    /// <summary>
+    /// A section's star award (1058, section): paid once, when each of the section's stages (pveCfg) has three stars: its
+    /// gift bag (pveAwardCfg's Map) goes into the bag and the role's IsPVEAward of the section turns 1; else nothing is paid.
+    /// </summary>
+    void OnPveAward(CServerLink link, List<object> units)
+    {
+        int section = Arg(units, 1);
+        XmlElement stages = PveRow("pveCfg.xml", "/pve/section[@id='" + section + "']"), map = PveRow("pveAwardCfg.xml", "/pveAward/Map[@Index='" + section + "']");
+        if (null == stages || null == map)
+        {
+            return;
+        }
+        lock (m_PvePassed)
+        {
+            SortedDictionary<int, int[]> passed = PerRole(m_PvePassed, link.UserID);
+            for (int stage = 1; stage <= int.Parse(stages.GetAttribute("stage_count")); ++stage)
+            {
+                int[] best;
+                if (!passed.TryGetValue(section * 10 + stage, out best) || best[0] < 3)
+                {
+                    return;
+                }
+            }
+        }
+        if (PerRole(m_PveAwards, link.UserID).Add(section))
+        {
+            PayGiftBag(link, map.GetAttribute("GitfBagName"));
+            SendPveAward(link, section);
+        }
     }
 
     /// <summary>
