@@ -12,6 +12,7 @@ public static class CScenesPart09
         EngineHost.RegisterScene("waitingroom", Join(
             new string[] { "UI Root:CScenePages", Cam + ":UICamera", "GameMain:CSceneTick", Room + ":uiWaitingRoom", Chat + ":uiWaitingRoomChat",
                 Chat + "/root/Input_Other:UIInput", Main + "/anchorTL/btn_Return:uiDanceScoreReturn" },
+            PropsBar(Room + "/MainUI/PropsEquipBar"), new string[] { "UI Root:DMUIContainer" },
             Buttons(Room, Main + "/anchorRB/Btn_Ready:OnReadyClked", Main + "/anchorRB/Btn_Start:OnStartDance",
                 Main + "/anchorTR/btnRoomSetting:OnClkShowRoomSetting", Main + "/anchorTop/btnChooseMusic:OnClkChooseMusic",
                 Main + "/anchorTop/btnChooseScene:OnClkChooseScene", Main + "/anchorTop/btnChooseMode:OnClkChooseMode",
@@ -99,7 +100,11 @@ public static class CScenesPart09
             Buttons("wnd_PlayMode", "wnd_PlayMode/btn_pve:OnClkStartPVE", "wnd_PlayMode/btn_qualifying:OnCllStartLabbr",
                 "wnd_PlayMode/root/BTList/Btn_PVE:OnClickBt", "wnd_PlayMode/root/BTList/Btn_Laddr:OnClickBt")));
         const string Info = "wnd_PVE/Wnd_PVENEW_details";
-        EngineHost.RegisterPrefab("wnd_PVE", Join(new string[] { "wnd_PVE:ScenePersonalWndPVE", Info + ":uiLogicStageInfo", "wnd_PVE/ui_gift:uiLogicSectionAward" },
+        EngineHost.RegisterPrefab("wnd_PVE", Join(new string[] { "wnd_PVE:ScenePersonalWndPVE", Info + ":uiLogicStageInfo", "wnd_PVE/ui_gift:uiLogicSectionAward",
+                "wnd_PVE/ui_gift:GameObject.activeSelf=false", "wnd_PVE/Panel/PropsEquipBar:GameObject.activeSelf=false" }, PropsBar("wnd_PVE/Panel/PropsEquipBar"),
+            // The section's star award: its gift opens it, its claim asks for the award.
+            Buttons("wnd_PVE", "wnd_PVE/Panel/uiRootMin/anchorRB/gift/btn_Award:ShowSectionAward"),
+            Buttons("wnd_PVE/ui_gift", "wnd_PVE/ui_gift/uiRootMin/uiRoot/btnGetAward:OnGetAwardProc"),
             // Its return: from the stage info back to the sections, from there to the lobby (the stage info's own, shown where a stage cannot start, too).
             Buttons("wnd_PVE", "wnd_PVE/Panel/uiRootMin/anchorLeft/Btn_Pre:MovePreSection", "wnd_PVE/Panel/uiRootMin/anchorRight/Btn_Next:MoveNextSection",
                 "wnd_PVE/Panel/uiRootMin/anchorLT/btn_return:OnClkReturn", Info + "/Panel/uiRootMin/Btn_Return:OnClkReturn"),
@@ -187,7 +192,7 @@ public static class CScenesPart09
     }
 
     // Buttons ("path:message") whose click sends the message to the target.
-    static string[] Buttons(string target, params string[] buttons)
+    internal static string[] Buttons(string target, params string[] buttons)
     {
         System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
         foreach (string b in buttons)
@@ -205,6 +210,17 @@ public static class CScenesPart09
         string at = path + ":UIButtonMessage";
         return new string[] { at, at + ".target=" + target, at + ".trigger=OnPress", at + ".functionName=" + press,
             at, at + ".target=" + target, at + ".trigger=OnRelease", at + ".functionName=" + release };
+    }
+
+    // The props bar at BAR: its three props (each a button to put it on or take it off); a tap on the small bar opens the full
+    // one, a tap on the background (saved hidden) closes it.
+    static string[] PropsBar(string bar)
+    {
+        string props = bar + "/uiRootMin/anchorRB/props/";
+        return Join(new string[] { bar + ":uiPropEquipList", bar + "/uiRootBoth/bk:GameObject.activeSelf=false" },
+            Join(System.Array.ConvertAll(new string[] { "", "1", "2" }, i => Join(new string[] { props + "panel2/PropsEquipItem" + i + ":uiPropEquipItem" },
+                Buttons(props + "panel2/PropsEquipItem" + i, props + "panel2/PropsEquipItem" + i + "/btn:OnEquipOrNo")))),
+            Buttons(bar, props + "propsPanel1:OnToFull", bar + "/uiRootBoth/bk:OnToSmall"));
     }
 
     // A locked room's password box at PWD (saved inactive): its input, confirm and close.

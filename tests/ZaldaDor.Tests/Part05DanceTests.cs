@@ -132,17 +132,19 @@ namespace ZaldaDor.Tests
         }
 
         // Classic keys in the stage scene: each queue's direction keys, then the judge key at its judge time
-        // (queue 1 on time, 2 a little late, 3 after a wrong key, 4 later still).
-        [Fact]
-        public void ClassicQueuesJudgeTheBeatPressAfterTheRightKeys()
+        // (queue 1 on time, 2 a little late, 3 after a wrong key, 4 later still); a score room's queues are its own sequence.
+        [Theory]
+        [InlineData(ENUM_PLAY_MODE.PLAY_MODE_NORMAL)]
+        [InlineData(ENUM_PLAY_MODE.PLAY_MODE_SCORE)]
+        public void ClassicQueuesJudgeTheBeatPressAfterTheRightKeys(ENUM_PLAY_MODE playMode)
         {
             EngineHost.Reset();
             CScenes.Register();
             SongOfTheList();
             SetRoomProperty("KeyMode", (int)ENUM_KEY_MODE.KEY_MODE_CLASSICS);
-            SetRoomProperty("PlayMode", (int)ENUM_PLAY_MODE.PLAY_MODE_NORMAL);
+            SetRoomProperty("PlayMode", (int)playMode);
             CDanceModeManager.KeyMode = ENUM_KEY_MODE.KEY_MODE_CLASSICS;
-            CDanceModeManager.PlayMode = ENUM_PLAY_MODE.PLAY_MODE_NORMAL;
+            CDanceModeManager.PlayMode = playMode;
             CRoot.GetInstance().SetLoadingSceneName("stage");
             CAnimSystem movie = CRoot.GetInstance().GetMovieSystem();
             movie.DelSequenceAll();
@@ -172,6 +174,9 @@ namespace ZaldaDor.Tests
                 Press(beat);
             }
             RunTo(16f);
+            // The stage made the qualifying manager, which asks for its config as it is made: here, with no server, a later
+            // test's ladder would never have it.
+            typeof(CQualifyingManager).GetField("s_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 
             CBeatKeyManager mgr = IHelp.GetBeatKeyManager();
             BeatKeyResult total = mgr.GetCtrlNode().GetBeatkeyTotalResult();
@@ -237,11 +242,13 @@ namespace ZaldaDor.Tests
         // From the room to the result: the host alone picks song 101 in the song window (a newcomer's room plays
         // it easy), the play mode in the mode window, and starts it; on the stage the keys are tapped as in the
         // short-song test; the stand-in's section and end results bring the result window with the song, the
-        // role's name and score (score mode's one part also its best combo, under its column's title).
+        // role's name and score (score mode's one part also its best combo, battle mode the sections won, under their column's
+        // title); the battle panel's crown shows the sections won.
         [Theory]
-        [InlineData(null, "")]
-        [InlineData("btnModePaopaoCrown", "6")]
-        public void RoomSongIsDancedToTheResultWindow(string mode, string maxCombo)
+        [InlineData(null, "", "")]
+        [InlineData("btnModePaopaoCrown", "6", "Best combo")]
+        [InlineData("btnModePaopaoBattle", "", "Sections won")]
+        public void RoomSongIsDancedToTheResultWindow(string mode, string maxCombo, string column)
         {
             using (CNetHarness h = new CNetHarness())
             {
@@ -265,7 +272,8 @@ namespace ZaldaDor.Tests
                 Assert.Equal("Dancer", row.Find("root/LabelName").GetComponent<UILabel>().text);
                 Assert.Equal("530", row.Find("root/LabelScore").GetComponent<UILabel>().text);
                 Assert.Equal(maxCombo, row.Find("root/numberPerfect").GetComponent<UILabel>().text);
-                Assert.Equal(null == mode ? "" : "Best combo", EngineHost.Find("DanceScoreRoot/score/static/SpriteResultAllBG/type").GetComponent<UILabel>().text);
+                Assert.Equal(column, EngineHost.Find("DanceScoreRoot/score/static/SpriteResultAllBG/type").GetComponent<UILabel>().text);
+                Assert.Equal("btnModePaopaoBattle" == mode, EngineHost.Find(Cam + "GameStage/Panel/DanceModeBattle/uiRootMin/anchorBottom/scoreRoot/score1").activeSelf);
                 Assert.Equal("First Step", EngineHost.Find("DanceScoreRoot/score/Label Song").GetComponent<UILabel>().text);
                 Assert.False(EngineHost.Find("DanceScoreRoot/score/role1").activeSelf);
                 Assert.Equal("+100 ", EngineHost.Find("DanceScoreRoot/score/earnings/exp/Label exp").GetComponent<UILabel>().text);
