@@ -109,6 +109,7 @@ public static class CScenesPart09
         const string Qf = "wnd_Qualifying/", Match = Qf + "match/uiRootMin/", Rank = Qf + "rankingList/uiRootMin/uiRoot/";
         EngineHost.RegisterInactivePrefab("wnd_Qualifying", Join(new string[] { "wnd_Qualifying:ScenePersonalQualifyingWnd", Qf + "match:uiQualifyingMatching",
                 Qf + "rankingList:uiQualifyingRankPanel", Qf + "help:uiQuailfingAwardDescription", Match + "matchsimulate/left/LeftMatchInfoItem:uiQuailfyMatchSucessInfoCell",
+                Match + "matchsimulate/right/RightMatchInfoItem:uiQuailfyMatchSucessInfoCell",
                 Match + "matchsuccess/left/LeftMatchInfoItem:uiQuailfyMatchSucessInfoCell", Match + "matchsuccess/right/RightMatchInfoItem:uiQuailfyMatchSucessInfoCell" },
             List(Qf + "modeList", "qualifyingMode"), List(Qf + "rankingList/rankList", "qualifyingRank"),
             Buttons("wnd_Qualifying", Qf + "select/uiRootMin/btn_rank:OpenRankListPanel", Qf + "select/uiRootMin/btn_rule:OpenRulerPanel",

@@ -153,7 +153,7 @@ public partial class CGameServer
 
     /// <summary>
     /// At an arena song's end each member gets its ladder result: 1 won, 2 lost, 0 drawn (by total
-    /// score), the mode, level now and before (a win goes up one, a loss down one, never below 0),
+    /// score), the mode, level now and before (a win goes up one, a loss down one, counted from 1 for a role's level 0 before its first match, never below 1),
     /// score now and before (none), rank (none), win streak.
     /// </summary>
     void SendLadderResult(CRoomState room, Dictionary<long, int> totals)
@@ -170,7 +170,7 @@ public partial class CGameServer
                 int result = mine > best ? 1 : mine < best ? 2 : 0;
                 int[] ladder = Ladder(member.UserID, room.RoomType);
                 int before = ladder[0];
-                ladder[0] = System.Math.Max(0, before + (1 == result ? 1 : 2 == result ? -1 : 0));
+                ladder[0] = System.Math.Max(1, System.Math.Max(1, before) + (1 == result ? 1 : 2 == result ? -1 : 0));
                 ladder[1]++;
                 ladder[2] += 1 == result ? 1 : 0;
                 ladder[3] = 1 == result ? ladder[3] + 1 : 0;

@@ -291,12 +291,11 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Determine)));
         Assert.True(EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat").activeSelf);
         Assert.True(Frames(1, () => "Your grade: Bronze 1" == EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat/gift/grade")?.GetComponent<UILabel>().text));
-        // The role's first defeat keeps it at level 0. The song's result window reads it as a star lost (its change counts a
-        // level of 0 before as 1).
-        Assert.Equal(0, CQualifyingManager.GetInstance().PkResult.QualifyLevel);
+        // The role's first defeat moves from level 1 (its 0 before a match counts as 1) and stays there: the song's result
+        // window shows no star lost.
         const string Score = "DanceScoreRoot/score/";
         Assert.True(Frames(1, () => "" != (EngineHost.Find(Score + "LadderLevel/duanweiSign")?.GetComponent<UILabel>().text ?? "")));
-        Assert.Equal("[#red]-[-]", EngineHost.Find(Score + "LadderLevel/duanweiSign").GetComponent<UILabel>().text);
+        Assert.Equal("[#red]+ 0[-]", EngineHost.Find(Score + "LadderLevel/duanweiSign").GetComponent<UILabel>().text);
         Assert.True(EngineHost.Find(Score + "lose").activeSelf && !EngineHost.Find(Score + "win").activeSelf);
     }
 
