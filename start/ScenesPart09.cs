@@ -27,21 +27,33 @@ public static class CScenesPart09
         EngineHost.RegisterInactivePrefab("roomMessageCell", "roomMessageCell:uiMessageCell", "roomMessageCell:DMListViewItem",
             "roomMessageCell:DMListViewItem.m_ActiveLength=24", "roomMessageCell:DMListViewItem.m_DisactiveLength=24",
             "roomMessageCell:BoxCollider.center=0,-12,0", "roomMessageCell:BoxCollider.size=200,24,1");
-        const string Pwd = "wnd_CreateRoom/Panel/uiPasswordCheck";
+        const string Pwd = "wnd_CreateRoom/Panel/uiPasswordCheck", Sel = "wnd_CreateRoom/Panel/uiRoomselection", Tabs = "wnd_CreateRoom/Panel/PageGroup/uiRootMin/anchorRight/PageGroup";
         EngineHost.RegisterPrefab("wnd_CreateRoom", Join(
             new string[] { "wnd_CreateRoom:ScenePersonalDanceHall", "wnd_CreateRoom/Panel/details:uiRoomDetail",
                 "wnd_CreateRoom/Panel/searchRoom:uiSearchRoom", "wnd_CreateRoom/Panel/createRoom:uiCreateRoom",
                 "wnd_CreateRoom/Panel/PageGroup/uiRootMin/anchorRight/PageGroup:ItemPageGroup",
                 "wnd_CreateRoom/Panel/searchRoom/uiRootMin/searchBox/input_SearchKey:UIInput",
-                "wnd_CreateRoom/Panel/searchRoom:GameObject.activeSelf=false", "wnd_CreateRoom/Panel/createRoom:GameObject.activeSelf=false" },
+                "wnd_CreateRoom/Panel/searchRoom:GameObject.activeSelf=false", "wnd_CreateRoom/Panel/createRoom:GameObject.activeSelf=false",
+                Sel + ":uiDanceModeSelect", Sel + ":GameObject.activeSelf=false" },
             List("wnd_CreateRoom/GameObject/anchorRight/roomListView", "roomRow"),
             Buttons("wnd_CreateRoom", "wnd_CreateRoom/Panel/rommList/btn_create:OnCreateRoom", "wnd_CreateRoom/Panel/rommList/btn_search:OnSearchRoom",
-                "wnd_CreateRoom/Panel/rommList/btn_quickJoin:OnQuickJoin", "wnd_CreateRoom/Panel/rommList/btn_refresh:OnRefreash"),
-            Buttons("wnd_CreateRoom/Panel/createRoom", "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_ok:OnConfirm"),
+                "wnd_CreateRoom/Panel/rommList/btn_quickJoin:OnQuickJoin", "wnd_CreateRoom/Panel/rommList/btn_refresh:OnRefreash",
+                "wnd_CreateRoom/Panel/rommList/uiRootMin/anchorRight/roomBG/root/screesingButton:OnShowSelection"),
+            // The newcomer, common and chat room tabs.
+            Buttons(Tabs, Tabs + "/btn_newplayer:OnClickPage", Tabs + "/btn_common:OnClickPage", Tabs + "/btn_chat:OnClickPage"),
+            // The mode filter: its pages of six modes, the free-rooms check, confirm and close.
+            List(Sel + "/uiRootMin/ShownModeList", "danceModeRow"),
+            Buttons(Sel, Sel + "/uiRootMin/root/checkBox/kong:OnIsShowFree", Sel + "/uiRootMin/root/btn_ok:OnConfirm", Sel + "/uiRootMin/root/btn_close:OnClkClose"),
+            Buttons("wnd_CreateRoom/Panel/createRoom", "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_ok:OnConfirm",
+                "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/3/box:OnUseTopCard"),
             Buttons("wnd_CreateRoom/Panel/searchRoom", "wnd_CreateRoom/Panel/searchRoom/uiRootMin/searchBox/btn_ok:OnConfirm"),
             Buttons("wnd_CreateRoom/Panel/details", "wnd_CreateRoom/Panel/details/uiRootMin/roomDetail/btn_ok:OnConfirm"),
             // A locked room's password box (beside the detail, which opens it).
             PasswordBox(Pwd)));
+        // A page of the mode filter: six mode cells, each a click to check or uncheck it.
+        EngineHost.RegisterInactivePrefab("danceModeRow", Join(new string[] { "danceModeRow:uiDanceModeItemRoot", "danceModeRow:DMListViewItem" },
+            Join(System.Array.ConvertAll(new int[] { 1, 2, 3, 4, 5, 6 }, i => Join(new string[] { "danceModeRow/DanceModeCell" + i + ":uiDanceModeItem" },
+                Buttons("danceModeRow/DanceModeCell" + i, "danceModeRow/DanceModeCell" + i + ":OnClkCheck"))))));
         EngineHost.RegisterPrefab("roomRow", Join(new string[] { "roomRow:uiRoomRow", "roomRow:DMListViewItem" },
             Cell("roomRow/root/room1"), Cell("roomRow/root/room2"), Cell("roomRow/root/room3")));
         EngineHost.RegisterInactivePrefab("wnd_RoomSetting", Join(new string[] { "wnd_RoomSetting:uiRoomSetting" },

@@ -77,9 +77,10 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: only-free flag, main type, level, page (from 1), mode filters. Answer: pages,
-    /// page, count, then each room: id, name, state, men, women, locked, song level, play mode,
-    /// key mode, top-card time. Rooms of the asked main type and level only.
+    /// Request: only-free flag, main type, level, page (from 1), the count of modes, then each mode's
+    /// play and key mode (none: all). Answer: pages, page, count, then each room: id, name, state,
+    /// men, women, locked, song level, play mode, key mode, top-card time. Rooms of the asked main
+    /// type, level and modes only.
     /// </summary>
     void OnRoomList(CServerLink link, CWireReader r)
     {
@@ -87,10 +88,17 @@ public partial class CGameServer
         int mainType = r.Int();
         int roomType = r.Int();
         int page = System.Math.Max(1, r.Int());
+        List<int> modes = new List<int>();
+        for (int i = r.Int(); i > 0; --i)
+        {
+            int play = r.Int();
+            modes.Add(r.Int() * 100 + play);
+        }
         CWireWriter reply;
         lock (m_Rooms)
         {
-            List<CRoomState> rooms = m_Rooms.FindAll(x => x.MainType == mainType && x.RoomType == roomType && (!onlyFree || x.Members.Count < ROOM_MAX_MEMBERS));
+            List<CRoomState> rooms = m_Rooms.FindAll(x => x.MainType == mainType && x.RoomType == roomType && (!onlyFree || x.Members.Count < ROOM_MAX_MEMBERS)
+                && (0 == modes.Count || modes.Contains(x.KeyMode * 100 + x.PlayMode)));
             int first = (page - 1) * ROOM_PAGE_SIZE;
             int count = System.Math.Max(0, System.Math.Min(ROOM_PAGE_SIZE, rooms.Count - first));
             reply = Msg(enumS2C.SERVER_ROOM_LIST).Int((rooms.Count + ROOM_PAGE_SIZE - 1) / ROOM_PAGE_SIZE).Int(page).Int(count);

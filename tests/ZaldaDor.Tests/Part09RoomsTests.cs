@@ -38,6 +38,7 @@ public class Part09RoomsTests : IDisposable
         // A song's continue goes through the lobby's loading: its page (the room hall) and friend lists outlive the test.
         CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Main);
         CFriendManager.GetInstance().DelFriendAll();
+        CRoomMananger.GetInstance().ClearCurModeList();
     }
 
     COtherRole Other(string name)
@@ -170,6 +171,15 @@ public class Part09RoomsTests : IDisposable
         COtherRole owner = LockedRoomOf("p09owner", "Guest Hall", "12");
         Click("wnd_Main/btn_createRoom");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_CreateRoom/GameObject").Contains("\"Guest Hall\"")));
+
+        // The mode filter with Classic alone checked asks for classic rooms (a second after the list's last request): the
+        // bubble room's cell goes.
+        const string Modes = Hall + "uiRoomselection/uiRootMin/";
+        Click(Hall + "rommList/uiRootMin/anchorRight/roomBG/root/screesingButton");
+        Click(Modes + "ShownModeList/Controler/item0/DanceModeCell5");
+        System.Threading.Thread.Sleep(1000);
+        Click(Modes + "root/btn_ok");
+        Assert.True(Frames(1, () => !EngineHost.Find(Cam + "/wnd_CreateRoom/GameObject/anchorRight/roomListView/Controler/item1/root/room1/root").activeSelf));
 
         Click(Hall + "rommList/btn_search");
         EngineHost.Find(Cam + "/" + Hall + "searchRoom/uiRootMin/searchBox/input_SearchKey").GetComponent<UIInput>().value = "1";
