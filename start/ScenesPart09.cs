@@ -11,16 +11,32 @@ public static class CScenesPart09
     {
         EngineHost.RegisterScene("waitingroom", Join(
             new string[] { "UI Root:CScenePages", Cam + ":UICamera", "GameMain:CSceneTick", Room + ":uiWaitingRoom", Chat + ":uiWaitingRoomChat",
-                Chat + "/root/Input_Other:UIInput", Main + "/anchorTL/btn_Return:uiDanceScoreReturn" },
+                Chat + "/root/Input_Other:UIInput", Main + "/anchorTL/btn_Return:uiDanceScoreReturn",
+                // The member panel (its slots bind their own clicks) and the markers over the roles' heads, one a seat.
+                Main + "/anchorLeft/member:uiWaitingRoomMember", Cam + "/readyItems:uiReadyItemManager", Cam + "/readyItems/item:uiReadyItem",
+                Cam + "/readyItems/item1:uiReadyItem", Cam + "/readyItems/item2:uiReadyItem", Cam + "/readyItems/item3:uiReadyItem",
+                // The scene's 3D camera, which a tap on a role (its players' menu) and the head markers project through.
+                "Scene3D/Camera:Camera" },
+            // The member panel's slots past a dance room's four, and each slot's black-list mark, are saved hidden.
+            System.Array.ConvertAll(new int[] { 5, 6, 7, 8, 9, 10 }, i => Main + "/anchorLeft/member/rootMember/" + i + ":GameObject.activeSelf=false"),
+            System.Array.ConvertAll(new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, i => Main + "/anchorLeft/member/rootMember/" + i + "/SpriteBG 1:GameObject.activeSelf=false"),
             Buttons(Room, Main + "/anchorRB/Btn_Ready:OnReadyClked", Main + "/anchorRB/Btn_Start:OnStartDance",
                 Main + "/anchorTR/btnRoomSetting:OnClkShowRoomSetting", Main + "/anchorTop/btnChooseMusic:OnClkChooseMusic",
                 Main + "/anchorTop/btnChooseScene:OnClkChooseScene", Main + "/anchorTop/btnChooseMode:OnClkChooseMode",
                 Main + "/anchorTR/btnInvite:OnClkShowInvite", Main + "/anchorRB/rootHeart/Btn_Red:OnClkChooseHeartRed",
                 Main + "/anchorRB/rootHeart/Btn_Blue:OnClkChooseHeartBlue"),
-            Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback", Chat + "/root/Btn_ChooseMsg:OnClickCallback"),
+            Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback", Chat + "/root/Btn_ChooseMsg:OnClickCallback", Chat + "/root/Btn_Emoticons:OnClickCallback",
+                Chat + "/root/Btn_Chat:OnClickCallback"),
             List(Room + "/anchorLB/ChatContentListView", "roomChatCell"), List(Room + "/anchorLB/MessageListView", "roomMessageCell"),
             new string[] { Room + "/anchorLB/MessageListView:UIPanel.clipRange=0,0,200,240", Room + "/anchorLB/MessageListView:GameObject.activeSelf=false",
                 Room + "/anchorLB/ChatContentListView:UIPanel.clipRange=0,0,200,240" }));
+        // The role models' bones that the room finds: the feet (a tap's hit box) and the head (its marker).
+        foreach (string model in new string[] { "boy", "girl" })
+        {
+            EngineHost.RegisterPrefab(model, model + "/Bip01/Bip01 Footsteps:GameObject.activeSelf=true", model + "/Bip01/Bip01 Head:GameObject.activeSelf=true");
+        }
+        // The waiting room's scene: its roles' points stand before the scene camera (the head markers show only there).
+        EngineHost.RegisterPrefab("S2000", "S2000/stagePos:Transform.localPosition=0,0,5");
         EngineHost.RegisterPrefab("roomChatCell", "roomChatCell:uiWaitingRoomChatCell", "roomChatCell:DMListViewItem");
         // A quick chat phrase row: 24 high with a collider, so a click picks it in the list (its clip 200x240, as the chat's:
         // rows outside a list's clip are hidden).
@@ -57,7 +73,16 @@ public static class CScenesPart09
         EngineHost.RegisterPrefab("roomRow", Join(new string[] { "roomRow:uiRoomRow", "roomRow:DMListViewItem" },
             Cell("roomRow/root/room1"), Cell("roomRow/root/room2"), Cell("roomRow/root/room3")));
         EngineHost.RegisterInactivePrefab("wnd_RoomSetting", Join(new string[] { "wnd_RoomSetting:uiRoomSetting" },
-            Buttons("wnd_RoomSetting", "wnd_RoomSetting/uiRootMin/btnOK:OnButtonClickedProc")));
+            Buttons("wnd_RoomSetting", "wnd_RoomSetting/uiRootMin/btnOK:OnButtonClickedProc", "wnd_RoomSetting/uiRootMin/btnClose:OnButtonClickedProc")));
+        // Another role's card (page 90) from the room's players' menu; its mask closes it.
+        const string View = "SubWnd_ViewCard";
+        EngineHost.RegisterInactivePrefab(View, Join(new string[] { View + ":uiCardWndView", View + "/panel1/wnd/infomation/album:uiPhotoRoot" },
+            Buttons(View, View + "/clider:OnCloseWndProc", View + "/panel0/bg/ButtonAnchor/Btn_FamilyPing:OnClkPing", View + "/panel0/bg/ButtonAnchor/Btn_Follow:OnClkFollow"),
+            PasswordBox(View + "/uiPasswordCheck")));
+        // The interactions (page 126): the free ones and the members' ones, each a click to ask the role for it.
+        EngineHost.RegisterInactivePrefab("wnd_InterActive", Join(List("wnd_InterActive/List1", "activeItem"), List("wnd_InterActive/List2", "activeItem")));
+        EngineHost.RegisterInactivePrefab("activeItem", Join(new string[] { "activeItem:uiActiveItem", "activeItem:DMListViewItem" },
+            Buttons("activeItem", "activeItem/Item:OnClickItem")));
         EngineHost.RegisterInactivePrefab("wnd_ChooseSong", Join(new string[] { "wnd_ChooseSong:uiSongList", "wnd_ChooseSong/details:uiSongDetail" },
             List("wnd_ChooseSong/chooseSongs/listPanel/songList", "songRow"),
             Buttons("wnd_ChooseSong/details", "wnd_ChooseSong/details/uiRootMin/root/btnOK:OnConfirm")));

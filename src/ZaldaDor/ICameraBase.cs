@@ -23,12 +23,13 @@ namespace ZaldaDor
             return null != uiCamera ? uiCamera.GetComponent<UnityEngine.Camera>() : null;
         }
 
-        // The first active camera that does not draw the UI.
+        // The first active camera that does not draw the UI (asked with GetComponents, which adds
+        // no UICamera to a scene camera, as the stand-in engine's GetComponent of a missing one does).
         public UnityEngine.Camera GetActiveCamera()
         {
             foreach (UnityEngine.Camera cam in Object.FindObjectsOfType<UnityEngine.Camera>())
             {
-                if (cam.gameObject.activeInHierarchy && null == cam.GetComponent<UICamera>())
+                if (cam.gameObject.activeInHierarchy && 0 == cam.GetComponents<UICamera>().Length)
                 {
                     return cam;
                 }

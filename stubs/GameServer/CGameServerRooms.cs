@@ -48,6 +48,8 @@ public partial class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_ROOM] = OnEntryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_ReturnLobby] = (link, units) => { LeaveRoom(link.UserID); link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY)); };
         m_CustomHandlers[1041] = OnRoomChat;
+        m_CustomHandlers[(int)CustomClient.CustomClient_START_INTERACTIVE_ACTIONS] = OnAskInteraction;
+        m_CustomHandlers[(int)CustomClient.CustomClient_ACCEED_INTERACTIVE_ACTIONS] = OnAnswerInteraction;
         m_Handlers[(short)enumC2S.CLIENT_QUERY_ROOM_INFO] = OnQueryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_CHANGE_ROOM_INFO] = OnChangeRoomInfo;
         m_CustomHandlers[(int)MESSAGE_TYPE.MSG_REQUEST_CHANGESTATE] = OnChangeReadyState;
@@ -191,11 +193,12 @@ public partial class CGameServer
         SendToRoom(room, MemberObject(room, link.UserID), link.UserID);
     }
 
+    // A member as the room's others see it; its seat (the scene point it stands on) is its place among the members.
     CWireWriter MemberObject(CRoomState room, long id)
     {
         CAccount acc = FindUser(id);
         return Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(id).Short(1).Int(0), "Name", acc.Name, "Sex", (int)acc.Sex, "RoomId", room.ID,
-            "ReadyState", room.Ready.Contains(id) ? 1 : 0);
+            "ReadyState", room.Ready.Contains(id) ? 1 : 0, "PosPoint", room.Members.IndexOf(id));
     }
 
     // A property stream: count, then each property's index in the table and its value.
@@ -426,6 +429,39 @@ public partial class CGameServer
             {
                 other.Send(chat);
             }
+        }
+    }
+
+    /// <summary>
+    /// An interaction asked of another member of the room (1080: partner, action): the partner is
+    /// asked (1150: asker's id and name, action).
+    /// </summary>
+    void OnAskInteraction(CServerLink link, List<object> units)
+    {
+        CAccount asker = FindUser(link.UserID);
+        CRoomState room = RoomOf(link.UserID);
+        if (units.Count > 2 && units[1] is long && null != room && room.Members.Contains((long)units[1]))
+        {
+            SendTo((long)units[1], Custom((int)CustomServer.CustomServer_START_INTERACTIVE_ACTIONS, link.UserID, asker.Name ?? "", Arg(units, 2)));
+        }
+    }
+
+    /// <summary>
+    /// The partner's answer (1081: asker, action, 1 yes): the asker hears it (1151: partner's name,
+    /// answer); a yes has both play the action before the room (1152: action, asker, partner).
+    /// </summary>
+    void OnAnswerInteraction(CServerLink link, List<object> units)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        if (units.Count < 4 || !(units[1] is long) || null == room || !room.Members.Contains((long)units[1]))
+        {
+            return;
+        }
+        long asker = (long)units[1];
+        SendTo(asker, Custom((int)CustomServer.CustomServer_ACCEED_INTERACTIVE_ACTIONS, FindUser(link.UserID).Name ?? "", Arg(units, 3)));
+        if (1 == Arg(units, 3))
+        {
+            SendToRoom(room, Custom((int)CustomServer.CustomServer_DO_INTERACTIVE_ACTIONS, Arg(units, 2), asker, link.UserID));
         }
     }
 }

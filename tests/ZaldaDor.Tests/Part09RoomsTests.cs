@@ -39,6 +39,8 @@ public class Part09RoomsTests : IDisposable
         CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Main);
         CFriendManager.GetInstance().DelFriendAll();
         CRoomMananger.GetInstance().ClearCurModeList();
+        // The scene's roles go, as a new login takes them (CLogin): a role seen in one test is not the next one's.
+        IHelp.GetSceneManager().DestroyAll(false);
     }
 
     COtherRole Other(string name)
@@ -121,6 +123,13 @@ public class Part09RoomsTests : IDisposable
             .Int(IHelp.GetMainRole().GetNetProperty().GetInt("RoomId", 0)).Int(0).Int(0).Str(""));
         Assert.True(Frames(1, () => 2 == IHelp.GetSceneManager().GetRoleNum() || null != IHelp.GetSceneManager().GetRoleObj(1)));
         Assert.True(Frames(1, () => null != EngineHost.Find(guest.UserID.ToString())));
+        // A tap on the guest (mid-screen, where the stand-in's scene points put the roles) opens the players' menu; its card item
+        // shows the guest's card (page 90), which its mask closes.
+        Input.Tap(new Vector3(480, 321, 0));
+        Frames(3);
+        Click("wnd_MenuList/ItemList/Root/FirstItemList/Controler/item0");
+        Assert.True(Frames(1, () => "p09guest" == EngineHost.Find(Cam + "/SubWnd_ViewCard/panel1/wnd/infomation/info/label(name)")?.GetComponent<UILabel>().text));
+        Click("SubWnd_ViewCard/clider");
 
         Type(Room + "anchorLB/quickChat/root/Input_Other/Label", "hello room");
         Click(Room + "anchorLB/quickChat/root/Btn_Send");
@@ -171,7 +180,6 @@ public class Part09RoomsTests : IDisposable
         COtherRole owner = LockedRoomOf("p09owner", "Guest Hall", "12");
         Click("wnd_Main/btn_createRoom");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_CreateRoom/GameObject").Contains("\"Guest Hall\"")));
-
         // The mode filter with Classic alone checked asks for classic rooms (a second after the list's last request): the
         // bubble room's cell goes.
         const string Modes = Hall + "uiRoomselection/uiRootMin/";
