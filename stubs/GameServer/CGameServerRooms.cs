@@ -50,6 +50,8 @@ public partial class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_ROOM] = OnEntryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_ReturnLobby] = (link, units) => { LeaveRoom(link.UserID); link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY)); };
         m_CustomHandlers[1041] = OnRoomChat;
+        m_CustomHandlers[(int)CustomClient.CustomClient_START_INTERACTIVE_ACTIONS] = OnAskInteraction;
+        m_CustomHandlers[(int)CustomClient.CustomClient_ACCEED_INTERACTIVE_ACTIONS] = OnAnswerInteraction;
         m_Handlers[(short)enumC2S.CLIENT_QUERY_ROOM_INFO] = OnQueryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_CHANGE_ROOM_INFO] = OnChangeRoomInfo;
         m_CustomHandlers[(int)MESSAGE_TYPE.MSG_REQUEST_CHANGESTATE] = OnChangeReadyState;
@@ -79,9 +81,10 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: only-free flag, main type, level, page (from 1), mode filters. Answer: pages,
-    /// page, count, then each room: id, name, state, men, women, locked, song level, play mode,
-    /// key mode, top-card time. Rooms of the asked main type and level only.
+    /// Request: only-free flag, main type, level, page (from 1), the count of modes, then each mode's
+    /// play and key mode (none: all). Answer: pages, page, count, then each room: id, name, state,
+    /// men, women, locked, song level, play mode, key mode, top-card time. Rooms of the asked main
+    /// type, level and modes only.
     /// </summary>
     void OnRoomList(CServerLink link, CWireReader r)
     {
@@ -89,10 +92,17 @@ public partial class CGameServer
         int mainType = r.Int();
         int roomType = r.Int();
         int page = System.Math.Max(1, r.Int());
+        List<int> modes = new List<int>();
+        for (int i = r.Int(); i > 0; --i)
+        {
+            int play = r.Int();
+            modes.Add(r.Int() * 100 + play);
+        }
         CWireWriter reply;
         lock (m_Rooms)
         {
-            List<CRoomState> rooms = m_Rooms.FindAll(x => x.MainType == mainType && x.RoomType == roomType && (!onlyFree || x.Members.Count < ROOM_MAX_MEMBERS));
+            List<CRoomState> rooms = m_Rooms.FindAll(x => x.MainType == mainType && x.RoomType == roomType && (!onlyFree || x.Members.Count < ROOM_MAX_MEMBERS)
+                && (0 == modes.Count || modes.Contains(x.KeyMode * 100 + x.PlayMode)));
             int first = (page - 1) * ROOM_PAGE_SIZE;
             int count = System.Math.Max(0, System.Math.Min(ROOM_PAGE_SIZE, rooms.Count - first));
             reply = Msg(enumS2C.SERVER_ROOM_LIST).Int((rooms.Count + ROOM_PAGE_SIZE - 1) / ROOM_PAGE_SIZE).Int(page).Int(count);
@@ -185,6 +195,7 @@ public partial class CGameServer
         SendToRoom(room, MemberObject(room, link.UserID), link.UserID);
     }
 
+    // A member as the room's others see it; its seat (the scene point it stands on) is its place among the members.
     CWireWriter MemberObject(CRoomState room, long id)
     {
         CAccount acc = FindUser(id);
@@ -436,6 +447,39 @@ public partial class CGameServer
             {
                 other.Send(chat);
             }
+        }
+    }
+
+    /// <summary>
+    /// An interaction asked of another member of the room (1080: partner, action): the partner is
+    /// asked (1150: asker's id and name, action).
+    /// </summary>
+    void OnAskInteraction(CServerLink link, List<object> units)
+    {
+        CAccount asker = FindUser(link.UserID);
+        CRoomState room = RoomOf(link.UserID);
+        if (units.Count > 2 && units[1] is long && null != room && room.Members.Contains((long)units[1]))
+        {
+            SendTo((long)units[1], Custom((int)CustomServer.CustomServer_START_INTERACTIVE_ACTIONS, link.UserID, asker.Name ?? "", Arg(units, 2)));
+        }
+    }
+
+    /// <summary>
+    /// The partner's answer (1081: asker, action, 1 yes): the asker hears it (1151: partner's name,
+    /// answer); a yes has both play the action before the room (1152: action, asker, partner).
+    /// </summary>
+    void OnAnswerInteraction(CServerLink link, List<object> units)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        if (units.Count < 4 || !(units[1] is long) || null == room || !room.Members.Contains((long)units[1]))
+        {
+            return;
+        }
+        long asker = (long)units[1];
+        SendTo(asker, Custom((int)CustomServer.CustomServer_ACCEED_INTERACTIVE_ACTIONS, FindUser(link.UserID).Name ?? "", Arg(units, 3)));
+        if (1 == Arg(units, 3))
+        {
+            SendToRoom(room, Custom((int)CustomServer.CustomServer_DO_INTERACTIVE_ACTIONS, Arg(units, 2), asker, link.UserID));
         }
     }
 }

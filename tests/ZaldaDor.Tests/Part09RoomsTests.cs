@@ -38,6 +38,9 @@ public class Part09RoomsTests : IDisposable
         // A song's continue goes through the lobby's loading: its page (the room hall) and friend lists outlive the test.
         CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Main);
         CFriendManager.GetInstance().DelFriendAll();
+        CRoomMananger.GetInstance().ClearCurModeList();
+        // The scene's roles go, as a new login takes them (CLogin): a role seen in one test is not the next one's.
+        IHelp.GetSceneManager().DestroyAll(false);
     }
 
     COtherRole Other(string name)
@@ -120,6 +123,13 @@ public class Part09RoomsTests : IDisposable
             .Int(IHelp.GetMainRole().GetNetProperty().GetInt("RoomId", 0)).Int(0).Int(0).Str(""));
         Assert.True(Frames(1, () => 2 == IHelp.GetSceneManager().GetRoleNum() || null != IHelp.GetSceneManager().GetRoleObj(1)));
         Assert.True(Frames(1, () => null != EngineHost.Find(guest.UserID.ToString())));
+        // A tap on the guest (mid-screen, where the stand-in's scene points put the roles) opens the players' menu; its card item
+        // shows the guest's card (page 90), which its mask closes.
+        Input.Tap(new Vector3(480, 321, 0));
+        Frames(3);
+        Click("wnd_MenuList/ItemList/Root/FirstItemList/Controler/item0");
+        Assert.True(Frames(1, () => "p09guest" == EngineHost.Find(Cam + "/SubWnd_ViewCard/panel1/wnd/infomation/info/label(name)")?.GetComponent<UILabel>().text));
+        Click("SubWnd_ViewCard/clider");
 
         Type(Room + "anchorLB/quickChat/root/Input_Other/Label", "hello room");
         Click(Room + "anchorLB/quickChat/root/Btn_Send");
@@ -177,6 +187,14 @@ public class Part09RoomsTests : IDisposable
         COtherRole owner = LockedRoomOf("p09owner", "Guest Hall", "12");
         Click("wnd_Main/btn_createRoom");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_CreateRoom/GameObject").Contains("\"Guest Hall\"")));
+        // The mode filter with Classic alone checked asks for classic rooms (a second after the list's last request): the
+        // bubble room's cell goes.
+        const string Modes = Hall + "uiRoomselection/uiRootMin/";
+        Click(Hall + "rommList/uiRootMin/anchorRight/roomBG/root/screesingButton");
+        Click(Modes + "ShownModeList/Controler/item0/DanceModeCell5");
+        System.Threading.Thread.Sleep(1000);
+        Click(Modes + "root/btn_ok");
+        Assert.True(Frames(1, () => !EngineHost.Find(Cam + "/wnd_CreateRoom/GameObject/anchorRight/roomListView/Controler/item1/root/room1/root").activeSelf));
 
         Click(Hall + "rommList/btn_search");
         EngineHost.Find(Cam + "/" + Hall + "searchRoom/uiRootMin/searchBox/input_SearchKey").GetComponent<UIInput>().value = "1";
@@ -308,12 +326,11 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_Determine)));
         Assert.True(EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat").activeSelf);
         Assert.True(Frames(1, () => "Your grade: Bronze 1" == EngineHost.Find(Cam + "/wnd_QualifyingComplete/defeat/gift/grade")?.GetComponent<UILabel>().text));
-        // The role's first defeat keeps it at level 0. The song's result window reads it as a star lost (its change counts a
-        // level of 0 before as 1).
-        Assert.Equal(0, CQualifyingManager.GetInstance().PkResult.QualifyLevel);
+        // The role's first defeat moves from level 1 (its 0 before a match counts as 1) and stays there: the song's result
+        // window shows no star lost.
         const string Score = "DanceScoreRoot/score/";
         Assert.True(Frames(1, () => "" != (EngineHost.Find(Score + "LadderLevel/duanweiSign")?.GetComponent<UILabel>().text ?? "")));
-        Assert.Equal("[#red]-[-]", EngineHost.Find(Score + "LadderLevel/duanweiSign").GetComponent<UILabel>().text);
+        Assert.Equal("[#red]+ 0[-]", EngineHost.Find(Score + "LadderLevel/duanweiSign").GetComponent<UILabel>().text);
         Assert.True(EngineHost.Find(Score + "lose").activeSelf && !EngineHost.Find(Score + "win").activeSelf);
     }
 
