@@ -299,6 +299,8 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Letter + "name1/userName") && "p08wallB" == Find(Letter + "name1/userName").GetComponent<UILabel>().text));
         Click(Letter + "btn2");
         Click("wnd_SeeCoupleWallExpressDetail/uiRootMin/uiRoot/Button/btnAgree");
+        // The letter reads as agreed once the stand-in has taken the answer; then the other asks for its lover.
+        Assert.True(Frames(1, () => Find(Letter + "success").activeSelf));
         b.Custom((int)CustomClient.CustomClient_REQUEST_LOVERS_DATA, b.UserID);
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_RESPONSE_LOVERS_DATA, u => IHelp.GetMainRole().GetUserId() == (long)u[8])));
     }
