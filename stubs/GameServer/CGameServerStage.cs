@@ -75,7 +75,7 @@ public partial class CGameServer
 
     /// <summary>
     /// A member's section result (index, score, perfect, cool, hit, miss, combo, max combo). Once every
-    /// member has sent it: each one's judge counts and section score (the best wins the section); after the
+    /// member has sent it: each one's judge counts, section score and sections won so far; after the
     /// song's last section, each one's total, sections won and best combo, then the earnings (the song's experience).
     /// </summary>
     void OnSectionScore(CServerLink link, List<object> units)
@@ -103,17 +103,21 @@ public partial class CGameServer
         {
             return;
         }
+        // The one best score above 0 wins the section (a draw wins none).
+        int top = room.Members.Max(m => dance.Scores[m][section]);
+        List<long> best = room.Members.FindAll(m => dance.Scores[m][section] == top);
+        if (0 < top && 1 == best.Count)
+        {
+            dance.Wins[best[0]] = (dance.Wins.ContainsKey(best[0]) ? dance.Wins[best[0]] : 0) + 1;
+        }
         List<object> judge = new List<object> { (int)CustomServer.CustomServer_CUSTOMMSG_KEY_RESULT, section, room.Members.Count };
         List<object> result = new List<object> { (int)CustomServer.CustomServer_MusicSectionResult, section, room.Members.Count };
-        long best = room.Members[0];
         foreach (long m in room.Members)
         {
             int[] c = dance.Counts[m];
             judge.AddRange(new object[] { m, c[0], c[1], c[2], c[3] });
-            result.AddRange(new object[] { m, dance.Scores[m][section] });
-            best = dance.Scores[m][section] > dance.Scores[best][section] ? m : best;
+            result.AddRange(new object[] { m, dance.Scores[m][section], dance.Wins.ContainsKey(m) ? dance.Wins[m] : 0 });
         }
-        dance.Wins[best] = (dance.Wins.ContainsKey(best) ? dance.Wins[best] : 0) + 1;
         SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units(judge.ToArray()));
         SendToRoom(room, Msg(enumS2C.SERVER_CUSTOM).Units(result.ToArray()));
         if (section + 1 < SectionCount(room.MusicId))

@@ -15,7 +15,7 @@ namespace ZaldaDor.Tests
     [Collection("Engine")]
     public class Part05DanceTests
     {
-        // data/SoundInfo/101.xml: two sections of 8 s, eight bubble keys at these judge times
+        // data/SoundInfo/101.xml: four sections of 4 s, eight bubble keys at these judge times
         static readonly float[] s_KeyTimes = { 2f, 3f, 4f, 5f, 10f, 11f, 12f, 13f };
         static readonly float[] s_KeyX = { 0.2f, 0.4f, 0.6f, 0.8f, 0.2f, 0.4f, 0.6f, 0.8f };
 
@@ -104,7 +104,7 @@ namespace ZaldaDor.Tests
             Assert.Equal(0, keys.GetCombo());
             // 4 perfect 100, cool 80, hit 50 at the default dance ratio (x1)
             Assert.Equal(530, keys.GetScore());
-            Assert.Equal(1, CDanceModeManager.GetDanceModeIns().GetSectionIndex());
+            Assert.Equal(3, CDanceModeManager.GetDanceModeIns().GetSectionIndex());
         }
     
         // A room property as the server's property table and the room's values give it.
@@ -243,7 +243,7 @@ namespace ZaldaDor.Tests
         // it easy), the play mode in the mode window, and starts it; on the stage the keys are tapped as in the
         // short-song test; the stand-in's section and end results bring the result window with the song, the
         // role's name and score (score mode's one part also its best combo, battle mode the sections won, under their column's
-        // title); the battle panel's crown shows the sections won.
+        // title); the battle panel's crown shows the sections won, and its ranking, after the third section, the dancer's score.
         [Theory]
         [InlineData(null, "", "")]
         [InlineData("btnModePaopaoCrown", "6", "Best combo")]
@@ -274,6 +274,7 @@ namespace ZaldaDor.Tests
                 Assert.Equal(maxCombo, row.Find("root/numberPerfect").GetComponent<UILabel>().text);
                 Assert.Equal(column, EngineHost.Find("DanceScoreRoot/score/static/SpriteResultAllBG/type").GetComponent<UILabel>().text);
                 Assert.Equal("btnModePaopaoBattle" == mode, EngineHost.Find(Cam + "GameStage/Panel/DanceModeBattle/uiRootMin/anchorBottom/scoreRoot/score1").activeSelf);
+                Assert.Equal("btnModePaopaoBattle" == mode ? "530" : "", EngineHost.Find(Cam + "GameStage/Panel/DanceModeBattle/uiRootMin/anchorLeft/StageRanking/ranking1/score").GetComponent<UILabel>().text);
                 Assert.Equal("First Step", EngineHost.Find("DanceScoreRoot/score/Label Song").GetComponent<UILabel>().text);
                 Assert.False(EngineHost.Find("DanceScoreRoot/score/role1").activeSelf);
                 Assert.Equal("+100 ", EngineHost.Find("DanceScoreRoot/score/earnings/exp/Label exp").GetComponent<UILabel>().text);

@@ -52,13 +52,25 @@ namespace ZaldaDor.Logic
             return true;
         }
 
-        // The player's section (index, score, perfect, cool, hit, miss, ...): its counts, then every dancer's section score.
+        // The player's section (index, score, perfect, cool, hit, miss, ...): its counts, then every dancer's section score
+        // and sections won (the best score wins the section).
         void OnSectionResult(CDataArray msg)
         {
             long self = IHelp.GetMainRole().GetUserId();
             int section = msg.GetInt(1, 0);
             CPveStage stage = CPveManager.GetInstance().GetCurStage();
             int npcs = null != stage ? stage.GetNpcCount() : 0;
+            long best = self;
+            int bestScore = msg.GetInt(2, 0);
+            for (int i = 0; i < npcs; ++i)
+            {
+                if (stage.GetNpc(i).GetSectionScore() > bestScore)
+                {
+                    best = stage.GetNpc(i).GetUserID();
+                    bestScore = stage.GetNpc(i).GetSectionScore();
+                }
+            }
+            m_Wins[best] = (m_Wins.ContainsKey(best) ? m_Wins[best] : 0) + 1;
             CDataArray judge = new CDataArray();
             judge.Push((int)CustomServer.CustomServer_CUSTOMMSG_KEY_RESULT);
             judge.Push(section);
@@ -74,6 +86,7 @@ namespace ZaldaDor.Logic
             score.Push(1 + npcs);
             score.Push(self);
             score.Push(msg.GetInt(2, 0));
+            score.Push(m_Wins.ContainsKey(self) ? m_Wins[self] : 0);
             for (int i = 0; i < npcs; ++i)
             {
                 CDanceNpc npc = stage.GetNpc(i);
@@ -84,21 +97,11 @@ namespace ZaldaDor.Logic
                 judge.Push(npc.GetCurMiss());
                 score.Push(npc.GetUserID());
                 score.Push(npc.GetSectionScore());
+                score.Push(m_Wins.ContainsKey(npc.GetUserID()) ? m_Wins[npc.GetUserID()] : 0);
             }
             CCustomMsgProc.OnBeatKeyResult(judge);
             CCustomMsgProc.OnMusicSectionResult(score);
             m_Score += msg.GetInt(2, 0);
-            long best = self;
-            int bestScore = msg.GetInt(2, 0);
-            for (int i = 0; i < npcs; ++i)
-            {
-                if (stage.GetNpc(i).GetSectionScore() > bestScore)
-                {
-                    best = stage.GetNpc(i).GetUserID();
-                    bestScore = stage.GetNpc(i).GetSectionScore();
-                }
-            }
-            m_Wins[best] = (m_Wins.ContainsKey(best) ? m_Wins[best] : 0) + 1;
             if (section + 1 < CDanceModeManager.GetDanceModeIns().GetSectionCount())
             {
                 return;

@@ -37,7 +37,8 @@ namespace ZaldaDor.Net
             }
         }
 
-        // Section index, count, then user id and section score of each player.
+        // Section index (as the client counts them), count, then user id, section score and sections won so far of each
+        // player: the score goes on the player's total, whose win count the crowns and the section ranking read.
         public static void OnMusicSectionResult(CDataArray msg)
         {
             int pos = 0;
@@ -46,8 +47,12 @@ namespace ZaldaDor.Net
             int count = msg.GetInt(++pos, 0);
             for (int i = 0; i < count; ++i)
             {
-                long userID = msg.GetLong(++pos, 0);
-                mode.OnServer_ServerRoleBeatKeyResult(userID, msg.GetInt(++pos, 0), section);
+                CRoleBeatKeyData_Total total = new CRoleBeatKeyData_Total();
+                total.userId = msg.GetLong(++pos, 0);
+                total.score = msg.GetInt(++pos, 0);
+                total.winCount = msg.GetInt(++pos, 0);
+                mode.OnServer_ServerRoleBeatKeyResult(total.userId, total.score, section);
+                mode.SetData_Total(total);
             }
             mode.ServerCallTriggerNextSection();
             CGameMain gameMain = GetGameMain();
@@ -57,7 +62,8 @@ namespace ZaldaDor.Net
             }
         }
 
-        // Count, then user id, score, win count and max combo of each player, then the earnings.
+        // Count, then user id, score, win count and max combo of each player, then the earnings. The totals replace
+        // those that the sections' results summed.
         public static void OnMusicEndResult(CDataArray msg)
         {
             int pos = 0;
@@ -65,12 +71,17 @@ namespace ZaldaDor.Net
             int count = msg.GetInt(++pos, 0);
             for (int i = 0; i < count; ++i)
             {
-                CRoleBeatKeyData_Total data = new CRoleBeatKeyData_Total();
-                data.userId = msg.GetLong(++pos, 0);
+                long userID = msg.GetLong(++pos, 0);
+                CRoleBeatKeyData_Total data = mode.GetData_TotalByUserID(userID);
+                if (null == data)
+                {
+                    data = new CRoleBeatKeyData_Total();
+                    data.userId = userID;
+                    mode.SetData_Total(data);
+                }
                 data.score = msg.GetInt(++pos, 0);
                 data.winCount = msg.GetInt(++pos, 0);
                 data.maxCombo = msg.GetInt(++pos, 0);
-                mode.SetData_Total(data);
             }
             // Then the main role's earnings: base and added experience, base and added gold.
             RevenueDetailData revenue = new RevenueDetailData();
