@@ -54,6 +54,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_ACCEED_INTERACTIVE_ACTIONS] = OnAnswerInteraction;
         m_Handlers[(short)enumC2S.CLIENT_QUERY_ROOM_INFO] = OnQueryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_CHANGE_ROOM_INFO] = OnChangeRoomInfo;
+        m_CustomHandlers[(int)CustomClient.CustomClient_KICKOUT_PLAYER] = OnKickOut;
         m_CustomHandlers[(int)MESSAGE_TYPE.MSG_REQUEST_CHANGESTATE] = OnChangeReadyState;
         m_CustomHandlers[(int)CustomClient.CustomClient_START_DANCE_MANUAL] = OnStartDance;
         m_CustomHandlers[1094] = OnChooseTeam;
@@ -279,11 +280,16 @@ public partial class CGameServer
     /// <summary>
     /// The host's change of the room: 1 stage (id), 2 song (id, level, stars, random range), 3 modes (play, key; a change of
     /// key mode sets the song's level as the song choice would: 10 classic, else easy in a newcomer
-    /// room, normal otherwise), 5 name, 6 password; the new scene properties go to every member.
+    /// room, normal otherwise), 5 name, 6 password, 7 host (a member's id: the players' menu); the new scene properties go to
+    /// every member. Another member's host change is refused with a hint.
     /// </summary>
     void OnChangeRoomInfo(CServerLink link, List<object> units)
     {
         CRoomState room = RoomOf(link.UserID);
+        if (null != room && room.Host != link.UserID && 7 == Arg(units, 1))
+        {
+            SendHint(link, "Room_Host_Only");
+        }
         if (null == room || room.Host != link.UserID || units.Count < 3)
         {
             return;
@@ -310,6 +316,14 @@ public partial class CGameServer
                 break;
             case 5: room.Name = (string)units[2]; Props(w, "RoomName", room.Name); break;
             case 6: room.Password = (string)units[2]; Props(w, "RoomPwd", room.Password); break;
+            case 7:
+                if (!(units[2] is long) || !room.Members.Contains((long)units[2]))
+                {
+                    return;
+                }
+                room.Host = (long)units[2];
+                Props(w, "RoomHost", room.Host);
+                break;
             default: return;
         }
         SendToRoom(room, w);
@@ -333,6 +347,38 @@ public partial class CGameServer
             }
         }
         return songs;
+    }
+
+    /// <summary>
+    /// The host's kick (1091: a member's id) from the players' menu: the member leaves the room for the lobby, told so with a
+    /// hint; the others see it go. Another member's kick is refused with a hint.
+    /// </summary>
+    void OnKickOut(CServerLink link, List<object> units)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        if (null == room || units.Count < 2 || !(units[1] is long))
+        {
+            return;
+        }
+        long target = (long)units[1];
+        if (room.Host != link.UserID)
+        {
+            SendHint(link, "Room_Host_Only");
+            return;
+        }
+        if (target == link.UserID || !room.Members.Contains(target))
+        {
+            return;
+        }
+        LeaveRoom(target);
+        foreach (CServerLink kicked in m_Links.ToArray())
+        {
+            if (kicked.UserID == target)
+            {
+                kicked.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
+                SendHint(kicked, "Room_Kicked_Out");
+            }
+        }
     }
 
     // A member's ready state (1 ready, 0 not), to every member.

@@ -82,7 +82,7 @@ public class Part09RoomsTests : IDisposable
 
     // The host makes a room in the hall, sets its song (easy only in a newcomer room), stage, mode (the classic tab's keys) and name,
     // chats; another player enters (its model shown) and readies; the host's start takes both into the stage; back in the room, the
-    // host leaves it.
+    // host kicks the guest out and leaves it.
     [Fact]
     public void RoomIsCreatedSetChattedAndStartedIntoTheStage()
     {
@@ -158,6 +158,12 @@ public class Part09RoomsTests : IDisposable
         next.Push(101);
         next.Flush();
         Assert.True(Frames(1, () => InLevel("waitingroom") && null != EngineHost.Find(guest.UserID.ToString())));
+        // The players' menu's kick on the guest: the guest is told (a hint) and leaves the room.
+        Input.Tap(new Vector3(480, 321, 0));
+        Frames(3);
+        Click("wnd_MenuList/ItemList/Root/FirstItemList/Controler/item3");
+        Assert.True(guest.Has((short)enumS2C.SERVER_SYSTEM_INFO));
+        Assert.True(Frames(1, () => null == EngineHost.Find(guest.UserID.ToString())));
 
         // The room's return button, confirmed, leaves it for the lobby's room hall.
         Click(Room + "anchorTL/btn_Return");
@@ -315,11 +321,13 @@ public class Part09RoomsTests : IDisposable
         Click(Qf + "modeList/Controler/item0/modeCell/btn_start");
         rival.Custom(1552, 0, 0, 0);
         Assert.True(Frames(1, () => !CQualifyingManager.GetInstance().IsInMatchQueue));
-        // Both load in the arena and dance the song on the stage: the rival wins both sections.
+        // Both load in the arena and dance the song on the stage: the rival wins its four sections.
         rival.Custom(1092, 100);
         rival.Custom(103);
-        rival.Custom(0x66, 0, 100, 1, 0, 0, 0, 1, 1);
-        rival.Custom(0x66, 1, 100, 1, 0, 0, 0, 1, 1);
+        for (int section = 0; section < 4; ++section)
+        {
+            rival.Custom(0x66, section, 100, 1, 0, 0, 0, 1, 1);
+        }
         Assert.True(Frames(1, () => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
         // The role the match screen hid dances in sight.
         Assert.True(IHelp.GetMainRole().GetTransform().gameObject.activeSelf);
