@@ -63,6 +63,7 @@ public static class CScenesPart09
             List(Sel + "/uiRootMin/ShownModeList", "danceModeRow"),
             Buttons(Sel, Sel + "/uiRootMin/root/checkBox/kong:OnIsShowFree", Sel + "/uiRootMin/root/btn_ok:OnConfirm", Sel + "/uiRootMin/root/btn_close:OnClkClose"),
             Buttons("wnd_CreateRoom/Panel/createRoom", "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_ok:OnConfirm",
+                "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_close:OnClose",
                 "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/3/box:OnUseTopCard"),
             Buttons("wnd_CreateRoom/Panel/searchRoom", "wnd_CreateRoom/Panel/searchRoom/uiRootMin/searchBox/btn_ok:OnConfirm"),
             Buttons("wnd_CreateRoom/Panel/details", "wnd_CreateRoom/Panel/details/uiRootMin/roomDetail/btn_ok:OnConfirm"),
@@ -76,10 +77,11 @@ public static class CScenesPart09
             Cell("roomRow/root/room1"), Cell("roomRow/root/room2"), Cell("roomRow/root/room3")));
         EngineHost.RegisterInactivePrefab("wnd_RoomSetting", Join(new string[] { "wnd_RoomSetting:uiRoomSetting" },
             Buttons("wnd_RoomSetting", "wnd_RoomSetting/uiRootMin/btnOK:OnButtonClickedProc", "wnd_RoomSetting/uiRootMin/btnClose:OnButtonClickedProc")));
-        // Another role's card (page 90) from the room's players' menu; its mask closes it.
+        // Another role's card (page 90) from the room's players' menu; its mask closes it; its follow (focus) and gift buttons.
         const string View = "SubWnd_ViewCard";
         EngineHost.RegisterInactivePrefab(View, Join(new string[] { View + ":uiCardWndView", View + "/panel1/wnd/infomation/album:uiPhotoRoot" },
-            Buttons(View, View + "/clider:OnCloseWndProc", View + "/panel0/bg/ButtonAnchor/Btn_FamilyPing:OnClkPing", View + "/panel0/bg/ButtonAnchor/Btn_Follow:OnClkFollow"),
+            Buttons(View, View + "/clider:OnCloseWndProc", View + "/panel0/bg/ButtonAnchor/Btn_FamilyPing:OnClkPing", View + "/panel0/bg/ButtonAnchor/Btn_Follow:OnClkFollow",
+                View + "/panel0/bg/ButtonAnchor/Btn_Focus:OnClkFocus", View + "/panel0/bg/ButtonAnchor/Btn_Gift:OnClkGift"),
             PasswordBox(View + "/uiPasswordCheck")));
         // The interactions (page 126): the free ones and the members' ones, each a click to ask the role for it.
         EngineHost.RegisterInactivePrefab("wnd_InterActive", Join(List("wnd_InterActive/List1", "activeItem"), List("wnd_InterActive/List2", "activeItem")));
