@@ -38,7 +38,7 @@ public partial class CGameServer
     }
     List<CRoomState> m_Rooms = new List<CRoomState>();
     int m_NextRoomID = 1;
-    List<long> m_BackToRoom = new List<long>();
+    List<long> m_BackToRoom = new List<long>(), m_Kicked = new List<long>();
     // The random ranges (negative: -1 all, -2 hot, -3 new) of the song areas in text/musicCfg: 1 Japanese and Korean -6, 2 Chinese -4, 3 western -5.
     static readonly int[] s_AreaRanges = { 0, -6, -4, -5 };
     const int RANGE_HOT = -2, RANGE_NEW = -3;
@@ -351,7 +351,7 @@ public partial class CGameServer
 
     /// <summary>
     /// The host's kick (1091: a member's id) from the players' menu: the member leaves the room for the lobby, told so with a
-    /// hint; the others see it go. Another member's kick is refused with a hint.
+    /// hint once the lobby has loaded (one sent before goes with the room's windows); the others see it go. Another member's kick is refused with a hint.
     /// </summary>
     void OnKickOut(CServerLink link, List<object> units)
     {
@@ -371,14 +371,8 @@ public partial class CGameServer
             return;
         }
         LeaveRoom(target);
-        foreach (CServerLink kicked in m_Links.ToArray())
-        {
-            if (kicked.UserID == target)
-            {
-                kicked.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
-                SendHint(kicked, "Room_Kicked_Out");
-            }
-        }
+        m_Kicked.Add(target);
+        SendTo(target, Msg(enumS2C.SERVER_LOGIN_LOBBY));
     }
 
     // A member's ready state (1 ready, 0 not), to every member.
@@ -434,8 +428,13 @@ public partial class CGameServer
     }
 
     // As the lobby loads it asks for the friends (929): a member back from a song is in its room again, which waits; the member not ready.
+    // One kicked out of its room is told so.
     void BackToRoom(CServerLink link)
     {
+        if (m_Kicked.Remove(link.UserID))
+        {
+            SendHint(link, "Room_Kicked_Out");
+        }
         CRoomState room = RoomOf(link.UserID);
         if (m_BackToRoom.Remove(link.UserID) && null != room)
         {

@@ -158,12 +158,14 @@ public class Part09RoomsTests : IDisposable
         next.Push(101);
         next.Flush();
         Assert.True(Frames(1, () => InLevel("waitingroom") && null != EngineHost.Find(guest.UserID.ToString())));
-        // The players' menu's kick on the guest: the guest is told (a hint) and leaves the room.
+        // The players' menu's kick on the guest: the guest leaves the room, and once its lobby asks for the friends it is told
+        // (a hint).
         Input.Tap(new Vector3(480, 321, 0));
         Frames(3);
         Click("wnd_MenuList/ItemList/Root/FirstItemList/Controler/item3");
-        Assert.True(guest.Has((short)enumS2C.SERVER_SYSTEM_INFO));
         Assert.True(Frames(1, () => null == EngineHost.Find(guest.UserID.ToString())));
+        guest.Custom((int)CustomClient.CustomClient_Request_Friends_List, 1, 1);
+        Assert.True(guest.Has((short)enumS2C.SERVER_SYSTEM_INFO));
 
         // The room's return button, confirmed, leaves it for the lobby's room hall.
         Click(Room + "anchorTL/btn_Return");
