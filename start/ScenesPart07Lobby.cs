@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class CScenesPart07Lobby
 {
-    const string Fst = "wnd_FstRecharge", Day = "wnd_DayRecharge", Small = "wnd_SmallShop", Cell = "smallShopItemCell";
+    const string Fst = "wnd_FstRecharge", Day = "wnd_DayRecharge", Small = "wnd_SmallShop", Cell = "smallShopItemCell", Energy = "wnd_EnergyValue";
 
     public static void Register()
     {
@@ -18,6 +18,12 @@ public static class CScenesPart07Lobby
         EngineHost.RegisterInactivePrefab(Day, new string[] { Day + ":uiDayRecharge" }
             .Concat(new int[] { 1, 2, 3 }.SelectMany(n => Enumerable.Range(1, n).Select(i => Day + "/uiRootMin/root/content/jiangli" + n + "/jiangli" + i + ":uiItemIcon")))
             .Concat(Buttons(Day, "uiRootMin/root/content/btn:OnClickAccept", "uiRootMin/root/btn_close:OnClickToMainPage")).ToArray());
+        // Energy bought (page 28, the top bar's heart "+"): buy, get more (recharge) or OK, one of them shown by the
+        // purchases left; and the close button.
+        EngineHost.RegisterInactivePrefab(Energy, new string[] { Energy + ":uiEnergyValue" }
+            .Concat(new string[] { "btnOK", "btnGetMore", "btnNGOK" }.Select(b => Energy + "/root/Panel/neirong/" + b + ":GameObject.activeSelf=false"))
+            .Concat(Buttons(Energy, "root/Panel/neirong/btnOK:OnBtnClickCallback", "root/Panel/neirong/btnGetMore:OnBtnClickCallback",
+                "root/Panel/neirong/btnNGOK:OnBtnClickCallback", "root/Panel/btnClose:OnBtnClickCallback")).ToArray());
         // The small shop (uiSmallShop, from the lobby's shop button and the package's): its limited and for-sale lists,
         // the detail window; it binds its close button itself.
         EngineHost.RegisterInactivePrefab(Small, new string[] { "LimitRoot", "ForsaleRoot" }.SelectMany(l => new string[] { Small + "/" + l + ":DMListView",

@@ -9,6 +9,9 @@ public partial class CGameServer
     const int EXCHANGE_RATE = 100;
     // Per role: exchanges made.
     Dictionary<long, int> m_Exchanges = new Dictionary<long, int>();
+    // A role's most energy; energy purchases per VIP tier: tier, purchases, energy a purchase gives, its diamonds.
+    const int MAX_ENERGY = 100;
+    static readonly int[][] s_EnergyBuys = { new int[] { 0, 2, 30, 20 }, new int[] { 1, 3, 30, 20 }, new int[] { 2, 5, 30, 20 } };
 
     void RegisterLobby()
     {
@@ -29,6 +32,8 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient__RESPONSE_PLAYER_EQUIP_INFO] = OnAvatarInfo;
         m_CustomHandlers[(int)CustomClient.CustomClient_GIVE_ITEM] = OnGiveItem;
         m_CustomHandlers[(int)CustomClient.CustomClient_SEND_EXCHANGE_REQUEST] = OnExchange;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_ENERGY_CONFIG] = OnEnergyConfig;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_BUY_ENERGY] = OnBuyEnergy;
     }
 
     /// <summary>
@@ -78,6 +83,46 @@ public partial class CGameServer
         m_Exchanges[link.UserID] = ++times;
         SendMoney(link, acc);
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_RESPONSE_EXCHANGE_RESULT, 0, diamonds, diamonds * EXCHANGE_RATE, 0, times));
+    }
+
+    /// <summary>
+    /// The energy purchases' table: its rows, then each row's tier, purchases, energy and diamonds.
+    /// </summary>
+    void OnEnergyConfig(CServerLink link, List<object> units)
+    {
+        List<object> config = new List<object> { (int)CustomServer.CustomServer_REQUEST_ENERGY_CONFIG_ACK, s_EnergyBuys.Length };
+        foreach (int[] row in s_EnergyBuys)
+        {
+            config.AddRange(System.Array.ConvertAll(row, n => (object)n));
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(config.ToArray()));
+    }
+
+    /// <summary>
+    /// An energy purchase (no units) at the role's VIP tier (0: the stand-in makes none VIP): its diamonds for its
+    /// energy, up to the most. Answer: the role's diamonds, energy and purchases made, the purchases alone
+    /// when it has none left or cannot pay (then with a hint).
+    /// </summary>
+    void OnBuyEnergy(CServerLink link, List<object> units)
+    {
+        CAccount acc = FindUser(link.UserID);
+        int[] buy = s_EnergyBuys[0];
+        if (null == acc)
+        {
+            return;
+        }
+        if (acc.EnergyBought < buy[1] && acc.Diamond >= buy[3])
+        {
+            acc.Diamond -= buy[3];
+            acc.Energy = System.Math.Min(acc.Energy + buy[2], MAX_ENERGY);
+            ++acc.EnergyBought;
+            SendMoney(link, acc);
+        }
+        else if (acc.Diamond < buy[3])
+        {
+            SendHint(link, "shop_buy_result_2");
+        }
+        link.Send(Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(acc.UserID), "Tili", acc.Energy, "BuyTiliCount", acc.EnergyBought));
     }
 
     /// <summary>

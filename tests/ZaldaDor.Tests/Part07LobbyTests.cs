@@ -374,7 +374,7 @@ public class Part07LobbyTests : IDisposable
     }
 
     // The top bar's gold button opens the exchange: without diamonds the client's own check stops
-    // it; with diamonds the amount chosen buys gold at the window's rate.
+    // it; with diamonds the amount chosen buys gold at the window's rate. Its heart button buys energy.
     [Fact]
     public void ExchangeTurnsDiamondsIntoGold()
     {
@@ -392,6 +392,13 @@ public class Part07LobbyTests : IDisposable
         Assert.Contains("\"3\"", EngineHost.Tree(Cam + "/" + ex + "Exchangecon 1/exchangeTimes"));
         Click(ex + "btnExchange0");
         Assert.True(Frames(0, () => 2 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0) && 1300 == Gold()));
+        // The heart's "+" buys energy at the page's price in diamonds (30 for 20).
+        Assert.True(m_Harness.m_Server.SetDiamonds("p07exch", 20));
+        Assert.True(Frames(0, () => 20 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
+        Click("topShared/uiRootMin/anchorRT/heart/btn_add");
+        Frames(3);
+        Click("wnd_EnergyValue/root/Panel/neirong/btnOK");
+        Assert.True(Frames(0, () => 50 == IHelp.GetMainRole().GetNetProperty().GetInt("Tili", 0) && 0 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
     }
 
     // The guild's shop takes contribution, earned by a member's sign-in: a rose is bought through

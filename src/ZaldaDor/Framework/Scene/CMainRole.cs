@@ -21,6 +21,11 @@ namespace ZaldaDor.Framework.Scene
             {
                 unit.SetValue(NetPropKey.GOLD_CACHE_STRING == key ? GetNetProperty().GetLong(key) : GetNetProperty().GetInt(key, 0));
             }
+            // The energy purchase's answer (the purchases made, sent whether it was made or refused) lets the next one go.
+            if (NetPropKey.ELAPSED_TIMES_BUY_ENERGY == key)
+            {
+                Logic.CEnergyManager.GetInstance().ResetWaitingSign();
+            }
         }
 
         public CRoleModelItem FindModelItem(int category)
