@@ -21,6 +21,7 @@ namespace ZaldaDor.Logic
         static CPetManager s_Instance = null;
         List<CPet> m_Pets = new List<CPet>();
         int m_EnergyBuyTimes = 0;
+        bool m_ActivePetPending;
 
         public ISceneNpcBase CurrentFollowedPet { get; set; }
         public ISceneNpcBase CurrentSelectedPetObj { get; set; }
@@ -128,10 +129,10 @@ namespace ZaldaDor.Logic
             IsNeedRefreshUI = true;
         }
 
-        // A hatched pet: its activation effect is shown next.
+        // A hatched pet: its activation is shown next (ShowActiveEffect).
         public void ResponseActivePet(CDataArray msg)
         {
-            IsShowActivePet = null != ReadPetByID(msg, 0);
+            m_ActivePetPending = null != ReadPetByID(msg, 0);
         }
 
         public void ResponseBuyEnergy(CDataArray msg)
@@ -254,10 +255,15 @@ namespace ZaldaDor.Logic
             msg.Flush();
         }
 
+        // The effect manager tries this on each frame that no effect shows: only a pet just hatched is shown (the
+        // pet page hides the models behind its boxes).
         public void ShowActiveEffect()
         {
-            IsShowActivePet = false;
-            SetPetModelVisable(true);
+            if (m_ActivePetPending)
+            {
+                m_ActivePetPending = false;
+                SetPetModelVisable(true);
+            }
         }
 
         public void ResponsePetCellNum(CDataArray msg)
