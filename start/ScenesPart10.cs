@@ -231,10 +231,11 @@ public static partial class CScenesPart10
         Activity(22, "uiActivityComulRecharge", "btn_recharge:OnClickRecharge");
         Activity(25, "uiActivityFastLevel", new string[] { "WP1", "WP2" }.SelectMany(w => Fields("activity_25/1/WP/" + w, "uiLevelFastAwardItem",
             "m_btn_root=btn", "m_btn_desc=btn/desc", "m_btn_state=btn/state", "m_award_count=count", "m_award_icon=icon").Concat(Button("activity_25/1/WP/" + w, "btn", "OnAcceptAward"))));
-        Activity(49, "uiActivityRechargeRebate", "BtnRoot/EnableGetRoot:OnClickAccept");
+        Activity(49, "uiActivityRechargeRebate", "BtnRoot/EnableGetRoot:OnClickAccept", "AwardContent/baoxiang1/iconTexture:OnClickItem",
+            "AwardContent/baoxiang2/iconTexture:OnClickItem1");
         Activity(50, "uiActivityKeepLogin");
         Activity(52, "uiDuobaoDiscount");
-        Activity(1000, "uiActivityMember");
+        Activity(1000, "uiActivityMember", "btn_member:ClickMemberBtn");
         Activity(-1, "uiWaitForMore");
         // The template pages (activityCfg's templete_name): one award of up to five goods, grades of goods (by counts, by money), adverts.
         Activity("SML", "uiSingleLevelTemplete", Enumerable.Range(1, 5).Select(i => "activity_SML/Awards/gift" + i + ":uiAwardcell"), "Awards/btn/root:OnClickAccept");

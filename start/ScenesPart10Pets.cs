@@ -66,8 +66,10 @@ public static partial class CScenesPart10
                 "petitem/PetStar:UILabel", "petitem/star:UISprite", "petitem/BtnAddPet:GameObject.activeSelf=false" },
             Button("petitem", "BtnAddPet", "OnClkAddPetBtn")));
         Activity(4, "uiLoginAward");
+        // A login award row: its take button, and its goods' icons, each shown in its preview (OnClickItem0 reads the gift
+        // slot above the icon).
         EngineHost.RegisterPrefab("awarditem", Join(new string[] { "awarditem:uiAwardItem", "awarditem:DMListViewItem" },
-            Button("awarditem", "btn", "OnClickItem")));
+            Button("awarditem", "btn", "OnClickItem"), Join(Enumerable.Range(1, 3).Select(i => Button("awarditem", "gift" + i + "/icon", "OnClickItem0")).ToArray())));
     }
 
     // A message the object sends itself (or TARGET) on a press or a release (NGUI's UIButtonMessage trigger).
