@@ -110,7 +110,7 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Answer to a stage's start (1505, stage id): 1, it may begin; no role's energy is kept here.
+    /// Answer to a stage's start (1505, stage id): 1, it may begin; no energy is spent.
     /// </summary>
     void OnPveBegin(CServerLink link, List<object> units)
     {
