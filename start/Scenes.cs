@@ -120,12 +120,12 @@ public static class CScenes
             new string[] { Cam + "/wnd_Main/uiRootMin/anchorRT/root/btn_Download:GameObject.activeSelf=false" },
             // The top-left icons that wnd_Main's own script answers: the limited gift pack (shown while activity 48 is
             // held), the activity posters (none are served) and the screenshot share.
-            MainOwnButtons("uiRootMin/anchorLT/root/", "btnBuyGiftPackage:OnClickBuyGiftPackage", "btnActivityNotice:OnClickActivityNotice",
-                "btnShare:OnClickShare"),
-            // The main page's switches: the menu button slides the menu (anchorRB/MENU) out and back; the start button shows
-            // the play modes (Wnd_PlayMode, saved hidden: rooms, the modes page, back to the start button).
-            MainOwnButtons("uiRootMin/", "anchorRB/btn_Menu:AutoShowMenu", "anchorRight/uiStartButtonFX:OnChoosePlayMode"),
-            MainOwnButtons("Wnd_PlayMode/", "btn_return:OnReturnToStartBtn"),
+            Buttons(Cam + "/wnd_Main", "uiRootMin/anchorLT/root/btnBuyGiftPackage:OnClickBuyGiftPackage",
+                "uiRootMin/anchorLT/root/btnActivityNotice:OnClickActivityNotice", "uiRootMin/anchorLT/root/btnShare:OnClickShare",
+                // The main page's switches: the menu button slides the menu (anchorRB/MENU) out and back; the start button shows
+                // the play modes (Wnd_PlayMode, saved hidden: rooms, the modes page, back to the start button).
+                "uiRootMin/anchorRB/btn_Menu:AutoShowMenu", "uiRootMin/anchorRight/uiStartButtonFX:OnChoosePlayMode",
+                "Wnd_PlayMode/btn_return:OnReturnToStartBtn"),
             new string[] { Cam + "/wnd_Main/Wnd_PlayMode:GameObject.activeSelf=false" },
             MainButtons("Wnd_PlayMode/btn_room:OnClkToCreateRoom", "Wnd_PlayMode/btn_modes:OnClkBeginGame")));
         EngineHost.RegisterInactivePrefab("wnd_Shop", Join(
@@ -320,13 +320,6 @@ public static class CScenes
     static string[] MainButtons(params string[] buttons)
     {
         return Join(System.Array.ConvertAll(buttons, b => CamButton("wnd_Main/" + b.Substring(0, b.IndexOf(':')), b.Substring(b.IndexOf(':') + 1))));
-    }
-
-    // Buttons that wnd_Main's own script answers ("name:callback"), under wnd_Main/UNDER.
-    static string[] MainOwnButtons(string under, params string[] buttons)
-    {
-        return Join(System.Array.ConvertAll(buttons, b => Scripts(Cam + "/wnd_Main/" + under + b.Substring(0, b.IndexOf(':')), "UIButtonMessage",
-            "target=" + Cam + "/wnd_Main", "functionName=" + b.Substring(b.IndexOf(':') + 1))));
     }
 
     static string[] Join(params string[][] lists)

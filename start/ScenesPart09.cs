@@ -217,7 +217,8 @@ public static class CScenesPart09
         // the others) opens the players' menu for it.
         EngineHost.RegisterPrefab("topListPage", Join(new string[] { "topListPage:uiTopListOnePage", "topListPage:DMListViewItem" },
             Join(System.Array.ConvertAll(new string[] { "Special/RankItem0", "Special/RankItem1", "Special/RankItem2", "Common/RankItem0", "Common/RankItem1",
-                "Common/RankItem2", "Common/RankItem3" }, r => Press("topListPage/root/RankItem" + r, "topListPage", "OnPressButton", "OnReleaseButton")))));
+                "Common/RankItem2", "Common/RankItem3" }, r => Join(CScenesPart10.Press("topListPage/root/RankItem" + r, "OnPress", "OnPressButton", "topListPage"),
+                    CScenesPart10.Press("topListPage/root/RankItem" + r, "OnRelease", "OnReleaseButton", "topListPage"))))));
         // A couple's row: a lover's photo opens the players' menu for that lover.
         const string Couple = "topListCoupleItem";
         EngineHost.RegisterPrefab(Couple, Join(new string[] { Couple + ":uiTopListCoupleItem", Couple + ":DMListViewItem" }, Buttons(Couple,
@@ -242,14 +243,6 @@ public static class CScenesPart09
             list.Add(at + ".functionName=" + b.Substring(b.IndexOf(':') + 1));
         }
         return list.ToArray();
-    }
-
-    // An object whose press sends PRESS and whose release sends RELEASE to the target.
-    static string[] Press(string path, string target, string press, string release)
-    {
-        string at = path + ":UIButtonMessage";
-        return new string[] { at, at + ".target=" + target, at + ".trigger=OnPress", at + ".functionName=" + press,
-            at, at + ".target=" + target, at + ".trigger=OnRelease", at + ".functionName=" + release };
     }
 
     // The props bar at BAR: its three props (each a button to put it on or take it off); a tap on the small bar opens the full

@@ -73,7 +73,7 @@ public static partial class CScenesPart10
     }
 
     // A message the object sends itself (or TARGET) on a press or a release (NGUI's UIButtonMessage trigger).
-    static string[] Press(string path, string trigger, string message, string target = null)
+    internal static string[] Press(string path, string trigger, string message, string target = null)
     {
         string at = path + ":UIButtonMessage";
         return new string[] { at, at + ".target=" + (target ?? path), at + ".trigger=" + trigger, at + ".functionName=" + message };

@@ -41,13 +41,19 @@ public partial class CGameServer
         return ReadInts("levelCfg.xml", "/level/role/l", "exp");
     }
 
-    // An attribute of each row of a text file (data's text/FILE).
-    static int[] ReadInts(string file, string rows, string attribute)
+    // A text file of the main language (data's text/FILE).
+    static XmlDocument TextFile(string file)
     {
         XmlDocument doc = new XmlDocument();
         doc.Load(Path.Combine(EngineHost.DataPath, "Localization", "CN_SIMPLIFIED", "text", file));
+        return doc;
+    }
+
+    // An attribute of each row of a text file (data's text/FILE).
+    static int[] ReadInts(string file, string rows, string attribute)
+    {
         List<int> values = new List<int>();
-        foreach (XmlElement l in doc.SelectNodes(rows))
+        foreach (XmlElement l in TextFile(file).SelectNodes(rows))
         {
             values.Add(int.Parse(l.GetAttribute(attribute)));
         }

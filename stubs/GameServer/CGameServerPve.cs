@@ -2,7 +2,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
-using UnityEngine;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
@@ -49,9 +48,7 @@ public partial class CGameServer
     // The first row of a PVE file (data's text/PVE/FILE) that the path picks, or null.
     static XmlElement PveRow(string file, string path)
     {
-        XmlDocument doc = new XmlDocument();
-        doc.Load(Path.Combine(EngineHost.DataPath, "Localization", "CN_SIMPLIFIED", "text", "PVE", file));
-        return doc.SelectSingleNode(path) as XmlElement;
+        return TextFile(Path.Combine("PVE", file)).SelectSingleNode(path) as XmlElement;
     }
 
     /// <summary>

@@ -1,8 +1,6 @@
 // Stand-in for the game's servers: dance rooms, listed, opened, entered and left (see CGameServer).
 using System.Collections.Generic;
-using System.IO;
 using System.Xml;
-using UnityEngine;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
@@ -196,7 +194,7 @@ public partial class CGameServer
         SendToRoom(room, MemberObject(room, link.UserID), link.UserID);
     }
 
-    // A member as the room's others see it; its seat (the scene point it stands on) is its place among the members.
+    // A member as the room's others see it, with its seat (the scene point it stands on).
     CWireWriter MemberObject(CRoomState room, long id)
     {
         CAccount acc = FindUser(id);
@@ -333,10 +331,8 @@ public partial class CGameServer
     // keeps no hot list, so hot is all.
     static List<int> RangeSongs(int range)
     {
-        XmlDocument doc = new XmlDocument();
-        doc.Load(Path.Combine(EngineHost.DataPath, "Localization", "CN_SIMPLIFIED", "text", "musicCfg.xml"));
         List<int> songs = new List<int>();
-        foreach (XmlElement s in doc.SelectNodes("/music/song"))
+        foreach (XmlElement s in TextFile("musicCfg.xml").SelectNodes("/music/song"))
         {
             int area;
             int.TryParse(s.GetAttribute("area"), out area);
