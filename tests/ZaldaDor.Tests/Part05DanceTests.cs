@@ -222,14 +222,22 @@ namespace ZaldaDor.Tests
             Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("waitingroom")));
         }
 
-        // Once the stage dances, taps the short-song keys as s_Taps until the result window shows the scores.
-        static void DanceToTheResult()
+        // Once the stage dances, taps the short-song keys as s_Taps until the result window shows the scores. A section's
+        // result, asked 0.4 s before its end, comes back in time to a real-time client: the frames, far faster, wait for it
+        // at the section's end (outside score mode, which asks one result at the song's end).
+        static void DanceToTheResult(CNetHarness h)
         {
             Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
             CAnimSystem movie = IHelp.GetMovieSystem();
             Frames(() =>
             {
                 float next = movie.Tell() + EngineHost.FrameStep;
+                CAnimMusicSection section = CRoot.GetInstance().GetDanceManager().GetCurMusicSection();
+                CDanceMode mode = CDanceModeManager.GetDanceModeIns();
+                if (ENUM_PLAY_MODE.PLAY_MODE_SCORE != CDanceModeManager.PlayMode && null != section && next >= section.GetTimeRange().y)
+                {
+                    Assert.True(h.Until(() => mode.GetServerSectionIndex() >= mode.GetSectionIndex()));
+                }
                 int i = System.Array.FindIndex(s_KeyTimes, k => Mathf.Abs(k + s_Taps[System.Array.IndexOf(s_KeyTimes, k)] - next) < 0.5f * EngineHost.FrameStep);
                 Input.mousePosition = 0 > i ? Vector3.zero : new Vector3(s_KeyX[i] * Screen.width, 0.5f * Screen.height, 0f);
                 Input.SetMouseButton(0, 0 <= i);
@@ -266,7 +274,7 @@ namespace ZaldaDor.Tests
                 Click("wnd_ChooseSong/details/uiRootMin/root/btnOK", 20);
                 Assert.True(Frames(() => 101 == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("MusicId", 0)));
                 Click(Room + "anchorRB/Btn_Start");
-                DanceToTheResult();
+                DanceToTheResult(h);
 
                 Transform row = EngineHost.Find("DanceScoreRoot/score/role0").transform;
                 Assert.Equal("Dancer", row.Find("root/LabelName").GetComponent<UILabel>().text);
@@ -314,7 +322,7 @@ namespace ZaldaDor.Tests
                 Click(Details + "Btn_Start");
                 try
                 {
-                    DanceToTheResult();
+                    DanceToTheResult(h);
                     string me = "dance_pve" == EngineHost.Find("DanceScoreRoot/score/role0/root/LabelName").GetComponent<UILabel>().text ? "role0" : "role1";
                     Assert.Equal("dance_pve", EngineHost.Find("DanceScoreRoot/score/" + me + "/root/LabelName").GetComponent<UILabel>().text);
                     Assert.Equal("530", EngineHost.Find("DanceScoreRoot/score/" + me + "/root/LabelScore").GetComponent<UILabel>().text);
