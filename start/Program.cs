@@ -2,7 +2,8 @@
 // 50 ms while no command waits, and for `frames N`) and reads commands from standard input:
 //   tree [PATH] | click PATH | type PATH TEXT | frames N | quit   (input's end also quits)
 // PATH is object names joined with '/'; for `type` a PATH with spaces is put in quotes. `click X,Y`
-// taps the screen at pixel X,Y (from the bottom left) for one frame, for what reads Input (the bubble keys).
+// taps the screen at pixel X,Y (from the bottom left) for one frame, for what reads Input (the bubble keys);
+// `drag X,Y X,Y` drags the pointer from one pixel to the other (a list view scrolls).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -78,13 +79,33 @@ public static class Program
                     Thread.Sleep((int)(EngineHost.FrameStep * 1000));
                 }
                 return true;
+            case "drag":
+                // The pointer pressed at the first pixel, moved 10 pixels a frame to the second and released there, at the
+                // idle pace: a slow drag, which a list view follows without a flick.
+                string[] ends = w.Length > 1 ? w[1].Split(' ') : new string[0];
+                Vector3 from, to;
+                if (ends.Length != 2 || !Pixel(ends[0], out from) || !Pixel(ends[1], out to))
+                {
+                    Console.WriteLine("usage: drag X,Y X,Y");
+                    return true;
+                }
+                int steps = Mathf.Max(1, Mathf.CeilToInt(Vector3.Distance(from, to) / 10f));
+                Input.SetMouseButton(0, true);
+                for (int i = 0; i <= steps; i++)
+                {
+                    Input.mousePosition = Vector3.Lerp(from, to, (float)i / steps);
+                    EngineHost.Frame();
+                    Thread.Sleep((int)(EngineHost.FrameStep * 1000));
+                }
+                Input.SetMouseButton(0, false);
+                EngineHost.Frame();
+                return true;
             case "click":
             case "type":
-                string[] xy = go == null && w[0] == "click" && w.Length > 1 ? w[1].Split(',') : null;
-                float x, y;
-                if (xy != null && xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y))
+                Vector3 at;
+                if (go == null && w[0] == "click" && w.Length > 1 && Pixel(w[1], out at))
                 {
-                    Input.mousePosition = new Vector3(x, y, 0f);
+                    Input.mousePosition = at;
                     Input.SetMouseButton(0, true);
                     EngineHost.Frame();
                     Input.SetMouseButton(0, false);
@@ -103,8 +124,18 @@ public static class Program
                 }
                 return true;
         }
-        Console.WriteLine("commands: tree [PATH], click PATH|X,Y, type PATH TEXT, frames N, quit");
+        Console.WriteLine("commands: tree [PATH], click PATH|X,Y, drag X,Y X,Y, type PATH TEXT, frames N, quit");
         return true;
+    }
+
+    // A screen pixel "X,Y" (from the bottom left).
+    static bool Pixel(string text, out Vector3 at)
+    {
+        string[] xy = text.Split(',');
+        float x = 0f, y = 0f;
+        bool ok = xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y);
+        at = new Vector3(x, y, 0f);
+        return ok;
     }
 
     // The command, then the path (the rest of the line, or for `type` one word or a "quoted" path), then the text.

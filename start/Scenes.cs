@@ -129,7 +129,9 @@ public static class CScenes
             new string[] { Cam + "/wnd_Main/Wnd_PlayMode:GameObject.activeSelf=false" },
             MainButtons("Wnd_PlayMode/btn_room:OnClkToCreateRoom", "Wnd_PlayMode/btn_modes:OnClkBeginGame")));
         EngineHost.RegisterInactivePrefab("wnd_Shop", Join(
-            Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow"),
+            // The list tells its page where it was scrolled to (its page asks for more goods as it nears their end).
+            Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow", "m_ReceiveTarget=" + ShopList + "/PanelListView",
+                "m_ReceiveProcName=OnScrollPosChanged"),
             Scripts(ShopList + "/PanelListView", "UIPanel", "clipRange=0,0,900,600"),
             Scripts(ShopList + "/PanelListView", "ScenePersonalShopList"),
             Scripts(ShopList + "/PanelListView", "ScenePersonalShopListViewAnim"),
@@ -149,8 +151,11 @@ public static class CScenes
                 "Panel/uiRootMin/anchorRight/Shop/Wnd_ShopCartCnt:OnShowShopCartWnd", "Panel/uiRootMin/anchorLT/static_Shop:OnShowShopWnd"),
             Buttons(ShopList + "/PageGroup", "Head_Mark_activity:OnClickActivity", "Head_Mark_VIP:OnClickVip", "Head_Mark_Dress:OnClickEquip",
                 "Head_Mark_Ornament:OnClickJeweler", "Head_Mark_Tool:OnClickProp", "Head_Mark_Personal:OnClickPersonal")));
-        // A shop row holds no child of its own: its "000" is the goods group or brand showcase it makes.
-        EngineHost.RegisterPrefab("shopItemRow", Join(Scripts("shopItemRow", "DMListViewItem"), Scripts("shopItemRow", "ScenePersonalShopItemGroup"),
+        // A shop row holds no child of its own: its "000" is the goods group or brand showcase it makes. It is 200 high (its
+        // invoker tells the list, which makes only the rows it shows): the list's clip shows three rows, a page of nine goods.
+        EngineHost.RegisterPrefab("shopItemRow", Join(Scripts("shopItemRow", "DMListViewItem", "m_ActiveLength=200", "m_DisactiveLength=200"),
+            Scripts("shopItemRow", "UIMonoInvoker", "m_ParamNames=DMListViewItem.m_DisactiveLength", "m_ParamVals=200"),
+            Scripts("shopItemRow", "ScenePersonalShopItemGroup"),
             new string[] { "shopItemRow:Transform.childCount=0" }));
         EngineHost.RegisterPrefab("btnItem", Join(Scripts("btnItem", "DMListViewItem"), Scripts("btnItem", "uiButtonItem"), Buttons("btnItem", "Button:OnBtnClick")));
         EngineHost.RegisterInactivePrefab("ui_ItemGroup", Join(ShopItem("Btn0"), ShopItem("Btn1"), ShopItem("Btn2")));

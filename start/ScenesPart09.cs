@@ -54,6 +54,9 @@ public static class CScenesPart09
                 "wnd_CreateRoom/Panel/searchRoom:GameObject.activeSelf=false", "wnd_CreateRoom/Panel/createRoom:GameObject.activeSelf=false",
                 Sel + ":uiDanceModeSelect", Sel + ":GameObject.activeSelf=false" },
             List("wnd_CreateRoom/GameObject/anchorRight/roomListView", "roomRow"),
+            // The room list tells the page where it was scrolled to and where a drag let it go (a page up or down).
+            new string[] { "wnd_CreateRoom/GameObject/anchorRight/roomListView:DMListView.m_ReceiveTarget=wnd_CreateRoom",
+                "wnd_CreateRoom/GameObject/anchorRight/roomListView:DMListView.m_ReceiveProcName=OnScrollPosChanged" },
             Buttons("wnd_CreateRoom", "wnd_CreateRoom/Panel/rommList/btn_create:OnCreateRoom", "wnd_CreateRoom/Panel/rommList/btn_search:OnSearchRoom",
                 "wnd_CreateRoom/Panel/rommList/btn_quickJoin:OnQuickJoin", "wnd_CreateRoom/Panel/rommList/btn_refresh:OnRefreash",
                 "wnd_CreateRoom/Panel/rommList/uiRootMin/anchorRight/roomBG/root/screesingButton:OnShowSelection"),
@@ -73,7 +76,10 @@ public static class CScenesPart09
         EngineHost.RegisterInactivePrefab("danceModeRow", Join(new string[] { "danceModeRow:uiDanceModeItemRoot", "danceModeRow:DMListViewItem" },
             Join(System.Array.ConvertAll(new int[] { 1, 2, 3, 4, 5, 6 }, i => Join(new string[] { "danceModeRow/DanceModeCell" + i + ":uiDanceModeItem" },
                 Buttons("danceModeRow/DanceModeCell" + i, "danceModeRow/DanceModeCell" + i + ":OnClkCheck"))))));
-        EngineHost.RegisterPrefab("roomRow", Join(new string[] { "roomRow:uiRoomRow", "roomRow:DMListViewItem" },
+        // A row of three rooms, 300 high: the list's clip shows two, a page of six rooms, and the list rests at row 1 (row 0
+        // above it and row 3 below are blank, to drag to).
+        EngineHost.RegisterPrefab("roomRow", Join(new string[] { "roomRow:uiRoomRow", "roomRow:DMListViewItem", "roomRow:DMListViewItem.m_ActiveLength=300",
+                "roomRow:DMListViewItem.m_DisactiveLength=300" },
             Cell("roomRow/root/room1"), Cell("roomRow/root/room2"), Cell("roomRow/root/room3")));
         EngineHost.RegisterInactivePrefab("wnd_RoomSetting", Join(new string[] { "wnd_RoomSetting:uiRoomSetting" },
             Buttons("wnd_RoomSetting", "wnd_RoomSetting/uiRootMin/btnOK:OnButtonClickedProc", "wnd_RoomSetting/uiRootMin/btnClose:OnButtonClickedProc")));

@@ -152,7 +152,8 @@ public partial class CGameServer
         lock (m_Guilds)
         {
             DropDissolvedGuilds();
-            int first = (page - 1) * size;
+            // A page past the last has no guilds.
+            int first = Math.Min(m_Guilds.Count, (page - 1) * size);
             SendGuilds(link, page, (m_Guilds.Count + size - 1) / size, m_Guilds.GetRange(first, Math.Max(0, Math.Min(size, m_Guilds.Count - first))));
         }
     }

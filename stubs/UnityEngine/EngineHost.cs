@@ -91,6 +91,17 @@ namespace UnityEngine
             s_sceneOnly.Clear();
         }
 
+        // A prefab's own component read on the prefab itself (not a copy) gets the fields the prefab sets on its root, as a
+        // list view reads its rows' length from its row prefab.
+        internal static void SetPrefabFields(GameObject asset, Type t)
+        {
+            string[] scripts;
+            if (s_prefabs.TryGetValue(asset.name, out scripts))
+            {
+                Build(scripts.Where(s => s.StartsWith(asset.name + ":" + t.Name + ".", StringComparison.OrdinalIgnoreCase)).ToArray(), p => asset);
+            }
+        }
+
         // A prefab saved inactive: its copies wake when the game activates them (after their page init).
         public static void RegisterInactivePrefab(string prefabName, params string[] scriptTypeNames)
         {
@@ -201,9 +212,11 @@ namespace UnityEngine
                     p.SetValue(go.GetComponent(t), p.PropertyType == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : (object)n[0]);
                     continue;
                 }
-                GameObject v = f.FieldType == typeof(string) || f.FieldType.IsEnum ? null : at(value);
+                // Texts: a text, a list of texts ("a,b"), an enum's name; else an object's path.
+                GameObject v = f.FieldType == typeof(string) || f.FieldType == typeof(string[]) || f.FieldType.IsEnum ? null : at(value);
                 Component[] all = go.GetComponents(t);
-                f.SetValue(all.Length > 0 ? all[all.Length - 1] : go.GetComponent(t), v == null ? (f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : value)
+                f.SetValue(all.Length > 0 ? all[all.Length - 1] : go.GetComponent(t), v == null ? (f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value)
+                    : f.FieldType == typeof(string[]) ? value.Split(',') : (object)value)
                     : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
             }
             List<MonoBehaviour> waking = s_waking;

@@ -155,6 +155,10 @@ namespace UnityEngine
             if (c == null && !t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t) && !m_dead && !EngineHost.SceneOnly(t) && !EngineHost.PrefabPlaces(this, t))
             {
                 c = AddComponent(t);
+                if (m_asset)
+                {
+                    EngineHost.SetPrefabFields(this, t);
+                }
                 if (c is Animation)
                 {
                     // A prefab's animation holds its clip: a blank one here.

@@ -85,7 +85,8 @@ public class Part07LobbyTests : IDisposable
 
     // The shop lists the server's goods in rows, props on the tool tab with their price; a good
     // clicked shows its buttons; the cart button asks the amount, the balance buys it (the top bar's
-    // gold goes down), and an amount the role cannot pay for is stopped there.
+    // gold goes down), and an amount the role cannot pay for is stopped there. The tab's list, dragged
+    // up a row, shows its fourth row, the tab's 10th good (a page is 9: the list asked for the next).
     [Fact]
     public void ShopBuysAGoodAndStopsWhatTheRoleCannotPay()
     {
@@ -95,6 +96,19 @@ public class Part07LobbyTests : IDisposable
         const string good = "wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item0/000/Btn0";
         Assert.True(Frames(0, () => Gold() > 0 && null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
         Assert.Contains("\"Rose\"", EngineHost.Tree(Cam + "/" + good + "/itemUIRoot/Label_Name"));
+        // Pressed at the clip's middle, moved 200 up (10 a frame, too slow for a flick), released.
+        Input.SetMouseButton(0, true);
+        for (int y = 320; y <= 520; y += 10)
+        {
+            Input.mousePosition = new Vector3(480f, y, 0f);
+            Frames(1);
+        }
+        Input.SetMouseButton(0, false);
+        Transform row = EngineHost.Find(Cam + "/wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item3").transform;
+        Assert.True(Frames(0, () => "Magic Powder" == row.Find("000/Btn0/itemUIRoot/Label_Name")?.GetComponent<UILabel>().text));
+        // The row's top shows in the list's clip (600 high about its middle): it stood at its bottom edge.
+        float top = row.localPosition.y + row.parent.localPosition.y;
+        Assert.True(-300f < top && top <= 300f, top.ToString());
         Assert.Equal("20", EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Price").GetComponent<UILabel>().text);
         long gold = Gold();
         int roses = CPropManager.GetInstance().GetPropAmount(30001);

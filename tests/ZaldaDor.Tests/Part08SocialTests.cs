@@ -524,7 +524,8 @@ public class Part08SocialTests : IDisposable
         Assert.True(b.Has((int)CustomServer.CustomServer_CREATE_GUILD_RESULT));
         Click("wnd_Main/btn_guild");
         const string Row = "wnd_Guild/GuildList/GuildListView/Controler/item0";
-        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Row + "/name")));
+        // With the list's end in view (one guild), the list has asked for the next page too: it is chosen once that is in.
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Row + "/name") && 2 == CGuildManager.GetInstance().CurrentGuildPage));
         Click(Row);
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_GuildInfo/uiRootMin/title/GuildName")
             && Find("wnd_GuildInfo/uiRootMin/title/GuildName").GetComponent<UILabel>().text.StartsWith("List8")));
