@@ -159,7 +159,8 @@ public class Part08SocialTests : IDisposable
     }
 
     // A private message from a friend's row: the line is drawn in the chat window and reaches the friend;
-    // the friend's answer is drawn and listed in the message list, where the letter tapped is read.
+    // the friend's answer is drawn and listed in the message list, where the letter tapped is read; the
+    // list scrolled shows the friend's 11th letter.
     [Fact]
     public void PrivateMessageToFriendIsDrawn()
     {
@@ -181,11 +182,14 @@ public class Part08SocialTests : IDisposable
         Click(Root + "btn_Send");
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PRIVATE_CALL, u => ((string)u[2]).Contains("just you"))));
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("\"just you\"")));
-        // The friend answers: the message list (mailbox) lists its letter.
+        // The friend answers, and writes ten more: the message list (mailbox) lists its letters.
         long a = IHelp.GetMainRole().GetUserId();
         string info = "1&0&0&0&0&" + b.UserID + "&p08privB";
-        b.Custom(1022, a, a.ToString(), "false|" + a + "|TEXT|2026-12-13 18:00:00|" + b.UserID + "||" + info.Length + "|" + info + "|you too");
-        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("\"you too\"")));
+        foreach (string text in new[] { "you too" }.Concat(Enumerable.Range(1, 10).Select(i => "more " + i)))
+        {
+            b.Custom(1022, a, a.ToString(), "false|" + a + "|TEXT|2026-12-13 18:00:00|" + b.UserID + "||" + info.Length + "|" + info + "|" + text);
+        }
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("\"more 10\"")));
         Click("wnd_Chat/Panel/anchorCenter/btn_Close");
         Click("wnd_Main/btn_message");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Message/anchorRight/PanelListView").Contains("txtDesc \"you too\"")));
@@ -193,6 +197,16 @@ public class Part08SocialTests : IDisposable
         Assert.True(Find(Letter + "/contentL/new").activeSelf);
         Click(Letter);
         Assert.True(Frames(1, () => !Find(Letter + "/contentL/new").activeSelf));
+        // The list is as long as the mailbox (a page is ten): dragged up, its row 10 shows the 11th letter, of the page it
+        // asked for ahead.
+        Input.SetMouseButton(0, true);
+        for (int y = 120; y <= 520; y += 10)
+        {
+            Input.mousePosition = new Vector3(480f, y, 0f);
+            Frames(1);
+        }
+        Input.SetMouseButton(0, false);
+        Assert.True(Frames(1, () => "more 10" == EngineHost.Find(Cam + "/wnd_Message/anchorRight/PanelListView/Controler/item10/txtDesc")?.GetComponent<UILabel>().text));
     }
 
     // A red bag sent from the chat window (only members send one: the test makes the role one)

@@ -43,13 +43,14 @@ namespace ZaldaDor.Logic
         }
 
         /// <summary>
-        /// id is the number of messages held for the type, -1 until the first page arrives;
-        /// count is the number the server says the mailbox holds.
+        /// id is the number the server says the mailbox holds for the type, -1 until the first page
+        /// arrives (the window makes its list that long once, and its rows show the pages asked for
+        /// ahead of the scroll); count is the number of messages held.
         /// </summary>
         public void GetMessageCountInfoByType(enumMessageType type, ref int id, ref int count)
         {
-            id = m_bReceived[(int)type] ? m_Messages[(int)type].Count : -1;
-            count = m_ServerCount[(int)type];
+            id = m_bReceived[(int)type] ? m_ServerCount[(int)type] : -1;
+            count = m_Messages[(int)type].Count;
         }
 
         public CMessageData GetMessageByIndex(enumMessageType type, int index)
