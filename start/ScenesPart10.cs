@@ -11,9 +11,12 @@ public static partial class CScenesPart10
         string tabs = "main/uiRootMin/uiCommon/bg/whole/SpriteTaskICON/";
         EngineHost.RegisterPrefab("wnd_activity", Join(
             new string[] { "wnd_activity:ScenePersonalWndActivity" },
+            // The activity list is the window's left column; the award list (an activity's grades) lies right of it, so a tap
+            // on a grade's claim is not a tap on an activity's row (a list's rows stand at its clip's middle).
             List("wnd_activity/innerList/uiNewServerActivities", "activitylistitem"),
-            new string[] { "wnd_activity/innerList/uiNewServerActivities:UIPanel.clipRange=0,0,200,600" },
+            new string[] { "wnd_activity/innerList/uiNewServerActivities:UIPanel.clipRange=-370,0,200,600" },
             List("wnd_activity/innerList/uiCommonAwardList", "activityawarditem"),
+            new string[] { "wnd_activity/innerList/uiCommonAwardList:UIPanel.clipRange=110,0,700,600" },
             List("wnd_activity/innerList/uiAdvertiseList", "activityadvertisecell"),
             List("wnd_activity/innerList/uiMemberAwardList", "activitymembercell"),
             List("wnd_activity/innerList/uiKeppLoginAwardList", "activitykeeplogingroup"),

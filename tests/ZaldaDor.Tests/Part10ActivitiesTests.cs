@@ -522,7 +522,8 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => "Fluffy" == pet.Find("UIPetMain/Pet/title/PetName").GetComponent<UILabel>().text));
     }
 
-    // The wish fountain shows its free wishes; a free gold wish brings a prize, shown in the result panel.
+    // The wish fountain shows its free wishes; a free gold wish brings a prize, shown in the result panel. The
+    // wishes activity's (38) first grade, tapped, is claimed, and its page stays (the tap is not an activity row's).
     [Fact]
     public void WishMadeAndItsPrizeShown()
     {
@@ -533,6 +534,18 @@ public class Part10ActivitiesTests : IDisposable
         Transform result = wnd.transform.Find("Draw Panel");
         Assert.True(Frames(() => result.gameObject.activeSelf && "Free wishes 4/5" == free.text));
         Assert.Equal("x1", result.Find("panel/boxrootone/box8/count").GetComponent<UILabel>().text);
+        UICamera.Click(EngineHost.Find(Cam + "/topShared/uiRootMin/anchorLT/btn_return"));
+        EngineHost.Frames(2);
+        UICamera.Click(EngineHost.Find(Cam + "/wnd_Main/" + Icons + "btn_Activity"));
+        GameObject activity = EngineHost.Find(Cam + "/wnd_Activity");
+        DMListView list = activity.transform.Find("innerList/uiNewServerActivities").GetComponent<DMListView>();
+        Assert.True(Frames(() => CActivityManager.GetInstance().IsActivityListReady() && list.GetCount() > 1));
+        Select(activity, list, 38);
+        DMListView grades = CActivityManager.CommonActivityAwardList;
+        Assert.True(Frames(() => 2 == grades.GetCount() && EngineHost.Tree(Cam + "/wnd_Activity/innerList/uiCommonAwardList").Contains("\"Claim\"")));
+        UICamera.Click(grades.GetChild(0).Find("root/state").gameObject);
+        Assert.True(Frames(() => EngineHost.Tree(Cam + "/wnd_Activity/innerList/uiCommonAwardList").Contains("\"Claimed\"")));
+        Assert.True(activity.transform.Find("main/uiRootMin/uiActivityPage/activity_38").gameObject.activeSelf);
     }
 
     // Takes the first online award's 100 diamonds.
