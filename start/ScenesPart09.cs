@@ -141,9 +141,11 @@ public static class CScenesPart09
                 Top + "New2-total/child_button_root/level:OnClkShowTotalLevel", Top + "New2-total/child_button_root/fashion:OnClkShowTotalFashion",
                 Top + "New2-total/child_button_root/consume:OnClkShowTotalConsume", Top + "New2-total/child_button_root/guild:OnClkShowTotalGuild",
                 "wnd_TopList/RankWindowPanel/anchorRight/btn_tips:OnClkTips", "wnd_TopList/RewardWindow/btn_close:OnClickCloseRewardBtn")));
+        // The play modes page hides the top bar and its return: its own return asks the UI camera to close it.
         EngineHost.RegisterPrefab("wnd_PlayMode", Join(new string[] { "wnd_PlayMode:ScenePersonalWndPlayMode" },
             Buttons("wnd_PlayMode", "wnd_PlayMode/btn_pve:OnClkStartPVE", "wnd_PlayMode/btn_qualifying:OnCllStartLabbr",
-                "wnd_PlayMode/root/BTList/Btn_PVE:OnClickBt", "wnd_PlayMode/root/BTList/Btn_Laddr:OnClickBt")));
+                "wnd_PlayMode/root/BTList/Btn_PVE:OnClickBt", "wnd_PlayMode/root/BTList/Btn_Laddr:OnClickBt"),
+            Buttons(Cam, "wnd_PlayMode/btn_return:Return2MainPage")));
         const string Info = "wnd_PVE/Wnd_PVENEW_details";
         EngineHost.RegisterPrefab("wnd_PVE", Join(new string[] { "wnd_PVE:ScenePersonalWndPVE", Info + ":uiLogicStageInfo", "wnd_PVE/ui_gift:uiLogicSectionAward",
                 "wnd_PVE/ui_gift:GameObject.activeSelf=false", "wnd_PVE/Panel/PropsEquipBar:GameObject.activeSelf=false" }, PropsBar("wnd_PVE/Panel/PropsEquipBar"),

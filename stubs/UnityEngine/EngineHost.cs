@@ -774,7 +774,9 @@ namespace UnityEngine
             if (go.m_asset && s_prefabs.TryGetValue(go.name, out scripts))
             {
                 r.m_active = !s_inactivePrefabs.Contains(go.name);
-                Build(scripts, p => p.Length == go.name.Length ? r : r.transform.Find(p.Substring(go.name.Length + 1)).gameObject);
+                // A path outside the prefab names an object of the scene the copy opens in (a page's button that tells the UI camera).
+                Build(scripts, p => p.Length == go.name.Length ? r : p.StartsWith(go.name + "/", StringComparison.OrdinalIgnoreCase)
+                    ? r.transform.Find(p.Substring(go.name.Length + 1)).gameObject : ScenePath(p));
                 r.m_prefab = go.name;
             }
             r.name = go.name + "(Clone)";

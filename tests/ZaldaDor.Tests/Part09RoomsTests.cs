@@ -276,13 +276,18 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => "p09lover" == EngineHost.Find(Cam + "/wnd_TopList/AnchorRight/PanelListWeekCouple/Controler/item0/special/labelNamemale2")?.GetComponent<UILabel>().text));
     }
 
-    // A role of the open level finds the rank list (its own rank among the roles) and the awards
-    // by rank in the rules; its match waits until a rival seeks one too, then both are matched,
-    // play the song on the stage and get the ladder result, each its own.
+    // The play modes page is left by its own return and opened again; there a role of the open level finds the
+    // rank list (its own rank among the roles) and the awards by rank in the rules; its match waits until a rival
+    // seeks one too, then both are matched, play the song on the stage and get the ladder result, each its own.
     [Fact]
     public void QualifyingShowsRankAndAwardsAndMatchesTwoSeekers()
     {
         m_Harness.EnterLobbyScene("p09qf");
+        Click("wnd_Main/btn_start");
+        // The play modes page hides the top bar's return: its own return closes it.
+        Click("wnd_PlayMode/btn_return");
+        Assert.Equal(enumPersonPage.PersonPage_Main, CWndController.GetInstance().ActivePage);
+        Assert.Null(EngineHost.Find(Cam + "/wnd_PlayMode"));
         IHelp.GetMainRole().GetNetProperty().SetInt("Level", CQualifyingManager.GetInstance().OpenLevel);
         COtherRole rival = Other("p09rival");
         Click("wnd_Main/btn_start");
