@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class uiGuideAwardCell : MonoBehaviour
 {
-    public uiGuideAwardCell()
+    void Awake()
     {
         // A configID of -1 marks a cell that OnInit has not filled yet.
         m_AwardIcon = CMiscHelp.GetChildComponent<UITexture>(transform, "icon");

@@ -10,7 +10,7 @@ public class uiGuideAwardItem : MonoBehaviour
     /// Each row has three cells, Cell0 to Cell2, so a tier with more than three items would index
     /// past m_AwardList.
     /// </summary>
-    public uiGuideAwardItem()
+    void Awake()
     {
         m_LabelName = CMiscHelp.GetChildComponent<UILabel>(transform, "Label_Context");
         m_AwardList = new List<uiGuideAwardCell>();

@@ -33,9 +33,10 @@ public static class CScenesPart05
             .Concat(CScenesPart09.Buttons(Props, Face + "0:OnClkFace0", Face + "1:OnClkFace1", Face + "2:OnClkFace2", Face + "3:OnClkFace3")).ToArray());
     }
 
-    // The stage's mode panels under GameStage/Panel, one shown by play mode: the normal and battle stages with their section
-    // rankings, the teams' hearts and cards, the score seats, and the PVE overlay (saved hidden: a PVE stage shows it) with its
-    // pause button and pause window (restart, resume, quit); the crowns that a section won lights are saved hidden.
+    // The stage's mode panels under GameStage/Panel, saved hidden, one shown by play mode (a guild challenge shows the boss's): the
+    // normal and battle stages with their section rankings, the teams' hearts and cards, the score seats, the guild boss's; and
+    // the PVE overlay (saved hidden: a PVE stage shows it) with its pause button and pause window (restart, resume, quit); the
+    // crowns that a section won lights are saved hidden.
     public static string[] ModePanels(string stage)
     {
         string p = stage + "/Panel/", heart = p + "DanceModeHeart/anchorTop/root/", pve = p + "GameStagePVE", pause = pve + "/pauseWnd/uiRootMain/";
@@ -43,8 +44,9 @@ public static class CScenesPart05
         return new string[] { p + "DanceModeNormal:uiDanceModeNormal", p + "DanceModeNormal/uiRootMin/anchorTop/GameStage1:GameStage1",
                 p + "DanceModeBattle:uiDanceModeBattle", p + "DanceModeHeart:uiDanceModeHeart", heart + "teamBlue:GameStageHeart", heart + "teamRed:GameStageHeart",
                 heart + "teamBlue/roleBlue0:GameStageRoleHeart", heart + "teamBlue/roleBlue1:GameStageRoleHeart", heart + "teamRed/roleRed0:GameStageRoleHeart",
-                heart + "teamRed/roleRed1:GameStageRoleHeart", p + "DanceModeScore:uiDanceModeScore", pve + ":GameStagePVE", pve + ":GameObject.activeSelf=false",
-                pve + "/pauseWnd:GameObject.activeSelf=false" }
+                heart + "teamRed/roleRed1:GameStageRoleHeart", p + "DanceModeScore:uiDanceModeScore", p + "DanceModeBOSS:uiDanceModeBOSS",
+                pve + ":GameStagePVE", pve + ":GameObject.activeSelf=false", pve + "/pauseWnd:GameObject.activeSelf=false" }
+            .Concat(new string[] { "DanceModeNormal", "DanceModeBattle", "DanceModeHeart", "DanceModeScore", "DanceModeBOSS" }.Select(m => p + m + ":GameObject.activeSelf=false"))
             .Concat(CScenesPart09.Buttons(pve, pve + "/anchorTopRight/uiRootMin/btn_Pause:OnClkShowPauseWnd", pause + "btn_Restart:OnClkRestartPVE",
                 pause + "btn_Resume:OnClkResumePVE", pause + "btn_Quit:OnClkQuitPVE"))
             .Concat(ranked.SelectMany(m => new string[] { p + m + "/uiRootMin/anchorTop/GameStage0:GameStage0", p + m + "/uiRootMin/anchorLeft/StageRanking:GameStageSectionResult" }

@@ -125,6 +125,23 @@ public static class CScenesPart08
                 Sub + "dissolve/waiting/btnOK:OnUnDoDissolveProc", Sub + "dissolve/waiting/btnCancel:OnCloseUnDoDissolveProc", Sub + "Log/btnClose:OnCloseLogWndProc"),
             List("MyGuild/Common/MemberListRoot/MemeberListView", "memberListCell"), List("MyGuild/LogListView", "logListCell"),
             List("MyGuild/JoinRequestListView", "joinRequestListCell")));
+        // The guild challenge (page 152, binding its own buttons): its rank list (rows guildChallengeCell) and the boss's picture.
+        const string Boss = "wnd_NewGuildChallenge";
+        EngineHost.RegisterInactivePrefab(Boss, Join(List(Boss + "/RankList", "guildChallengeCell"), new[] { Boss + "/Pannel/uiRootMin/center/BOSS3/star:UITexture" }));
+        EngineHost.RegisterInactivePrefab("guildChallengeCell", "guildChallengeCell:uiGuildChallengeCell", "guildChallengeCell:DMListViewItem");
+        // The boss's prizes (page 156): the personal and boss rows and the 21 rank rows (saved hidden: the page shows as many as the
+        // boss has), each of three goods (saved hidden likewise; a good tapped shows its preview), and the close.
+        const string Help = "wnd_GuideHelp/uiRootMin/Wnd/ItemList/";
+        string[] ranks = new string[21], rows;
+        for (int i = 0; i < ranks.Length; i++)
+        {
+            ranks[i] = Help + "Item" + i;
+        }
+        rows = Join(new[] { Help + "ItemPersonal", Help + "ItemBOSS" }, ranks);
+        EngineHost.RegisterInactivePrefab("wnd_GuideHelp", Join(new[] { "wnd_GuideHelp:uiGuideHelp" }, Buttons("wnd_GuideHelp", "uiRootMin/btnClose:OnClkClose"),
+            System.Array.ConvertAll(ranks, r => r + ":GameObject.activeSelf=false"),
+            Join(System.Array.ConvertAll(rows, r => Join(System.Array.ConvertAll(new[] { "/Cell0", "/Cell1", "/Cell2" }, c => Join(new[] { r + c + ":GameObject.activeSelf=false" },
+                Scripts(r + c, "UIButtonMessage", "target=" + r + c, "functionName=OnClickItem"))))))));
         EngineHost.RegisterInactivePrefab("joinRequestListCell", "joinRequestListCell:uiJoinRequstListCell", "joinRequestListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("memberListCell", "memberListCell:uiMemberListCell", "memberListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("logListCell", "logListCell:uiLogListCell", "logListCell:DMListViewItem");

@@ -102,6 +102,7 @@ public partial class CGameServer
         RegisterMagic();
         RegisterLobby();
         RegisterGuilds();
+        RegisterGuildBosses();
         RegisterRooms();
         RegisterStage();
         RegisterFriends();

@@ -223,7 +223,7 @@ namespace ZaldaDor.Tests
         }
 
         // Once the stage dances, taps the short-song keys as s_Taps until the result window shows the scores.
-        static void DanceToTheResult()
+        internal static void DanceToTheResult()
         {
             Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
             CAnimSystem movie = IHelp.GetMovieSystem();

@@ -40,6 +40,8 @@ public class Part08SocialTests : IDisposable
         CChatManager.GetInstance().ActiveChannel = enumChatChannel.enumChatChannel_Count;
         CFriendManager.GetInstance().DelFriendAll();
         CGuildManager.GetInstance().IsCreateGuildSuccess = false;
+        CPveManager.CurMode = PVE_MODE.PVE_MODE_PERSONAL;
+        CPveManager.GetInstance().IsPaoPaoMode = false;
     }
 
     COtherRole Other(string name, short sex = 1)
@@ -424,7 +426,7 @@ public class Part08SocialTests : IDisposable
 
     // A guild founded in the guild window (name, district, terms accepted); two roles apply, the
     // president refuses one and takes the other in from the join requests, the member list shows
-    // both, and the guild challenge opens.
+    // both, and the guild challenge opens; a challenge's ratification reaches its page.
     [Fact]
     public void GuildFoundedJoinedMembersListedAndChallengeShown()
     {
@@ -468,6 +470,24 @@ public class Part08SocialTests : IDisposable
         Click(G + "Common/anchorRB/btnGuildMgr");
         Click(G + "Common/anchorRT/MenuStatic/btnChallenge");
         Assert.Equal(enumPersonPage.PersonPage_NewGuildChallenge, CWndController.GetInstance().ActivePage);
+        // The boss page shows the guild's first boss, no try used; a challenge in bubble keys is danced to its result, whose
+        // return brings the page back with the try used, the ratification on the boss and the role first in the rank list.
+        const string Boss = "wnd_NewGuildChallenge/Pannel/uiRootMin/center/";
+        Assert.True(Frames(1, () => "Disco Queen" == EngineHost.Find(Cam + "/" + Boss + "BOSS3/title")?.GetComponent<UILabel>().text));
+        Assert.Equal("0/1", Find(Boss + "ChallengeButton/jindu").GetComponent<UILabel>().text);
+        Click(Boss + "gerenJL/paopao");
+        Click(Boss + "ChallengeButton");
+        // The loading back to the lobby waits on the fruit machine's state, which the start scene's game controller brings.
+        CFruitMachineCtrllor.GetInstance().OnReset();
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
+        Part05DanceTests.DanceToTheResult();
+        UICamera.Click(EngineHost.Find("DanceScoreRoot/score/btn_Return"));
+        Accept();
+        Assert.True(Frames(1, () => "1/1" == EngineHost.Find(Cam + "/" + Boss + "ChallengeButton/jindu")?.GetComponent<UILabel>().text));
+        Assert.Equal("10/100", Find(Boss + "BOSS1/label").GetComponent<UILabel>().text);
+        Assert.Equal("p08guildA", Find("wnd_NewGuildChallenge/RankList/Controler/item0/root/name").GetComponent<UILabel>().text);
+        Assert.Equal("10", Find("wnd_NewGuildChallenge/RankList/Controler/item0/root/score").GetComponent<UILabel>().text);
+        Assert.Equal("1", Find(Boss + "renkedu/danqianPM/paiming/title 1").GetComponent<UILabel>().text);
     }
 
     // The role asks another role from that role's card as the place chosen (younger sister); a request
