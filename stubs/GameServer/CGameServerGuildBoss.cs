@@ -7,7 +7,7 @@ public partial class CGameServer
 {
     // The bosses (numbered from 1, as text/challengeBoss's guildPassID): guild level needed, ratification that clears it,
     // its stage (text/PVE/pveGuildStage), its model. Every guild here is level 1, so the second stays locked.
-    static readonly int[][] s_GuildBosses = { new[] { 1, 100, 1, 1 }, new[] { 2, 200, 2, 2 } };
+    static readonly int[][] s_GuildBosses = { new[] { 1, 20, 1, 1 }, new[] { 2, 40, 2, 2 } };
     const int GUILD_LEVEL = 1;
     // A role's tries at a boss, the tries it may buy on top and their price in diamonds.
     const int BOSS_TRIES = 1, BOSS_BUYS = 2, BOSS_TRY_PRICE = 20;

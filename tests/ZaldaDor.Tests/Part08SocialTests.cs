@@ -484,7 +484,7 @@ public class Part08SocialTests : IDisposable
         UICamera.Click(EngineHost.Find("DanceScoreRoot/score/btn_Return"));
         Accept();
         Assert.True(Frames(1, () => "1/1" == EngineHost.Find(Cam + "/" + Boss + "ChallengeButton/jindu")?.GetComponent<UILabel>().text));
-        Assert.Equal("10/100", Find(Boss + "BOSS1/label").GetComponent<UILabel>().text);
+        Assert.Equal("10/20", Find(Boss + "BOSS1/label").GetComponent<UILabel>().text);
         Assert.Equal("p08guildA", Find("wnd_NewGuildChallenge/RankList/Controler/item0/root/name").GetComponent<UILabel>().text);
         Assert.Equal("10", Find("wnd_NewGuildChallenge/RankList/Controler/item0/root/score").GetComponent<UILabel>().text);
         Assert.Equal("1", Find(Boss + "renkedu/danqianPM/paiming/title 1").GetComponent<UILabel>().text);
