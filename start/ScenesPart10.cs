@@ -192,6 +192,12 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("wnd_waitting");
         // The pop-up that shows a currency gained before the top bar counts it up.
         EngineHost.RegisterPrefab("uicurrencyget", "uicurrencyget:uiMyCurrencyGet");
+        // The reward pop-up (page 83, fed by the item notice): five goods cells for an odd count, four for an even one
+        // (the pop-up shows those it fills); a tap on the goods shows the next ones waiting.
+        EngineHost.RegisterInactivePrefab("uiitemget", new string[] { "uiitemget:uiMonoItemGet" }
+            .Concat(System.Linq.Enumerable.Range(0, 5).Select(i => "uiitemget/panel/uiRootMin/CommonGetItem/Odd/obj" + i + ":uiMonoItem"))
+            .Concat(System.Linq.Enumerable.Range(0, 4).Select(i => "uiitemget/panel/uiRootMin/CommonGetItem/Even/obj" + i + ":uiMonoItem"))
+            .Concat(Button("uiitemget", "panel/uiRootMin/CommonGetItem", "OnShowNext")).ToArray());
         EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward",
                 "wnd_indiana/uiRootMin/result:GameObject.activeSelf=false", "wnd_indiana/uiRootMin/reward:GameObject.activeSelf=false" }
             .Concat(System.Linq.Enumerable.Range(1, 14).Select(i => "wnd_indiana/uiRootMin/left/BAO/item" + i + ":uiLotteryItem"))

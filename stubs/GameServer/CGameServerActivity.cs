@@ -17,8 +17,11 @@ public partial class CGameServer
         new int[] { 18, 22, 48, 49, -1 }, new int[] { 7, 11, 12, 38, 52 } };
     // Awards paid only against a recharge (nothing is paid here): never given.
     static readonly int[] s_RechargeAwards = { 2, 8, 14, 22, 48, 49, 101 };
-    // Wishes (38): the wishes a grade needs, and its goods.
+    // Wishes (38): the wishes a grade needs, and its goods (goods, count, days).
     static readonly int[] s_WishGrades = { 1, 10 };
+    static readonly int[][] s_WishGoods = { new int[] { 30001, 1, 999 }, new int[] { 10001, 1, 7 } };
+    // Activities whose data lists no goods: a claim is recorded and pays nothing.
+    static readonly int[] s_NoGoods = { 7, 11, 12, 52, 102, -1 };
     // Make-up sign-ins a role has.
     const int MAKE_UPS = 2;
     static readonly int[] s_OnlineMinutes = { 0, 10, 30, 60, 120 };
@@ -162,7 +165,11 @@ public partial class CGameServer
                 {
                     data = Join(data, new object[] { s_WishGrades[grade], Claimed(link.UserID).Contains(38000 + grade) ? 1 : 0 });
                 }
-                data = Join(data, new object[] { s_WishGrades.Length }, new object[] { 1, SIGN_GOODS, 1, 999 }, new object[] { 1 }, goods);
+                data = Join(data, new object[] { s_WishGrades.Length });
+                foreach (int[] wish in s_WishGoods)
+                {
+                    data = Join(data, new object[] { 1, wish[0], wish[1], wish[2] });
+                }
                 break;
             case 100:
                 data = Join(new object[] { taken ? 0 : 1, 1 }, goods);
@@ -247,6 +254,7 @@ public partial class CGameServer
     /// once: a second claim is refused; a gift code once per code (its bag's goods into the bag), an unknown code is refused;
     /// sign-in once a day, a make-up (op 1) after it signs the latest day missed while the role has make-ups;
     /// a wishes grade (its index) once the role has made its wishes; an award paid against a recharge never (nothing is paid here).
+    /// A wishes grade and an award whose data lists goods pay them into the bag, with the item notice.
     /// </summary>
     void OnActivityAward(CServerLink link, List<object> units)
     {
@@ -307,10 +315,19 @@ public partial class CGameServer
         {
             int grade = ext is int ? (int)ext : -1;
             bGiven = grade >= 0 && grade < s_WishGrades.Length && Wishes(link.UserID)[2] >= s_WishGrades[grade] && Claimed(link.UserID).Add(38000 + grade);
+            if (bGiven)
+            {
+                PayGoods(link, s_WishGoods[grade][0], s_WishGoods[grade][1], s_WishGoods[grade][2]);
+            }
         }
         else if (Array.IndexOf(s_ActivityIDs, id) >= 0 && Array.IndexOf(s_RechargeAwards, id) < 0)
         {
             bGiven = Claimed(link.UserID).Add(id);
+            if (bGiven && Array.IndexOf(s_NoGoods, id) < 0)
+            {
+                // The goods its data lists.
+                PayGoods(link, FIRST_WIN_GOODS, 1, 7);
+            }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_MSG_RECEIVE_ACTIVITY_AWARD_ACK, id, bGiven ? 1 : 0, ext is int || ext is float ? ext : 0));
         if (bGiven && 13 == id)

@@ -116,7 +116,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: type, the chest's draws. A chest reached by the role's draws and not taken yet pays
-    /// its good into the bag. Answer: the chest's draws, 1 taken (0 not).
+    /// its good into the bag, with the item notice. Answer: the chest's draws, 1 taken (0 not).
     /// </summary>
     void OnDuobaoChest(CServerLink link, List<object> units)
     {
@@ -128,6 +128,7 @@ public partial class CGameServer
         {
             AddToBag(link.UserID, DUOBAO_CHEST_GOODS, 1);
             SendItem(link, DUOBAO_CHEST_GOODS);
+            SendItemNotice(link, DUOBAO_CHEST_GOODS, 1);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_GETEXITEM_ACK, need,
             PerRole(m_DuobaoChests, link.UserID).Contains(need) ? 1 : 0));

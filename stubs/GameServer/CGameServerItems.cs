@@ -452,6 +452,23 @@ public partial class CGameServer
     }
 
     /// <summary>
+    /// Goods into the role's bag for their days, with the item notice (1006: goods, count) that the
+    /// client's reward pop-up shows.
+    /// </summary>
+    void PayGoods(CServerLink link, int configID, int count, int days)
+    {
+        AddToBag(link.UserID, configID, count);
+        PerRole(m_ItemDays, link.UserID)[configID] = days;
+        SendItem(link, configID);
+        SendItemNotice(link, configID, count);
+    }
+
+    void SendItemNotice(CServerLink link, int configID, int count)
+    {
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GET_ITEM_NOTICE, configID, count));
+    }
+
+    /// <summary>
     /// Request: friend, gift, count. The sender gets the result (0 given, 1 no such friend or gift,
     /// 2 not enough money); the friend, when online, is told of the gift.
     /// </summary>

@@ -147,7 +147,7 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// The award of a completed achievement is paid into the bag once. Answer: id, steps, completed, taken.
+    /// The award of a completed achievement is paid into the bag once, with the item notice. Answer: id, steps, completed, taken.
     /// </summary>
     void OnAchievementAward(CServerLink link, List<object> units)
     {
@@ -162,6 +162,7 @@ public partial class CGameServer
         {
             AddToBag(link.UserID, ACH_AWARD_GOODS, 1);
             SendItem(link, ACH_AWARD_GOODS);
+            SendItemNotice(link, ACH_AWARD_GOODS, 1);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_UPDATE_COND_ACK,
             s_AchIDs[i], steps[i], bComp ? 1 : 0, m_AchTaken[link.UserID].Contains(s_AchIDs[i]) ? 1 : 0));

@@ -137,6 +137,19 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(gift.Find("btn_accept").gameObject);
         Assert.True(Frames(() => gift.Find("desc_accepted").gameObject.activeSelf));
 
+        // Welcome gift: its claim pays its Small Horn into the bag, which the reward pop-up shows ("x1").
+        IActivityDetail welcome = activities.GetActivityDetail(100);
+        welcome.IsDataReady = false;
+        Select(wnd, list, 100);
+        Assert.True(Frames(() => welcome.IsDataReady && !welcome.IsNewUpdate));
+        int horns = CPropManager.GetInstance().GetPropAmount(10001);
+        UICamera.Click(wnd.transform.Find("main/uiRootMin/uiActivityPage/activity_100/Awards/btn/root").gameObject);
+        Assert.True(Frames(() => horns + 1 == CPropManager.GetInstance().GetPropAmount(10001)));
+        GameObject cell = null;
+        Assert.True(Frames(() => true == (cell = EngineHost.Find(Cam + "/uiItemGet/panel/uiRootMin/CommonGetItem/Odd/obj0"))?.activeSelf));
+        Assert.Equal("1", cell.transform.Find("gift/GameObject/count4").GetComponent<UISprite>().spriteName);
+        Assert.Equal("x", cell.transform.Find("gift/GameObject/count3").GetComponent<UISprite>().spriteName);
+
         // Gift code: an empty code is refused before anything is sent, a wrong one by the server with
         // the client's text; the right one lists its goods, whose confirm pays them into the bag once.
         Select(wnd, list, 1);

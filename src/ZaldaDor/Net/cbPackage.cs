@@ -53,9 +53,16 @@ namespace ZaldaDor.Net
             }
         }
 
+        /// <summary>
+        /// Goods gained (config id, count): queued for the reward pop-up, whose cells read the
+        /// config id first and the count second.
+        /// </summary>
         public static void OnGetItemNoticeProc(CDataArray msg)
         {
-            GetItemWndManager.GetInstance().Push(msg);
+            CDataArray item = new CDataArray();
+            item.Push(msg.GetInt(1, 0));
+            item.Push(msg.GetInt(2, 0));
+            GetItemWndManager.GetInstance().Push(item);
         }
 
         /// <summary>
