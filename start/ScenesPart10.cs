@@ -198,6 +198,14 @@ public static partial class CScenesPart10
             .Concat(System.Linq.Enumerable.Range(0, 5).Select(i => "uiitemget/panel/uiRootMin/CommonGetItem/Odd/obj" + i + ":uiMonoItem"))
             .Concat(System.Linq.Enumerable.Range(0, 4).Select(i => "uiitemget/panel/uiRootMin/CommonGetItem/Even/obj" + i + ":uiMonoItem"))
             .Concat(Button("uiitemget", "panel/uiRootMin/CommonGetItem", "OnShowNext")).ToArray());
+        // A task's award choice (page 89, from the main task's take button when its award has goods to choose):
+        // the goods to choose, a cell tapped chosen; confirm takes the award with the choice, close leaves it.
+        EngineHost.RegisterInactivePrefab("wnd_selectaward", Join(new string[] { "wnd_selectaward:uiSelectAward" },
+            List("wnd_selectaward/uiRootMin/lightRoot/content", "selawardcell"),
+            Button("wnd_selectaward", "uiRootMin/uiRoot/btn_ok", "OnClkOk"),
+            Button("wnd_selectaward", "uiRootMin/uiRoot/btn_close", "OnClkClose")));
+        EngineHost.RegisterInactivePrefab("selawardcell", "selawardcell:uiSelAwardCell", "selawardcell:DMListViewItem",
+            "selawardcell:UIButtonMessage.functionName=OnClkSelf");
         EngineHost.RegisterInactivePrefab("wnd_indiana", new string[] { "wnd_indiana/uiRootMin/result:uiLotteryResult", "wnd_indiana/uiRootMin/reward:uiLotteryAward",
                 "wnd_indiana/uiRootMin/result:GameObject.activeSelf=false", "wnd_indiana/uiRootMin/reward:GameObject.activeSelf=false" }
             .Concat(System.Linq.Enumerable.Range(1, 14).Select(i => "wnd_indiana/uiRootMin/left/BAO/item" + i + ":uiLotteryItem"))

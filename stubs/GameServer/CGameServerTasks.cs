@@ -9,6 +9,11 @@ public partial class CGameServer
     // where to go to do it (CTaskNavigator: 1 a quick join of a room, 2 the shop).
     static readonly int[][] s_Tasks = { new int[] { 101, 2, 1, 20, 10001, 1, 1 }, new int[] { 102, 1, 1, 0, 10700001, 1, 2 } };
     const int TASK_DANCE = 101, TASK_BUY = 102;
+    // Goods of a task's award of which the role chooses one (goods, count): the main task's Small Horn or two Roses.
+    static readonly Dictionary<int, int[][]> s_TaskChoices = new Dictionary<int, int[][]>
+    {
+        { TASK_BUY, new int[][] { new int[] { 10001, 1 }, new int[] { 30001, 2 } } }
+    };
     const int TASK_DONE = 1, TASK_NOT_DONE = 2;
     const int TASK_AWARDED = 3;
     // Daily activity tiers: level, activity value needed, gift.
@@ -44,14 +49,20 @@ public partial class CGameServer
 
     /// <summary>
     /// A task: id, type, steps needed, steps taken, state (1 done, its award waiting, 2 not done,
-    /// 3 awarded), order, where to go, activity value, task it replaces, award count, then the
-    /// award: goods, validity, count, not choosable.
+    /// 3 awarded), order, where to go, activity value, task it replaces, award count, then each
+    /// award: goods, validity, count, choosable (0 the task's own, 1 the goods to choose from).
     /// </summary>
     object[] TaskUnits(long userID, int[] task)
     {
         int[] state = TaskState(userID, task[0]);
         int shown = TASK_AWARDED == state[1] ? TASK_AWARDED : state[0] >= task[2] ? TASK_DONE : TASK_NOT_DONE;
-        return new object[] { task[0], task[1], task[2], state[0], shown, 0, task[6], task[3], 0, 1, task[4], 0, task[5], 0 };
+        int[][] choices = s_TaskChoices.GetValueOrDefault(task[0], new int[0][]);
+        List<object> units = new List<object> { task[0], task[1], task[2], state[0], shown, 0, task[6], task[3], 0, 1 + choices.Length, task[4], 0, task[5], 0 };
+        foreach (int[] choice in choices)
+        {
+            units.AddRange(new object[] { choice[0], 0, choice[1], 1 });
+        }
+        return units.ToArray();
     }
 
     /// <summary>
@@ -81,7 +92,8 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: task, chosen award. A finished task not yet awarded gets its award into the bag;
+    /// Request: task, chosen award. A finished task not yet awarded gets its award into the bag, and
+    /// the chosen goods where it has goods to choose from (without one of them it is refused);
     /// the task is sent back as it is now.
     /// </summary>
     void OnTaskAward(CServerLink link, List<object> units)
@@ -92,11 +104,18 @@ public partial class CGameServer
             return;
         }
         int[] state = TaskState(link.UserID, task[0]);
-        if (state[0] >= task[2] && TASK_AWARDED != state[1])
+        int[][] choices = s_TaskChoices.GetValueOrDefault(task[0], new int[0][]);
+        int[] chosen = System.Array.Find(choices, c => c[0] == Arg(units, 2));
+        if (state[0] >= task[2] && TASK_AWARDED != state[1] && (0 == choices.Length || null != chosen))
         {
             state[1] = TASK_AWARDED;
             AddToBag(link.UserID, task[4], task[5]);
             SendItem(link, task[4]);
+            if (null != chosen)
+            {
+                AddToBag(link.UserID, chosen[0], chosen[1]);
+                SendItem(link, chosen[0]);
+            }
         }
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_TASK_ITEM_FRESH };
         reply.AddRange(TaskUnits(link.UserID, task));

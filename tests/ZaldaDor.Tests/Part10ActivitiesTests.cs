@@ -176,7 +176,7 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The task window shows the main task's progress and award; a purchase completes it, and its
-    // award, claimed, is paid into the bag.
+    // award, claimed with the goods chosen of two, is paid into the bag.
     [Fact]
     public void TaskWindowShowsProgressAndPaysTheAward()
     {
@@ -190,7 +190,12 @@ public class Part10ActivitiesTests : IDisposable
         CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 1, 0, 0);
         Assert.True(Frames(() => "1/1" == right.Find("LabelFactor").GetComponent<UILabel>().text && right.Find("btn_GetAward/root/canGetRoot").gameObject.activeSelf));
         UICamera.Click(right.Find("btn_GetAward").gameObject);
-        Assert.True(Frames(() => null != CItemManager.GetInstance().GetItemByID(10700001)));
+        Assert.Equal(enumPersonPage.PersonPage_TaskRewardChoose, CWndController.GetInstance().ActivePage);
+        Transform choice = EngineHost.Find(Cam + "/wnd_SelectAward/uiRootMin").transform;
+        UICamera.Click(choice.Find("lightRoot/content").GetComponent<DMListView>().GetChild(1).gameObject);
+        UICamera.Click(choice.Find("uiRoot/btn_ok").gameObject);
+        Assert.True(Frames(() => null != CItemManager.GetInstance().GetItemByID(10700001) && 2 == CPropManager.GetInstance().GetPropAmount(30001)));
+        Assert.Equal(1, CPropManager.GetInstance().GetPropAmount(10001));
     }
 
     // The recharge window lists the goods two to a row; a row asks to confirm, and the confirmed
