@@ -154,6 +154,11 @@ public class Part08SocialTests : IDisposable
         Click("btn_openChat");
         b.Custom(1016, "again", 1);
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_SpeakerBox)));
+        // The second line shows in the box after the first's; the box goes at the end of its life
+        // (no game controller runs the timers here: the life passes at once).
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Box + "content/root/content") && "again" == Find(Box + "content/root/content").GetComponent<UILabel>().text));
+        CTimerManager.GetInstance().RefreshTimer(3f);
+        Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_SpeakerBox));
         Click("wnd_Chat/Panel/anchorCenter/btn_Close");
         Assert.True(Find("wnd_Main").activeSelf);
     }

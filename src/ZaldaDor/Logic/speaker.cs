@@ -275,12 +275,13 @@ namespace ZaldaDor.Logic
                     GetInstance().PushSpeaker(info.Info.UserInfo, info.Text, info.Count);
                     stSpeaker speaker = PopSpeaker();
 
+                    m_speakBox = CWndController.GetInstance().CreateDelayBindWnd(enumPersonPage.PersonPage_SpeakerBox).GetComponent<uiSpeakBox>();
                     m_speakBox.SetData(speaker);
 
                     CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_SpeakerBox);
                     IsSpeakerShowEnd = false;
 
-                    CTimerManager.GetInstance().ResetTimer(m_timer);
+                    m_timer = CTimerManager.GetInstance().CreateTimer(max_speaker_life_time, OnTimerProc, 1);
                 }
             }
         }
