@@ -90,7 +90,11 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("wnd_Profess", Join(Scripts("wnd_Profess", "uiProfess"),
             Buttons("wnd_Profess", "Panel/uiRootMin/Center/Buttons/Btn_Accept:OnClickBtn", "Panel/uiRootMin/Center/Buttons/Btn_Refuse:OnClickBtn",
                 "Panel/uiRootMin/uiRoot/btn_close:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1001:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1002:OnClickBtn",
-                "Panel/uiRootMin/Left/Buttons/1003:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1004:OnClickBtn")));
+                "Panel/uiRootMin/Left/Buttons/1003:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1004:OnClickBtn",
+                "Panel/uiRootMin/Right/Buttons/2001:OnClickBtn", "Panel/uiRootMin/Right/Buttons/2002:OnClickBtn"),
+            List("wnd_Profess/Panel/Buttom/PanelList", "professItem")));
+        // The profess room's lines: the row's first child shows the line.
+        EngineHost.RegisterInactivePrefab("professItem", "professItem/Label:UILabel");
         EngineHost.RegisterInactivePrefab("wnd_Member", Join(Scripts("wnd_Member", "uiMember"),
             Buttons("wnd_Member", "Panal/uiRootMin/YQ/BY:OnClickBY", "Panal/uiRootMin/YQ/HJ:OnClickHJ", "Panal/uiRootMin/YQ/ZS:OnClickZS",
                 "Panal/uiRootMin/buttonbuy:OnClickBuy", "Panal/uiRootMin/buttoncontinue:OnClickContinue", "Panal/uiRootMin/buttonupdate:OnClickUpdate",

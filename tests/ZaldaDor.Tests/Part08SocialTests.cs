@@ -374,7 +374,7 @@ public class Part08SocialTests : IDisposable
     }
 
     // A profession of love from a found role's menu: confirmed, it reaches the other role and the
-    // profess window names both.
+    // profess window names both; another's profession in the lobby shows it the onlooker's view.
     [Fact]
     public void ProfessionOfLoveIsSent()
     {
@@ -392,6 +392,15 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Profess/Panel/uiRootMin/Center/LabelTo")
             && Find("wnd_Profess/Panel/uiRootMin/Center/LabelTo").GetComponent<UILabel>().text.Contains("p08professB")));
         Assert.Contains("p08professA", Find("wnd_Profess/Panel/uiRootMin/Center/LabelFrom").GetComponent<UILabel>().text);
+        // B professes to C in the lobby: the role is an onlooker, whose cheer is a line in the room.
+        COtherRole c = Other("p08professC");
+        b.Custom((int)CustomClient.CustomClient_REQUEST_PROFESS, 1, c.UserID);
+        const string Room = "wnd_Profess/Panel/uiRootMin/";
+        Assert.True(Frames(1, () => Find(Room + "Center/LabelTo").GetComponent<UILabel>().text.Contains("p08professC")));
+        Assert.Equal("p08professB professes love to p08professC.", Find(Room + "Center/NR").GetComponent<UILabel>().text);
+        Click(Room + "Right/Buttons/2001");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Profess/Panel/Buttom/PanelList/Controler/item1")));
+        Assert.Equal("p08professA cheers for p08professB and p08professC.", Find("wnd_Profess/Panel/Buttom/PanelList/Controler/item1/Label").GetComponent<UILabel>().text);
     }
 
     // The membership window shows the role is no member and each level's rights by its tab.
