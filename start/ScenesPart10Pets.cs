@@ -40,9 +40,15 @@ public static partial class CScenesPart10
             Button("wnd_mainpet", "UIPetMain/button/BtnFollow", "OnClickFollow"),
             Button("wnd_mainpet", "UIPetMain/button/BtnUnload", "OnClickUnload"),
             Button("wnd_mainpet", "UIPetMain/button/BtnRelease", "OnClickRelese"),
-            // An egg's buttons (to follow, to hatch at once).
+            // An egg's buttons (to follow, to hatch at once; saved hidden: SetNeedButton only hides them).
+            new string[] { "wnd_mainpet/UIPetMain/button/BtnQuickHatch:GameObject.activeSelf=false",
+                "wnd_mainpet/UIPetMain/button/BtnGetPet:GameObject.activeSelf=false" },
             Button("wnd_mainpet", "UIPetMain/button/BtnEggFollow", "OnClickEggFollow"),
             Button("wnd_mainpet", "UIPetMain/button/BtnQuickHatch", "OnClickQuickTime"),
+            // A training's animation (saved hidden: the animation shows it) ends at a tap; the help opens the tips page.
+            new string[] { "wnd_mainpet/UIPetMain/Pet/TextureAni:GameObject.activeSelf=false" },
+            Button("wnd_mainpet", "UIPetMain/Pet/TextureAni", "StopGetAni"),
+            Button("wnd_mainpet", "help", "OnPageTips"),
             // The pet's name is tapped to rename it.
             Button("wnd_mainpet", "UIPetMain/Pet/title/PetName", "OnClickChangeName"),
             Button("wnd_mainpet", "UIPetMain/tab/upgrade", "ChangeToUpgrade"),

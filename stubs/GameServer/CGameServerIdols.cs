@@ -13,8 +13,9 @@ public partial class CGameServer
     Dictionary<long, int> m_IdolGifts = new Dictionary<long, int>();
     Dictionary<long, List<long>> m_IdolPraises = new Dictionary<long, List<long>>();
     Dictionary<long, List<long>> m_IdolFavourites = new Dictionary<long, List<long>>();
-    // The most clothes, praises and gifts an idol takes a day (sent as 1545); the top ten's size.
-    const int IDOL_MAX_CLOTHES = 10, IDOL_MAX_PRAISES = 10, IDOL_MAX_GIFTS = 99, IDOL_TOP = 10;
+    // The most clothes, praises and gifts an idol takes a day (sent as 1545); the top ten's size; the
+    // popularity list's (the idol list: a role past it is not ranked).
+    const int IDOL_MAX_CLOTHES = 10, IDOL_MAX_PRAISES = 10, IDOL_MAX_GIFTS = 99, IDOL_TOP = 10, IDOL_LIST = 100;
 
     void RegisterIdols()
     {
@@ -49,15 +50,17 @@ public partial class CGameServer
         return roles;
     }
 
-    // An idol as the asker sees it: id, name, sex, head box, photo, rank now (among its sex), rank
-    // in the week shown (the top ten's), best, weeks listed, popularity, praises, praised by the
-    // asker, gifts, clothes, collected by the asker.
+    // An idol as the asker sees it: id, name, sex, head box, photo, rank now (among its sex, 0 past
+    // the list), rank in the week shown (the top ten's), best, weeks listed, popularity, praises,
+    // praised by the asker, gifts, clothes, collected by the asker, a favourite no longer listed.
     object[] Idol(CAccount acc, long asker, int week = 0)
     {
         int rank = Idols(acc.Sex).FindIndex(x => x.UserID == acc.UserID) + 1;
+        rank = rank > IDOL_LIST ? 0 : rank;
+        bool favourite = PerRole(m_IdolFavourites, asker).Contains(acc.UserID);
         List<long> praises = PerRole(m_IdolPraises, acc.UserID);
         return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0, 0L, rank, week, rank, 0 == week ? 0 : 1, Popularity(acc.UserID), praises.Count,
-            praises.Contains(asker) ? 1 : 0, IdolGifts(acc.UserID), 0, PerRole(m_IdolFavourites, asker).Contains(acc.UserID) ? 1 : 0 };
+            praises.Contains(asker) ? 1 : 0, IdolGifts(acc.UserID), 0, favourite ? 1 : 0, favourite && 0 == rank ? 1 : 0 };
     }
 
     // The count, then the idols.
@@ -72,14 +75,15 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: sex (1 women, 0 men). Answer: the most clothes, praises and gifts an idol takes a
-    /// day; the asker as an idol, then the idols of that sex.
+    /// day; the asker as an idol, then the idols of that sex (the first IDOL_LIST).
     /// </summary>
     void OnIdolRank(CServerLink link, List<object> units)
     {
         link.Send(Custom((int)CustomServer.CustomServer_Response_Idol_config_Data, IDOL_MAX_CLOTHES, IDOL_MAX_PRAISES, IDOL_MAX_GIFTS));
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_Response_Idol_Rank };
         reply.AddRange(Idol(FindUser(link.UserID), link.UserID));
-        AddIdols(reply, Idols(Arg(units, 1)), link.UserID, false);
+        List<CAccount> idols = Idols(Arg(units, 1));
+        AddIdols(reply, idols.GetRange(0, Math.Min(IDOL_LIST, idols.Count)), link.UserID, false);
         link.Send(Custom(reply.ToArray()));
     }
 

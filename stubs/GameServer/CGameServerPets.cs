@@ -65,10 +65,13 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// The role's pet slots, then the list: count, then each pet's id and units.
+    /// The quality and energy-purchase tables (the pet page's first view reads them, before its own
+    /// ask is answered), the role's pet slots, then the list: count, then each pet's id and units.
     /// </summary>
     void OnPetList(CServerLink link, List<object> units)
     {
+        OnPetConfig(link, new List<object> { 0, 1 });
+        OnPetConfig(link, new List<object> { 0, 2 });
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.SERVER_CUSTOMMSG_PETCELL_NUM, PET_SLOTS));
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_PetList_Result, Pets(link.UserID).Count };
         foreach (CPetState p in Pets(link.UserID))

@@ -461,8 +461,9 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(enumAwardState.Accepted, login.GetAwardInfoByIndex(0).AwardState);
     }
 
-    // The pet window shows the role's pet and its model, which a drag turns; eating spends its energy
-    // for a material; an energy purchase (it costs diamonds, which the role lacks) is refused; potions raise its level;
+    // The pet window shows the role's pet and its model, which a drag turns; the train tab's first view holds the quality's
+    // energy and costs; eating spends its energy for a material, its animation (the model hidden) ends at a tap, the model
+    // shown again; an energy purchase (it costs diamonds, which the role lacks) is refused; potions raise its level;
     // its name tapped renames it.
     [Fact]
     public void PetShownTurnedEatsEnergyAndAnUnpaidEnergyPurchaseIsRefused()
@@ -475,6 +476,9 @@ public class Part10ActivitiesTests : IDisposable
         Transform pet = EngineHost.Find(Cam + "/wnd_MainPet").transform, handle = pet.Find("UIPetMain/TrainRoot/HandleRoot/trainHandle");
         UILabel energy = handle.Find("NextQuality 1").GetComponent<UILabel>();
         Assert.True(Frames(() => energy.text.StartsWith("30/")));
+        Assert.Equal("30/100", energy.text);
+        Assert.Equal(new[] { "10", "20", "30" }, Array.ConvertAll(new[] { "MaterialsOne/EatMaterial", "MaterialsSecond/StudyMaterial", "MaterialsTrd/DrillMaterial" },
+            m => handle.Find(m + "/energy").GetComponent<UILabel>().text));
         Assert.Equal("Pet", pet.Find("UIPetMain/Pet/title/PetName").GetComponent<UILabel>().text);
         Assert.True(Frames(() => CPetManager.GetInstance().CurrentSelectedPetObj.IsSubmitAlready));
         Transform model = CPetManager.GetInstance().CurrentSelectedPetObj.GetTransform();
@@ -493,6 +497,12 @@ public class Part10ActivitiesTests : IDisposable
         Assert.NotEqual(180f, model.eulerAngles.y, 1);
         UICamera.Click(pet.Find("UIPetMain/tab/train").gameObject);
         UICamera.Click(handle.Find("MaterialsOne/EatMaterial").gameObject);
+        GameObject ani = pet.Find("UIPetMain/Pet/TextureAni").gameObject;
+        Assert.True(Frames(() => ani.activeSelf));
+        Assert.False(model.gameObject.activeSelf);
+        UICamera.Click(ani);
+        EngineHost.Frames(11);
+        Assert.True(model.gameObject.activeSelf);
         Assert.True(Frames(() => "20/100" == energy.text));
         UICamera.Click(handle.Find("btn_buyEnergy").gameObject);
         Assert.Equal("10", pet.Find("HeartPopPanel/root/Panel/neirong/txt03").GetComponent<UILabel>().text);

@@ -5,7 +5,8 @@ namespace ZaldaDor.Net
     /// <summary>
     /// Idol show replies, handed to CIdolShowManager. An idol is always sent as: user id, name,
     /// sex, head box, head photo, rank now, rank last week, best rank, weeks on the list,
-    /// popularity, praises, whether the main role praised, gifts, clothes and collected flag.
+    /// popularity, praises, whether the main role praised, gifts, clothes, collected flag and
+    /// whether it is a favourite no longer on the idol list.
     /// </summary>
     public static class cbIdolShow
     {
@@ -27,6 +28,7 @@ namespace ZaldaDor.Net
             info._nGiveGiftCount = msg.GetInt(++pos, 0);
             info._nGiveFashCount = msg.GetInt(++pos, 0);
             info._nStoreFlag = msg.GetInt(++pos, 0);
+            info._isNotIdol = msg.GetInt(++pos, 0);
             return info;
         }
 
