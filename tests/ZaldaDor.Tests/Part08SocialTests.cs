@@ -394,6 +394,7 @@ public class Part08SocialTests : IDisposable
         Assert.Contains("p08professA", Find("wnd_Profess/Panel/uiRootMin/Center/LabelFrom").GetComponent<UILabel>().text);
         // B professes to C in the lobby: the role is an onlooker, whose cheer is a line in the room.
         COtherRole c = Other("p08professC");
+        Assert.True(c.Has((short)enumS2C.SERVER_CREATE_ROLE));
         b.Custom((int)CustomClient.CustomClient_REQUEST_PROFESS, 1, c.UserID);
         const string Room = "wnd_Profess/Panel/uiRootMin/";
         Assert.True(Frames(1, () => Find(Room + "Center/LabelTo").GetComponent<UILabel>().text.Contains("p08professC")));
