@@ -233,23 +233,14 @@ public partial class CGameServer
         if (null != c)
         {
             c.Process = answer;
-            if (2 == answer)
+            if (2 == answer && !m_Lovers.ContainsKey(from) && !m_Lovers.ContainsKey(link.UserID))
             {
-                MakeLovers(from, link.UserID);
+                m_Lovers[from] = link.UserID;
+                m_Lovers[link.UserID] = from;
+                AddLoveLog(from, link.UserID, 1);
             }
         }
         link.Send(Custom((int)CustomServer.SERVER_CUSTOMMSG_LOVEWALLRECORD_PROCESSACK, null != c ? 1 : 0));
-    }
-
-    // Two roles become lovers (and their love log tells it) when neither has a lover yet.
-    void MakeLovers(long from, long to)
-    {
-        if (!m_Lovers.ContainsKey(from) && !m_Lovers.ContainsKey(to))
-        {
-            m_Lovers[from] = to;
-            m_Lovers[to] = from;
-            AddLoveLog(from, to, 1);
-        }
     }
 
     void OnWallClearRead(CServerLink link, List<object> units)

@@ -47,10 +47,6 @@ public partial class CGameServer
             if (m_Professions.TryGetValue(to.UserID, out profess) && profess.From == from.UserID && !profess.Answered)
             {
                 profess.Answered = true;
-                if (2 == action)
-                {
-                    MakeLovers(from.UserID, to.UserID);
-                }
                 ProfessLine(profess, to.Name + (2 == action ? " accepts " : " refuses ") + from.Name + "'s love.");
             }
             return;
