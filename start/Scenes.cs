@@ -119,7 +119,7 @@ public static class CScenes
                 "btn_GetTili:OnClkGetEnergy" }, b => "uiRootMin/anchorRT/root/" + b)),
             new string[] { Cam + "/wnd_Main/uiRootMin/anchorRT/root/btn_Download:GameObject.activeSelf=false" },
             // The top-left icons that wnd_Main's own script answers: the limited gift pack (shown while activity 48 is
-            // held), the activity posters (none are served) and the screenshot share.
+            // held), the activity posters (page 27) and the screenshot share.
             Buttons(Cam + "/wnd_Main", "uiRootMin/anchorLT/root/btnBuyGiftPackage:OnClickBuyGiftPackage",
                 "uiRootMin/anchorLT/root/btnActivityNotice:OnClickActivityNotice", "uiRootMin/anchorLT/root/btnShare:OnClickShare",
                 // The main page's switches: the menu button slides the menu (anchorRB/MENU) out and back; the start button shows

@@ -189,6 +189,8 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("popawarditem", "popawarditem:uiIntergraPopAwardItem", "popawarditem:DMListViewItem");
         EngineHost.RegisterInactivePrefab("wnd_fruitmachinemyorder", "wnd_fruitmachinemyorder/list:DMListView",
             "wnd_fruitmachinemyorder/list:UIPanel.clipRange=0,0,900,600");
+        // A good of the mall sent by post (page 104): the address typed into its labels, sent by its first button.
+        EngineHost.RegisterInactivePrefab("wnd_fruitmachinewriteorder");
         EngineHost.RegisterInactivePrefab("wnd_waitting");
         // The pop-up that shows a currency gained before the top bar counts it up.
         EngineHost.RegisterPrefab("uicurrencyget", "uicurrencyget:uiMyCurrencyGet");
@@ -212,6 +214,16 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("wnd_buygiftpackage", List("wnd_buygiftpackage/ItemList", "buygiftpackagecell"));
         EngineHost.RegisterInactivePrefab("buygiftpackagecell", "buygiftpackagecell:uiBuyGiftPackageCell", "buygiftpackagecell:DMListViewItem",
             "buygiftpackagecell/jiangli1:uiItemIcon");
+        // A gift package's contents (page 141, from its shop row's detail): rows of four goods, each shown as a good looked at.
+        EngineHost.RegisterInactivePrefab("wnd_giftpreview", List("wnd_giftpreview/GiftList", "giftpreviewgroup"));
+        EngineHost.RegisterInactivePrefab("giftpreviewgroup", Join(new string[] { "giftpreviewgroup:uiGiftPreviewGroup", "giftpreviewgroup:DMListViewItem" },
+            Join(Enumerable.Range(1, 4).Select(i => Join(new string[] { "giftpreviewgroup/box" + i + ":uiGiftPreviewItemCell" },
+                Button("giftpreviewgroup/box" + i, "iconTexture", "ClickItem"))).ToArray())));
+        // The activity posters (page 27, on entering the lobby and from its notice button): a picture at a time with its
+        // count; the close shows the next, the last one closes the page.
+        EngineHost.RegisterInactivePrefab("wnd_activitybill", Join(new string[] { "wnd_activitybill:uiActivityBillList",
+                "wnd_activitybill/billPanel/billList:DMPanelCliper", "wnd_activitybill/billPanel/billList/uiCenterAnchor/billListCtrl/bill_0:uiActivityBilCell" },
+            Button("wnd_activitybill", "billPanel/panelOther/uiRootMin/uiCenterAnchor/btnClose", "OnCloseAnnounce")));
         Activity(1, "uiActivityGiftCode", "1/btn_exchange:OnExchangeGift");
         Activity(2, "uiActivityFstRecharge", "BtnRoot/GetRoot:OnClickAccept");
         Activity(3, "uiNewPlayerPackage", "btn_accept:OnAcceptAward");

@@ -63,6 +63,9 @@ public partial class CGameServer
     // In the client's own form (Application.version): CAutoUpdate compares versions of as many parts.
     string m_AppVersion = "1.0";
     string m_Notice = "Welcome to the stand-in server.";
+    // The activity posters the lobby shows on entering (logicActivityPic): their names, each a blank picture.
+    static readonly string[] s_Posters = { "poster1.png", "poster2.png" };
+    static readonly byte[] s_BlankPicture = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
     // User ids run on across the stand-ins of one process, so a client that keeps data by user id
     // (tests run many stand-ins) never meets an old role's data under a new role.
     static long s_LastUserID = 10000;
@@ -122,8 +125,11 @@ public partial class CGameServer
         RegisterFruit();
 
         m_WebHandlers["/version"] = q => m_AppVersion;
-        m_WebHandlers["/broadcast"] = q => "notice.txt";
-        m_WebHandlers["/broadcast/notice.txt"] = q => m_Notice;
+        // The broadcast address (notice_N.html) names the notice's file; the posters' list is
+        // activity_N.html under the web address (webServerGet), their pictures under /s/activity/.
+        m_WebHandlers["/s/notice/notice_1.html"] = q => "notice.txt";
+        m_WebHandlers["/s/notice/notice.txt"] = q => m_Notice;
+        m_WebHandlers["/activity/activity_1.html"] = q => string.Join(",", s_Posters);
         m_WebHandlers["/serverlist"] = q => "list\n1;stand-in;" + (int)ZaldaDor.Logic.ServerLabel.NEW + ";127.0.0.1:" + TcpPort + ";127.0.0.1:" + HttpPort + ";t\n";
         m_WebHandlers["/serverstate"] = q => "state\n1;1\n";
         m_WebHandlers["/question/list"] = OnQuestionList;
@@ -591,7 +597,9 @@ public partial class CGameServer
                 lock (this)
                 {
                     bFound = m_WebHandlers.TryGetValue(url[0].ToLower(), out handler);
-                    bytes = bFound ? Encoding.UTF8.GetBytes(handler(fields)) : OnPhotoWeb(url[0], body);
+                    bytes = bFound ? Encoding.UTF8.GetBytes(handler(fields))
+                        : url[0].StartsWith("/s/activity/") && Array.IndexOf(s_Posters, url[0].Substring(12)) >= 0 ? s_BlankPicture
+                        : OnPhotoWeb(url[0], body);
                     bFound |= null != bytes;
                 }
                 bytes = bytes ?? new byte[0];

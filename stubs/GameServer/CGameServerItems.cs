@@ -25,6 +25,7 @@ public partial class CGameServer
         new int[] { 80001, 33, 50, 0, 2, 1 },
         new int[] { 80101, 33, 10, 0, 2, 1 },
         new int[] { 6, 35, 100, 0, 2, 1 },
+        new int[] { GIFT_PACKAGE, 35, 200, 0, 2, 2 },
         new int[] { 10700002, BRAND_PAGE, 500, 0, 4, 3 },
         new int[] { 70001, 33, 50, 0, 2, 2 },
         new int[] { 70101, 33, 20, 2, 2, 1 },
@@ -52,7 +53,11 @@ public partial class CGameServer
     static readonly int[][] s_GroupTiers = { new int[] { 0, 100 }, new int[] { 10, 95 }, new int[] { 30, 90 }, new int[] { 50, 85 }, new int[] { 70, 80 }, new int[] { 100, 75 } };
     // The fruit machine's integral mall: index, type (0 goods, 1 sent by post), config id, score and
     // gold asked, label, stock.
-    static readonly int[][] s_MallGoods = { new int[] { 1, 0, 30001, 1, 0, 0, 20 }, new int[] { 2, 0, 10700001, 5, 100, 0, 3 } };
+    static readonly int[][] s_MallGoods = { new int[] { 1, 0, 30001, 1, 0, 0, 20 }, new int[] { 2, 0, 10700001, 5, 100, 0, 3 },
+        new int[] { 3, 1, 30003, 1, 0, 0, 5 } };
+    // The gift package sold in the shop (propsAll's giftPackage), and what it holds: config id, count, days (999 for ever).
+    const int GIFT_PACKAGE = 90001;
+    static readonly int[][] s_GiftPackageGoods = { new int[] { 10001, 2, 999 }, new int[] { 30001, 5, 999 }, new int[] { 10700001, 1, 7 } };
     int[] m_MallLeft = System.Array.ConvertAll(s_MallGoods, g => g[6]);
     // Fruit machine results in turn: fruit and how many times its bet is paid.
     static readonly int[] s_FruitResults = { 0, 1, 2 };
@@ -111,6 +116,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_GET_STORE_ITEMS] = (link, units) => SendMall(link);
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_BUY_ITEM] = OnMallBuy;
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_GET_HOT_ITEM_LIST] = OnMallPopular;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_GET_GIFTBAG_ALLITEM] = OnGiftPackageGoods;
     }
 
     Dictionary<int, int> Bag(long userID)
@@ -589,9 +595,9 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: config id (then a postal address, for goods sent by post). Paid with the fruit
-    /// machine's score and gold while the stock lasts: the goods go to the bag, the score and the
-    /// mall are sent again. A refusal is a hint (the client reads no result of its own): sold out,
+    /// Request: config id (then name, phone, mail and address, for goods sent by post). Paid with the
+    /// fruit machine's score and gold while the stock lasts: the goods go to the bag (those sent by
+    /// post do not), the score and the mall are sent again. A refusal is a hint (the client reads no result of its own): sold out,
     /// not enough score or not enough gold.
     /// </summary>
     void OnMallBuy(CServerLink link, List<object> units)
@@ -610,8 +616,11 @@ public partial class CGameServer
         m_FruitScores[link.UserID] = score - s_MallGoods[i][3];
         acc.Gold -= s_MallGoods[i][4];
         m_MallLeft[i]--;
-        AddToBag(link.UserID, s_MallGoods[i][2], 1);
-        SendItem(link, s_MallGoods[i][2]);
+        if (1 != s_MallGoods[i][1])
+        {
+            AddToBag(link.UserID, s_MallGoods[i][2], 1);
+            SendItem(link, s_MallGoods[i][2]);
+        }
         SendMoney(link, acc);
         SendFruitCash(link, acc);
         SendMall(link);
@@ -631,6 +640,17 @@ public partial class CGameServer
             reply.AddRange(new object[] { rank, s_MallGoods[order[rank]][2], s_MallGoods[order[rank]][6] - m_MallLeft[order[rank]] });
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: a gift package's config id. Answer: the id, count, then config id, count and days of
+    /// each good it holds (none for any other id).
+    /// </summary>
+    void OnGiftPackageGoods(CServerLink link, List<object> units)
+    {
+        int[][] goods = GIFT_PACKAGE == Arg(units, 1) ? s_GiftPackageGoods : new int[0][];
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(Join(new object[] { (int)CustomServer.SERVER_CUSTOMMSG_GIFTBAG_INFO_ACK, Arg(units, 1), goods.Length },
+            goods.SelectMany(g => g.Cast<object>()).ToArray())));
     }
 
     void SendFruitCash(CServerLink link, CAccount acc)

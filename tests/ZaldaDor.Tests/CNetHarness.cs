@@ -22,6 +22,8 @@ namespace ZaldaDor.Tests
         public CNetHarness()
         {
             EngineHost.Reset();
+            // The lobby's activity posters count as shown (closed), so no test's lobby opens on them (Part 06 asserts them).
+            CActivityManager.HasActivityBillShowOver = true;
             // The other roles a former test left on its stage go, as the stage's return takes them (a room's stage waits for each).
             IHelp.GetSceneManager().DestroyRoles();
             m_Server.Start(0, 0);

@@ -31,6 +31,7 @@ public class Part06LoginTests : IDisposable
         Net.Close();
         IHelp.GetSceneManager().DestroyAll(true);
         EngineHost.Reset();
+        CActivityManager.HasActivityBillShowOver = true;
         CScenes.Register();
         CNetHarness.UseServer(m_Server);
         EngineHost.LoadScene("start");
@@ -150,10 +151,14 @@ public class Part06LoginTests : IDisposable
     // A new account: an empty secret is stopped by the page, a wrong one refused by the server (its
     // hint shown), the right one logs in; a role is made with a random name (one part of each list),
     // then a typed one; loading and the tutorial lead to the lobby showing the role, whose logout
-    // returns to the start.
+    // returns to the start. The lobby opens on the stand-in's two activity posters: each close shows the next, the
+    // last closes the page, which the main page's notice button opens again.
     [Fact]
     public void AccountLogsInMakesARoleEntersTheLobbyAndLogsOut()
     {
+        // As at the program's start: the loading fetches the posters afresh, and none has been shown.
+        logicActivityPic.GetInstance().Reset();
+        CActivityManager.HasActivityBillShowOver = false;
         ToLogin();
         Register("p06login", "pw06");
         Login("p06login", "");
@@ -174,6 +179,15 @@ public class Part06LoginTests : IDisposable
         Match parts = Regex.Match(name.text, "^(?:(Star|Moon|Sun)|(light|beat|step)|(er|y|o)){3}$");
         Assert.True(parts.Groups[1].Success && parts.Groups[2].Success && parts.Groups[3].Success, name.text);
         MakeRole("P06Lobby");
+        const string Bill = Cam + "/wnd_ActivityBill/billPanel/panelOther/uiRootMin/uiCenterAnchor/";
+        Assert.True(Until(() => enumPersonPage.PersonPage_ActivityBill == CWndController.GetInstance().ActivePage));
+        Assert.Equal("[ffff00]1[-]/2", EngineHost.Find(Bill + "count").GetComponent<UILabel>().text);
+        Click(Bill + "btnClose");
+        Assert.Equal("[ffff00]2[-]/2", EngineHost.Find(Bill + "count").GetComponent<UILabel>().text);
+        Click(Bill + "btnClose");
+        Assert.True(Until(() => null == EngineHost.Find(Cam + "/wnd_ActivityBill") && enumPersonPage.PersonPage_Main == CWndController.GetInstance().ActivePage));
+        Click(Cam + "/wnd_Main/uiRootMin/anchorLT/root/btnActivityNotice");
+        Assert.Equal(enumPersonPage.PersonPage_ActivityBill, CWndController.GetInstance().ActivePage);
         Assert.Equal(1, IHelp.GetMainRole().GetSex());
         Assert.Equal("P06Lobby", EngineHost.Find(Cam + "/wnd_Main/uiRootMin/anchorLT/root/Game hall/Label_Name").GetComponent<UILabel>().text);
         Assert.Equal("1", EngineHost.Find(Cam + "/wnd_Main/uiRootMin/anchorLT/root/Game hall/Label_Level").GetComponent<UILabel>().text);

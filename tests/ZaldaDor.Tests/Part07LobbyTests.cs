@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using ZaldaDor;
@@ -85,7 +86,8 @@ public class Part07LobbyTests : IDisposable
 
     // The shop lists the server's goods in rows, props on the tool tab with their price; a good
     // clicked shows its buttons; the cart button asks the amount, the balance buys it (the top bar's
-    // gold goes down), and an amount the role cannot pay for is stopped there.
+    // gold goes down), and an amount the role cannot pay for is stopped there. The gift pack's detail
+    // shows what it holds (page 141): its goods and counts, four to a row.
     [Fact]
     public void ShopBuysAGoodAndStopsWhatTheRoleCannotPay()
     {
@@ -96,6 +98,16 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => Gold() > 0 && null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
         Assert.Contains("\"Rose\"", EngineHost.Tree(Cam + "/" + good + "/itemUIRoot/Label_Name"));
         Assert.Equal("20", EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Price").GetComponent<UILabel>().text);
+        const string pack = "wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item2/000/Btn2", row = Cam + "/wnd_GiftPreview/GiftList/Controler/item0/";
+        Assert.True(Frames(0, () => EngineHost.Tree(Cam + "/" + pack + "/itemUIRoot/Label_Name").Contains("\"Dance Gift Pack\"")));
+        Click(pack);
+        Click(pack + "/itemUIRoot/activeRoot/Btn_detail");
+        Assert.True(Frames(0, () => "2" == EngineHost.Find(row + "box1/count")?.GetComponent<UILabel>().text));
+        Assert.Equal("5 1", EngineHost.Find(row + "box2/count").GetComponent<UILabel>().text + " " + EngineHost.Find(row + "box3/count").GetComponent<UILabel>().text);
+        Assert.False(EngineHost.Find(row + "box4").activeSelf);
+        CDataModelList goods = GiftPreviewManager.GetInstance().GetCurGiftPackageList();
+        Assert.Equal("10001 30001 10700001", string.Join(" ", Enumerable.Range(0, goods.GetCount()).Select(i => ((GiftPackageItemUnit)goods.GetValue(i)).configID)));
+        Click("wnd_GiftPreview/uiRootMin/btnClose");
         long gold = Gold();
         int roses = CPropManager.GetInstance().GetPropAmount(30001);
         BuyFromCart(good, false);
@@ -435,7 +447,8 @@ public class Part07LobbyTests : IDisposable
     }
 
     // The fruit machine's shop button leaves it for the integral mall, whose goods are paid with the
-    // score the machine gave: a rose is bought; without score left the server refuses another.
+    // score the machine gave: the perfume, sent by post, asks the address (page 104), whose order takes
+    // the score; a rose is bought; without score left the server refuses another.
     [Fact]
     public void IntegralMallBuysWithFruitMachineScore()
     {
@@ -450,11 +463,24 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => !EngineHost.Find(Cam + "/wnd_FruitMachine/bgBlack/bg").activeSelf
             && EngineHost.Tree(Cam + "/" + fruit + "GroupMine/photo 1/labalGold").Contains("\"1,000\"")));
         Click(fruit + "GroupBuy/1/btn");
+        Click(fruit + "GroupBuy/1/btn");
         Click(fruit + "GroupMine/buttonStart");
-        Assert.True(Frames(0, () => 1 == Score() && null != EngineHost.Find(Cam + "/wnd_FruitMachineResult")));
+        Assert.True(Frames(0, () => 2 == Score() && null != EngineHost.Find(Cam + "/wnd_FruitMachineResult")));
         Click(fruit + "button/btnShop");
         Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + buy + "labal 6")));
         Assert.Contains("\"Rose\"", EngineHost.Tree(Cam + "/" + buy + "labal 6"));
+        const string post = "wnd_FruitMachineIntegralMall/anchorR/list/Controler/item0/root/btn2/", order = "wnd_FruitMachineWriteOrder/uiRootMin/";
+        Click(post + "button");
+        Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/wnd_MessageBox")));
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+        Assert.True(Frames(2, () => enumPersonPage.PersonPage_FruiMachineWriteOrder == CWndController.GetInstance().ActivePage));
+        foreach (string field in new string[] { "name", "phone", "mail", "addr" })
+        {
+            EngineHost.Find(Cam + "/" + order + "list/popularityrankingItem/" + field + "/input/Label").GetComponent<UILabel>().text = "p07 " + field;
+        }
+        Click(order + "button/button 1");
+        Assert.True(Frames(10, () => 1 == Score()));
+        Assert.Equal(0, CPropManager.GetInstance().GetPropAmount(30003));
         for (int i = 0; i < 2; ++i)
         {
             Click(buy + "button");

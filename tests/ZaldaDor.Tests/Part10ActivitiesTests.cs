@@ -422,11 +422,11 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => 1 == ranks.GetCount()));
         Assert.Equal("p10fruit 1", ranks.GetChild(0).transform.Find("name").GetComponent<UILabel>().text + " "
             + ranks.GetChild(0).transform.Find("integral").GetComponent<UILabel>().text);
-        // The machine's shop, its integral mall, shows the popularity prizes: the mall's two goods.
+        // The machine's shop, its integral mall, shows the popularity prizes: the mall's three goods.
         UICamera.Click(wnd.Find("ROOT/anchor/button/btnShop").gameObject);
         Assert.True(Frames(() => null != EngineHost.Find(Cam + "/wnd_FruitMachineIntegralMall")));
         UICamera.Click(EngineHost.Find(Cam + "/wnd_FruitMachineIntegralMall/uiRootBoth/AnchorRight/popularityPrizeBtn"));
-        Assert.True(Frames(() => 2 == EngineHost.Find(Cam + "/wnd_FruitMachinePopAward/list")?.GetComponent<DMListView>().GetCount()));
+        Assert.True(Frames(() => 3 == EngineHost.Find(Cam + "/wnd_FruitMachinePopAward/list")?.GetComponent<DMListView>().GetCount()));
     }
 
     // A level gained in the lobby opens the level-up window with the stand-in's awards of that level;
