@@ -22,9 +22,13 @@ public partial class CGameServer
         public long UserID;
         public string Name;
         public short Sex;
-        // A new role starts with this gold and no diamonds.
+        // A new role starts with this gold and no diamonds; the diamonds it spends are counted.
         public long Gold = 1000;
-        public int Diamond;
+        int m_Diamond;
+        public int Diamond { get { return m_Diamond; } set { Spent += Math.Max(0, m_Diamond - value); m_Diamond = value; } }
+        // Counted from the stand-in's start, for the top lists: diamonds spent, gifts received, its songs' scores, speaker and
+        // horn lines sent.
+        public long Spent, Charm, Score, Horns;
         public int Level = 1, Experience;
         // Energy ("Tili", up to MAX_ENERGY) and the energy purchases made (CGameServerLobby.cs).
         public int Energy = 20, EnergyBought;
@@ -427,6 +431,7 @@ public partial class CGameServer
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)resultID, 2));
             return;
         }
+        acc.Horns += lines;
         // Slots as CCustomMsgProcChat.OnChatPublic stores them: red bag, sender id, name, sex,
         // level, photo, status, member level, text, idol, robot.
         CWireWriter chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC,

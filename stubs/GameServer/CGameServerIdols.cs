@@ -203,6 +203,7 @@ public partial class CGameServer
             return;
         }
         m_IdolGifts[idol] = IdolGifts(idol) + count;
+        FindUser(idol).Charm += count;
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Response_Ballot_Idol, 4, idol, count, m_IdolGifts[idol]));
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Idow_Welcom_Good_List));
     }

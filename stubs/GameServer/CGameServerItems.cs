@@ -2,6 +2,7 @@
 // CGameServer). Goods are paid with the role's gold or diamonds; nothing is charged for real.
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
@@ -163,11 +164,18 @@ public partial class CGameServer
         }
     }
 
-    // A role's fashion value: the items it wears.
+    // A role's fashion value: the fashion (text/shopCfg) of the clothes it wears.
     int Fashion(long userID)
     {
         Bag(userID);
-        return m_Worn[userID].Count;
+        XmlDocument shop = TextFile("shopCfg.xml");
+        int fashion = 0;
+        foreach (int serverID in m_Worn[userID])
+        {
+            XmlElement item = shop.SelectSingleNode("/shop/item[@id='" + FindItem(userID, serverID) + "']") as XmlElement;
+            fashion += null == item ? 0 : int.Parse(item.GetAttribute("fashion"));
+        }
+        return fashion;
     }
 
     /// <summary>
@@ -464,6 +472,7 @@ public partial class CGameServer
         if (0 == result)
         {
             AddToBag(target, gift, count);
+            FindUser(target).Charm += count;
             foreach (CServerLink other in m_Links.ToArray())
             {
                 if (other.UserID == target)

@@ -152,6 +152,7 @@ public partial class CGameServer
         acc.Gold -= (long)goods[2] * count;
         acc.Diamond -= goods[3] * count;
         SendMoney(link, acc);
+        to.Charm += count;
         int order = 0;
         if (System.Array.Exists(m_Links.ToArray(), l => l.UserID == target))
         {

@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: qualifying matches, standings and their rank list (see CGameServer).
 using System.Collections.Generic;
+using System.Linq;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
 
@@ -198,13 +199,13 @@ public partial class CGameServer
     /// <summary>
     /// Request: mode, list (0 running, 1 last). Answer: mode, first index 0, the list flag, the
     /// asker's rank (-1 none), a description, count, then each role's standing and rank; roles
-    /// rank in the order they came, as no match is scored here.
+    /// rank as the window's title says, by grade (their level in the mode: grade and star), then
+    /// score (none is kept here), then in the order they came.
     /// </summary>
     void OnQualifyRankList(CServerLink link, List<object> units)
     {
         int mode = (int)units[1];
-        List<CAccount> roles = new List<CAccount>(m_Accounts.Values).FindAll(x => null != x.Name);
-        roles.Sort((a, b) => a.UserID.CompareTo(b.UserID));
+        List<CAccount> roles = m_Accounts.Values.Where(x => null != x.Name).OrderByDescending(x => Ladder(x.UserID, mode)[0]).ThenBy(x => x.UserID).ToList();
         int mine = roles.FindIndex(x => x.UserID == link.UserID);
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_CUSTOMMSG_GET_MATCH_RANKLIST_ACK, mode, 0, (int)units[2],
             mine < 0 ? -1 : mine + 1, "", roles.Count };

@@ -8,7 +8,8 @@ using ZaldaDor.Net.Protocol;
 
 public partial class CGameServer
 {
-    const int TOP_LEVEL = 1, TOP_GUILD = 9, TOP_GUILD_WEEK = 12, TOP_LOVERS = 13, TOP_LISTS = 15;
+    const int TOP_LEVEL = 1, TOP_FASHION = 2, TOP_CHARM = 3, TOP_CONSUME = 5, TOP_SCORE = 6, TOP_FANS = 8, TOP_GUILD = 9,
+        TOP_CONSUME_WEEK = 11, TOP_GUILD_WEEK = 12, TOP_LOVERS = 13, TOP_HORN = 14, TOP_LISTS = 15;
     // Every list's rewards: first and last rank, then the items (config id, count, days each); the top
     // three's five take two pages of the reward row.
     static readonly int[][] s_TopRewards = { new int[] { 1, 3, 30001, 3, 7, 10001, 3, 7, 30005, 3, 7, 30006, 3, 7, 30007, 1, 7 }, new int[] { 4, 10, 30001, 1, 7 } };
@@ -44,12 +45,11 @@ public partial class CGameServer
     /// <summary>
     /// Request: list (type + 1), version. Answer: the list, version 1 (the whole list), the
     /// asker's rank (0 none), count, then each entry. A role's: rank, id, name, photo, sex, vip,
-    /// value, guild, guild name, member level, head box; roles rank by value (the level on the
-    /// level list, else 0), then in the order they came. The guild lists' entries hold the guild
-    /// level before the head box: the guilds by their members' contribution (each led by its
-    /// founder), and the week's by the members' own. The couples' (in the order they were
-    /// formed): rank, couple, intimacy (0 here), then each lover's id, name, photo, sex, vip,
-    /// member level.
+    /// value, guild, guild name, member level, head box; roles rank by value (TopValue), then in the
+    /// order they came. The guild lists' entries hold the guild level (1, as every guild here) before
+    /// the head box: the guilds by their members' contribution (each led by its founder), and the
+    /// week's by the members' own. The couples' (in the order they were formed): rank, couple,
+    /// intimacy (0: none is kept here), then each lover's id, name, photo, sex, vip, member level.
     /// </summary>
     void OnTopList(CServerLink link, List<object> units)
     {
@@ -67,9 +67,29 @@ public partial class CGameServer
 
     List<object[]> TopRoles(int type)
     {
-        List<CAccount> roles = new List<CAccount>(m_Accounts.Values).FindAll(x => null != x.Name);
-        roles.Sort((a, b) => TOP_LEVEL == type && a.Level != b.Level ? b.Level.CompareTo(a.Level) : a.UserID.CompareTo(b.UserID));
-        return roles.ConvertAll(x => new object[] { x.UserID, x.Name, 0L, (int)x.Sex, 0, TOP_LEVEL == type ? (long)x.Level : 0L, 0, "", 0, -1 });
+        List<CAccount> roles = m_Accounts.Values.Where(x => null != x.Name).OrderByDescending(x => TopValue(x, type)).ThenBy(x => x.UserID).ToList();
+        return roles.ConvertAll(x => new object[] { x.UserID, x.Name, 0L, (int)x.Sex, 0, TopValue(x, type), 0, "", 0, -1 });
+    }
+
+    // A role's value on a list, a week's list as its total's (both counted from the stand-in's start): its level, the fashion of
+    // the clothes it wears, gifts received, diamonds spent, its songs' scores, followers, speaker and horn lines sent; recharge
+    // none (nothing is paid), nor the music and wins lists (the client's window asks for neither).
+    long TopValue(CAccount acc, int type)
+    {
+        lock (this)
+        {
+            return type switch
+            {
+                TOP_LEVEL => acc.Level,
+                TOP_FASHION => Fashion(acc.UserID),
+                TOP_CHARM => acc.Charm,
+                TOP_CONSUME or TOP_CONSUME_WEEK => acc.Spent,
+                TOP_SCORE => acc.Score,
+                TOP_FANS => m_Accounts.Values.Count(x => Follows(x.UserID, acc.UserID)),
+                TOP_HORN => acc.Horns,
+                _ => 0L,
+            };
+        }
     }
 
     List<object[]> TopGuilds(bool total)

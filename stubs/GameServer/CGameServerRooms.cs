@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: dance rooms, listed, opened, entered and left (see CGameServer).
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
@@ -16,8 +17,8 @@ public partial class CGameServer
         public int RoomType;
         public List<long> Members = new List<long>();
         public List<long> Ready = new List<long>();
-        // Each member's seat (its PosPoint).
-        public Dictionary<long, int> Seats = new Dictionary<long, int>();
+        // Each member's seat (its PosPoint) and heart-mode team (1 red, 2 blue; none 0).
+        public Dictionary<long, int> Seats = new Dictionary<long, int>(), Teams = new Dictionary<long, int>();
         // The host, the song (101: the beat map in data/SoundInfo), its level, the stage, play and key modes, 2 while dancing.
         public long Host;
         public int MusicId = 101, MusicLevel = 1, StageModel = 1, PlayMode, KeyMode, State;
@@ -199,11 +200,11 @@ public partial class CGameServer
     {
         CAccount acc = FindUser(id);
         return Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(id).Short(1).Int(0), "Name", acc.Name, "Sex", (int)acc.Sex, "RoomId", room.ID,
-            "ReadyState", room.Ready.Contains(id) ? 1 : 0, "PosPoint", Seat(room, id));
+            "ReadyState", room.Ready.Contains(id) ? 1 : 0, "PosPoint", Seat(room, id), "TeamId", room.Teams.GetValueOrDefault(id));
     }
 
-    // A member's seat, kept while it stays: the first that no other member holds. It is where the role stands, and its card
-    // and score seat on the stage.
+    // A member's seat, kept while it stays (a heart team's choice may move it): at first, the first that no other member
+    // holds. It is where the role stands, and its card and score seat on the stage.
     static int Seat(CRoomState room, long id)
     {
         int seat;
@@ -387,14 +388,38 @@ public partial class CGameServer
         SendToRoom(room, Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID), "ReadyState", (int)units[1]));
     }
 
-    // A member's heart-mode team (1 red, 2 blue), to every member.
+    // A member's heart-mode team (1 red, 2 blue) and its seat, to every member: the stage's heart cards seat blue on even
+    // seats and red on odd ones (GameStageRoleHeart), so a member keeps a seat of its team's or takes the first free one,
+    // else one that a member of no team gives up (taking the seat left). A team whose seats its members hold is refused with a hint.
     void OnChooseTeam(CServerLink link, List<object> units)
     {
         CRoomState room = RoomOf(link.UserID);
-        if (null != room && units.Count > 1)
+        if (null == room || units.Count < 2)
         {
-            SendToRoom(room, Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID), "TeamId", (int)units[1]));
+            return;
         }
+        int team = (int)units[1];
+        int seat = Seat(room, link.UserID);
+        if (seat % 2 != team % 2)
+        {
+            long[] holders = Enumerable.Range(0, ROOM_MAX_MEMBERS).Select(s => room.Seats.FirstOrDefault(x => x.Value == s).Key).ToArray();
+            int to = Enumerable.Range(0, ROOM_MAX_MEMBERS).Where(s => s % 2 == team % 2 && 0 == room.Teams.GetValueOrDefault(holders[s]))
+                .OrderBy(s => 0 == holders[s] ? 0 : 1).DefaultIfEmpty(-1).First();
+            if (to < 0)
+            {
+                SendHint(link, "Room_Team_Full");
+                return;
+            }
+            if (0 != holders[to])
+            {
+                room.Seats[holders[to]] = seat;
+                SendToRoom(room, Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(holders[to]), "PosPoint", seat));
+            }
+            seat = to;
+        }
+        room.Seats[link.UserID] = seat;
+        room.Teams[link.UserID] = team;
+        SendToRoom(room, Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID), "TeamId", team, "PosPoint", seat));
     }
 
     // The host starts the dance once every other member is ready: the room dances and each member loads the stage;
@@ -452,6 +477,7 @@ public partial class CGameServer
                 {
                     room.Ready.Remove(userID);
                     room.Seats.Remove(userID);
+                    room.Teams.Remove(userID);
                     SendToRoom(room, Msg(enumS2C.SERVER_REMOVE_OBJECT).Long(userID));
                     if (room.Host == userID && 0 < room.Members.Count)
                     {

@@ -130,6 +130,7 @@ public partial class CGameServer
         {
             totals[m] = dance.Scores[m].FindAll(x => 0 < x).Sum();
             end.AddRange(new object[] { m, totals[m], dance.Wins.ContainsKey(m) ? dance.Wins[m] : 0, dance.MaxCombo[m] });
+            FindUser(m).Score += totals[m];
         }
         end.AddRange(new object[] { SONG_EXPERIENCE, 0, 0, 0 });
         m_Dances.Remove(room);

@@ -80,9 +80,9 @@ public class Part09RoomsTests : IDisposable
         return IHelp.GetSceneManager().GetSceneNetProperty().GetWideStr(name, "");
     }
 
-    // The host makes a room in the hall, sets its song (easy only in a newcomer room), stage, mode (the classic tab's keys) and name,
-    // chats; another player enters (its model shown) and readies; the host's start takes both into the stage; back in the room, the
-    // host kicks the guest out and leaves it.
+    // The host makes a room in the hall, sets its song (easy only in a newcomer room), stage, mode (the classic tab's hearts) and name,
+    // chats; another player enters (its model shown), takes blue and readies, the host red; the host's start takes both into the stage,
+    // each on a card of its team's; back in the room, the host kicks the guest out and leaves it.
     [Fact]
     public void RoomIsCreatedSetChattedAndStartedIntoTheStage()
     {
@@ -112,10 +112,10 @@ public class Part09RoomsTests : IDisposable
         Click("wnd_ChooseScene/Panel/btnOK");
         Click(Room + "anchorTop/btnChooseMode");
         Click("wnd_ChooseMode/uiRootMin/anchorLeft/jingdianBtn");
-        Click("wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeClassicalNormal");
+        Click("wnd_ChooseMode/uiRootMin/anchorCenter/jingdianModel/btnModeClassicalHeart");
         Click("wnd_ChooseMode/uiRootMin/btnOK");
         Assert.True(Frames(1, () => "Hall Ten" == SceneText("RoomName") && (int)ENUM_KEY_MODE.KEY_MODE_CLASSICS == scene.GetInt("KeyMode", 0)
-            && (int)ENUM_PLAY_MODE.PLAY_MODE_NORMAL == scene.GetInt("PlayMode", -1) && 2 == scene.GetInt("StageModel", 0)));
+            && (int)ENUM_PLAY_MODE.PLAY_MODE_HEART == scene.GetInt("PlayMode", -1) && 2 == scene.GetInt("StageModel", 0)));
         Assert.Equal("Garden Stage", EngineHost.Find(Cam + "/" + Room + "anchorTop/btnChooseScene/root/Label").GetComponent<UILabel>().text);
 
         COtherRole guest = Other("p09guest");
@@ -139,6 +139,11 @@ public class Part09RoomsTests : IDisposable
         // A start while the guest is not ready is refused with a hint.
         Click(Room + "anchorRB/Btn_Start");
         Assert.True(Frames(1, () => Hint("Everyone must be ready before the start.")));
+        // Blue seats are even (the guest's first seat, 1, is not), red ones odd: each member takes one of its team's.
+        guest.Custom(1094, (int)enumTEAM_ID.TEAM_ID_BLUE);
+        Assert.True(Frames(1, () => 2 == IHelp.GetSceneManager().FindRoleByUserID(guest.UserID).GetNetProperty().GetInt("TeamId", 0)));
+        Click(Room + "anchorRB/rootHeart/Btn_Red");
+        Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + Room + "anchorRB/rootHeart/Btn_Red/root/active").activeSelf));
         guest.Custom((int)MESSAGE_TYPE.MSG_REQUEST_CHANGESTATE, (int)enumWaitingRoomState.IsReadyState);
         Frames(10);
         Click(Room + "anchorRB/Btn_Start");
@@ -148,6 +153,9 @@ public class Part09RoomsTests : IDisposable
         // (up a frame on) reaches the guest with the host's name.
         guest.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOAD_COMPLETE);
         Assert.True(Frames(200, () => null != EngineHost.Find(Cam + "/uiEquipProp")));
+        const string Cards = Cam + "/GameStage/Panel/DanceModeHeart/anchorTop/root/";
+        Assert.Equal("p09host", EngineHost.Find(Cards + "teamRed/roleRed0/name").GetComponent<UILabel>().text);
+        Assert.Equal("p09guest", EngineHost.Find(Cards + "teamBlue/roleBlue1/name").GetComponent<UILabel>().text);
         Frames(1);
         Click("uiEquipProp/Panel/uiRootMin/anchorRB/root/faceRoot/face0");
         Assert.True(Frames(1, () => guest.Got(CustomServer.CustomServer_CUSTOMMSG_BROADCAST_MSG, u => "p09host" == (string)u[2])));
@@ -274,6 +282,14 @@ public class Part09RoomsTests : IDisposable
         Click("wnd_TopList/RewardWindow/btn_close");
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New1-week/child_button_root/couple");
         Assert.True(Frames(1, () => "p09lover" == EngineHost.Find(Cam + "/wnd_TopList/AnchorRight/PanelListWeekCouple/Controler/item0/special/labelNamemale2")?.GetComponent<UILabel>().text));
+
+        // The lover follows the second: the fans board (the third tab's) ranks it first, with its one fan.
+        lover.Custom((int)CustomClient.CustomClient_Add_Player_Focus, second.UserID);
+        Frames(1, () => lover.Got(CustomServer.CustomServer_PUSH_ADD_FRIEND));
+        Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/btn_interactivity");
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_TopList/AnchorRight/PanelListFans").Contains("\"p09second\"")));
+        ITopListItem fans = CTopListManager.GetInstance().GetItem(enumTopListType.enumTopList_TotalFans, 0);
+        Assert.Equal(("p09second", 1L), (fans._name, fans._value));
     }
 
     // A role of the open level finds the rank list (its own rank among the roles) and the awards
@@ -342,6 +358,10 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => "" != (EngineHost.Find(Score + "LadderLevel/duanweiSign")?.GetComponent<UILabel>().text ?? "")));
         Assert.Equal("[#red]+ 0[-]", EngineHost.Find(Score + "LadderLevel/duanweiSign").GetComponent<UILabel>().text);
         Assert.True(EngineHost.Find(Score + "lose").activeSelf && !EngineHost.Find(Score + "win").activeSelf);
+        // The bubble ladder's rank list now ranks by grade: the rival, up with its win, before the role that came first.
+        CQualifyingManager.GetInstance().RequestQualifyingRankList(0, 0);
+        Assert.True(Frames(1, () => 2 == CQualifyingManager.GetInstance().CurrQualifyRankInfo.MyRankNum));
+        Assert.Equal("p09rival", CQualifyingManager.GetInstance().QualifyInfoList[0].PlayerName);
     }
 
     // Two players' winning fruit machine draws are big winners: the machine's winners button lists them, the biggest first.
