@@ -154,6 +154,11 @@ public class Part08SocialTests : IDisposable
         Click("btn_openChat");
         b.Custom(1016, "again", 1);
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_SpeakerBox)));
+        // The second line shows in the box after the first's; the box goes at the end of its life
+        // (no game controller runs the timers here: the life passes at once).
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Box + "content/root/content") && "again" == Find(Box + "content/root/content").GetComponent<UILabel>().text));
+        CTimerManager.GetInstance().RefreshTimer(3f);
+        Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_SpeakerBox));
         Click("wnd_Chat/Panel/anchorCenter/btn_Close");
         Assert.True(Find("wnd_Main").activeSelf);
     }
@@ -369,7 +374,7 @@ public class Part08SocialTests : IDisposable
     }
 
     // A profession of love from a found role's menu: confirmed, it reaches the other role and the
-    // profess window names both.
+    // profess window names both; another's profession in the lobby shows it the onlooker's view.
     [Fact]
     public void ProfessionOfLoveIsSent()
     {
@@ -387,6 +392,16 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Profess/Panel/uiRootMin/Center/LabelTo")
             && Find("wnd_Profess/Panel/uiRootMin/Center/LabelTo").GetComponent<UILabel>().text.Contains("p08professB")));
         Assert.Contains("p08professA", Find("wnd_Profess/Panel/uiRootMin/Center/LabelFrom").GetComponent<UILabel>().text);
+        // B professes to C in the lobby: the role is an onlooker, whose cheer is a line in the room.
+        COtherRole c = Other("p08professC");
+        Assert.True(c.Has((short)enumS2C.SERVER_CREATE_ROLE));
+        b.Custom((int)CustomClient.CustomClient_REQUEST_PROFESS, 1, c.UserID);
+        const string Room = "wnd_Profess/Panel/uiRootMin/";
+        Assert.True(Frames(1, () => Find(Room + "Center/LabelTo").GetComponent<UILabel>().text.Contains("p08professC")));
+        Assert.Equal("p08professB professes love to p08professC.", Find(Room + "Center/NR").GetComponent<UILabel>().text);
+        Click(Room + "Right/Buttons/2001");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Profess/Panel/Buttom/PanelList/Controler/item1")));
+        Assert.Equal("p08professA cheers for p08professB and p08professC.", Find("wnd_Profess/Panel/Buttom/PanelList/Controler/item1/Label").GetComponent<UILabel>().text);
     }
 
     // The membership window shows the role is no member and each level's rights by its tab.
