@@ -243,11 +243,12 @@ public static class CScenes
             Scripts(Root + "/Camera", "UICamera"),
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
-            // The stage's tick (the net's answers with it) updates before the mode panels and the PVE overlay, so that the
-            // overlay sees the lobby reached in the frame the result window's return does.
-            Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage"),
             CScenesPart05.ModePanels(Root + "/Camera/GameStage"),
-            Scripts(Root, "DMUIContainer")));
+            Scripts(Root, "DMUIContainer"),
+            Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage"),
+            // The PVE overlay updates after the stage's tick (the net's answers with it), so that it sees the lobby reached in
+            // the frame the result window's return does.
+            CScenesPart05.PveOverlay(Root + "/Camera/GameStage")));
         CScenesPart05.Register();
         CScenesPart07a.Register();
         CScenesPart10.Register();

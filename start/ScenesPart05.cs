@@ -34,26 +34,33 @@ public static class CScenesPart05
     }
 
     // The stage's mode panels under GameStage/Panel, saved hidden, one shown by play mode (a guild challenge shows the boss's): the
-    // normal and battle stages with their section rankings, the teams' hearts and cards, the score seats, the guild boss's; and
-    // the PVE overlay (saved hidden: a PVE stage shows it) with its pause button and pause window (restart, resume, quit); the
+    // normal and battle stages with their section rankings, the teams' hearts and cards, the score seats, the guild boss's; the
     // crowns that a section won lights are saved hidden.
     public static string[] ModePanels(string stage)
     {
-        string p = stage + "/Panel/", heart = p + "DanceModeHeart/anchorTop/root/", pve = p + "GameStagePVE", pause = pve + "/pauseWnd/uiRootMain/";
+        string p = stage + "/Panel/", heart = p + "DanceModeHeart/anchorTop/root/";
         string[] ranked = { "DanceModeNormal", "DanceModeBattle" };
         return new string[] { p + "DanceModeNormal:uiDanceModeNormal", p + "DanceModeNormal/uiRootMin/anchorTop/GameStage1:GameStage1",
                 p + "DanceModeBattle:uiDanceModeBattle", p + "DanceModeHeart:uiDanceModeHeart", heart + "teamBlue:GameStageHeart", heart + "teamRed:GameStageHeart",
                 heart + "teamBlue/roleBlue0:GameStageRoleHeart", heart + "teamBlue/roleBlue1:GameStageRoleHeart", heart + "teamRed/roleRed0:GameStageRoleHeart",
-                heart + "teamRed/roleRed1:GameStageRoleHeart", p + "DanceModeScore:uiDanceModeScore", p + "DanceModeBOSS:uiDanceModeBOSS",
-                pve + ":GameStagePVE", pve + ":GameObject.activeSelf=false", pve + "/pauseWnd:GameObject.activeSelf=false" }
+                heart + "teamRed/roleRed1:GameStageRoleHeart", p + "DanceModeScore:uiDanceModeScore", p + "DanceModeBOSS:uiDanceModeBOSS" }
             .Concat(new string[] { "DanceModeNormal", "DanceModeBattle", "DanceModeHeart", "DanceModeScore", "DanceModeBOSS" }.Select(m => p + m + ":GameObject.activeSelf=false"))
-            .Concat(CScenesPart09.Buttons(pve, pve + "/anchorTopRight/uiRootMin/btn_Pause:OnClkShowPauseWnd", pause + "btn_Restart:OnClkRestartPVE",
-                pause + "btn_Resume:OnClkResumePVE", pause + "btn_Quit:OnClkQuitPVE"))
             .Concat(ranked.SelectMany(m => new string[] { p + m + "/uiRootMin/anchorTop/GameStage0:GameStage0", p + m + "/uiRootMin/anchorLeft/StageRanking:GameStageSectionResult" }
                 .Concat(Enumerable.Range(1, 4).Select(i => p + m + "/uiRootMin/anchorLeft/StageRanking/ranking" + i + ":GameStageSectionRole"))))
             .Concat(Enumerable.Range(0, 5).Select(i => p + "DanceModeBattle/uiRootMin/anchorBottom/scoreRoot/score" + i + ":GameObject.activeSelf=false"))
             .Concat(Enumerable.Range(0, 3).Select(i => p + "DanceModeNormal/uiRootMin/anchorBottom/scoreRoot/score" + i + ":GameObject.activeSelf=false"))
             .Concat(Enumerable.Range(0, 4).Select(i => p + "DanceModeScore/uiRootMin/anchorTop/root/group" + i + ":GameStageRoleScore"))
+            .ToArray();
+    }
+
+    // The stage's PVE overlay GameStage/Panel/GameStagePVE (saved hidden: a PVE stage shows it) with its pause button and pause
+    // window (restart, resume, quit).
+    public static string[] PveOverlay(string stage)
+    {
+        string pve = stage + "/Panel/GameStagePVE", pause = pve + "/pauseWnd/uiRootMain/";
+        return new string[] { pve + ":GameStagePVE", pve + ":GameObject.activeSelf=false", pve + "/pauseWnd:GameObject.activeSelf=false" }
+            .Concat(CScenesPart09.Buttons(pve, pve + "/anchorTopRight/uiRootMin/btn_Pause:OnClkShowPauseWnd", pause + "btn_Restart:OnClkRestartPVE",
+                pause + "btn_Resume:OnClkResumePVE", pause + "btn_Quit:OnClkQuitPVE"))
             .ToArray();
     }
 }
