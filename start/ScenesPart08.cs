@@ -145,7 +145,9 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("wnd_GuideHelp", Join(new[] { "wnd_GuideHelp:uiGuideHelp" }, Buttons("wnd_GuideHelp", "uiRootMin/btnClose:OnClkClose"),
             System.Array.ConvertAll(ranks, r => r + ":GameObject.activeSelf=false"),
             Join(System.Array.ConvertAll(rows, r => Join(System.Array.ConvertAll(new[] { "/Cell0", "/Cell1", "/Cell2" }, c => Join(new[] { r + c + ":GameObject.activeSelf=false" },
-                Scripts(r + c, "UIButtonMessage", "target=" + r + c, "functionName=OnClickItem"))))))));
+                Scripts(r + c, "UIButtonMessage", "target=" + r + c, "functionName=OnClickItem")))))),
+            // The personal and boss rows hold their goods alone: no rank label (the row's code skips a missing one).
+            new[] { Help + "ItemPersonal:Transform.childCount=0", Help + "ItemBOSS:Transform.childCount=0" }));
         EngineHost.RegisterInactivePrefab("joinRequestListCell", "joinRequestListCell:uiJoinRequstListCell", "joinRequestListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("memberListCell", "memberListCell:uiMemberListCell", "memberListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("logListCell", "logListCell:uiLogListCell", "logListCell:DMListViewItem");
