@@ -93,7 +93,11 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("wnd_Profess", Join(Scripts("wnd_Profess", "uiProfess"),
             Buttons("wnd_Profess", "Panel/uiRootMin/Center/Buttons/Btn_Accept:OnClickBtn", "Panel/uiRootMin/Center/Buttons/Btn_Refuse:OnClickBtn",
                 "Panel/uiRootMin/uiRoot/btn_close:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1001:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1002:OnClickBtn",
-                "Panel/uiRootMin/Left/Buttons/1003:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1004:OnClickBtn")));
+                "Panel/uiRootMin/Left/Buttons/1003:OnClickBtn", "Panel/uiRootMin/Left/Buttons/1004:OnClickBtn",
+                "Panel/uiRootMin/Right/Buttons/2001:OnClickBtn", "Panel/uiRootMin/Right/Buttons/2002:OnClickBtn"),
+            List("wnd_Profess/Panel/Buttom/PanelList", "professItem")));
+        // The profess room's lines: the row's first child shows the line.
+        EngineHost.RegisterInactivePrefab("professItem", "professItem/Label:UILabel");
         EngineHost.RegisterInactivePrefab("wnd_Member", Join(Scripts("wnd_Member", "uiMember"),
             Buttons("wnd_Member", "Panal/uiRootMin/YQ/BY:OnClickBY", "Panal/uiRootMin/YQ/HJ:OnClickHJ", "Panal/uiRootMin/YQ/ZS:OnClickZS",
                 "Panal/uiRootMin/buttonbuy:OnClickBuy", "Panal/uiRootMin/buttoncontinue:OnClickContinue", "Panal/uiRootMin/buttonupdate:OnClickUpdate",
@@ -131,6 +135,25 @@ public static class CScenesPart08
                 Sub + "dissolve/waiting/btnOK:OnUnDoDissolveProc", Sub + "dissolve/waiting/btnCancel:OnCloseUnDoDissolveProc", Sub + "Log/btnClose:OnCloseLogWndProc"),
             List("MyGuild/Common/MemberListRoot/MemeberListView", "memberListCell"), List("MyGuild/LogListView", "logListCell"),
             List("MyGuild/JoinRequestListView", "joinRequestListCell")));
+        // The guild challenge (page 152, binding its own buttons): its rank list (rows guildChallengeCell) and the boss's picture.
+        const string Boss = "wnd_NewGuildChallenge";
+        EngineHost.RegisterInactivePrefab(Boss, Join(List(Boss + "/RankList", "guildChallengeCell"), new[] { Boss + "/Pannel/uiRootMin/center/BOSS3/star:UITexture" }));
+        EngineHost.RegisterInactivePrefab("guildChallengeCell", "guildChallengeCell:uiGuildChallengeCell", "guildChallengeCell:DMListViewItem");
+        // The boss's prizes (page 156): the personal and boss rows and the 21 rank rows (saved hidden: the page shows as many as the
+        // boss has), each of three goods (saved hidden likewise; a good tapped shows its preview), and the close.
+        const string Help = "wnd_GuideHelp/uiRootMin/Wnd/ItemList/";
+        string[] ranks = new string[21], rows;
+        for (int i = 0; i < ranks.Length; i++)
+        {
+            ranks[i] = Help + "Item" + i;
+        }
+        rows = Join(new[] { Help + "ItemPersonal", Help + "ItemBOSS" }, ranks);
+        EngineHost.RegisterInactivePrefab("wnd_GuideHelp", Join(new[] { "wnd_GuideHelp:uiGuideHelp" }, Buttons("wnd_GuideHelp", "uiRootMin/btnClose:OnClkClose"),
+            System.Array.ConvertAll(ranks, r => r + ":GameObject.activeSelf=false"),
+            Join(System.Array.ConvertAll(rows, r => Join(System.Array.ConvertAll(new[] { "/Cell0", "/Cell1", "/Cell2" }, c => Join(new[] { r + c + ":GameObject.activeSelf=false" },
+                Scripts(r + c, "UIButtonMessage", "target=" + r + c, "functionName=OnClickItem")))))),
+            // The personal and boss rows hold their goods alone: no rank label (the row's code skips a missing one).
+            new[] { Help + "ItemPersonal:Transform.childCount=0", Help + "ItemBOSS:Transform.childCount=0" }));
         EngineHost.RegisterInactivePrefab("joinRequestListCell", "joinRequestListCell:uiJoinRequstListCell", "joinRequestListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("memberListCell", "memberListCell:uiMemberListCell", "memberListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("logListCell", "logListCell:uiLogListCell", "logListCell:DMListViewItem");

@@ -225,7 +225,7 @@ namespace ZaldaDor.Tests
         // Once the stage dances, taps the short-song keys as s_Taps until the result window shows the scores. A section's
         // result, asked 0.4 s before its end, comes back in time to a real-time client: the frames, far faster, wait for it
         // at the section's end (outside score mode, which asks one result at the song's end).
-        static void DanceToTheResult(CNetHarness h)
+        internal static void DanceToTheResult(CNetHarness h)
         {
             Assert.True(Frames(() => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
             CAnimSystem movie = IHelp.GetMovieSystem();

@@ -40,6 +40,8 @@ public class Part08SocialTests : IDisposable
         CChatManager.GetInstance().ActiveChannel = enumChatChannel.enumChatChannel_Count;
         CFriendManager.GetInstance().DelFriendAll();
         CGuildManager.GetInstance().IsCreateGuildSuccess = false;
+        CPveManager.CurMode = PVE_MODE.PVE_MODE_PERSONAL;
+        CPveManager.GetInstance().IsPaoPaoMode = false;
     }
 
     COtherRole Other(string name, short sex = 1)
@@ -154,6 +156,11 @@ public class Part08SocialTests : IDisposable
         Click("btn_openChat");
         b.Custom(1016, "again", 1);
         Assert.True(Frames(1, () => CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_SpeakerBox)));
+        // The second line shows in the box after the first's; the box goes at the end of its life
+        // (no game controller runs the timers here: the life passes at once).
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Box + "content/root/content") && "again" == Find(Box + "content/root/content").GetComponent<UILabel>().text));
+        CTimerManager.GetInstance().RefreshTimer(3f);
+        Assert.False(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_SpeakerBox));
         Click("wnd_Chat/Panel/anchorCenter/btn_Close");
         Assert.True(Find("wnd_Main").activeSelf);
     }
@@ -383,7 +390,7 @@ public class Part08SocialTests : IDisposable
     }
 
     // A profession of love from a found role's menu: confirmed, it reaches the other role and the
-    // profess window names both.
+    // profess window names both; another's profession in the lobby shows it the onlooker's view.
     [Fact]
     public void ProfessionOfLoveIsSent()
     {
@@ -401,6 +408,16 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Profess/Panel/uiRootMin/Center/LabelTo")
             && Find("wnd_Profess/Panel/uiRootMin/Center/LabelTo").GetComponent<UILabel>().text.Contains("p08professB")));
         Assert.Contains("p08professA", Find("wnd_Profess/Panel/uiRootMin/Center/LabelFrom").GetComponent<UILabel>().text);
+        // B professes to C in the lobby: the role is an onlooker, whose cheer is a line in the room.
+        COtherRole c = Other("p08professC");
+        Assert.True(c.Has((short)enumS2C.SERVER_CREATE_ROLE));
+        b.Custom((int)CustomClient.CustomClient_REQUEST_PROFESS, 1, c.UserID);
+        const string Room = "wnd_Profess/Panel/uiRootMin/";
+        Assert.True(Frames(1, () => Find(Room + "Center/LabelTo").GetComponent<UILabel>().text.Contains("p08professC")));
+        Assert.Equal("p08professB professes love to p08professC.", Find(Room + "Center/NR").GetComponent<UILabel>().text);
+        Click(Room + "Right/Buttons/2001");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Profess/Panel/Buttom/PanelList/Controler/item1")));
+        Assert.Equal("p08professA cheers for p08professB and p08professC.", Find("wnd_Profess/Panel/Buttom/PanelList/Controler/item1/Label").GetComponent<UILabel>().text);
     }
 
     // The membership window shows the role is no member and each level's rights by its tab.
@@ -438,7 +455,7 @@ public class Part08SocialTests : IDisposable
 
     // A guild founded in the guild window (name, district, terms accepted); two roles apply, the
     // president refuses one and takes the other in from the join requests, the member list shows
-    // both, and the guild challenge opens.
+    // both, and the guild challenge opens; a challenge's ratification reaches its page.
     [Fact]
     public void GuildFoundedJoinedMembersListedAndChallengeShown()
     {
@@ -482,6 +499,24 @@ public class Part08SocialTests : IDisposable
         Click(G + "Common/anchorRB/btnGuildMgr");
         Click(G + "Common/anchorRT/MenuStatic/btnChallenge");
         Assert.Equal(enumPersonPage.PersonPage_NewGuildChallenge, CWndController.GetInstance().ActivePage);
+        // The boss page shows the guild's first boss, no try used; a challenge in bubble keys is danced to its result, whose
+        // return brings the page back with the try used, the ratification on the boss and the role first in the rank list.
+        const string Boss = "wnd_NewGuildChallenge/Pannel/uiRootMin/center/";
+        Assert.True(Frames(1, () => "Disco Queen" == EngineHost.Find(Cam + "/" + Boss + "BOSS3/title")?.GetComponent<UILabel>().text));
+        Assert.Equal("0/1", Find(Boss + "ChallengeButton/jindu").GetComponent<UILabel>().text);
+        Click(Boss + "gerenJL/paopao");
+        Click(Boss + "ChallengeButton");
+        // The loading back to the lobby waits on the fruit machine's state, which the start scene's game controller brings.
+        CFruitMachineCtrllor.GetInstance().OnReset();
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
+        Part05DanceTests.DanceToTheResult(m_Harness);
+        UICamera.Click(EngineHost.Find("DanceScoreRoot/score/btn_Return"));
+        Accept();
+        Assert.True(Frames(1, () => "1/1" == EngineHost.Find(Cam + "/" + Boss + "ChallengeButton/jindu")?.GetComponent<UILabel>().text));
+        Assert.Equal("10/20", Find(Boss + "BOSS1/label").GetComponent<UILabel>().text);
+        Assert.Equal("p08guildA", Find("wnd_NewGuildChallenge/RankList/Controler/item0/root/name").GetComponent<UILabel>().text);
+        Assert.Equal("10", Find("wnd_NewGuildChallenge/RankList/Controler/item0/root/score").GetComponent<UILabel>().text);
+        Assert.Equal("1", Find(Boss + "renkedu/danqianPM/paiming/title 1").GetComponent<UILabel>().text);
     }
 
     // The role asks another role from that role's card as the place chosen (younger sister); a request

@@ -137,6 +137,19 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(gift.Find("btn_accept").gameObject);
         Assert.True(Frames(() => gift.Find("desc_accepted").gameObject.activeSelf));
 
+        // Welcome gift: its claim pays its Small Horn into the bag, which the reward pop-up shows ("x1").
+        IActivityDetail welcome = activities.GetActivityDetail(100);
+        welcome.IsDataReady = false;
+        Select(wnd, list, 100);
+        Assert.True(Frames(() => welcome.IsDataReady && !welcome.IsNewUpdate));
+        int horns = CPropManager.GetInstance().GetPropAmount(10001);
+        UICamera.Click(wnd.transform.Find("main/uiRootMin/uiActivityPage/activity_100/Awards/btn/root").gameObject);
+        Assert.True(Frames(() => horns + 1 == CPropManager.GetInstance().GetPropAmount(10001)));
+        GameObject cell = null;
+        Assert.True(Frames(() => true == (cell = EngineHost.Find(Cam + "/uiItemGet/panel/uiRootMin/CommonGetItem/Odd/obj0"))?.activeSelf));
+        Assert.Equal("1", cell.transform.Find("gift/GameObject/count4").GetComponent<UISprite>().spriteName);
+        Assert.Equal("x", cell.transform.Find("gift/GameObject/count3").GetComponent<UISprite>().spriteName);
+
         // Gift code: an empty code is refused before anything is sent, a wrong one by the server with
         // the client's text; the right one lists its goods, whose confirm pays them into the bag once.
         Select(wnd, list, 1);
@@ -163,7 +176,7 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // The task window shows the main task's progress and award; a purchase completes it, and its
-    // award, claimed, is paid into the bag.
+    // award, claimed with the goods chosen of two, is paid into the bag.
     [Fact]
     public void TaskWindowShowsProgressAndPaysTheAward()
     {
@@ -177,7 +190,12 @@ public class Part10ActivitiesTests : IDisposable
         CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 1, 0, 0);
         Assert.True(Frames(() => "1/1" == right.Find("LabelFactor").GetComponent<UILabel>().text && right.Find("btn_GetAward/root/canGetRoot").gameObject.activeSelf));
         UICamera.Click(right.Find("btn_GetAward").gameObject);
-        Assert.True(Frames(() => null != CItemManager.GetInstance().GetItemByID(10700001)));
+        Assert.Equal(enumPersonPage.PersonPage_TaskRewardChoose, CWndController.GetInstance().ActivePage);
+        Transform choice = EngineHost.Find(Cam + "/wnd_SelectAward/uiRootMin").transform;
+        UICamera.Click(choice.Find("lightRoot/content").GetComponent<DMListView>().GetChild(1).gameObject);
+        UICamera.Click(choice.Find("uiRoot/btn_ok").gameObject);
+        Assert.True(Frames(() => null != CItemManager.GetInstance().GetItemByID(10700001) && 2 == CPropManager.GetInstance().GetPropAmount(30001)));
+        Assert.Equal(1, CPropManager.GetInstance().GetPropAmount(10001));
     }
 
     // The recharge window lists the goods two to a row; a row asks to confirm, and the confirmed
@@ -422,11 +440,11 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => 1 == ranks.GetCount()));
         Assert.Equal("p10fruit 1", ranks.GetChild(0).transform.Find("name").GetComponent<UILabel>().text + " "
             + ranks.GetChild(0).transform.Find("integral").GetComponent<UILabel>().text);
-        // The machine's shop, its integral mall, shows the popularity prizes: the mall's two goods.
+        // The machine's shop, its integral mall, shows the popularity prizes: the mall's three goods.
         UICamera.Click(wnd.Find("ROOT/anchor/button/btnShop").gameObject);
         Assert.True(Frames(() => null != EngineHost.Find(Cam + "/wnd_FruitMachineIntegralMall")));
         UICamera.Click(EngineHost.Find(Cam + "/wnd_FruitMachineIntegralMall/uiRootBoth/AnchorRight/popularityPrizeBtn"));
-        Assert.True(Frames(() => 2 == EngineHost.Find(Cam + "/wnd_FruitMachinePopAward/list")?.GetComponent<DMListView>().GetCount()));
+        Assert.True(Frames(() => 3 == EngineHost.Find(Cam + "/wnd_FruitMachinePopAward/list")?.GetComponent<DMListView>().GetCount()));
     }
 
     // A level gained in the lobby opens the level-up window with the stand-in's awards of that level;
@@ -461,8 +479,9 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal(enumAwardState.Accepted, login.GetAwardInfoByIndex(0).AwardState);
     }
 
-    // The pet window shows the role's pet and its model, which a drag turns; eating spends its energy
-    // for a material; an energy purchase (it costs diamonds, which the role lacks) is refused; potions raise its level;
+    // The pet window shows the role's pet and its model, which a drag turns; the train tab's first view holds the quality's
+    // energy and costs; eating spends its energy for a material, its animation (the model hidden) ends at a tap, the model
+    // shown again; an energy purchase (it costs diamonds, which the role lacks) is refused; potions raise its level;
     // its name tapped renames it.
     [Fact]
     public void PetShownTurnedEatsEnergyAndAnUnpaidEnergyPurchaseIsRefused()
@@ -475,6 +494,9 @@ public class Part10ActivitiesTests : IDisposable
         Transform pet = EngineHost.Find(Cam + "/wnd_MainPet").transform, handle = pet.Find("UIPetMain/TrainRoot/HandleRoot/trainHandle");
         UILabel energy = handle.Find("NextQuality 1").GetComponent<UILabel>();
         Assert.True(Frames(() => energy.text.StartsWith("30/")));
+        Assert.Equal("30/100", energy.text);
+        Assert.Equal(new[] { "10", "20", "30" }, Array.ConvertAll(new[] { "MaterialsOne/EatMaterial", "MaterialsSecond/StudyMaterial", "MaterialsTrd/DrillMaterial" },
+            m => handle.Find(m + "/energy").GetComponent<UILabel>().text));
         Assert.Equal("Pet", pet.Find("UIPetMain/Pet/title/PetName").GetComponent<UILabel>().text);
         Assert.True(Frames(() => CPetManager.GetInstance().CurrentSelectedPetObj.IsSubmitAlready));
         Transform model = CPetManager.GetInstance().CurrentSelectedPetObj.GetTransform();
@@ -493,6 +515,12 @@ public class Part10ActivitiesTests : IDisposable
         Assert.NotEqual(180f, model.eulerAngles.y, 1);
         UICamera.Click(pet.Find("UIPetMain/tab/train").gameObject);
         UICamera.Click(handle.Find("MaterialsOne/EatMaterial").gameObject);
+        GameObject ani = pet.Find("UIPetMain/Pet/TextureAni").gameObject;
+        Assert.True(Frames(() => ani.activeSelf));
+        Assert.False(model.gameObject.activeSelf);
+        UICamera.Click(ani);
+        EngineHost.Frames(11);
+        Assert.True(model.gameObject.activeSelf);
         Assert.True(Frames(() => "20/100" == energy.text));
         UICamera.Click(handle.Find("btn_buyEnergy").gameObject);
         Assert.Equal("10", pet.Find("HeartPopPanel/root/Panel/neirong/txt03").GetComponent<UILabel>().text);
