@@ -33,13 +33,14 @@ public class Part08SocialTests : IDisposable
         CWndController.GetInstance().Clear();
         m_Others.ForEach(o => o.Link.Close());
         m_Harness.Dispose();
-        // The page the lobby opens, the scene, the chat's channel, the friends and a guild founded
-        // outlive the test's engine.
+        // The page the lobby opens, the scene, the chat's channel, the friends, a guild founded and
+        // the guild list's page (its scroll asks for the next) outlive the test's engine.
         CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Main);
         IHelp.GetSceneManager().SetSceneID(0);
         CChatManager.GetInstance().ActiveChannel = enumChatChannel.enumChatChannel_Count;
         CFriendManager.GetInstance().DelFriendAll();
         CGuildManager.GetInstance().IsCreateGuildSuccess = false;
+        CGuildManager.GetInstance().CurrentPage = 1;
         CPveManager.CurMode = PVE_MODE.PVE_MODE_PERSONAL;
         CPveManager.GetInstance().IsPaoPaoMode = false;
     }
