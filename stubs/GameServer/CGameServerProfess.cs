@@ -29,7 +29,7 @@ public partial class CGameServer
     /// Request: action (1 profess, 2 accept, 3 refuse), the other role. A profession goes to both
     /// roles and to those in the professing role's scene (its room, else the lobby): the target's
     /// id and name, then the professing role's id and name. An answer of the role professed to is
-    /// a line to all of them; accepting makes the two roles lovers.
+    /// a line to all of them.
     /// </summary>
     void OnProfess(CServerLink link, List<object> units)
     {
