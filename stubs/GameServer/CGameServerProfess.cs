@@ -93,7 +93,7 @@ public partial class CGameServer
         }
     }
 
-    // A line the profess room shows, to all who were shown the profession.
+    // A line the profess room shows, to all who were shown the profession and have not left since.
     void ProfessLine(CProfession profess, string text)
     {
         CWireWriter msg = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_LOVERS_DECLARATION_ACK, text);

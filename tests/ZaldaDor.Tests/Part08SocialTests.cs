@@ -419,6 +419,13 @@ public class Part08SocialTests : IDisposable
         Click(Room + "Right/Buttons/2001");
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Profess/Panel/Buttom/PanelList/Controler/item1")));
         Assert.Equal("p08professA cheers for p08professB and p08professC.", Find("wnd_Profess/Panel/Buttom/PanelList/Controler/item1/Label").GetComponent<UILabel>().text);
+        // The onlooker leaves the room: B's gift reaches C, and opens no window on the role.
+        Click(Room + "uiRoot/btn_close");
+        Accept();
+        b.Custom((int)CustomClient.CustomClient_REQUEST_LOVERS_DECLARATION, 1, 1, c.UserID);
+        Assert.True(Frames(1, () => c.Got(CustomServer.CustomServer_LOVERS_DECLARATION_ACK, u => "p08professB gives p08professC a rose.".Equals(u[1]))));
+        Frames(20);
+        Assert.False(true == EngineHost.Find(Cam + "/wnd_Profess")?.activeSelf);
     }
 
     // The membership window shows the role is no member and each level's rights by its tab.
