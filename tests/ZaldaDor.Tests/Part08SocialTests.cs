@@ -126,7 +126,8 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PRIVATE_CALL, u => ((string)u[2]).Contains("just you"))));
     }
 
-    // An emoticon chosen in the emoticon window the chat window opens goes into the message sent.
+    // Emoticons chosen in the emoticon window the chat window opens (the first and the page's last) go
+    // into the message sent and shown.
     [Fact]
     public void ChatSendsAnEmoticon()
     {
@@ -136,10 +137,12 @@ public class Part08SocialTests : IDisposable
         Click("btn_openChat");
         Click(Root + "Emoticon");
         Click("wnd_Emoticons/GameObject/main/page0/icon01");
+        Click("wnd_Emoticons/GameObject/main/page0/icon27");
         Frames(60);
         Click(Root + "btn_Send");
         Accept();
-        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "/smile".Equals(u[9]))));
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "/smile/yes".Equals(u[9]))));
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("/smile/yes")));
     }
 
     // Another role's speaker message shows in the lobby's speaker box under its name; the chat closed
