@@ -17,9 +17,11 @@ public partial class CGameServer
         new int[] { 18, 22, 48, 49, -1 }, new int[] { 7, 11, 12, 38, 52 } };
     // Awards paid only against a recharge (nothing is paid here): never given.
     static readonly int[] s_RechargeAwards = { 2, 8, 14, 22, 48, 49, 101 };
+    // The goods (goods, count, days) that the activities' data lists and their claims pay.
+    static readonly int[] s_AwardGoods = { FIRST_WIN_GOODS, 1, 7 };
     // Wishes (38): the wishes a grade needs, and its goods (goods, count, days).
     static readonly int[] s_WishGrades = { 1, 10 };
-    static readonly int[][] s_WishGoods = { new int[] { 30001, 1, 999 }, new int[] { 10001, 1, 7 } };
+    static readonly int[][] s_WishGoods = { new int[] { SIGN_GOODS, 1, 999 }, s_AwardGoods };
     // Activities whose data lists no goods: a claim is recorded and pays nothing.
     static readonly int[] s_NoGoods = { 7, 11, 12, 52, 102, -1 };
     // Make-up sign-ins a role has.
@@ -102,7 +104,7 @@ public partial class CGameServer
     {
         int id = units.Count > 1 && units[1] is int ? (int)units[1] : 0;
         bool taken = Claimed(link.UserID).Contains(id);
-        object[] goods = { FIRST_WIN_GOODS, 1, 7 };
+        object[] goods = Array.ConvertAll<int, object>(s_AwardGoods, g => g);
         object[] data = null;
         switch (id)
         {
@@ -254,7 +256,7 @@ public partial class CGameServer
     /// once: a second claim is refused; a gift code once per code (its bag's goods into the bag), an unknown code is refused;
     /// sign-in once a day, a make-up (op 1) after it signs the latest day missed while the role has make-ups;
     /// a wishes grade (its index) once the role has made its wishes; an award paid against a recharge never (nothing is paid here).
-    /// A wishes grade and an award whose data lists goods pay them into the bag, with the item notice.
+    /// A wishes grade, a login grade, an online grade and an award whose data lists goods pay them into the bag, with the item notice.
     /// </summary>
     void OnActivityAward(CServerLink link, List<object> units)
     {
@@ -281,12 +283,20 @@ public partial class CGameServer
                 acc.Diamond += ONLINE_DIAMONDS;
                 SendMoney(link, acc);
             }
+            else if (bGiven && grade > 0)
+            {
+                PayGoods(link, s_AwardGoods[0], s_AwardGoods[1], s_AwardGoods[2]);
+            }
         }
         else if (4 == id)
         {
             // A login grade: its index; given once, when the role has logged in on that many days.
             int grade = ext is int ? (int)ext : -1;
             bGiven = grade >= 0 && grade < LOGIN_GRADES && grade < LoginDays(link.UserID).Count && Claimed(link.UserID).Add(4000 + grade);
+            if (bGiven)
+            {
+                PayGoods(link, s_AwardGoods[0], s_AwardGoods[1], s_AwardGoods[2]);
+            }
         }
         else if (13 == id && 1 == (ext as int? ?? 0))
         {
@@ -326,7 +336,7 @@ public partial class CGameServer
             if (bGiven && Array.IndexOf(s_NoGoods, id) < 0)
             {
                 // The goods its data lists.
-                PayGoods(link, FIRST_WIN_GOODS, 1, 7);
+                PayGoods(link, s_AwardGoods[0], s_AwardGoods[1], s_AwardGoods[2]);
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_MSG_RECEIVE_ACTIVITY_AWARD_ACK, id, bGiven ? 1 : 0, ext is int || ext is float ? ext : 0));

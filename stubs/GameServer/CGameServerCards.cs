@@ -8,12 +8,12 @@ public partial class CGameServer
 {
     // Per role: the card fields it has set (enumCardParams id -> text or number).
     Dictionary<long, Dictionary<int, object>> m_Cards = new Dictionary<long, Dictionary<int, object>>();
-    // Per role: treasure wheel draws made. A draw of one and of five cost these diamonds.
+    // Per role: treasure wheel draws made. A draw of one and of five cost these diamonds; a slot's goods last these days.
     Dictionary<long, int> m_DuobaoDraws = new Dictionary<long, int>();
-    const int DUOBAO_ONE = 20, DUOBAO_FIVE = 90;
-    // The wheel's five chests, reached at 2, 4, ... 10 draws, each holding this good for 30 days;
+    const int DUOBAO_ONE = 20, DUOBAO_FIVE = 90, DUOBAO_DAYS = 7;
+    // The wheel's five chests, reached at 2, 4, ... 10 draws, each holding this good for these days;
     // per role, the chests taken (by the draws they need).
-    const int DUOBAO_CHEST_DRAWS = 2, DUOBAO_CHEST_GOODS = 10700001;
+    const int DUOBAO_CHEST_DRAWS = 2, DUOBAO_CHEST_GOODS = 10700001, DUOBAO_CHEST_DAYS = 30;
     Dictionary<long, HashSet<int>> m_DuobaoChests = new Dictionary<long, HashSet<int>>();
 
     void RegisterPart10()
@@ -68,13 +68,13 @@ public partial class CGameServer
         List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_CONFIG_ACK, type, 0, draws, 3600, DUOBAO_ONE, DUOBAO_FIVE, 14 };
         for (int slot = 1; slot <= 14; ++slot)
         {
-            reply.AddRange(new object[] { slot, DuobaoGoods(slot), slot, 7, 14 == slot ? 0 : 1, 0 });
+            reply.AddRange(new object[] { slot, DuobaoGoods(slot), slot, DUOBAO_DAYS, 14 == slot ? 0 : 1, 0 });
         }
         reply.Add(5);
         for (int chest = 1; chest <= 5; ++chest)
         {
             reply.AddRange(new object[] { chest * DUOBAO_CHEST_DRAWS, 1, PerRole(m_DuobaoChests, link.UserID).Contains(chest * DUOBAO_CHEST_DRAWS) ? 1 : 0,
-                DUOBAO_CHEST_GOODS, 1, 30 });
+                DUOBAO_CHEST_GOODS, 1, DUOBAO_CHEST_DAYS });
         }
         reply.AddRange(new object[] { 10, 10, 0 });
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
@@ -88,7 +88,7 @@ public partial class CGameServer
     /// <summary>
     /// A draw of one or five (type, count), paid in diamonds (a bound-diamond draw too: no role has
     /// bound ones); one the role cannot pay is not made. Answer: type, luck, draws made, the slots
-    /// won (in turn round the wheel), slots owned (none). The slots' goods go to the bag.
+    /// won (in turn round the wheel), slots owned (none). The slots' goods go to the bag for their days.
     /// </summary>
     void OnDuobaoDraw(CServerLink link, List<object> units)
     {
@@ -107,6 +107,7 @@ public partial class CGameServer
             int slot = (draws + i) % 14 + 1;
             reply.Add(slot);
             AddToBag(link.UserID, DuobaoGoods(slot), slot);
+            PerRole(m_ItemDays, link.UserID)[DuobaoGoods(slot)] = DUOBAO_DAYS;
             SendItem(link, DuobaoGoods(slot));
         }
         m_DuobaoDraws[link.UserID] = draws + num;
@@ -116,7 +117,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: type, the chest's draws. A chest reached by the role's draws and not taken yet pays
-    /// its good into the bag, with the item notice. Answer: the chest's draws, 1 taken (0 not).
+    /// its good into the bag for its days, with the item notice. Answer: the chest's draws, 1 taken (0 not).
     /// </summary>
     void OnDuobaoChest(CServerLink link, List<object> units)
     {
@@ -126,9 +127,7 @@ public partial class CGameServer
             && PerRole(m_DuobaoChests, link.UserID).Add(need);
         if (bTaken)
         {
-            AddToBag(link.UserID, DUOBAO_CHEST_GOODS, 1);
-            SendItem(link, DUOBAO_CHEST_GOODS);
-            SendItemNotice(link, DUOBAO_CHEST_GOODS, 1);
+            PayGoods(link, DUOBAO_CHEST_GOODS, 1, DUOBAO_CHEST_DAYS);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_GETEXITEM_ACK, need,
             PerRole(m_DuobaoChests, link.UserID).Contains(need) ? 1 : 0));

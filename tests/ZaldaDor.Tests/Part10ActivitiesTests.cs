@@ -400,6 +400,7 @@ public class Part10ActivitiesTests : IDisposable
         Transform result = EngineHost.Find(Cam + "/wnd_Indiana/uiRootMin/result").transform;
         Assert.True(Frames(() => result.gameObject.activeSelf));
         Assert.Equal(CShopConfig.GetInstance().GetName(10001), result.Find("item3/name/name").GetComponent<UILabel>().text);
+        Assert.Equal(7, CPropManager.GetInstance().GetAllItemByConfigId(10001, (int)enumPropType.enumPropType_All)[^1].validation);
         Assert.Equal(80, IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0));
         Assert.True(Frames(() => CLotteryNew.enumLotteryState.enumLotteryState_Waiting == CLotteryNew.GetInstance().curState));
         UICamera.Click(wheel.Find("SJSC").gameObject);
@@ -448,7 +449,7 @@ public class Part10ActivitiesTests : IDisposable
     }
 
     // A level gained in the lobby opens the level-up window with the stand-in's awards of that level;
-    // the login award offers the first day's grade, which is claimed once.
+    // the login award offers the first day's grade, which is claimed once and pays its Small Horn into the bag.
     [Fact]
     public void LevelUpAndLoginAwardWindowsOpenAndPay()
     {
@@ -471,8 +472,9 @@ public class Part10ActivitiesTests : IDisposable
         CActivityLoginAward login = (CActivityLoginAward)CActivityManager.GetInstance().GetActivityDetail(4);
         Assert.True(Frames(() => login.IsDataReady && 3 == CActivityManager.CommonActivityAwardList.GetCount()));
         Assert.Equal(enumAwardState.DisableAccept, login.GetAwardInfoByIndex(1).AwardState);
+        int horns = CPropManager.GetInstance().GetPropAmount(10001);
         UICamera.Click(CActivityManager.CommonActivityAwardList.GetChild(0).Find("btn").gameObject);
-        Assert.True(Frames(() => enumAwardState.Accepted == login.GetAwardInfoByIndex(0).AwardState));
+        Assert.True(Frames(() => enumAwardState.Accepted == login.GetAwardInfoByIndex(0).AwardState && horns + 1 == CPropManager.GetInstance().GetPropAmount(10001)));
         login.IsDataReady = false;
         CActivityManager.GetInstance().RequestActivityDetail(4);
         Assert.True(Frames(() => login.IsDataReady));
