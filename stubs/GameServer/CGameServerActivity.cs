@@ -30,7 +30,8 @@ public partial class CGameServer
     // The login award's grades: days logged in.
     const int LOGIN_GRADES = 3;
     const int FIRST_WIN_GOODS = 10001;
-    const int SIGN_GOODS = 30001;
+    // A sign-in's goods: the daily one's one, the month's day rows' as many as the days signed, for these days.
+    const int SIGN_GOODS = 30001, SIGN_ROWS = 5, SIGN_DAYS = 7;
     // The first online grade pays diamonds (award goods 5, CItemBase.DiamondID).
     const int ONLINE_DIAMONDS = 100;
     const string GIFT_CODE = "DANCE2026";
@@ -184,14 +185,14 @@ public partial class CGameServer
                 break;
             case 9:
                 List<DateTime> days = SignDays(link.UserID);
-                data = new object[] { days.Contains(DateTime.Today) ? 1 : 0, days.Count, 1, SIGN_GOODS, 1, 7 };
+                data = new object[] { days.Contains(DateTime.Today) ? 1 : 0, days.Count, 1, SIGN_GOODS, 1, SIGN_DAYS };
                 break;
             case 13:
                 List<DateTime> signed = SignDays(link.UserID);
-                data = new object[] { signed.Contains(DateTime.Today) ? 1 : 0, signed.Count, 0, DateTime.Today.Month, 5 };
-                for (int day = 1; day <= 5; ++day)
+                data = new object[] { signed.Contains(DateTime.Today) ? 1 : 0, signed.Count, 0, DateTime.Today.Month, SIGN_ROWS };
+                for (int day = 1; day <= SIGN_ROWS; ++day)
                 {
-                    data = Join(data, new object[] { day, 0, 0, 1, 1, SIGN_GOODS, day, 7, 0 });
+                    data = Join(data, new object[] { day, 0, 0, 1, 1, SIGN_GOODS, day, SIGN_DAYS, 0 });
                 }
                 data = Join(data, new object[] { MAKE_UPS - PerRole(m_MadeUpDays, link.UserID).Count });
                 break;
@@ -256,7 +257,7 @@ public partial class CGameServer
     /// once: a second claim is refused; a gift code once per code (its bag's goods into the bag), an unknown code is refused;
     /// sign-in once a day, a make-up (op 1) after it signs the latest day missed while the role has make-ups;
     /// a wishes grade (its index) once the role has made its wishes; an award paid against a recharge never (nothing is paid here).
-    /// A wishes grade, a login grade, an online grade and an award whose data lists goods pay them into the bag, with the item notice.
+    /// A sign-in, a wishes grade, a login grade, an online grade and an award whose data lists goods pay them into the bag, with the item notice.
     /// </summary>
     void OnActivityAward(CServerLink link, List<object> units)
     {
@@ -337,6 +338,15 @@ public partial class CGameServer
             {
                 // The goods its data lists.
                 PayGoods(link, s_AwardGoods[0], s_AwardGoods[1], s_AwardGoods[2]);
+            }
+        }
+        if (bGiven && (9 == id || 13 == id))
+        {
+            // A sign-in (or make-up) pays the goods its data lists: the daily one's, or the month's row of the days signed.
+            int row = 9 == id ? 1 : SignDays(link.UserID).Count;
+            if (row <= SIGN_ROWS)
+            {
+                PayGoods(link, SIGN_GOODS, row, SIGN_DAYS);
             }
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_MSG_RECEIVE_ACTIVITY_AWARD_ACK, id, bGiven ? 1 : 0, ext is int || ext is float ? ext : 0));

@@ -369,11 +369,12 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal("Rose", detail.transform.Find("uiRootMin/GameObject/NR/NR/title/BT").GetComponent<UILabel>().text);
         UICamera.Click(detail.transform.Find("uiRootMin/GameObject/btnClose").gameObject);
         Assert.False(detail.activeSelf);
-        // A make-up sign-in, confirmed, signs a missed day: the next cell is stamped.
+        // A make-up sign-in, confirmed, signs a missed day: the next cell is stamped. Each pays its row's Roses (1, then 2).
         UICamera.Click(wnd.transform.Find("panel/uiRootMin/root/Jianglismbtn").gameObject);
         EngineHost.Frames(3);
         UICamera.Click(EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK"));
         Assert.True(Frames(() => days.GetChild(0).Find("box2/zhang").gameObject.activeSelf));
+        Assert.True(Frames(() => 3 == CPropManager.GetInstance().GetPropAmount(30001)));
     }
 
     // The treasure wheel shows its fourteen goods; a draw the role cannot pay for (a new role has
