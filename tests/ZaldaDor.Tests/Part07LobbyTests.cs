@@ -427,6 +427,20 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => 50 == IHelp.GetMainRole().GetNetProperty().GetInt("Tili", 0) && 0 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
     }
 
+    // Energy without diamonds: the refusal box leaves the lobby's role shown when it and the energy page close.
+    [Fact]
+    public void RoleShownAgainAfterARefusalBoxCloses()
+    {
+        m_Harness.EnterLobbyScene("p07box");
+        Click("topShared/uiRootMin/anchorRT/heart/btn_add");
+        Assert.True(Frames(0, () => true == EngineHost.Find(Cam + "/wnd_EnergyValue/root/Panel/neirong/btnOK")?.activeSelf));
+        Click("wnd_EnergyValue/root/Panel/neirong/btnOK");
+        Assert.True(Frames(0, () => EngineHost.Tree(Cam + "/wnd_MessageBox").Contains("\"Not enough diamonds. Recharge?\"")));
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnClose");
+        Assert.True(Frames(0, () => null == EngineHost.Find(Cam + "/wnd_EnergyValue")));
+        Assert.True(EngineHost.Find(Cam + "/AvatarCenter").activeSelf);
+    }
+
     // The guild's shop takes contribution, earned by a member's sign-in: a rose is bought through
     // the amount window; one the member cannot pay for is stopped by the client's own check.
     [Fact]
