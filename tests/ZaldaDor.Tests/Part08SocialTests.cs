@@ -126,7 +126,8 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PRIVATE_CALL, u => ((string)u[2]).Contains("just you"))));
     }
 
-    // An emoticon chosen in the emoticon window the chat window opens goes into the message sent.
+    // Emoticons chosen in the emoticon window the chat window opens (the first and the page's last) go
+    // into the message sent and shown.
     [Fact]
     public void ChatSendsAnEmoticon()
     {
@@ -136,10 +137,12 @@ public class Part08SocialTests : IDisposable
         Click("btn_openChat");
         Click(Root + "Emoticon");
         Click("wnd_Emoticons/GameObject/main/page0/icon01");
+        Click("wnd_Emoticons/GameObject/main/page0/icon27");
         Frames(60);
         Click(Root + "btn_Send");
         Accept();
-        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "/smile".Equals(u[9]))));
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "/smile/yes".Equals(u[9]))));
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("/smile/yes")));
     }
 
     // Another role's speaker message shows in the lobby's speaker box under its name; the chat closed
@@ -419,6 +422,13 @@ public class Part08SocialTests : IDisposable
         Click(Room + "Right/Buttons/2001");
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Profess/Panel/Buttom/PanelList/Controler/item1")));
         Assert.Equal("p08professA cheers for p08professB and p08professC.", Find("wnd_Profess/Panel/Buttom/PanelList/Controler/item1/Label").GetComponent<UILabel>().text);
+        // The onlooker leaves the room: B's gift reaches C, and opens no window on the role.
+        Click(Room + "uiRoot/btn_close");
+        Accept();
+        b.Custom((int)CustomClient.CustomClient_REQUEST_LOVERS_DECLARATION, 1, 1, c.UserID);
+        Assert.True(Frames(1, () => c.Got(CustomServer.CustomServer_LOVERS_DECLARATION_ACK, u => "p08professB gives p08professC a rose.".Equals(u[1]))));
+        Frames(20);
+        Assert.False(true == EngineHost.Find(Cam + "/wnd_Profess")?.activeSelf);
     }
 
     // The membership window shows the role is no member and each level's rights by its tab.
