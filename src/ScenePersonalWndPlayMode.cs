@@ -43,6 +43,11 @@ public class ScenePersonalWndPlayMode : MonoBehaviour
 
 	public void OnPageHide()
 	{
+		Camera uICamera = IHelp.GetUICamera();
+		if (null != uICamera)
+		{
+			uICamera.transform.SendMessage("ShowUITopShared", true, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 
 	public void OnClkStartPVE()

@@ -292,6 +292,20 @@ public class Part09RoomsTests : IDisposable
         Assert.Equal(("p09second", 1L), (fans._name, fans._value));
     }
 
+    // The play modes page shows the top bar again as it goes: a shop opened next is left by the bar's return.
+    [Fact]
+    public void ShopAfterPlayModesIsLeftByTheTopBarsReturn()
+    {
+        m_Harness.EnterLobbyScene("p09bar");
+        Click("wnd_Main/btn_start");
+        Click("wnd_PlayMode/btn_return");
+        Click("wnd_Main/btn_shop");
+        Assert.True(Frames(3, () => enumPersonPage.PersonPage_SmallShop == CWndController.GetInstance().ActivePage));
+        Click("wnd_SmallShop/Panel/uiRootMin/closebutton/btn");
+        Click("topShared/uiRootMin/anchorLT/btn_return");
+        Assert.Equal(enumPersonPage.PersonPage_Main, CWndController.GetInstance().ActivePage);
+    }
+
     // The play modes page is left by its own return and opened again; there a role of the open level finds the
     // rank list (its own rank among the roles) and the awards by rank in the rules; its match waits until a rival
     // seeks one too, then both are matched, play the song on the stage and get the ladder result, each its own.
