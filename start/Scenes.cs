@@ -130,8 +130,8 @@ public static class CScenes
             MainButtons("Wnd_PlayMode/btn_room:OnClkToCreateRoom", "Wnd_PlayMode/btn_modes:OnClkBeginGame")));
         EngineHost.RegisterInactivePrefab("wnd_Shop", Join(
             // The list tells its page where it was scrolled to (its page asks for more goods as it nears their end).
-            Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow", "m_ReceiveTarget=" + ShopList + "/PanelListView",
-                "m_ReceiveProcName=OnScrollPosChanged"),
+            Scripts(ShopList + "/PanelListView", "DMListView", "m_childPath=Prefab/ui/avatar/shopItemRow"),
+            Scrolled(ShopList + "/PanelListView", ShopList + "/PanelListView"),
             Scripts(ShopList + "/PanelListView", "UIPanel", "clipRange=0,0,900,600"),
             Scripts(ShopList + "/PanelListView", "ScenePersonalShopList"),
             Scripts(ShopList + "/PanelListView", "ScenePersonalShopListViewAnim"),
@@ -328,6 +328,12 @@ public static class CScenes
     static string[] MainButtons(params string[] buttons)
     {
         return Join(System.Array.ConvertAll(buttons, b => CamButton("wnd_Main/" + b.Substring(0, b.IndexOf(':')), b.Substring(b.IndexOf(':') + 1))));
+    }
+
+    // A list view that tells the page where it was scrolled to (the page asks for more as its end nears).
+    internal static string[] Scrolled(string list, string page)
+    {
+        return new[] { list + ":DMListView.m_ReceiveTarget=" + page, list + ":DMListView.m_ReceiveProcName=OnScrollPosChanged" };
     }
 
     static string[] Join(params string[][] lists)

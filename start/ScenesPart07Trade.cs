@@ -17,9 +17,9 @@ public static class CScenesPart07Trade
         // button through the amount window (props) or the window's own confirm (clothes).
         const string Contri = "wnd_ContriShop", Row = "contriShopCell";
         EngineHost.RegisterInactivePrefab(Contri, new string[] { Contri + ":uiContriShop", Contri + "/Panel/PanelList:DMListView",
-            Contri + "/Panel/PanelList:DMListView.m_childPath=Prefab/ui/guild/" + Row, Contri + "/Panel/PanelList:UIPanel.clipRange=0,0,900,900",
+            Contri + "/Panel/PanelList:DMListView.m_childPath=Prefab/ui/guild/" + Row, Contri + "/Panel/PanelList:UIPanel.clipRange=0,0,900,900" }
             // The list tells the page where it was scrolled to (the page asks for more goods past three quarters).
-            Contri + "/Panel/PanelList:DMListView.m_ReceiveTarget=" + Contri, Contri + "/Panel/PanelList:DMListView.m_ReceiveProcName=OnScrollPosChanged" }
+            .Concat(CScenes.Scrolled(Contri + "/Panel/PanelList", Contri))
             .Concat(Buttons(Contri, Contri + "/bancePanel/panel/uiRootMin/btn_ok:OnClickBuy", Contri + "/bancePanel/panel/uiRootMin/btn_close:OnCloseBuy",
                 Contri + "/Panel/uiRootMin/btn_return:OnClkReturn")).ToArray());
         EngineHost.RegisterPrefab(Row, new string[] { Row + ":DMListViewItem", Row + ":ContriShopCell" }.Concat(new string[] { "WP1", "WP2" }

@@ -73,7 +73,7 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("wnd_MarryList", Join(Scripts("wnd_MarryList", "uiMarryList"),
             Buttons("wnd_MarryList", Marry + "labe1:OnClickMarryList", Marry + "labe2:OnClickBlessList", Marry + "btnApply:OnClickApply",
                 Marry + "btnHelp:OnClickHelp"),
-            List("wnd_MarryList/MarryList", "marryListCell"), Scrolled("wnd_MarryList/MarryList", "wnd_MarryList"),
+            List("wnd_MarryList/MarryList", "marryListCell"), CScenes.Scrolled("wnd_MarryList/MarryList", "wnd_MarryList"),
             List("wnd_MarryList/WishList", "blessListCell")));
         // A row of three wedding rooms, 300 high: the list's clip shows two of its three.
         EngineHost.RegisterInactivePrefab("marryListCell", Join(new[] { "marryListCell:MarryListCell", "marryListCell:DMListViewItem",
@@ -115,7 +115,7 @@ public static class CScenesPart08
                 Create + "guildInfor/1:OnDistrict1SelectedProc", Create + "guildInfor/2:OnDistrict2SelectedProc", Create + "guildInfor/3:OnDistrict3SelectedProc",
                 Create + "guildInfor/4:OnDistrict4SelectedProc", Create + "guildInfor/5:OnDistrict5SelectedProc"),
             Scripts("GuildList/" + Create + "guildInfor/input_GuildName", "UIInput", "m_label=GuildList/" + Create + "guildInfor/input_GuildName/GuildName"),
-            List("GuildList/GuildListView", "guildListItem", "GuildList:OnActiveStateChangedProc"), Scrolled("GuildList/GuildListView", "GuildList"),
+            List("GuildList/GuildListView", "guildListItem", "GuildList:OnActiveStateChangedProc"), CScenes.Scrolled("GuildList/GuildListView", "GuildList"),
             // Five rows show, one fewer than a page of guilds.
             new[] { "GuildList/GuildListView:UIPanel.clipRange=0,0,900,500" }));
         EngineHost.RegisterInactivePrefab("guildListItem", Join(new[] { "guildListItem:uiGuildListCell", "guildListItem:DMListViewItem" }, Row("guildListItem"),
@@ -167,7 +167,7 @@ public static class CScenesPart08
         const string Mail = "Panel/uiRootMin/anchorRight/wnd_Main/";
         EngineHost.RegisterInactivePrefab("wnd_Message", Join(Scripts("wnd_Message", "ScenePersonalWndMessage"),
             Buttons("wnd_Message", Mail + "btnSystemMsg:OnOpenSystemMsgProc", Mail + "btnPlayerMsg:OnOpenPlayerMsgProc", "Panel/uiRootMin/anchorLT/btn_return:OnClkReturn"),
-            List("wnd_Message/anchorRight/PanelListView", "msgCell", "wnd_Message:OnShowMenu"), Scrolled("wnd_Message/anchorRight/PanelListView", "wnd_Message")));
+            List("wnd_Message/anchorRight/PanelListView", "msgCell", "wnd_Message:OnShowMenu"), CScenes.Scrolled("wnd_Message/anchorRight/PanelListView", "wnd_Message")));
         EngineHost.RegisterInactivePrefab("msgCell", Join(new[] { "msgCell:uiMsgCell", "msgCell:DMListViewItem" }, Row("msgCell"), Pooled("msgCell"),
             Buttons("msgCell", "contentR/Btn_Get:OnClkGet")));
         EngineHost.RegisterInactivePrefab("wnd_FamilyPing", List("wnd_FamilyPing/List1", "familyPingItem"));
@@ -214,12 +214,6 @@ public static class CScenesPart08
         string[] fields = null == chosen ? new[] { "m_childPath=Prefab/" + row }
             : new[] { "m_childPath=Prefab/" + row, "m_ActiveReceiver=" + chosen.Split(':')[0], "m_ActiveReceiverName=" + chosen.Split(':')[1] };
         return Join(Scripts(path, "UIPanel", "clipRange=0,0,900,600"), Scripts(path, "DMListView", fields));
-    }
-
-    // A list view that tells the page where it was scrolled to (the page asks for more as its end nears).
-    static string[] Scrolled(string list, string page)
-    {
-        return new[] { list + ":DMListView.m_ReceiveTarget=" + page, list + ":DMListView.m_ReceiveProcName=OnScrollPosChanged" };
     }
 
     // A row of a list that makes only the rows it shows: its invoker tells the list the row's 100 high.

@@ -55,8 +55,7 @@ public static class CScenesPart09
                 Sel + ":uiDanceModeSelect", Sel + ":GameObject.activeSelf=false" },
             List("wnd_CreateRoom/GameObject/anchorRight/roomListView", "roomRow"),
             // The room list tells the page where it was scrolled to and where a drag let it go (a page up or down).
-            new string[] { "wnd_CreateRoom/GameObject/anchorRight/roomListView:DMListView.m_ReceiveTarget=wnd_CreateRoom",
-                "wnd_CreateRoom/GameObject/anchorRight/roomListView:DMListView.m_ReceiveProcName=OnScrollPosChanged" },
+            CScenes.Scrolled("wnd_CreateRoom/GameObject/anchorRight/roomListView", "wnd_CreateRoom"),
             Buttons("wnd_CreateRoom", "wnd_CreateRoom/Panel/rommList/btn_create:OnCreateRoom", "wnd_CreateRoom/Panel/rommList/btn_search:OnSearchRoom",
                 "wnd_CreateRoom/Panel/rommList/btn_quickJoin:OnQuickJoin", "wnd_CreateRoom/Panel/rommList/btn_refresh:OnRefreash",
                 "wnd_CreateRoom/Panel/rommList/uiRootMin/anchorRight/roomBG/root/screesingButton:OnShowSelection"),

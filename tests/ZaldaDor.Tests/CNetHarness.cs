@@ -120,6 +120,18 @@ namespace ZaldaDor.Tests
             }
             return done == null || done();
         }
+
+        // Presses the pointer at 480,fromY, moves it 10 pixels a frame to toY (too slow for a flick) and lets go.
+        public static void Drag(int fromY, int toY)
+        {
+            Input.SetMouseButton(0, true);
+            for (int y = fromY; y <= toY; y += 10)
+            {
+                Input.mousePosition = new Vector3(480f, y, 0f);
+                Frames(1);
+            }
+            Input.SetMouseButton(0, false);
+        }
     }
 
     /// <summary>

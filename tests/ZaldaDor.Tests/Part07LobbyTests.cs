@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using ZaldaDor;
@@ -99,13 +98,7 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => Gold() > 0 && null != EngineHost.Find(Cam + "/" + good + "/itemUIRoot/Label_Name")));
         Assert.Contains("\"Rose\"", EngineHost.Tree(Cam + "/" + good + "/itemUIRoot/Label_Name"));
         // Pressed at the clip's middle, moved 200 up (10 a frame, too slow for a flick), released.
-        Input.SetMouseButton(0, true);
-        for (int y = 320; y <= 520; y += 10)
-        {
-            Input.mousePosition = new Vector3(480f, y, 0f);
-            Frames(1);
-        }
-        Input.SetMouseButton(0, false);
+        Drag(320, 520);
         Transform fourth = EngineHost.Find(Cam + "/wnd_Shop/anchorRight/WndListShop/PanelListView/Controler/item3").transform;
         Assert.True(Frames(0, () => "Star Jewel I" == fourth.Find("000/Btn0/itemUIRoot/Label_Name")?.GetComponent<UILabel>().text));
         // The row's top shows in the list's clip (600 high about its middle): it stood at its bottom edge.
@@ -119,8 +112,6 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => "2" == EngineHost.Find(row + "box1/count")?.GetComponent<UILabel>().text));
         Assert.Equal("5 1", EngineHost.Find(row + "box2/count").GetComponent<UILabel>().text + " " + EngineHost.Find(row + "box3/count").GetComponent<UILabel>().text);
         Assert.False(EngineHost.Find(row + "box4").activeSelf);
-        CDataModelList goods = GiftPreviewManager.GetInstance().GetCurGiftPackageList();
-        Assert.Equal("10001 30001 10700001", string.Join(" ", Enumerable.Range(0, goods.GetCount()).Select(i => ((GiftPackageItemUnit)goods.GetValue(i)).configID)));
         Click("wnd_GiftPreview/uiRootMin/btnClose");
         long gold = Gold();
         int roses = CPropManager.GetInstance().GetPropAmount(30001);

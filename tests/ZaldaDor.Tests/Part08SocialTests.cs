@@ -207,13 +207,7 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => !Find(Letter + "/contentL/new").activeSelf));
         // The list is as long as the mailbox (a page is ten): dragged up, its row 10 shows the 11th letter, of the page it
         // asked for ahead.
-        Input.SetMouseButton(0, true);
-        for (int y = 120; y <= 520; y += 10)
-        {
-            Input.mousePosition = new Vector3(480f, y, 0f);
-            Frames(1);
-        }
-        Input.SetMouseButton(0, false);
+        Drag(120, 520);
         Assert.True(Frames(1, () => "more 10" == EngineHost.Find(Cam + "/wnd_Message/anchorRight/PanelListView/Controler/item10/txtDesc")?.GetComponent<UILabel>().text));
     }
 
