@@ -356,6 +356,7 @@ public class Part10ActivitiesTests : IDisposable
     [Fact]
     public void SignInIconStampsToday()
     {
+        int roses = CPropManager.GetInstance().GetPropAmount(30001);
         GameObject wnd = Open("p10sign", Icons + "btn_Singin", enumPersonPage.PersonPage_SignIn);
         Assert.True(Frames(() => CActivityManager.GetInstance().GetActivityDetail(13) is CSignInNewActivity s && s.nSignInDay == 1 && !s.bIsSignIn));
         DMListView days = wnd.transform.Find("wndlist/CellList").GetComponent<DMListView>();
@@ -369,13 +370,12 @@ public class Part10ActivitiesTests : IDisposable
         Assert.Equal("Rose", detail.transform.Find("uiRootMin/GameObject/NR/NR/title/BT").GetComponent<UILabel>().text);
         UICamera.Click(detail.transform.Find("uiRootMin/GameObject/btnClose").gameObject);
         Assert.False(detail.activeSelf);
-        // A make-up sign-in, confirmed, signs a missed day: the next cell is stamped, and its row's 2 Roses paid.
-        int roses = CPropManager.GetInstance().GetPropAmount(30001);
+        // A make-up sign-in, confirmed, signs a missed day: the next cell is stamped. Each pays its row's Roses (1, then 2).
         UICamera.Click(wnd.transform.Find("panel/uiRootMin/root/Jianglismbtn").gameObject);
         EngineHost.Frames(3);
         UICamera.Click(EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK"));
         Assert.True(Frames(() => days.GetChild(0).Find("box2/zhang").gameObject.activeSelf));
-        Assert.True(Frames(() => roses + 2 == CPropManager.GetInstance().GetPropAmount(30001)));
+        Assert.True(Frames(() => roses + 3 == CPropManager.GetInstance().GetPropAmount(30001)));
     }
 
     // The treasure wheel shows its fourteen goods; a draw the role cannot pay for (a new role has
