@@ -286,7 +286,7 @@ public partial class CGameServer
             }
             else if (bGiven && grade > 0)
             {
-                PayGoods(link, s_AwardGoods[0], s_AwardGoods[1], s_AwardGoods[2]);
+                PayGoods(link, s_AwardGoods);
             }
         }
         else if (4 == id)
@@ -296,7 +296,7 @@ public partial class CGameServer
             bGiven = grade >= 0 && grade < LOGIN_GRADES && grade < LoginDays(link.UserID).Count && Claimed(link.UserID).Add(4000 + grade);
             if (bGiven)
             {
-                PayGoods(link, s_AwardGoods[0], s_AwardGoods[1], s_AwardGoods[2]);
+                PayGoods(link, s_AwardGoods);
             }
         }
         else if (13 == id && 1 == (ext as int? ?? 0))
@@ -328,7 +328,7 @@ public partial class CGameServer
             bGiven = grade >= 0 && grade < s_WishGrades.Length && Wishes(link.UserID)[2] >= s_WishGrades[grade] && Claimed(link.UserID).Add(38000 + grade);
             if (bGiven)
             {
-                PayGoods(link, s_WishGoods[grade][0], s_WishGoods[grade][1], s_WishGoods[grade][2]);
+                PayGoods(link, s_WishGoods[grade]);
             }
         }
         else if (Array.IndexOf(s_ActivityIDs, id) >= 0 && Array.IndexOf(s_RechargeAwards, id) < 0)
@@ -337,7 +337,7 @@ public partial class CGameServer
             if (bGiven && Array.IndexOf(s_NoGoods, id) < 0)
             {
                 // The goods its data lists.
-                PayGoods(link, s_AwardGoods[0], s_AwardGoods[1], s_AwardGoods[2]);
+                PayGoods(link, s_AwardGoods);
             }
         }
         if (bGiven && (9 == id || 13 == id))

@@ -477,6 +477,12 @@ public partial class CGameServer
         SendItemNotice(link, configID, count);
     }
 
+    // Goods as the activities list them: config id, count, days.
+    void PayGoods(CServerLink link, int[] goods)
+    {
+        PayGoods(link, goods[0], goods[1], goods[2]);
+    }
+
     void SendItemNotice(CServerLink link, int configID, int count)
     {
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GET_ITEM_NOTICE, configID, count));

@@ -470,7 +470,13 @@ public partial class CGameServer
     void LeaveRoom(long userID)
     {
         // A role that leaves its scene (or link) is no longer shown the professions it was shown.
-        lock (this) { foreach (CProfession profess in m_Professions.Values) { profess.Viewers.Remove(userID); } }
+        lock (this)
+        {
+            foreach (CProfession profess in m_Professions.Values)
+            {
+                profess.Viewers.Remove(userID);
+            }
+        }
         lock (m_Rooms)
         {
             foreach (CRoomState room in m_Rooms)
