@@ -154,7 +154,7 @@ public static class CScenes
         // A shop row holds no child of its own: its "000" is the goods group or brand showcase it makes. It is 200 high (its
         // invoker tells the list, which makes only the rows it shows): the list's clip shows three rows, a page of nine goods.
         EngineHost.RegisterPrefab("shopItemRow", Join(Scripts("shopItemRow", "DMListViewItem", "m_ActiveLength=200", "m_DisactiveLength=200"),
-            Scripts("shopItemRow", "UIMonoInvoker", "m_ParamNames=DMListViewItem.m_DisactiveLength", "m_ParamVals=200"),
+            Pooled("shopItemRow", 200),
             Scripts("shopItemRow", "ScenePersonalShopItemGroup"),
             new string[] { "shopItemRow:Transform.childCount=0" }));
         EngineHost.RegisterPrefab("btnItem", Join(Scripts("btnItem", "DMListViewItem"), Scripts("btnItem", "uiButtonItem"), Buttons("btnItem", "Button:OnBtnClick")));
@@ -334,6 +334,12 @@ public static class CScenes
     internal static string[] Scrolled(string list, string page)
     {
         return new[] { list + ":DMListView.m_ReceiveTarget=" + page, list + ":DMListView.m_ReceiveProcName=OnScrollPosChanged" };
+    }
+
+    // A row of a list that makes only the rows it shows: its invoker tells the list how high the row is.
+    internal static string[] Pooled(string row, int length)
+    {
+        return Scripts(row, "UIMonoInvoker", "m_ParamNames=DMListViewItem.m_DisactiveLength", "m_ParamVals=" + length);
     }
 
     static string[] Join(params string[][] lists)

@@ -119,7 +119,7 @@ public static class CScenesPart08
             // Five rows show, one fewer than a page of guilds.
             new[] { "GuildList/GuildListView:UIPanel.clipRange=0,0,900,500" }));
         EngineHost.RegisterInactivePrefab("guildListItem", Join(new[] { "guildListItem:uiGuildListCell", "guildListItem:DMListViewItem" }, Row("guildListItem"),
-            Pooled("guildListItem")));
+            CScenes.Pooled("guildListItem", 100)));
         // The guild detail (page 38, from a guild list row or the players' menu): its join button and its background, which closes it.
         EngineHost.RegisterInactivePrefab("wnd_GuildInfo", Join(Scripts("wnd_GuildInfo", "uiTopGuildInfoWnd"),
             Buttons("wnd_GuildInfo", "uiRootMin/button_Apply:OnRequestJoinInProc", "uiRootBoth/Background:OnCloseDetailWndProc")));
@@ -168,7 +168,7 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("wnd_Message", Join(Scripts("wnd_Message", "ScenePersonalWndMessage"),
             Buttons("wnd_Message", Mail + "btnSystemMsg:OnOpenSystemMsgProc", Mail + "btnPlayerMsg:OnOpenPlayerMsgProc", "Panel/uiRootMin/anchorLT/btn_return:OnClkReturn"),
             List("wnd_Message/anchorRight/PanelListView", "msgCell", "wnd_Message:OnShowMenu"), CScenes.Scrolled("wnd_Message/anchorRight/PanelListView", "wnd_Message")));
-        EngineHost.RegisterInactivePrefab("msgCell", Join(new[] { "msgCell:uiMsgCell", "msgCell:DMListViewItem" }, Row("msgCell"), Pooled("msgCell"),
+        EngineHost.RegisterInactivePrefab("msgCell", Join(new[] { "msgCell:uiMsgCell", "msgCell:DMListViewItem" }, Row("msgCell"), CScenes.Pooled("msgCell", 100),
             Buttons("msgCell", "contentR/Btn_Get:OnClkGet")));
         EngineHost.RegisterInactivePrefab("wnd_FamilyPing", List("wnd_FamilyPing/List1", "familyPingItem"));
         // The family's peer places, each item holding its place (the prefab sets it); a filled place tapped shows its buttons
@@ -214,12 +214,6 @@ public static class CScenesPart08
         string[] fields = null == chosen ? new[] { "m_childPath=Prefab/" + row }
             : new[] { "m_childPath=Prefab/" + row, "m_ActiveReceiver=" + chosen.Split(':')[0], "m_ActiveReceiverName=" + chosen.Split(':')[1] };
         return Join(Scripts(path, "UIPanel", "clipRange=0,0,900,600"), Scripts(path, "DMListView", fields));
-    }
-
-    // A row of a list that makes only the rows it shows: its invoker tells the list the row's 100 high.
-    static string[] Pooled(string row)
-    {
-        return Scripts(row, "UIMonoInvoker", "m_ParamNames=DMListViewItem.m_DisactiveLength", "m_ParamVals=100");
     }
 
     // A row a tap picks: its collider covers the row's 100 high (its top at the row's place).
