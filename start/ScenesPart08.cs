@@ -133,7 +133,7 @@ public static class CScenesPart08
                 Sub + "memberMgr/wndJoinRequest/btnClose:OnCloseJoinRequestWndProc", Sub + "quit/btnOK:OnDoQuitProc", Sub + "quit/btnCancel:OnCancelQuitProc",
                 Sub + "dissolve/request/btnOK:OnDoDissolveProc", Sub + "dissolve/request/btnCancel:OnCancelDoDissolveProc",
                 Sub + "dissolve/waiting/btnOK:OnUnDoDissolveProc", Sub + "dissolve/waiting/btnCancel:OnCloseUnDoDissolveProc", Sub + "Log/btnClose:OnCloseLogWndProc"),
-            List("MyGuild/Common/MemberListRoot/MemeberListView", "memberListCell"), List("MyGuild/LogListView", "logListCell"),
+            List("MyGuild/Common/MemberListRoot/MemeberListView", "memberListCell", "MyGuild:OnShowMenu"), List("MyGuild/LogListView", "logListCell"),
             List("MyGuild/JoinRequestListView", "joinRequestListCell")));
         // The guild challenge (page 152, binding its own buttons): its rank list (rows guildChallengeCell) and the boss's picture.
         const string Boss = "wnd_NewGuildChallenge";
@@ -155,7 +155,7 @@ public static class CScenesPart08
             // The personal and boss rows hold their goods alone: no rank label (the row's code skips a missing one).
             new[] { Help + "ItemPersonal:Transform.childCount=0", Help + "ItemBOSS:Transform.childCount=0" }));
         EngineHost.RegisterInactivePrefab("joinRequestListCell", "joinRequestListCell:uiJoinRequstListCell", "joinRequestListCell:DMListViewItem");
-        EngineHost.RegisterInactivePrefab("memberListCell", "memberListCell:uiMemberListCell", "memberListCell:DMListViewItem");
+        EngineHost.RegisterInactivePrefab("memberListCell", Join(new[] { "memberListCell:uiMemberListCell", "memberListCell:DMListViewItem" }, Row("memberListCell")));
         EngineHost.RegisterInactivePrefab("logListCell", "logListCell:uiLogListCell", "logListCell:DMListViewItem");
         // The wedding room: the couple's room window, the scene's tick, the return to the lobby and the storyboard's control.
         const string Cam = "UI Root/Camera", Wedding = Cam + "/Wnd_WaittingMarriage", RB = "MainUI/uiRootMin/anchorRB/";

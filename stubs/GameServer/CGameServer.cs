@@ -109,6 +109,7 @@ public partial class CGameServer
         RegisterMagic();
         RegisterLobby();
         RegisterGuilds();
+        RegisterGuildManage();
         RegisterGuildBosses();
         RegisterRooms();
         RegisterStage();

@@ -15,6 +15,8 @@ public partial class CGameServer
         public int District;
         public string CreateDate;
         public List<long> Members = new List<long>();
+        // The members the president made vice presidents.
+        public HashSet<long> Vices = new HashSet<long>();
         public HashSet<long> Applicants = new HashSet<long>();
         // When the guild goes ("" while none is asked) and its log: type, time, who, whom, parameters.
         public string DissolveTime = "";
@@ -265,6 +267,7 @@ public partial class CGameServer
             }
             g.Members.Remove(link.UserID);
             g.Applicants.Remove(link.UserID);
+            g.Vices.Remove(link.UserID);
             g.AddLog(GUILD_LOG_LEFT, acc.Name);
         }
         SetGuildId(link.UserID, 0);
@@ -419,7 +422,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Answer: the asker's guild id, count, then each member: id, photo, name, sex, level, duty
-    /// (1 the founder, 3 the others), title, contribution, online, followed, vip, signed in,
+    /// (GuildDuty), title, contribution, online, followed, vip, signed in,
     /// member level, offline time.
     /// </summary>
     void OnGuildMembers(CServerLink link, List<object> units)
@@ -442,7 +445,7 @@ public partial class CGameServer
             if (null != acc)
             {
                 bool online = Array.Exists(m_Links.ToArray(), l => l.UserID == id);
-                reply.AddRange(new object[] { id, 0L, acc.Name ?? "", (int)acc.Sex, 1, acc.Name == g.Owner ? 1 : 3, 0, Contribution(id), online ? 1 : 0, 0, 0,
+                reply.AddRange(new object[] { id, 0L, acc.Name ?? "", (int)acc.Sex, 1, GuildDuty(g, id), 0, Contribution(id), online ? 1 : 0, 0, 0,
                     m_GuildSignedIn.Contains(id) ? 1 : 0, 0, 0 });
                 reply[2] = (int)reply[2] + 1;
             }

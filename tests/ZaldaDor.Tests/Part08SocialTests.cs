@@ -524,6 +524,43 @@ public class Part08SocialTests : IDisposable
         Assert.Equal("1", Find(Boss + "renkedu/danqianPM/paiming/title 1").GetComponent<UILabel>().text);
     }
 
+    // The president's members' menu in manage mode: its own row gets the no-right hint; one member is promoted, the
+    // other expelled (and told), and the guild handed on to the vice president.
+    [Fact]
+    public void GuildMembersPromotedExpelledAndHandedOn()
+    {
+        m_Harness.EnterLobbyScene("p08mgrA");
+        COtherRole b = Other("p08mgrB"), c = Other("p08mgrC");
+        CGuildManager.GetInstance().RequestCreateGuild("Mgr8", 1);
+        Assert.True(Frames(1, () => null != CGuildManager.GetInstance().GetSelfGuild()));
+        CGuildManager.GetInstance().IsCreateGuildSuccess = false;
+        int id = CGuildManager.GetInstance().GetSelfGuild().Data.GuildID;
+        // Each takes an invitation in, the first before the second.
+        b.Custom((int)CustomClient.CustomClient_Ack_Invite_JoinIn_Guild, id, 1, 0L);
+        b.Custom((int)CustomClient.CustomClient_Request_Guild_Member_Info);
+        Assert.True(b.Has((int)CustomServer.CustomServer_SELF_GUILD_MEMBER_INFO));
+        c.Custom((int)CustomClient.CustomClient_Ack_Invite_JoinIn_Guild, id, 1, 0L);
+        Click("wnd_Main/btn_guild");
+        const string G = "wnd_Guild/MyGuild/", Rows = G + "Common/MemberListRoot/MemeberListView/Controler/", Menu = "wnd_MenuList/ItemList/Root/FirstItemList/Controler/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Rows + "item2/name")));
+        Click(G + "Common/anchorRB/btnGuildMgr");
+        Click(Rows + "item0");
+        Assert.True(Frames(1, () => "You can only manage members below your own duty." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text));
+        // Promote, then Expel, then Make president (the vice president's menu: Demote, Make president, Expel).
+        Click(Rows + "item1");
+        Click(Menu + "item0");
+        Accept();
+        Assert.True(Frames(1, () => "Vice president" == Find(Rows + "item1/duty").GetComponent<UILabel>().text));
+        Click(Rows + "item2");
+        Click(Menu + "item1");
+        Accept();
+        Assert.True(Frames(1, () => null == EngineHost.Find(Cam + "/" + Rows + "item2") && c.Got(CustomServer.KickOutGuild)));
+        Click(Rows + "item1");
+        Click(Menu + "item1");
+        Accept();
+        Assert.True(Frames(1, () => "President" == Find(Rows + "item1/duty").GetComponent<UILabel>().text && "Member" == Find(Rows + "item0/duty").GetComponent<UILabel>().text));
+    }
+
     // The role asks another role from that role's card as the place chosen (younger sister); a request
     // from the other is accepted in the box: each is in the other's family, which the family window shows; parting there frees the place.
     [Fact]

@@ -49,8 +49,9 @@ namespace ZaldaDor.Logic
         MAIN_MENU_PARAM_FRIENDTYPE = 3,
         MAIN_MENU_PARAM_ISADAPTIVETEACHER = 4,
         MAIN_MENU_PARAM_ISSPECIALFRIEND = 5,
-        MAIN_MENU_PARAM_TARGETGUILDINDENTITY = 2,
-        MAIN_MENU_PARAM_NATIVEGUILDINDENTITY = 3,
+        // The guild menu's target is the role acting (its own duty, pushed 4th), native the row tapped (3rd).
+        MAIN_MENU_PARAM_TARGETGUILDINDENTITY = 3,
+        MAIN_MENU_PARAM_NATIVEGUILDINDENTITY = 2,
         MAIN_MENU_PARAM_TOP_LIST_TYPE = 2,
     }
 
