@@ -110,6 +110,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_ITEM_EQUIP_DATA] = OnBagList;
         m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_Equip_ITEM] = OnItemEquip;
         m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_USE_ITEM] = OnItemUse;
+        m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_Recycle_ITEM] = OnItemRecycle;
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_IS_OPEN] = OnFruitOpen;
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_SET_ENABLE] = OnFruitOpen;
         m_CustomHandlers[(int)CustomClient.CustomClient_FRUIT_LOTTERY_DRAW] = OnFruitDraw;
@@ -223,6 +224,29 @@ public partial class CGameServer
             TakeFromBag(link, configID, count);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ITEM_EQUIP_RESULT, bUsed ? 0 : 1));
+    }
+
+    // The gold a recycled item pays each: the unit price ScenePersonalPkgItem.OnClickRecycle gives
+    // the amount page (the same 100 for every item).
+    const int RECYCLE_GOLD = 100;
+
+    /// <summary>
+    /// Request: config id, item, count. The count leaves the bag (the item as it is now or its
+    /// deletion) and is paid RECYCLE_GOLD each (the money). The client reads no answer of its own: a
+    /// count the bag does not hold is refused with nothing sent.
+    /// </summary>
+    void OnItemRecycle(CServerLink link, List<object> units)
+    {
+        int configID = Arg(units, 1);
+        int count = Arg(units, 3);
+        CAccount acc = FindUser(link.UserID);
+        if (null == acc || configID != FindItem(link.UserID, Arg(units, 2)) || count <= 0 || count > Owned(link.UserID, configID))
+        {
+            return;
+        }
+        TakeFromBag(link, configID, count);
+        acc.Gold += (long)RECYCLE_GOLD * count;
+        SendMoney(link, acc);
     }
 
     static int Arg(List<object> units, int index)

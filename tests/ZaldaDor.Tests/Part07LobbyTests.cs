@@ -182,6 +182,32 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(10001)));
     }
 
+    // A prop recycled from the package's tool tab leaves the bag and pays the amount page's 100 gold
+    // each: one of two horns leaves one, the last one leaves no row.
+    [Fact]
+    public void PackageRecyclesAPropForGold()
+    {
+        m_Harness.EnterLobbyScene("p07recycle");
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 2, 0, 0);
+        Assert.True(Frames(0, () => 2 == CPropManager.GetInstance().GetPropAmount(10001)));
+        Click("wnd_Main/btn_package");
+        Frames(5);
+        Click("wnd_MyPackage/anchorRight/PageGroup/Head_Mark_Tool");
+        const string item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0";
+        for (int left = 1; left >= 0; --left)
+        {
+            long gold = Gold();
+            Click(item);
+            Click(item + "/itemUIRoot/activeRoot/Btn_recycle");
+            Frames(2);
+            Click("wnd_Amount/uiRootMin/confirmButton");
+            Frames(2);
+            Click("wnd_Balance/uiRootMin/btn_ok");
+            Assert.True(Frames(0, () => left == CPropManager.GetInstance().GetPropAmount(10001) && gold + 100 == Gold()));
+        }
+        Assert.True(Frames(0, () => !EngineHost.Find(Cam + "/" + item + "/itemUIRoot").activeSelf));
+    }
+
     // A rose is sent from the shop to a followed role: the gift button opens the send window, the
     // role is picked from the followed list, the count chosen and the present confirmed; the sender
     // pays.
