@@ -425,7 +425,8 @@ public class Part08SocialTests : IDisposable
         Assert.False(true == EngineHost.Find(Cam + "/wnd_Profess")?.activeSelf);
     }
 
-    // The membership window shows the role is no member and each level's rights by its tab.
+    // The membership window shows the role is no member and each level's rights by its tab; the
+    // gift button tells a non-member so.
     [Fact]
     public void MembershipWindowShowsItsLevels()
     {
@@ -439,6 +440,8 @@ public class Part08SocialTests : IDisposable
             string n = level.Split(':')[1];
             Assert.Equal(CTextHelp.GetInstance().GetText("member_" + n + "_1_label"), Find("wnd_Member/Panal/uiRootMin/right/1/Llabel_" + n + "_1").GetComponent<UILabel>().text);
         }
+        Click("wnd_Member/Panal/uiRootMin/buttongetgift");
+        Assert.True(Frames(1, () => "Only members can claim the member gift." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text));
     }
 
     // The constellation picker, opened as the card editor opens it, hands back the sign chosen
