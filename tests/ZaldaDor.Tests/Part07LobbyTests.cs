@@ -182,17 +182,23 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(10001)));
     }
 
+    // A role with that many of a prop bought in the shop opens the package on its tool tab.
+    void OpenToolTabWith(string account, int configID, int count)
+    {
+        m_Harness.EnterLobbyScene(account);
+        CShopManager.GetInstance().SendBuyRequestToServer(false, configID, count, 0, 0);
+        Assert.True(Frames(0, () => count == CPropManager.GetInstance().GetPropAmount(configID)));
+        Click("wnd_Main/btn_package");
+        Frames(5);
+        Click("wnd_MyPackage/anchorRight/PageGroup/Head_Mark_Tool");
+    }
+
     // A prop recycled from the package's tool tab leaves the bag and pays the amount page's 100 gold
     // each: one of two horns leaves one, the last one leaves no row.
     [Fact]
     public void PackageRecyclesAPropForGold()
     {
-        m_Harness.EnterLobbyScene("p07recycle");
-        CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 2, 0, 0);
-        Assert.True(Frames(0, () => 2 == CPropManager.GetInstance().GetPropAmount(10001)));
-        Click("wnd_Main/btn_package");
-        Frames(5);
-        Click("wnd_MyPackage/anchorRight/PageGroup/Head_Mark_Tool");
+        OpenToolTabWith("p07recycle", 10001, 2);
         const string item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0";
         for (int left = 1; left >= 0; --left)
         {
@@ -253,12 +259,7 @@ public class Part07LobbyTests : IDisposable
     [Fact]
     public void NameChangedWithARenameCardFromThePackage()
     {
-        m_Harness.EnterLobbyScene("p07name");
-        CShopManager.GetInstance().SendBuyRequestToServer(false, 6, 1, 0, 0);
-        Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(6)));
-        Click("wnd_Main/btn_package");
-        Frames(5);
-        Click("wnd_MyPackage/anchorRight/PageGroup/Head_Mark_Tool");
+        OpenToolTabWith("p07name", 6, 1);
         const string item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0";
         Assert.True(Frames(0, () => null != EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Label_Name")));
         Click(item);
