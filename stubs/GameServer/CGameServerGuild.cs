@@ -14,6 +14,8 @@ public partial class CGameServer
         public string Owner;
         public int District;
         public string CreateDate;
+        // The president's signature and notice (917, 910), sent in the base info.
+        public string Signature = "", Notice = "";
         public List<long> Members = new List<long>();
         public HashSet<long> Applicants = new HashSet<long>();
         // When the guild goes ("" while none is asked) and its log: type, time, who, whom, parameters.
@@ -57,6 +59,8 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_JoinIn_Guild] = OnGuildApply;
         m_CustomHandlers[(int)CustomClient.CustomClient_Process_JoinIn_Request] = OnGuildProcessApply;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Base_Info] = OnGuildBaseInfo;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Guild_Signature_Manage] = (link, units) => OnGuildText(link, units, false);
+        m_CustomHandlers[(int)CustomClient.CustomClient_Guild_Notice_Manage] = (link, units) => OnGuildText(link, units, true);
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_GUILD_BASE_INFO] = OnGuildRedBagTerms;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Guild_Member_Info] = OnGuildMembers;
         m_CustomHandlers[(int)CustomClient.CustomClient_CHAT_GUILD] = OnGuildChat;
@@ -395,7 +399,33 @@ public partial class CGameServer
         if (null != g)
         {
             link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_SELF_GUILD_BASE_INFO, g.ID, 0L, g.Name, 1, 0, 100,
-                g.Owner, g.District, g.Members.Count, GUILD_MAX_MEMBERS, g.CreateDate, "", "", g.DissolveTime, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
+                g.Owner, g.District, g.Members.Count, GUILD_MAX_MEMBERS, g.CreateDate, g.Signature, g.Notice, g.DissolveTime, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
+        }
+    }
+
+    /// <summary>
+    /// The president saves its guild's notice or signature. Request: the text. No answer: the
+    /// client keeps the text it sent; another role's is dropped.
+    /// </summary>
+    void OnGuildText(CServerLink link, List<object> units, bool bNotice)
+    {
+        string text = units.Count > 1 ? units[1] as string : null;
+        CAccount acc = FindUser(link.UserID);
+        lock (m_Guilds)
+        {
+            CGuildState g = OwnGuild(link.UserID);
+            if (null == g || null == acc || null == text || acc.Name != g.Owner)
+            {
+                return;
+            }
+            if (bNotice)
+            {
+                g.Notice = text;
+            }
+            else
+            {
+                g.Signature = text;
+            }
         }
     }
 

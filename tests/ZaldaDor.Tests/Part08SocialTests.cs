@@ -591,6 +591,36 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => CGuildManager.GetInstance().IsAlreayInGuild()));
     }
 
+    // The president types the guild's signature and notice in manage mode and saves both (a box
+    // each); the stand-in keeps them: the reopened window and another role's base info show them.
+    [Fact]
+    public void GuildSignatureAndNoticeKept()
+    {
+        m_Harness.EnterLobbyScene("p08noteA");
+        COtherRole b = Other("p08noteB");
+        CGuildManager.GetInstance().RequestCreateGuild("Note8", 1);
+        Assert.True(Frames(1, () => CGuildManager.GetInstance().IsCreateGuildSuccess));
+        CGuildManager.GetInstance().IsCreateGuildSuccess = false;
+        Click("wnd_Main/btn_guild");
+        const string G = "wnd_Guild/MyGuild/Common/", Info = G + "anchorCenterMin/MainWnd/baseInfo/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + G + "anchorRB/btnGuildMgr")));
+        Click(G + "anchorRB/btnGuildMgr");
+        Type(Info + "sign/input_Signature", "We dance");
+        Type(Info + "notice/input_Notice", "Friday at eight");
+        Click(G + "anchorRB/btnGuildMgr");
+        Assert.True(Frames(1, () => "Save the guild's signature?" == EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/content")?.GetComponent<UILabel>().text));
+        Accept();
+        Accept();
+        Click("topShared/uiRootMin/anchorLT/btn_return");
+        Click("wnd_Main/btn_guild");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Info + "notice/input_Notice/noticeContent")));
+        Frames(20);
+        Assert.Equal("We dance", Find(Info + "sign/input_Signature/signContent").GetComponent<UILabel>().text);
+        Assert.Equal("Friday at eight", Find(Info + "notice/input_Notice/noticeContent").GetComponent<UILabel>().text);
+        b.Custom((int)CustomClient.CustomClient_Request_Guild_Base_Info, CGuildManager.GetInstance().GetSelfGuild().Data.GuildID);
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_SELF_GUILD_BASE_INFO, u => "We dance".Equals(u[12]) && "Friday at eight".Equals(u[13]))));
+    }
+
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.
     static bool Send(COtherRole b)
     {
