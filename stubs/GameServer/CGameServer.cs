@@ -469,7 +469,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Private chat: receiver id, the same as text, the serialised chat content. The receiver gets it if
-    /// online and keeps it as a letter in its mailbox, the sender gets its copy.
+    /// online and keeps it as a letter in its mailbox (unless it blocked the sender), the sender gets its copy.
     /// </summary>
     void OnChatPrivate(CServerLink link, List<object> units)
     {

@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: roles searched by name and followed; two roles that follow
-// each other are friends (see CGameServer).
+// each other are friends; each role's black list and the friends it marks special (see CGameServer).
 using System;
 using System.Collections.Generic;
 using ZaldaDor.Net;
@@ -9,6 +9,9 @@ public partial class CGameServer
 {
     // Who follows whom.
     Dictionary<long, HashSet<long>> m_Follows = new Dictionary<long, HashSet<long>>();
+    // Whom each role has blocked, and whom it marks special.
+    Dictionary<long, HashSet<long>> m_Blacks = new Dictionary<long, HashSet<long>>();
+    Dictionary<long, HashSet<long>> m_Specials = new Dictionary<long, HashSet<long>>();
 
     void RegisterFriends()
     {
@@ -17,6 +20,9 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Friends_List] = OnFriendList;
         m_CustomHandlers[(int)CustomClient.CustomClient_GET_USERINFO_SIMPLE] = OnUserInfoSimple;
         m_CustomHandlers[(int)CustomClient.CustomClient_Search_Near_Roles] = OnNearRoles;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_ADD_BLACKUSER] = OnAddBlack;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DELETE_BLACKUSER] = OnDeleteBlack;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Request_Attention_Friend] = OnSpecialFriend;
     }
 
     bool Follows(long who, long whom)
@@ -27,10 +33,10 @@ public partial class CGameServer
 
     // One player row as the client reads it: id, name, sex, level, vip, online state, photo,
     // lover, member level, special, head box.
-    object[] FriendRow(CAccount acc)
+    object[] FriendRow(CAccount acc, bool special = false)
     {
         bool online = Array.Exists(m_Links.ToArray(), l => l.UserID == acc.UserID);
-        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, acc.Level, 0, online ? 1 : 0, 0L, 0, 0, 0, 0 };
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, acc.Level, 0, online ? 1 : 0, 0L, 0, 0, special ? 1 : 0, 0 };
     }
 
     /// <summary>
@@ -115,7 +121,8 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: server list type, page (from 1), page size. Answer: the list type, count, rows.
+    /// Request: server list type, page (from 1), page size. Answer: the list type, count, rows
+    /// (4 the black list).
     /// </summary>
     void OnFriendList(CServerLink link, List<object> units)
     {
@@ -128,7 +135,8 @@ public partial class CGameServer
             {
                 bool mine = Follows(link.UserID, acc.UserID);
                 bool theirs = Follows(acc.UserID, link.UserID);
-                if ((1 == type && mine && theirs) || (2 == type && mine && !theirs) || (3 == type && theirs && !mine))
+                if ((1 == type && mine && theirs) || (2 == type && mine && !theirs) || (3 == type && theirs && !mine)
+                    || (4 == type && PerRole(m_Blacks, link.UserID).Contains(acc.UserID)))
                 {
                     list.Add(acc);
                 }
@@ -139,10 +147,69 @@ public partial class CGameServer
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_FRIEND_LIST, type, count };
         foreach (CAccount acc in list.GetRange(first, count))
         {
-            reply.AddRange(FriendRow(acc));
+            reply.AddRange(FriendRow(acc, PerRole(m_Specials, link.UserID).Contains(acc.UserID)));
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
         BackToRoom(link);
+    }
+
+    /// <summary>
+    /// Request: the role to block. Answer: result (0 done, 1 no such role), then its row.
+    /// </summary>
+    void OnAddBlack(CServerLink link, List<object> units)
+    {
+        CAccount other = FindUser(units.Count > 1 && units[1] is long ? (long)units[1] : 0);
+        List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_ADD_BLACK_RESULT, 1 };
+        if (null != other && other.UserID != link.UserID)
+        {
+            lock (this)
+            {
+                PerRole(m_Blacks, link.UserID).Add(other.UserID);
+            }
+            reply[1] = 0;
+            reply.AddRange(FriendRow(other));
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    /// <summary>
+    /// Request: the role to unblock. Answer: result (0 done, 1 not on the black list), the role.
+    /// </summary>
+    void OnDeleteBlack(CServerLink link, List<object> units)
+    {
+        long target = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
+        bool removed;
+        lock (this)
+        {
+            removed = PerRole(m_Blacks, link.UserID).Remove(target);
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.SERVER_CUSTOMMSG_DELETE_BLACK_RESULT, removed ? 0 : 1, target));
+    }
+
+    /// <summary>
+    /// Request: 0 to mark a friend special, 1 to unmark; the friend; the server list type. Answer:
+    /// the list type, the friend and the flag; a role not followed gets none.
+    /// </summary>
+    void OnSpecialFriend(CServerLink link, List<object> units)
+    {
+        int flag = Arg(units, 1);
+        long target = units.Count > 2 && units[2] is long ? (long)units[2] : 0;
+        lock (this)
+        {
+            if (!Follows(link.UserID, target))
+            {
+                return;
+            }
+            if (0 == flag)
+            {
+                PerRole(m_Specials, link.UserID).Add(target);
+            }
+            else
+            {
+                PerRole(m_Specials, link.UserID).Remove(target);
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_Response_Attention_Friend, Arg(units, 3), target, flag));
     }
 
     /// <summary>

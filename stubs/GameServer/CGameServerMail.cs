@@ -34,10 +34,11 @@ public partial class CGameServer
     }
 
     // A chat content: six fields, the sender info's length, the sender info and the text, joined by '|'.
+    // None is kept from a sender the receiver has blocked.
     void KeepLetter(long to, long from, string chat)
     {
         string[] f = chat.Split('|', 8);
-        if (null != FindUser(to) && f.Length == 8)
+        if (null != FindUser(to) && f.Length == 8 && !PerRole(m_Blacks, to).Contains(from))
         {
             Mails(to).Add(new CMail { ID = ++m_LastMailID, Type = 1, From = from, Text = f[7].Substring(int.Parse(f[6]) + 1),
                 Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm") });

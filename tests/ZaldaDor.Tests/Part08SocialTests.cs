@@ -78,6 +78,27 @@ public class Part08SocialTests : IDisposable
         }
     }
 
+    // The first row of the friends window's list, and the players' menu's rows.
+    const string FriendRow = "wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0/";
+    const string MenuRow = "wnd_MenuList/ItemList/Root/FirstItemList/Controler/item";
+
+    // The role (its name a) and another (b) follow each other; the role's friends window shows b's row.
+    COtherRole Friends(string a, string b)
+    {
+        m_Harness.EnterLobbyScene(a);
+        COtherRole other = Other(b);
+        other.Custom((int)CustomClient.CustomClient_Add_Player_Focus, IHelp.GetMainRole().GetUserId());
+        Assert.True(other.Has((int)CustomServer.CustomServer_PUSH_ADD_FRIEND));
+        CDataArray follow = new CDataArray();
+        follow.Push((int)CustomClient.CustomClient_Add_Player_Focus);
+        follow.Push(other.UserID);
+        follow.Flush();
+        Assert.True(Frames(1, () => 1 == CFriendManager.GetInstance().GetFriendCount(enumFriendType.enumFriendType_Friend)));
+        Click("wnd_Main/btn_friends");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + FriendRow)));
+        return other;
+    }
+
     // Chat in the lobby: an empty message is not sent; the speaker channel (after its cost is
     // accepted) reaches the other role, a world line the role's channel, a private message only the partner.
     [Fact]
@@ -175,18 +196,8 @@ public class Part08SocialTests : IDisposable
     [Fact]
     public void PrivateMessageToFriendIsDrawn()
     {
-        m_Harness.EnterLobbyScene("p08privA");
-        COtherRole b = Other("p08privB");
-        b.Custom((int)CustomClient.CustomClient_Add_Player_Focus, IHelp.GetMainRole().GetUserId());
-        Assert.True(b.Has((int)CustomServer.CustomServer_PUSH_ADD_FRIEND));
-        CDataArray follow = new CDataArray();
-        follow.Push((int)CustomClient.CustomClient_Add_Player_Focus);
-        follow.Push(b.UserID);
-        follow.Flush();
-        Assert.True(Frames(1, () => 1 == CFriendManager.GetInstance().GetFriendCount(enumFriendType.enumFriendType_Friend)));
-        Click("wnd_Main/btn_friends");
-        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0")));
-        Click("wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0/btn_chat");
+        COtherRole b = Friends("p08privA", "p08privB");
+        Click(FriendRow + "btn_chat");
         const string Root = "wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/";
         Assert.True(Frames(60, () => "@p08privB: " == Find(Root + "1/Input/input_Private/name").GetComponent<UILabel>().text));
         Type(Root + "1/Input/input_Private/Label", "just you");
@@ -269,6 +280,45 @@ public class Part08SocialTests : IDisposable
         Click("wnd_Gift/Panel/btn_Rose");
         Click("wnd_Amount/uiRootMin/confirmButton");
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_GIVE_ITEM_GLAMOUR)));
+    }
+
+    // A friend blocked from its row's menu (its 8th row, after a drag) shows under Blacklist, with "Unblock" in its
+    // menu, and its private line is dropped; unblocked, it leaves the tab and its next line shows.
+    [Fact]
+    public void FriendIsBlockedAndUnblocked()
+    {
+        COtherRole b = Friends("p08blockA", "p08blockB");
+        Click(FriendRow);
+        Drag(200, 500);
+        Click(MenuRow + "7");
+        Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_Black");
+        Assert.True(Frames(1, () => "p08blockB" == EngineHost.Find(Cam + "/" + FriendRow + "labelName")?.GetComponent<UILabel>().text));
+        Click(FriendRow);
+        Assert.Equal("Unblock", Find(MenuRow + "1/Item/name_woman").GetComponent<UILabel>().text);
+        long a = IHelp.GetMainRole().GetUserId();
+        string info = "1&0&0&0&0&" + b.UserID + "&p08blockB";
+        b.Custom(1022, a, a.ToString(), "false|" + a + "|TEXT|2026-12-13 18:00:00|" + b.UserID + "||" + info.Length + "|" + info + "|blocked");
+        Assert.True(b.Has((int)CustomServer.CustomServer_CHAT_PRIVATE_ME));
+        Click(MenuRow + "1");
+        Assert.True(Frames(1, () => null == EngineHost.Find(Cam + "/" + FriendRow)));
+        b.Custom(1022, a, a.ToString(), "false|" + a + "|TEXT|2026-12-13 18:00:01|" + b.UserID + "||" + info.Length + "|" + info + "|unblocked");
+        Assert.True(Frames(1, () => "unblocked" == Find("chatShortcut/Wnd_SpeakerSmall/root/anchorBL/root/content").GetComponent<UILabel>().text));
+        Assert.Equal(1, CChatManager.GetInstance().GetUnreadChatCount(b.UserID));
+    }
+
+    // A friend marked special from its row's menu shows its care sign, and the menu then offers the unmark, which
+    // takes the sign away.
+    [Fact]
+    public void FriendIsMarkedSpecial()
+    {
+        Friends("p08specA", "p08specB");
+        Click(FriendRow);
+        Click(MenuRow + "5");
+        Assert.True(Frames(1, () => Find(FriendRow + "SpriteIconcare1").activeSelf));
+        Click(FriendRow);
+        Assert.Equal("Unmark special", Find(MenuRow + "5/Item/name_woman").GetComponent<UILabel>().text);
+        Click(MenuRow + "5");
+        Assert.True(Frames(1, () => !Find(FriendRow + "SpriteIconcare1").activeSelf));
     }
 
     // Clicks OK on the message box the window opened.

@@ -40,9 +40,16 @@ namespace ZaldaDor.Logic
             CChatManager.GetInstance().AddPublicChatData(channel, ToChatInfo(content));
         }
 
+        /// <summary>
+        /// A private message; one from a role on the black list is dropped.
+        /// </summary>
         public static void OnReceivePrivate(CYunvaSDK.ChatContent content)
         {
             CChatInfo info = ToChatInfo(content);
+            if (CFriendManager.GetInstance().JudgeUserBlackByID(info.UserInfo.SenderID))
+            {
+                return;
+            }
             CChatManager.GetInstance().AddPrivateChatData(info.UserInfo.SenderID, info);
         }
 
