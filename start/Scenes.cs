@@ -188,6 +188,13 @@ public static class CScenes
             Buttons(PkgList + "/PageGroup", "Head_Mark_Tool:OnClickProp", "Head_Mark_Dress:OnClickEquip", "Head_Mark_Ornament:OnClickJeweler")));
         EngineHost.RegisterInactivePrefab("pkgItemRow", Join(Scripts("pkgItemRow", "DMListViewItem"), PkgItem("Btn0"), PkgItem("Btn1"), PkgItem("Btn2"),
             Scripts("pkgItemRow", "ScenePersonalPkgItemGroup")));
+        // The renew box (page 87, from a timed item's renew button): the item's name and days, icon, price and cost, OK and cancel.
+        const string Renew = "Wnd_RenewBox/uiRootMin/uiRoot/content/";
+        EngineHost.RegisterInactivePrefab("Wnd_RenewBox", Join(Scripts("Wnd_RenewBox", "uiRenewBox"),
+            new string[] { Renew + "Information/goods_name:UILabel", Renew + "Information/goods_price:UILabel", Renew + "Information/GameObject/renew_cost:UILabel",
+                Renew + "Information/rank/level:UILabel", Renew + "Information/price:UILabel", Renew + "Information/icon:UISprite",
+                Renew + "Information/GameObject/icon1:UISprite", Renew + "Pic/goods_icon:UITexture" },
+            Buttons("Wnd_RenewBox", "uiRootMin/uiRoot/Button/btnOK:OnConfirm", "uiRootMin/uiRoot/Button/btnClose:OnCancel")));
         EngineHost.RegisterInactivePrefab("wnd_SystemSet", Join(Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"),
             Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept"), CScenesPart10.ContactCustomer("wnd_SystemSet"),
             // The question pages are hidden until the contact button opens them.

@@ -310,10 +310,11 @@ namespace ZaldaDor
         {
 
         }
-        // The logic tree's pass shows the next message box and hint of their queues, and the speaker's next message.
+        // The logic tree's pass shows the next message box and hint of their queues, the renew box asked for, and the speaker's next message.
         protected override void OnUpdate()
         {
             CMsgBoxControl.GetInstance().OnTryExecuteHead();
+            CRenewMsgBoxControl.GetIntance().OnTryExecuteRenewBox();
             CMsgManager.GetInstance().OnTryExecuteHead();
             CSpeaker.GetInstance().Refresh(Time.deltaTime);
         }

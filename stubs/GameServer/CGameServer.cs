@@ -51,9 +51,9 @@ public partial class CGameServer
         "RoomName", "RoomPwd", "RoomHost", "RoomMainType", "RoomLvType", "MusicId", "MusicLevel", "StageModel", "PlayMode", "KeyMode", "State", "RoomId", "ReadyState", "ValidTime",
         "GuildId", "FruitGCash", "FruitScore", "EmbedGemId", "GuildContribute", "RoomHostId1", "RoomHostId2", "RoomHostName1", "RoomHostName2",
         "RoomHostSex1", "RoomHostSex2", "WatchNum", "WatchNumMax", "TeamId", "ModelID", "Fashion", "LoadState", "PosPoint",
-        "IsPVEAward1", "Tili", "MaxTili", "BuyTiliCount" };
+        "IsPVEAward1", "Tili", "MaxTili", "BuyTiliCount", "BuyDay" };
     static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2, 2, 2, 2, 5, 5, 6, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 6, 6, 2, 2, 6, 6, 5, 5, 2, 2, 2, 2, 2, 2, 2, 2, 2,
-        2, 2, 2, 2 };
+        2, 2, 2, 2, 2 };
 
     TcpListener m_Tcp;
     TcpListener m_Http;

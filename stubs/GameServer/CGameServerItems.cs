@@ -101,6 +101,8 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_BUY_SHOP_ITEM] = OnShopBuy;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_BrandStore_Info] = OnShopPage;
         m_CustomHandlers[(int)CustomClient.CustomClient_GROUP_BUYING_DATA] = OnGroupBuying;
+        m_CustomHandlers[(int)CustomClient.CustomClient_GET_RENEW_ITEM_PRICE] = OnRenewPrice;
+        m_CustomHandlers[(int)CustomClient.CustomClient_RENEW_ITEM] = OnRenew;
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_GET_PRODUCT_INFO] = OnProductInfo;
         m_WebHandlers["/shop/brand/brand.html"] = q => "[{\"brandid\":\"" + BRAND_ID + "\",\"name\":\"Stand-in Brand\",\"logo_file\":\"brand3.png\","
             + "\"introduction\":[{\"store_url\":\"http://127.0.0.1/\",\"intro_file\":\"brand3_intro.png\"}]}]";
@@ -134,16 +136,18 @@ public partial class CGameServer
 
     /// <summary>
     /// An item of the bag as its properties: server id, then config id, amount, whether it is
-    /// worn, days valid (999 for ever, clothes bought in the shop their days) and the jewel in it.
+    /// worn, days valid (999 for ever, clothes bought in the shop their days), the jewel in it and
+    /// the days a renewal buys.
     /// </summary>
     void SendItem(CServerLink link, int configID)
     {
         int amount;
         Bag(link.UserID).TryGetValue(configID, out amount);
         int serverID = m_ItemIDs[link.UserID][configID];
-        link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(5).Short(PROP_CONFIG_ID).Int(configID)
+        link.Send(Msg(enumS2C.SERVER_ITEM_PROPERTY).Int(serverID).Short(6).Short(PROP_CONFIG_ID).Int(configID)
             .Short(PROP_AMOUNT).Int(amount).Short(PROP_EQUIP_STATE).Int(m_Worn[link.UserID].Contains(serverID) ? 1 : 0)
-            .Short(PROP_VALID_TIME).Int(PerRole(m_ItemDays, link.UserID).GetValueOrDefault(configID, PROP_DAYS)).Short((short)System.Array.IndexOf(s_PropNames, "EmbedGemId")).Int(GemOf(link.UserID, serverID)));
+            .Short(PROP_VALID_TIME).Int(PerRole(m_ItemDays, link.UserID).GetValueOrDefault(configID, PROP_DAYS)).Short((short)System.Array.IndexOf(s_PropNames, "EmbedGemId")).Int(GemOf(link.UserID, serverID))
+            .Short((short)System.Array.IndexOf(s_PropNames, "BuyDay")).Int(BuyDays(configID)));
     }
 
     int FindItem(long userID, int serverID)
@@ -435,6 +439,64 @@ public partial class CGameServer
         string tiers = string.Join(";", System.Array.ConvertAll(s_GroupTiers, t => t[0] + "-" + t[1]));
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_GROUP_BUYING_DATA, goods[0], GROUP_STOCK - buyers, GROUP_SECONDS,
             buyers, goods[2], Price(goods, 2), goods[3], Price(goods, 3), tiers));
+    }
+
+    // The days a good is sold for, which a renewal buys: a prop for ever, clothes their page's days.
+    static int BuyDays(int configID)
+    {
+        return configID < 10000000 ? PROP_DAYS : CLOTHES_DAYS;
+    }
+
+    // The shop entry a timed item of the role's bag is renewed by, or null (not its item, kept for ever, not on sale, no price).
+    int[] RenewGoods(long userID, int configID, int serverID)
+    {
+        bool timed = PerRole(m_ItemDays, userID).GetValueOrDefault(configID, PROP_DAYS) < PROP_DAYS;
+        return 0 != configID && FindItem(userID, serverID) == configID && timed ? System.Array.Find(s_Goods, g => g[0] == configID && 0 != g[2] + g[3]) : null;
+    }
+
+    /// <summary>
+    /// Request: config id, server id. Answer: config id, server id, the good's gold and diamond
+    /// prices, its discount in tenths; both prices 0 for an item that cannot be renewed.
+    /// </summary>
+    void OnRenewPrice(CServerLink link, List<object> units)
+    {
+        int[] goods = RenewGoods(link.UserID, Arg(units, 1), Arg(units, 2));
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.SERVER_CUSTOMMSG_RENEW_ITEM_PRICE, Arg(units, 1), Arg(units, 2),
+            null != goods ? goods[2] : 0, null != goods ? goods[3] : 0, null != goods ? Discount(goods) / 10 : 10));
+    }
+
+    /// <summary>
+    /// Request: config id, server id. Charges what the renew box shows (the diamond price at its
+    /// discount, else the gold price), adds the days a renewal buys, sends the item and the money.
+    /// Answer: result (0 renewed, 1 not enough money, 2 cannot be renewed).
+    /// </summary>
+    void OnRenew(CServerLink link, List<object> units)
+    {
+        int configID = Arg(units, 1);
+        int[] goods = RenewGoods(link.UserID, configID, Arg(units, 2));
+        CAccount acc = FindUser(link.UserID);
+        int result = 2;
+        if (null != goods && null != acc)
+        {
+            bool diamonds = 0 != goods[3];
+            int cost = (diamonds ? goods[3] : goods[2]) * (Discount(goods) / 10) / 10;
+            result = (diamonds ? acc.Diamond : acc.Gold) < cost ? 1 : 0;
+            if (0 == result)
+            {
+                if (diamonds)
+                {
+                    acc.Diamond -= cost;
+                }
+                else
+                {
+                    acc.Gold -= cost;
+                }
+                PerRole(m_ItemDays, link.UserID)[configID] += BuyDays(configID);
+                SendItem(link, configID);
+                SendMoney(link, acc);
+            }
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.SERVER_CUSTOMMSG_RENEW_ITEM, result));
     }
 
     /// <summary>

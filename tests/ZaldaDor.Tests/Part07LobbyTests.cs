@@ -182,6 +182,25 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => 1 == CPropManager.GetInstance().GetPropAmount(10001)));
     }
 
+    // A timed coat's renew button in the bag opens the renew box with its name, days and cost; OK pays the cost and adds the days.
+    [Fact]
+    public void TimedCoatRenewedFromTheBag()
+    {
+        m_Harness.EnterLobbyScene("p07renew");
+        CShopManager.GetInstance().SendBuyRequestToServer(false, 10700001, 1, 0, 0);
+        Assert.True(Frames(0, () => 700 == Gold()));
+        Click("wnd_Main/btn_package");
+        const string item = "wnd_MyPackage/anchorRight/PanelListView/Controler/item0/Btn0", box = "Wnd_RenewBox/uiRootMin/uiRoot/";
+        Assert.True(Frames(0, () => "7 days" == EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Label_DayLeft")?.GetComponent<UILabel>().text));
+        Click(item);
+        Click(item + "/itemUIRoot/activeRoot/Btn_shopcart");
+        Assert.True(Frames(0, () => "300" == EngineHost.Find(Cam + "/" + box + "content/Information/GameObject/renew_cost")?.GetComponent<UILabel>().text));
+        Assert.Equal("Blue Coat (7 days)", EngineHost.Find(Cam + "/" + box + "content/Information/goods_name").GetComponent<UILabel>().text);
+        Click(box + "Button/btnOK");
+        Assert.True(Frames(0, () => "14 days" == EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Label_DayLeft").GetComponent<UILabel>().text));
+        Assert.Equal(400, Gold());
+    }
+
     // A rose is sent from the shop to a followed role: the gift button opens the send window, the
     // role is picked from the followed list, the count chosen and the present confirmed; the sender
     // pays.
