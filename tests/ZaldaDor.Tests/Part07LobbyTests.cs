@@ -197,8 +197,7 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => "300" == EngineHost.Find(Cam + "/" + box + "content/Information/GameObject/renew_cost")?.GetComponent<UILabel>().text));
         Assert.Equal("Blue Coat (7 days)", EngineHost.Find(Cam + "/" + box + "content/Information/goods_name").GetComponent<UILabel>().text);
         Click(box + "Button/btnOK");
-        Assert.True(Frames(0, () => "14 days" == EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Label_DayLeft").GetComponent<UILabel>().text));
-        Assert.Equal(400, Gold());
+        Assert.True(Frames(0, () => "14 days" == EngineHost.Find(Cam + "/" + item + "/itemUIRoot/Label_DayLeft").GetComponent<UILabel>().text && 400 == Gold()));
     }
 
     // A rose is sent from the shop to a followed role: the gift button opens the send window, the
