@@ -157,13 +157,16 @@ public static class CScenesPart08
         EngineHost.RegisterInactivePrefab("joinRequestListCell", "joinRequestListCell:uiJoinRequstListCell", "joinRequestListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("memberListCell", "memberListCell:uiMemberListCell", "memberListCell:DMListViewItem");
         EngineHost.RegisterInactivePrefab("logListCell", "logListCell:uiLogListCell", "logListCell:DMListViewItem");
-        // The wedding room: the couple's room window, the scene's tick, the return to the lobby and the storyboard's control.
+        // The wedding room: the couple's room window, the scene's tick, the return to the lobby, the storyboard's control and
+        // the storyboard (saved hidden; CMarriageCtrl shows it when the wedding starts).
         const string Cam = "UI Root/Camera", Wedding = Cam + "/Wnd_WaittingMarriage", RB = "MainUI/uiRootMin/anchorRB/";
         EngineHost.RegisterScene("marriage", Join(new[] { "UI Root:CScenePages", Cam + ":UICamera", "GameMain:CSceneTick",
                 "LogicRoot:uiMarryRoomReturn", Wedding + ":uiMarryRoom", Cam + "/chatShortcut:uiChatShortcut", "UI Root:DMUIContainer" },
             Scripts("LogicRoot", "CMarriageCtrl", "StoryBoard=LogicRoot/StoryBoard", "CameraUI=" + Cam, "Camera3D=Scene3D/Camera"),
             Buttons(Wedding, RB + "Btn_Start:OnStartMarry", RB + "Btn_Bless:OnBless", RB + "Btn_invite:OnClkShowInvite", RB + "Btn_Joyful:OnClickShowCandy",
-                "ShortcutMenu/anchorTR/btn_Bag:OpenBag", "ShortcutMenu/anchorTR/btn_Shop:OpenShop", "MainUI/uiRootMin/anchorTL/btn_return:OnClick")));
+                "ShortcutMenu/anchorTR/btn_Bag:OpenBag", "ShortcutMenu/anchorTR/btn_Shop:OpenShop", "MainUI/uiRootMin/anchorTL/btn_return:OnClick"),
+            // UI Root holds no LogicRoot (the room's look-up under it finds none and takes the scene's, as in the game).
+            new[] { "LogicRoot/StoryBoard:CStoryBoard", "LogicRoot/StoryBoard:GameObject.activeSelf=false", "UI Root:Transform.childCount=0" }));
         const string Mail = "Panel/uiRootMin/anchorRight/wnd_Main/";
         EngineHost.RegisterInactivePrefab("wnd_Message", Join(Scripts("wnd_Message", "ScenePersonalWndMessage"),
             Buttons("wnd_Message", Mail + "btnSystemMsg:OnOpenSystemMsgProc", Mail + "btnPlayerMsg:OnOpenPlayerMsgProc", "Panel/uiRootMin/anchorLT/btn_return:OnClkReturn"),
@@ -225,5 +228,22 @@ public static class CScenesPart08
     static string[] Join(params string[][] lists)
     {
         return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(lists, l => l));
+    }
+}
+
+// The wedding's storyboard: art, a blank placeholder here. Shown, it plays for ten seconds; its end tells LogicRoot
+// (CMarriageCtrl.OnStoryBoardEnd), as the storyboard's end does in the game.
+public class CStoryBoard : MonoBehaviour
+{
+    const float LENGTH = 10f;
+
+    void OnEnable()
+    {
+        Invoke("OnEnd", LENGTH);
+    }
+
+    void OnEnd()
+    {
+        transform.parent.SendMessage("OnStoryBoardEnd", SendMessageOptions.DontRequireReceiver);
     }
 }

@@ -34,6 +34,7 @@ public partial class CGameServer
         public List<long> Guests = new List<long>();
         public Dictionary<long, int> Blessings = new Dictionary<long, int>();
         public int Candies;
+        public bool Started;
     }
 
     const int MARRY_SCENE = 2001;
@@ -65,6 +66,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_GIVE_CANDIES] = OnGiveCandies;
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_GET_CANDIES] = OnGetCandies;
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_IS_LOVERS] = OnIsLover;
+        m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_BEGIN_MARRAY] = OnBeginMarry;
         m_Handlers[(short)enumC2S.CLIENT_QUERY_MARRYLIST] = OnMarryList;
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_MARRYROOM] = OnEntryMarryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_Invite_JoinIn_Guild] = OnGuildInvite;
@@ -458,6 +460,26 @@ public partial class CGameServer
             {
                 SendTo(guest, Custom((int)CustomServer.CustomServer_RESPONSE_REFRESH_CANDIES, room.Candies));
             }
+        }
+    }
+
+    /// <summary>
+    /// A host in its wedding room starts the wedding. Answer: 0 started, 1 no host in a wedding
+    /// room, 2 started already. Once started, each role in the room gets the wedding's tag (1, on).
+    /// </summary>
+    void OnBeginMarry(CServerLink link, List<object> units)
+    {
+        CMarryRoom room = m_MarryRooms.Find(x => x.Guests.Contains(link.UserID) && (x.User1 == link.UserID || x.User2 == link.UserID));
+        int result = null == room ? 1 : room.Started ? 2 : 0;
+        link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_BEGIN_MARRAY, result));
+        if (0 != result)
+        {
+            return;
+        }
+        room.Started = true;
+        foreach (long guest in room.Guests.ToArray())
+        {
+            SendTo(guest, Custom((int)CustomServer.CustomServer_RESPONSE_REFRESH_MARRAY_TAG, 1));
         }
     }
 

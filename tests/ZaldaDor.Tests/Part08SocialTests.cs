@@ -387,6 +387,31 @@ public class Part08SocialTests : IDisposable
         Assert.Equal(1, CPropManager.GetInstance().GetPropAmount(30005));
     }
 
+    // The couple's host taps Start in its wedding room: the ceremony's storyboard plays with the UI camera off, a guest
+    // in the room is told the wedding is on, and at the storyboard's end the room shows again with Start hidden.
+    [Fact]
+    public void WeddingStartRunsTheCeremonyToItsEnd()
+    {
+        m_Harness.EnterLobbyScene("p08weddingA");
+        Couple("p08weddingB");
+        Click("wnd_Main/btn_marry");
+        Click("wnd_CoupleEntrance/uiRootMin/icon/icon2");
+        Click("wnd_MarryList/Pannel/uiRootMin/MarryList/other/btnApply");
+        const string Room = "wnd_MarryList/MarryList/Controler/item0/room0/", RB = "Wnd_WaittingMarriage/MainUI/uiRootMin/anchorRB/";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Room + "LabelMale") && Find(Room + "LabelMale").GetComponent<UILabel>().text.Contains("p08wedding")));
+        UICamera.Click(Find(Room + "bg"));
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + RB + "Btn_Start") && Find(RB + "Btn_Start").activeSelf));
+        COtherRole guest = Other("p08weddingG");
+        // The guest enters the stand-in's first room.
+        guest.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_MARRYROOM).Int(0).Int(0).Int(0).Int(1));
+        Assert.True(guest.Has((short)enumS2C.SERVER_ENTRY_SCENE));
+        GameObject ui = EngineHost.Find(Cam), storyBoard = EngineHost.Find("LogicRoot/StoryBoard");
+        Click(RB + "Btn_Start");
+        Assert.True(Frames(1, () => !ui.activeSelf && storyBoard.activeSelf));
+        Assert.True(Frames(0, () => guest.Got(CustomServer.CustomServer_RESPONSE_REFRESH_MARRAY_TAG, u => 1 == (int)u[1])));
+        Assert.True(Frames(1, () => ui.activeSelf && !storyBoard.activeSelf && !Find(RB + "Btn_Start").activeSelf));
+    }
+
     // A profession of love from a found role's menu: confirmed, it reaches the other role and the
     // profess window names both; another's profession in the lobby shows it the onlooker's view.
     [Fact]
