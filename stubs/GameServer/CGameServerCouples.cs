@@ -465,7 +465,9 @@ public partial class CGameServer
 
     /// <summary>
     /// A host in its wedding room starts the wedding. Answer: 0 started, 1 no host in a wedding
-    /// room, 2 started already. Once started, each role in the room gets the wedding's tag (1, on).
+    /// room, 2 started already. Once started, each other role in the room gets the wedding's tag
+    /// (1, on); the host's answer begins its own (a tag read after it, while the ceremony hides the
+    /// room, would begin the ceremony again at its end).
     /// </summary>
     void OnBeginMarry(CServerLink link, List<object> units)
     {
@@ -479,7 +481,10 @@ public partial class CGameServer
         room.Started = true;
         foreach (long guest in room.Guests.ToArray())
         {
-            SendTo(guest, Custom((int)CustomServer.CustomServer_RESPONSE_REFRESH_MARRAY_TAG, 1));
+            if (guest != link.UserID)
+            {
+                SendTo(guest, Custom((int)CustomServer.CustomServer_RESPONSE_REFRESH_MARRAY_TAG, 1));
+            }
         }
     }
 

@@ -409,7 +409,10 @@ public class Part08SocialTests : IDisposable
         Click(RB + "Btn_Start");
         Assert.True(Frames(1, () => !ui.activeSelf && storyBoard.activeSelf));
         Assert.True(Frames(0, () => guest.Got(CustomServer.CustomServer_RESPONSE_REFRESH_MARRAY_TAG, u => 1 == (int)u[1])));
-        Assert.True(Frames(1, () => ui.activeSelf && !storyBoard.activeSelf && !Find(RB + "Btn_Start").activeSelf));
+        // The storyboard's end brings the room back once: the camera on, Start hidden, no second ceremony.
+        Assert.True(Frames(1, () => !storyBoard.activeSelf));
+        Frames(2);
+        Assert.True(ui.activeSelf && !storyBoard.activeSelf && !Find(RB + "Btn_Start").activeSelf);
     }
 
     // A profession of love from a found role's menu: confirmed, it reaches the other role and the
