@@ -333,15 +333,16 @@ public partial class CGameServer
     /// <summary>
     /// Request: select type, page (from 1). Answer: pages, page, count, unit count, then each
     /// room: id, name, state, password, seconds since it opened, time left, guests, most guests, then both roles
-    /// (id, name, sex, photo, vip, head box).
+    /// (id, name, sex, photo, vip, head box). A page past the last is answered with the last.
     /// </summary>
     void OnMarryList(CServerLink link, CWireReader r)
     {
         r.Int();
-        int page = Math.Max(1, r.Int());
+        int pages = Math.Max(1, (m_MarryRooms.Count + ROOM_PAGE_SIZE - 1) / ROOM_PAGE_SIZE);
+        int page = Math.Min(pages, Math.Max(1, r.Int()));
         int first = Math.Min(m_MarryRooms.Count, (page - 1) * ROOM_PAGE_SIZE);
         int count = Math.Min(ROOM_PAGE_SIZE, m_MarryRooms.Count - first);
-        CWireWriter reply = Msg(enumS2C.SERVER_MARRYLIST).Int(Math.Max(1, (m_MarryRooms.Count + ROOM_PAGE_SIZE - 1) / ROOM_PAGE_SIZE)).Int(page).Int(count).Int(20);
+        CWireWriter reply = Msg(enumS2C.SERVER_MARRYLIST).Int(pages).Int(page).Int(count).Int(20);
         foreach (CMarryRoom room in m_MarryRooms.GetRange(first, count))
         {
             CAccount a = FindUser(room.User1), b = FindUser(room.User2);

@@ -340,8 +340,9 @@ public class Part08SocialTests : IDisposable
         return b;
     }
 
-    // A couple applies to marry: its wedding room is listed, another role's blessing shows in the
-    // blessing list, the love history lists both, the couple enters the room, where candies are taken.
+    // A couple applies to marry: its wedding room is listed (and stays so dragged past its page), another
+    // role's blessing shows in the blessing list, the love history lists both, the couple enters the room,
+    // where candies are taken.
     [Fact]
     public void MarriageListRoomBlessingAndLoveHistory()
     {
@@ -353,6 +354,10 @@ public class Part08SocialTests : IDisposable
         Click("wnd_MarryList/Pannel/uiRootMin/MarryList/other/btnApply");
         const string Room = "wnd_MarryList/MarryList/Controler/item0/room0/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Room + "LabelMale") && Find(Room + "LabelMale").GetComponent<UILabel>().text.Contains("p08marry")));
+        // Dragged up, the one page's list asks for page 2: answered with the last page, its room stays shown.
+        Drag(200, 520);
+        Frames(20);
+        Assert.True(Find(Room + "LabelMale").activeInHierarchy);
         const int roomID = 1; // the stand-in's first room
         COtherRole guest = Other("p08marryGuest");
         guest.Custom((int)CustomClient.CustomClient_REQUEST_MARRAY_BLESS, 30006, 3, roomID);
