@@ -38,6 +38,8 @@ public partial class CGameServer
     List<CRoomState> m_Rooms = new List<CRoomState>();
     int m_NextRoomID = 1;
     List<long> m_BackToRoom = new List<long>(), m_Kicked = new List<long>();
+    // The roles invited (1005) into a room (its id), who enter it without its password.
+    HashSet<(long, int)> m_RoomInvites = new HashSet<(long, int)>();
     // The random ranges (negative: -1 all, -2 hot, -3 new) of the song areas in text/musicCfg: 1 Japanese and Korean -6, 2 Chinese -4, 3 western -5.
     static readonly int[] s_AreaRanges = { 0, -6, -4, -5 };
     const int RANGE_HOT = -2, RANGE_NEW = -3;
@@ -59,6 +61,36 @@ public partial class CGameServer
         m_CustomHandlers[1094] = OnChooseTeam;
         m_CustomHandlers[(int)CustomClient.CustomClient_RestartGame] = OnContinueRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_INVITE_LIST] = OnInviteList;
+        m_CustomHandlers[(int)CustomClient.CustomClient_InviteRolePlayGame] = OnInviteRoles;
+        // An invitation's answer (1006: 1 accepts, the inviter, the main type, the room): a refusal ends the invitation.
+        m_CustomHandlers[(int)CustomClient.CustomClient_SetInvitePlayGameResult] = (link, units) =>
+        {
+            if (1 != Arg(units, 1))
+            {
+                m_RoomInvites.Remove((link.UserID, Arg(units, 4)));
+            }
+        };
+    }
+
+    /// <summary>
+    /// The invite window's invitation (1005: each role's id and name, then the room's main type): each listed role online in
+    /// no room (as the system list has them) gets 1023: the inviter's id and name, the main type, the inviter's room id and
+    /// level (a wedding room's 0).
+    /// </summary>
+    void OnInviteRoles(CServerLink link, List<object> units)
+    {
+        CRoomState room = RoomOf(link.UserID);
+        CMarryRoom wedding = m_MarryRooms.Find(x => x.Guests.Contains(link.UserID));
+        int id = null != room ? room.ID : null != wedding ? wedding.ID : 0;
+        foreach (CServerLink other in m_Links.ToArray())
+        {
+            if (0 != id && units.Contains(other.UserID) && null != FindUser(other.UserID)?.Name && null == RoomOf(other.UserID))
+            {
+                m_RoomInvites.Add((other.UserID, id));
+                other.Send(Custom((int)CustomServer.CustomServer_GetInvitePlayGame, link.UserID, FindUser(link.UserID).Name ?? "",
+                    Arg(units, units.Count - 1), id, null != room ? room.RoomType : 0));
+            }
+        }
     }
 
     /// <summary>
@@ -146,7 +178,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: entry type, main type, level, room id (-1 for any room with a seat), guild pass,
-    /// mode count, password, modes. Answer: 0 entered, 1 full, 2 no such room, 3 wrong password.
+    /// mode count, password, modes. Answer: 0 entered, 1 full, 2 no such room, 3 wrong password (a role invited into the room needs none).
     /// </summary>
     void OnEntryRoom(CServerLink link, CWireReader r)
     {
@@ -163,7 +195,8 @@ public partial class CGameServer
         {
             room = -1 == id ? m_Rooms.Find(x => x.MainType == mainType && x.RoomType == roomType && x.Members.Count < ROOM_MAX_MEMBERS && string.IsNullOrEmpty(x.Password))
                 : m_Rooms.Find(x => x.ID == id);
-            result = null == room ? 2 : room.Members.Count >= ROOM_MAX_MEMBERS ? 1 : -1 != id && (room.Password ?? "") != password ? 3 : 0;
+            result = null == room ? 2 : room.Members.Count >= ROOM_MAX_MEMBERS ? 1
+                : -1 != id && (room.Password ?? "") != password && !m_RoomInvites.Contains((link.UserID, id)) ? 3 : 0;
         }
         if (0 == result)
         {
@@ -171,6 +204,7 @@ public partial class CGameServer
             lock (m_Rooms)
             {
                 room.Members.Add(link.UserID);
+                m_RoomInvites.Remove((link.UserID, id));
             }
         }
         link.Send(Msg(enumS2C.SERVER_ENTRY_ROOM).Int(result));

@@ -254,6 +254,19 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => InLevel("waitingroom")));
     }
 
+    // A role invited into another's locked room (the invite window's 1005) accepts the box naming the inviter and room,
+    // and enters the room without its password.
+    [Fact]
+    public void InvitedRoleAcceptsAndEntersTheRoom()
+    {
+        m_Harness.EnterLobbyScene("p09invited");
+        COtherRole owner = LockedRoomOf("p09inviter", "Invite Hall", "56");
+        owner.Custom((int)CustomClient.CustomClient_InviteRolePlayGame, IHelp.GetMainRole().GetUserId(), "p09invited", 0);
+        Assert.True(Frames(1, () => "p09inviter invites you to dance in room 1. Join?" == EngineHost.Find(Cam + "/wnd_MessageBox/uiRootMin/uiRoot/content")?.GetComponent<UILabel>().text));
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+        Assert.True(Frames(1, () => InLevel("waitingroom") && null != EngineHost.Find(owner.UserID.ToString())));
+    }
+
     // The top lists show the roles page by page (the first page holds the top three) and each
     // list's rewards by rank.
     [Fact]

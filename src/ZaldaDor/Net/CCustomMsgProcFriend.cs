@@ -1,3 +1,4 @@
+using ZaldaDor.Framework.Misc;
 using ZaldaDor.Logic;
 
 namespace ZaldaDor.Net
@@ -83,11 +84,34 @@ namespace ZaldaDor.Net
         }
 
         /// <summary>
-        /// Recommended players, shown where search results are.
+        /// A room invitation: the inviter's id and name, the room's main type (0, 5; 1 a wedding room), id and level; the
+        /// accept/cancel box's answer goes back with this data.
         /// </summary>
         public static void OnGetInvitePlayGame(CDataArray msg)
         {
-            OnPushSearchPlayers(msg);
+            string text = string.Format(CTextHelp.GetInstance().GetText("room_invite_tip"), msg.GetWideStr(2, ""), msg.GetInt(4, 0));
+            CMsgBoxControl.GetInstance().Push(enumMsgBoxType.enumMsgBox_AcceptCancel, text, AckInvitePlayGame, msg);
+        }
+
+        // 1006: 1 accepts (0 refuses), the inviter, the room's main type and id. An accepted invitation enters the room as
+        // the card's follow does (uiCardWndView.OnClkFollow).
+        static void AckInvitePlayGame(bool bConfirmed, CDataArray invite)
+        {
+            CDataArray buffer = new CDataArray();
+            buffer.Push((int)CustomClient.CustomClient_SetInvitePlayGameResult);
+            buffer.Push(bConfirmed ? 1 : 0);
+            buffer.Push(invite.GetLong(1, 0));
+            buffer.Push(invite.GetInt(3, 0));
+            buffer.Push(invite.GetInt(4, 0));
+            buffer.Flush();
+            if (bConfirmed && 1 == invite.GetInt(3, 0))
+            {
+                CMarryListManager.GetInstance().RequestEntryMarryRoom(0, 1, invite.GetInt(4, 0));
+            }
+            else if (bConfirmed)
+            {
+                CRoomMananger.GetInstance().EntryRoom(0, invite.GetInt(3, 0), invite.GetInt(5, 0), invite.GetInt(4, 0), "");
+            }
         }
 
         /// <summary>
