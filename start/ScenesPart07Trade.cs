@@ -21,7 +21,7 @@ public static class CScenesPart07Trade
             // The list tells the page where it was scrolled to (the page asks for more goods past three quarters).
             .Concat(CScenes.Scrolled(Contri + "/Panel/PanelList", Contri))
             .Concat(Buttons(Contri, Contri + "/bancePanel/panel/uiRootMin/btn_ok:OnClickBuy", Contri + "/bancePanel/panel/uiRootMin/btn_close:OnCloseBuy",
-                Contri + "/Panel/uiRootMin/btn_return:OnClkReturn")).ToArray());
+                Contri + "/Panel/uiRootMin/btn_return:OnClkReturn", Contri + "/Panel/uiRootMin/btn_help:OnClickHelp")).ToArray());
         EngineHost.RegisterPrefab(Row, new string[] { Row + ":DMListViewItem", Row + ":ContriShopCell" }.Concat(new string[] { "WP1", "WP2" }
             .SelectMany(c => new string[] { Row + "/" + c + ":ContriShopCellItem" }.Concat(Buttons(Row + "/" + c, Row + "/" + c + "/buy:OnClickBuy",
                 Row + "/" + c + "/detail:OnClickDetail")))).ToArray());

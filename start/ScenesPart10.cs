@@ -52,9 +52,10 @@ public static partial class CScenesPart10
             // A day's award detail, shown by a day's box, hidden by its close.
             new string[] { "wnd_signin/panel/itemDesc/PropName:GameObject.activeSelf=false" },
             Button("wnd_signin/panel/itemDesc/PropName", "uiRootMin/GameObject/btnClose", "OnClose"),
-            // The make-up sign-in and the help (the tips page).
+            // The make-up sign-in, the help (the tips page) and the close.
             Button("wnd_signin", "panel/uiRootMin/root/Jianglismbtn", "OnClkSignAgain"),
-            Button("wnd_signin", "panel/uiRootMin/root/btn_help", "OnOpenDescription")));
+            Button("wnd_signin", "panel/uiRootMin/root/btn_help", "OnOpenDescription"),
+            Button("wnd_signin", "panel/uiRootMin/root/btn_close", "OnCloseCallBack")));
         // The tips page (72) that help buttons open: a row a tip.
         EngineHost.RegisterInactivePrefab("wnd_pagetips", Join(List("wnd_pagetips/PanelList", "pagetipsrow"),
             new string[] { "wnd_pagetips/PanelList:UIPanel.clipRange=0,0,600,400" }));
@@ -160,7 +161,8 @@ public static partial class CScenesPart10
         EngineHost.RegisterInactivePrefab("wnd_onlineaward", new string[] { "wnd_onlineaward:uiOnlineAward" }.Concat(
             System.Linq.Enumerable.SelectMany(new string[] { "0", "1", "2", "3", "4" }, i => Join(
                 new string[] { "wnd_onlineaward/uiRootMin/root/content/progressbarPanel/" + i + ":uiAcceptAward" },
-                Button("wnd_onlineaward/uiRootMin/root/content/progressbarPanel/" + i, "btn/root/btn", "OnClkAccept")))).ToArray());
+                Button("wnd_onlineaward/uiRootMin/root/content/progressbarPanel/" + i, "btn/root/btn", "OnClkAccept"))))
+            .Concat(Button("wnd_onlineaward", "uiRootMin/root/btn_close", "OnClickToMainPage")).ToArray());
         EngineHost.RegisterInactivePrefab("questionitem", Join(new string[] { "questionitem:uiQuestionItem", "questionitem:DMListViewItem" },
             Button("questionitem", "root", "DetailClicked")));
         EngineHost.RegisterInactivePrefab("chatitem", "chatitem:uiChatItem", "chatitem:DMListViewItem");
@@ -222,7 +224,9 @@ public static partial class CScenesPart10
             .Concat(Button("wnd_indiana/uiRootMin/reward", "BUTTON 1", "OnClose"))
             .Concat(Button("wnd_indiana/uiRootMin/reward", "BUTTON 2", "OnConfirm")).ToArray());
         EngineHost.RegisterInactivePrefab("wnd_lotteryshop", List("wnd_lotteryshop/BAO/List", "lotteryshopitem"));
-        EngineHost.RegisterInactivePrefab("lotteryshopitem", "lotteryshopitem:uiLotteryShopItem", "lotteryshopitem:DMListViewItem");
+        // A good of the wheel's shop: a tap looks at it, its buy button buys it with the shop's crystals.
+        EngineHost.RegisterInactivePrefab("lotteryshopitem", Join(new string[] { "lotteryshopitem:uiLotteryShopItem", "lotteryshopitem:DMListViewItem" },
+            Button("lotteryshopitem", "Item/btn_buy", "OnSubmitChannel")));
         // A good looked at (as a shop row tapped): a prop's detail (page 144), or a clothing tried on in the full-screen
         // preview (page 125), which turns the lobby's UI camera off and takes its background's tap with its own.
         EngineHost.RegisterInactivePrefab("wnd_propsdetail");

@@ -15,6 +15,12 @@ public partial class CGameServer
     // per role, the chests taken (by the draws they need).
     const int DUOBAO_CHEST_DRAWS = 2, DUOBAO_CHEST_GOODS = 10700001, DUOBAO_CHEST_DAYS = 30;
     Dictionary<long, HashSet<int>> m_DuobaoChests = new Dictionary<long, HashSet<int>>();
+    // The wheel's two shops' goods, shop 0's first (goods, shop type, price in crystals, days, label); a draw
+    // earns these crystals in the shop of its wheel's type (0 bound diamonds, 1 diamonds); per role, the
+    // crystals held by shop type.
+    static readonly int[][] s_DuobaoShop = { new int[] { 10700001, 0, 50, 30, 0 }, new int[] { 30001, 0, 5, 7, 0 }, new int[] { 10001, 1, 5, 7, 0 } };
+    const int DUOBAO_CRYSTALS = 5;
+    Dictionary<long, Dictionary<int, int>> m_DuobaoCrystals = new Dictionary<long, Dictionary<int, int>>();
 
     void RegisterPart10()
     {
@@ -25,6 +31,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_STORE_OPEN] = OnDuobaoStore;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO] = OnDuobaoDraw;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_EXTRAITEM_GET] = OnDuobaoChest;
+        m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_STORE_BUY] = OnDuobaoBuy;
     }
 
     /// <summary>
@@ -88,7 +95,8 @@ public partial class CGameServer
     /// <summary>
     /// A draw of one or five (type, count), paid in diamonds (a bound-diamond draw too: no role has
     /// bound ones); one the role cannot pay is not made. Answer: type, luck, draws made, the slots
-    /// won (in turn round the wheel), slots owned (none). The slots' goods go to the bag for their days.
+    /// won (in turn round the wheel), slots owned (none). The slots' goods go to the bag for their days;
+    /// each draw earns crystals in the shop of the wheel's type.
     /// </summary>
     void OnDuobaoDraw(CServerLink link, List<object> units)
     {
@@ -111,6 +119,7 @@ public partial class CGameServer
             SendItem(link, DuobaoGoods(slot));
         }
         m_DuobaoDraws[link.UserID] = draws + num;
+        PerRole(m_DuobaoCrystals, link.UserID)[Arg(units, 1)] = Crystals(link.UserID, Arg(units, 1)) + num * DUOBAO_CRYSTALS;
         reply.Add(0);
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }
@@ -135,12 +144,41 @@ public partial class CGameServer
 
     /// <summary>
     /// The wheel's two shops: crystals held in each, goods count of each, then each good (goods,
-    /// type, price in crystals, days, label). Crystals come of draws; the role has drawn none.
+    /// type, price in crystals, days, label).
     /// </summary>
     void OnDuobaoStore(CServerLink link, List<object> units)
     {
-        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_STORE_ACK, 0, 0, 2, 1,
-            10700001, 0, 50, 30, 0, 30001, 0, 5, 7, 0, 10001, 1, 5, 7, 0));
+        List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_STORE_ACK, Crystals(link.UserID, 0), Crystals(link.UserID, 1),
+            System.Array.FindAll(s_DuobaoShop, g => 0 == g[1]).Length, System.Array.FindAll(s_DuobaoShop, g => 1 == g[1]).Length };
+        foreach (int[] good in s_DuobaoShop)
+        {
+            reply.AddRange(new object[] { good[0], good[1], good[2], good[3], good[4] });
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
+    }
+
+    int Crystals(long userID, int type)
+    {
+        return PerRole(m_DuobaoCrystals, userID).GetValueOrDefault(type);
+    }
+
+    /// <summary>
+    /// A shop's good bought (type, goods, count 1) with its crystals: it goes into the bag for its days,
+    /// with the item notice. Answer: the crystals held in each shop. A price above the crystals is
+    /// refused with a hint.
+    /// </summary>
+    void OnDuobaoBuy(CServerLink link, List<object> units)
+    {
+        int type = Arg(units, 1);
+        int[] good = System.Array.Find(s_DuobaoShop, g => g[1] == type && g[0] == Arg(units, 2));
+        if (null == good || Crystals(link.UserID, type) < good[2])
+        {
+            SendHint(link, "lottery_shop_lack");
+            return;
+        }
+        PerRole(m_DuobaoCrystals, link.UserID)[type] = Crystals(link.UserID, type) - good[2];
+        PayGoods(link, good[0], 1, good[3]);
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.SERVER_CUSTOMMSG_DUOBAO_STOREBUY_ACK, Crystals(link.UserID, 0), Crystals(link.UserID, 1)));
     }
 
     Dictionary<int, object> Card(long userID)

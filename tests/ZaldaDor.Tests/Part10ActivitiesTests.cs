@@ -380,9 +380,10 @@ public class Part10ActivitiesTests : IDisposable
 
     // The treasure wheel shows its fourteen goods; a draw the role cannot pay for (a new role has
     // no diamonds, the store never charges) is not made; with the diamonds of the first online
-    // award it is, and its prize shows; the wheel's shop opens on its first page.
+    // award it is, and its prize shows; the wheel's shop opens on its first page, with the crystals the draw earned,
+    // and a good bought there with them lands in the bag.
     [Fact]
-    public void LotteryDrawsWithAwardedDiamondsAndOpensItsShop()
+    public void LotteryDrawsWithAwardedDiamondsAndItsShopSellsForCrystals()
     {
         Open("p10lottery", Icons + "btn_Lottery", null);
         if (CWndController.GetInstance().ActivePage == enumPersonPage.PersonPage_LotterySelect)
@@ -408,6 +409,11 @@ public class Part10ActivitiesTests : IDisposable
         UICamera.Click(wheel.Find("SJSC").gameObject);
         DMListView shop = EngineHost.Find(Cam + "/wnd_LotteryShop/BAO/List").GetComponent<DMListView>();
         Assert.True(Frames(() => 1 == shop.GetCount()));
+        UILabel crystals = EngineHost.Find(Cam + "/wnd_LotteryShop/uiRootMin/neirong/yeqian/count").GetComponent<UILabel>();
+        Assert.True(Frames(() => "X5" == crystals.text));
+        int horns = CPropManager.GetInstance().GetPropAmount(10001);
+        UICamera.Click(shop.GetChild(0).transform.Find("Item/btn_buy").gameObject);
+        Assert.True(Frames(() => "X0" == crystals.text && horns + 1 == CPropManager.GetInstance().GetPropAmount(10001)));
     }
 
     // The fruit machine, opened from the lobby's lottery button, takes bets on its eight fruits; the
