@@ -140,7 +140,9 @@ public static partial class CScenesPart10
             "wnd_card/SubWnd_Main/editCard/XXPanel/btn_camera:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
             "wnd_card/SubWnd_Main/editCard/XXPanel/btn_camera:UIButtonMessage.functionName=OnClkPhotoDeviceCamera",
             "wnd_card/SubWnd_Main/editCard/XXPanel/btn_album:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
-            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_album:UIButtonMessage.functionName=OnClkPhotoDevicePhotoLib" },
+            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_album:UIButtonMessage.functionName=OnClkPhotoDevicePhotoLib",
+            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_cancel:UIButtonMessage.target=wnd_card/SubWnd_Main/editCard",
+            "wnd_card/SubWnd_Main/editCard/XXPanel/btn_cancel:UIButtonMessage.functionName=OnClkCanclePhotoDevice" },
             Button("wnd_card", "SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit", "OnClkEdit"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_FamilyPing", "OnClkPing"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_Follow", "OnClkFollow"),
@@ -156,6 +158,8 @@ public static partial class CScenesPart10
             Button("wnd_card/SubWnd_EditPhoto", "Panel/rootMin/btn_ok", "OnClkOK"),
             Button("wnd_card/SubWnd_EditPhoto", "Panel/rootMin/btn_rechoose", "OnClkRechoose"),
             Button("wnd_card/SubWnd_ViewPhoto", "Panel/anchorRight/rootMin/btn_cancel", "OnClkCancel"),
+            Button("wnd_card/SubWnd_ViewPhoto", "Panel/anchorRight/rootMin/btn_AsHead", "OnClkSetAsHead"),
+            Button("wnd_card/SubWnd_ViewPhoto", "Panel/anchorRight/rootMin/btn_Delete", "OnClkDelete"),
             Join(System.Linq.Enumerable.Range(0, 8).Select(i => Button("wnd_card/SubWnd_Main/viewCard", "panel1/wnd/infomation/album/photo" + i, "OnClkPhotoView" + i)).ToArray())));
         EngineHost.RegisterInactivePrefab("wnd_onlineaward", new string[] { "wnd_onlineaward:uiOnlineAward" }.Concat(
             System.Linq.Enumerable.SelectMany(new string[] { "0", "1", "2", "3", "4" }, i => Join(

@@ -21,6 +21,8 @@ public partial class CGameServer
         m_CustomHandlers[1011] = OnCardInfo;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_User_Card_RoomInfo] = OnCardRoomInfo;
         m_CustomHandlers[(int)enumClientOp.enumWndCtrl_SetCardInfo] = OnSetCardInfo;
+        // A photo set as the head (field 16) is one field set.
+        m_CustomHandlers[1012] = OnSetCardInfo;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_CONFIG] = OnDuobaoConfig;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_STORE_OPEN] = OnDuobaoStore;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO] = OnDuobaoDraw;

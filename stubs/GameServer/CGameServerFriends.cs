@@ -17,6 +17,7 @@ public partial class CGameServer
     {
         m_CustomHandlers[(int)CustomClient.CustomClient_Search_Target_Friend] = OnFriendSearch;
         m_CustomHandlers[(int)CustomClient.CustomClient_Add_Player_Focus] = OnFriendFollow;
+        m_CustomHandlers[(int)CustomClient.CustomClient_Delete_Friend] = OnFriendUnfollow;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Friends_List] = OnFriendList;
         m_CustomHandlers[(int)CustomClient.CustomClient_GET_USERINFO_SIMPLE] = OnUserInfoSimple;
         m_CustomHandlers[(int)CustomClient.CustomClient_Search_Near_Roles] = OnNearRoles;
@@ -116,6 +117,37 @@ public partial class CGameServer
                 List<object> push = new List<object> { (int)CustomServer.CustomServer_PUSH_ADD_FRIEND, mutual ? 1 : 3 };
                 push.AddRange(FriendRow(me));
                 l.Send(Msg(enumS2C.SERVER_CUSTOM).Units(push.ToArray()));
+            }
+        }
+    }
+
+    /// <summary>
+    /// Request: the server list type the role is on (1 friend, 2 focused), the role. The follow is
+    /// dropped. Answer: result (0 done, 1 the role is not followed), the list type, the role; the role,
+    /// when online, loses the follower from its fans (or its friends, where the follower now is focused).
+    /// </summary>
+    void OnFriendUnfollow(CServerLink link, List<object> units)
+    {
+        long target = units.Count > 2 && units[2] is long ? (long)units[2] : 0;
+        bool removed, mutual;
+        lock (this)
+        {
+            removed = PerRole(m_Follows, link.UserID).Remove(target);
+            mutual = Follows(target, link.UserID);
+        }
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_DELETE_FRIEND, removed ? 0 : 1, Arg(units, 1), target));
+        CAccount me = FindUser(link.UserID);
+        foreach (CServerLink l in m_Links.ToArray())
+        {
+            if (removed && l.UserID == target && null != me)
+            {
+                l.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_DELETE_FRIEND, 0, mutual ? 1 : 3, link.UserID));
+                if (mutual)
+                {
+                    List<object> push = new List<object> { (int)CustomServer.CustomServer_PUSH_ADD_FRIEND, 2 };
+                    push.AddRange(FriendRow(me));
+                    l.Send(Msg(enumS2C.SERVER_CUSTOM).Units(push.ToArray()));
+                }
             }
         }
     }

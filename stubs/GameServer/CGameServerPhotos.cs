@@ -15,6 +15,7 @@ public partial class CGameServer
     void RegisterPhotos()
     {
         m_CustomHandlers[1050] = OnPhotoUploaded;
+        m_CustomHandlers[(int)CustomClient.CustomClient_DELETE_PHOTO] = OnPhotoDelete;
     }
 
     List<long> PhotoIDs(long userID)
@@ -67,6 +68,19 @@ public partial class CGameServer
     void OnPhotoUploaded(CServerLink link, List<object> units)
     {
         SendPhotoList(link, units.Count > 1 && units[1] is long ? (long)units[1] : link.UserID, Arg(units, 2));
+    }
+
+    /// <summary>
+    /// Request: the photo, 1 for an idol's album. The photo leaves the role's album (one not in it is
+    /// left as it is). Answer: the role's photo list.
+    /// </summary>
+    void OnPhotoDelete(CServerLink link, List<object> units)
+    {
+        lock (this)
+        {
+            PhotoIDs(link.UserID).Remove(units.Count > 1 && units[1] is long ? (long)units[1] : 0);
+        }
+        SendPhotoList(link, link.UserID, Arg(units, 2));
     }
 
     // The photo list: idol flag, user, count, photo ids.

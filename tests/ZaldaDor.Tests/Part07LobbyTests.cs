@@ -609,4 +609,40 @@ public class Part07LobbyTests : IDisposable
         Click(card + "viewCard/panel1/wnd/infomation/album/photo0");
         Assert.True(Frames(1, () => EngineHost.Find(Cam + "/Wnd_Card/SubWnd_ViewPhoto/PhotoPanel/Wnd/item_PhotoTarget0").activeSelf));
     }
+
+    // Two photos uploaded (the source panel's cancel closes it first); the second set as the head is the card's
+    // head photo; the first deleted leaves one photo.
+    [Fact]
+    public void PhotoSetAsHeadAndDeleted()
+    {
+        m_Harness.EnterLobbyScene("p07head");
+        UseServer(m_Harness.m_Server);
+        new GameObject("GameController").AddComponent<CGameController>();
+        GameObject snap = new GameObject("uiCamera");
+        snap.AddComponent<CMonoSnapLib>();
+        snap.AddComponent<CMonoWWW>();
+        Click("wnd_Main/btn_card");
+        Frames(5);
+        const string card = "Wnd_Card/SubWnd_Main/editCard/", view = "Wnd_Card/SubWnd_ViewPhoto/Panel/anchorRight/rootMin/";
+        Click("Wnd_Card/SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit");
+        Click(card + "panel1/wndRoot/btn_photo");
+        Click(card + "XXPanel/btn_cancel");
+        Assert.False(EngineHost.Find(Cam + "/" + card + "XXPanel").activeSelf);
+        long id = IHelp.GetMainRole().GetUserId();
+        CPlayerPhotoLib lib = CPhotoManager.GetInstance().GetPlayerPhotoLib(EPhotoType.EPhotoType_Card, id);
+        for (int i = 1; i <= 2; i++)
+        {
+            Click(card + "panel1/wndRoot/btn_photo");
+            Click(card + "XXPanel/btn_camera");
+            Click("Wnd_Card/SubWnd_EditPhoto/Panel/rootMin/btn_ok");
+            Assert.True(Frames(0, () => i == lib.GetPhotoCount()));
+        }
+        Click(card + "panel1/wndRoot/album/photo1/btn_ShowPhoto");
+        Click(view + "btn_AsHead");
+        Assert.True(Frames(0, () => lib.GetPhotoID(1) == logicCardManager.GetInstance().AllocUserCard(id).GetLong(enumCardParams.enumCardParam_HeadPhotoID, 0)));
+        Click(view + "btn_cancel");
+        Click(card + "panel1/wndRoot/album/photo0/btn_ShowPhoto");
+        Click(view + "btn_Delete");
+        Assert.True(Frames(0, () => 1 == lib.GetPhotoCount()));
+    }
 }

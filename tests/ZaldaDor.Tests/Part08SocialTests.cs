@@ -321,6 +321,28 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => !Find(FriendRow + "SpriteIconcare1").activeSelf));
     }
 
+    // From the rows' menu (4th row): a friend removed leaves the Friends tab; a role unfollowed leaves the Focused
+    // tab and the role leaves its fans.
+    [Fact]
+    public void FriendRemovedAndRoleUnfollowed()
+    {
+        Friends("p08delA", "p08delB");
+        COtherRole c = Other("p08delC");
+        Click(FriendRow);
+        Click(MenuRow + "3");
+        Assert.True(Frames(1, () => null == EngineHost.Find(Cam + "/" + FriendRow)));
+        CDataArray follow = new CDataArray();
+        follow.Push((int)CustomClient.CustomClient_Add_Player_Focus);
+        follow.Push(c.UserID);
+        follow.Flush();
+        Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_Focus");
+        Assert.True(Frames(1, () => "p08delC" == EngineHost.Find(Cam + "/" + FriendRow + "labelName")?.GetComponent<UILabel>().text));
+        Click(FriendRow);
+        Click(MenuRow + "3");
+        Assert.True(Frames(1, () => null == EngineHost.Find(Cam + "/" + FriendRow)));
+        Assert.True(Frames(1, () => c.Got(CustomServer.CustomServer_DELETE_FRIEND, u => 3 == (int)u[2])));
+    }
+
     // Clicks OK on the message box the window opened.
     static void Accept()
     {
