@@ -583,12 +583,10 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => 1 == logicCardManager.GetInstance().GetUserCardInfo(id).GetPropPtr().GetInt(((int)enumCardParams.enumCardParam_TitleID).ToString(), 0)));
     }
 
-    // A photo is taken from the edit card (the phone's stand-in gives a blank picture), cropped and
-    // uploaded; the card's album shows it and a click on it opens it in the photo viewer.
-    [Fact]
-    public void PhotoTakenUploadedAndViewedOnTheCard()
+    // The lobby with the stand-in's web, the phone's picker and the uploader; the role's card opened.
+    void OpenOwnCard(string name)
     {
-        m_Harness.EnterLobbyScene("p07photo");
+        m_Harness.EnterLobbyScene(name);
         UseServer(m_Harness.m_Server);
         new GameObject("GameController").AddComponent<CGameController>();
         GameObject snap = new GameObject("uiCamera");
@@ -596,6 +594,14 @@ public class Part07LobbyTests : IDisposable
         snap.AddComponent<CMonoWWW>();
         Click("wnd_Main/btn_card");
         Frames(5);
+    }
+
+    // A photo is taken from the edit card (the phone's stand-in gives a blank picture), cropped and
+    // uploaded; the card's album shows it and a click on it opens it in the photo viewer.
+    [Fact]
+    public void PhotoTakenUploadedAndViewedOnTheCard()
+    {
+        OpenOwnCard("p07photo");
         const string card = "Wnd_Card/SubWnd_Main/";
         Click(card + "viewCard/panel1/wnd/subWndMine/btn_edit");
         Click(card + "editCard/panel1/wndRoot/btn_photo");
@@ -615,14 +621,7 @@ public class Part07LobbyTests : IDisposable
     [Fact]
     public void PhotoSetAsHeadAndDeleted()
     {
-        m_Harness.EnterLobbyScene("p07head");
-        UseServer(m_Harness.m_Server);
-        new GameObject("GameController").AddComponent<CGameController>();
-        GameObject snap = new GameObject("uiCamera");
-        snap.AddComponent<CMonoSnapLib>();
-        snap.AddComponent<CMonoWWW>();
-        Click("wnd_Main/btn_card");
-        Frames(5);
+        OpenOwnCard("p07head");
         const string card = "Wnd_Card/SubWnd_Main/editCard/", view = "Wnd_Card/SubWnd_ViewPhoto/Panel/anchorRight/rootMin/";
         Click("Wnd_Card/SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit");
         Click(card + "panel1/wndRoot/btn_photo");
