@@ -583,12 +583,10 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => 1 == logicCardManager.GetInstance().GetUserCardInfo(id).GetPropPtr().GetInt(((int)enumCardParams.enumCardParam_TitleID).ToString(), 0)));
     }
 
-    // A photo is taken from the edit card (the phone's stand-in gives a blank picture), cropped and
-    // uploaded; the card's album shows it and a click on it opens it in the photo viewer.
-    [Fact]
-    public void PhotoTakenUploadedAndViewedOnTheCard()
+    // The lobby with the stand-in's web, the phone's picker and the uploader; the role's card opened.
+    void OpenOwnCard(string name)
     {
-        m_Harness.EnterLobbyScene("p07photo");
+        m_Harness.EnterLobbyScene(name);
         UseServer(m_Harness.m_Server);
         new GameObject("GameController").AddComponent<CGameController>();
         GameObject snap = new GameObject("uiCamera");
@@ -596,6 +594,14 @@ public class Part07LobbyTests : IDisposable
         snap.AddComponent<CMonoWWW>();
         Click("wnd_Main/btn_card");
         Frames(5);
+    }
+
+    // A photo is taken from the edit card (the phone's stand-in gives a blank picture), cropped and
+    // uploaded; the card's album shows it and a click on it opens it in the photo viewer.
+    [Fact]
+    public void PhotoTakenUploadedAndViewedOnTheCard()
+    {
+        OpenOwnCard("p07photo");
         const string card = "Wnd_Card/SubWnd_Main/";
         Click(card + "viewCard/panel1/wnd/subWndMine/btn_edit");
         Click(card + "editCard/panel1/wndRoot/btn_photo");
@@ -608,5 +614,34 @@ public class Part07LobbyTests : IDisposable
         Assert.True(Frames(0, () => photo.activeSelf));
         Click(card + "viewCard/panel1/wnd/infomation/album/photo0");
         Assert.True(Frames(1, () => EngineHost.Find(Cam + "/Wnd_Card/SubWnd_ViewPhoto/PhotoPanel/Wnd/item_PhotoTarget0").activeSelf));
+    }
+
+    // Two photos uploaded (the source panel's cancel closes it first); the second set as the head is the card's
+    // head photo; the first deleted leaves one photo.
+    [Fact]
+    public void PhotoSetAsHeadAndDeleted()
+    {
+        OpenOwnCard("p07head");
+        const string card = "Wnd_Card/SubWnd_Main/editCard/", view = "Wnd_Card/SubWnd_ViewPhoto/Panel/anchorRight/rootMin/";
+        Click("Wnd_Card/SubWnd_Main/viewCard/panel1/wnd/subWndMine/btn_edit");
+        Click(card + "panel1/wndRoot/btn_photo");
+        Click(card + "XXPanel/btn_cancel");
+        Assert.False(EngineHost.Find(Cam + "/" + card + "XXPanel").activeSelf);
+        long id = IHelp.GetMainRole().GetUserId();
+        CPlayerPhotoLib lib = CPhotoManager.GetInstance().GetPlayerPhotoLib(EPhotoType.EPhotoType_Card, id);
+        for (int i = 1; i <= 2; i++)
+        {
+            Click(card + "panel1/wndRoot/btn_photo");
+            Click(card + "XXPanel/btn_camera");
+            Click("Wnd_Card/SubWnd_EditPhoto/Panel/rootMin/btn_ok");
+            Assert.True(Frames(0, () => i == lib.GetPhotoCount()));
+        }
+        Click(card + "panel1/wndRoot/album/photo1/btn_ShowPhoto");
+        Click(view + "btn_AsHead");
+        Assert.True(Frames(0, () => lib.GetPhotoID(1) == logicCardManager.GetInstance().AllocUserCard(id).GetLong(enumCardParams.enumCardParam_HeadPhotoID, 0)));
+        Click(view + "btn_cancel");
+        Click(card + "panel1/wndRoot/album/photo0/btn_ShowPhoto");
+        Click(view + "btn_Delete");
+        Assert.True(Frames(0, () => 1 == lib.GetPhotoCount()));
     }
 }
