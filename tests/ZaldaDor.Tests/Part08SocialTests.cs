@@ -499,9 +499,11 @@ public class Part08SocialTests : IDisposable
         Click(Room + "Right/Buttons/2001");
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Profess/Panel/Buttom/PanelList/Controler/item1")));
         Assert.Equal("p08professA cheers for p08professB and p08professC.", Find("wnd_Profess/Panel/Buttom/PanelList/Controler/item1/Label").GetComponent<UILabel>().text);
-        // The onlooker leaves the room: B's gift reaches C, and opens no window on the role.
+        // The onlooker leaves the room (the stand-in has taken it once the role is back in the lobby's net
+        // state): B's gift reaches C, and opens no window on the role.
         Click(Room + "uiRoot/btn_close");
         Accept();
+        Assert.True(Frames(1, () => enumNetState.enumNetStateLogonLobby == m_Harness.m_Net.GetNetState()));
         b.Custom((int)CustomClient.CustomClient_REQUEST_LOVERS_DECLARATION, 1, 1, c.UserID);
         Assert.True(Frames(1, () => c.Got(CustomServer.CustomServer_LOVERS_DECLARATION_ACK, u => "p08professB gives p08professC a rose.".Equals(u[1]))));
         Frames(20);
