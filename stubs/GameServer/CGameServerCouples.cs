@@ -71,9 +71,6 @@ public partial class CGameServer
         m_Handlers[(short)enumC2S.CLIENT_ENTRY_MARRYROOM] = OnEntryMarryRoom;
         m_CustomHandlers[(int)CustomClient.CustomClient_Invite_JoinIn_Guild] = OnGuildInvite;
         m_CustomHandlers[(int)CustomClient.CustomClient_Ack_Invite_JoinIn_Guild] = OnGuildInviteAck;
-        // Founding a guild here takes no gold, any level and a name of up to 14 characters.
-        m_CustomHandlers[(int)CustomClient.CustomClient_Get_Create_Guild_Condition] = (link, units) =>
-            link.Send(Custom((int)CustomServer.CustomServer_CREATE_GUILD_CONDITON, 0, 1, 14));
         // The role is no member: time left 0, the diamond prices of the three levels (a member's, then
         // a trial member's, each), no upgrade times, no gift state.
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_MEMBER] = (link, units) =>
@@ -370,7 +367,6 @@ public partial class CGameServer
         if (0 == result)
         {
             LeaveRoom(link.UserID);
-            m_MarryRooms.ForEach(x => x.Guests.Remove(link.UserID));
             room.Guests.Add(link.UserID);
         }
         link.Send(Msg(enumS2C.SERVER_ENTRY_ROOM).Int(result));

@@ -465,8 +465,8 @@ public partial class CGameServer
         }
     }
 
-    // A player back in the lobby (or whose link closed) leaves its room; the host's seat passes to the
-    // next member; an empty room closes.
+    // A player back in the lobby (or whose link closed) leaves its room and the wedding room it is a guest
+    // of; the host's seat passes to the next member; an empty room closes.
     void LeaveRoom(long userID)
     {
         // A role that leaves its scene (or link) is no longer shown the professions it was shown.
@@ -495,6 +495,7 @@ public partial class CGameServer
                 }
             }
             m_Rooms.RemoveAll(x => 0 == x.Members.Count);
+            m_MarryRooms.ForEach(x => x.Guests.Remove(userID));
         }
     }
 
