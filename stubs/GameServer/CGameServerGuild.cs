@@ -14,7 +14,7 @@ public partial class CGameServer
         public string Owner;
         public int District;
         public string CreateDate;
-        // The president's signature and notice (917, 910), sent in the base info.
+        // The signature and notice (917, 910) the president or a vice president saved, sent in the base info.
         public string Signature = "", Notice = "";
         public List<long> Members = new List<long>();
         // The members the president made vice presidents.
@@ -54,9 +54,9 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_Open_Requst_JoninIn_List] = OnGuildJoinRequests;
         m_CustomHandlers[(int)CustomClient.CustomClient_Dissolve_Self_Guild] = (link, units) => OnGuildDissolve(link, true);
         m_CustomHandlers[(int)CustomClient.CustomClient_Cancel_Dissolve_Self_Guild] = (link, units) => OnGuildDissolve(link, false);
-        // What founding needs: gold, level, name length. Here it is free, from level 1, any length (0).
+        // What founding needs: gold, level, name length. Here it is free, from level 1, up to 14 characters.
         m_CustomHandlers[(int)CustomClient.CustomClient_Get_Create_Guild_Condition] = (link, units) =>
-            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CREATE_GUILD_CONDITON, 0, 1, 0));
+            link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CREATE_GUILD_CONDITON, 0, 1, 14));
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_Create_Guild] = OnGuildCreate;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_JoinIn_Guild] = OnGuildApply;
         m_CustomHandlers[(int)CustomClient.CustomClient_Process_JoinIn_Request] = OnGuildProcessApply;

@@ -88,7 +88,7 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// The president hands the guild on to a member, taking the member's duty. Request: member.
+    /// The president hands the guild on to a member and becomes a member. Request: member.
     /// Answer to both: result (0 done, 1 refused), member.
     /// </summary>
     void OnGuildTransfer(CServerLink link, List<object> units)

@@ -98,7 +98,18 @@ public partial class CGameServer
     {
         m_CustomHandlers[(int)CustomClient.CustomClient_REQUEST_SHOP_DATA] = OnShopPage;
         m_CustomHandlers[(int)CustomClient.CustomClient_SPECIAL_STORE_ITEM] = (link, units) => SendSpecialPage(link, Arg(units, 1));
-        m_CustomHandlers[(int)CustomClient.CustomClient_BUY_SHOP_ITEM] = OnShopBuy;
+        // A buy of several goods names no page but -1.
+        m_CustomHandlers[(int)CustomClient.CustomClient_BUY_SHOP_ITEM] = (link, units) =>
+        {
+            if (-1 == Arg(units, 1))
+            {
+                OnBuyMany(link, units);
+            }
+            else
+            {
+                OnShopBuy(link, units);
+            }
+        };
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_BrandStore_Info] = OnShopPage;
         m_CustomHandlers[(int)CustomClient.CustomClient_GROUP_BUYING_DATA] = OnGroupBuying;
         m_CustomHandlers[(int)CustomClient.CustomClient_GET_RENEW_ITEM_PRICE] = OnRenewPrice;

@@ -16,18 +16,6 @@ public partial class CGameServer
     void RegisterLobby()
     {
         m_CustomHandlers[(int)CustomClient.CustomClient_Change_Name] = OnChangeName;
-        // A buy of several goods names no page but -1.
-        m_CustomHandlers[(int)CustomClient.CustomClient_BUY_SHOP_ITEM] = (link, units) =>
-        {
-            if (-1 == Arg(units, 1))
-            {
-                OnBuyMany(link, units);
-            }
-            else
-            {
-                OnShopBuy(link, units);
-            }
-        };
         m_CustomHandlers[(int)CustomClient.CustomClient_WARE_ITEM_EQUIP] = OnWearToggle;
         m_CustomHandlers[(int)CustomClient.CustomClient__RESPONSE_PLAYER_EQUIP_INFO] = OnAvatarInfo;
         m_CustomHandlers[(int)CustomClient.CustomClient_GIVE_ITEM] = OnGiveItem;
