@@ -382,6 +382,21 @@ public partial class CGameServer
                 CAccount acc = FindUser(guest);
                 link.Send(Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(guest).Short(1).Int(0), "Name", acc.Name ?? "", "Sex", (int)acc.Sex, "RoomId", room.ID));
             }
+            // The roles already in the room see the new one and the new count.
+            CAccount entered = FindUser(link.UserID);
+            SendToGuests(room, Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(link.UserID).Short(1).Int(0), "Name", entered.Name ?? "", "Sex", (int)entered.Sex, "RoomId", room.ID), link.UserID);
+            SendToGuests(room, Props(Msg(enumS2C.SERVER_SCENE_PROPERTY), "WatchNum", room.Guests.Count), link.UserID);
+        }
+    }
+
+    void SendToGuests(CMarryRoom room, CWireWriter msg, long skip = 0)
+    {
+        foreach (long guest in room.Guests.ToArray())
+        {
+            if (guest != skip)
+            {
+                SendTo(guest, msg);
+            }
         }
     }
 

@@ -84,7 +84,8 @@ public partial class CGameServer
         int id = null != room ? room.ID : null != wedding ? wedding.ID : 0;
         foreach (CServerLink other in m_Links.ToArray())
         {
-            if (0 != id && units.Contains(other.UserID) && null != FindUser(other.UserID)?.Name && null == RoomOf(other.UserID))
+            if (0 != id && units.Contains(other.UserID) && null != FindUser(other.UserID)?.Name && null == RoomOf(other.UserID)
+                && !m_MarryRooms.Exists(x => x.Guests.Contains(other.UserID)))
             {
                 m_RoomInvites.Add((other.UserID, id));
                 other.Send(Custom((int)CustomServer.CustomServer_GetInvitePlayGame, link.UserID, FindUser(link.UserID).Name ?? "",
@@ -103,7 +104,8 @@ public partial class CGameServer
         foreach (CServerLink other in m_Links.ToArray())
         {
             CAccount acc = FindUser(other.UserID);
-            if (other.UserID != link.UserID && null != acc && null != acc.Name && null == RoomOf(other.UserID) && !reply.Contains(other.UserID))
+            if (other.UserID != link.UserID && null != acc && null != acc.Name && null == RoomOf(other.UserID) && !reply.Contains(other.UserID)
+                && !m_MarryRooms.Exists(x => x.Guests.Contains(other.UserID)))
             {
                 reply.AddRange(FriendRow(acc));
                 reply[1] = (int)reply[1] + 1;
@@ -529,7 +531,11 @@ public partial class CGameServer
                 }
             }
             m_Rooms.RemoveAll(x => 0 == x.Members.Count);
-            m_MarryRooms.ForEach(x => x.Guests.Remove(userID));
+            foreach (CMarryRoom wedding in m_MarryRooms.FindAll(x => x.Guests.Remove(userID)))
+            {
+                SendToGuests(wedding, Msg(enumS2C.SERVER_REMOVE_OBJECT).Long(userID));
+                SendToGuests(wedding, Props(Msg(enumS2C.SERVER_SCENE_PROPERTY), "WatchNum", wedding.Guests.Count));
+            }
         }
     }
 
