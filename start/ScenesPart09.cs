@@ -94,6 +94,9 @@ public static class CScenesPart09
             Buttons("activeItem", "activeItem/Item:OnClickItem")));
         EngineHost.RegisterInactivePrefab("wnd_ChooseSong", Join(new string[] { "wnd_ChooseSong:uiSongList", "wnd_ChooseSong/details:uiSongDetail" },
             List("wnd_ChooseSong/chooseSongs/listPanel/songList", "songRow"),
+            // The song tabs (all, hot, new, the three areas) and the song's levels (easy, normal, hard).
+            Buttons("wnd_ChooseSong", System.Array.ConvertAll(new int[] { 0, 1, 2, 3, 4, 5 }, i => "wnd_ChooseSong/chooseSongs/listPanel/panelItem/root/catalogue_" + i + ":OnSelectMainType")),
+            Buttons("wnd_ChooseSong/details", System.Array.ConvertAll(new string[] { "Easy", "Normal", "Hard" }, l => "wnd_ChooseSong/details/uiRootMin/root/rootDifficulty/" + l + ":OnSwitchDiffcult")),
             Buttons("wnd_ChooseSong/details", "wnd_ChooseSong/details/uiRootMin/root/btnOK:OnConfirm")));
         EngineHost.RegisterInactivePrefab("songRow", Join(new string[] { "songRow:uiSongRow", "songRow:DMListViewItem" },
             Song("songRow/cd/cd1"), Song("songRow/cd/cd2"), Song("songRow/cd/cd3"), Song("songRow/cd/cd4")));

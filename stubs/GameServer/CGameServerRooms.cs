@@ -180,14 +180,14 @@ public partial class CGameServer
         }
     }
 
-    // The waiting room's scene (player, scene, level, main type, seats), its properties, then
-    // each member to the newcomer and the newcomer to the others.
+    // The waiting room's scene (player, scene, level, main type, seats), its properties (its song levels: easy only in a
+    // newcomer room), then each member to the newcomer and the newcomer to the others.
     void SendRoomScene(CServerLink link, CRoomState room)
     {
         link.Send(Msg(enumS2C.SERVER_ENTRY_SCENE).Long(link.UserID).Int(room.SceneModel).Int(room.RoomType).Int(room.MainType).Int(ROOM_MAX_MEMBERS));
         link.Send(Props(Msg(enumS2C.SERVER_SCENE_PROPERTY), "RoomName", room.Name, "RoomPwd", room.Password ?? "", "RoomHost", room.Host,
-            "RoomMainType", room.MainType, "RoomLvType", room.RoomType, "MusicId", room.MusicId, "MusicLevel", room.MusicLevel,
-            "StageModel", room.StageModel, "PlayMode", room.PlayMode, "KeyMode", room.KeyMode, "State", room.State));
+            "RoomMainType", room.MainType, "RoomLvType", (int)(ROOM_ONLY_EASY == room.RoomType ? enumSongLvType.ONLY_EASY : enumSongLvType.NORMAL_AND_EASY),
+            "MusicId", room.MusicId, "MusicLevel", room.MusicLevel, "StageModel", room.StageModel, "PlayMode", room.PlayMode, "KeyMode", room.KeyMode, "State", room.State));
         foreach (long id in room.Members.ToArray())
         {
             link.Send(MemberObject(room, id));
@@ -328,8 +328,8 @@ public partial class CGameServer
         SendToRoom(room, w);
     }
 
-    // The songs of a random range in the client's song list (text/musicCfg), as its song window groups them; the stand-in
-    // keeps no hot list, so hot is all.
+    // The songs of a random range in the client's song list (text/musicCfg), as its song window groups them; hot is all
+    // (the hot song the client drew is one of them).
     static List<int> RangeSongs(int range)
     {
         List<int> songs = new List<int>();

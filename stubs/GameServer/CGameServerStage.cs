@@ -19,6 +19,12 @@ public partial class CGameServer
     }
 
     Dictionary<CRoomState, CDance> m_Dances = new Dictionary<CRoomState, CDance>();
+    // The song of each room's dance to its end (their count is the hot list's and the scores' version), and each role's
+    // best total per song and level.
+    List<int> m_DancedSongs = new List<int>();
+    Dictionary<(long, int, int), int> m_BestScores = new Dictionary<(long, int, int), int>();
+    // The top rows the song window shows.
+    const int SONG_TOP_ROWS = 3;
 
     void RegisterStage()
     {
@@ -26,6 +32,45 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_MusicSectionResult] = OnSectionScore;
         m_CustomHandlers[(int)CustomClient.CustomClient_MusicSectionResult_EN] = OnSectionScore;
         m_CustomHandlers[(int)CustomClient.CLIENT_CUSTOMMSG_BROADCAST_MSG] = OnDanceBroadcast;
+        m_CustomHandlers[(int)CustomClient.CustomClient_GET_HOT_MUSIC_TOP_LIST] = OnHotSongs;
+        m_CustomHandlers[(int)CustomClient.CustomClient_GET_PLAYER_DANCE_MAX_SCORE] = OnMyBestScore;
+        m_CustomHandlers[(int)CustomClient.CustomClient_GET_DANCE_SCORE_LIST] = OnTopScores;
+    }
+
+    /// <summary>
+    /// The song window's hot list (1015: the version the client holds): 1045, the version, then the songs rooms have danced
+    /// to their end, most danced first (first danced first among equals).
+    /// </summary>
+    void OnHotSongs(CServerLink link, List<object> units)
+    {
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_TOP_LIST_HOT_MUSIC, m_DancedSongs.Count };
+        reply.AddRange(m_DancedSongs.GroupBy(x => x).OrderByDescending(g => g.Count()).Select(g => (object)g.Key));
+        link.Send(Custom(reply.ToArray()));
+    }
+
+    // The role's best at a song's level (1501: song, level): 1501, the song, the level and the score (0 before one).
+    void OnMyBestScore(CServerLink link, List<object> units)
+    {
+        link.Send(Custom((int)CustomServer.CustomServer_GET_PLAYER_MAX_SCORE, Arg(units, 1), Arg(units, 2),
+            m_BestScores.GetValueOrDefault((link.UserID, Arg(units, 1), Arg(units, 2)))));
+    }
+
+    /// <summary>
+    /// A song level's top rows (1500: version, song, level): 1500, the version, song, level, count, then each row's role id,
+    /// name, sex, VIP level (none is VIP here) and best score; best first (first come first among equals).
+    /// </summary>
+    void OnTopScores(CServerLink link, List<object> units)
+    {
+        int song = Arg(units, 2), level = Arg(units, 3);
+        List<KeyValuePair<(long, int, int), int>> rows = m_BestScores.Where(x => song == x.Key.Item2 && level == x.Key.Item3)
+            .OrderByDescending(x => x.Value).Take(SONG_TOP_ROWS).ToList();
+        List<object> reply = new List<object> { (int)CustomServer.CustomServer_GET_DANCE_SCORE_LIST, m_DancedSongs.Count, song, level, rows.Count };
+        foreach (KeyValuePair<(long, int, int), int> row in rows)
+        {
+            CAccount acc = FindUser(row.Key.Item1);
+            reply.AddRange(new object[] { acc.UserID, acc.Name, (int)acc.Sex, 0, row.Value });
+        }
+        link.Send(Custom(reply.ToArray()));
     }
 
     /// <summary>
@@ -76,7 +121,8 @@ public partial class CGameServer
     /// <summary>
     /// A member's section result (index, score, perfect, cool, hit, miss, combo, max combo). Once every
     /// member has sent it: each one's judge counts, section score and sections won so far; after the
-    /// song's last section, each one's total, sections won and best combo, then the earnings (the song's experience).
+    /// song's last section, each one's total, sections won and best combo, then the earnings (the song's experience); the song
+    /// and each one's best at its level are kept.
     /// </summary>
     void OnSectionScore(CServerLink link, List<object> units)
     {
@@ -131,7 +177,12 @@ public partial class CGameServer
             totals[m] = dance.Scores[m].FindAll(x => 0 < x).Sum();
             end.AddRange(new object[] { m, totals[m], dance.Wins.ContainsKey(m) ? dance.Wins[m] : 0, dance.MaxCombo[m] });
             FindUser(m).Score += totals[m];
+            if (totals[m] > m_BestScores.GetValueOrDefault((m, room.MusicId, room.MusicLevel)))
+            {
+                m_BestScores[(m, room.MusicId, room.MusicLevel)] = totals[m];
+            }
         }
+        m_DancedSongs.Add(room.MusicId);
         end.AddRange(new object[] { SONG_EXPERIENCE, 0, 0, 0 });
         m_Dances.Remove(room);
         // An arena's ladder result goes first: the result window that the song's end opens reads it.

@@ -183,6 +183,94 @@ public class Part09RoomsTests : IDisposable
         Frames(20);
     }
 
+    const string Songs = "wnd_ChooseSong/chooseSongs/listPanel/", Detail = "wnd_ChooseSong/details/uiRootMin/root/";
+
+    // The player opens a room of the hall's tab (btn_newplayer, btn_common) and its song window.
+    static void OpenRoomsSongs(string tab)
+    {
+        Click("wnd_Main/btn_createRoom");
+        // Another tab is taken a second after the list's last request.
+        System.Threading.Thread.Sleep(1000);
+        Click("wnd_CreateRoom/Panel/PageGroup/uiRootMin/anchorRight/PageGroup/" + tab);
+        Click(Hall + "rommList/btn_create");
+        Type(Hall + "createRoom/uiRootMin/createBox/input_name/Label", "Song Hall");
+        Click(Hall + "createRoom/uiRootMin/createBox/btn_ok");
+        Assert.True(Frames(1, () => InLevel("waitingroom")));
+        Frames(5);
+        Click(Room + "anchorTop/btnChooseMusic");
+        Frames(20);
+    }
+
+    // Another player dances SONG alone in a room of its own, to its end: each of the four sections scores SCORE.
+    static void DanceAlone(COtherRole dancer, int song, int score)
+    {
+        dancer.Link.Send(new CWireWriter((short)enumC2S.CLIENT_CREATE_ROOM).Int(2000).Int(0).Int((int)CRoomMananger.RoomType.RoomType_Common)
+            .Int(0).Int(0).Str("Dance Hall").Str(""));
+        dancer.Custom((int)CustomClient.CustomClient_CHANGE_ROOM_INFO, 2, song, 1, 0, 0);
+        dancer.Custom((int)CustomClient.CustomClient_START_DANCE_MANUAL);
+        for (int section = 0; section < 4; ++section)
+        {
+            dancer.Custom((int)CustomClient.CustomClient_MusicSectionResult, section, score, 1, 0, 0, 0, 1, 1);
+        }
+        Assert.True(dancer.Has((int)CustomServer.CustomServer_MusicEndResult));
+    }
+
+    // Rooms dance 103, then 102 twice: the song window's hot tab lights and lists the songs danced, most danced first.
+    [Fact]
+    public void SongWindowsHotTabListsTheSongsRoomsDanced()
+    {
+        DanceAlone(Other("p09first"), 103, 0);
+        DanceAlone(Other("p09second"), 102, 0);
+        DanceAlone(Other("p09third"), 102, 0);
+        m_Harness.EnterLobbyScene("p09tabs");
+        OpenRoomsSongs("btn_newplayer");
+        Click(Songs + "panelItem/root/catalogue_1");
+        const string Row = Cam + "/" + Songs + "songList/Controler/item0/cd/";
+        Assert.True(Frames(1, () => "Night Beat" == EngineHost.Find(Row + "cd2/root/SongName")?.GetComponent<UILabel>().text));
+        Assert.Equal("Fast Lane", EngineHost.Find(Row + "cd3/root/SongName").GetComponent<UILabel>().text);
+        Assert.False(EngineHost.Find(Row + "cd4").activeSelf);
+        Assert.True(EngineHost.Find(Cam + "/" + Songs + "panelItem/root/catalogue_1/root/1").activeSelf);
+    }
+
+    // In a common room the song window's Hard is chosen and confirmed: the stage plays song 101's hard keys.
+    [Fact]
+    public void CommonRoomDancesTheHardSongChosen()
+    {
+        m_Harness.EnterLobbyScene("p09hard");
+        OpenRoomsSongs("btn_common");
+        Click(Songs + "songList/Controler/item0/cd/cd2");
+        Click(Detail + "rootDifficulty/Hard");
+        Click(Detail + "btnOK");
+        Assert.True(Frames(1, () => 2 == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("MusicLevel", -1)));
+        Click(Room + "anchorRB/Btn_Start");
+        Assert.True(Frames(1, () => InLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
+        Assert.True(IHelp.GetMovieSystem().GetSequence(ZaldaDor.Framework.Movie.MovieSeqKey.SEQ_BEATKEY_HARD).IsEnable());
+    }
+
+    // Another role scores 700 at song 101, the player 530 (its dance from the room): back in the room, the song window shows
+    // the player's best and the top rows, best first.
+    [Fact]
+    public void SongWindowShowsMyBestAndTheTopScores()
+    {
+        DanceAlone(Other("p09best"), 101, 175);
+        m_Harness.EnterLobbyScene("p09scorer");
+        OpenRoomsSongs("btn_common");
+        Click(Room + "anchorRB/Btn_Start");
+        Part05DanceTests.DanceToTheResult(m_Harness);
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
+        CDataArray next = new CDataArray();
+        next.Push(101);
+        next.Flush();
+        Assert.True(Frames(1, () => InLevel("waitingroom")));
+        Frames(5);
+        Click(Room + "anchorTop/btnChooseMusic");
+        Frames(20);
+        Click(Songs + "songList/Controler/item0/cd/cd2");
+        Assert.True(Frames(1, () => EngineHost.Find(Cam + "/" + Detail + "right/list2").activeSelf));
+        Assert.Equal(new[] { "530", "p09best", "700", "p09scorer", "530" }, Array.ConvertAll(new[] { "listme/Label_name", "list1/name", "list1/score",
+            "list2/name", "list2/score" }, p => EngineHost.Find(Cam + "/" + Detail + "right/" + p).GetComponent<UILabel>().text));
+    }
+
     // Another player creates a locked room of that name and password.
     COtherRole LockedRoomOf(string name, string title, string password)
     {
