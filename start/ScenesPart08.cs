@@ -164,9 +164,12 @@ public static class CScenesPart08
                 "LogicRoot:uiMarryRoomReturn", Wedding + ":uiMarryRoom", Cam + "/chatShortcut:uiChatShortcut", "UI Root:DMUIContainer" },
             Scripts("LogicRoot", "CMarriageCtrl", "StoryBoard=LogicRoot/StoryBoard", "CameraUI=" + Cam, "Camera3D=Scene3D/Camera"),
             Buttons(Wedding, RB + "Btn_Start:OnStartMarry", RB + "Btn_Bless:OnBless", RB + "Btn_invite:OnClkShowInvite", RB + "Btn_Joyful:OnClickShowCandy",
-                "ShortcutMenu/anchorTR/btn_Bag:OpenBag", "ShortcutMenu/anchorTR/btn_Shop:OpenShop", "MainUI/uiRootMin/anchorTL/btn_return:OnClick"),
+                "ShortcutMenu/anchorTR/btn_Bag:OpenBag", "ShortcutMenu/anchorTR/btn_Shop:OpenShop", "MainUI/uiRootMin/anchorTL/btn_return:OnClick",
+                "bagAndShopPanel/uiRootMin/anchorLT/btn_return:CloseBagOrShop"),
             // UI Root holds no LogicRoot (the room's look-up under it finds none and takes the scene's, as in the game).
-            new[] { "LogicRoot/StoryBoard:CStoryBoard", "LogicRoot/StoryBoard:GameObject.activeSelf=false", "UI Root:Transform.childCount=0" }));
+            // The bag and shop's panel (its return) is saved hidden: the room's bag or shop shows it.
+            new[] { "LogicRoot/StoryBoard:CStoryBoard", "LogicRoot/StoryBoard:GameObject.activeSelf=false", "UI Root:Transform.childCount=0",
+                Wedding + "/bagAndShopPanel:GameObject.activeSelf=false" }));
         const string Mail = "Panel/uiRootMin/anchorRight/wnd_Main/";
         EngineHost.RegisterInactivePrefab("wnd_Message", Join(Scripts("wnd_Message", "ScenePersonalWndMessage"),
             Buttons("wnd_Message", Mail + "btnSystemMsg:OnOpenSystemMsgProc", Mail + "btnPlayerMsg:OnOpenPlayerMsgProc", "Panel/uiRootMin/anchorLT/btn_return:OnClkReturn"),

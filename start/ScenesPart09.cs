@@ -25,7 +25,10 @@ public static class CScenesPart09
                 Main + "/anchorTR/btnRoomSetting:OnClkShowRoomSetting", Main + "/anchorTop/btnChooseMusic:OnClkChooseMusic",
                 Main + "/anchorTop/btnChooseScene:OnClkChooseScene", Main + "/anchorTop/btnChooseMode:OnClkChooseMode",
                 Main + "/anchorTR/btnInvite:OnClkShowInvite", Main + "/anchorRB/rootHeart/Btn_Red:OnClkChooseHeartRed",
-                Main + "/anchorRB/rootHeart/Btn_Blue:OnClkChooseHeartBlue"),
+                Main + "/anchorRB/rootHeart/Btn_Blue:OnClkChooseHeartBlue", Room + "/ShortcutMenu/anchorTR/btn_Bag:OpenBag", Room + "/ShortcutMenu/anchorTR/btn_Shop:OpenShop",
+                Room + "/ShopBagPanel/uiRootMin/anchorLT/btn_return:CloseBagOrShop"),
+            // The bag and shop's panel (its return), saved hidden: the room's bag or shop shows it.
+            new string[] { Room + "/ShopBagPanel:GameObject.activeSelf=false" },
             Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback", Chat + "/root/Btn_ChooseMsg:OnClickCallback", Chat + "/root/Btn_Emoticons:OnClickCallback",
                 Chat + "/root/Btn_Chat:OnClickCallback"),
             new string[] { Cam + "/chatShortcut:uiChatShortcut" }, // the pop-up of a new world line or private message (Part 08)

@@ -215,20 +215,34 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: paid, item, count. The count is taken from the item; one used up leaves the bag.
-    /// Answer: the item as it is now or its deletion, then the result (0 used, 1 not enough).
+    /// Answer: the item as it is now or its deletion (a dance prop's uses left too), then the result (0 used, 1 not enough).
     /// </summary>
     void OnItemUse(CServerLink link, List<object> units)
     {
         int serverID = Arg(units, 2);
         int count = Arg(units, 3);
         int configID = FindItem(link.UserID, serverID);
-        bool bUsed = 0 != configID && count > 0 && count <= Owned(link.UserID, configID);
+        int danceProp = System.Array.IndexOf(s_DanceProps, configID);
+        CAccount acc = FindUser(link.UserID);
+        bool bUsed = 0 != configID && count > 0 && count <= Owned(link.UserID, configID) && (danceProp < 0 || count <= acc.DancePropUses[danceProp]);
         if (bUsed)
         {
             TakeFromBag(link, configID, count);
         }
+        if (bUsed && danceProp >= 0)
+        {
+            acc.DancePropUses[danceProp] -= count;
+            link.Send(Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID), s_DancePropUses[danceProp], acc.DancePropUses[danceProp]));
+        }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_ITEM_EQUIP_RESULT, bUsed ? 0 : 1));
     }
+
+    // The dance props (a Small Horn turns a miss into a hit, a Double Experience Card a cool into a perfect, and 10004) and
+    // the role properties that cap their uses (CPropEquipManager): the stand-in's rule is DANCE_PROP_USES uses of each
+    // a role, lowered as each use comes in; a use past them is refused.
+    static readonly int[] s_DanceProps = { 10001, 10002, 10004 };
+    static readonly string[] s_DancePropUses = { "RemainHitCount", "RemainPerfCount", "RemainExpCount" };
+    const int DANCE_PROP_USES = 10;
 
     // The gold a recycled item pays each: the unit price ScenePersonalPkgItem.OnClickRecycle gives
     // the amount page (the same 100 for every item).

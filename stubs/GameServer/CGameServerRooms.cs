@@ -55,6 +55,7 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_CHANGE_ROOM_INFO] = OnChangeRoomInfo;
         m_CustomHandlers[(int)CustomClient.CustomClient_KICKOUT_PLAYER] = OnKickOut;
         m_CustomHandlers[(int)MESSAGE_TYPE.MSG_REQUEST_CHANGESTATE] = OnChangeReadyState;
+        m_CustomHandlers[(int)CustomClient.CustomClient_CUSTOMMSG_BUSY_CTRL] = OnBusyState;
         m_CustomHandlers[(int)CustomClient.CustomClient_START_DANCE_MANUAL] = OnStartDance;
         m_CustomHandlers[1094] = OnChooseTeam;
         m_CustomHandlers[(int)CustomClient.CustomClient_RestartGame] = OnContinueRoom;
@@ -386,6 +387,13 @@ public partial class CGameServer
             room.Ready.Add(link.UserID);
         }
         SendToRoom(room, Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID), "ReadyState", (int)units[1]));
+    }
+
+    // A role's busy state (2009: the state, the operation; the rooms' shop 1 and bag 2 opened, 3 when closed): allowed, 1510
+    // (1, the state, the operation).
+    void OnBusyState(CServerLink link, List<object> units)
+    {
+        link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_BUSY_STATEINFO, 1, Arg(units, 1), Arg(units, 2)));
     }
 
     // A member's heart-mode team (1 red, 2 blue) and its seat, to every member: the stage's heart cards seat blue on even

@@ -267,14 +267,7 @@ namespace ZaldaDor.Tests
                     Click("wnd_ChooseMode/uiRootMin/anchorCenter/PaopaoModel/" + mode, 2);
                     Click("wnd_ChooseMode/uiRootMin/btnOK", 20);
                 }
-                Click(Room + "anchorTop/btnChooseMusic");
-                const string Song = "wnd_ChooseSong/chooseSongs/listPanel/songList/Controler/item0/cd/cd2";
-                Frames(() => null != EngineHost.Find(Cam + Song + "/root/SongName") && "First Step" == EngineHost.Find(Cam + Song + "/root/SongName").GetComponent<UILabel>().text);
-                Click(Song, 10);
-                Click("wnd_ChooseSong/details/uiRootMin/root/btnOK", 20);
-                Assert.True(Frames(() => 101 == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("MusicId", 0)));
-                Click(Room + "anchorRB/Btn_Start");
-                DanceToTheResult(h);
+                StartFirstStep(h);
 
                 Transform row = EngineHost.Find("DanceScoreRoot/score/role0").transform;
                 Assert.Equal("Dancer", row.Find("root/LabelName").GetComponent<UILabel>().text);
@@ -286,6 +279,41 @@ namespace ZaldaDor.Tests
                 Assert.Equal("First Step", EngineHost.Find("DanceScoreRoot/score/Label Song").GetComponent<UILabel>().text);
                 Assert.False(EngineHost.Find("DanceScoreRoot/score/role1").activeSelf);
                 Assert.Equal("+100 ", EngineHost.Find("DanceScoreRoot/score/earnings/exp/Label exp").GetComponent<UILabel>().text);
+            }
+        }
+
+        // The host picks song 101 in the song window and starts it, danced as the short-song test taps it.
+        static void StartFirstStep(CNetHarness h)
+        {
+            Click(Room + "anchorTop/btnChooseMusic");
+            const string Song = "wnd_ChooseSong/chooseSongs/listPanel/songList/Controler/item0/cd/cd2";
+            Frames(() => null != EngineHost.Find(Cam + Song + "/root/SongName") && "First Step" == EngineHost.Find(Cam + Song + "/root/SongName").GetComponent<UILabel>().text);
+            Click(Song, 10);
+            Click("wnd_ChooseSong/details/uiRootMin/root/btnOK", 20);
+            Assert.True(Frames(() => 101 == IHelp.GetSceneManager().GetSceneNetProperty().GetInt("MusicId", 0)));
+            Click(Room + "anchorRB/Btn_Start");
+            DanceToTheResult(h);
+        }
+
+        // Small Horns put on in the room's props bar are used in the song: the key tapped too late and the one left untapped
+        // count as hits (630, where the song without horns scores 530), and the bag holds a horn fewer for each.
+        [Fact]
+        public void HornPutOnTurnsTheMissedKeyIntoAHit()
+        {
+            using (CNetHarness h = new CNetHarness())
+            {
+                OpenRoom(h, "dance_horn");
+                // The horns an earlier test's role kept go, as at a new login.
+                CPropManager.GetInstance().GetAllItemByConfigId(10001, (int)enumPropType.enumPropType_All).ForEach(p => CPropManager.GetInstance().DelPropItem(p.serverID));
+                CShopManager.GetInstance().SendBuyRequestToServer(false, 10001, 2, 0, 0);
+                Assert.True(Frames(() => 2 == CPropManager.GetInstance().GetPropAmount(10001)));
+                const string Props = "Wnd_WaitingRoom/MainUI/PropsEquipBar/uiRootMin/anchorRB/props/";
+                Click(Props + "propsPanel1", 2);
+                Click(Props + "panel2/PropsEquipItem/btn", 10);
+                StartFirstStep(h);
+                Assert.Equal("630", EngineHost.Find("DanceScoreRoot/score/role0/root/LabelScore").GetComponent<UILabel>().text);
+                // Both used; the day's first win pays one.
+                Assert.True(h.Until(() => 1 == CPropManager.GetInstance().GetPropAmount(10001)));
             }
         }
 

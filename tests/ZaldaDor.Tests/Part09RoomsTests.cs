@@ -292,6 +292,24 @@ public class Part09RoomsTests : IDisposable
         Assert.Equal(("p09second", 1L), (fans._name, fans._value));
     }
 
+    // The room's bag opens over the room (its UI hidden) once the stand-in allows the bag state; the panel's return brings the
+    // room back.
+    [Fact]
+    public void RoomsBagOpensAndItsReturnBringsTheRoomBack()
+    {
+        m_Harness.EnterLobbyScene("p09bag");
+        Click("wnd_Main/btn_createRoom");
+        Click(Hall + "rommList/btn_create");
+        Click(Hall + "createRoom/uiRootMin/createBox/btn_ok");
+        Assert.True(Frames(1, () => InLevel("waitingroom")));
+        Frames(5);
+        GameObject room = EngineHost.Find(Cam + "/Wnd_WaitingRoom/MainUI");
+        Click("Wnd_WaitingRoom/ShortcutMenu/anchorTR/btn_Bag");
+        Assert.True(Frames(1, () => enumPersonPage.PersonPage_MyPackage == CWndController.GetInstance().ActivePage && !room.activeSelf));
+        Click("Wnd_WaitingRoom/ShopBagPanel/uiRootMin/anchorLT/btn_return");
+        Assert.True(room.activeSelf && !EngineHost.Find(Cam + "/Wnd_WaitingRoom/ShopBagPanel").activeSelf);
+    }
+
     // The play modes page shows the top bar again as it goes: a shop opened next is left by the bar's return.
     [Fact]
     public void ShopAfterPlayModesIsLeftByTheTopBarsReturn()
