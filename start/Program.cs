@@ -100,6 +100,24 @@ public static class Program
                 Input.SetMouseButton(0, false);
                 EngineHost.Frame();
                 return true;
+            case "hold":
+                // "hold N PATH": the object pressed for N frames at the idle pace, then let go over it (a click, as NGUI's).
+                string[] held = w.Length > 1 ? w[1].Split(new char[] { ' ' }, 2) : new string[0];
+                int count;
+                GameObject pressed = held.Length == 2 && int.TryParse(held[0], out count) ? EngineHost.Find(held[1]) : null;
+                if (pressed == null)
+                {
+                    Console.WriteLine(held.Length == 2 ? "no object " + held[1] : "usage: hold N PATH");
+                    return true;
+                }
+                pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                for (count = int.Parse(held[0]); count > 0; count--)
+                {
+                    EngineHost.Frame();
+                    Thread.Sleep((int)(EngineHost.FrameStep * 1000));
+                }
+                UICamera.Click(pressed);
+                return true;
             case "click":
             case "type":
                 Vector3 at;
@@ -124,7 +142,7 @@ public static class Program
                 }
                 return true;
         }
-        Console.WriteLine("commands: tree [PATH], click PATH|X,Y, drag X,Y X,Y, type PATH TEXT, frames N, quit");
+        Console.WriteLine("commands: tree [PATH], click PATH|X,Y, hold N PATH, drag X,Y X,Y, type PATH TEXT, frames N, quit");
         return true;
     }
 

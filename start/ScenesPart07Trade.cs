@@ -7,12 +7,13 @@ public static class CScenesPart07Trade
 {
     public static void Register()
     {
-        // Diamonds to gold, from the top bar's gold button: the amount's buttons and the exchange.
+        // Diamonds to gold, from the top bar's gold button: the amount's buttons (add and subtract also held) and the exchange.
         const string Ex = "wnd_Exchange/uiRootMin/root/cellLeft/";
         EngineHost.RegisterInactivePrefab("wnd_Exchange", new string[] { "wnd_Exchange:uiExchange" }.Concat(Buttons("wnd_Exchange",
             Ex + "btnExchange0:OnBtnClickCallback", "wnd_Exchange/uiRootMin/btnClose:OnBtnClickCallback", Ex + "btnAdd:OnAdd",
             Ex + "btnSubtract:OnSubtract", Ex + "btnMax:OnClickMaxButton", Ex + "btn100:OnClickOneButton",
-            Ex + "btn200:OnClickTwoButton", Ex + "btn500:OnClickFiveButton")).ToArray());
+            Ex + "btn200:OnClickTwoButton", Ex + "btn500:OnClickFiveButton"))
+            .Concat(Held("wnd_Exchange", Ex + "btnAdd", "OnPressAdd", "OnReleaseAdd")).Concat(Held("wnd_Exchange", Ex + "btnSubtract", "OnPressSubtract", "OnReleaseSubtract")).ToArray());
         // The guild's contribution shop (from the guild's shop button): goods two to a row, each bought with its buy
         // button through the amount window (props) or the window's own confirm (clothes).
         const string Contri = "wnd_ContriShop", Row = "contriShopCell";
@@ -31,6 +32,13 @@ public static class CScenesPart07Trade
             "wnd_FruitMachineIntegralMall/anchorR/list:DMListView.m_childPath=Prefab/ui/fruitmachine/integralMallRow",
             "wnd_FruitMachineIntegralMall/anchorR/list:UIPanel.clipRange=0,0,900,900");
         EngineHost.RegisterPrefab("integralMallRow", "integralMallRow:DMListViewItem", "integralMallRow:uiIntegraMallItem");
+    }
+
+    // A button held (its press and its release, each a message to the window), beside its click.
+    static string[] Held(string wnd, string button, string press, string release)
+    {
+        return new string[] { "OnPress", "OnRelease" }.SelectMany(t => new string[] { button + ":UIButtonMessage", button + ":UIButtonMessage.target=" + wnd,
+            button + ":UIButtonMessage.trigger=" + t, button + ":UIButtonMessage.functionName=" + ("OnPress" == t ? press : release) }).ToArray();
     }
 
     // Buttons ("path:message"), each sending its message (with the button) to the window.

@@ -26,7 +26,8 @@ public static class CScenesPart09
                 Main + "/anchorTop/btnChooseScene:OnClkChooseScene", Main + "/anchorTop/btnChooseMode:OnClkChooseMode",
                 Main + "/anchorTR/btnInvite:OnClkShowInvite", Main + "/anchorRB/rootHeart/Btn_Red:OnClkChooseHeartRed",
                 Main + "/anchorRB/rootHeart/Btn_Blue:OnClkChooseHeartBlue", Room + "/ShortcutMenu/anchorTR/btn_Bag:OpenBag", Room + "/ShortcutMenu/anchorTR/btn_Shop:OpenShop",
-                Room + "/ShopBagPanel/uiRootMin/anchorLT/btn_return:CloseBagOrShop"),
+                Room + "/ShopBagPanel/uiRootMin/anchorLT/btn_return:CloseBagOrShop", Main + "/anchorTR/btn_displayMode:OnClkDownMode",
+                Main + "/anchorTL/shareBtn:OnShareClick"),
             // The bag and shop's panel (its return), saved hidden: the room's bag or shop shows it.
             new string[] { Room + "/ShopBagPanel:GameObject.activeSelf=false" },
             Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback", Chat + "/root/Btn_ChooseMsg:OnClickCallback", Chat + "/root/Btn_Emoticons:OnClickCallback",
@@ -84,7 +85,10 @@ public static class CScenesPart09
                 "roomRow:DMListViewItem.m_DisactiveLength=300" },
             Cell("roomRow/root/room1"), Cell("roomRow/root/room2"), Cell("roomRow/root/room3")));
         EngineHost.RegisterInactivePrefab("wnd_RoomSetting", Join(new string[] { "wnd_RoomSetting:uiRoomSetting" },
-            Buttons("wnd_RoomSetting", "wnd_RoomSetting/uiRootMin/btnOK:OnButtonClickedProc", "wnd_RoomSetting/uiRootMin/btnClose:OnButtonClickedProc")));
+            Buttons("wnd_RoomSetting", "wnd_RoomSetting/uiRootMin/btnOK:OnButtonClickedProc", "wnd_RoomSetting/uiRootMin/btnClose:OnButtonClickedProc",
+                // The song, stage and mode rows open their windows.
+                "wnd_RoomSetting/uiRootMin/musicinfo/1:OnClkChooseMusic", "wnd_RoomSetting/uiRootMin/musicinfo/2:OnClkChooseScene",
+                "wnd_RoomSetting/uiRootMin/musicinfo/3:OnClkChooseMode")));
         // Another role's card (page 90) from the room's players' menu; its mask closes it; its follow (focus) and gift buttons.
         const string View = "SubWnd_ViewCard";
         EngineHost.RegisterInactivePrefab(View, Join(new string[] { View + ":uiCardWndView", View + "/panel1/wnd/infomation/album:uiPhotoRoot" },
