@@ -232,11 +232,11 @@ public partial class CGameServer
         SendToRoom(room, MemberObject(room, link.UserID), link.UserID);
     }
 
-    // A member as the room's others see it, with its seat (the scene point it stands on).
+    // A member as the room's others see it (no VIP level, as the role's own), with its seat (the scene point it stands on).
     CWireWriter MemberObject(CRoomState room, long id)
     {
         CAccount acc = FindUser(id);
-        return Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(id).Short(1).Int(0), "Name", acc.Name, "Sex", (int)acc.Sex, "RoomId", room.ID,
+        return Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(id).Short(1).Int(0), "Name", acc.Name, "Sex", (int)acc.Sex, "Vip", 0, "RoomId", room.ID,
             "ReadyState", room.Ready.Contains(id) ? 1 : 0, "PosPoint", Seat(room, id), "TeamId", room.Teams.GetValueOrDefault(id));
     }
 
