@@ -16,7 +16,7 @@ namespace ZaldaDor.Tests
     public class Part05DanceTests
     {
         // data/SoundInfo/101.xml: four sections of 4 s, eight bubble keys at these judge times
-        static readonly float[] s_KeyTimes = { 2f, 3f, 4f, 5f, 10f, 11f, 12f, 13f };
+        static readonly float[] s_KeyTimes = { 2f, 3f, 4.5f, 5f, 10f, 11f, 12.5f, 13f };
         static readonly float[] s_KeyX = { 0.2f, 0.4f, 0.6f, 0.8f, 0.2f, 0.4f, 0.6f, 0.8f };
 
         // Loads song 101 as the stage loading does and starts it as CGameMain does.
@@ -82,7 +82,7 @@ namespace ZaldaDor.Tests
         }
 
         // Right keys on time, one a little late (cool), one later (hit), one too late (miss), one never.
-        static readonly float[] s_Taps = { 0f, 0f, 0.15f, 0.3f, 0f, 0f, 0.45f, float.NaN };
+        static readonly float[] s_Taps = { 0f, 0.15f, 0f, 0.3f, 0f, 0f, 0.45f, float.NaN };
 
         [Theory]
         [InlineData(ENUM_KEY_MODE.KEY_MODE_PAOPAO, ENUM_PLAY_MODE.PLAY_MODE_NORMAL)]
