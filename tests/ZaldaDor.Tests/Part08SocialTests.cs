@@ -307,7 +307,7 @@ public class Part08SocialTests : IDisposable
     }
 
     // A friend marked special from its row's menu shows its care sign, and the menu then offers the unmark, which
-    // takes the sign away.
+    // takes the sign away; the menu gone, one tap on the top bar's return leaves the friends for the main page.
     [Fact]
     public void FriendIsMarkedSpecial()
     {
@@ -319,6 +319,8 @@ public class Part08SocialTests : IDisposable
         Assert.Equal("Unmark special", Find(MenuRow + "5/Item/name_woman").GetComponent<UILabel>().text);
         Click(MenuRow + "5");
         Assert.True(Frames(1, () => !Find(FriendRow + "SpriteIconcare1").activeSelf));
+        Click("topShared/uiRootMin/anchorLT/btn_return");
+        Assert.Equal(enumPersonPage.PersonPage_Main, CWndController.GetInstance().ActivePage);
     }
 
     // From the rows' menu (4th row): a friend removed leaves the Friends tab; a role unfollowed leaves the Focused
