@@ -41,6 +41,8 @@ public partial class CGameServer
     const int MARRY_ROOM_GUESTS = 50;
     // A wall post costs this gold (cash type 0) or these diamonds (1), as the post's confirmation says.
     const int WALL_POST_GOLD = 100, WALL_POST_DIAMONDS = 10;
+    // The express card a confession spends.
+    const int EXPRESS_CARD = 20004;
     // The wedding candy and the blessings (small, big) with their values (text small_red_bless, big_red_bless).
     const int WEDDING_CANDY = 30005, BLESS_SMALL = 30006, BLESS_BIG = 30007, BLESS_SMALL_VALUE = 1, BLESS_BIG_VALUE = 10;
     List<CWallPost> m_WallPosts = new List<CWallPost>();
@@ -185,14 +187,16 @@ public partial class CGameServer
     }
 
     /// <summary>
-    /// Request: the post's writer, text, voice. The writer finds it among its confessions.
+    /// Request: the post's writer, text, voice. The writer finds it among its confessions; it spends an express card
+    /// (none, refused).
     /// </summary>
     void OnWallConfess(CServerLink link, List<object> units)
     {
         long target = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
-        bool ok = null != FindUser(target) && target != link.UserID;
+        bool ok = null != FindUser(target) && target != link.UserID && Owned(link.UserID, EXPRESS_CARD) > 0;
         if (ok)
         {
+            TakeFromBag(link, EXPRESS_CARD, 1);
             if (!m_Confessions.ContainsKey(target))
             {
                 m_Confessions[target] = new List<CConfession>();

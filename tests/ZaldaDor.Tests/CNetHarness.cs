@@ -177,6 +177,13 @@ namespace ZaldaDor.Tests
             Link.Send(new CWireWriter((short)enumC2S.CLIENT_CUSTOM).Units(units));
         }
 
+        // Confesses to a role with the express card it buys first (a confession spends one).
+        public void Confess(long target)
+        {
+            Custom((int)CustomClient.CustomClient_BUY_SHOP_ITEM, 0, 0, 1, (int)enumDistribution.DISTRIBUTION_TYPE_CONFIG_ID, 20004, 1, 0, 0, 0);
+            Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_CONFESSION, target, "be mine", "");
+        }
+
         // Whether a custom reply with this id (and matching) has come.
         public bool Got(CustomServer id, Func<List<object>, bool> match = null)
         {

@@ -383,9 +383,9 @@ public class Part08SocialTests : IDisposable
         Accept();
         Type("wnd_CoupleWallExpress/uiRootMin/uiRoot/text_Input", "me!");
         Click("wnd_CoupleWallExpress/uiRootMin/uiRoot/btnSend");
-        Assert.True(Frames(1, () => Find(Row + "btn5").activeSelf));
+        Assert.True(Frames(1, () => Find(Row + "btn5").activeSelf && 0 == CPropManager.GetInstance().GetPropAmount(20004)));
         Click(Filter + "1");
-        b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_CONFESSION, IHelp.GetMainRole().GetUserId(), "be mine", "");
+        b.Confess(IHelp.GetMainRole().GetUserId());
         Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_LOVEWALL_CONFESSION_ACK, u => 1 == (int)u[1])));
         Click("wnd_CoupleWall/Pannel/uiRootMin/MarryList/other/labe2");
         const string Letter = "wnd_CoupleWall/MessageLogList/Controler/item0/root 1/";
@@ -402,7 +402,7 @@ public class Part08SocialTests : IDisposable
     COtherRole Couple(string name)
     {
         COtherRole b = Other(name, 0);
-        b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_CONFESSION, IHelp.GetMainRole().GetUserId(), "be mine", "");
+        b.Confess(IHelp.GetMainRole().GetUserId());
         Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_LOVEWALL_CONFESSION_ACK)));
         CoupleWallManager.GetInstance().CurCheckedMessageLogDetail = new MessageLogInfoUnit { userID = b.UserID };
         CoupleWallManager.GetInstance().SetExpressDetailResult(2);

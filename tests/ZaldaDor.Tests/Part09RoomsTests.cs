@@ -376,7 +376,7 @@ public class Part09RoomsTests : IDisposable
 
         // Two others become a couple (one confesses, the other agrees): the couple board lists them.
         COtherRole lover = Other("p09lover");
-        lover.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALL_CONFESSION, second.UserID, "be mine", "");
+        lover.Confess(second.UserID);
         Frames(1, () => lover.Got(CustomServer.SERVER_CUSTOMMSG_LOVEWALL_CONFESSION_ACK));
         second.Custom((int)CustomClient.CLIENT_CUSTOMMSG_LOVEWALLRECORD_ISREAD, lover.UserID, 2);
         Frames(1, () => second.Got(CustomServer.SERVER_CUSTOMMSG_LOVEWALLRECORD_PROCESSACK));
