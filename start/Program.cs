@@ -103,7 +103,7 @@ public static class Program
             case "hold":
                 // "hold N PATH": the object pressed for N frames at the idle pace, then let go over it (a click, as NGUI's).
                 string[] held = w.Length > 1 ? w[1].Split(new char[] { ' ' }, 2) : new string[0];
-                int count;
+                int count = 0;
                 GameObject pressed = held.Length == 2 && int.TryParse(held[0], out count) ? EngineHost.Find(held[1]) : null;
                 if (pressed == null)
                 {
@@ -111,7 +111,7 @@ public static class Program
                     return true;
                 }
                 pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-                for (count = int.Parse(held[0]); count > 0; count--)
+                for (; count > 0; count--)
                 {
                     EngineHost.Frame();
                     Thread.Sleep((int)(EngineHost.FrameStep * 1000));

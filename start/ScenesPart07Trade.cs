@@ -13,7 +13,9 @@ public static class CScenesPart07Trade
             Ex + "btnExchange0:OnBtnClickCallback", "wnd_Exchange/uiRootMin/btnClose:OnBtnClickCallback", Ex + "btnAdd:OnAdd",
             Ex + "btnSubtract:OnSubtract", Ex + "btnMax:OnClickMaxButton", Ex + "btn100:OnClickOneButton",
             Ex + "btn200:OnClickTwoButton", Ex + "btn500:OnClickFiveButton"))
-            .Concat(Held("wnd_Exchange", Ex + "btnAdd", "OnPressAdd", "OnReleaseAdd")).Concat(Held("wnd_Exchange", Ex + "btnSubtract", "OnPressSubtract", "OnReleaseSubtract")).ToArray());
+            .Concat(CScenesPart10.Press(Ex + "btnAdd", "OnPress", "OnPressAdd", "wnd_Exchange")).Concat(CScenesPart10.Press(Ex + "btnAdd", "OnRelease", "OnReleaseAdd", "wnd_Exchange"))
+            .Concat(CScenesPart10.Press(Ex + "btnSubtract", "OnPress", "OnPressSubtract", "wnd_Exchange"))
+            .Concat(CScenesPart10.Press(Ex + "btnSubtract", "OnRelease", "OnReleaseSubtract", "wnd_Exchange")).ToArray());
         // The guild's contribution shop (from the guild's shop button): goods two to a row, each bought with its buy
         // button through the amount window (props) or the window's own confirm (clothes).
         const string Contri = "wnd_ContriShop", Row = "contriShopCell";
@@ -32,13 +34,6 @@ public static class CScenesPart07Trade
             "wnd_FruitMachineIntegralMall/anchorR/list:DMListView.m_childPath=Prefab/ui/fruitmachine/integralMallRow",
             "wnd_FruitMachineIntegralMall/anchorR/list:UIPanel.clipRange=0,0,900,900");
         EngineHost.RegisterPrefab("integralMallRow", "integralMallRow:DMListViewItem", "integralMallRow:uiIntegraMallItem");
-    }
-
-    // A button held (its press and its release, each a message to the window), beside its click.
-    static string[] Held(string wnd, string button, string press, string release)
-    {
-        return new string[] { "OnPress", "OnRelease" }.SelectMany(t => new string[] { button + ":UIButtonMessage", button + ":UIButtonMessage.target=" + wnd,
-            button + ":UIButtonMessage.trigger=" + t, button + ":UIButtonMessage.functionName=" + ("OnPress" == t ? press : release) }).ToArray();
     }
 
     // Buttons ("path:message"), each sending its message (with the button) to the window.

@@ -49,7 +49,7 @@ public partial class CGameServer
         {
             room = RoomOf(target);
         }
-        CMarryRoom wedding = m_MarryRooms.Find(x => x.Guests.Contains(target));
+        CMarryRoom wedding = WeddingOf(target);
         if (null != room)
         {
             link.Send(Custom((int)CustomServer.CustomServer_Card_RoomInfo, room.Host, room.ID, room.RoomType, string.IsNullOrEmpty(room.Password) ? 0 : 1, room.MainType));

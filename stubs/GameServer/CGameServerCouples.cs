@@ -383,14 +383,25 @@ public partial class CGameServer
             // The guests, the entering role among them, as the room's roles.
             foreach (long guest in room.Guests.ToArray())
             {
-                CAccount acc = FindUser(guest);
-                link.Send(Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(guest).Short(1).Int(0), "Name", acc.Name ?? "", "Sex", (int)acc.Sex, "RoomId", room.ID));
+                link.Send(GuestObject(room, guest));
             }
             // The roles already in the room see the new one and the new count.
-            CAccount entered = FindUser(link.UserID);
-            SendToGuests(room, Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(link.UserID).Short(1).Int(0), "Name", entered.Name ?? "", "Sex", (int)entered.Sex, "RoomId", room.ID), link.UserID);
+            SendToGuests(room, GuestObject(room, link.UserID), link.UserID);
             SendToGuests(room, Props(Msg(enumS2C.SERVER_SCENE_PROPERTY), "WatchNum", room.Guests.Count), link.UserID);
         }
+    }
+
+    // A guest as the wedding room's roles see it.
+    CWireWriter GuestObject(CMarryRoom room, long id)
+    {
+        CAccount acc = FindUser(id);
+        return Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(id).Short(1).Int(0), "Name", acc.Name ?? "", "Sex", (int)acc.Sex, "RoomId", room.ID);
+    }
+
+    // The wedding room the role is a guest of, or null.
+    CMarryRoom WeddingOf(long userID)
+    {
+        return m_MarryRooms.Find(x => x.Guests.Contains(userID));
     }
 
     void SendToGuests(CMarryRoom room, CWireWriter msg, long skip = 0)
@@ -470,13 +481,7 @@ public partial class CGameServer
         }
         room.Candies += num;
         link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_GIVE_CANDIES, 0, num));
-        foreach (long guest in room.Guests.ToArray())
-        {
-            if (guest != link.UserID)
-            {
-                SendTo(guest, Custom((int)CustomServer.CustomServer_RESPONSE_REFRESH_CANDIES, room.Candies));
-            }
-        }
+        SendToGuests(room, Custom((int)CustomServer.CustomServer_RESPONSE_REFRESH_CANDIES, room.Candies), link.UserID);
     }
 
     /// <summary>
@@ -495,13 +500,7 @@ public partial class CGameServer
             return;
         }
         room.Started = true;
-        foreach (long guest in room.Guests.ToArray())
-        {
-            if (guest != link.UserID)
-            {
-                SendTo(guest, Custom((int)CustomServer.CustomServer_RESPONSE_REFRESH_MARRAY_TAG, 1));
-            }
-        }
+        SendToGuests(room, Custom((int)CustomServer.CustomServer_RESPONSE_REFRESH_MARRAY_TAG, 1), link.UserID);
     }
 
     /// <summary>
@@ -510,7 +509,7 @@ public partial class CGameServer
     /// </summary>
     void OnGetCandies(CServerLink link, List<object> units)
     {
-        CMarryRoom room = m_MarryRooms.Find(x => x.Guests.Contains(link.UserID));
+        CMarryRoom room = WeddingOf(link.UserID);
         int result = null == room ? 2 : 0 == room.Candies ? 1 : 0;
         if (0 == result)
         {
@@ -538,7 +537,7 @@ public partial class CGameServer
     /// </summary>
     void OnBlessList(CServerLink link, List<object> units)
     {
-        CMarryRoom room = m_MarryRooms.Find(x => x.Guests.Contains(link.UserID)) ?? FindMarryRoom(link.UserID);
+        CMarryRoom room = WeddingOf(link.UserID) ?? FindMarryRoom(link.UserID);
         List<KeyValuePair<long, int>> list = null == room ? new List<KeyValuePair<long, int>>() : new List<KeyValuePair<long, int>>(room.Blessings);
         list.Sort((x, y) => y.Value.CompareTo(x.Value));
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_RESPONSE_MARRAY_BLESSLIST, null == room ? 2 : 1, list.Count };

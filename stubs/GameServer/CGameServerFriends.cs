@@ -137,17 +137,14 @@ public partial class CGameServer
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_DELETE_FRIEND, removed ? 0 : 1, Arg(units, 1), target));
         CAccount me = FindUser(link.UserID);
-        foreach (CServerLink l in m_Links.ToArray())
+        if (removed && null != me)
         {
-            if (removed && l.UserID == target && null != me)
+            SendTo(target, Custom((int)CustomServer.CustomServer_DELETE_FRIEND, 0, mutual ? 1 : 3, link.UserID));
+            if (mutual)
             {
-                l.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_DELETE_FRIEND, 0, mutual ? 1 : 3, link.UserID));
-                if (mutual)
-                {
-                    List<object> push = new List<object> { (int)CustomServer.CustomServer_PUSH_ADD_FRIEND, 2 };
-                    push.AddRange(FriendRow(me));
-                    l.Send(Msg(enumS2C.SERVER_CUSTOM).Units(push.ToArray()));
-                }
+                List<object> push = new List<object> { (int)CustomServer.CustomServer_PUSH_ADD_FRIEND, 2 };
+                push.AddRange(FriendRow(me));
+                SendTo(target, Custom(push.ToArray()));
             }
         }
     }

@@ -81,18 +81,23 @@ public partial class CGameServer
     void OnInviteRoles(CServerLink link, List<object> units)
     {
         CRoomState room = RoomOf(link.UserID);
-        CMarryRoom wedding = m_MarryRooms.Find(x => x.Guests.Contains(link.UserID));
+        CMarryRoom wedding = WeddingOf(link.UserID);
         int id = null != room ? room.ID : null != wedding ? wedding.ID : 0;
         foreach (CServerLink other in m_Links.ToArray())
         {
-            if (0 != id && units.Contains(other.UserID) && null != FindUser(other.UserID)?.Name && null == RoomOf(other.UserID)
-                && !m_MarryRooms.Exists(x => x.Guests.Contains(other.UserID)))
+            if (0 != id && units.Contains(other.UserID) && Invitable(other.UserID))
             {
                 m_RoomInvites.Add((other.UserID, id));
                 other.Send(Custom((int)CustomServer.CustomServer_GetInvitePlayGame, link.UserID, FindUser(link.UserID).Name ?? "",
                     Arg(units, units.Count - 1), id, null != room ? room.RoomType : 0));
             }
         }
+    }
+
+    // A role that has come into the lobby (it has a name) and is in no room nor wedding room: the invite window lists it.
+    bool Invitable(long userID)
+    {
+        return null != FindUser(userID)?.Name && null == RoomOf(userID) && null == WeddingOf(userID);
     }
 
     /// <summary>
@@ -105,8 +110,7 @@ public partial class CGameServer
         foreach (CServerLink other in m_Links.ToArray())
         {
             CAccount acc = FindUser(other.UserID);
-            if (other.UserID != link.UserID && null != acc && null != acc.Name && null == RoomOf(other.UserID) && !reply.Contains(other.UserID)
-                && !m_MarryRooms.Exists(x => x.Guests.Contains(other.UserID)))
+            if (other.UserID != link.UserID && Invitable(other.UserID) && !reply.Contains(other.UserID))
             {
                 reply.AddRange(FriendRow(acc));
                 reply[1] = (int)reply[1] + 1;
