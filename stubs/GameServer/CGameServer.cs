@@ -53,9 +53,9 @@ public partial class CGameServer
         "RoomName", "RoomPwd", "RoomHost", "RoomMainType", "RoomLvType", "MusicId", "MusicLevel", "StageModel", "PlayMode", "KeyMode", "State", "RoomId", "ReadyState", "ValidTime",
         "GuildId", "FruitGCash", "FruitScore", "EmbedGemId", "GuildContribute", "RoomHostId1", "RoomHostId2", "RoomHostName1", "RoomHostName2",
         "RoomHostSex1", "RoomHostSex2", "WatchNum", "WatchNumMax", "TeamId", "ModelID", "Fashion", "LoadState", "PosPoint",
-        "IsPVEAward1", "Tili", "MaxTili", "BuyTiliCount", "BuyDay", "RemainHitCount", "RemainPerfCount", "RemainExpCount" };
+        "IsPVEAward1", "Tili", "MaxTili", "BuyTiliCount", "BuyDay", "RemainHitCount", "RemainPerfCount", "RemainExpCount", "HeadPhoto" };
     static readonly byte[] s_PropTypes = { 5, 2, 2, 2, 6, 2, 2, 2, 2, 5, 5, 6, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 6, 6, 2, 2, 6, 6, 5, 5, 2, 2, 2, 2, 2, 2, 2, 2, 2,
-        2, 2, 2, 2, 2, 2, 2, 2 };
+        2, 2, 2, 2, 2, 2, 2, 2, 6 };
 
     TcpListener m_Tcp;
     TcpListener m_Http;
@@ -388,7 +388,7 @@ public partial class CGameServer
         }
         link.Send(table);
         link.Send(Msg(enumS2C.SERVER_ADD_OBJECT).Long(acc.UserID).Short(1).Int(0)
-            .Short(15).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(acc.Level).Short(3).Int(0).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond)
+            .Short(16).Short(0).Str(acc.Name).Short(1).Int(acc.Sex).Short(2).Int(acc.Level).Short(3).Int(0).Short(4).Long(acc.Gold).Short(5).Int(acc.Diamond)
             .Short((short)Array.IndexOf(s_PropNames, "GuildId")).Int(GuildOf(acc.UserID))
             .Short((short)Array.IndexOf(s_PropNames, "GuildContribute")).Int(Contribution(acc.UserID))
             .Short((short)Array.IndexOf(s_PropNames, "Fashion")).Int(Fashion(acc.UserID))
@@ -396,7 +396,8 @@ public partial class CGameServer
             .Short((short)Array.IndexOf(s_PropNames, "BuyTiliCount")).Int(acc.EnergyBought)
             .Short((short)Array.IndexOf(s_PropNames, s_DancePropUses[0])).Int(acc.DancePropUses[0])
             .Short((short)Array.IndexOf(s_PropNames, s_DancePropUses[1])).Int(acc.DancePropUses[1])
-            .Short((short)Array.IndexOf(s_PropNames, s_DancePropUses[2])).Int(acc.DancePropUses[2]));
+            .Short((short)Array.IndexOf(s_PropNames, s_DancePropUses[2])).Int(acc.DancePropUses[2])
+            .Short((short)Array.IndexOf(s_PropNames, "HeadPhoto")).Long(HeadPhoto(acc.UserID)));
         link.Send(Msg(enumS2C.SERVER_LOGIN_LOBBY));
         LoginDays(acc.UserID).Add(DateTime.Today);
         SendTasks(link);

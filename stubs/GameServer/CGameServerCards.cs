@@ -217,7 +217,15 @@ public partial class CGameServer
         SendPhotoList(link, userID, 0);
     }
 
-    // The role's own card fields, as (field id, value) pairs; the new card is sent back.
+    // The role's head photo (0 none): its card's field 16, which it is sent as its property HeadPhoto.
+    long HeadPhoto(long userID)
+    {
+        object photo;
+        return Card(userID).TryGetValue(16, out photo) && photo is long ? (long)photo : 0;
+    }
+
+    // The role's own card fields, as (field id, value) pairs; the new card is sent back, and the
+    // role's HeadPhoto when field 16 is among them.
     void OnSetCardInfo(CServerLink link, List<object> units)
     {
         for (int i = 1; i + 1 < units.Count; i += 2)
@@ -225,6 +233,10 @@ public partial class CGameServer
             if (units[i] is int)
             {
                 Card(link.UserID)[(int)units[i]] = units[i + 1];
+                if (16 == (int)units[i])
+                {
+                    link.Send(Props(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(link.UserID), "HeadPhoto", HeadPhoto(link.UserID)));
+                }
             }
         }
         OnCardInfo(link, new List<object> { 1011, link.UserID });

@@ -395,7 +395,7 @@ public partial class CGameServer
     CWireWriter GuestObject(CMarryRoom room, long id)
     {
         CAccount acc = FindUser(id);
-        return Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(id).Short(1).Int(0), "Name", acc.Name ?? "", "Sex", (int)acc.Sex, "RoomId", room.ID);
+        return Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(id).Short(1).Int(0), "Name", acc.Name ?? "", "Sex", (int)acc.Sex, "HeadPhoto", HeadPhoto(id), "RoomId", room.ID);
     }
 
     // The wedding room the role is a guest of, or null.

@@ -72,13 +72,19 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: the photo, 1 for an idol's album. The photo leaves the role's album (one not in it is
-    /// left as it is). Answer: the role's photo list.
+    /// left as it is); the head photo deleted, the card's head is none (as a set of field 16 to 0).
+    /// Answer: the role's photo list.
     /// </summary>
     void OnPhotoDelete(CServerLink link, List<object> units)
     {
+        long photo = units.Count > 1 && units[1] is long ? (long)units[1] : 0;
         lock (this)
         {
-            PhotoIDs(link.UserID).Remove(units.Count > 1 && units[1] is long ? (long)units[1] : 0);
+            PhotoIDs(link.UserID).Remove(photo);
+        }
+        if (0 != photo && HeadPhoto(link.UserID) == photo)
+        {
+            OnSetCardInfo(link, new List<object> { 1012, 16, 0L });
         }
         SendPhotoList(link, link.UserID, Arg(units, 2));
     }

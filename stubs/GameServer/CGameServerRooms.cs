@@ -240,7 +240,7 @@ public partial class CGameServer
     CWireWriter MemberObject(CRoomState room, long id)
     {
         CAccount acc = FindUser(id);
-        return Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(id).Short(1).Int(0), "Name", acc.Name, "Sex", (int)acc.Sex, "Vip", 0, "RoomId", room.ID,
+        return Props(Msg(enumS2C.SERVER_ADD_OBJECT).Long(id).Short(1).Int(0), "Name", acc.Name, "Sex", (int)acc.Sex, "HeadPhoto", HeadPhoto(id), "Vip", 0, "RoomId", room.ID,
             "ReadyState", room.Ready.Contains(id) ? 1 : 0, "PosPoint", Seat(room, id), "TeamId", room.Teams.GetValueOrDefault(id));
     }
 

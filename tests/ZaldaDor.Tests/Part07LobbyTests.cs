@@ -617,7 +617,7 @@ public class Part07LobbyTests : IDisposable
     }
 
     // Two photos uploaded (the source panel's cancel closes it first); the second set as the head is the card's
-    // head photo; the first deleted leaves one photo.
+    // head photo and the role's HeadPhoto; the first deleted leaves one photo; the head deleted leaves none.
     [Fact]
     public void PhotoSetAsHeadAndDeleted()
     {
@@ -639,9 +639,15 @@ public class Part07LobbyTests : IDisposable
         Click(card + "panel1/wndRoot/album/photo1/btn_ShowPhoto");
         Click(view + "btn_AsHead");
         Assert.True(Frames(0, () => lib.GetPhotoID(1) == logicCardManager.GetInstance().AllocUserCard(id).GetLong(enumCardParams.enumCardParam_HeadPhotoID, 0)));
+        Assert.Equal(lib.GetPhotoID(1), IHelp.GetMainRole().GetNetProperty().GetLong("HeadPhoto", 0));
         Click(view + "btn_cancel");
         Click(card + "panel1/wndRoot/album/photo0/btn_ShowPhoto");
         Click(view + "btn_Delete");
         Assert.True(Frames(0, () => 1 == lib.GetPhotoCount()));
+        // The one left, the head, deleted: the card's head and the role's HeadPhoto are none.
+        Click(view + "btn_Delete");
+        Assert.True(Frames(0, () => 0 == lib.GetPhotoCount()));
+        Assert.Equal(0, logicCardManager.GetInstance().AllocUserCard(id).GetLong(enumCardParams.enumCardParam_HeadPhotoID, 0));
+        Assert.Equal(0, IHelp.GetMainRole().GetNetProperty().GetLong("HeadPhoto", 0));
     }
 }
