@@ -358,7 +358,7 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: entry type, main type, level, room id, guild pass, count, password. Answer: 0
-    /// entered (then the wedding scene, its hosts and guests), 1 full, 2 no such room.
+    /// entered (the role's own object first, then the wedding scene, its hosts and guests), 1 full, 2 no such room.
     /// </summary>
     void OnEntryMarryRoom(CServerLink link, CWireReader r)
     {
@@ -372,6 +372,9 @@ public partial class CGameServer
         {
             LeaveRoom(link.UserID);
             room.Guests.Add(link.UserID);
+            // The entering role's own object (its RoomId) before the answers that open the room: the room's page reads
+            // the RoomId once as it opens, and the client takes one message a frame.
+            link.Send(GuestObject(room, link.UserID));
         }
         link.Send(Msg(enumS2C.SERVER_ENTRY_ROOM).Int(result));
         if (0 == result)
@@ -380,8 +383,8 @@ public partial class CGameServer
             CAccount a = FindUser(room.User1), b = FindUser(room.User2);
             link.Send(Props(Msg(enumS2C.SERVER_SCENE_PROPERTY), "RoomHostId1", a.UserID, "RoomHostId2", b.UserID, "RoomHostName1", a.Name ?? "",
                 "RoomHostName2", b.Name ?? "", "RoomHostSex1", (int)a.Sex, "RoomHostSex2", (int)b.Sex, "WatchNum", room.Guests.Count, "WatchNumMax", MARRY_ROOM_GUESTS));
-            // The guests, the entering role among them, as the room's roles.
-            foreach (long guest in room.Guests.ToArray())
+            // The other guests as the room's roles.
+            foreach (long guest in room.Guests.FindAll(g => g != link.UserID))
             {
                 link.Send(GuestObject(room, guest));
             }

@@ -123,8 +123,9 @@ public partial class CGameServer
 
     /// <summary>
     /// Request: the server list type the role is on (1 friend, 2 focused), the role. The follow is
-    /// dropped. Answer: result (0 done, 1 the role is not followed), the list type, the role; the role,
-    /// when online, loses the follower from its fans (or its friends, where the follower now is focused).
+    /// dropped, and the role's special mark with it. Answer: result (0 done, 1 the role is not followed), the
+    /// list type, the role; the role, when online, loses the follower from its fans (or its friends, where the
+    /// follower now is focused).
     /// </summary>
     void OnFriendUnfollow(CServerLink link, List<object> units)
     {
@@ -134,6 +135,7 @@ public partial class CGameServer
         {
             removed = PerRole(m_Follows, link.UserID).Remove(target);
             mutual = Follows(target, link.UserID);
+            PerRole(m_Specials, link.UserID).Remove(target);
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_DELETE_FRIEND, removed ? 0 : 1, Arg(units, 1), target));
         CAccount me = FindUser(link.UserID);

@@ -324,7 +324,7 @@ public class Part08SocialTests : IDisposable
     }
 
     // From the rows' menu (4th row): a friend removed leaves the Friends tab; a role unfollowed leaves the Focused
-    // tab and the role leaves its fans.
+    // tab and the role leaves its fans; the lists asked again, as a new login asks them, hold neither.
     [Fact]
     public void FriendRemovedAndRoleUnfollowed()
     {
@@ -343,6 +343,17 @@ public class Part08SocialTests : IDisposable
         Click(MenuRow + "3");
         Assert.True(Frames(1, () => null == EngineHost.Find(Cam + "/" + FriendRow)));
         Assert.True(Frames(1, () => c.Got(CustomServer.CustomServer_DELETE_FRIEND, u => 3 == (int)u[2])));
+        // The lists asked afresh, as a new login asks them: both rows stay gone.
+        CFriendManager friends = CFriendManager.GetInstance();
+        friends.DelFriendAll();
+        enumFriendType[] types = { enumFriendType.enumFriendType_Friend, enumFriendType.enumFriendType_Focused };
+        Array.ForEach(types, t => friends.SetRequestOverFlag(t, false));
+        Array.ForEach(types, friends.SendServerListRequest);
+        Assert.True(Frames(1, () => Array.TrueForAll(types, friends.IsRequestOverAlready)));
+        Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_Focus");
+        Assert.Null(EngineHost.Find(Cam + "/" + FriendRow));
+        Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_Friends");
+        Assert.Null(EngineHost.Find(Cam + "/" + FriendRow));
     }
 
     // Clicks OK on the message box the window opened.

@@ -381,7 +381,7 @@ public class Part10ActivitiesTests : IDisposable
     // The treasure wheel shows its fourteen goods; a draw the role cannot pay for (a new role has
     // no diamonds, the store never charges) is not made; with the diamonds of the first online
     // award it is, and its prize shows; the wheel's shop opens on its first page, with the crystals the draw earned,
-    // and a good bought there with them lands in the bag.
+    // and a good bought there with them lands in the bag; bought again, above the crystals left, it is refused with a hint.
     [Fact]
     public void LotteryDrawsWithAwardedDiamondsAndItsShopSellsForCrystals()
     {
@@ -414,6 +414,10 @@ public class Part10ActivitiesTests : IDisposable
         int horns = CPropManager.GetInstance().GetPropAmount(10001);
         UICamera.Click(shop.GetChild(0).transform.Find("Item/btn_buy").gameObject);
         Assert.True(Frames(() => "X0" == crystals.text && horns + 1 == CPropManager.GetInstance().GetPropAmount(10001)));
+        UICamera.Click(shop.GetChild(0).transform.Find("Item/btn_buy").gameObject);
+        Assert.True(Frames(() => "Not enough crystals for this good." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text));
+        Assert.Equal("X0", crystals.text);
+        Assert.Equal(horns + 1, CPropManager.GetInstance().GetPropAmount(10001));
     }
 
     // The fruit machine, opened from the lobby's lottery button, takes bets on its eight fruits; the
