@@ -64,6 +64,11 @@ public class uiDanceScoreReturn : MonoBehaviour
         {
             CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Qualifying);
         }
+        else if (CPveManager.GetInstance().IsPveMode())
+        {
+            // The page the PVE stage's own return opens (GameStagePVE): whichever of the two sees the lobby first tears the stage down.
+            CRoot.GetInstance().SetOpenPage(PVE_MODE.PVE_MODE_PERSONAL == CPveManager.CurMode ? enumPersonPage.PersonPage_PVE : enumPersonPage.PersonPage_NewGuildChallenge);
+        }
         else
         {
             CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_CreateRoom);

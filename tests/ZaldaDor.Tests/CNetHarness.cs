@@ -24,8 +24,10 @@ namespace ZaldaDor.Tests
             EngineHost.Reset();
             // The lobby's activity posters count as shown (closed), so no test's lobby opens on them (Part 06 asserts them).
             CActivityManager.HasActivityBillShowOver = true;
-            // The other roles a former test left on its stage go, as the stage's return takes them (a room's stage waits for each).
+            // The other roles a former test left on its stage go, as the stage's return takes them (a room's stage waits for each),
+            // and so does its song: the lobby's ticks would play it on, its sections' results sent into this test's room.
             IHelp.GetSceneManager().DestroyRoles();
+            IHelp.GetMovieSystem().DelSequenceAll();
             m_Server.Start(0, 0);
             m_Net = CRoot.GetInstance().GetNetControl();
             m_Net.Link("127.0.0.1", m_Server.TcpPort);
@@ -119,6 +121,14 @@ namespace ZaldaDor.Tests
                 System.Threading.Thread.Sleep(2);
             }
             return done == null || done();
+        }
+
+        // Taps the control once it takes a tap (shown, its buttons enabled), as a player taps what he sees: a control that an
+        // Update turns on comes on a frame after the state it shows, so a tap right after a wait on that state can be lost.
+        public static void Tap(GameObject go)
+        {
+            Assert.True(Frames(0, () => go.activeInHierarchy && Array.TrueForAll(go.GetComponents<UIButton>(), b => b.isEnabled)), go.name + " takes no tap");
+            UICamera.Click(go);
         }
 
         // Presses the pointer at 480,fromY, moves it 10 pixels a frame to toY (too slow for a flick) and lets go.

@@ -328,8 +328,6 @@ namespace ZaldaDor.Tests
             using (CNetHarness h = new CNetHarness())
             {
                 CScenes.Register();
-                // Earlier tests' songs were not left through the result's return, which drops their keys.
-                IHelp.GetMovieSystem().DelSequenceAll();
                 h.EnterLobbyScene("dance_pve");
                 Click("wnd_Main/btn_start", 3);
                 Click("wnd_PlayMode/btn_pve");

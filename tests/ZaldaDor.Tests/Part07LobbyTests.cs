@@ -45,7 +45,7 @@ public class Part07LobbyTests : IDisposable
     {
         GameObject go = EngineHost.Find(Cam + "/" + path);
         Assert.NotNull(go);
-        UICamera.Click(go);
+        Tap(go);
     }
 
     // The lobby shows the main page and the role's gold in the top bar's currency window; its

@@ -61,7 +61,7 @@ public class Part08SocialTests : IDisposable
 
     static void Click(string path)
     {
-        UICamera.Click(Find(path));
+        Tap(Find(path));
         Frames(2);
     }
 

@@ -54,7 +54,7 @@ public class Part09RoomsTests : IDisposable
     {
         GameObject go = EngineHost.Find(Cam + "/" + path);
         Assert.NotNull(go);
-        UICamera.Click(go);
+        Tap(go);
         Frames(3);
     }
 
