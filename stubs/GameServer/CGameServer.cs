@@ -165,9 +165,8 @@ public partial class CGameServer
             CServerLink link = new CServerLink(client);
             lock (this) { m_Links.Add(link); }
             link.Run(OnMessage);
-            lock (this) { m_Links.Remove(link); }
-            OnQualifyStop(link, null);
-            LeaveRoom(link.UserID);
+            // Under the handlers' lock, as their leave: a link closing beside it saw the links half changed (a null one).
+            lock (this) { m_Links.Remove(link); OnQualifyStop(link, null); LeaveRoom(link.UserID); }
         });
         Accept(m_Http, ServeHttp);
     }

@@ -342,10 +342,10 @@ namespace ZaldaDor.Logic
 
         public bool IsInFreshAwake()
         {
-            // Uses time of day in milliseconds, which goes back to zero at midnight; the
-            // difference is then negative, so requests stay throttled until the stored time is
-            // reset by FreshTime.
-            if (DateTime.Now.TimeOfDay.TotalMilliseconds - m_lastRequstTimePos < 1000)
+            // Uses time of day in milliseconds, which goes back to zero at midnight: a request stored
+            // before it is then ahead of now and throttles nothing (else none went out till that time the next day).
+            double passed = DateTime.Now.TimeOfDay.TotalMilliseconds - m_lastRequstTimePos;
+            if (0 <= passed && passed < 1000)
             {
                 return false;
             }
