@@ -448,7 +448,7 @@ public partial class CGameServer
         // Slots as CCustomMsgProcChat.OnChatPublic stores them: red bag, sender id, name, sex,
         // level, photo, status, member level, text, idol, robot.
         CWireWriter chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC,
-            0, acc.UserID, acc.Name, (int)acc.Sex, 1, 0L, 0, 0, (string)units[1], 0, 0);
+            0, acc.UserID, acc.Name, (int)acc.Sex, 1, HeadPhoto(acc.UserID), 0, 0, (string)units[1], 0, 0);
         // A world line is scene chat to the channel ("scene" and its number), as the voice SDK's channel.
         CServerLink[] links = m_Links.ToArray();
         if (WORLD_HORN_PROP == prop)
@@ -459,7 +459,7 @@ public partial class CGameServer
                 m_ChatChannels.TryGetValue(link.UserID, out channel);
                 links = Array.FindAll(links, l => m_ChatChannels.TryGetValue(l.UserID, out int c) && c == channel);
             }
-            string info = CYunvaSDK.SerialUserInfo(0L, (int)acc.Sex, 0, 0, acc.Name, 0, acc.UserID);
+            string info = CYunvaSDK.SerialUserInfo(HeadPhoto(acc.UserID), (int)acc.Sex, 0, 0, acc.Name, 0, acc.UserID);
             chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_SCENE, acc.UserID, new CYunvaSDK.ChatContent(false,
                 CYunvaSDK.CHAT_TYPE_SCENE + channel, CYunvaSDK.CHAT_MSG_TEXT, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), acc.UserID.ToString(), "", info, (string)units[1]).Serialize());
         }

@@ -153,7 +153,7 @@ public partial class CGameServer
             bool confessed = m_Confessions.TryGetValue(post.UserID, out list) && list.Exists(c => c.From == link.UserID);
             // A post stays 8 hours (gold) or a day: its time left counts down from that.
             long left = (0 == post.CashType ? 28800 : 86400) - (long)(DateTime.Now - post.Time).TotalSeconds;
-            reply.AddRange(new object[] { post.UserID, acc.Name ?? "", 0, "", post.Text, left, post.CashType, post.HighFlag, 1, 0L,
+            reply.AddRange(new object[] { post.UserID, acc.Name ?? "", 0, "", post.Text, left, post.CashType, post.HighFlag, 1, HeadPhoto(post.UserID),
                 (int)acc.Sex, 0, 0, 0, confessed ? 1 : 0 });
         }
         link.Send(Custom(reply.ToArray()));
@@ -218,7 +218,7 @@ public partial class CGameServer
         foreach (CConfession c in list ?? new List<CConfession>())
         {
             CAccount from = FindUser(c.From);
-            reply.AddRange(new object[] { c.From, from.Name ?? "", c.Text, 0, "", c.Process, 1, 0L, (int)from.Sex, 0, 0, 0L });
+            reply.AddRange(new object[] { c.From, from.Name ?? "", c.Text, 0, "", c.Process, 1, HeadPhoto(c.From), (int)from.Sex, 0, 0, 0L });
         }
         link.Send(Custom(reply.ToArray()));
     }
@@ -286,8 +286,8 @@ public partial class CGameServer
             return;
         }
         CAccount a = FindUser(target), b = FindUser(lover);
-        link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_LOVERS_DATA, a.UserID, a.Name ?? "", 0, 0L, (int)a.Sex, 0, 0,
-            b.UserID, b.Name ?? "", 0, 0L, (int)b.Sex, 0, 0, 1, 0, 0, 100, DateTime.Now.ToString("yyyy-MM-dd"), 1, 0, 100, 0, 0,
+        link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_LOVERS_DATA, a.UserID, a.Name ?? "", 0, HeadPhoto(a.UserID), (int)a.Sex, 0, 0,
+            b.UserID, b.Name ?? "", 0, HeadPhoto(b.UserID), (int)b.Sex, 0, 0, 1, 0, 0, 100, DateTime.Now.ToString("yyyy-MM-dd"), 1, 0, 100, 0, 0,
             -1, -1, -1, -1, -1, -1, 0, 0, 0, 0, 0L, 0, "", null == FindMarryRoom(target) ? 1 : 0));
     }
 
@@ -350,8 +350,8 @@ public partial class CGameServer
         {
             CAccount a = FindUser(room.User1), b = FindUser(room.User2);
             reply.Int(room.ID).Str("").Int(room.Guests.Count > 0 ? 2 : 1).Int(0).Int((int)DateTimeOffset.Now.ToUnixTimeSeconds() - room.CreateTime).Int(0).Int(room.Guests.Count).Int(MARRY_ROOM_GUESTS)
-                .Long(a.UserID).Str(a.Name ?? "").Int(a.Sex).Long(0).Int(0).Int(0)
-                .Long(b.UserID).Str(b.Name ?? "").Int(b.Sex).Long(0).Int(0).Int(0);
+                .Long(a.UserID).Str(a.Name ?? "").Int(a.Sex).Long(HeadPhoto(a.UserID)).Int(0).Int(0)
+                .Long(b.UserID).Str(b.Name ?? "").Int(b.Sex).Long(HeadPhoto(b.UserID)).Int(0).Int(0);
         }
         link.Send(reply);
     }

@@ -31,7 +31,7 @@ public partial class CGameServer
         foreach (KeyValuePair<int, long> kin in Family(userID))
         {
             CAccount acc = FindUser(kin.Value);
-            units.AddRange(new object[] { kin.Key, kin.Value, acc?.Name ?? "", 0, acc?.Level ?? 1, 0L, (int)(acc?.Sex ?? 0), 0, m_Links.Exists(l => l.UserID == kin.Value) ? 1 : 0 });
+            units.AddRange(new object[] { kin.Key, kin.Value, acc?.Name ?? "", 0, acc?.Level ?? 1, HeadPhoto(kin.Value), (int)(acc?.Sex ?? 0), 0, m_Links.Exists(l => l.UserID == kin.Value) ? 1 : 0 });
         }
         link.Send(Custom(units.ToArray()));
     }
@@ -87,7 +87,7 @@ public partial class CGameServer
         int back = (0 == asker.Sex ? 200 : 204) + (200 == type || 204 == type ? 3 : 0);
         Family(asker.UserID)[type] = me.UserID;
         Family(me.UserID)[back] = asker.UserID;
-        CWireWriter formed = Custom((int)CustomServer.SERVER_CUSTOMMSG_FAMILY_AGREEORFEFUSE_ACK, asker.UserID, me.UserID, back, type, 0L, 0L,
+        CWireWriter formed = Custom((int)CustomServer.SERVER_CUSTOMMSG_FAMILY_AGREEORFEFUSE_ACK, asker.UserID, me.UserID, back, type, HeadPhoto(asker.UserID), HeadPhoto(me.UserID),
             (int)asker.Sex, (int)me.Sex, asker.Name ?? "", me.Name ?? "");
         foreach (CServerLink other in m_Links.ToArray())
         {

@@ -37,7 +37,7 @@ public partial class CGameServer
     object[] FriendRow(CAccount acc, bool special = false)
     {
         bool online = Array.Exists(m_Links.ToArray(), l => l.UserID == acc.UserID);
-        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, acc.Level, 0, online ? 1 : 0, 0L, 0, 0, special ? 1 : 0, 0 };
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, acc.Level, 0, online ? 1 : 0, HeadPhoto(acc.UserID), 0, 0, special ? 1 : 0, 0 };
     }
 
     /// <summary>
@@ -256,7 +256,7 @@ public partial class CGameServer
             if (null != acc)
             {
                 bool online = Array.Exists(m_Links.ToArray(), l => l.UserID == acc.UserID);
-                reply.AddRange(new object[] { acc.UserID, 0L, acc.Name ?? "", (int)acc.Sex, 0, 0, 0, online ? 1 : 0, 0, 0 });
+                reply.AddRange(new object[] { acc.UserID, HeadPhoto(acc.UserID), acc.Name ?? "", (int)acc.Sex, 0, 0, 0, online ? 1 : 0, 0, 0 });
                 reply[1] = (int)reply[1] + 1;
             }
         }

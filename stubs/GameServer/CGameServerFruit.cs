@@ -80,7 +80,7 @@ public partial class CGameServer
             .Select(g => new { Acc = FindUser(g.Key), Score = (long)g.Sum(r => r.Score) }).OrderByDescending(r => r.Score))
         {
             reply[2] = (int)reply[2] + 1;
-            reply.AddRange(new object[] { (int)reply[2], role.Acc.UserID, 0L, (int)role.Acc.Sex, role.Acc.Name, role.Score, 0 });
+            reply.AddRange(new object[] { (int)reply[2], role.Acc.UserID, HeadPhoto(role.Acc.UserID), (int)role.Acc.Sex, role.Acc.Name, role.Score, 0 });
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }

@@ -59,7 +59,7 @@ public partial class CGameServer
         rank = rank > IDOL_LIST ? 0 : rank;
         bool favourite = PerRole(m_IdolFavourites, asker).Contains(acc.UserID);
         List<long> praises = PerRole(m_IdolPraises, acc.UserID);
-        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0, 0L, rank, week, rank, 0 == week ? 0 : 1, Popularity(acc.UserID), praises.Count,
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0, HeadPhoto(acc.UserID), rank, week, rank, 0 == week ? 0 : 1, Popularity(acc.UserID), praises.Count,
             praises.Contains(asker) ? 1 : 0, IdolGifts(acc.UserID), 0, favourite ? 1 : 0, favourite && 0 == rank ? 1 : 0 };
     }
 

@@ -68,7 +68,7 @@ public partial class CGameServer
         foreach (CMail m in page)
         {
             CAccount from = FindUser(m.From);
-            reply.AddRange(new object[] { m.ID, 0, m.From, 0L, from?.Name ?? "", (int)(from?.Sex ?? 0), from?.Name ?? "", m.Text, m.Time, 0 != m.Goods ? 1 : 0, m.Read ? 1 : 0, m.Received ? 1 : 0 });
+            reply.AddRange(new object[] { m.ID, 0, m.From, HeadPhoto(m.From), from?.Name ?? "", (int)(from?.Sex ?? 0), from?.Name ?? "", m.Text, m.Time, 0 != m.Goods ? 1 : 0, m.Read ? 1 : 0, m.Received ? 1 : 0 });
         }
         link.Send(Custom(reply.ToArray()));
     }

@@ -40,7 +40,7 @@ public partial class CGameServer
     object[] Standing(CAccount acc, int mode)
     {
         int[] ladder = Ladder(acc.UserID, mode);
-        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, 0L, 0, mode, ladder[0], LevelEntry(ladder[0])[2], 0, ladder[1], ladder[2] };
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, HeadPhoto(acc.UserID), 0, mode, ladder[0], LevelEntry(ladder[0])[2], 0, ladder[1], ladder[2] };
     }
 
     static readonly string[] s_Tiers = { "Bronze", "Silver", "Gold", "Diamond" };

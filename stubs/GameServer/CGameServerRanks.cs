@@ -68,7 +68,7 @@ public partial class CGameServer
     List<object[]> TopRoles(int type)
     {
         List<CAccount> roles = m_Accounts.Values.Where(x => null != x.Name).OrderByDescending(x => TopValue(x, type)).ThenBy(x => x.UserID).ToList();
-        return roles.ConvertAll(x => new object[] { x.UserID, x.Name, 0L, (int)x.Sex, 0, TopValue(x, type), 0, "", 0, -1 });
+        return roles.ConvertAll(x => new object[] { x.UserID, x.Name, HeadPhoto(x.UserID), (int)x.Sex, 0, TopValue(x, type), 0, "", 0, -1 });
     }
 
     // A role's value on a list, a week's list as its total's (both counted from the stand-in's start): its level, the fashion of
@@ -103,7 +103,7 @@ public partial class CGameServer
                 foreach (long id in total ? g.Members.GetRange(0, Math.Min(1, g.Members.Count)) : g.Members)
                 {
                     CAccount acc = FindUser(id);
-                    rows.Add(new object[] { id, acc.Name ?? "", 0L, (int)acc.Sex, 0, (long)(total ? g.Members.ConvertAll(Contribution).Sum() : Contribution(id)), g.ID, g.Name, 0, 1, -1 });
+                    rows.Add(new object[] { id, acc.Name ?? "", HeadPhoto(id), (int)acc.Sex, 0, (long)(total ? g.Members.ConvertAll(Contribution).Sum() : Contribution(id)), g.ID, g.Name, 0, 1, -1 });
                 }
             }
         }
@@ -119,7 +119,7 @@ public partial class CGameServer
             CAccount a = FindUser(pair.Key), b = FindUser(pair.Value);
             if (pair.Key < pair.Value)
             {
-                rows.Add(new object[] { a.UserID, 0, a.UserID, a.Name ?? "", 0L, (int)a.Sex, 0, 0, b.UserID, b.Name ?? "", 0L, (int)b.Sex, 0, 0 });
+                rows.Add(new object[] { a.UserID, 0, a.UserID, a.Name ?? "", HeadPhoto(a.UserID), (int)a.Sex, 0, 0, b.UserID, b.Name ?? "", HeadPhoto(b.UserID), (int)b.Sex, 0, 0 });
             }
         }
         return rows;

@@ -46,7 +46,7 @@ public partial class CGameServer
             acc.Gold -= sum;
         }
         SendMoney(link, acc);
-        CWireWriter chat = Custom((int)CustomServer.CustomServer_CHAT_PUBLIC, bag.ID, acc.UserID, acc.Name, (int)acc.Sex, 1, 0L, 0, 0, bag.Desc, 0, 0);
+        CWireWriter chat = Custom((int)CustomServer.CustomServer_CHAT_PUBLIC, bag.ID, acc.UserID, acc.Name, (int)acc.Sex, 1, HeadPhoto(acc.UserID), 0, 0, bag.Desc, 0, 0);
         foreach (CServerLink other in m_Links.ToArray())
         {
             if (0 != other.UserID)
@@ -96,13 +96,13 @@ public partial class CGameServer
         }
         CAccount sender = FindUser(bag.Sender);
         List<object> reply = new List<object> { (int)CustomServer.SERVER_CUSTOMMSG_RED_PKT_INFO_ACK, bag.ID, bag.Grabs.Count < bag.Count ? 0 : 1, bag.Sum, bag.Count, 0,
-            bag.Desc, sender.UserID, (int)sender.Sex, sender.Name ?? "", 0L, 0, bag.Grabs.Count, 0 };
+            bag.Desc, sender.UserID, (int)sender.Sex, sender.Name ?? "", HeadPhoto(sender.UserID), 0, bag.Grabs.Count, 0 };
         int best = 0;
         bag.Grabs.ForEach(g => best = Math.Max(best, g.Value));
         foreach (KeyValuePair<long, int> g in bag.Grabs.ToArray())
         {
             CAccount acc = FindUser(g.Key);
-            reply.AddRange(new object[] { g.Key, g.Value, g.Value >= best ? 1 : 0, "", (int)acc.Sex, acc.Name ?? "", 0L, 0 });
+            reply.AddRange(new object[] { g.Key, g.Value, g.Value >= best ? 1 : 0, "", (int)acc.Sex, acc.Name ?? "", HeadPhoto(g.Key), 0 });
         }
         link.Send(Custom(reply.ToArray()));
     }

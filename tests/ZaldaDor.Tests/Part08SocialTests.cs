@@ -259,9 +259,12 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Row + "labelName") && "p08friendB" == Find(Row + "labelName").GetComponent<UILabel>().text));
         Click(Row + "btn_focus");
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_PUSH_ADD_FRIEND)));
+        // The friend's head photo (its card's field 16, as its photo view's btn_AsHead sets it) comes in its friend row.
+        b.Custom(1012, 16, 7L);
         b.Custom((int)CustomClient.CustomClient_Add_Player_Focus, IHelp.GetMainRole().GetUserId());
         CFriendManager friends = CFriendManager.GetInstance();
         Assert.True(Frames(1, () => 1 == friends.GetFriendCount(enumFriendType.enumFriendType_Friend)));
+        Assert.Equal(7L, friends.FindFriend("p08friendB")._photoHeadID);
         CGuildManager.GetInstance().RequestCreateGuild("Friends of p08", 1);
         Assert.True(Frames(1, () => CGuildManager.GetInstance().IsCreateGuildSuccess));
         // Taken, as the guild list would take it (it would close a later test's founding form).
