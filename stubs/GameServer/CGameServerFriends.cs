@@ -33,11 +33,11 @@ public partial class CGameServer
     }
 
     // One player row as the client reads it: id, name, sex, level, vip, online state, photo,
-    // lover, member level, special, head box.
-    object[] FriendRow(CAccount acc, bool special = false)
+    // lover (to the asker: 1 its lover, 2 its partner, a lover with its wedding room, as OnIsLover), member level, special, head box.
+    object[] FriendRow(CAccount acc, long asker, bool special = false)
     {
         bool online = Array.Exists(m_Links.ToArray(), l => l.UserID == acc.UserID);
-        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, acc.Level, 0, online ? 1 : 0, 0L, 0, 0, special ? 1 : 0, 0 };
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, acc.Level, 0, online ? 1 : 0, 0L, m_Lovers.ContainsKey(asker) && m_Lovers[asker] == acc.UserID ? (null == FindMarryRoom(asker) ? 1 : 2) : 0, 0, special ? 1 : 0, 0 };
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ public partial class CGameServer
             {
                 if (!string.IsNullOrEmpty(key) && acc.Name != null && acc.Name.Contains(key) && acc.UserID != link.UserID)
                 {
-                    reply.AddRange(FriendRow(acc));
+                    reply.AddRange(FriendRow(acc, link.UserID));
                     reply.Add(0);
                     reply[1] = (int)reply[1] + 1;
                 }
@@ -74,7 +74,7 @@ public partial class CGameServer
             CAccount acc = FindUser(other.UserID);
             if (other.UserID != link.UserID && null != acc && null != acc.Name && !reply.Contains(acc.UserID))
             {
-                reply.AddRange(FriendRow(acc));
+                reply.AddRange(FriendRow(acc, link.UserID));
                 reply.Add(0);
                 reply[1] = (int)reply[1] + 1;
             }
@@ -108,14 +108,14 @@ public partial class CGameServer
         }
         // Server list types are the client's plus one: 1 friend, 2 focused, 3 fans.
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_PUSH_ADD_FRIEND, mutual ? 1 : 2 };
-        reply.AddRange(FriendRow(other));
+        reply.AddRange(FriendRow(other, link.UserID));
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
         foreach (CServerLink l in m_Links.ToArray())
         {
             if (l.UserID == target)
             {
                 List<object> push = new List<object> { (int)CustomServer.CustomServer_PUSH_ADD_FRIEND, mutual ? 1 : 3 };
-                push.AddRange(FriendRow(me));
+                push.AddRange(FriendRow(me, target));
                 l.Send(Msg(enumS2C.SERVER_CUSTOM).Units(push.ToArray()));
             }
         }
@@ -145,7 +145,7 @@ public partial class CGameServer
             if (mutual)
             {
                 List<object> push = new List<object> { (int)CustomServer.CustomServer_PUSH_ADD_FRIEND, 2 };
-                push.AddRange(FriendRow(me));
+                push.AddRange(FriendRow(me, target));
                 SendTo(target, Custom(push.ToArray()));
             }
         }
@@ -178,7 +178,7 @@ public partial class CGameServer
         List<object> reply = new List<object> { (int)CustomServer.CustomServer_FRIEND_LIST, type, count };
         foreach (CAccount acc in list.GetRange(first, count))
         {
-            reply.AddRange(FriendRow(acc, PerRole(m_Specials, link.UserID).Contains(acc.UserID)));
+            reply.AddRange(FriendRow(acc, link.UserID, PerRole(m_Specials, link.UserID).Contains(acc.UserID)));
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
         BackToRoom(link);
@@ -198,7 +198,7 @@ public partial class CGameServer
                 PerRole(m_Blacks, link.UserID).Add(other.UserID);
             }
             reply[1] = 0;
-            reply.AddRange(FriendRow(other));
+            reply.AddRange(FriendRow(other, link.UserID));
         }
         link.Send(Msg(enumS2C.SERVER_CUSTOM).Units(reply.ToArray()));
     }

@@ -112,7 +112,7 @@ public partial class CGameServer
             CAccount acc = FindUser(other.UserID);
             if (other.UserID != link.UserID && Invitable(other.UserID) && !reply.Contains(other.UserID))
             {
-                reply.AddRange(FriendRow(acc));
+                reply.AddRange(FriendRow(acc, link.UserID));
                 reply[1] = (int)reply[1] + 1;
             }
         }

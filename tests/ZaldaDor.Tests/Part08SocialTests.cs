@@ -407,6 +407,13 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => Find(Letter + "success").activeSelf));
         b.Custom((int)CustomClient.CustomClient_REQUEST_LOVERS_DATA, b.UserID);
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_RESPONSE_LOVERS_DATA, u => IHelp.GetMainRole().GetUserId() == (long)u[8])));
+        // The lovers follow each other: the role's friend row reads the other as its lover.
+        b.Custom((int)CustomClient.CustomClient_Add_Player_Focus, IHelp.GetMainRole().GetUserId());
+        CDataArray follow = new CDataArray();
+        follow.Push((int)CustomClient.CustomClient_Add_Player_Focus);
+        follow.Push(b.UserID);
+        follow.Flush();
+        Assert.True(Frames(1, () => (int)enumLoveType.enumLover == CFriendManager.GetInstance().GetFriend(enumFriendType.enumFriendType_Friend, b.UserID)?._isLover));
     }
 
     // The role and another become a couple: the other confesses, the role agrees.
