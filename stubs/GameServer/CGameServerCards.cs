@@ -203,7 +203,7 @@ public partial class CGameServer
             return;
         }
         int praises = PerRole(m_IdolPraises, userID).Count;
-        List<object> pairs = new List<object> { 1, userID, 2, acc.Name ?? "", 3, (int)acc.Sex, 6, 1,
+        List<object> pairs = new List<object> { 1, userID, 2, acc.Name ?? "", 3, (int)acc.Sex, 6, acc.Level,
             11, praises, 12, userID != link.UserID && praises < IDOL_MAX_PRAISES ? 1 : 0 };
         foreach (KeyValuePair<int, object> field in Card(userID))
         {

@@ -251,7 +251,8 @@ namespace ZaldaDor.Tests
         // it easy), the play mode in the mode window, and starts it; on the stage the keys are tapped as in the
         // short-song test; the stand-in's section and end results bring the result window with the song, the
         // role's name and score (score mode's one part also its best combo, battle mode the sections won, under their column's
-        // title); the battle panel's crown shows the sections won, and its ranking, after the third section, the dancer's score.
+        // title); the battle panel's crown shows the sections won, and its ranking, after the third section, the dancer's score;
+        // the song's experience takes the newcomer to level 2, which its card then shows.
         [Theory]
         [InlineData(null, "", "")]
         [InlineData("btnModePaopaoCrown", "6", "Best combo")]
@@ -279,6 +280,10 @@ namespace ZaldaDor.Tests
                 Assert.Equal("First Step", EngineHost.Find("DanceScoreRoot/score/Label Song").GetComponent<UILabel>().text);
                 Assert.False(EngineHost.Find("DanceScoreRoot/score/role1").activeSelf);
                 Assert.Equal("+100 ", EngineHost.Find("DanceScoreRoot/score/earnings/exp/Label exp").GetComponent<UILabel>().text);
+                long id = IHelp.GetMainRole().GetUserId();
+                logicCardManager.GetInstance().RequestCardInfo(id, false);
+                Assert.True(Frames(() => 2 == IHelp.GetMainRole().GetNetProperty().GetInt("Level", 0)
+                    && 2 == logicCardManager.GetInstance().AllocUserCard(id).GetInt(enumCardParams.enumCardParam_Level, 0)));
             }
         }
 
