@@ -71,8 +71,9 @@ public partial class CGameServer
         return roles.ConvertAll(x => new object[] { x.UserID, x.Name, HeadPhoto(x.UserID), (int)x.Sex, 0, TopValue(x, type), 0, "", 0, -1 });
     }
 
-    // A role's value on a list, a week's list as its total's (both counted from the stand-in's start): its level, the fashion of
-    // the clothes it wears, gifts received, diamonds spent, its songs' scores, followers, speaker and horn lines sent; recharge
+    // A role's value on a list, a week's list as its total's (both counted from the stand-in's start): its experience (the row
+    // works out the level from it), the fashion of the clothes it wears, gifts received, diamonds spent, its songs' scores,
+    // followers, speaker and horn lines sent; recharge
     // none (nothing is paid), nor the music and wins lists (the client's window asks for neither).
     long TopValue(CAccount acc, int type)
     {
@@ -80,7 +81,7 @@ public partial class CGameServer
         {
             return type switch
             {
-                TOP_LEVEL => acc.Level,
+                TOP_LEVEL => acc.Experience,
                 TOP_FASHION => Fashion(acc.UserID),
                 TOP_CHARM => acc.Charm,
                 TOP_CONSUME or TOP_CONSUME_WEEK => acc.Spent,

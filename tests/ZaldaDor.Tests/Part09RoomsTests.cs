@@ -367,7 +367,7 @@ public class Part09RoomsTests : IDisposable
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New2-total/child_button_root/level");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_TopList/AnchorRight/PanelListLevel").Contains("\"p09second\"")));
         Assert.Equal(2, CTopListManager.GetInstance().GetCount(enumTopListType.enumTopList_TotalLevel));
-        Assert.Equal(1L, CTopListManager.GetInstance().GetItem(enumTopListType.enumTopList_TotalLevel, 0)._value);
+        Assert.Equal(0L, CTopListManager.GetInstance().GetItem(enumTopListType.enumTopList_TotalLevel, 0)._value);
 
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/btn_growth");
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New1-week/child_button_root/score");
