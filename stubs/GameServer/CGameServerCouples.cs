@@ -530,8 +530,13 @@ public partial class CGameServer
     void OnIsLover(CServerLink link, List<object> units)
     {
         long target = units.Count > 1 && units[1] is long ? (long)units[1] : link.UserID;
-        int state = !m_Lovers.ContainsKey(target) ? 0 : null == FindMarryRoom(target) ? 1 : 2;
-        link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_IS_LOVERS, state));
+        link.Send(Custom((int)CustomServer.CustomServer_RESPONSE_IS_LOVERS, LoveState(target)));
+    }
+
+    // A role's love state: 0 single, 1 a lover, 2 a partner (the couple has its wedding room).
+    int LoveState(long userID)
+    {
+        return !m_Lovers.ContainsKey(userID) ? 0 : null == FindMarryRoom(userID) ? 1 : 2;
     }
 
     /// <summary>

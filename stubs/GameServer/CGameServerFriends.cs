@@ -33,11 +33,11 @@ public partial class CGameServer
     }
 
     // One player row as the client reads it: id, name, sex, level, vip, online state, photo,
-    // lover (to the asker: 1 its lover, 2 its partner, a lover with its wedding room, as OnIsLover), member level, special, head box.
+    // lover (the asker's LoveState when the row is its lover, else 0), member level, special, head box.
     object[] FriendRow(CAccount acc, long asker, bool special = false)
     {
         bool online = Array.Exists(m_Links.ToArray(), l => l.UserID == acc.UserID);
-        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, acc.Level, 0, online ? 1 : 0, HeadPhoto(acc.UserID), m_Lovers.ContainsKey(asker) && m_Lovers[asker] == acc.UserID ? (null == FindMarryRoom(asker) ? 1 : 2) : 0, 0, special ? 1 : 0, 0 };
+        return new object[] { acc.UserID, acc.Name ?? "", (int)acc.Sex, acc.Level, 0, online ? 1 : 0, HeadPhoto(acc.UserID), m_Lovers.TryGetValue(asker, out long lover) && lover == acc.UserID ? LoveState(asker) : 0, 0, special ? 1 : 0, 0 };
     }
 
     /// <summary>

@@ -82,6 +82,15 @@ public class Part08SocialTests : IDisposable
     const string FriendRow = "wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0/";
     const string MenuRow = "wnd_MenuList/ItemList/Root/FirstItemList/Controler/item";
 
+    // The role follows another, as a search row's btn_focus sends it (logicSearchItem).
+    static void Follow(long userID)
+    {
+        CDataArray follow = new CDataArray();
+        follow.Push((int)CustomClient.CustomClient_Add_Player_Focus);
+        follow.Push(userID);
+        follow.Flush();
+    }
+
     // The role (its name a) and another (b) follow each other; the role's friends window shows b's row.
     COtherRole Friends(string a, string b)
     {
@@ -89,10 +98,7 @@ public class Part08SocialTests : IDisposable
         COtherRole other = Other(b);
         other.Custom((int)CustomClient.CustomClient_Add_Player_Focus, IHelp.GetMainRole().GetUserId());
         Assert.True(other.Has((int)CustomServer.CustomServer_PUSH_ADD_FRIEND));
-        CDataArray follow = new CDataArray();
-        follow.Push((int)CustomClient.CustomClient_Add_Player_Focus);
-        follow.Push(other.UserID);
-        follow.Flush();
+        Follow(other.UserID);
         Assert.True(Frames(1, () => 1 == CFriendManager.GetInstance().GetFriendCount(enumFriendType.enumFriendType_Friend)));
         Click("wnd_Main/btn_friends");
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + FriendRow)));
@@ -336,10 +342,7 @@ public class Part08SocialTests : IDisposable
         Click(FriendRow);
         Click(MenuRow + "3");
         Assert.True(Frames(1, () => null == EngineHost.Find(Cam + "/" + FriendRow)));
-        CDataArray follow = new CDataArray();
-        follow.Push((int)CustomClient.CustomClient_Add_Player_Focus);
-        follow.Push(c.UserID);
-        follow.Flush();
+        Follow(c.UserID);
         Click("wnd_Friend/Panel/uiRootMin/anchorRight/UIFriends/Btn_Focus");
         Assert.True(Frames(1, () => "p08delC" == EngineHost.Find(Cam + "/" + FriendRow + "labelName")?.GetComponent<UILabel>().text));
         Click(FriendRow);
@@ -412,10 +415,7 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_RESPONSE_LOVERS_DATA, u => IHelp.GetMainRole().GetUserId() == (long)u[8])));
         // The lovers follow each other: the role's friend row reads the other as its lover.
         b.Custom((int)CustomClient.CustomClient_Add_Player_Focus, IHelp.GetMainRole().GetUserId());
-        CDataArray follow = new CDataArray();
-        follow.Push((int)CustomClient.CustomClient_Add_Player_Focus);
-        follow.Push(b.UserID);
-        follow.Flush();
+        Follow(b.UserID);
         Assert.True(Frames(1, () => (int)enumLoveType.enumLover == CFriendManager.GetInstance().GetFriend(enumFriendType.enumFriendType_Friend, b.UserID)?._isLover));
     }
 
