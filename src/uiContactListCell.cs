@@ -197,6 +197,8 @@ public class uiContactListCell : MonoBehaviour
             }//~ if
             else
             {
+                // The user's short profile is asked for (once while it is on its way).
+                CChatManager.GetInstance().RequestUserInfo(new long[] { m_Data.UserID });
                 m_uiUserName.text = "";
                 CMiscHelp.SetActive(m_uiVipNumber.gameObject, false);
                 CMiscHelp.SetActive(m_uiUnreadTag.gameObject, false);

@@ -14,6 +14,9 @@ public static class CScenesPart08
             // The world channel's number button opens the channel box, whose button enters the channel typed.
             Buttons("wnd_Chat", Chat + "1/btn_Channel:OnClkShowChannelFrame", "pindaotanchu/panel/btn_ok:OnSubmitChannel",
                 "pindaotanchu/panel/btn_close:OnClkHideChannelFrame"), new[] { "wnd_Chat/pindaotanchu:GameObject.activeSelf=false" },
+            // The contact tabs: friends, followed, recent, guild (the window lets a member alone tap it) and red bags.
+            Buttons("wnd_Chat", System.Array.ConvertAll(new[] { "Friend", "Concern", "Recent", "Guild", "Redbag" },
+                t => "Panel/anchorCenter/SubWnd_Contact/lbl_" + t + ":OnClk" + t + "Label")),
             Join(System.Array.ConvertAll(new[] { "1/btn_Selection1", "1/btn_Selection2", "2/btn_Selection1", "2/btn_Selection2",
                 "2/btn_Selection3", "3/btn_Selection1", "3/btn_Selection2", "3/btn_Selection3", "3/btn_Selection4" },
                 b => Buttons("wnd_Chat", Chat + "Channel/wnd_Choose" + b + ":OnClkChangeChannel"))),

@@ -33,11 +33,12 @@ public class Part08SocialTests : IDisposable
         CWndController.GetInstance().Clear();
         m_Others.ForEach(o => o.Link.Close());
         m_Harness.Dispose();
-        // The page the lobby opens, the scene, the chat's channel, the friends, a guild founded and
+        // The page the lobby opens, the scene, the chat's channel and tab, the friends, a guild founded and
         // the guild list's page (its scroll asks for the next) outlive the test's engine.
         CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Main);
         IHelp.GetSceneManager().SetSceneID(0);
         CChatManager.GetInstance().ActiveChannel = enumChatChannel.enumChatChannel_Count;
+        CChatManager.GetInstance().ActiveContactLabel = enumChatContactLabel.enumChatContactLabel_Friend;
         CFriendManager.GetInstance().DelFriendAll();
         CGuildManager.GetInstance().IsCreateGuildSuccess = false;
         CGuildManager.GetInstance().CurrentPage = 1;
@@ -232,7 +233,7 @@ public class Part08SocialTests : IDisposable
     }
 
     // A red bag sent from the chat window (only members send one: the test makes the role one)
-    // reaches the other role in public chat, and it grabs its share.
+    // reaches the other role in public chat, and it grabs its share; the chat's red bag tab lists it.
     [Fact]
     public void RedBagSentAndGrabbed()
     {
@@ -245,6 +246,8 @@ public class Part08SocialTests : IDisposable
         Accept();
         Accept();
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => 1 == (int)u[1])));
+        Click("wnd_Chat/Panel/anchorCenter/SubWnd_Contact/lbl_Redbag");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Chat/anchorCenter/ChatContentList/Controler/item0/wnd_ChatMe/ChatBubble/Redbag(Clone)")));
         b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_RED_PKT_GET, 1);
         Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_RED_PKT_RESULT, u => 2 == (int)u[2] && 10 == (int)u[3])));
     }
@@ -737,15 +740,22 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => "Looking for a younger sister to join my family." == Find("wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/1/Input/input_Other/Label").GetComponent<UILabel>().text));
     }
 
+    // The role enters the lobby, and another role founds a guild.
+    COtherRole Founder(string role, string president, string guild)
+    {
+        m_Harness.EnterLobbyScene(role);
+        COtherRole b = Other(president);
+        b.Custom((int)CustomClient.CustomClient_Request_Create_Guild, guild, 1);
+        Assert.True(b.Has((int)CustomServer.CustomServer_CREATE_GUILD_RESULT));
+        return b;
+    }
+
     // A guild chosen in the guild list shows its detail and is asked with the list's join button;
     // the role is in once its president takes it in.
     [Fact]
     public void GuildJoinedFromItsList()
     {
-        m_Harness.EnterLobbyScene("p08listA");
-        COtherRole b = Other("p08listB");
-        b.Custom((int)CustomClient.CustomClient_Request_Create_Guild, "List8", 1);
-        Assert.True(b.Has((int)CustomServer.CustomServer_CREATE_GUILD_RESULT));
+        COtherRole b = Founder("p08listA", "p08listB", "List8");
         Click("wnd_Main/btn_guild");
         const string Row = "wnd_Guild/GuildList/GuildListView/Controler/item0";
         // With the list's end in view (one guild), the list has asked for the next page too: it is chosen once that is in.
@@ -759,6 +769,29 @@ public class Part08SocialTests : IDisposable
         Assert.False(CGuildManager.GetInstance().IsAlreayInGuild());
         b.Custom((int)CustomClient.CustomClient_Process_JoinIn_Request, IHelp.GetMainRole().GetUserId(), 1);
         Assert.True(Frames(1, () => CGuildManager.GetInstance().IsAlreayInGuild()));
+    }
+
+    // Invited into a guild it has not looked at, the role's chat lists the members once they come, named from their
+    // short profiles, which make none of them a recent contact.
+    [Fact]
+    public void GuildMembersListedInTheChat()
+    {
+        COtherRole b = Founder("p08chatA", "p08chatB", "Chat8");
+        b.Custom((int)CustomClient.CustomClient_Invite_JoinIn_Guild, IHelp.GetMainRole().GetUserId(), "");
+        Accept();
+        Assert.True(Frames(1, () => CGuildManager.GetInstance().IsAlreayInGuild()));
+        // No guild known, as on a new client (earlier tests' guilds have the same ids).
+        CGuildManager.GetInstance().ClearAll();
+        Click("btn_openChat");
+        // The newest recent contact (none, or one an earlier test left) stays the newest.
+        long latest = CRecentInteractiveObj.GetRecentInteractiveID(0);
+        Click("wnd_Chat/Panel/anchorCenter/SubWnd_Contact/lbl_Guild");
+        // The tab asks for the guild, then its members: they are listed as they come, and named.
+        const string Row = Cam + "/wnd_Chat/anchorCenter/ContactsList/Controler/item0/userName";
+        Assert.True(Frames(1, () => 2 == CGuildManager.GetInstance().GetSelfGuild()?.GetMemberCount()));
+        Assert.NotNull(EngineHost.Find(Row));
+        Assert.True(Frames(1, () => "p08chatB" == EngineHost.Find(Row).GetComponent<UILabel>().text));
+        Assert.Equal(latest, CRecentInteractiveObj.GetRecentInteractiveID(0));
     }
 
     // The president types the guild's signature and notice in manage mode and saves both (a box

@@ -208,6 +208,11 @@ namespace ZaldaDor.Logic
                 m_Users[info.UserInfo.SenderID] = info.UserInfo;
             }
             GetChatGroup(channel).Add(info);
+            // A red bag's line is also listed under the red bag tab.
+            if (info.MessageInfo.RedbagID > 0)
+            {
+                GetChatGroup(enumChatChannel.enumChatChannel_Redbag).Add(info);
+            }
         }
 
         /// <summary>
@@ -375,7 +380,6 @@ namespace ZaldaDor.Logic
                 user.SetValue(msg.GetLong(++pos, 0), userID, msg.GetWideStr(++pos, ""), msg.GetInt(++pos, 0), msg.GetInt(++pos, 0),
                     msg.GetInt(++pos, 0), msg.GetInt(++pos, 0), (enumOnlineState)msg.GetInt(++pos, 0), msg.GetInt(++pos, 0), msg.GetInt(++pos, 0));
                 TaskController.RemoveTask(userID);
-                CRecentInteractiveObj.AddToRecentInteractive(userID, DateTime.Now);
             }
             IsNeedRefreshContactList = true;
         }

@@ -108,6 +108,12 @@ namespace ZaldaDor.Net
             }
             Guilds.IsSelfGuildMemberChanged = true;
             Guilds.IsReadyToGetMoreMembers = true;
+            // The chat's guild tab waits for them.
+            UnityEngine.Camera cam = IHelp.GetUICamera();
+            if (null != cam)
+            {
+                cam.BroadcastMessage("OnGuildMemberListInitialized", UnityEngine.SendMessageOptions.DontRequireReceiver);
+            }
         }
 
         /// <summary>
