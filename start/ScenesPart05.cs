@@ -20,9 +20,11 @@ public static class CScenesPart05
                 .SelectMany(b => new string[] { Classic + "/rootOther/" + b + ":UIButtonMessage",
                     Classic + "/rootOther/" + b + ":UIButtonMessage.target=" + Classic, Classic + "/rootOther/" + b + ":UIButtonMessage.functionName=OnButtonClickProc" }))
             .ToArray());
-        // The result window: my score, a row per role (the slot is the name's fifth character), the return and share buttons.
+        // The result window: my score, a row per role (the slot is the name's fifth character; its follow button sent to the row), the return
+        // and share buttons.
         EngineHost.RegisterInactivePrefab(Result, new string[] { Result + "/score:uiDanceScoreMyScore", Result + "/score/earnings:uiDanceRevenue", Result + "/score/btn_Return:uiDanceScoreReturn" }
-            .Concat(Enumerable.Range(0, 4).Select(i => Result + "/score/role" + i + ":uiDanceScorePlayerScore"))
+            .Concat(Enumerable.Range(0, 4).SelectMany(i => new string[] { Result + "/score/role" + i + ":uiDanceScorePlayerScore" }
+                .Concat(CScenesPart09.Buttons(Result + "/score/role" + i, Result + "/score/role" + i + "/root/Btn_Focus:OnClkFocus"))))
             .Concat(CScenesPart09.Buttons(Result + "/score", Result + "/score/shareButton:OnClkShareMyScore")).ToArray());
         // The song banner at a song's start (page 73).
         EngineHost.RegisterPrefab("wnd_MusicInfo", "wnd_MusicInfo:uiMusicInfo");

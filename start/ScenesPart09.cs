@@ -211,7 +211,9 @@ public static class CScenesPart09
                 "Wnd_IdolShow/Search/RealSearch/main/btn_ok:SearchId", Idols + "btn_rule:OnShowRule", "Wnd_IdolShow/Pop_Describe/uiRootMin/btn_close:CloseRulePanel"),
             Buttons("Wnd_IdolShow/SubWnd_EditPhoto", "Wnd_IdolShow/SubWnd_EditPhoto/Panel/rootMin/btn_ok:OnClkOK",
                 "Wnd_IdolShow/SubWnd_EditPhoto/Panel/rootMin/btn_rechoose:OnClkRechoose"),
-            Buttons("Wnd_IdolShow/SubWnd_ViewPhoto", "Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorRight/rootMin/btn_cancel:OnClkCancel")));
+            Buttons("Wnd_IdolShow/SubWnd_ViewPhoto", "Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorRight/rootMin/btn_cancel:OnClkCancel",
+                "Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorRight/rootMin/btn_AsHead:OnClkSetAsHead",
+                "Wnd_IdolShow/SubWnd_ViewPhoto/PanelRight/anchorRight/rootMin/btn_Delete:OnClkDelete")));
         EngineHost.RegisterPrefab("idolRow", "idolRow:uiIdolCellMng", "idolRow:DMListViewItem", "idolRow:BoxCollider.center=0,-50,0", "idolRow:BoxCollider.size=900,100,1");
         // The gift window: two pages of eight gift cells, each a click to give it.
         const string Gift = "wnd_IdolShowGift";
