@@ -83,7 +83,7 @@ public class uiDanceScorePlayerScore : MonoBehaviour
                 {
                     if (diffRank == 0)
                     {
-                       data = CDanceModeManager.GetDanceModeIns().GetData_TotalByUserID(role.GetUserId());
+                       data = CDanceModeManager.GetDanceModeIns().GetData_TotalByUserID(role.GetUserId(), ref m_MyIndex);
                         break;
                     }
                     else
@@ -96,6 +96,7 @@ public class uiDanceScorePlayerScore : MonoBehaviour
         else
         {
             data = CDanceModeManager.GetDanceModeIns().GetData_TotalByIndex(rank);
+            m_MyIndex = rank;
             role = null != data ? IHelp.GetSceneManager().FindRoleByUserID(data.userId) : null;
         }
 
@@ -271,20 +272,13 @@ public class uiDanceScorePlayerScore : MonoBehaviour
     }
 
     /// <summary>
-    /// Follows the player in this slot, taking the slot from the object name the same way Start
-    /// does. The button is hidden after sending, or when the slot has no data, so it cannot be
-    /// pressed twice.
+    /// Follows the player this row shows, at the result index Start found for it (in heart mode a
+    /// team's slot, not the rank). The button is hidden after sending, or when the row has no data,
+    /// so it cannot be pressed twice.
     /// </summary>
     private void OnClkFocus()
     {
-        char ch = name.ToCharArray()[4];
-        int rank = -1;
-        if (!CMiscHelp.ToInt(ch, ref rank))
-        {
-            m_ObjFocus.SetActive(false);
-            return;
-        }
-        CRoleBeatKeyData_Total data = CDanceModeManager.GetDanceModeIns().GetData_TotalByIndex(rank);
+        CRoleBeatKeyData_Total data = CDanceModeManager.GetDanceModeIns().GetData_TotalByIndex(m_MyIndex);
         if (null == data)
         {
             m_ObjFocus.SetActive(false);

@@ -82,7 +82,7 @@ public class Part09RoomsTests : IDisposable
 
     // The host makes a room in the hall, sets its song (easy only in a newcomer room), stage, mode (the classic tab's hearts) and name,
     // chats; another player enters (its model shown), takes blue and readies, the host red; the host's start takes both into the stage,
-    // each on a card of its team's; back in the room, the host kicks the guest out and leaves it.
+    // each on a card of its team's; the result window's blue row follows the guest; back in the room, the host kicks the guest out and leaves it.
     [Fact]
     public void RoomIsCreatedSetChattedAndStartedIntoTheStage()
     {
@@ -159,6 +159,14 @@ public class Part09RoomsTests : IDisposable
         Frames(1);
         Click("uiEquipProp/Panel/uiRootMin/anchorRB/root/faceRoot/face0");
         Assert.True(Frames(1, () => guest.Got(CustomServer.CustomServer_CUSTOMMSG_BROADCAST_MSG, u => "p09host" == (string)u[2])));
+        // The guest wins each section: the blue team's first row (role2) shows the guest, ranked first, and follows it.
+        for (int section = 0; section < 4; ++section)
+        {
+            guest.Custom(0x66, section, 100, 1, 0, 0, 0, 1, 1);
+        }
+        Part05DanceTests.DanceToTheResult(m_Harness);
+        Tap(EngineHost.Find("DanceScoreRoot/score/role2/root/Btn_Focus"));
+        Assert.True(guest.Has((int)CustomServer.CustomServer_PUSH_ADD_FRIEND));
 
         // The result window's continue (101, as its countdown ends) goes back through the lobby into the room, the guest there.
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
