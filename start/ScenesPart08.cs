@@ -128,6 +128,7 @@ public static class CScenesPart08
             Buttons("MyGuild", "Common/anchorRT/MenuStatic/btnChallenge:OnOpenGuildChallenge", "Common/anchorRT/MenuStatic/btnShop:OnOpenShop",
                 "Common/anchorRT/MenuStatic/btnLog:OnOpenLogWndProc", "Common/anchorRT/MenuStatic/btnSign:OnOpenSignWndProc",
                 "Common/anchorRB/btnGuildMgr:OnShowMenuProc", Menu + "btnInvite:OnInviteProc", Menu + "btnQuit:OnQuitProc", Menu + "btnDissolve:OnDissolveProc",
+                Menu + "btnChangeLogo:OnChangeLogoProc",
                 Sub + "memberMgr/btnInvite:OnInviteProc", Sub + "memberMgr/btnJoinInfo:OnJoinRequestProc",
                 Sub + "memberMgr/wndInvite/btnSend:OnSendInviteProc", Sub + "memberMgr/wndInvite/btnClose:OnCloseInviteWndProc",
                 Sub + "memberMgr/wndJoinRequest/btnClose:OnCloseJoinRequestWndProc", Sub + "quit/btnOK:OnDoQuitProc", Sub + "quit/btnCancel:OnCancelQuitProc",

@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: the guild members' menu, promoting, demoting, expelling and
-// handing the guild on (see CGameServer).
+// handing the guild on, and the guild's rename (see CGameServer).
 using System.Collections.Generic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
@@ -12,6 +12,9 @@ public partial class CGameServer
         m_CustomHandlers[(int)CustomClient.CustomClient_Expel_Guild_Member] = OnGuildExpel;
         m_CustomHandlers[(int)CustomClient.CustomClient_Transfer_Guild_Owner] = OnGuildTransfer;
     }
+
+    // The guild rename card (config 9) and, without one, the rename's diamonds (the client's ChangeName_Cost_Guild).
+    const int GUILD_RENAME_CARD = 9, GUILD_RENAME_DIAMONDS = 599;
 
     // A member's duty: 1 the president, 2 a vice president, 3 the others.
     int GuildDuty(CGuildState g, long userID)
@@ -112,5 +115,38 @@ public partial class CGameServer
         {
             SendTo(member, reply);
         }
+    }
+
+    /// <summary>
+    /// The president renames the guild. Request (0x618): new name, card. Paid with the guild rename
+    /// card, else diamonds. Answer: the name, then 0 (renamed), 1 (not the president, no name or
+    /// taken) or 2 (neither the card nor the diamonds).
+    /// </summary>
+    void OnGuildRename(CServerLink link, List<object> units)
+    {
+        string name = (string)units[1];
+        CAccount acc = FindUser(link.UserID);
+        bool bCard = GUILD_RENAME_CARD == Arg(units, 2) && Owned(link.UserID, GUILD_RENAME_CARD) > 0;
+        int result;
+        lock (m_Guilds)
+        {
+            CGuildState g = OwnGuild(link.UserID);
+            result = null == g || 1 != GuildDuty(g, link.UserID) || string.IsNullOrEmpty(name) || m_Guilds.Exists(x => x.Name == name) ? 1
+                : !bCard && acc.Diamond < GUILD_RENAME_DIAMONDS ? 2 : 0;
+            if (0 == result)
+            {
+                g.Name = name;
+            }
+        }
+        if (0 == result && bCard)
+        {
+            TakeFromBag(link, GUILD_RENAME_CARD, 1);
+        }
+        else if (0 == result)
+        {
+            acc.Diamond -= GUILD_RENAME_DIAMONDS;
+            SendMoney(link, acc);
+        }
+        link.Send(Custom((int)CustomServer.CustomServer_GUILD_RENAME_ACK, name, result));
     }
 }

@@ -26,6 +26,7 @@ public partial class CGameServer
         new int[] { 80001, 33, 50, 0, 2, 1 },
         new int[] { 80101, 33, 10, 0, 2, 1 },
         new int[] { 6, 35, 100, 0, 2, 1 },
+        new int[] { 9, 35, 200, 0, 2, 1 },
         new int[] { GIFT_PACKAGE, 35, 200, 0, 2, 2 },
         new int[] { 10700002, BRAND_PAGE, 500, 0, 4, 3 },
         new int[] { 70001, 33, 50, 0, 2, 2 },

@@ -34,8 +34,19 @@ public partial class CGameServer
         // A quick hatch is an egg's: no pet here is one, so the list is sent as it stands.
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_HatchTime] = OnPetList;
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_ChangePetName] = OnPetRename;
-        // The pet page's release (CPetManager's C_PetRelese, 0x618).
-        m_CustomHandlers[0x618] = OnPetRelease;
+        // The pet page's release (CPetManager's C_PetRelese, 0x618: a pet id) shares its number with the
+        // guild's rename (CGuildManager.RequestChangeName: a name, then the card): told apart by the name.
+        m_CustomHandlers[0x618] = (link, units) =>
+        {
+            if (units.Count > 1 && units[1] is string)
+            {
+                OnGuildRename(link, units);
+            }
+            else
+            {
+                OnPetRelease(link, units);
+            }
+        };
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_Pet_Config] = OnPetConfig;
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_But_PetEnergy] = OnPetBuyEnergy;
         m_CustomHandlers[(int)CustomClient.Client_CustomMsg_Pet_UpQuality] = OnPetMaterial;

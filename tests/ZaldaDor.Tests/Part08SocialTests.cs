@@ -789,6 +789,27 @@ public class Part08SocialTests : IDisposable
         Assert.Equal("Friday at eight", Find(Info + "notice/input_Notice/noticeContent").GetComponent<UILabel>().text);
         b.Custom((int)CustomClient.CustomClient_Request_Guild_Base_Info, CGuildManager.GetInstance().GetSelfGuild().Data.GuildID);
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_SELF_GUILD_BASE_INFO, u => "We dance".Equals(u[12]) && "Friday at eight".Equals(u[13]))));
+        // The manage menu's rename box: another guild's name is refused (its hint, the name kept); a new one costs 599
+        // diamonds and shows on the page and in the other role's guild list.
+        b.Custom((int)CustomClient.CustomClient_Request_Create_Guild, "Taken8", 1);
+        Assert.True(b.Has((int)CustomServer.CustomServer_CREATE_GUILD_RESULT) && m_Harness.m_Server.SetDiamonds("p08noteA", 600));
+        UILabel guildName = Find(Info + "lblGuildName").GetComponent<UILabel>();
+        Click(G + "anchorRB/btnGuildMgr");
+        Rename("Taken8");
+        Assert.True(Frames(1, () => "That guild name is taken." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text));
+        Assert.Equal("Note8", guildName.text);
+        Rename("Renamed8");
+        Assert.True(Frames(1, () => "Renamed8" == guildName.text && "1" == Find("topShared/uiRootMin/anchorRT/diamond/Label_Gold").GetComponent<UILabel>().text));
+        b.Custom((int)CustomClient.CustomClient_Request_Guild_List_Data, 1, 10);
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_REPONSE_GUILD_LIST, u => u.Contains("Renamed8"))));
+    }
+
+    // The guild's rename box, from the manage menu (shown), confirmed with the name typed.
+    static void Rename(string name)
+    {
+        Click("wnd_Guild/MyGuild/Common/anchorRT/MenuMgr/btnChangeLogo");
+        Find("wnd_ChangeName/Panel/root/Min/Button/Input/inputbox").GetComponent<UILabel>().text = name;
+        Click("wnd_ChangeName/Panel/root/Min/Button/Confirm");
     }
 
     // The other role speaks on the speaker channel, so the lobby knows it as a chat user.

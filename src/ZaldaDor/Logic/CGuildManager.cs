@@ -1358,8 +1358,9 @@ namespace ZaldaDor.Logic
                 info.Requestor = new OnChangeNameCallback(RequestChangeName);
                 info.Responsor = new OnChangeNameCallback(ResponseChangeName);
 
-                // Each read pushes the card ID onto CustomParams again. RequestChangeName sends
-                // only index 0.
+                // The card ID alone at index 0, which RequestChangeName sends: the shared container
+                // still holds the last opening's.
+                info.CustomParams.Clear();
                 info.CustomParams.Push((int)info.CardID);
                 // Simplified Chinese uses "GuildNameMaxCharCount" (default "6,0"). Every other
                 // language uses the EN key (default "14,0").

@@ -188,8 +188,9 @@ namespace ZaldaDor.Logic
                 changeNameInfo.IsUnique = true;
                 changeNameInfo.Requestor = RequestChangeName;
                 changeNameInfo.Responsor = ResponseChangeName;
-                // The card ID is pushed into CustomParams so that RequestChangeName can read it
-                // back from index 0.
+                // The card ID is pushed into CustomParams (cleared of the last module's) so that
+                // RequestChangeName can read it back from index 0.
+                changeNameInfo.CustomParams.Clear();
                 changeNameInfo.CustomParams.Push((int)changeNameInfo.CardID);
 
                 // Only simplified Chinese uses the "changeNameMax" limit; every other language
