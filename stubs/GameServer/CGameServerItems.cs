@@ -26,7 +26,6 @@ public partial class CGameServer
         new int[] { 80001, 33, 50, 0, 2, 1 },
         new int[] { 80101, 33, 10, 0, 2, 1 },
         new int[] { 6, 35, 100, 0, 2, 1 },
-        new int[] { 9, 35, 200, 0, 2, 1 },
         new int[] { GIFT_PACKAGE, 35, 200, 0, 2, 2 },
         new int[] { 10700002, BRAND_PAGE, 500, 0, 4, 3 },
         new int[] { 70001, 33, 50, 0, 2, 2 },
@@ -39,6 +38,7 @@ public partial class CGameServer
         new int[] { 30007, 34, 100, 0, 2, 1 },
         new int[] { 10002, SPECIAL_PAGE, 80, 0, 12, 2 },
         new int[] { 70002, SPECIAL_PAGE, 0, 40, 6, 3 },
+        new int[] { 9, 35, 200, 0, 2, 1 },
     };
     // The special offers (page 71): config id, stock (0 none), discount in percent; on sale till
     // the day's end.

@@ -761,7 +761,7 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => CGuildManager.GetInstance().IsAlreayInGuild()));
     }
 
-    // The president types the guild's signature and notice in manage mode and saves both (a box
+    // The president renames the guild in manage mode, types the guild's signature and notice and saves both (a box
     // each); the stand-in keeps them: the reopened window and another role's base info show them.
     [Fact]
     public void GuildSignatureAndNoticeKept()
@@ -775,6 +775,18 @@ public class Part08SocialTests : IDisposable
         const string G = "wnd_Guild/MyGuild/Common/", Info = G + "anchorCenterMin/MainWnd/baseInfo/";
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + G + "anchorRB/btnGuildMgr")));
         Click(G + "anchorRB/btnGuildMgr");
+        // The manage menu's rename box: another guild's name is refused (its hint, the name kept); a new one costs 599
+        // diamonds and shows on the page and in the other role's guild list.
+        b.Custom((int)CustomClient.CustomClient_Request_Create_Guild, "Taken8", 1);
+        Assert.True(b.Has((int)CustomServer.CustomServer_CREATE_GUILD_RESULT) && m_Harness.m_Server.SetDiamonds("p08noteA", 600));
+        UILabel guildName = Find(Info + "lblGuildName").GetComponent<UILabel>();
+        Rename("Taken8");
+        Assert.True(Frames(1, () => "That guild name is taken." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text));
+        Assert.Equal("Note8", guildName.text);
+        Rename("Renamed8");
+        Assert.True(Frames(1, () => "Renamed8" == guildName.text && "1" == Find("topShared/uiRootMin/anchorRT/diamond/Label_Gold").GetComponent<UILabel>().text));
+        b.Custom((int)CustomClient.CustomClient_Request_Guild_List_Data, 1, 10);
+        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_REPONSE_GUILD_LIST, u => u.Contains("Renamed8"))));
         Type(Info + "sign/input_Signature", "We dance");
         Type(Info + "notice/input_Notice", "Friday at eight");
         Click(G + "anchorRB/btnGuildMgr");
@@ -789,19 +801,6 @@ public class Part08SocialTests : IDisposable
         Assert.Equal("Friday at eight", Find(Info + "notice/input_Notice/noticeContent").GetComponent<UILabel>().text);
         b.Custom((int)CustomClient.CustomClient_Request_Guild_Base_Info, CGuildManager.GetInstance().GetSelfGuild().Data.GuildID);
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_SELF_GUILD_BASE_INFO, u => "We dance".Equals(u[12]) && "Friday at eight".Equals(u[13]))));
-        // The manage menu's rename box: another guild's name is refused (its hint, the name kept); a new one costs 599
-        // diamonds and shows on the page and in the other role's guild list.
-        b.Custom((int)CustomClient.CustomClient_Request_Create_Guild, "Taken8", 1);
-        Assert.True(b.Has((int)CustomServer.CustomServer_CREATE_GUILD_RESULT) && m_Harness.m_Server.SetDiamonds("p08noteA", 600));
-        UILabel guildName = Find(Info + "lblGuildName").GetComponent<UILabel>();
-        Click(G + "anchorRB/btnGuildMgr");
-        Rename("Taken8");
-        Assert.True(Frames(1, () => "That guild name is taken." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text));
-        Assert.Equal("Note8", guildName.text);
-        Rename("Renamed8");
-        Assert.True(Frames(1, () => "Renamed8" == guildName.text && "1" == Find("topShared/uiRootMin/anchorRT/diamond/Label_Gold").GetComponent<UILabel>().text));
-        b.Custom((int)CustomClient.CustomClient_Request_Guild_List_Data, 1, 10);
-        Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_REPONSE_GUILD_LIST, u => u.Contains("Renamed8"))));
     }
 
     // The guild's rename box, from the manage menu (shown), confirmed with the name typed.
