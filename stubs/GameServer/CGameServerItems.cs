@@ -38,6 +38,7 @@ public partial class CGameServer
         new int[] { 30007, 34, 100, 0, 2, 1 },
         new int[] { 10002, SPECIAL_PAGE, 80, 0, 12, 2 },
         new int[] { 70002, SPECIAL_PAGE, 0, 40, 6, 3 },
+        new int[] { 9, 35, 200, 0, 2, 1 },
     };
     // The special offers (page 71): config id, stock (0 none), discount in percent; on sale till
     // the day's end.
