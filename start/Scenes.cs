@@ -148,7 +148,9 @@ public static class CScenes
                 "wnd_Shop/subWndQuickBuy:GameObject.activeSelf=false" },
             Scripts("wnd_Shop", "ScenePersonalWndShop"),
             Buttons("wnd_Shop", "Panel/uiRootMin/anchorRight/Shop/Btn_QuickBuy:OnClkQuickBuy", "Panel/uiRootMin/anchorRight/Shop/Btn_Sex:OnClkChangeShowModel",
-                "Panel/uiRootMin/anchorRight/Shop/Wnd_ShopCartCnt:OnShowShopCartWnd", "Panel/uiRootMin/anchorLT/static_Shop:OnShowShopWnd"),
+                "Panel/uiRootMin/anchorRight/Shop/Wnd_ShopCartCnt:OnShowShopCartWnd", "Panel/uiRootMin/anchorLT/static_Shop:OnShowShopWnd",
+                "Panel/uiRootMin/anchorRight/Shop/Btn_Temai:OnClkGuideShop", "Panel/uiRootMin/anchorRight/Shop/Btn_Huiyuan:OnClkMember",
+                "Panel/uiRootMin/anchorLT/shareBtn:OnShareClick"),
             Buttons(ShopList + "/PageGroup", "Head_Mark_activity:OnClickActivity", "Head_Mark_VIP:OnClickVip", "Head_Mark_Dress:OnClickEquip",
                 "Head_Mark_Ornament:OnClickJeweler", "Head_Mark_Tool:OnClickProp", "Head_Mark_Personal:OnClickPersonal")));
         // A shop row holds no child of its own: its "000" is the goods group or brand showcase it makes. It is 200 high (its
@@ -184,7 +186,7 @@ public static class CScenes
             Scripts(PkgList + "/PageGroup", "ItemPageGroup"),
             Scripts("wnd_MyPackage", "ScenePersonalWndMyPackage"),
             // Its shop button opens the shop and the small shop over it.
-            Buttons("wnd_MyPackage", "Panel/Wnd_PkgRoot/anchorRight/btn_shop:OnClkToShop"),
+            Buttons("wnd_MyPackage", "Panel/Wnd_PkgRoot/anchorRight/btn_shop:OnClkToShop", "Panel/Wnd_PkgRoot/anchorLT/shareBtn:OnShareClick"),
             Buttons(PkgList + "/PageGroup", "Head_Mark_Tool:OnClickProp", "Head_Mark_Dress:OnClickEquip", "Head_Mark_Ornament:OnClickJeweler")));
         EngineHost.RegisterInactivePrefab("pkgItemRow", Join(Scripts("pkgItemRow", "DMListViewItem"), PkgItem("Btn0"), PkgItem("Btn1"), PkgItem("Btn2"),
             Scripts("pkgItemRow", "ScenePersonalPkgItemGroup")));

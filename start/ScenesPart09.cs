@@ -93,7 +93,7 @@ public static class CScenesPart09
         const string View = "SubWnd_ViewCard";
         EngineHost.RegisterInactivePrefab(View, Join(new string[] { View + ":uiCardWndView", View + "/panel1/wnd/infomation/album:uiPhotoRoot" },
             Buttons(View, View + "/clider:OnCloseWndProc", View + "/panel0/bg/ButtonAnchor/Btn_FamilyPing:OnClkPing", View + "/panel0/bg/ButtonAnchor/Btn_Follow:OnClkFollow",
-                View + "/panel0/bg/ButtonAnchor/Btn_Focus:OnClkFocus", View + "/panel0/bg/ButtonAnchor/Btn_Gift:OnClkGift"),
+                View + "/panel0/bg/ButtonAnchor/Btn_Focus:OnClkFocus", View + "/panel0/bg/ButtonAnchor/Btn_Gift:OnClkGift", View + "/panel0/bg/shareBtn:OnShareClick"),
             PasswordBox(View + "/uiPasswordCheck")));
         // The interactions (page 126): the free ones and the members' ones, each a click to ask the role for it.
         EngineHost.RegisterInactivePrefab("wnd_InterActive", Join(List("wnd_InterActive/List1", "activeItem"), List("wnd_InterActive/List2", "activeItem")));

@@ -149,6 +149,7 @@ public static partial class CScenesPart10
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_Follow", "OnClkFollow"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_Gift", "OnClkGift"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_Focus", "OnClkFocus"),
+            Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/shareBtn", "OnShareClick"),
             CScenesPart09.PasswordBox("wnd_card/SubWnd_Main/viewCard/uiPasswordCheck"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel1/wnd/subWndOther/Btn_Prise", "OnClkPrise"),
             // The edit page's name opens the rename box; its eight photo slots upload or show a photo.

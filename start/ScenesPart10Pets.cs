@@ -20,6 +20,7 @@ public static partial class CScenesPart10
             Button("wnd_wish/Draw Panel", "panel/oneBtn", "OnOnceAgain"),
             Button("wnd_wish/Draw Panel", "panel/tenBtn", "OnTenTimeAgain"),
             Button("wnd_wish/Draw Panel", "panel/closeBtn", "OnCloseCallBack"),
+            Button("wnd_wish/Draw Panel", "panel/shareBtn", "OnShareClick"),
             // The legend prizes (shown by their button, hidden by their close) and the help (the tips page).
             new string[] { "wnd_wish/Display:GameObject.activeSelf=false" },
             Button("wnd_wish", "Panel 1/anchorLT/btnDisplay", "OpenDisplay"),
