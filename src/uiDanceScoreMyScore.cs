@@ -665,6 +665,7 @@ public class uiDanceScoreMyScore : MonoBehaviour
     {
         if (CQualifyingManager.GetInstance().IsQualifyingGame)
         {
+            CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Qualifying);
             // Sends message 100 only once while the net state is not already waiting for the lobby
             // login. A ranked match never falls through to 101.
             if (enumNetState.enumNetStateWaittingLoginLobby != CRoot.GetInstance().GetNetControl().GetNetState())

@@ -106,7 +106,7 @@ public class uiDanceScoreReturn : MonoBehaviour
     void OnQuitQualifying()
     {
         CLeveluprewardConfig.GetInstance().SetCurrentOutLev();
-        CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Main);
+        CRoot.GetInstance().SetOpenPage(enumPersonPage.PersonPage_Qualifying);
         if (enumNetState.enumNetStateWaittingLoginLobby != CRoot.GetInstance().GetNetControl().GetNetState())
         {
             CRoot.GetInstance().GetNetControl().SetNetState(enumNetState.enumNetStateWaittingLoginLobby);

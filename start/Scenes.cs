@@ -255,7 +255,7 @@ public static class CScenes
             Scripts(Root + "/Camera", "UICamera"),
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
-            CScenesPart05.ModePanels(Root + "/Camera/GameStage"),
+            CScenesPart05.ModePanels(Root + "/Camera/GameStage"), CScenesPart05.TopRight(Root + "/Camera/GameStage"),
             Scripts(Root, "DMUIContainer"),
             Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage"),
             // The PVE overlay updates after the stage's tick (the net's answers with it), so that it sees the lobby reached in

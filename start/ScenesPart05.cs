@@ -20,10 +20,10 @@ public static class CScenesPart05
                 .SelectMany(b => new string[] { Classic + "/rootOther/" + b + ":UIButtonMessage",
                     Classic + "/rootOther/" + b + ":UIButtonMessage.target=" + Classic, Classic + "/rootOther/" + b + ":UIButtonMessage.functionName=OnButtonClickProc" }))
             .ToArray());
-        // The result window: my score, a row per role (the slot is the name's fifth character), the return and share buttons.
+        // The result window: my score, a row per role (the slot is the name's fifth character), the return, share and continue buttons.
         EngineHost.RegisterInactivePrefab(Result, new string[] { Result + "/score:uiDanceScoreMyScore", Result + "/score/earnings:uiDanceRevenue", Result + "/score/btn_Return:uiDanceScoreReturn" }
             .Concat(Enumerable.Range(0, 4).Select(i => Result + "/score/role" + i + ":uiDanceScorePlayerScore"))
-            .Concat(CScenesPart09.Buttons(Result + "/score", Result + "/score/shareButton:OnClkShareMyScore")).ToArray());
+            .Concat(CScenesPart09.Buttons(Result + "/score", Result + "/score/shareButton:OnClkShareMyScore", Result + "/score/continueButton:OnClkContinue")).ToArray());
         // The song banner at a song's start (page 73).
         EngineHost.RegisterPrefab("wnd_MusicInfo", "wnd_MusicInfo:uiMusicInfo");
         // The props bar of a dance (CGameMain.OnStartDanceGame makes it): three prop slots and four emotes, each sent to the room.
@@ -52,6 +52,16 @@ public static class CScenesPart05
             .Concat(Enumerable.Range(0, 3).Select(i => p + "DanceModeNormal/uiRootMin/anchorBottom/scoreRoot/score" + i + ":GameObject.activeSelf=false"))
             .Concat(Enumerable.Range(0, 4).Select(i => p + "DanceModeScore/uiRootMin/anchorTop/root/group" + i + ":GameStageRoleScore"))
             .ToArray();
+    }
+
+    // The stage's top right: the return (a qualifying match shows it) and two check boxes, checked as the stage opens (the
+    // camera follows its clip, the scene shows), that tell the stage their state.
+    public static string[] TopRight(string stage)
+    {
+        string root = stage + "/Panel/shared/uiRootMin/anchorTopRight/root/";
+        return CScenesPart09.Buttons(stage, root + "btn_Return:OnReturnToLobbyBtClick")
+            .Concat(new string[] { "btn_Camera:OnClkEnableCamera", "btn_HideScene:OnClkEnableScene" }.Select(b => b.Split(':')).SelectMany(b => new string[] { "",
+                ".eventReceiver=" + stage, ".functionName=" + b[1], ".isChecked=true" }.Select(f => root + b[0] + ":UICheckButton" + f))).ToArray();
     }
 
     // The stage's PVE overlay GameStage/Panel/GameStagePVE (saved hidden: a PVE stage shows it) with its pause button and pause

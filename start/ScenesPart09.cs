@@ -1,6 +1,7 @@
 // Part 09's scene and windows: the waiting room (`waitingroom`), the room hall, the room's
 // setting windows, the play modes, the PVE sections, qualifying, the idol show and its gift window, the top lists, the fashion stars' effect and the big winners; what their prefabs hold, as a scene's scripts ("object path:script type",
 // "path:type.field=value"; a prefab's paths start with its name).
+using System.Linq;
 using UnityEngine;
 
 public static class CScenesPart09
@@ -176,6 +177,8 @@ public static class CScenesPart09
                 Qf + "rankingList:uiQualifyingRankPanel", Qf + "help:uiQuailfingAwardDescription", Match + "matchsimulate/left/LeftMatchInfoItem:uiQuailfyMatchSucessInfoCell",
                 Match + "matchsimulate/right/RightMatchInfoItem:uiQuailfyMatchSucessInfoCell",
                 Match + "matchsuccess/left/LeftMatchInfoItem:uiQuailfyMatchSucessInfoCell", Match + "matchsuccess/right/RightMatchInfoItem:uiQuailfyMatchSucessInfoCell" },
+            // The awards' twenty rows (the page shows those the data fills).
+            Enumerable.Range(0, 20).Select(i => Qf + "help/uiRootMin/Wnd/ItemList/Item" + i + ":GameObject.activeSelf=true").ToArray(),
             List(Qf + "modeList", "qualifyingMode"), List(Qf + "rankingList/rankList", "qualifyingRank"),
             Buttons("wnd_Qualifying", Qf + "select/uiRootMin/btn_rank:OpenRankListPanel", Qf + "select/uiRootMin/btn_rule:OpenRulerPanel",
                 Qf + "help/btn_close:CloseRulerPanel", Qf + "rankingList/btn_close:OnPressCloseRankPanelBt"),

@@ -212,11 +212,11 @@ namespace UnityEngine
                     p.SetValue(go.GetComponent(t), p.PropertyType == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : (object)n[0]);
                     continue;
                 }
-                // Texts: a text, a list of texts ("a,b"), an enum's name; else an object's path.
-                GameObject v = f.FieldType == typeof(string) || f.FieldType == typeof(string[]) || f.FieldType.IsEnum ? null : at(value);
+                // Texts: a text, a list of texts ("a,b"), an enum's name, a yes or no ("true"); else an object's path.
+                GameObject v = f.FieldType == typeof(string) || f.FieldType == typeof(string[]) || f.FieldType.IsEnum || f.FieldType == typeof(bool) ? null : at(value);
                 Component[] all = go.GetComponents(t);
                 f.SetValue(all.Length > 0 ? all[all.Length - 1] : go.GetComponent(t), v == null ? (f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value)
-                    : f.FieldType == typeof(string[]) ? value.Split(',') : (object)value)
+                    : f.FieldType == typeof(string[]) ? value.Split(',') : f.FieldType == typeof(bool) ? bool.Parse(value) : (object)value)
                     : f.FieldType == typeof(GameObject) ? v : (object)v.GetComponent(f.FieldType));
             }
             List<MonoBehaviour> waking = s_waking;

@@ -456,6 +456,8 @@ public class Part09RoomsTests : IDisposable
         Click(Qf + "select/uiRootMin/btn_rule");
         Assert.Contains("Rank 1 to 3", EngineHost.Tree(Cam + "/" + Qf + "help/uiRootMin/Wnd/ItemList/Item0"));
         Assert.Equal("3", EngineHost.Find(Cam + "/" + Qf + "help/uiRootMin/Wnd/ItemList/Item0/Cell0/Label_Num").GetComponent<UILabel>().text);
+        // Only the data's two award rows show.
+        Assert.False(EngineHost.Find(Cam + "/" + Qf + "help/uiRootMin/Wnd/ItemList/Item2").activeSelf);
         Click(Qf + "help/btn_close");
 
         Click(Qf + "modeList/Controler/item0/modeCell/btn_start");
@@ -500,6 +502,29 @@ public class Part09RoomsTests : IDisposable
         CQualifyingManager.GetInstance().RequestQualifyingRankList(0, 0);
         Assert.True(Frames(1, () => 2 == CQualifyingManager.GetInstance().CurrQualifyRankInfo.MyRankNum));
         Assert.Equal("p09rival", CQualifyingManager.GetInstance().QualifyInfoList[0].PlayerName);
+        // The result's continue goes back to the ladder page, where the role seeks again; matched, it leaves the stage by its
+        // return: the ladder page again, while the rival dances on to its result alone.
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
+        Tap(EngineHost.Find(Score + "continueButton"));
+        Assert.True(Frames(1, () => InLevel("personal") && enumPersonPage.PersonPage_Qualifying == CWndController.GetInstance().ActivePage));
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Qf + "modeList/Controler/item0")));
+        Click(Qf + "modeList/Controler/item0/modeCell/btn_start");
+        Assert.True(Frames(1, () => CQualifyingManager.GetInstance().IsInMatchQueue));
+        rival.Custom(1552, 0, 0, 0);
+        Assert.True(Frames(1, () => !CQualifyingManager.GetInstance().IsInMatchQueue));
+        rival.Custom(1092, 100);
+        rival.Custom(103);
+        Assert.True(Frames(1, () => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
+        Click("GameStage/Panel/shared/uiRootMin/anchorTopRight/root/btn_Return");
+        Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
+        Assert.True(Frames(1, () => InLevel("personal") && enumPersonPage.PersonPage_Qualifying == CWndController.GetInstance().ActivePage));
+        for (int section = 0; section < 4; ++section)
+        {
+            rival.Custom(0x66, section, 100, 1, 0, 0, 0, 1, 1);
+        }
+        Assert.True(Frames(1, () => rival.Got(CustomServer.CustomServer_MusicEndResult, u => 1 == (int)u[1])));
+        // The answers to the loading's last requests (the friends) come in before the test ends.
+        Frames(20);
     }
 
     // Two players' winning fruit machine draws are big winners: the machine's winners button lists them, the biggest first.
