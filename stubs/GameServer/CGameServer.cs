@@ -446,9 +446,9 @@ public partial class CGameServer
         }
         acc.Horns += lines;
         // Slots as CCustomMsgProcChat.OnChatPublic stores them: red bag, sender id, name, sex,
-        // level, photo, status, member level, text, idol, robot.
+        // VIP level, photo, status, member level, text, idol, robot.
         CWireWriter chat = Msg(enumS2C.SERVER_CUSTOM).Units((int)CustomServer.CustomServer_CHAT_PUBLIC,
-            0, acc.UserID, acc.Name, (int)acc.Sex, 1, HeadPhoto(acc.UserID), 0, 0, (string)units[1], 0, 0);
+            0, acc.UserID, acc.Name, (int)acc.Sex, 0, HeadPhoto(acc.UserID), 0, 0, (string)units[1], 0, 0);
         // A world line is scene chat to the channel ("scene" and its number), as the voice SDK's channel.
         CServerLink[] links = m_Links.ToArray();
         if (WORLD_HORN_PROP == prop)

@@ -153,7 +153,7 @@ public partial class CGameServer
             bool confessed = m_Confessions.TryGetValue(post.UserID, out list) && list.Exists(c => c.From == link.UserID);
             // A post stays 8 hours (gold) or a day: its time left counts down from that.
             long left = (0 == post.CashType ? 28800 : 86400) - (long)(DateTime.Now - post.Time).TotalSeconds;
-            reply.AddRange(new object[] { post.UserID, acc.Name ?? "", 0, "", post.Text, left, post.CashType, post.HighFlag, 1, HeadPhoto(post.UserID),
+            reply.AddRange(new object[] { post.UserID, acc.Name ?? "", 0, "", post.Text, left, post.CashType, post.HighFlag, acc.Level, HeadPhoto(post.UserID),
                 (int)acc.Sex, 0, 0, 0, confessed ? 1 : 0 });
         }
         link.Send(Custom(reply.ToArray()));
@@ -218,7 +218,7 @@ public partial class CGameServer
         foreach (CConfession c in list ?? new List<CConfession>())
         {
             CAccount from = FindUser(c.From);
-            reply.AddRange(new object[] { c.From, from.Name ?? "", c.Text, 0, "", c.Process, 1, HeadPhoto(c.From), (int)from.Sex, 0, 0, 0L });
+            reply.AddRange(new object[] { c.From, from.Name ?? "", c.Text, 0, "", c.Process, from.Level, HeadPhoto(c.From), (int)from.Sex, 0, 0, 0L });
         }
         link.Send(Custom(reply.ToArray()));
     }

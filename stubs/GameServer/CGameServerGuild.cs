@@ -475,7 +475,7 @@ public partial class CGameServer
             if (null != acc)
             {
                 bool online = Array.Exists(m_Links.ToArray(), l => l.UserID == id);
-                reply.AddRange(new object[] { id, HeadPhoto(id), acc.Name ?? "", (int)acc.Sex, 1, GuildDuty(g, id), 0, Contribution(id), online ? 1 : 0, 0, 0,
+                reply.AddRange(new object[] { id, HeadPhoto(id), acc.Name ?? "", (int)acc.Sex, acc.Level, GuildDuty(g, id), 0, Contribution(id), online ? 1 : 0, 0, 0,
                     m_GuildSignedIn.Contains(id) ? 1 : 0, 0, 0 });
                 reply[2] = (int)reply[2] + 1;
             }

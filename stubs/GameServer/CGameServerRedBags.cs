@@ -46,7 +46,7 @@ public partial class CGameServer
             acc.Gold -= sum;
         }
         SendMoney(link, acc);
-        CWireWriter chat = Custom((int)CustomServer.CustomServer_CHAT_PUBLIC, bag.ID, acc.UserID, acc.Name, (int)acc.Sex, 1, HeadPhoto(acc.UserID), 0, 0, bag.Desc, 0, 0);
+        CWireWriter chat = Custom((int)CustomServer.CustomServer_CHAT_PUBLIC, bag.ID, acc.UserID, acc.Name, (int)acc.Sex, 0, HeadPhoto(acc.UserID), 0, 0, bag.Desc, 0, 0);
         foreach (CServerLink other in m_Links.ToArray())
         {
             if (0 != other.UserID)

@@ -129,6 +129,10 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => speaker.GetCount() == before + 1));
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PUBLIC, u => "hello lobby".Equals(u[9]))));
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("hello lobby")));
+        // The role's line shows no VIP badge: the stand-in makes no role VIP.
+        Transform line = Find("wnd_Chat/anchorCenter/ChatContentList/Controler").transform.Cast<Transform>().Select(r => r.GetChild(0))
+            .First(c => "hello lobby" == c.Find("ChatBubble/messageContent").GetComponent<UILabel>().text);
+        Assert.False(line.Find("vip1").gameObject.activeSelf);
         Assert.True(Frames(1, () => null != chat.GetChatUser(b.UserID) || 0 < b.Customs.Count && Send(b)));
         // World chosen in the channel list (its second choice in the lobby) and channel 1 entered in its box: another
         // role's world line in that channel shows in the World list.
