@@ -178,6 +178,11 @@ public partial class CGameServer
         if (0 == result)
         {
             TakeFromBag(link, card, 1);
+            // A guild's president is kept by name: the new name stays its president.
+            lock (m_Guilds)
+            {
+                m_Guilds.ForEach(g => g.Owner = acc.Name == g.Owner ? name : g.Owner);
+            }
             acc.Name = name;
             link.Send(Msg(enumS2C.SERVER_OBJECT_PROPERTY).Long(acc.UserID).Short(1).Short(0).Str(name));
         }
