@@ -160,10 +160,7 @@ public class Part09RoomsTests : IDisposable
         Click("uiEquipProp/Panel/uiRootMin/anchorRB/root/faceRoot/face0");
         Assert.True(Frames(1, () => guest.Got(CustomServer.CustomServer_CUSTOMMSG_BROADCAST_MSG, u => "p09host" == (string)u[2])));
         // The guest wins each section: the blue team's first row (role2) shows the guest, ranked first, and follows it.
-        for (int section = 0; section < 4; ++section)
-        {
-            guest.Custom(0x66, section, 100, 1, 0, 0, 0, 1, 1);
-        }
+        DanceSections(guest, 100);
         Part05DanceTests.DanceToTheResult(m_Harness);
         Tap(EngineHost.Find("DanceScoreRoot/score/role2/root/Btn_Focus"));
         Assert.True(guest.Has((int)CustomServer.CustomServer_PUSH_ADD_FRIEND));
@@ -216,11 +213,17 @@ public class Part09RoomsTests : IDisposable
             .Int(0).Int(0).Str("Dance Hall").Str(""));
         dancer.Custom((int)CustomClient.CustomClient_CHANGE_ROOM_INFO, 2, song, 1, 0, 0);
         dancer.Custom((int)CustomClient.CustomClient_START_DANCE_MANUAL);
+        DanceSections(dancer, score);
+        Assert.True(dancer.Has((int)CustomServer.CustomServer_MusicEndResult));
+    }
+
+    // Another player sends its four sections' results, each scoring SCORE.
+    static void DanceSections(COtherRole dancer, int score)
+    {
         for (int section = 0; section < 4; ++section)
         {
             dancer.Custom((int)CustomClient.CustomClient_MusicSectionResult, section, score, 1, 0, 0, 0, 1, 1);
         }
-        Assert.True(dancer.Has((int)CustomServer.CustomServer_MusicEndResult));
     }
 
     // Rooms dance 103, then 102 twice: the song window's hot tab lights and lists the songs danced, most danced first.
@@ -490,10 +493,7 @@ public class Part09RoomsTests : IDisposable
         // Both load in the arena and dance the song on the stage: the rival wins its four sections.
         rival.Custom(1092, 100);
         rival.Custom(103);
-        for (int section = 0; section < 4; ++section)
-        {
-            rival.Custom(0x66, section, 100, 1, 0, 0, 0, 1, 1);
-        }
+        DanceSections(rival, 100);
         Assert.True(Frames(1, () => CLevelManager.GetInstance().IsLevel("stage") && CRoot.GetInstance().GetDanceManager().IfDancing()));
         // The role the match screen hid dances in sight.
         Assert.True(IHelp.GetMainRole().GetTransform().gameObject.activeSelf);
@@ -526,10 +526,7 @@ public class Part09RoomsTests : IDisposable
         Click("GameStage/Panel/shared/uiRootMin/anchorTopRight/root/btn_Return");
         Click("wnd_MessageBox/uiRootMin/uiRoot/Button/btnOK");
         Assert.True(Frames(1, () => InLevel("personal") && enumPersonPage.PersonPage_Qualifying == CWndController.GetInstance().ActivePage));
-        for (int section = 0; section < 4; ++section)
-        {
-            rival.Custom(0x66, section, 100, 1, 0, 0, 0, 1, 1);
-        }
+        DanceSections(rival, 100);
         Assert.True(Frames(1, () => rival.Got(CustomServer.CustomServer_MusicEndResult, u => 1 == (int)u[1])));
         // The answers to the loading's last requests (the friends) come in before the test ends.
         Frames(20);
