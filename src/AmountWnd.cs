@@ -125,7 +125,10 @@ public class AmountWnd : MonoBehaviour
         m_pressTime_1 = 0;
         m_pressAdd = false;
         m_pressSubtrac = false;
-        m_itemIndex = -1;
+        if (!isPageInit)
+        {
+            m_itemIndex = -1;
+        }
 	}
 
     void Update()
@@ -234,7 +237,7 @@ public class AmountWnd : MonoBehaviour
     {
         // In the shop with the bound-diamond way chosen, a shortfall asks whether to pay with
         // diamonds instead, and the purchase waits for that answer.
-        if(!isUseProp && CWndController.GetInstance().ActivePage == enumPersonPage.PersonPage_Shop &&m_paywayPoints[1].gameObject.activeSelf == true)
+        if(!isUseProp && CWndController.GetInstance().ActivePage == enumPersonPage.PersonPage_Shop && m_PayWayRoot.gameObject.activeSelf && m_paywayPoints[1].gameObject.activeSelf == true)
         {
             bool bCheck = CurrencyGetManager.CheckCurrencyState(enumCurrencyType.BINDDIAMOND, m_amount * m_price);
             if (!bCheck)
@@ -276,8 +279,8 @@ public class AmountWnd : MonoBehaviour
         return null;
     }
     /// <summary>
-    /// isUseProp is only ever set to true here and never reset, so once the window opens in use
-    /// mode it stays in use mode for later calls.
+    /// isUseProp is set on each call here from the active page and the parent, so use mode holds
+    /// only for the call that chose it.
     /// </summary>
     public void OpenWnd(int configId, int price, int count, string name, string iconPath, int index, bool bDiamond,int canUseBindDiamond)
     {
@@ -285,6 +288,10 @@ public class AmountWnd : MonoBehaviour
         if (CWndController.GetInstance().ActivePage == enumPersonPage.PersonPage_MyPackage || transform.parent.name == "Wnd_SimplePackage")
         {
             isUseProp = true;
+        }
+        else
+        {
+            isUseProp = false;
         }
         this.gameObject.SetActive(true);
         m_price = price;
@@ -302,6 +309,8 @@ public class AmountWnd : MonoBehaviour
 		if (!isUseProp)
 		{
             CMiscHelp.SetActive(m_LabelUseTip,false);
+            m_propCount = -1;
+            m_cashType = 0;
             CMiscHelp.SetActive(m_Buy, true);
 			m_ItemPrice.text = m_price.ToString();
 
