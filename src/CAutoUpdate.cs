@@ -200,10 +200,10 @@ public class CAutoUpdate : MonoBehaviour
 			return;
 		}
 		
-		// Index 0 is read as appVersionUpdate and index 1 as appVersionRequest. The call below
+		// Index 0 is read as appVersionRequest and index 1 as appVersionUpdate. The call below
 		// passes them back in request, update order.
-		String appVersionUpdate = userData.GetWideStr(0, "");
-		String appVersionRequest = userData.GetWideStr(1, "");
+		String appVersionUpdate = userData.GetWideStr(1, "");
+		String appVersionRequest = userData.GetWideStr(0, "");
 		
 		if (string.IsNullOrEmpty(appVersionUpdate) || string.IsNullOrEmpty(appVersionRequest))
 		{
