@@ -50,7 +50,6 @@ public class CBetterSet<T>
             // keep its place.
             if (m_itor > index)
             {
-                m_removeFlag = true;
                 --m_itor;
             }
             else if (m_itor == index)
