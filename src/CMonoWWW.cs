@@ -205,14 +205,27 @@ public class CMonoWWW : MonoBehaviour
 				string fileExpendName = CURLManager.GetInstance().GetPostTaskExpendName(url);
 
 				string resultStr = null;
-				System.Net.HttpStatusCode code = HttpPostData(
-							CURLManager.StaticPosUrl(),
+				System.Net.HttpStatusCode code = HttpStatusCode.InternalServerError;
+				string postUrl = CURLManager.StaticPosUrl();
+				string userId = IHelp.GetMainRole().GetUserId().ToString();
+				System.Threading.Thread postThread = new System.Threading.Thread(() =>
+				{
+					code = HttpPostData(
+							postUrl,
 							url,
 							fileExpendName,
-							IHelp.GetMainRole().GetUserId().ToString(),
+							userId,
 							bigImage,
 							smallImage,
 							ref resultStr);
+				});
+				postThread.IsBackground = true;
+				postThread.Start();
+				while (postThread.IsAlive)
+				{
+					yield return null;
+				}
+				postThread.Join();
 
 				int status = (int)code;
 				bool success = (200 <= status && 300 > status) ? true : false;
@@ -313,12 +326,12 @@ public class CMonoWWW : MonoBehaviour
 		request.Headers.Add("Charset", "UTF-8");
 		request.ContentLength = postBuff.Length;
 
-		Stream uploadStream = request.GetRequestStream();
-		uploadStream.Write(postBuff, 0, postBuff.Length);
-		uploadStream.Close();
-
 		try
 		{
+			Stream uploadStream = request.GetRequestStream();
+			uploadStream.Write(postBuff, 0, postBuff.Length);
+			uploadStream.Close();
+
 			HttpWebResponse response = (HttpWebResponse)request.GetResponse();
 
 			using (StreamReader sr = new StreamReader(response.GetResponseStream(), System.Text.Encoding.GetEncoding("utf-8")))
