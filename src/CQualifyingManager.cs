@@ -334,9 +334,8 @@ public class CQualifyingManager
             {
                 IHelp.GetEventManager().StopEvent(ZaldaDor.Net.CCustomMsgProc.OnCountDownCallback);
                 var root = ZaldaDor.Framework.Misc.CMiscHelp.FindTransFromUICamera("Wnd_LadderMode");
-                // root is not null-checked, so this throws if Wnd_LadderMode is not under the UI
-                // camera.
-                var child = root.Find("countdown");
+                // root is null when Wnd_LadderMode is not under the UI camera.
+                var child = root != null ? root.Find("countdown") : null;
                 if (child != null)
                     ZaldaDor.Framework.Misc.CMiscHelp.SetActive(child, false);
                 return true;
