@@ -216,7 +216,7 @@ public class CResourceWWW : MonoBehaviour
             AssetBundleCreateRequest ress = AssetBundle.CreateFromMemory(res);
             yield return ress;
 
-            if (ress.isDone)
+            if (ress.isDone && ress.assetBundle != null)
             {
                 ress.assetBundle.LoadAllAssets();
                 UnityEngine.Object result = ress.assetBundle.mainAsset;
@@ -314,10 +314,16 @@ public class CResourceWWW : MonoBehaviour
             }
             else
             {
-                www.assetBundle.LoadAllAssets();
-                UnityEngine.Object result = www.assetBundle.mainAsset;
+                AssetBundle bundle = www.assetBundle;
+                UnityEngine.Object result = null;
+                if (bundle != null)
+                {
+                    bundle.LoadAllAssets();
+                    result = bundle.mainAsset;
+                }
                 CPackageManager.GetInstance().OnTaskEnd(resMsg.m_wwwInfo.m_resName, result);
-                www.assetBundle.Unload(false);
+                if (bundle != null)
+                    bundle.Unload(false);
             }
         }
 
