@@ -60,7 +60,7 @@ public static class ColorMap
             XmlNodeList textFontList = null;
             XmlDocument myDoc = new XmlDocument();
             myDoc.LoadXml(textAsset.text);
-            XmlElement root = myDoc.FirstChild as XmlElement;
+            XmlElement root = myDoc.DocumentElement;
             textFontList = root != null ? root.ChildNodes : null;
             if (null != textFontList)
             {
@@ -72,6 +72,8 @@ public static class ColorMap
                 for (int i = 0; i < count; ++i)
                 {
                     XmlElement subElem = textFontList.Item(i) as XmlElement;
+                    if (null == subElem)
+                        continue;
 
 
                     // A missing ID becomes an empty key, and a later duplicate ID overwrites an
