@@ -37,6 +37,7 @@ public class ContriShopCellItem : MonoBehaviour
     private UILabel mNumLabel;
     private UILabel mDesLabel;
     private GameObject mContri;
+    private Color mContriDefaultColor;
     private DMListViewSlideOptimize optimizeDetail;
     private DMListViewSlideOptimize optimizeBuy;
 
@@ -61,6 +62,7 @@ public class ContriShopCellItem : MonoBehaviour
         mBuyNumLabel = transform.Find("WP/wp/5").GetComponent<UILabel>();
         mNameLabel = transform.Find("WP/WPMC/WPMC").GetComponent<UILabel>();
         mContriLabel = transform.Find("WP/100").GetComponent<UILabel>();
+        mContriDefaultColor = mContriLabel.color;
         mTimeLabel = transform.Find("WP/time").GetComponent<UILabel>();
         mNumLabel = transform.Find("WP/num").GetComponent<UILabel>();
         mDesLabel = transform.Find("WP/des").GetComponent<UILabel>();
@@ -126,13 +128,17 @@ public class ContriShopCellItem : MonoBehaviour
         mName = name;
 
         mContriLabel.text = mData.needContri.ToString();
-        // Red marks a price above the player's contribution; the color is never reset here, so a
-        // reused cell can keep red for an affordable item.
+        // Red marks a price above the player's contribution; otherwise the original color is
+        // restored, since cells are reused.
         if (ContriShopManager.GetInstance().MyContri < mData.needContri)
         {
             mContriLabel.color = NGUITools.ParseColor(
             ColorMap.GetColorValue("red"),
             0);
+        }
+        else
+        {
+            mContriLabel.color = mContriDefaultColor;
         }
 
         // Assumes the player is in a guild; a null guild would throw here and in OnClickBuy.
