@@ -91,9 +91,20 @@ public class CoupleCardManager
         {
             CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_LoveCard);
         }
-        // ShowUI does not set CouplesInstance, so this line needs the window bound earlier, for
-        // example through SetCoupleInf.
-        CouplesInstance.RefreshInfo(add, qinmidu, times, loveLevel);
+        // ShowUI does not set CouplesInstance, so the window component is bound here when it is
+        // still missing.
+        if (CouplesInstance == null)
+        {
+            GameObject obj = CWndController.GetInstance().CreateDelayBindWnd(enumPersonPage.PersonPage_LoveCard);
+            if (obj != null)
+            {
+                CouplesInstance = obj.GetComponent<uiCouples>();
+            }
+        }
+        if (CouplesInstance != null)
+        {
+            CouplesInstance.RefreshInfo(add, qinmidu, times, loveLevel);
+        }
     }
 
     /// <summary>
