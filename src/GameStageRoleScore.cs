@@ -29,11 +29,11 @@ public class GameStageRoleScore : MonoBehaviour
 
 
     /// <summary>
-    /// This reads m_uiHeatPic, so the widget must already be bound before Awake runs.
+    /// This reads the avatar transform directly, since m_uiHeatPic is bound later in OnPageInit.
     /// </summary>
     void Awake()
     {
-        m_OriginalSize = m_uiHeatPic.transform.localScale;
+        m_OriginalSize = transform.Find("uiRoot/PlayerHead").localScale;
     }
     // 页面初始化
     public void OnPageInit()
