@@ -339,9 +339,13 @@ public class PVEScore : MonoBehaviour
             issuccess = true;
         }
 
-        // Unlike OnInit, this reads the star count again without zeroing it on failure. A failed
-        // stage that still reports stars will animate them.
+        // As in OnInit, this reads the star count again and zeroes it on failure, so a failed
+        // stage never animates stars.
         m_PassStar = (null != curPveStage) ? curPveStage.GetPassStarCount() : 0; //通关获得的星
+        if (!issuccess)
+        {
+            m_PassStar = 0;
+        }
 
         CPveManager.GetInstance().IsShowPveStar = true;
 
