@@ -74,7 +74,7 @@ public class QualifyingCfgManager : ITextBase
         {
             var doc = new XmlDocument();
             doc.LoadXml(loadedObj);
-            var nodeRoot = doc?.FirstChild as XmlElement;
+            var nodeRoot = doc?.DocumentElement;
             var listModuleNode = nodeRoot.ChildNodes;
             if (listModuleNode == null)
                 return false;
