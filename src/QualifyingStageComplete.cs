@@ -488,11 +488,11 @@ public class QualifyingStageComplete : MonoBehaviour
 						anim.enabled = false;
 					}
 				}
-				// This second pass turns on slots from StarNum - 1 to the end. For example,
-				// StarNum 1 with 3 slots ends with all three slots active.
+				// This second pass turns on the last lit slot, StarNum - 1, again. For example,
+				// StarNum 1 with 3 slots ends with one slot active.
 				if (info.StarNum > 0)
 				{
-					for (int i = info.StarNum - 1; i < defeat_2stars.Length; i++)
+					for (int i = info.StarNum - 1; i < info.StarNum; i++)
 					{
 						CMiscHelp.SetActive(defeat_2stars[i].parent, true);
 						CMiscHelp.SetActive(defeat_2stars[i], true);
@@ -520,7 +520,7 @@ public class QualifyingStageComplete : MonoBehaviour
 				}
 				if (info.StarNum > 0)
 				{
-					for (int i = info.StarNum - 1; i < defeat_3stars.Length; i++)
+					for (int i = info.StarNum - 1; i < info.StarNum; i++)
 					{
 						CMiscHelp.SetActive(defeat_3stars[i].parent, true);
 						CMiscHelp.SetActive(defeat_3stars[i], true);
