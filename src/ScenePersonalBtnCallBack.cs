@@ -47,7 +47,8 @@ public class ScenePersonalBtnCallBack : MonoBehaviour
     {
         // With the guide screen lock on, the main page is shown first, then a watch target can
         // still handle the return.
-        if (CUserGuideHelp.GetInstance().CheckScreenLocked())
+        bool screenLocked = CUserGuideHelp.GetInstance().CheckScreenLocked();
+        if (screenLocked)
         {
             CWndController.GetInstance().HideUI(CWndController.GetInstance().ActivePage);
             CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_Main);
@@ -73,8 +74,11 @@ public class ScenePersonalBtnCallBack : MonoBehaviour
             }
         }
         // When no watch target took the click, or the mono ID no longer resolves, the active page
-        // is closed.
-        CWndController.GetInstance().HideUI(CWndController.GetInstance().ActivePage);
+        // is closed, unless the guide screen lock has just shown the main page.
+        if (!screenLocked)
+        {
+            CWndController.GetInstance().HideUI(CWndController.GetInstance().ActivePage);
+        }
     }
 
     public void Return2MainPage()
