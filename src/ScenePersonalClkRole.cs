@@ -87,9 +87,9 @@ public class ScenePersonalClkRole : MonoBehaviour
         }
         
 
-        // Release over this widget ends the drag before the couples check, so the flag is cleared
+        // Release ends the drag before the couples check, so the flag is cleared
         // even while couples are shown.
-        if (m_bClkingInside && !bMouseDown && UICamera.hoveredObject == gameObject)
+        if (m_bClkingInside && !bMouseDown)
         {
             m_bClkingInside = bMouseDown;
             return;
@@ -109,10 +109,10 @@ public class ScenePersonalClkRole : MonoBehaviour
                 {
                     float offsetX = mousePos.x - m_ClkPos.x;
                     float offsetY = mousePos.y - m_ClkPos.y;
-                    // Drag distance is scaled by the width ratio, then by -0.72 degrees; on a
+                    // Drag distance is divided by the width ratio, then scaled by -0.72 degrees; on a
                     // 960-wide screen a 100-pixel drag right turns the model 72 degrees the other
                     // way.
-                    float fRotation = offsetX * wr;
+                    float fRotation = offsetX / wr;
                     m_MaxOffset.x = Mathf.Max(m_MaxOffset.x, Mathf.Abs(offsetX));
                     m_MaxOffset.y = Mathf.Max(m_MaxOffset.y, Mathf.Abs(offsetY));
 
