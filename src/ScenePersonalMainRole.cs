@@ -20,6 +20,7 @@ public class ScenePersonalMainRole : MonoBehaviour
     int max = 60;
 
     GameObject m_LoadingEff = null;
+    bool m_CouplesHidden = false;
     void Start()
     {
         m_LoadingEff = null;
@@ -50,8 +51,8 @@ public class ScenePersonalMainRole : MonoBehaviour
         {
             ISceneRole showModel1 = shopModel.GetInstance().GetCouples1();
             ISceneRole showModel2 = shopModel.GetInstance().GetCouples2();
-            if (null == showModel1 || !showModel1.IsEnable() ||
-               null == showModel2 || !showModel2.IsEnable())
+            if (null == showModel1 || (!m_CouplesHidden && !showModel1.IsEnable()) ||
+               null == showModel2 || (!m_CouplesHidden && !showModel2.IsEnable()))
             {
                 CMiscHelp.SetActive(m_LoadingEff, false);
                 return;
@@ -73,6 +74,7 @@ public class ScenePersonalMainRole : MonoBehaviour
                 CMiscHelp.SetActive(m_LoadingEff, true);
                 showModel1.SetEnable(false);
                 showModel2.SetEnable(false);
+                m_CouplesHidden = true;
                 return;
             }
 
@@ -80,6 +82,7 @@ public class ScenePersonalMainRole : MonoBehaviour
             {
                 showModel1.SetEnable(true);
                 showModel2.SetEnable(true);
+                m_CouplesHidden = false;
 
                 // Each couple model is placed only while its ModelCouple flag is false; the effect
                 // hides only when both are enabled.
@@ -111,6 +114,7 @@ public class ScenePersonalMainRole : MonoBehaviour
             return;
         }
         index = 0;
+        m_CouplesHidden = false;
 
         ISceneRole showModel = shopModel.GetInstance().GetCurShopModel();
         if (null == showModel || !showModel.IsEnable())
