@@ -37,9 +37,10 @@ public class ScenePersonalPkgItem : MonoBehaviour {
 			m_bTextureDone = false;
 		}
 
-		// Awake runs before OnPageInit has filled m_QualitySign, so this relies on the array
-		// already being set when Awake runs; reordering initialisation would make this throw.
-		SetQuality(ItemQuality.COUNT);//只用来清除品质标志
+		// Awake runs before OnPageInit has filled m_QualitySign, so the signs are cleared here
+		// only when the array already exists.
+		if (null != m_QualitySign)
+			SetQuality(ItemQuality.COUNT);//只用来清除品质标志
 	}
 
 	bool m_bTextureDone;
@@ -315,7 +316,7 @@ public class ScenePersonalPkgItem : MonoBehaviour {
                 {
                     //是不是合成卡
                     CDataProperty property = CPropManager.GetLocalProperty(itemData.configID);
-                    if (property.GetInt("compose", 0) == 1)
+                    if (property != null && property.GetInt("compose", 0) == 1)
                     {
                         int fragment;
                         if (CFragmentManager.GetInstance().GetClothFragment().TryGetValue(itemData.configID, out fragment))
@@ -864,13 +865,14 @@ public class ScenePersonalPkgItem : MonoBehaviour {
 			m_ActiveRoot.SetActive(true);
 			m_BtnDetail.SetActive(true);
             m_BtnRecycle.SetActive(true);
+			CMiscHelp.SetActive(m_BtnCompose, false);
 			if (4 == m_mainType)
 			{
 				CDataProperty property = CPropManager.GetLocalProperty(itemData.configID);
 				if (property.GetInt("compose", 0) == 1)
 				{
-					// The compose button is only ever switched on here, so once shown it stays
-					// visible on this slot.
+					// The compose button is shown only for compose cards and hidden above for
+					// every other item.
 					CMiscHelp.SetActive(m_BtnCompose, true);
 				}
 			}
