@@ -85,6 +85,7 @@ public class ScenePersonalShopActivitybuying : MonoBehaviour
 
         // The tag sprite is hidden by default and stays hidden for tags not handled below.
         m_uiTag.gameObject.SetActive(false);
+        m_labelTag.gameObject.SetActive(false);
 
         switch (nTag)
         {
