@@ -154,12 +154,12 @@ public class ScenePersonalShopCartItem : MonoBehaviour
         if (0==data.itemPrice)
         {
             m_LabelPrice.text = data.itemDiamond.ToCacheFormatFull();
-            m_CashIcon.mainTexture.name = "diamondIcon";
+            m_CashIcon.spriteName = "diamondIcon";
         }
         else
         {
             m_LabelPrice.text = data.itemPrice.ToCacheFormatFull();
-            m_CashIcon.mainTexture.name = "godlIcon";
+            m_CashIcon.spriteName = "goldIcon";
         }
         if (null != data && CShopManager.IsClothing(data.modelID))
         {
@@ -224,8 +224,16 @@ public class ScenePersonalShopCartItem : MonoBehaviour
         }
         else
         {
-            // Ratings of zero or below show a single 0 and leave any old clones as they were.
+            // Ratings of zero or below show a single 0 and hide any old clones.
             m_FashionSprite.spriteName = "Fashion2_0";
+            for(int index = 1; index < 5; index++)
+            {
+                Transform tf = m_FashionSprite.transform.parent.Find("sprit" + index);
+                if(null != tf)
+                {
+                    tf.gameObject.SetActive(false);
+                }
+            }
         }
     }
 
