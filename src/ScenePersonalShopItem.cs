@@ -206,6 +206,7 @@ public class ScenePersonalShopItem : MonoBehaviour
 			m_leftTime = 0L;
 		}
 		// Hides every quality marker until a real item sets one.
+		OnPageInit();
 		SetQuality(ItemQuality.COUNT);
 	}
 
@@ -829,7 +830,7 @@ public class ScenePersonalShopItem : MonoBehaviour
 				return;
 			}
 		}
-		if (CShopManager.IsClothing(item.itemServerID))
+		if (CShopManager.IsClothing(item.modelID))
 		{
 			if (item.itemOwnd)
 			{
@@ -839,7 +840,7 @@ public class ScenePersonalShopItem : MonoBehaviour
 			}
 			instance.OpenBuyingWnd(OnBuyDressResult);
 		}
-		else if (CShopManager.isPersonal(item.itemServerID))
+		else if (CShopManager.isPersonal(item.modelID))
 		{
 			if (item.itemOwnd)
 			{
