@@ -154,7 +154,7 @@ public class ScenePersonalShopItemGroup : MonoBehaviour {
 		int nItemIdx = index / 3;
 		DMListView parentList = transform.parent.parent.GetComponent<DMListView>();
 		Transform t = null;
-		if(0 == GoodModel && m_IsbrandStore){
+		if(m_IsbrandStore){
 			t = parentList.GetChild(nItemIdx+1);
 		}else{
 			t = parentList.GetChild(nItemIdx);
