@@ -179,6 +179,7 @@ public class ScenePersonalShopbuying : MonoBehaviour
 		m_data = userData;
 		m_CallBack = callBack;
 		m_nConfigid = m_data.GetInt(0, -1);
+		m_CouponConfig = 0;
 
         //初始化支付方式
         CMiscHelp.SetActive(m_PayWayRoot, false);
@@ -197,6 +198,7 @@ public class ScenePersonalShopbuying : MonoBehaviour
             m_goldIcon1.spriteName = "goldIcon";
             m_goldIcon2.spriteName = "goldIcon";
             m_goldIcon3.spriteName = "goldIcon";
+            m_payType = 1;
         }
         else
         {
@@ -302,7 +304,7 @@ public class ScenePersonalShopbuying : MonoBehaviour
 
         CMiscHelp.SetActive(m_popuplist, false);
         // Items tagged NEW never get the coupon list, so the popup stays hidden and m_CouponConfig
-        // keeps whatever value it had before.
+        // stays 0 as set above.
         if (nTag != ItemTag.NEW)
         {
             SetCoupon();
@@ -600,6 +602,11 @@ public class ScenePersonalShopbuying : MonoBehaviour
     /// <param name="userData"></param>
     public void OnShowBindDiamondNotEnoughBack(bool bConfirmed, CDataArray userData)
     {
+        if(!bConfirmed)
+        {
+            OnClose();
+            return;
+        }
         if(bConfirmed)
         {
             // This order carries only config id, column 1, duration and pay type, without the
