@@ -133,6 +133,14 @@ public class ScenePersonalWndActivity : MonoBehaviour
         CActivityManager.GetInstance().RequestActivityList();
 
         ChangeMainType(0);
+        CMiscHelp.SetActive(m_MarvellousAcitveRoot, true);
+        CMiscHelp.SetActive(m_MarvellousDisactiveRoot, false);
+        CMiscHelp.SetActive(m_NewPlayerActiveRoot, false);
+        CMiscHelp.SetActive(m_NewPlayerDisactiveRoot, true);
+        CMiscHelp.SetActive(m_NewServerActiveRoot, false);
+        CMiscHelp.SetActive(m_NewServerDisactiveRoot, true);
+        CMiscHelp.SetActive(m_SpecialAcitveRoot, false);
+        CMiscHelp.SetActive(m_SpecialDisactiverRoot, true);
     }
 
     public void OnPageHide()
@@ -203,13 +211,6 @@ public class ScenePersonalWndActivity : MonoBehaviour
                 if (null == actDetail)
                 {
                     continue;
-                }
-
-                // CurrentActivityID is overwritten for every item in the loop, so the comparison
-                // below matches the item itself each time and ends up holding the last item's ID.
-                if (CActivityManager.CurrentActivityID != actDetail.ActivityID)
-                {
-                    CActivityManager.CurrentActivityID = actDetail.ActivityID;
                 }
 
                 if (!hasNewActivity)
