@@ -56,8 +56,6 @@ public class ScenePersonalWndMessage : MonoBehaviour
 	{
         m_bCurLastOne = false;
         m_bLoadIconDown = false;
-        m_DetailMsgOrignalPos = m_AppendMsg.transform.localPosition;
-        m_DetailMsgOrignalPivot = m_AppendMsg.pivot;
 	}
 
 	//----------------------------------------------------------------
@@ -86,6 +84,8 @@ public class ScenePersonalWndMessage : MonoBehaviour
 			m_BtnReceiveGift = transform.Find("Panel/wnd_Detail/uiRootMin/gift/btnReceive");
 
             m_AppendMsg = transform.Find("Panel/wnd_Detail/uiRootMin/appendMsg").GetComponent<UILabel>();
+            m_DetailMsgOrignalPos = m_AppendMsg.transform.localPosition;
+            m_DetailMsgOrignalPivot = m_AppendMsg.pivot;
 
             m_GiftImage = transform.Find("Panel/wnd_Detail/uiRootMin/gift/gift/Sprite").GetComponent<UISprite>();
 
@@ -304,6 +304,10 @@ public class ScenePersonalWndMessage : MonoBehaviour
 				return;
 			}
 			CMessageData data = CMessageManager.GetInstance().GetMessageByIndex( CMessageManager.GetInstance().ActiveLabel, nState );
+			if( null == data )
+			{
+				return;
+			}
 
 			// Messages the player sent to themselves get no action menu.
 			if ( IHelp.GetMainRole().GetUserId() == data.m_SenderID )//邮件操作菜单不显示自己
