@@ -333,11 +333,11 @@ public class ScenePersonalWndPVE : MonoBehaviour
     {
         if (MaxSectionIndex > m_CurSectionPage)
         {
-            // The award manager is asked about the next chapter, since m_CurSectionPage + 1 is the
+            // The award manager is asked about the next chapter, since m_CurSectionPage + 2 is the
             // 1-based number of the chapter after the current 0-based page.
-            if(!CPveAwardManager.GetInstance().IsUnlockedAlready(m_CurSectionPage+1))
+            if(!CPveAwardManager.GetInstance().IsUnlockedAlready(m_CurSectionPage+2))
             {
-                int needLevel = CPveAwardManager.GetInstance().GetUnlockLevel(m_CurSectionPage+1);
+                int needLevel = CPveAwardManager.GetInstance().GetUnlockLevel(m_CurSectionPage+2);
                 string tipsFormat = CTextHelp.GetInstance().GetText("pve_unlock_need_level");                    //开启第二章节需要玩家达到XX级"
                 string tips = string.Format(tipsFormat, needLevel);
                 CMiscHelp.ShowMessageHint(tips, true);
