@@ -22,7 +22,6 @@ public class ShopBrandRegionCell : MonoBehaviour
     Vector3 startPos;
     void Awake()
     {
-        startPos = normalTrans[0].transform.localPosition;
         recordTime = 0;
 
     }
@@ -35,6 +34,7 @@ public class ShopBrandRegionCell : MonoBehaviour
         SpecialTexture = transform.Find("Panel/yema/2").GetComponent<UITexture>();
         normalTrans[1] = transform.Find("Panel/yema/3").GetComponent<UITexture>();
         normalTrans[2] = transform.Find("Panel/yema/4").GetComponent<UITexture>();
+        startPos = normalTrans[0].transform.localPosition;
 
     }
 	// Update is called once per frame
@@ -85,6 +85,11 @@ public class ShopBrandRegionCell : MonoBehaviour
     }
     void SetProgress(int total, int curNum)
     {
+        for (int i = 0; i < normalTrans.Length; i++)
+        {
+            normalTrans[i].gameObject.SetActive(true);
+        }
+        SpecialTexture.gameObject.SetActive(true);
         // Only 3 unselected icons plus the selected one exist, so 4 - total icons are surplus.
         // With 2 images, i = 0 and 1 hide normalTrans[2] and normalTrans[1], leaving one
         // unselected icon and the selected one.
@@ -144,6 +149,10 @@ public class ShopBrandRegionCell : MonoBehaviour
     void OnClickIntroduce()
     {
         BrandData data = ShopBrandRegion.GetInstance().GetCurBrandData();
+        if (data == null || data.Introduce == null || data.Introduce.Count == 0)
+        {
+            return;
+        }
         string curIntroduceKey = data.Introduce[ShopBrandRegion.GetInstance().CurrentUseHeadIndex];
         string URL = data.GetURLByStrKey(curIntroduceKey);
         // The confirmation box appears only when the current image has a non-empty link.
