@@ -18,7 +18,7 @@ public class UIFruitMachPopularAwardRanking : IMonoBase
         awardList = CMiscHelp.GetChildComponent<DMListView>(gameObject.transform, "list"); 
         this.BindBtnClk("uiRootMin/closeButton", this.OnClkBtn);
 
-        // This watcher is never removed in OnDestroy, unlike the one in the order page.
+        // This watcher is removed in OnDestroy, like the one in the order page.
         CFruitMachineIntegralMallCtrllor.GetInstance().GetFMPoPrizeData().AddWatcher(this.OnChangedAll);
 
     }
@@ -26,6 +26,7 @@ public class UIFruitMachPopularAwardRanking : IMonoBase
     //LogicCode
     public override void OnDestroy()
     {
+        CFruitMachineIntegralMallCtrllor.GetInstance().GetFMPoPrizeData().RemoveWatcher(this.OnChangedAll);
         base.OnDestroy();
     }
 
