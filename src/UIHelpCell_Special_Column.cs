@@ -12,6 +12,7 @@ public class UIHelpCell_Special_Column : MonoBehaviour
 {
     private UILabel m_uiAwardDesc;
     private UISprite m_uiAwardIcon;
+    private UIAtlas m_iconAtlas;
 
     // for embeded do not direct use
     private bool m_isPageInit;
@@ -25,6 +26,7 @@ public class UIHelpCell_Special_Column : MonoBehaviour
 
         m_uiAwardDesc = base.transform.FindChild("desc").GetComponent<UILabel>();
         m_uiAwardIcon = base.transform.FindChild("icon").GetComponent<UISprite>();
+        m_iconAtlas = m_uiAwardIcon.atlas;
     }
 
     public void SetData(CFruitAwardInfo.AwardUnit info)
@@ -47,6 +49,7 @@ public class UIHelpCell_Special_Column : MonoBehaviour
             m_uiAwardDesc.pivot = UIWidget.Pivot.Right;
             m_uiAwardDesc.text = info.text;
 
+            m_uiAwardIcon.atlas = m_iconAtlas;
             m_uiAwardIcon.spriteName = fruit.spriteName;
         }
     }
