@@ -44,8 +44,9 @@ public class UIHelpCell_Special_Row : MonoBehaviour
 
         for (int i = 0; i < dataCount && i < maxIndex; ++i)
         {
-            // Cells that are hidden are not set active again here, so a reused row keeps cells
+            // Cells with data are set active again here, so a reused row shows cells
             // hidden by an earlier, shorter set of data.
+            CMiscHelp.SetActive(m_uiAwardList[i], true);
             m_uiAwardList[i].SetData(info.Data.GetValue(i) as CFruitAwardInfo.AwardUnit);
         }
 
