@@ -110,6 +110,9 @@ public class UIHistoryCell_Self : MonoBehaviour
 
         CMiscHelp.SetActive(m_uiPayed.gameObject, false);
 
+        foreach (Transform child in m_uiPayedRoot)
+            CMiscHelp.SetActive(child.gameObject, false);
+
         int rightIndex;
         int leftIndex;
         int i;
@@ -177,7 +180,7 @@ public class UIHistoryCell_Self : MonoBehaviour
                 {
                     // 右边排序 
                     rightIndex++;
-                    pos.x = m_OriginalPos.x + m_uiPayed.transform.localScale.x * rightIndex;
+                    pos.x = m_OriginalPos.x + m_uiPayed.transform.localScale.x * (rightIndex - listCount / 2);
                     obj.transform.localPosition = pos;
                 }
 
