@@ -32,6 +32,7 @@ public class UIIntegralRanking : IMonoBase
 
     private GameObject m_loading = null;
     private float refreshtime = 0.0f;
+    private enumSubPage m_CurTab = enumSubPage.TodayBtn;
 
     DMListView mRankingViewList = null;
 
@@ -88,6 +89,8 @@ public class UIIntegralRanking : IMonoBase
         {
             m_loading = CWndController.GetInstance().CreateDelayBindWnd(enumPersonPage.PersonPage_Waitting);
         }
+
+        m_CurTab = page;
 
         // Each case switches on its own tab and switches off the other two. Any value outside 1 to
         // 3 leaves the tabs as they were.
@@ -180,6 +183,7 @@ public class UIIntegralRanking : IMonoBase
 
     void SetYesterdayRankingInfo(IEventBase evt)
     {
+        if (m_CurTab != enumSubPage.YesterdayBtn) return;
         CDataModelList data = CIntegralRankController.GetInstance().GetYesterdayList;
 
         int iItemCnt = data.GetCount();
@@ -200,6 +204,7 @@ public class UIIntegralRanking : IMonoBase
 
     void SetTodayRankingInfo(IEventBase evt)
     {
+        if (m_CurTab != enumSubPage.TodayBtn) return;
         CDataModelList data = CIntegralRankController.GetInstance().GetTodayList;
 
         int iItemCnt = data.GetCount();
@@ -218,6 +223,7 @@ public class UIIntegralRanking : IMonoBase
 
     void SetHistoryRankingInfo(IEventBase evt)
     {
+        if (m_CurTab != enumSubPage.HistoryBtn) return;
         CDataModelList data = CIntegralRankController.GetInstance().GetHistoriesList;
 
         int iItemCnt = data.GetCount();
