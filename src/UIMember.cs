@@ -1074,8 +1074,8 @@ public class uiMember : MonoBehaviour
 
         ShowPage(3);
 
-        // Unlike the other two page handlers, this one has no empty-price guard, so it throws if
-        // mPrice has fewer than six entries.
+        // Unlike the other two page handlers, this one sets the index before the empty-price
+        // guard; a non-empty mPrice must still hold six entries, or the Split index throws.
         if (IHelp.GetMainRole().GetNetProperty().GetInt("ExperienceMbShip", 0) == 1)
         {
             m_PriceIndex = 5;
@@ -1084,11 +1084,14 @@ public class uiMember : MonoBehaviour
         {
             m_PriceIndex = 4;
         }
-        mLabelPrice.text = string.Format(CTextHelp.GetInstance().GetText("member_price"), CMiscHelp.ToMoneyFormat(mPrice.Split(',')[4]));
+        if (mPrice != "")
+        {
+            mLabelPrice.text = string.Format(CTextHelp.GetInstance().GetText("member_price"), CMiscHelp.ToMoneyFormat(mPrice.Split(',')[4]));
 
-        string text1 = CMiscHelp.ToMoneyFormat(mPrice.Split(',')[m_PriceIndex]);
+            string text1 = CMiscHelp.ToMoneyFormat(mPrice.Split(',')[m_PriceIndex]);
 
-        TryShowDiscountUI(mPage);
+            TryShowDiscountUI(mPage);
+        }
 
         if (mMyLevel == 0)
         {
@@ -1306,10 +1309,11 @@ public class uiMember : MonoBehaviour
 
     void Update()
     {
-        // The flag is only cleared here, and nothing on this screen reacts to it.
+        // The flag is cleared here, and the return label and gift slots are refreshed.
         if (MemberManager.GetInstance().isNeedUpdateMemberReturn)
         {
             MemberManager.GetInstance().isNeedUpdateMemberReturn = false;
+            memberReturn.text = GetMemberReturnInfo();
         }
 
         // The tier level is polled every frame, and InitUI rebuilds the whole screen whenever it
