@@ -54,6 +54,8 @@ public class UserGuideManager : MonoBehaviour
 
 	private Vector3 mClickOldPos;
 
+	private UIPanel mAddedPanel;
+
 	private CGuideSubStep mData;
 
 	private int mTextIndex;
@@ -154,6 +156,7 @@ public class UserGuideManager : MonoBehaviour
 	{
 		this.m_bGuideValid = false;
 		this._EndHookBtnMsg();
+		this.mClickUI = null;
 	}
 
 	/// <summary>
@@ -192,7 +195,7 @@ public class UserGuideManager : MonoBehaviour
 	/// <summary>
 	/// Tries a global scene path first. If that fails and the path starts with a known camera
 	/// prefix, the prefix is stripped and the rest is resolved under the UI camera. For example,
-	/// "UI Root/Camera/btn" becomes "/btn" after stripping.
+	/// "UI Root/Camera/btn" becomes "btn" after stripping.
 	/// </summary>
 	private static GameObject FindClkTarget(string strClickPath)
 	{
@@ -209,7 +212,7 @@ public class UserGuideManager : MonoBehaviour
 				string text = string.Empty;
 				if (strClickPath.StartsWith(UserGuideManager.PATH_UI_CAMERA_0))
 				{
-					text = strClickPath.Substring(UserGuideManager.PATH_UI_CAMERA_0.Length, strClickPath.Length - UserGuideManager.PATH_UI_CAMERA_0.Length);
+					text = strClickPath.Substring(UserGuideManager.PATH_UI_CAMERA_0.Length, strClickPath.Length - UserGuideManager.PATH_UI_CAMERA_0.Length).TrimStart('/');
 				}
 				else if (strClickPath.StartsWith(UserGuideManager.PATH_UI_CAMERA_1))
 				{
@@ -353,11 +356,12 @@ public class UserGuideManager : MonoBehaviour
 	{
 		this.mOldParent = this.mClickUI.transform.parent;
 		this.mClickOldPos = this.mClickUI.transform.localPosition;
+		this.mAddedPanel = null;
 		if (null == this.mClickUI.GetComponent<UIPanel>())
 		{
-			// The added UIPanel is destroyed again by _EndHookBtnMsg, even if the control had one
-			// beforehand.
-			this.mClickUI.AddComponent<UIPanel>();
+			// The added UIPanel is destroyed again by _EndHookBtnMsg; a panel the control already
+			// had is kept.
+			this.mAddedPanel = this.mClickUI.AddComponent<UIPanel>();
 		}
 		// A forced step shows the blocking background and moves the control to the "userguide"
 		// layer. A non-forced step leaves the rest of the UI clickable.
@@ -399,7 +403,7 @@ public class UserGuideManager : MonoBehaviour
 		DMListView componentInParent = this.mClickUI.GetComponentInParent<DMListView>();
 		if (null != componentInParent)
 		{
-			// Stops a parent list from scrolling the hooked control away. Nothing here turns
+			// Stops a parent list from scrolling the hooked control away. _EndHookBtnMsg turns
 			// dragging back on.
 			componentInParent.EnableDrag(false);
 		}
@@ -468,16 +472,22 @@ public class UserGuideManager : MonoBehaviour
 	{
 		if (!(null == this.mClickUI))
 		{
-			UIPanel component = this.mClickUI.GetComponent<UIPanel>();
+			UIPanel component = this.mAddedPanel;
 			if (null != component)
 			{
 				UnityEngine.Object.Destroy(component);
+				this.mAddedPanel = null;
 			}
 			if (null != this.mOldParent)
 			{
 				this.mClickUI.transform.parent = this.mOldParent;
 				this.mClickUI.transform.localPosition = this.mClickOldPos;
 				CMiscHelp.SetLayer(this.mClickUI, "ui");
+			}
+			DMListView componentInParent = this.mClickUI.GetComponentInParent<DMListView>();
+			if (null != componentInParent)
+			{
+				componentInParent.EnableDrag(true);
 			}
 			CMiscHelp.SetActive(this.mMMD, false);
 			CMiscHelp.SetActive(this.m_transBG, false);
