@@ -314,10 +314,10 @@ namespace ZaldaDor
                 return null;
             }
 
-            // Unlike the other units, the double blend weights the other value by fOtherRate
-            // itself and does not clamp: fOtherRate 0.25 with 0 and 10 gives 2.5, and rates
+            // Like the other units, the double blend weights the other value by 1 - fOtherRate,
+            // but it does not clamp: fOtherRate 0.25 with 0 and 10 gives 7.5, and rates
             // outside 0..1 extrapolate.
-            return new CDataDouble() { Data = Data * (1.0f - fOtherRate) + ((CDataDouble)other).Data * (fOtherRate) };
+            return new CDataDouble() { Data = Data * (fOtherRate) + ((CDataDouble)other).Data * (1.0f - fOtherRate) };
         }
         public override void SerialToXml(ref XmlElement element)
         {
