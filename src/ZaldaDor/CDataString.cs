@@ -50,11 +50,12 @@ namespace ZaldaDor
 		public override bool FromStream(byte[] buffer, ref int nStartIndex)
 		{
             Data = null;
-		    // The length prefix counts payload bytes only; zero or negative leaves Data null.
+		    // The length prefix counts payload bytes only; zero or negative gives an empty Data.
 		    short size = BitConverter.ToInt16(buffer, nStartIndex);
 			nStartIndex += sizeof(short);
 			if (size <= 0)
 			{
+				Data = new byte[0];
 				return true;
 			}
 			Data = new byte[size];
@@ -85,7 +86,7 @@ namespace ZaldaDor
 		}
 		public override string GetStringData()
 		{
-			return Data.ToString();
+			return Encoding.UTF8.GetString(Data);
 		}
 	}
 }
