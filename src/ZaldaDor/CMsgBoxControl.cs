@@ -173,7 +173,7 @@ namespace ZaldaDor
 				return;
 			}
 
-			foreach(msgBoxData curData in m_listAll)
+			foreach(msgBoxData curData in new List<msgBoxData>(m_listAll))
 			{
 				if(null != curData && curData._customSearchKey == searchKey)
 				{
