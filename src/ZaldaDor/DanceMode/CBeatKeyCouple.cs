@@ -146,13 +146,13 @@ namespace ZaldaDor.DanceMode
                 rectScreen.xMax -= vecCenter.x;
             }
             else {
-                rectScreen.x += vecCenter.x;
+                rectScreen.xMin -= vecCenter.x;
             }
             if ( 0f < vecCenter.y ) {
                 rectScreen.yMax -= vecCenter.y;
             }
             else {
-                rectScreen.y += vecCenter.y;
+                rectScreen.yMin -= vecCenter.y;
             }
 
             m_BeatCenter.x = Mathf.Clamp ( pointCenter.x , rectScreen.x , rectScreen.xMax );
