@@ -245,19 +245,19 @@ namespace ZaldaDor.DanceMode
             {
                 return enumBeatKeyLevel.BEATKEY_LEVEL_SS;
             }
-            if ((num4 >= 0.96f) && (num5 >= 0.6f))
+            if ((num4 >= 0.96) && (num5 >= 0.6))
             {
                 return enumBeatKeyLevel.BEATKEY_LEVEL_S;
             }
-            if (num4 >= 0.81f)
+            if (num4 >= 0.81)
             {
                 return enumBeatKeyLevel.BEATKEY_LEVEL_A;
             }
-            if (num4 >= 0.6f)
+            if (num4 >= 0.6)
             {
                 return enumBeatKeyLevel.BEATKEY_LEVEL_B;
             }
-            if (num4 >= 0.15f)
+            if (num4 >= 0.15)
             {
                 return enumBeatKeyLevel.BEATKEY_LEVEL_C;
             }
