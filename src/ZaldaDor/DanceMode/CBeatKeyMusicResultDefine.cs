@@ -122,10 +122,11 @@ namespace ZaldaDor.DanceMode
         }
 
         /// <summary>
-        /// m_PerfectCnt is not reset here, so it keeps its previous value.
+        /// Clears every counter and the score.
         /// </summary>
         public void Reset()
         {
+            m_PerfectCnt = 0;
             m_CoolCnt = 0;
             m_NiceCnt = 0;
             m_MissCnt = 0;
