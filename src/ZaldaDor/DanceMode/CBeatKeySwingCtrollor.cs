@@ -19,8 +19,8 @@ namespace ZaldaDor.DanceMode {
             public float m_activeTime;
 
             public static int CmpByTime(stActiveBeatKey lhs, stActiveBeatKey rhs) {
-                // This never returns 0, even for equal times or the same item.
-                return ( lhs.m_activeTime < rhs.m_activeTime ) ? -1 : 1;
+                // Returns 0 for equal times or the same item.
+                return lhs.m_activeTime.CompareTo(rhs.m_activeTime);
             }
 
             public stActiveBeatKey() {
