@@ -359,7 +359,7 @@ namespace ZaldaDor.DanceMode
             }
 
             // 调用回调(循环显示)
-            OnCallRoleAnim(true, 0.0f, nRoleNum - 1);
+            OnCallRoleAnim(true, 0.0f, Math.Min(nRoleNum, m_PVPRoleArray.Count) - 1);
 
             // 时效特效
             CSceneEffectManager.GetInstance().RegisterDefaultTimeCallback(OnDefaultEffect);
