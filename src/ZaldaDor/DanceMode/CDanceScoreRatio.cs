@@ -99,7 +99,7 @@ namespace ZaldaDor.DanceMode
 		public int GetCurScoreRatio(ENUM_KEY_MODE keyMode, int comboCount, int fashionStarCount)
 		{
 			List<ScoreRatioUnit> destList = _GetDestScoreRatioLib(keyMode);
-			if (null == destList) return s_DefaultRatio;
+			if (null == destList || 0 == destList.Count) return s_DefaultRatio;
 			// Lists are sorted by descending RatioValue, so the first unit whose ComboCount is
 			// reached is the highest ratio for this combo. Example: units (30, combo 100), (20,
 			// combo 50), (10, combo 0); combo 60 yields 20.
