@@ -1182,7 +1182,7 @@ namespace ZaldaDor.Framework.Misc {
 				if (strValue == null)
 					return false;
 				
-				fResult = Convert.ToSingle(strValue);
+				fResult = Convert.ToSingle(strValue, System.Globalization.CultureInfo.InvariantCulture);
 				return true;
 			}
 			catch
@@ -1202,7 +1202,7 @@ namespace ZaldaDor.Framework.Misc {
 
 			try
 			{
-				return Convert.ToSingle(strValue);
+				return Convert.ToSingle(strValue, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch
 			{
@@ -1238,7 +1238,7 @@ namespace ZaldaDor.Framework.Misc {
 				if (strValue == null)
 					return false;
 
-				dResult = Convert.ToDouble(strValue);
+				dResult = Convert.ToDouble(strValue, System.Globalization.CultureInfo.InvariantCulture);
 				return true;
 			}
 			catch
@@ -2598,15 +2598,15 @@ namespace ZaldaDor.Framework.Misc {
 		/// <returns></returns>
 		public static int RandomExcept(int min, int max, int except)
 		{
-			// 区间左右闭区间
+			// 区间左闭右开
 			if (except < min || max <= except)
-				return UnityEngine.Random.Range(min, max - 1);
+				return UnityEngine.Random.Range(min, max);
 			
 			if (except == min)
-				return UnityEngine.Random.Range(min + 1, max - 1);
+				return UnityEngine.Random.Range(min + 1, max);
 			
 			if (except == max - 1)
-				return UnityEngine.Random.Range(min, max - 2);
+				return UnityEngine.Random.Range(min, max - 1);
 			
 			// An arbitrary value below except is kept and one at or above it is shifted up by one,
 			// so except is skipped.
