@@ -94,7 +94,11 @@ namespace ZaldaDor.Framework.Package
                 }
             }
 
-            m_taskList.Clear();
+            CAlgorithmHelp.RemoveSpecial<CResPath>( m_taskList ,
+                delegate( CResPath pathQuote ){
+                    return !IResHelp.GetInstance().IfProtectedRes(pathQuote);
+                }
+            );
             // Keys are collected and removed afterwards, because removing from a Dictionary while
             // enumerating it throws.
             LinkedList<CResPath> removeList = new LinkedList<CResPath>();
