@@ -42,7 +42,7 @@ namespace ZaldaDor.Framework.Package
 
         /// <summary>
         /// Returns null on a download error, on bad XML or on no root children. Every child of the
-        /// first node must be an element, or the cast throws and null is returned.
+        /// root element must be an element, or the cast throws and null is returned.
         /// </summary>
         public static List<CStreamFileData> GetStreamFileList(WWW wwwTarget)     //返回 CStreamFileData的所有数据列表 
         {
@@ -57,7 +57,7 @@ namespace ZaldaDor.Framework.Package
                 // Decoded with the platform default encoding, not an explicit UTF-8.
                 string fileContext = Encoding.Default.GetString(wwwTarget.bytes);
                 docXml.LoadXml(fileContext);
-                XmlNode nodeList = (XmlNode)docXml.FirstChild;       
+                XmlNode nodeList = (XmlNode)docXml.DocumentElement;       
                 XmlNodeList elemList = nodeList != null ? nodeList.ChildNodes : null;
 				if (null == elemList)
 					return null;
