@@ -78,7 +78,7 @@ namespace ZaldaDor.Framework.Resource
 
             // Config is read again on every call, and the list is rebuilt only when the value has
             // changed since last time.
-            urlTemp = CNetServerConfig.GetInstance().GetConfigString("resServerAndroid", "");
+            urlTemp = CNetServerConfig.GetInstance().GetConfigString("resServerAndroid", m_strBaseUrl);
 
             if(string.Compare(m_strBaseUrl, urlTemp) != 0)
             {
