@@ -128,7 +128,7 @@ namespace ZaldaDor.Framework.Scene
                 {
                     XmlDocument doc = new XmlDocument();
                     doc.LoadXml(textAsset.text);
-                    XmlNode root = (doc != null) ? doc.FirstChild : null;
+                    XmlNode root = (doc != null) ? doc.DocumentElement : null;
                     if (root == null)
                     {
                         this.m_bAllReady = true;
