@@ -115,7 +115,7 @@ namespace ZaldaDor.Framework.Scene
                 emUnitType theType = CPropDictionary.GetType(nIndex2);
                 // An index whose type has no case here produces no entry. Its value bytes are not
                 // consumed, so nIndex stays right after the index, and the next loop pass reads
-                // from that point.
+                // from that point. A double value is read as its 8-byte bit pattern.
                 switch (theType)
                 {
                     case emUnitType.UNIT_TYPE_BYTE:
@@ -171,6 +171,15 @@ namespace ZaldaDor.Framework.Scene
                             if (Help.Pop(buffer, ref nIndex, ref val))
                             {
                                 hashData = new CPropData((int)theType, val);
+                            }
+                        }
+                        break;
+                    case emUnitType.UNIT_TYPE_DOUBLE:
+                        {
+                            long bits = 0;
+                            if (Help.Pop(buffer, ref nIndex, ref bits))
+                            {
+                                hashData = new CPropData((int)theType, BitConverter.Int64BitsToDouble(bits));
                             }
                         }
                         break;
@@ -418,9 +427,8 @@ namespace ZaldaDor.Framework.Scene
             _OnPropChangeEnd(propname);
         }
         /// <summary>
-        /// This is the only setter for UNIT_TYPE_DOUBLE. DeserialStream, ToUserProperty and the
-        /// getters have no double case, so a value stored here can only be read back through
-        /// GetPropData.
+        /// This is the only setter for UNIT_TYPE_DOUBLE. ToUserProperty and the getters have no
+        /// double case, so a value stored here can only be read back through GetPropData.
         /// </summary>
         public void SetDouble(string propname, double value)
         {
