@@ -52,6 +52,10 @@ namespace ZaldaDor.Framework.Scene
             // null and the ref outputs stay unchanged.
             if (this.m_dictionary.TryGetValue(key, out info))
             {
+                if (info == null)
+                {
+                    return null;
+                }
                 idleName = info.m_idle;
                 localRoot = info.m_localRoot;
                 return info.m_baseBoneName;
@@ -70,7 +74,7 @@ namespace ZaldaDor.Framework.Scene
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(textAsset.text);
                 IResourceManager.GetInstance().ClearCache(res);
-                XmlElement item = doc.FirstChild as XmlElement;
+                XmlElement item = doc.DocumentElement;
                 if (item == null)
                 {
                     this.m_dictionary[key] = null;
