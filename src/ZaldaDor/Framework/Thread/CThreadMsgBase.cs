@@ -249,7 +249,7 @@ namespace ZaldaDor.Framework.Thread
                 sw.Close();
 
                 HttpWebResponse myResponse = (HttpWebResponse)webRequest.GetResponse();
-                StreamReader sr = new StreamReader(myResponse.GetResponseStream(), System.Text.Encoding.Default);
+                StreamReader sr = new StreamReader(myResponse.GetResponseStream(), System.Text.Encoding.UTF8);
                 _requestRefuse = sr.ReadToEnd();
                 sr.Close();
                 myResponse.Close();
