@@ -433,8 +433,12 @@ namespace ZaldaDor.Framework.XML
                             readingTagName = false;
                             inTag = false;
                         }
+                        else if (curChar == SLASH && nextChar == GT)
+                        {
+                            readingTagName = false;
+                        }
 
-                        // A name ends at a space or '>'. A leading '/' marks a closing tag and
+                        // A name ends at a space, '>' or "/>". A leading '/' marks a closing tag and
                         // returns to the parent from the stack. Otherwise a new child is made the
                         // current node and the parent is pushed.
                         if (!readingTagName && tagName.m_length > 0)
@@ -456,6 +460,13 @@ namespace ZaldaDor.Framework.XML
                                 nodeStack.Add(curNode);
                                 curNode = newNode;
                                 tagName = new DMXmlSerial(content);
+                                if (curChar == SLASH)
+                                {
+                                    // 自闭合节点
+                                    inTag = false;
+                                    index++;
+                                    curNode = nodeStack.Pop();
+                                }
                             }
                         }
                         else if (tagName.m_length == 0)
