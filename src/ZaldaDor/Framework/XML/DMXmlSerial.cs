@@ -37,10 +37,10 @@ namespace ZaldaDor.Framework.XML
         }
 
         /// <summary>
-        /// Built through the string constructor, so m_stringOrg stays null and m_length 0; reading
-        /// RealText on it throws.
+        /// Built through the string constructor over an empty source, so m_length stays 0 and
+        /// RealText returns an empty string.
         /// </summary>
-        public static DMXmlSerial Empty = new DMXmlSerial( (string)null );
+        public static DMXmlSerial Empty = new DMXmlSerial( string.Empty );
 
         private DMXmlSerial() { }
 
