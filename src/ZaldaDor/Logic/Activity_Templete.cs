@@ -486,6 +486,11 @@ namespace ZaldaDor.Logic
         public override void FreshLocalData()
         {
             CurrentValue = CPropManager.GetInstance().GetPropAmount(FragmentID);
+            for (int i = 0, iMax = m_AwardInfo.Count; i < iMax; ++i)
+            {
+                CAwardInfo<int> _info = m_AwardInfo[i];
+                _info.AwardState = GetAwardState(_info.CurrentValue, _info.Condition, _info.AwardState == enumAwardState.Accepted);
+            }
         }
 
         //  反序列化
