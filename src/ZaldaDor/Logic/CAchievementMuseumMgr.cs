@@ -53,13 +53,13 @@ namespace ZaldaDor.Logic
 
         public int GetAchID(enumGroupType group,int index)
         { 
-            // The offset uses the growth page for every group, so the special page number is not
-            // applied here.
-            if (m_pageSize*m_curGrowthPage + index >= GetCount(group))
+            // The offset uses the special page for the special group and the growth page otherwise.
+            int page = group == enumGroupType.enumGroupType_Special ? m_curSpecialPage : m_curGrowthPage;
+            if (m_pageSize*page + index >= GetCount(group))
             {
                 return -1;
             }
-            CAchItem item = CAchievementDataMgr.GetInstance().GetCompAchItem(m_userID, group, m_pageSize*m_curGrowthPage+index);
+            CAchItem item = CAchievementDataMgr.GetInstance().GetCompAchItem(m_userID, group, m_pageSize*page+index);
             if (item != null)
             {
                 return item.AchID;
