@@ -107,7 +107,7 @@ namespace ZaldaDor.Logic
                 doc.XmlResolver = null;
                 doc.LoadXml(loadedObj);
 
-                XmlElement root = doc != null ? doc.FirstChild as XmlElement : null;
+                XmlElement root = doc != null ? doc.DocumentElement : null;
 
                 XmlNodeList allConfigs = root.ChildNodes;
                 if (allConfigs == null)
