@@ -44,10 +44,10 @@ namespace ZaldaDor.Logic
             m_IsHourRecharge = -1;
             IsShowNpc = false;
 
-            // System.Timers fires on a thread-pool thread, so SetTime runs off the Unity main
-            // thread.
+            // System.Timers fires on a thread-pool thread, so each tick is posted to the main
+            // thread context captured in Deserial before SetTime runs.
             t1 = new System.Timers.Timer(1000);
-            t1.Elapsed += new System.Timers.ElapsedEventHandler(SetTime);
+            t1.Elapsed += (s, e) => { var ctx = m_mainContext; if (ctx != null) ctx.Post(_ => SetTime(s, e), null); else SetTime(s, e); };
         }
 
         /// <summary>
@@ -107,6 +107,7 @@ namespace ZaldaDor.Logic
         private int m_LocalTimeAfterRequest;
 
         private Timer t1;
+        private System.Threading.SynchronizationContext m_mainContext;
         /// <summary>
         /// Stops once the award is claimed or the countdown has passed -1; every 300 ticks (about 5
         /// minutes) it asks the server again.
@@ -140,6 +141,7 @@ namespace ZaldaDor.Logic
             // restarts on the next parse.
             if (!t1.Enabled)
             {
+                m_mainContext = System.Threading.SynchronizationContext.Current;
                 t1.Start();
             }
             // The claimed flag is passed when state is 1, which the state field calls the claim
