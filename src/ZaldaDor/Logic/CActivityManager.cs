@@ -288,12 +288,11 @@ namespace ZaldaDor.Logic
 				m_ActivityDataDictionary[activity_detail.ActivityType] = new List<IActivityDetail>();
 			}
 			
-			// Activities 2 and 14 go to the second slot of their bucket. This only works if the
-			// bucket already holds at least one entry, which holds for type 0 after the header
-			// entry. Otherwise Insert(1) throws.
+			// Activities 2 and 14 go to the second slot of their bucket. For type 0 the header
+			// entry holds the first slot. An empty bucket takes them at the first slot.
 			if(activity_detail.ActivityID == 2 || activity_detail.ActivityID == 14)
 			{
-				m_ActivityDataDictionary[activity_detail.ActivityType].Insert(1,activity_detail);
+				m_ActivityDataDictionary[activity_detail.ActivityType].Insert(Math.Min(1, m_ActivityDataDictionary[activity_detail.ActivityType].Count),activity_detail);
 			}
 			else
 			{
