@@ -275,9 +275,9 @@ namespace ZaldaDor.Logic
 			// still winnable.
 			int num3 = (null == cAnimSequence) ? 7 : cAnimSequence.GetNodeCount();
 			int num5 = Mathf.Max(0, num3 - num2);
-			// For example 7 rounds with 2 taken by others leaves 5; with 1 win so far, any
-			// m_WinCount of 6 or less is still reachable.
-			if (m_WinCount <= num5 + num)
+			// For example 7 rounds with 2 taken by others leaves 5, own wins included; any
+			// m_WinCount of 5 or less is still reachable.
+			if (m_WinCount <= num5)
 			{
 				return false;
 			}
@@ -357,9 +357,9 @@ namespace ZaldaDor.Logic
 				return false;
 			}
 			ZaldaDor.DanceMode.CBeatKeySequenceInfo cBeatKeySequenceInfo = IHelp.GetBeatKeyManager().GetCurBeatKeyTotalInfo();
-			// Unlike the hit result factor, this assumes sequence info is present and has no
-			// fallback.
-			int num2 = Mathf.Max(0, cBeatKeySequenceInfo.judgeCount - IHelp.GetBeatKeyManager().GetJudgedBeatKeyCnt());
+			// Like the hit result factor, 1000 stands in for the remaining keys when no sequence
+			// info exists.
+			int num2 = (null == cBeatKeySequenceInfo) ? 1000 : Mathf.Max(0, cBeatKeySequenceInfo.judgeCount - IHelp.GetBeatKeyManager().GetJudgedBeatKeyCnt());
 			// The best score the remaining keys could add from the current combo decides whether
 			// the target can still be reached.
 			int shouldGetMaxScore = ZaldaDor.DanceMode.CBeatKeyCtrlNode.GetShouldGetMaxScore(IHelp.GetBeatKeyManager().GetCombo(), num2);
@@ -433,7 +433,7 @@ namespace ZaldaDor.Logic
 				return false;
 			}
 			ZaldaDor.DanceMode.CBeatKeySequenceInfo cBeatKeySequenceInfo = IHelp.GetBeatKeyManager().GetCurBeatKeyTotalInfo();
-			int num2 = Mathf.Max(0, cBeatKeySequenceInfo.judgeCount - IHelp.GetBeatKeyManager().GetJudgedBeatKeyCnt());
+			int num2 = (null == cBeatKeySequenceInfo) ? 1000 : Mathf.Max(0, cBeatKeySequenceInfo.judgeCount - IHelp.GetBeatKeyManager().GetJudgedBeatKeyCnt());
 			// The only way left is to extend the current combo through every remaining key; if
 			// that still falls short, it fails.
 			if (m_Combo <= IHelp.GetBeatKeyManager().GetCombo() + num2)
