@@ -372,14 +372,26 @@ namespace ZaldaDor.Logic
         private static List<KeyValuePair<long, InteractiveObjInfo>> s_InterativeList = null;
         private static int MAX_INTERACTIVE_OBJECT_COUNT = 50;
         /// <summary>
-        /// Built once, when the class is first touched, from whichever role is logged in at that
-        /// moment.
+        /// Rebuilt from the logged-in role whenever that role changes.
         /// </summary>
         private static string FILENAME = (CChatHelper.DEST_DIRECTORY + IHelp.GetMainRole().GetUserId().ToString() + "-interactive.txt");
+        private static long s_OwnerID = -1L;
+
+        private static bool _NeedLoad()
+        {
+            long userId = IHelp.GetMainRole().GetUserId();
+            if (userId != s_OwnerID)
+            {
+                s_OwnerID = userId;
+                s_InterativeList = null;
+                FILENAME = (CChatHelper.DEST_DIRECTORY + userId.ToString() + "-interactive.txt");
+            }
+            return (s_InterativeList == null);
+        }
 
         public static void AddToRecentInteractive(long userID)
         {
-            if (s_InterativeList == null)
+            if (_NeedLoad())
             {
                 s_InterativeList = new List<KeyValuePair<long, InteractiveObjInfo>>();
                 // Load runs after the list exists, because _Load returns early on a null list and
@@ -398,7 +410,7 @@ namespace ZaldaDor.Logic
             {
                 return;
             }
-            if (s_InterativeList == null)
+            if (_NeedLoad())
             {
                 s_InterativeList = new List<KeyValuePair<long, InteractiveObjInfo>>();
                 _Load();
@@ -429,7 +441,7 @@ namespace ZaldaDor.Logic
 
         public static int GetRecentInteractiveCount()
         {
-            if (s_InterativeList == null)
+            if (_NeedLoad())
             {
                 s_InterativeList = new List<KeyValuePair<long, InteractiveObjInfo>>();
                 _Load();
@@ -439,7 +451,7 @@ namespace ZaldaDor.Logic
 
         public static int GetRecentInteractiveCount(enumInteractiveInfoState state)
         {
-            if (s_InterativeList == null)
+            if (_NeedLoad())
             {
                 s_InterativeList = new List<KeyValuePair<long, InteractiveObjInfo>>();
                 _Load();
@@ -458,7 +470,7 @@ namespace ZaldaDor.Logic
 
         public static long GetRecentInteractiveID(int index)
         {
-            if (s_InterativeList == null)
+            if (_NeedLoad())
             {
                 s_InterativeList = new List<KeyValuePair<long, InteractiveObjInfo>>();
                 _Load();
@@ -478,7 +490,7 @@ namespace ZaldaDor.Logic
         /// </summary>
         public static long GetRecentInteractiveID(int index, enumInteractiveInfoState state)
         {
-            if (s_InterativeList == null)
+            if (_NeedLoad())
             {
                 s_InterativeList = new List<KeyValuePair<long, InteractiveObjInfo>>();
                 _Load();
@@ -522,7 +534,7 @@ namespace ZaldaDor.Logic
         /// </summary>
         public static void RefreshOnlineState()
         {
-            if (s_InterativeList != null)
+            if (!_NeedLoad())
             {
                 for (int i = 0; i < s_InterativeList.Count; i++)
                 {
@@ -544,7 +556,7 @@ namespace ZaldaDor.Logic
             {
                 return false;
             }
-            if ((s_InterativeList == null) || (s_InterativeList.Count == 0))
+            if (_NeedLoad() || (s_InterativeList.Count == 0))
             {
                 return false;
             }
