@@ -169,13 +169,13 @@ namespace ZaldaDor.Logic
                 }
                 return str;
             }
-            // Hours are computed, but the same minute wording is used for the result.
+            // Hours are computed and shown with hour wording.
             int num3 = (((int) num2) / 60) / 60;
             if (string.Compare("CN_SIMPLIFIED", DMResourceInterface.GetCurrentLanguage()) == 0)
             {
-                return string.Format("{0}分钟前", num3);
+                return string.Format("{0}小时前", num3);
             }
-            return string.Format("{0}minute", num3);
+            return string.Format("{0}hour", num3);
         }
 
         /// <summary>
