@@ -153,9 +153,9 @@ public class CEmotionConfig
     private int GetEmotionNum(int memberLevel)
     {
         int num = 0;
-        // Starts at icon01 and stops before the count, so keys must run icon01 upward and the
-        // highest one is never counted; keys in any other format are skipped.
-        for (int index = 1; index < m_emotionConfig.Count; ++index)
+        // Starts at icon01 and runs up to the count, so keys must run icon01 upward; keys in any
+        // other format are skipped.
+        for (int index = 1; index <= m_emotionConfig.Count; ++index)
         {
             string skey = string.Format("icon{0:D2}", index);
             EmotionUnit item = this.GetEmotionUnit(skey, memberLevel);
