@@ -128,6 +128,7 @@ namespace ZaldaDor.Logic
                 data.bossHpCurr = currHP;
                 data.bossHPMax = maxHP;
                 data.status = status;//副本状态
+                data.isLock = status < 1;
                 ChallengeBossTextManager.ChallengeBossText text= ChallengeBossTextManager.GetInstance().GetChallengeBossText(bossId);
                 data.bossName = text.bossName;//副本名称
                 data.bossIntroduction = text.bossIntroduction;//副本描述
