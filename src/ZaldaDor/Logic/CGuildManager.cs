@@ -928,7 +928,7 @@ namespace ZaldaDor.Logic
                     {
                         // userID is the new leader. The role changes depend on the local player's
                         // current duty: if the local player was president, the two swap roles;
-                        // otherwise the old master is demoted and the local player becomes
+                        // otherwise the old master is demoted and the userID member becomes
                         // president.
                         mSelfGuild.Data.OwnerName = mSelfGuildRole.Data.Name;
                         CGuildRole mMyGuildRole = GetSelfInfo();
@@ -947,8 +947,8 @@ namespace ZaldaDor.Logic
                                 case enumGuildIndentity.enumGuildIndentity_VicePresident:
                                 case enumGuildIndentity.enumGuildIndentity_Member:
                                     { 
-                                        // The old master has to be looked up before the local
-                                        // player is promoted. Once two members hold duty 1,
+                                        // The old master has to be looked up before the new
+                                        // leader is promoted. Once two members hold duty 1,
                                         // GetGuildMaster's result is no longer certain.
                                         CGuildRole oldMasterRole = GetSelfGuildMaster();
                                         // 更新原会长权限
@@ -956,8 +956,8 @@ namespace ZaldaDor.Logic
                                         {
                                             oldMasterRole.Data.Duty = (int)enumGuildIndentity.enumGuildIndentity_Member;
                                         }
-                                        // 更新自身权限
-                                        mMyGuildRole.Data.Duty = (int)enumGuildIndentity.enumGuildIndentity_President;
+                                        // 更新新会长权限
+                                        mSelfGuildRole.Data.Duty = (int)enumGuildIndentity.enumGuildIndentity_President;
                                     }
                                     break;
                                 default:
