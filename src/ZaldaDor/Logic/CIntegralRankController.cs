@@ -208,12 +208,15 @@ namespace ZaldaDor.Logic
         }
         //重设 清除数据
         public override void OnReset() {
-            // Only the lists are emptied; the timestamps are kept, so within the cooldown the
-            // TrySendRequest methods send nothing and the boards stay empty.
+            // The lists are emptied and the timestamps restored, so the next request for each
+            // board is always sent.
             base.OnReset();
             mYesterdayList.Clear();
             mTodayList.Clear();
             mHistoriesList.Clear();
+            mTodayTimeLabor = -mCommonTime - 1;
+            mYesterdayTimeLabor = -mCommonTime - 1;
+            mHistoriesTimeLabor = -mCommonTime - 1;
         }
         /// <summary>
         /// Requests today's board only if more than 120 s have passed since the last request.
