@@ -248,9 +248,9 @@ namespace ZaldaDor.Logic
                     if (nItemServerID == group.listDatas[index].serverID)
                     {
                         result = true;
-                        // The worn-slot check runs only for group 0, so an item held only in group
-                        // 10 never clears its slot here.
-                        if (i == 0)
+                        // The worn-slot check runs for groups 0 and 10, which together hold every
+                        // item.
+                        if (i == 0 || i == 10)
                         {
                             int modelSex = 0;
                             int subCategory = 0;
@@ -290,9 +290,8 @@ namespace ZaldaDor.Logic
                 {
                     if (nItemServerID == group.listDatas[j].serverID)
                     {
-                        // Only a match in group 0 is used to update the worn slot; items kept only
-                        // in group 10 do not change m_DicActiveModel.
-                        if (i == 0)
+                        // A match in group 0 or group 10 is used to update the worn slot.
+                        if (i == 0 || i == 10)
                         {
                             mainItem = group.listDatas[j];
                         }
