@@ -176,12 +176,12 @@ namespace ZaldaDor.Logic
         }
 
         /// <summary>
-        /// Measures time of day in milliseconds against a stamp written in realtimeSinceStartup
-        /// seconds, so the two clocks differ. Returning true also clears the pending flag.
+        /// Measures realtimeSinceStartup seconds against the stamp written by the last room
+        /// request. Returning true also clears the pending flag.
         /// </summary>
         public bool IsInFreshAwake()
         {
-            if (System.DateTime.Now.TimeOfDay.TotalMilliseconds - m_lastRequstTimePos < 1000)
+            if (Time.realtimeSinceStartup - m_lastRequstTimePos < 1.0f)
             {
                 return false;
             }
