@@ -222,14 +222,22 @@ namespace ZaldaDor.Logic
         public float GetWalkSpeedByPetID(long petID, int walkActionID)
         {
             int modelID = CPetManager.GetInstance().GetModelIDByPetID(petID);
-            return GetWalkSpeedByModelID(modelID);
+            ActionConfigGroup group = null;
+            if (!m_ActionConfigLib.TryGetValue(modelID, out group) || group == null)
+                return Common.PET_DEFAULT_WALK_SPEED;
+            ActionConfigUnit unit = group.GetConfigUnit(walkActionID);
+            return unit == null ? group.commonWalkSpeed : unit.walkSpeed;
         }
 
         // 得到安全距离
         public float GetSafeDistanceByPetID(long petID, int walkActionID)
         {
             int modelID = CPetManager.GetInstance().GetModelIDByPetID(petID);
-            return GetSafeDistanceByModelID(modelID);
+            ActionConfigGroup group = null;
+            if (!m_ActionConfigLib.TryGetValue(modelID, out group) || group == null)
+                return Common.PET_DEFAULT_SAFE_DISTANCE;
+            ActionConfigUnit unit = group.GetConfigUnit(walkActionID);
+            return unit == null ? group.commonSafeDistance : unit.safeDistance;
         }
 
         // 通过宠物id和动作id换动作资源名
