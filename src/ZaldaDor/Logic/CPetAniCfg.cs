@@ -199,6 +199,10 @@ namespace ZaldaDor.Logic
 			if (runtimes>=m_CurPetAniUnit.allTime)
 			{
 				m_CurTexture.gameObject.SetActive(false);
+				if (m_TimerIndex!=-1)
+				{
+					CTimerManager.GetInstance().KillTimer(m_TimerIndex);
+				}
 				m_TimerIndex=-1;
 				if (m_petaniover!=null)
 					m_petaniover();
