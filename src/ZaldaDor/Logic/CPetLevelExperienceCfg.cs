@@ -132,14 +132,14 @@ namespace ZaldaDor.Logic
 			afterlevelExp = currentExp + addExp;
 			// The loop runs once per level gained. With 100 needed, 40 held and 80 added, it gains
 			// one level and carries 20 over.
-			while (addExp >= neededExp)
+			while (addExp >= neededExp && GetCurLevelEffect(level).needNextLevelExperience > 0)
 			{
 				//经验减去所需的经验
 				addExp = addExp - neededExp;
 				level++;
 				
-				// A level row whose requirement is 0 or missing makes neededExp 0; addExp then
-				// never drops below it, so the loop does not end.
+				// A level row whose requirement is 0 or missing makes neededExp 0; the loop
+				// condition then stops at that level.
 				neededExp = GetCurLevelEffect(level).needNextLevelExperience ;
 				afterlevelExp = addExp;
 			}
