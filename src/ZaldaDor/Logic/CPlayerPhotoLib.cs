@@ -338,7 +338,7 @@ namespace ZaldaDor.Logic
 
         /// <summary>
         /// A late result for an id that was removed in the meantime is added back as a new entry. A
-        /// texture already in the slot is overwritten without being destroyed.
+        /// texture already in the slot is destroyed before being overwritten.
         /// </summary>
         private void PushPhotoResult(long PhotoID, Texture2D tex, bool bigOne)
         {
@@ -349,10 +349,14 @@ namespace ZaldaDor.Logic
                 {
                     if (bigOne)
                     {
+                        if (null != m_PhotoList[i]._tex2DBig && tex != m_PhotoList[i]._tex2DBig)
+                            CMiscHelp.Destroy(m_PhotoList[i]._tex2DBig);
                         m_PhotoList[i]._tex2DBig = tex;
                     }
                     else
                     {
+                        if (null != m_PhotoList[i]._tex2D && tex != m_PhotoList[i]._tex2D)
+                            CMiscHelp.Destroy(m_PhotoList[i]._tex2D);
                         m_PhotoList[i]._tex2D = tex;
                     }
                     bFind = true;
