@@ -185,11 +185,12 @@ namespace ZaldaDor.Logic
             }
 
             /// <summary>
-            /// Unlike the overload that takes an id, this one has no IsHasProp check and reads
-            /// index 0 directly, so an empty list throws.
+            /// Unlike the overload that takes an id, this one returns false for an empty list and
+            /// otherwise uses the first stack.
             /// </summary>
             public bool RemoveProp()
             {
+                if (!IsHasProp()) return false;
                 CDataArray send_array = new CDataArray();
                 send_array.Push((int)NetCmdType.CMDTYPE_PROP_EQUIP);
                 send_array.Push(_server_id_list[0]);
