@@ -222,7 +222,7 @@ namespace ZaldaDor.Logic
                 var xmlDoc = new System.Xml.XmlDocument();
                 xmlDoc.LoadXml(texAsset);
    
-                System.Xml.XmlElement root = xmlDoc?.FirstChild as System.Xml.XmlElement;
+                System.Xml.XmlElement root = xmlDoc?.DocumentElement;
                 System.Xml.XmlNodeList cfgNodeList = root.ChildNodes;
                 if (null != cfgNodeList)
                 {
