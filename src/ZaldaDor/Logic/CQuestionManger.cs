@@ -406,9 +406,8 @@ namespace ZaldaDor.Logic
             // Fixed contact type string sent with every submission.
             string contactType = "testtype";
             string contactContent = questionDetail.QuestionContactContent;
-            // Values are joined as given, without URL encoding, so content or names holding "&" or
-            // "=" alter the parameters.
-            string m_params = "&key=" + Key + "&gameid=" + GameID + "&channelid=" + ChennelId + "&sign=" + sign + "&openid=" + OpenID + "&userId=" + userId + "&roleName=" + roleName + "&phoneName=" + PhoneName + "&phoneMemory=" + PhoneMemory + "&phoneNetwork=" + PhoneNetwork + "&phoneOS=" + PhoneOS + "&type=" + type + "&content=" + content + "&contactType=" + contactType + "&contactContent=" + contactContent;
+            // Player-entered values are URL-encoded before they are joined into the form body.
+            string m_params = "&key=" + Key + "&gameid=" + GameID + "&channelid=" + ChennelId + "&sign=" + sign + "&openid=" + OpenID + "&userId=" + userId + "&roleName=" + Uri.EscapeDataString(roleName) + "&phoneName=" + PhoneName + "&phoneMemory=" + PhoneMemory + "&phoneNetwork=" + PhoneNetwork + "&phoneOS=" + PhoneOS + "&type=" + type + "&content=" + Uri.EscapeDataString(content) + "&contactType=" + contactType + "&contactContent=" + Uri.EscapeDataString(contactContent);
             // The cooldown and the pending state are set before sending; every reply path of the
             // response handler resets both.
             InCD = true;
@@ -531,7 +530,7 @@ namespace ZaldaDor.Logic
             string calString = string.Format(needSignString, fid, SIGN_SECRET);
             String sign = FormsAuthentication.HashPasswordForStoringInConfigFile(calString, "MD5").ToLower();
             //构造URL
-            string m_params = "&key=" + Key + "&fid=" + fid + "&sign=" + sign + "&content=" + contentOfReply;
+            string m_params = "&key=" + Key + "&fid=" + fid + "&sign=" + sign + "&content=" + Uri.EscapeDataString(contentOfReply);
             InCD = true;
             request.SetUrl(request_url);
             request.SetParams(m_params);
