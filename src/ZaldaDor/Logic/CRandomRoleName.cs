@@ -61,7 +61,7 @@ namespace ZaldaDor.Logic
             //库的选择
             List<string>[] nameLib = RandomLibrary(sex);
 
-            // An empty result here means neither library has any entries. The caller sees
+            // A null library here means one of its lists has no entries. The caller sees
             // string.Empty, not null.
             if(null == nameLib)
             {
@@ -284,14 +284,14 @@ namespace ZaldaDor.Logic
                 if(!m_IsSharedNameLib)
                     nameLib = m_NameArrayFemale;
             }
-            // The flag name reads backwards: false means at least one list has entries. The
-            // library is returned when any list is non-empty.
-            bool notEmpty = true;
+            // The flag name reads backwards: false means every list has entries. The
+            // library is returned only when no list is empty.
+            bool notEmpty = false;
             for (int i = 0, iCount = nameLib.Length; i < iCount; i++)
             {
-                if (nameLib[i].Count > 0)
+                if (nameLib[i].Count == 0)
                 {
-                    notEmpty = false;
+                    notEmpty = true;
                     break;
                 }
             }
