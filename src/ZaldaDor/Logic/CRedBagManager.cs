@@ -291,10 +291,14 @@ namespace ZaldaDor.Logic
             gm.GuildLV = cd.GetInt(++index, 0);
             gm.GuildCurNum = cd.GetInt(++index, 0);
 
-            // Keeps the first entry per guild ID; later replies for the same guild are ignored.
+            // Keeps one entry per guild ID; later replies for the same guild replace it.
             if (!guildbaseInfo.ContainsKey(gm.GuildID))
             {
                 guildbaseInfo.Add(gm.GuildID, gm);
+            }
+            else
+            {
+                guildbaseInfo[gm.GuildID] = gm;
             }
         }
     }
