@@ -905,7 +905,8 @@ namespace ZaldaDor.Logic
 
             for(int i = 0;i<EnableUseConfigIds.Length;i++)
             {
-                if(int.Parse(EnableUseConfigIds[i]) == MainType)
+                int nUseType;
+                if(int.TryParse(EnableUseConfigIds[i], out nUseType) && nUseType == MainType)
                 {
                     return true;
                 }
