@@ -13,6 +13,7 @@ namespace ZaldaDor.Logic
         int m_operation;
         CDataArray m_data;
         ChangeStateCallback m_callback;
+        int m_waitSeq = 0;
 
         private static CStateManager s_intance;
         public static CStateManager GetInstance()
@@ -57,9 +58,16 @@ namespace ZaldaDor.Logic
             m_callback = callback;
             m_bWaitResult = true;
 
-            // The timeout timer is not stored or cancelled. If it fires after a result has already
-            // arrived, Init has cleared the callback, so it does nothing.
-            CTimerManager.GetInstance().CreateTimer(OVERTIME, ChangeOverTimeCallback, 1);
+            // The timeout timer is not stored or cancelled. Each timer remembers the request it was
+            // created for and does nothing if a newer request has been made since.
+            int seq = ++m_waitSeq;
+            CTimerManager.GetInstance().CreateTimer(OVERTIME, () =>
+            {
+                if (seq == m_waitSeq && m_bWaitResult)
+                {
+                    ChangeOverTimeCallback();
+                }
+            }, 1);
 
             //发送设置新状态消息
             CDataArray data1 = new CDataArray();
