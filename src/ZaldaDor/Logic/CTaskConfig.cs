@@ -79,7 +79,7 @@ namespace ZaldaDor.Logic
                 // Null resolver stops the parser fetching external DTDs or entities.
                 XmlDoc.XmlResolver = null;
                 XmlDoc.LoadXml(loadedObj);
-                XmlElement rootElement = XmlDoc?.FirstChild as XmlElement;
+                XmlElement rootElement = XmlDoc?.DocumentElement;
                 XmlNodeList firstLevelChildList = rootElement?.ChildNodes;
                 if (firstLevelChildList == null)
                 {
