@@ -219,6 +219,13 @@ namespace ZaldaDor.Logic
 					timer.TimerProcCp(timer.funcCD);
 				}
 
+				int curIndex = _FindTimerIndex(timer);
+				if (-1 == curIndex)
+				{
+					continue;
+				}
+				nListIndex = curIndex;
+
 				if (timer.RunTimes < 0)
 				{
 					timer.TimeElapsed = timer.TimeSpan;
@@ -251,6 +258,18 @@ namespace ZaldaDor.Logic
 		private void _KillTimerByIndex(int timerIndex)
 		{
 			m_TimerSet.RemoveAt(timerIndex);
+		}
+
+		private int _FindTimerIndex(CTimerData timerData)
+		{
+			for (int i = 0; i < m_TimerSet.size; i++)
+			{
+				if (m_TimerSet[i] == timerData)
+				{
+					return i;
+				}
+			}
+			return -1;
 		}
 		#endregion
 
