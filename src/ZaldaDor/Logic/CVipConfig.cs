@@ -302,9 +302,9 @@ namespace ZaldaDor.Logic
                     // A null resolver stops LoadXml from fetching external DTDs or entities.
                     doc.XmlResolver = null;
                     doc.LoadXml(xmlAsset.text);
-                    // Reads the first child node as the root, so an XML declaration or a comment
-                    // before the root element leaves it null and nothing loads.
-                    XmlElement xmlElement = doc.FirstChild as XmlElement;
+                    // Reads the document element as the root, skipping any XML declaration or
+                    // comment before it.
+                    XmlElement xmlElement = doc.DocumentElement;
                     nodeList = xmlElement != null ? xmlElement.ChildNodes : null;
                 }
 
