@@ -144,8 +144,9 @@ namespace ZaldaDor.Logic {
       /// fade-out or closes it straight away.
       /// </summary>
       public void SetAllVisible(bool visible) {
-        for (int i = 0; i < m_Data.size; ++i) {
-          ClearInternal(m_Data[i], ClearType.Hide);
+        enumPersonPage[] pages = m_Data.ToArray();
+        for (int i = 0; i < pages.Length; ++i) {
+          ClearInternal(pages[i], ClearType.Hide);
         }
       }
 
@@ -307,14 +308,14 @@ namespace ZaldaDor.Logic {
     }
 
     public void SetCustomParam(enumPersonPage page, CDataArray param) {
-      CWndBase wndBase = FindDelayBindWnd(enumPersonPage.PersonPage_PVE);
+      CWndBase wndBase = FindDelayBindWnd(page);
       if (wndBase != null) {
         wndBase.SetCustomParam(param);
       }
     }
 
     public CDataArray GetCustomParam(enumPersonPage page) {
-      CWndBase wndBase = FindDelayBindWnd(enumPersonPage.PersonPage_PVE);
+      CWndBase wndBase = FindDelayBindWnd(page);
       if (wndBase == null) {
         return null;
       }
