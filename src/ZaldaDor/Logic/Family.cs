@@ -481,12 +481,8 @@ namespace ZaldaDor.Logic
       m_curPingData._sex = msg.GetInt(++i);
       m_curPingData._name = msg.GetWideStr(++i);
       int num = msg.GetInt(++i);
-      // The old list is cleared only when new entries arrive. With a count of 0 the previous
-      // options stay and are shown again.
-      if (num > 0)
-      {
-        m_curPingData._pingList.Clear();
-      }
+      // The old list is cleared on every refresh, so a count of 0 leaves no options.
+      m_curPingData._pingList.Clear();
       for (int pos = 0; pos < num; pos++)
       {
         m_curPingData._pingList.Add((enumFamilyType)msg.GetInt(++i));
