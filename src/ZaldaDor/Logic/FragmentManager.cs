@@ -488,10 +488,9 @@ namespace ZaldaDor.Logic
             }
 
             List<CFormula> formulaSet = null;
-            // The cache is always checked under destID + 10, but when isHeCheng is false the
-            // request goes to destID itself, so its reply is stored under another key and is not
-            // found here.
-            if (!m_FormulaList.TryGetValue(destID + 10, out formulaSet))
+            // The cache is checked under the same id the request is sent for: destID + 10 when
+            // isHeCheng is true, otherwise destID itself.
+            if (!m_FormulaList.TryGetValue(isHeCheng ? destID + 10 : destID, out formulaSet))
             {
                 /** SINCE:0105增加材料转化和碎片数量查询
                  * */
