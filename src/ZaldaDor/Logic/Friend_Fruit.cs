@@ -238,7 +238,7 @@ namespace ZaldaDor.Logic
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml(texAsset);
 
-                XmlElement root = xmlDoc?.FirstChild as XmlElement;
+                XmlElement root = xmlDoc?.DocumentElement;
                 XmlNodeList blockList = root.ChildNodes;
                 if (null == blockList)
                 {
