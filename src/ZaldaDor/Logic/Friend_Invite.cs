@@ -703,12 +703,14 @@ namespace ZaldaDor.Logic
             if (0 <= nFriendType && nFriendType < (int)enumFriendType.enumFriendType_Max)
             {
                 bool bFind = false;
+                int nOldState = 0;
 
                 for (int i = 0; i < s_listFriends[nFriendType].Count; ++i)
                 {
                     if (friend._userID == s_listFriends[nFriendType][i]._userID)
                     {
                         bFind = true;
+                        nOldState = s_listFriends[nFriendType][i]._OnlineState == enumOnlineState.enumOnlineState_Offline ? 0 : 1;
                         s_listFriends[nFriendType][i].Copy(friend);
                         break;
                     }
@@ -727,7 +729,7 @@ namespace ZaldaDor.Logic
                 }
 
                 int nNetState = friend._OnlineState == enumOnlineState.enumOnlineState_Offline ? 0 : 1;
-                m_listOnLineState[nFriendType] += nNetState; // increase
+                m_listOnLineState[nFriendType] += (nNetState - nOldState); // increase
 
                 SortOnline(friend._FriendType);
                 SetChanged(true);
