@@ -36,7 +36,7 @@ namespace ZaldaDor.Logic
         }
         private static bool s_IsMessageSelectedChanged = false;
         public static bool IsMessageSelectedChanged { get { return s_IsMessageSelectedChanged; } set { s_IsMessageSelectedChanged = value; } }
-        private static List<string> s_StaticMessageList;
+        private static List<string> s_StaticMessageList = new List<string>();
 
         /// <summary>
         /// An empty list triggers _InitConfig again on each call, which adds another localization
