@@ -269,6 +269,7 @@ namespace ZaldaDor.Logic
                 for (int i = 0, imax = elemNodeList.Count; i < imax; ++i)
                 {
                     XmlElement sceneElem = elemNodeList.Item(i) as XmlElement;
+                    if (null == sceneElem) { continue; }
                     int sceneId = CMiscHelp.GetXmlElemInt(sceneElem, "id", -1);
                     string sceneName = CMiscHelp.GetXmlElemString(sceneElem, "name", "");
                     DanceSceneNode sceneInfo = new DanceSceneNode();
