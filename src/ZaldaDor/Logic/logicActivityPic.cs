@@ -65,7 +65,7 @@ namespace ZaldaDor.Logic
                     // A newline at index 0 is not removed, so the whole text is then split.
                     if (0 < index)
                     {
-                        retString = retString.Remove(index);
+                        retString = retString.Remove(index).TrimEnd('\r');
                     }
                     //按逗号拆分出图片文件名
                     param = retString.Split(new char[] { ',' });
