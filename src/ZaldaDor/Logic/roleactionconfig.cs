@@ -41,7 +41,7 @@ namespace ZaldaDor.Logic
                 XmlDocument document = new XmlDocument();
                 document.LoadXml(loadedObj);
 
-                XmlElement rootElem = document.FirstChild as XmlElement;
+                XmlElement rootElem = document.DocumentElement;
 
                 XmlNodeList xmlNodeList = rootElem.ChildNodes;
                 if (null == xmlNodeList)
