@@ -47,6 +47,10 @@ namespace ZaldaDor.Net
             if (nHeadSize > 0)
             {
                 int nEndIndex = oldURL.IndexOf('/', nHeadSize);
+                if (nEndIndex < 0)
+                {
+                    nEndIndex = oldURL.Length;
+                }
                 // Replace swaps every occurrence of the host text, not only the first.
                 newValue = oldURL.Replace(oldURL.Substring(nHeadSize, nEndIndex - nHeadSize), newURL);
             }
@@ -105,7 +109,8 @@ namespace ZaldaDor.Net
             string urlCDN = proxyAll[3];
             string sdkUrl = proxyAll[4];
             // 更新乐逗SDK相关的URL
-            CPriroNorApi api = UnityEngine.GameObject.Find("prironorApi").GetComponent<CPriroNorApi>();
+            UnityEngine.GameObject apiObject = UnityEngine.GameObject.Find("prironorApi");
+            CPriroNorApi api = apiObject != null ? apiObject.GetComponent<CPriroNorApi>() : null;
             if (api != null && api.IsEnable())
             {
                 api.SetSDKUrl(sdkUrl);
