@@ -89,14 +89,15 @@ namespace ZaldaDor.Net.Protocol
 		public static INetMsgBaseS2C DeserialFromServer(byte[] buffer, int nStart, int len)
 		{
 			short MsgID = 0;
+			int nMsgStart = nStart;
 			Help.Pop( buffer, ref nStart, ref MsgID);
 
 			INetMsgBaseS2C pS2CMsg = INetMsgBaseS2C.Create_S2C( MsgID );
 			if( null != pS2CMsg )
 			{
-				// len is passed through unchanged, so it still includes the 2 ID bytes already
-				// consumed; types that copy a payload measure against it.
-				pS2CMsg.Deserial( buffer, nStart, len );
+				// len is reduced by the 2 ID bytes already consumed; types that copy a payload
+				// measure against the bytes that follow the ID.
+				pS2CMsg.Deserial( buffer, nStart, len - ( nStart - nMsgStart ) );
 			}
 
 			return pS2CMsg;
@@ -138,7 +139,7 @@ namespace ZaldaDor.Net.Protocol
             }
 
 
-            dataArray.ParseFromStream(buffer, nStart, len);
+            dataArray.ParseFromStream(buffer, nStart, nStart + len);
         }
     }
     /// <summary>
