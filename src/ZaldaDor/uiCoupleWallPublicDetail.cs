@@ -26,6 +26,7 @@ public class uiCoupleWallPublicDetail : IMonoBase
 	{
 		this.BindBtnClk("uiRootMin/uiRoot/Button/btnClose", new UIEventListener.VoidDelegate(this.OnClickCloseBtn));
 		this.BindBtnClk("uiRootMin/uiRoot/Button/btnOK", new UIEventListener.VoidDelegate(this.OnClickExpressBtn));
+		this.BindBtnClk("uiRootMin/uiRoot/voice_Btn", new UIEventListener.VoidDelegate(this.OnClickPlayAudio));
 		this.textContentTrans = CMiscHelp.GetChildComponent<Transform>(base.transform, "uiRootMin/uiRoot/text_Input/content");
 		this.voiceTrans = CMiscHelp.GetChildComponent<Transform>(base.transform, "uiRootMin/uiRoot/voice_Btn");
 		this.m_expressBtn = CMiscHelp.GetChildComponent<Transform>(base.transform, "uiRootMin/uiRoot/Button/btnOK");
