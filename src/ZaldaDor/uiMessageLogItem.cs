@@ -121,7 +121,7 @@ public class uiMessageLogItem : MonoBehaviour
 		else
 		{
 			CMiscHelp.SetActive(this.m_context, false);
-			CMiscHelp.SetActive(this.m_voiceRootTrans, false);
+			CMiscHelp.SetActive(this.m_voiceRootTrans, true);
 		}
 		// process holds the message state: 0 is new, 1 is read, 2 is accepted, and 3 is refused.
 		// Any other value leaves the widgets as they were, which can show a recycled row's old
