@@ -305,6 +305,7 @@ public class uiLogicStageInfo : MonoBehaviour
                 // and advancing the spinner each frame.
                 m_bLoadMusicIcon = true;
                 m_MusicIcon.mainTexture = t_MusicTexutre;
+                m_MusicIcon.transform.localEulerAngles = Vector3.zero;
                 m_MusicIcon.transform.localScale = new Vector3(258, 258, 1);
             }
             else
