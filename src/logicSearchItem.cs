@@ -63,6 +63,7 @@ public class logicSearchItem : MonoBehaviour
         m_info = null;
         m_IsUserPhotoReady = false;
 
+        OnPageInit();
         m_PhotoSize = m_HeadPhoto.transform.localScale;
 	}
 	
