@@ -332,6 +332,7 @@ public class monoIntroduction : MonoBehaviour
 			IHelp.GetSceneManager().GetSceneObj().GetTransform().SendMessage("OnDefaultEffect", 0.0f, SendMessageOptions.DontRequireReceiver);
 		}
 
+		m_movieLabor = Time.timeSinceLevelLoad - CRoot.GetInstance().Tell();
 		m_bActiveMovie = true;
 		m_SingleAnimPlayer.Resume();
 		IHelp.GetMovieSystem().Resume();
