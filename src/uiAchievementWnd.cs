@@ -117,8 +117,9 @@ public class uiAchievementWnd : MonoBehaviour
     //Init
     void Awake()
     {
-        // Awake touches m_uiTitle, m_uiCondition and m_labProgress, which stay null until
-        // OnPageInit has run.
+        // Awake touches m_uiTitle, m_uiCondition and m_labProgress, which are looked up by
+        // OnPageInit, so it is run first.
+        OnPageInit();
         m_CurGroup = enumGroupType.enumGroupType_none;
 
         m_uiTitle.text = "";
@@ -233,7 +234,7 @@ public class uiAchievementWnd : MonoBehaviour
 			m_uiCondition.text = CAchievementCfg.GetInstance().GetDesc(detail.achID);
 
 
-            // Overridden straight away by the step check below, which decides visibility alone.
+            // The step check below also keeps the button hidden once the reward is drawn.
             m_uiDraw.gameObject.SetActive(!detail.isDraw);  
 
             //领取奖励按钮
@@ -244,8 +245,8 @@ public class uiAchievementWnd : MonoBehaviour
 			}
 			else
 			{
-				m_uiDraw.isEnabled = true;
-				m_uiDraw.gameObject.SetActive(true);
+				m_uiDraw.isEnabled = !detail.isDraw;
+				m_uiDraw.gameObject.SetActive(!detail.isDraw);
 			}
 
             // The icon path is the achievement ID under a fixed folder, e.g. achID 1203 loads
