@@ -38,7 +38,8 @@ internal class uiActiveItem : MonoBehaviour {
 		m_ItemIcon.spriteName = item.iconName;
 		m_ItemDesc.text = item.actionName;
 		// The raw unlock value is cast to the enum; any value other than Member or Couple hides
-		// the sign, which is never shown again after that.
+		// the sign, which is shown again for Member or Couple items.
+		CMiscHelp.SetActive(m_ItemSign, true);
 		switch ((enumUnLockType)_item.unlockType)
 		{
 		case enumUnLockType.Member:
