@@ -55,6 +55,7 @@ public class uiActivityMemberAwardCell : MonoBehaviour
             return;
         }
         m_info = info;
+        m_textureDone = false;
         m_configID = info.AwardConfigID;
         m_count = info.AwardCount;
         OnInit();
