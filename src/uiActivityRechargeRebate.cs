@@ -87,8 +87,10 @@ public class uiActivityRechargeRebate : MonoBehaviour
 
 	void OnFreshPage(IActivityDetail activityInfo)
 	{
-		// A direct cast throws when the current detail belongs to another activity type.
-		CActivityRechargeRebate rechargeRebate = (CActivityRechargeRebate)activityInfo;
+		// A detail of another activity type is left for its own page.
+		CActivityRechargeRebate rechargeRebate = activityInfo as CActivityRechargeRebate;
+		if (rechargeRebate == null)
+			return;
 		
 		//获取header信息
 		int rechargeType = rechargeRebate.GetRechargeType();
