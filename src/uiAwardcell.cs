@@ -18,8 +18,9 @@ public class uiAwardcell : MonoBehaviour
     {
         currentUsePath = "";
         IsIconShow = false;
-        // m_AwardIcon is only assigned in OnPageInit, so this needs the icon set before Awake
-        // runs.
+        // m_AwardIcon is looked up here as well as in OnPageInit, so its size is known before
+        // OnPageInit runs.
+        m_AwardIcon = transform.Find("icon").GetComponent<UITexture>();
         m_IconSize = m_AwardIcon.transform.localScale;
     }
     public void OnPageInit()
