@@ -77,6 +77,7 @@ public class uiBlueprintCell : MonoBehaviour
 
     private void Awake()
     {
+        OnPageInit();
         m_PhotoSize = m_BPIcon.transform.localScale;
         m_IsIconReady = false;
     }
