@@ -59,6 +59,8 @@ public class uiBuyGiftPackage : IMonoBase
     void OnFreshPage(IActivityDetail activityInfo)
     {
         CActivityBuyGiftPackage info = activityInfo as CActivityBuyGiftPackage;
+        if (info == null)
+            return;
 
         CAwardInfo<int> data = info != null ? info.AwardArray : null;
 
