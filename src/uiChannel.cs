@@ -97,6 +97,7 @@ public class uiChannelSelection : MonoBehaviour
 	{
 		if(CChatManager.GetInstance().IsChannelUpdata())
 		{
+			HideChannelItem();
 			FreshFrame();
 			CChatManager.GetInstance().SetChanneled(false);
 		}
