@@ -391,6 +391,7 @@ public class uiChatCell : MonoBehaviour
         // Returns the content label to its starting position and hides every optional part,
         // because a pooled cell may still show the previous message type.
         m_uiChatContent.transform.localPosition = m_PosOrg;
+        m_ResType = enumChatMessageType.enumChatMessageType_Count;
         CMiscHelp.SetActive(m_uiVoiceRoot, false);
         CMiscHelp.SetActive(m_uiVoiceAnimation, false);
         CMiscHelp.SetActive(m_uiVoiceLength, false);
