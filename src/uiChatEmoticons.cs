@@ -55,6 +55,10 @@ public class uiChatEmoticons : MonoBehaviour
     public void OnPageShow()
     {
         currentEmootionPage = 0;
+        for (int i = 0; i < m_pageActiveFlag.Length; i++)
+        {
+            m_pageActiveFlag[i].spriteName = i == currentEmootionPage ? "tabs1" : "tabs2";
+        }
         for (int i = 0; i < m_emotionPages.Length; i++)
         {
             ZaldaDor.Framework.Misc.CMiscHelp.SetActive(m_emotionPages[i], i == currentEmootionPage ? true : false);
