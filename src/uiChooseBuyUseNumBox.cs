@@ -318,6 +318,7 @@ public class uiChooseBuyUseNumBox : IMonoBase
         if (m_BoxInfo.Itemtag == ItemTag.LIMTN)
         {
             m_intBuyNum = m_BoxInfo.Count;
+            m_uiInputNum.text = m_intBuyNum.ToString();
         }
         SetLabelNum(m_intBuyNum);
     }
@@ -531,8 +532,21 @@ public class uiChooseBuyUseNumBox : IMonoBase
     //在购买界面单机确认按钮执行的函数
     void OnClickConfirm(GameObject go)
     {
-        // Confirm sends the input text's value, not m_intBuyNum.
-        m_intBuyNum = int.Parse(m_uiInputNum.text);
+        // Confirm sends the input text's value, clamped for gift boxes; unreadable text keeps
+        // m_intBuyNum.
+        int num;
+        if (!int.TryParse(m_uiInputNum.text, out num))
+        {
+            num = m_intBuyNum;
+        }
+        if (m_BoxInfo.isGift)
+        {
+            ChangeNum(num);
+        }
+        else
+        {
+            m_intBuyNum = num;
+        }
         ChooseBuyUseNumBoxController.GetInstance().Amount = m_intBuyNum;
         ChooseBuyUseNumBoxController.GetInstance().IsOnClickConfirm();
     }
