@@ -170,9 +170,9 @@ public class uiContriShop : MonoBehaviour
             SetPreData(ContriShopManager.GetInstance().Count, ContriShopManager.GetInstance().MyContri);        
         }
         int nCount = this.mDMListViewContri.GetCount();
-        // Takes one less than the row count, not the item count. With 4 rows it becomes 3, so the
-        // next scroll request starts at 4.
-        mRequestIndex = nCount - 1;
+        // Takes one less than the loaded item count. With 8 items it becomes 7, so the
+        // next scroll request starts at 8.
+        mRequestIndex = ContriShopManager.GetInstance().GetCount() - 1;
         // 设置列表数据
         for (int nIndex = 0; nIndex < nCount; nIndex++)
         {
