@@ -90,6 +90,7 @@ public class uiCoupleWall : IMonoBase
         
         // m_PageID keeps its value across hides, so clicking the current page again does nothing.
         // Showing the page resets it to the board and the all filter on every open.
+        m_PageID = -1;
         OnClickCoupleWallBtn(null);
 
         // 每次打开界面后，强制显示对应全部按钮
@@ -261,7 +262,7 @@ public class uiCoupleWall : IMonoBase
     /// </summary>
     private void OnClickClearBtn(GameObject go)
     {
-        if (CoupleWallManager.GetInstance().GetMessageLogDataList().Count > 0)
+        if (null != CoupleWallManager.GetInstance().GetMessageLogDataList() && CoupleWallManager.GetInstance().GetMessageLogDataList().Count > 0)
         {
             CoupleWallManager.GetInstance().ClearAlreadyReadMessageLog();
         }
