@@ -67,9 +67,9 @@ public class uiCoupleWallItem : MonoBehaviour {
             isPhotoDone = CMiscHelp.GetCustomUserPhoto(m_photo, m_dataUnit.userID, m_dataUnit.photoID, m_dataUnit.sexID, m_org_photoSize);
         }
         if ("" != m_dataUnit.voice_url) {
-            // The stop flag is shared through CChatManager and is cleared by the first instance
-            // that sees it, so only that row resets its animation.
-            if (CChatManager.GetInstance().IsNeedStopVoiceAni == true) {
+            // The stop flag is shared through CChatManager and is cleared by the first animating
+            // instance that sees it, so only that row resets its animation.
+            if (bNeedPlayVoiceAnim && CChatManager.GetInstance().IsNeedStopVoiceAni == true) {
                 SetPlayVoiceAni(false);
                 CChatManager.GetInstance().IsNeedStopVoiceAni = false;
                 return;
