@@ -506,6 +506,7 @@ public class uiCouples : MonoBehaviour
 		if (coupleInfo.UserId1 == userId || coupleInfo.UserId2 == userId)
 		{
 			mBtnUseLoveFruit.gameObject.SetActive(true);
+			mLoveHis.SetActive(true);
 			// LoveTag 1 or 2 counts as together. Any other value is the break-up countdown, which
 			// starts from RemoveTime.
 			if(coupleInfo.LoveTag == 1 || coupleInfo.LoveTag == 2)
@@ -534,6 +535,7 @@ public class uiCouples : MonoBehaviour
 
 				// The first tick comes after one second. ShowTimer counts down before it displays,
 				// so the first value shown is RemoveTime − 1.
+				CancelInvoke("ShowTimer");
 				Invoke("ShowTimer", 1.0f);
 			}
 			if(mCoupleInfo.TreeTag < 1)
