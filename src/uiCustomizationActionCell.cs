@@ -42,11 +42,11 @@ public class uiCustomizationActionCell : MonoBehaviour
     }
     
     /// <summary>
-    /// Reads m_uiIcon, so OnPageInit must already have run on this object when Awake fires,
-    /// otherwise m_uiIcon is still null here.
+    /// Reads m_uiIcon, so OnPageInit is called here first; it does nothing if it has already run.
     /// </summary>
     void Awake()
     {
+        OnPageInit();
         m_IconSize = m_uiIcon.transform.localScale;
     }
 
