@@ -15,8 +15,8 @@ public class uiDanceRevenue : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        // The icon arrays are filled in OnPageInit; if it has not run by Awake, these arrays are
-        // null.
+        // The icon arrays are filled in OnPageInit, so it is run here before reading them.
+        OnPageInit();
         for (int i = 0, LenExp = m_ExpFlagList.Length; i<LenExp; ++i)
         {
             if (null != m_ExpFlagList[i])
