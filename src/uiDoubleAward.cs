@@ -25,6 +25,8 @@ public class uiDoubleAward : MonoBehaviour {
     long m_left_time;
     // 按位表示当前开启的活动
     int m_reward_type;
+    // 距离上次扣减剩余时长后累计的秒数
+    float m_elapsed_seconds;
 
     private bool m_IsPageInit = false;
     public void OnPageInit()
@@ -62,9 +64,11 @@ public class uiDoubleAward : MonoBehaviour {
         
         if (m_left_time > 0)
         {
-            // Time.deltaTime divided by 60 is below 1 at any normal frame rate, so the cast to
-            // long yields 0 and the countdown only changes when the server sends a new value.
-            m_left_time -= (long)(Time.deltaTime / TIME_DELTA);// 服务器传过来的是按1分钟算的，需要用类似心跳的方式计数
+            // Frame time is accumulated and one unit is taken off for every TIME_DELTA seconds.
+            m_elapsed_seconds += Time.deltaTime;
+            long whole_units = (long)(m_elapsed_seconds / TIME_DELTA);
+            m_elapsed_seconds -= whole_units * TIME_DELTA;
+            m_left_time -= System.Math.Min(whole_units, m_left_time);// 服务器传过来的是按1分钟算的，需要用类似心跳的方式计数
             string time_desc = "";
             // m_reward_type is a bit set: 1 is experience, 2 is gold, so 3 means both are running.
             if (m_reward_type == 3)
@@ -129,6 +133,8 @@ public class uiDoubleAward : MonoBehaviour {
             SetPageInfo(2, 0, null);
         }
 
+        m_left_time = 0;
+        m_elapsed_seconds = 0;
         Dictionary<int, CActivityDoubleAward.DoubleAwardInfo>.Enumerator info_iterator = data_info.GetEnumerator();
         while (info_iterator.MoveNext())
         {
@@ -140,9 +146,9 @@ public class uiDoubleAward : MonoBehaviour {
             // the mask until the page is created again.
             m_reward_type |= award_type;
             int award_state = award_detail_item._activity_state;
-            // Each entry overwrites the countdown, so the last entry enumerated decides what is
-            // shown.
-            m_left_time = award_detail_item._remain_time;
+            // The countdown shows the longest remaining time among the entries.
+            if (award_detail_item._remain_time > m_left_time)
+                m_left_time = award_detail_item._remain_time;
             List<CActivityDoubleAward.ValidTimeSection> section_list = award_detail_item._valid_time;
             have_valid_time_sections = (section_list.Count == 0) ? have_valid_time_sections : true;
             SetPageInfo(award_type, award_state, section_list);
