@@ -100,9 +100,9 @@ public class uiEquipItemInDance : MonoBehaviour {
             } else {
                 m_uiCountBg.gameObject.SetActive(item.IsEquip());
                 m_uiCount.gameObject.SetActive(item.IsEquip());
-                // Shows uses made, not uses left: m_count equals m_maxCount here, so this starts
-                // at 0; with max 3 and 1 left it later reads 2.
-                m_uiCount.text = (m_maxCount - m_count).ToString();
+                // Shows uses left: m_count equals m_maxCount here, so this starts at the full
+                // equipped count.
+                m_uiCount.text = m_count.ToString();
             }
             m_uiIcon.gameObject.SetActive(item.IsEquip());
             m_configID = item.ConfigId;
@@ -124,7 +124,7 @@ public class uiEquipItemInDance : MonoBehaviour {
             m_count = item.EquipCount();
             m_uiAnim.gameObject.SetActive(true);
             m_uiAnim.GetComponent<Animation>().Play();
-            m_uiCount.text = (m_maxCount - m_count).ToString();
+            m_uiCount.text = m_count.ToString();
         }
     }
 }
