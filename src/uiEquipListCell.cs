@@ -19,8 +19,8 @@ public class uiEquipListCell : MonoBehaviour
     private UISprite m_MaterialIcon1;
     private UITexture jewelTag;
     /// <summary>
-    /// Set once the gem icon loads and never reset, so a reused cell keeps the first gem texture
-    /// even if a later item holds a different gem.
+    /// Set once the gem icon loads and cleared on each SetData, so a reused cell loads the gem
+    /// texture of its current item.
     /// </summary>
     private bool jewelTagDone;
     private UILabel m_Level;
@@ -60,6 +60,7 @@ public class uiEquipListCell : MonoBehaviour
     public void SetData(CItemBase info)
     {
         m_Data = info;
+        jewelTagDone = false;
         CMiscHelp.SetActive(m_BGSelected, false);
         if (m_Data != null)
         {
@@ -83,8 +84,8 @@ public class uiEquipListCell : MonoBehaviour
             CMiscHelp.SetActive(m_BPIcon.gameObject, false);
             m_BPName.text = CFragmentManager.DefaultName;
 
-            // info is null on this branch, so reading info.validation here throws.
-            CMyPackageManager.GetInstance().SetValidationDesc(m_BPCount, info.validation);
+            // info is null on this branch, so the validity text is left empty.
+            m_BPCount.text = string.Empty;
 
             CMiscHelp.SetActive(m_StarCount, false);
             CMiscHelp.SetActive(m_EquipSign, false);
@@ -94,7 +95,7 @@ public class uiEquipListCell : MonoBehaviour
 
         // Also runs when info is null; an EmbedGemId of 0 means no gem, hiding both the gem icon
         // and its level.
-        if (info.property.GetInt("EmbedGemId", 0) != 0)
+        if (info != null && info.property.GetInt("EmbedGemId", 0) != 0)
         {
             if (!jewelTagDone)
             {
