@@ -130,6 +130,11 @@ public class uiExchange : MonoBehaviour
     {
         m_exchangeCount = 1;
         m_exchangeCountLabel.text = m_exchangeCount.ToString();
+        m_exchangeDiamond.text = "x" + CMiscHelp.ToCacheFormatFull(m_exchangeCount);
+        if (string.Compare("EN", DMResourceInterface.GetCurrentLanguage()) == 0 || string.Compare("THAI", DMResourceInterface.GetCurrentLanguage()) == 0)
+            m_exchangeCoinNum.text = "x" + CMiscHelp.ToCacheFormatFull(m_exchangeCount * CMiscConfig.GetInstance().GetInt("ExchangeRate", 10));
+        else
+            m_exchangeCoinNum.text = "x" + CMiscHelp.ToCacheFormatFull(m_exchangeCount * CMiscConfig.GetInstance().GetInt("ExchangeRate", 100));
     }
 
     private void OnPageHide()
