@@ -44,6 +44,8 @@ public class uiFamilyConclude : IMonoBase
     }
     public override void OnPageShow()
     {
+        m_leftPhoteReady = false;
+        m_rightPhoteReady = false;
         CMonoManager.AddFrame(1, this);
         CMiscHelp.PlayUIFadeInAnim(m_root);
     }
@@ -64,7 +66,7 @@ public class uiFamilyConclude : IMonoBase
             m_rightuserName.text = CFamilyManager.GetInstance().m_ConcludeData.rightName;
         }
        // The photo request is retried every frame until it reports ready. After that it is not
-       // requested again by this popup.
+       // requested again until this popup is shown again.
        if(!m_leftPhoteReady)
        {
            m_leftPhoteReady = CMiscHelp.GetCustomUserPhoto(m_leftphotoHead, CFamilyManager.GetInstance().m_ConcludeData.leftUserID, CFamilyManager.GetInstance().m_ConcludeData.leftPhotoID, CFamilyManager.GetInstance().m_ConcludeData.leftSex, m_leftPhotoSize);
