@@ -250,11 +250,12 @@ public class uiFragmentCompose : MonoBehaviour
     }
 
     /// <summary>
-    /// Stores the icons' scene scale as the target size for textures loaded later. This needs the
-    /// icon fields assigned before Awake runs.
+    /// Stores the icons' scene scale as the target size for textures loaded later. The icon fields
+    /// are assigned here first through OnPageInit.
     /// </summary>
     private void Awake()
     {
+        OnPageInit();
         m_PhotoSizeCBefore = m_ClothingBeforeIcon.transform.localScale;
         m_PhotoSizeCAfter = m_ClothingAfterIcon.transform.localScale;
     }
