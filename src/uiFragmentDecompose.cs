@@ -95,12 +95,8 @@ public class uiFragmentDecompose : MonoBehaviour
             // The gem tag and level are shown only for items with a non-zero EmbedGemId.
             if (null != itemdata && 0 != itemdata.property.GetInt("EmbedGemId", 0))
             {
-                // Once this icon load returns false, jewelTagDone stays false and this branch
-                // never tries again.
-                if (jewelTagDone)
-                {
-                    jewelTagDone = CMiscHelp.SetTextureIcon(jewelTag, CShopManager.GetIconPath(itemdata.property.GetInt("EmbedGemId", 0)), jewelTag.transform.localScale);
-                }
+                // The gem icon is loaded each time this branch runs; jewelTagDone holds the last result.
+                jewelTagDone = CMiscHelp.SetTextureIcon(jewelTag, CShopManager.GetIconPath(itemdata.property.GetInt("EmbedGemId", 0)), jewelTag.transform.localScale);
                 JewelData jd = MagicWorkShopConfig.GetInstance().GetJewelDataByJewId(itemdata.property.GetInt("EmbedGemId", 0));
                 // If no jewel data is found, the level label keeps its previous text but is still
                 // made visible.
@@ -200,12 +196,12 @@ public class uiFragmentDecompose : MonoBehaviour
         int needItemCount = item_EquipArray.Count;
         int curItemCount = m_uiDecomposeItemList.GetCount();
 
-        // Rows are filled only when the count grows or shrinks. When it stays the same, existing
-        // rows keep their old data.
+        // The row count is adjusted to the item count, then every row is filled with the
+        // current sorted items.
         if (curItemCount < needItemCount)
         {
             m_uiDecomposeItemList.Increase(needItemCount - curItemCount);
-            for (int i = curItemCount; i < needItemCount; ++i)
+            for (int i = 0; i < needItemCount; ++i)
             {
                 m_uiDecomposeItemList.GetChild(i).GetComponent<uiEquipListCell>().SetData(item_EquipArray[i]);
             }
@@ -213,6 +209,13 @@ public class uiFragmentDecompose : MonoBehaviour
         else if (curItemCount > needItemCount)
         {
             m_uiDecomposeItemList.Remove(curItemCount - needItemCount);
+            for (int i = 0; i < needItemCount; ++i)
+            {
+                m_uiDecomposeItemList.GetChild(i).GetComponent<uiEquipListCell>().SetData(item_EquipArray[i]);
+            }
+        }
+        else
+        {
             for (int i = 0; i < needItemCount; ++i)
             {
                 m_uiDecomposeItemList.GetChild(i).GetComponent<uiEquipListCell>().SetData(item_EquipArray[i]);
