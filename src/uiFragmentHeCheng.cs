@@ -54,11 +54,11 @@ public class uiFragmentHeCheng : MonoBehaviour
     /// </summary>
     void Update()
     {
-        // This compares LastSelectedPrintID but writes LastSelectedEquipID, so the condition stays
-        // true and SetMaterialData runs every frame while a print is selected.
+        // This compares and then writes LastSelectedPrintID, so SetMaterialData runs once per
+        // change of the selected print.
         if (CFragmentManager.GetInstance().LastSelectedPrintID != CFragmentManager.GetInstance().SelectedPrintID)
         {
-            CFragmentManager.GetInstance().LastSelectedEquipID = CFragmentManager.GetInstance().SelectedPrintID;
+            CFragmentManager.GetInstance().LastSelectedPrintID = CFragmentManager.GetInstance().SelectedPrintID;
             SetMaterialData();
         }
         
@@ -112,7 +112,7 @@ public class uiFragmentHeCheng : MonoBehaviour
         {
             if (!m_IsIconReady)
             {
-                m_IsIconReady = CMiscHelp.SetTextureIcon(m_uiItemIcon, CShopManager.GetIconPath(m_Data.TargetItemID), m_PhotoSize);
+                m_IsIconReady = CMiscHelp.SetTextureIcon(m_uiItemIcon, CShopManager.GetIconPath(m_Data.TargetItemID - 10), m_PhotoSize);
             }
             if (!m_IsIconReady1)
             {
@@ -129,9 +129,9 @@ public class uiFragmentHeCheng : MonoBehaviour
     {
         m_OldConfigID = -1;
         m_UnitCount = 0;
-        m_NewConfigID = CFragmentManager.GetInstance().SelectedPrintID;
-        // This uses the selected ID itself, not plus 10 as elsewhere, so the formula looked up may
-        // differ from the one Update and btnMax use.
+        m_NewConfigID = CFragmentManager.GetInstance().SelectedPrintID + 10;
+        // This uses the selected ID plus 10, so the formula looked up matches the one Update and
+        // btnMax use.
         CFormula formulaTmp = CFragmentManager.GetInstance().GetFormula(m_NewConfigID, false);
         CFragment fragment = (formulaTmp != null) ? formulaTmp.GetFragmentByIndex(0) : null;
         if (fragment != null)
@@ -146,7 +146,7 @@ public class uiFragmentHeCheng : MonoBehaviour
             m_UnitCount = 0;
         }
         m_materialLeftCount.text = m_UnitCount + "/" + CPropManager.GetInstance().GetPropAmount(CFragmentManager.GetInstance().SelectedPrintID);
-        CFragmentManager.GetInstance().SetUpdateMaterialCount(CFragmentManager.GetInstance().SelectedFragmentID + 10, 0);
+        CFragmentManager.GetInstance().SetUpdateMaterialCount(CFragmentManager.GetInstance().SelectedPrintID + 10, 0);
     }
     /// <summary>
     /// Binds child widgets by path. isPageInit is never set to true here, so every call binds them
@@ -263,7 +263,7 @@ public class uiFragmentHeCheng : MonoBehaviour
         {
             m_materialRightCount.text = "0";
             CMiscHelp.SetActive(m_MaterialLeft.gameObject, true);
-            CMiscHelp.SetActive(m_uiItemIcon, false);
+            CMiscHelp.SetActive(m_uiItemIcon, CFragmentManager.GetInstance().SelectedPrintID != 0);
 
             CMiscHelp.SetActive(m_uiItemIcon1, false);
 
