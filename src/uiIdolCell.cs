@@ -310,8 +310,9 @@ public class uiIdolCell : MonoBehaviour
         }
 
         // Ranks 1 to 3 use medal sprites, and every other value shows the number as text. The 1 to
-        // 3 cases hide the text label but never re-enable the before3 sprite, because the default
-        // case turned it off.
+        // 3 cases hide the text label. The before3 sprite is shown first, and the default
+        // case turns it off.
+        nowRank.FindChild("before3").gameObject.SetActive(true);
         switch (info._CurrRankIndex)
         {
             case 1:
@@ -615,8 +616,10 @@ public class uiIdolCell : MonoBehaviour
                 vect.Add(cd.GetLong(++i, 0));
             }
 
-            // Replaces the card's photo list without checking that idolId matches this card's
+            // Replaces the card's photo list only when idolId matches this card's
             // user.
+            if (idolId != selfInfo._userID)
+                return;
             selfInfo._nPhotoCount = num;
             selfInfo._photoIds = vect;
 
