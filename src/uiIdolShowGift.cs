@@ -364,6 +364,8 @@ public class uiIdolShowGift : MonoBehaviour
 		}
 		
 		m_bToLower = bToLower;
+		m_curPicIndex = (m_curPicIndex + (bToLower ? m_totalPage - 1 : 1)) % m_totalPage;
+		SetPageIndex(m_curPicIndex + 1);
 		m_fTime = 0f;
 
 		// Two page objects take turns: the incoming page gets the new gifts and the slide animates
