@@ -55,9 +55,9 @@ public class uiItemDisplay : MonoBehaviour
         count = (count - 1) / 5 + 1;
         if (childCount < count)
         {
-            // Up to two rows are added per call, and only new rows are filled. Existing rows are
-            // never refreshed, so a longer list needs more ready signals to build fully.
-            int num = Mathf.Min(count, childCount + 2);
+            // All missing rows are added in one call, and only new rows are filled. Existing rows are
+            // never refreshed.
+            int num = count;
             m_ListContent.SetCount(num);
             for (int i = childCount; i < num; ++i)
             {
