@@ -100,7 +100,8 @@ public class uiLevelUpCell : MonoBehaviour
 
     void Awake()
     {
-        // Reads m_Icon, which only OnPageInit assigns, so that must have run earlier.
+        // Reads m_Icon, which only OnPageInit assigns, so it is run here first.
+        OnPageInit();
         this.m_IconSize = m_Icon.transform.localScale;
         this.m_IsIconReady = false;
         this.isIconShow = false;
