@@ -60,7 +60,8 @@ public class uiLevelUpMemberCell : MonoBehaviour
 
     void Awake()
     {
-        // m_Icon comes only from OnPageInit, so that must have run before Awake.
+        // m_Icon comes only from OnPageInit, so run it here before reading the icon.
+        OnPageInit();
         this.m_PhotoSize = m_Icon.transform.localScale;
         this.m_IsIconReady = false;
     }
