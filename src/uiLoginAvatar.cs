@@ -161,7 +161,7 @@ public class uiLoginAvatar : MonoBehaviour
     {
         GameObject go = GameObject.Find("prironorApi");
         CPriroNorApi api = go.GetComponent<CPriroNorApi>();
-        if (api == null && !api.IsEnable()) return;
+        if (api == null) return;
 
         CMsgCreateRole msgCreateRole = new CMsgCreateRole();
         // The sex value sent uses the same 0 male, 1 female encoding as m_activeSex.
