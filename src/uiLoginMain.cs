@@ -375,6 +375,7 @@ public class uiLoginMain : MonoBehaviour
             CLogin loginScript = GameObject.Find("UI Root (2D)").GetComponent<CLogin>();
             loginScript.RegisterFunc_LoginAcc(new CLogin._OnRegisterLoginUserAccResult(OnResult));
             loginScript.LoginAcc(acc, pwd);
+            _SetWaitingState(true);
         }
         else
         {
