@@ -83,7 +83,7 @@ public class uiMagicWorkShopChooseItemCell : MonoBehaviour
 
     /// <summary>
     /// Clearing m_ClothTextureDone forces the item icon to reload for the new slot. jewelTagDone is
-    /// not cleared here, so a gem icon already loaded on this cell is kept.
+    /// cleared too, so the gem icon is reloaded for the new item.
     /// </summary>
     public void SetItemDetail(int mainType,  int subType, int index)
     {
@@ -92,6 +92,7 @@ public class uiMagicWorkShopChooseItemCell : MonoBehaviour
         m_Index = index;
         m_SubType = subType;
         m_ClothTextureDone = false;
+        jewelTagDone = false;
         OnInit();
     }
 
