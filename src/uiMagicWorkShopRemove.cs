@@ -22,6 +22,7 @@ public class uiMagicWorkShopRemove : IMonoBase
     public override void OnPageShow()
     {
         m_isSelected = false;
+        CMiscHelp.SetActive(m_duiGou.gameObject, m_isSelected);
     }
 
     private void OnClkClose(GameObject go)
