@@ -475,7 +475,7 @@ public class uiMagicWorkShopUpgrade : IMonoBase
   private void OnRequestGetMaterialCfg(IEventBase et)
   {
     // The request goes out only while the manager still flags the config as needed.
-    if (this.m_CurShowCloth.serverID == -1 || !MagicWorkShopMainManager.GetInstance().bNeedGetMaterialCfg.Data)
+    if (this.m_CurShowCloth == null || this.m_CurShowCloth.serverID == -1 || !MagicWorkShopMainManager.GetInstance().bNeedGetMaterialCfg.Data)
       return;
     MagicWorkShopConfig.GetInstance().RequestUpstepMaterial(this.m_CurShowCloth.serverID);
   }
