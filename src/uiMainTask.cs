@@ -101,7 +101,7 @@ public class uiMainTask : MonoBehaviour
 
             IHelp.GetMainRole().GetNetProperty().GetInt("NewbieGuideStep", -1);
             // While the newbie guide is not over, the chooser root is moved by a fixed offset.
-            if (!CUserGuideHelp.GetInstance().CheckOver())
+            if (subpanel != null && !CUserGuideHelp.GetInstance().CheckOver())
             {
                 Transform pTrans = subpanel.transform.Find("uiRootMin");
                 if (pTrans != null)
@@ -134,8 +134,9 @@ public class uiMainTask : MonoBehaviour
         // SetMainPageList then copies active into last, so the rebuild stops.
         if (pTaskManager.GetLastMainIndex() != pTaskManager.GetActiveMainIndex())
         {
-            // The strip always reads the main group at index 0, not the active task's group.
-            CTaskAwardGroup pGroup = CTaskCommonAward.GetInstance().Get(enumTaskType.enumTaskType_Main, 0);
+            // The strip reads the award group of the active main task.
+            CTaskItem pActiveItem = pTaskManager.FindTaskItemByIndex(enumTaskType.enumTaskType_Main, pTaskManager.GetActiveMainIndex());
+            CTaskAwardGroup pGroup = (null != pActiveItem) ? CTaskCommonAward.GetInstance().Get(pActiveItem.TaskID) : null;
 
 
             if (null != pGroup)
