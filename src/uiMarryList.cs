@@ -209,7 +209,7 @@ public class uiMarryList : MonoBehaviour {
 	void Update()
 	{
 		// MarryChanged is not cleared here. The block below clears it and rebuilds the rows
-		// whatever the page, so this refresh has to come first.
+		// on the room tab, so this refresh has to come first.
 		if (CMarryListManager.GetInstance().MarryChanged && page == 0)
 		{
 			CMarryListManager.GetInstance().RefreshMarryListData();
@@ -224,7 +224,7 @@ public class uiMarryList : MonoBehaviour {
 		
 		mDMListViewMarry.EnableDrag(CMarryListManager.GetInstance().IsDataReady);
 		
-		if (CMarryListManager.GetInstance().MarryChanged)
+		if (CMarryListManager.GetInstance().MarryChanged && page == 0)
 		{
 			CMarryListManager.GetInstance().MarryChanged = false;
 			SetMarryListInfo(dataList);
