@@ -339,7 +339,7 @@ public class uiMarryRoom : MonoBehaviour
 
         info.Name = CPropManager.GetName(configid);
         info.IconPath = CShopManager.GetIconPath(configid);
-        info.isDiamond = true;
+        info.isDiamond = bDiamond;
         info.IsBuyOrUse = bBuy;
         info.IsBangzuan = true;
 
