@@ -30,6 +30,7 @@ public class uiMessageBox : MonoBehaviour
     /// </summary>
     bool        m_bUserClked;
     float       m_fOrignalHeight;
+    float       m_fAppliedDelta;
 
     void Awake()
     {
@@ -116,6 +117,7 @@ public class uiMessageBox : MonoBehaviour
 
     void OnPageShow()
     {
+        m_bUserClked = false;
         // Hides the avatar only when the magic workshop illustrated page with a model is open; OK
         // and Cancel show it again under the same check.
         if (CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_MagicWorkShopIllustrated)
@@ -139,13 +141,15 @@ public class uiMessageBox : MonoBehaviour
         m_LabelText.text = sText;
         
         float fRealHeight = CFontHelp.GetDrawPixelHeight(m_LabelText);
-        // Extra height beyond the base height plus 120. Example: drawn height 300 with base 100
-        // gives 80, so top items rise 40, the background grows 80 and the OK button drops 40.
-        float fDeltaHeight = fRealHeight - m_fOrignalHeight - 120f;
+        // Extra height beyond the base height plus 120 and beyond what earlier shows already added.
+        // Example: drawn height 300 with base 100 on a first show gives 80, so top items rise 40,
+        // the background grows 80 and the OK button drops 40.
+        float fDeltaHeight = fRealHeight - m_fOrignalHeight - 120f - m_fAppliedDelta;
         // Layout changes are made only when the text grows past the limit; they are never undone
         // on a later show with shorter text.
         if (0 < fDeltaHeight)
         {
+            m_fAppliedDelta += fDeltaHeight;
             float fHalf = fDeltaHeight * 0.5f;
             for (int i = 0, c = m_AutfixTop.Length; i != c; ++i)
             {
