@@ -21,6 +21,7 @@ public class uiMessageCell : MonoBehaviour {
 
     void Awake() 
     {
+        OnPageInit();
         m_MessageContent.text = "";
     }
 
