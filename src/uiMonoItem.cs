@@ -36,6 +36,7 @@ public class uiMonoItem : MonoBehaviour
 
     void Awake()
     {
+        OnPageInit();
         ResetItem();
     }
 
