@@ -128,11 +128,12 @@ public class uiMsgCell : MonoBehaviour
 		// background type
 		SetImageType();		// …Ë÷√±≥æ∞¿‡–Õ
 		
-		// Only player messages get a sender picture, chosen by sex. The photo object itself is
-		// hidden above, and nothing in this row shows it again.
+		// Only player messages get a sender picture, chosen by sex. The photo object is hidden
+		// above and shown again here for player messages.
 		if (m_Data.m_Type == enumMessageType.enumMessageType_Player)
 		{
 		    m_PlayerPhoto.mainTexture = CMiscHelp.GetDefaultUserPhoto(m_Data.m_SenderSex);
+		    _SetVisible(m_PlayerPhoto.gameObject, true);
 		}
 
         // set content right
