@@ -69,8 +69,8 @@ public class uiMultiLevelCell : MonoBehaviour
         }
         
         // m_resAwardInfo is only created when gift paths were given; without them this loop
-        // throws.
-        for (int i = 0, imax = m_resAwardInfo.Length; i < imax; i++)
+        // is skipped.
+        for (int i = 0, imax = (null != m_resAwardInfo) ? m_resAwardInfo.Length : 0; i < imax; i++)
         {
             m_resAwardInfo[i].SetData(awardList.GetAwardItem(i));
         }
@@ -98,7 +98,7 @@ public class uiMultiLevelCell : MonoBehaviour
             m_resItemName.transform.localPosition = m_resCount.transform.localPosition - new Vector3(CFontHelp.GetDrawPixelWidth(m_resCount), 0, 0);
         }
 
-        for (int i = 0, imax = m_resAwardInfo.Length; i < imax; i++)
+        for (int i = 0, imax = (null != m_resAwardInfo) ? m_resAwardInfo.Length : 0; i < imax; i++)
         {
             m_resAwardInfo[i].SetData(awardList.GetAwardItem(i));
         }
