@@ -140,9 +140,19 @@ public class uiMusicPlayer : MonoBehaviour
 
 
 		if(m_bIsPause)
+		{
 			audioSource.Pause();
+			IHelp.GetEventManager().StopEvent(OnMusicPlayEnd);
+		}
 		else
+		{
 			audioSource.Play();
+			if(m_bMusicPlaying && null != audioSource.clip)
+			{
+				IHelp.GetEventManager().StopEvent(OnMusicPlayEnd);
+				IHelp.GetEventManager().PushOnce(audioSource.clip.length - audioSource.time, OnMusicPlayEnd);
+			}
+		}
 	}
 	/// <summary>
 	/// Both branches show the track name, clear m_bMusicPlaying until the clip loads, and remember
