@@ -148,6 +148,8 @@ public class uiMyGuildSubWndMgr : MonoBehaviour
     {
         // The join request list always starts hidden and is only shown by the JoinRequest
         // sub-window.
+        if (null == m_JoinRequestList)
+            OnPageInit();
         m_JoinRequestList.gameObject.SetActive(false);
     }
 
