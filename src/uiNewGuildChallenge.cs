@@ -28,6 +28,7 @@ public class uiNewGuildChallenge : IMonoBase
     private UILabel m_labelPrise;
 
     private UITexture m_bossPicture;
+    private Vector3 m_bossPictureScale;
 
     private Transform m_bossHP;
 
@@ -76,6 +77,7 @@ public class uiNewGuildChallenge : IMonoBase
         m_labelPrise = CMiscHelp.GetChildComponent<UILabel>(transform, "Pannel/uiRootMin/center/wutuanJL/name 1");
 
         m_bossPicture = CMiscHelp.GetChildComponent<UITexture>(transform, "Pannel/uiRootMin/center/BOSS3/star");
+        m_bossPictureScale = m_bossPicture.transform.localScale;
 
         m_bossHP = CMiscHelp.GetChildComponent<Transform>(transform, "Pannel/uiRootMin/center/BOSS1/title 1/bg 3");
 
@@ -286,9 +288,9 @@ public class uiNewGuildChallenge : IMonoBase
         {
             isResourceExist = true;
             m_bossPicture.mainTexture = tex;
-            // Resets the rotation left by the wait spinner; the wait icon's scale is left as it
-            // was.
+            // Resets the rotation and scale left by the wait spinner.
             m_bossPicture.transform.localRotation = Quaternion.identity;
+            m_bossPicture.transform.localScale = m_bossPictureScale;
         }
 
         return isResourceExist;
