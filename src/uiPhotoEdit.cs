@@ -210,26 +210,26 @@ public class uiPhotoEdit : MonoBehaviour
             return;
         }
 
-        // The crop rectangle is in the 640-fitted space with a 640 edge on both sides; only the
+        // The crop rectangle is in the 640-fitted space with the square's edge on both sides; only the
         // offset along the long axis comes from the square's position.
         Rect rcSelect = new Rect();
         if (m_bTypeVertical)
         {
             rcSelect.x = 0f;
-            rcSelect.width = 640f;
+            rcSelect.width = Mathf.Round(m_TextureSelect.transform.localScale.x);
             // Converts the square's center y to a top edge: center 0, edge 320 gives 320 - 0 - 160
             // = 160.
             rcSelect.y = Mathf.Round(320f - m_TextureSelect.transform.localPosition.y - 0.5f * m_TextureSelect.transform.localScale.y);
-            rcSelect.height = 640f;
+            rcSelect.height = Mathf.Round(m_TextureSelect.transform.localScale.y);
         }
         else
         {
             rcSelect.y = 0f;
-            rcSelect.height = 640f;
+            rcSelect.height = Mathf.Round(m_TextureSelect.transform.localScale.y);
             // Converts the square's center x to a left edge, shifted by 480 into 0..960 layout
             // space.
             rcSelect.x = Mathf.Round(m_TextureSelect.transform.localPosition.x - 0.5f * m_TextureSelect.transform.localScale.x + 480f);
-            rcSelect.width = 640f;
+            rcSelect.width = Mathf.Round(m_TextureSelect.transform.localScale.x);
         }
 
         string strPath = CPhotoManager.GetInstance().GetCurActivePhotoLocalPath();
