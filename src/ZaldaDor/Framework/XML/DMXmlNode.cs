@@ -211,7 +211,7 @@ namespace ZaldaDor.Framework.XML
             }
             try
             {
-                return Convert.ToSingle(text);
+                return Convert.ToSingle(text, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -228,7 +228,7 @@ namespace ZaldaDor.Framework.XML
             }
             try
             {
-                return Convert.ToDouble(text);
+                return Convert.ToDouble(text, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -254,7 +254,7 @@ namespace ZaldaDor.Framework.XML
                 {
                     return defaultVal;
                 }
-                return new Vector3(Convert.ToSingle(parts[0]), Convert.ToSingle(parts[1]), Convert.ToSingle(parts[2]));
+                return new Vector3(Convert.ToSingle(parts[0], System.Globalization.CultureInfo.InvariantCulture), Convert.ToSingle(parts[1], System.Globalization.CultureInfo.InvariantCulture), Convert.ToSingle(parts[2], System.Globalization.CultureInfo.InvariantCulture));
             }
             catch
             {
