@@ -76,7 +76,7 @@ namespace ZaldaDor.Logic
             float time = 0.0f;
             if (!string.IsNullOrEmpty(value))
             {
-                time = float.Parse(value);
+                time = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
             }
 			return time;
 		}
