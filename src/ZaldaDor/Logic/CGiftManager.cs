@@ -27,7 +27,7 @@ namespace ZaldaDor.Logic
             public AnimationCfg(string _cout, string _time,string _path)
             {
                 count = int.Parse(_cout);
-                time = float.Parse(_time);
+                time = float.Parse(_time, System.Globalization.CultureInfo.InvariantCulture);
                 path = _path;
             }
         }
