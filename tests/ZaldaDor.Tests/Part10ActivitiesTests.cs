@@ -248,8 +248,11 @@ public class Part10ActivitiesTests : IDisposable
         GameObject canGet = list.GetChild(0).Find("ToReach 1").gameObject;
         Assert.True(Frames(() => canGet.activeSelf));
         int roses = CPropManager.GetInstance().GetPropAmount(30001);
-        UICamera.Click(wnd.transform.Find("middle/detail/root/drawbtn").gameObject);
+        GameObject draw = wnd.transform.Find("middle/detail/root/drawbtn").gameObject;
+        UICamera.Click(draw);
         Assert.True(Frames(() => !canGet.activeSelf && roses + 1 == CPropManager.GetInstance().GetPropAmount(30001)));
+        // The award drawn, its draw button is gone.
+        Assert.True(Frames(() => !draw.activeSelf));
         UICamera.Click(wnd.transform.Find("btnPanel/root/btn/museum").gameObject);
         Assert.Equal(enumPersonPage.PersonPage_AchievementMuseum, CWndController.GetInstance().ActivePage);
         UITexture first = EngineHost.Find(Cam + "/wnd_AchievementMuseum/Panel/blue/box/1/iconTexture").GetComponent<UITexture>();
