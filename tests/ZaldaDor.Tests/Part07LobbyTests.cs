@@ -454,6 +454,11 @@ public class Part07LobbyTests : IDisposable
         Assert.Contains("\"3\"", EngineHost.Tree(Cam + "/" + ex + "Exchangecon 1/exchangeTimes"));
         Click(ex + "btnExchange0");
         Assert.True(Frames(0, () => 2 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0) && 1300 == Gold()));
+        // Shown again, it starts from one diamond and shows that one's gold.
+        Click("wnd_Exchange/uiRootMin/btnClose");
+        Click("topShared/uiRootMin/anchorRT/gold/btn_add");
+        Frames(2);
+        Assert.Contains("\"x100\"", EngineHost.Tree(Cam + "/" + ex + "Exchangebg 1/numbers2/cztxt 1"));
         // The heart's "+" buys energy at the page's price in diamonds (30 for 20).
         Assert.True(m_Harness.m_Server.SetDiamonds("p07exch", 20));
         Assert.True(Frames(0, () => 20 == IHelp.GetMainRole().GetNetProperty().GetInt("DCash", 0)));
