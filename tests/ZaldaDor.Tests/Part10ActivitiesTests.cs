@@ -450,6 +450,17 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => 1 == runs.GetCount()));
         UICamera.Click(history.Find("main/uiRootMin/button/btnSelfRecord").gameObject);
         Assert.True(Frames(() => 1 == runs.GetCount() && "500" == runs.GetChild(0).transform.Find("root/gold").GetComponent<UILabel>().text));
+        // A row of three fruits paid has them a spacing apart about its middle; set again with one, it shows
+        // that one only.
+        Transform payed = runs.GetChild(0).transform.Find("root/payed");
+        CFruitMachineHistoryUnit unit = new CFruitMachineHistoryUnit();
+        unit.payedID.AddRange(new[] { 1, 1, 1 });
+        runs.GetChild(0).GetComponent<UIHistoryCell_Self>().SetData(0, unit);
+        float[] x = Array.ConvertAll(new[] { 0, 1, 2 }, i => payed.Find(CFruitMachineConfig.GetInstance().GetFruitInfo(i).spriteName).localPosition.x);
+        Assert.True(x[0] < x[1] && Mathf.Abs(x[1] - x[0] - (x[2] - x[1])) < 0.001f, string.Join(" ", x));
+        unit.payedID[1] = unit.payedID[2] = 0;
+        runs.GetChild(0).GetComponent<UIHistoryCell_Self>().SetData(0, unit);
+        Assert.Equal(1, Array.FindAll(new[] { 0, 1, 2 }, i => payed.Find(CFruitMachineConfig.GetInstance().GetFruitInfo(i).spriteName).gameObject.activeSelf).Length);
         UICamera.Click(history.Find("main/uiRootMin/button/btnClose").gameObject);
         UICamera.Click(wnd.Find("ROOT/anchor/button/btnScore").gameObject);
         DMListView ranks = EngineHost.Find(Cam + "/wnd_IntegralRanking/list").GetComponent<DMListView>();
