@@ -323,6 +323,10 @@ public class Part10ActivitiesTests : IDisposable
             contact.Find("root/ChatList/Button/inputbox").GetComponent<UIInput>().value = "Still silent";
             UICamera.Click(contact.Find("root/ChatList/Button/send").gameObject);
             Assert.True(Frames(() => 2 == thread.GetCount() && "Still silent" == thread.GetChild(1).Find("root/ChatItemRight/GamerMsg").GetComponent<UILabel>().text));
+            // A reply holding "&" arrives whole.
+            contact.Find("root/ChatList/Button/inputbox").GetComponent<UIInput>().value = "Music & sound";
+            UICamera.Click(contact.Find("root/ChatList/Button/send").gameObject);
+            Assert.True(Frames(() => 3 == thread.GetCount() && "Music & sound" == thread.GetChild(2).Find("root/ChatItemRight/GamerMsg").GetComponent<UILabel>().text));
             // The thread's back shows the list; back again the form, then closes.
             UICamera.Click(contact.Find("root/ChatList/btnBack").gameObject);
             Assert.True(list.gameObject.activeSelf && !thread.gameObject.activeSelf);
