@@ -60,6 +60,9 @@ namespace ZaldaDor.Tests
             int fired = 0, timed = 0;
             CRoot.GetInstance().GetEventManager().PushOnce(0.5f, (bool first, float delta, int user) => fired++);
             new GameObject("GameController").AddComponent<CGameController>();
+            // One that kills itself as it fires leaves the next one running.
+            int self = 0;
+            self = CTimerManager.GetInstance().CreateTimer(0.5f, () => CTimerManager.GetInstance().KillTimer(self), 1);
             CTimerManager.GetInstance().CreateTimer(0.5f, () => timed++, 1);
             for (int i = 0; i < 4; ++i)
             {
