@@ -3,6 +3,7 @@ using UnityEngine;
 using Xunit;
 using ZaldaDor;
 using ZaldaDor.Net;
+using ZaldaDor.Net.Protocol;
 using ZaldaDor.Tests;
 
 /// <summary>
@@ -45,5 +46,21 @@ public class Part03NetTests : IDisposable
         Assert.True(m_Host.Until(() => { CRoot.GetInstance().OnTick(0.1f); return enumNetState.enumNetStateLogonLobby == m_Host.m_Net.GetNetState(); }));
         Assert.True(m_Host.m_Net.IsLinkAlive());
         Assert.Equal(userID, IHelp.GetMainRole().GetUserId());
+    }
+
+    // A message's payload is the bytes after its header, to the message's end: an object message
+    // that ends the buffer keeps its property bytes (two bytes more were read past the end).
+    [Fact]
+    public void ObjectMessageKeepsItsPropertyBytes()
+    {
+        var bytes = new System.Collections.Generic.List<byte>();
+        bytes.AddRange(BitConverter.GetBytes((short)enumS2C.SERVER_ADD_OBJECT));
+        bytes.AddRange(BitConverter.GetBytes(7L));
+        bytes.AddRange(BitConverter.GetBytes((short)1));
+        bytes.AddRange(BitConverter.GetBytes(5));
+        bytes.AddRange(new byte[] { 1, 2, 3, 4 });
+        byte[] buffer = bytes.ToArray();
+        var msg = (SMsgAddObj)INetMsgBaseS2C.DeserialFromServer(buffer, 0, buffer.Length);
+        Assert.Equal(new byte[] { 1, 2, 3, 4 }, msg.m_PropBuf);
     }
 }
