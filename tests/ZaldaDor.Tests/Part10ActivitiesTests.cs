@@ -248,8 +248,11 @@ public class Part10ActivitiesTests : IDisposable
         GameObject canGet = list.GetChild(0).Find("ToReach 1").gameObject;
         Assert.True(Frames(() => canGet.activeSelf));
         int roses = CPropManager.GetInstance().GetPropAmount(30001);
-        UICamera.Click(wnd.transform.Find("middle/detail/root/drawbtn").gameObject);
+        GameObject draw = wnd.transform.Find("middle/detail/root/drawbtn").gameObject;
+        UICamera.Click(draw);
         Assert.True(Frames(() => !canGet.activeSelf && roses + 1 == CPropManager.GetInstance().GetPropAmount(30001)));
+        // The award drawn, its draw button is gone.
+        Assert.True(Frames(() => !draw.activeSelf));
         UICamera.Click(wnd.transform.Find("btnPanel/root/btn/museum").gameObject);
         Assert.Equal(enumPersonPage.PersonPage_AchievementMuseum, CWndController.GetInstance().ActivePage);
         UITexture first = EngineHost.Find(Cam + "/wnd_AchievementMuseum/Panel/blue/box/1/iconTexture").GetComponent<UITexture>();
@@ -320,6 +323,10 @@ public class Part10ActivitiesTests : IDisposable
             contact.Find("root/ChatList/Button/inputbox").GetComponent<UIInput>().value = "Still silent";
             UICamera.Click(contact.Find("root/ChatList/Button/send").gameObject);
             Assert.True(Frames(() => 2 == thread.GetCount() && "Still silent" == thread.GetChild(1).Find("root/ChatItemRight/GamerMsg").GetComponent<UILabel>().text));
+            // A reply holding "&" arrives whole.
+            contact.Find("root/ChatList/Button/inputbox").GetComponent<UIInput>().value = "Music & sound";
+            UICamera.Click(contact.Find("root/ChatList/Button/send").gameObject);
+            Assert.True(Frames(() => 3 == thread.GetCount() && "Music & sound" == thread.GetChild(2).Find("root/ChatItemRight/GamerMsg").GetComponent<UILabel>().text));
             // The thread's back shows the list; back again the form, then closes.
             UICamera.Click(contact.Find("root/ChatList/btnBack").gameObject);
             Assert.True(list.gameObject.activeSelf && !thread.gameObject.activeSelf);
@@ -447,6 +454,17 @@ public class Part10ActivitiesTests : IDisposable
         Assert.True(Frames(() => 1 == runs.GetCount()));
         UICamera.Click(history.Find("main/uiRootMin/button/btnSelfRecord").gameObject);
         Assert.True(Frames(() => 1 == runs.GetCount() && "500" == runs.GetChild(0).transform.Find("root/gold").GetComponent<UILabel>().text));
+        // A row of three fruits paid has them a spacing apart about its middle; set again with one, it shows
+        // that one only.
+        Transform payed = runs.GetChild(0).transform.Find("root/payed");
+        CFruitMachineHistoryUnit unit = new CFruitMachineHistoryUnit();
+        unit.payedID.AddRange(new[] { 1, 1, 1 });
+        runs.GetChild(0).GetComponent<UIHistoryCell_Self>().SetData(0, unit);
+        float[] x = Array.ConvertAll(new[] { 0, 1, 2 }, i => payed.Find(CFruitMachineConfig.GetInstance().GetFruitInfo(i).spriteName).localPosition.x);
+        Assert.True(x[0] < x[1] && Mathf.Abs(x[1] - x[0] - (x[2] - x[1])) < 0.001f, string.Join(" ", x));
+        unit.payedID[1] = unit.payedID[2] = 0;
+        runs.GetChild(0).GetComponent<UIHistoryCell_Self>().SetData(0, unit);
+        Assert.Equal(1, Array.FindAll(new[] { 0, 1, 2 }, i => payed.Find(CFruitMachineConfig.GetInstance().GetFruitInfo(i).spriteName).gameObject.activeSelf).Length);
         UICamera.Click(history.Find("main/uiRootMin/button/btnClose").gameObject);
         UICamera.Click(wnd.Find("ROOT/anchor/button/btnScore").gameObject);
         DMListView ranks = EngineHost.Find(Cam + "/wnd_IntegralRanking/list").GetComponent<DMListView>();

@@ -41,7 +41,7 @@ namespace ZaldaDor.Logic
                 XmlDocument document = new XmlDocument();
                 document.LoadXml(loadedObj);
 
-                XmlElement rootElem = document.FirstChild as XmlElement;
+                XmlElement rootElem = document.DocumentElement;
 
                 XmlNodeList xmlNodeList = rootElem.ChildNodes;
                 if (null == xmlNodeList)
@@ -76,7 +76,7 @@ namespace ZaldaDor.Logic
             float time = 0.0f;
             if (!string.IsNullOrEmpty(value))
             {
-                time = float.Parse(value);
+                time = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
             }
 			return time;
 		}
