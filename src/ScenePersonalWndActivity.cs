@@ -133,14 +133,7 @@ public class ScenePersonalWndActivity : MonoBehaviour
         CActivityManager.GetInstance().RequestActivityList();
 
         ChangeMainType(0);
-        CMiscHelp.SetActive(m_MarvellousAcitveRoot, true);
-        CMiscHelp.SetActive(m_MarvellousDisactiveRoot, false);
-        CMiscHelp.SetActive(m_NewPlayerActiveRoot, false);
-        CMiscHelp.SetActive(m_NewPlayerDisactiveRoot, true);
-        CMiscHelp.SetActive(m_NewServerActiveRoot, false);
-        CMiscHelp.SetActive(m_NewServerDisactiveRoot, true);
-        CMiscHelp.SetActive(m_SpecialAcitveRoot, false);
-        CMiscHelp.SetActive(m_SpecialDisactiverRoot, true);
+        ShowMarvellousTab();
     }
 
     public void OnPageHide()
@@ -342,15 +335,20 @@ public class ScenePersonalWndActivity : MonoBehaviour
         if (m_nMainType != (int)eActivtyType.MarvellousAcitvity)
         {
             ChangeMainType((int)eActivtyType.MarvellousAcitvity);
-            CMiscHelp.SetActive(m_MarvellousAcitveRoot, true);
-            CMiscHelp.SetActive(m_MarvellousDisactiveRoot, false);
-            CMiscHelp.SetActive(m_NewPlayerActiveRoot, false);
-            CMiscHelp.SetActive(m_NewPlayerDisactiveRoot, true);
-            CMiscHelp.SetActive(m_NewServerActiveRoot, false);
-            CMiscHelp.SetActive(m_NewServerDisactiveRoot, true);
-            CMiscHelp.SetActive(m_SpecialAcitveRoot, false);
-            CMiscHelp.SetActive(m_SpecialDisactiverRoot, true);
+            ShowMarvellousTab();
         }
+    }
+    // The first tab lit, the other three dimmed.
+    private void ShowMarvellousTab()
+    {
+        CMiscHelp.SetActive(m_MarvellousAcitveRoot, true);
+        CMiscHelp.SetActive(m_MarvellousDisactiveRoot, false);
+        CMiscHelp.SetActive(m_NewPlayerActiveRoot, false);
+        CMiscHelp.SetActive(m_NewPlayerDisactiveRoot, true);
+        CMiscHelp.SetActive(m_NewServerActiveRoot, false);
+        CMiscHelp.SetActive(m_NewServerDisactiveRoot, true);
+        CMiscHelp.SetActive(m_SpecialAcitveRoot, false);
+        CMiscHelp.SetActive(m_SpecialDisactiverRoot, true);
     }
     private void OnClkNewPlayerBtn()
     {
