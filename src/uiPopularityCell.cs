@@ -82,6 +82,7 @@ public class uiPopularityCell : MonoBehaviour
         if (info != null && info.nUserId == currentUserId)
         {
             itemInfo = info;
+            isPhotoReady = false;
             // nSex 0 shows the name in the mname label; any other value uses the wname label.
             if (info.nSex == 0)
             {
