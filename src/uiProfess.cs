@@ -188,7 +188,9 @@ public class uiProfess : MonoBehaviour
             mLabelProfessInfo.text = str;
         }
         // Started only after mWaitTime is reset, so the tick count and Timer's arithmetic both use
-        // 30; the one tick more is the one that closes the page.
+        // 30; the one tick more is the one that closes the page. A countdown still running from an
+        // earlier profession is killed first, so the one id kept names the only timer running.
+        CTimerManager.GetInstance().KillTimer(mCountDownTimerID);
         mCountDownTimerID = CTimerManager.GetInstance().CreateTimer(1.0f, Timer, mWaitTime + 1);
     }
 
@@ -221,6 +223,7 @@ public class uiProfess : MonoBehaviour
             // Reset here so the next showing of this page starts its countdown and bar from zero.
             mTimeElapsed = 0;
             CTimerManager.GetInstance().KillTimer(mCountDownTimerID);
+            mCountDownTimerID = -1;
             CWndController.GetInstance().HideUI(enumPersonPage.PersonPage_Profess);
             ZaldaDor.IHelp.GetSoundManager().AutoPlayPause(true);
         }
@@ -293,6 +296,11 @@ public class uiProfess : MonoBehaviour
 
     void OnDestroy()
     {
+        if (mCountDownTimerID != -1)
+        {
+            CTimerManager.GetInstance().KillTimer(mCountDownTimerID);
+            mCountDownTimerID = -1;
+        }
         mLabelTo = null;
         mLabelFrom = null;
         mWaitTime = 0;
