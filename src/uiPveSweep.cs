@@ -90,8 +90,8 @@ public class uiPveSweep : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Fills in the main panel's costs and sets the affordability flags. A flag is only ever set to
-    /// true here; only OnOnceAgain clears the energy flags.
+    /// Fills in the main panel's costs and sets the affordability flags. An energy flag is only ever
+    /// set to true here; only OnOnceAgain clears the energy flags. The card flags follow the card count.
     /// </summary>
     void Init()
     {
@@ -131,6 +131,7 @@ public class uiPveSweep : MonoBehaviour {
         }
         else
         {
+            mCardOne = false;
             mLabelCard1.color = NGUITools.ParseColor(ColorMap.GetColorValue("sweep_2"), 0);
         }
 
@@ -142,6 +143,7 @@ public class uiPveSweep : MonoBehaviour {
         }
         else
         {
+            mCardFive = false;
             mLabelCard2.color = NGUITools.ParseColor(ColorMap.GetColorValue("sweep_2"), 0);
         }
     }
