@@ -810,9 +810,10 @@ public class uiQualifyingMatching : MonoBehaviour
         m_loadingScene = 10;
         CDanceModeManager.KeyMode = (ENUM_KEY_MODE)IHelp.GetSceneManager().GetSceneNetProperty().GetInt("KeyMode", 0);
         CDanceModeManager.PlayMode = (ENUM_PLAY_MODE)IHelp.GetSceneManager().GetSceneNetProperty().GetInt("PlayMode");
-        // Without the package system there is no step tracking, so a prepared scene alone reports
-        // 100.
-        if (false == CResourceAdapter.GetInstance().IfUsePkgSystem())
+        // Without the package system there is no step tracking, so a prepared scene reports 100
+        // once the music config is also ready.
+        if (false == CResourceAdapter.GetInstance().IfUsePkgSystem() && 0 < m_curPVPMusicID
+            && enumResState.enumResState_InMemory == IResourceManager.GetInstance().GetResState(string.Format("SoundInfo/{0:D}", m_curPVPMusicID)))
         {
             SendLoadingStep(100);
         }
