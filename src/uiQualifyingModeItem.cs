@@ -285,9 +285,8 @@ public class uiQualifyingModeItem : MonoBehaviour
 			CMiscHelp.SetActive(star2Root, true);
 			CMiscHelp.SetActive(star3Root, false);
 
-			// A count outside 0 to Length - 1 leaves the stars as they were, so a full count equal
-			// to Length is never drawn.
-			if (num >= 0 && num < star2gradePic.Length)
+			// A count outside 0 to Length leaves the stars as they were.
+			if (num >= 0 && num <= star2gradePic.Length)
 			{
 				for (int i=0; i < star2gradePic.Length; i++)
 				{
@@ -305,7 +304,7 @@ public class uiQualifyingModeItem : MonoBehaviour
 			CMiscHelp.SetActive(star2Root, false);
 			CMiscHelp.SetActive(star3Root, true);
 			
-			if (num >= 0 && num < star3gradePic.Length)
+			if (num >= 0 && num <= star3gradePic.Length)
 			{
 				for (int i=0; i < star3gradePic.Length; i++)
 				{
