@@ -196,6 +196,11 @@ public class uiReadyItem : MonoBehaviour
             CMiscHelp.SetActive(m_resLocal, false);
         }
 
+        if (null == camera)
+        {
+            return;
+        }
+
         Vector3 rtTranslate = roleTranslate;
         bool isShowTitle = CTitleManager.GetInstance().IsValidTitle(m_Role.GetNetProperty().GetInt("Title", 0));
         // The marker floats 1.96 units above the role, plus the title gap when the role has a
