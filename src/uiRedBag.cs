@@ -66,7 +66,7 @@ public class uiRedBag : IMonoBase
         // typed.
         m_redbagDesc = m_redbagDescLabel.text;
         // An empty count is left alone while typing, and "1" skips the clamp; other text is
-        // parsed, so non-numeric input would throw here.
+        // parsed, and text that is not a valid int is left alone.
         if (m_inputNum.text == "")
         {             
         }
@@ -77,7 +77,8 @@ public class uiRedBag : IMonoBase
         else
         {
             // Typed counts are capped at 100; the buttons can still go higher, up to the total.
-            if (Convert.ToInt32(m_inputNum.text) > 100)
+            int typedNum;
+            if (int.TryParse(m_inputNum.text, out typedNum) && typedNum > 100)
             {
                 m_inputNum.text = "100";
             }
