@@ -65,6 +65,7 @@ public class uiRedBagListCell : MonoBehaviour
     public void SetData(RedBagUserInfo data)
     {
         m_redbagInfo = data;
+        IsUserPhotoReady = false;
 
         WomanName.text = m_redbagInfo.UserName;
         ManName.text = m_redbagInfo.UserName;
