@@ -76,6 +76,8 @@ public class uiRedBagOpen : IMonoBase
     {
         // The open sprite stays hidden until a result says the envelope is empty.
         CMiscHelp.SetActive(m_redbagOpen.gameObject, false);
+        CMiscHelp.SetActive(m_redbagText, false);
+        CMiscHelp.SetActive(m_texiao.gameObject, true);
     }
 
     void OnClkClose(GameObject go)
@@ -103,8 +105,11 @@ public class uiRedBagOpen : IMonoBase
                 m_redbagOpen.spriteName = "kong";
                 CMiscHelp.SetActive(m_redbagText, true);
             }
-            if (redbagResult.Result == 1)
+            if (redbagResult.Result == 2)
             {
+                CRedBagManager.GetInstance().RequestGetRedBag(redbagResult.RedbagID);
+                CRedBagManager.GetInstance().RedBagID = redbagResult.RedbagID;
+                CWndController.GetInstance().HideUI(enumPersonPage.PersonPage_RedbagOpen);
                 CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_RedbagGet);
             }
         }
