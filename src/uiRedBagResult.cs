@@ -24,8 +24,6 @@ public class uiRedBagResult : IMonoBase
 
     public override void Awake()
     {
-        // Once true it is never reset, so a later envelope keeps the photo of the first sender
-        // loaded here.
         isUserPhotoReady = false;
     }
 
@@ -65,6 +63,8 @@ public class uiRedBagResult : IMonoBase
         if (redbagInfo.IsNeedRefresh)
         {
             redbagInfo.IsNeedRefresh = false;
+            // New info may be another envelope's, so its sender's photo is loaded again.
+            isUserPhotoReady = false;
             // Only simplified Chinese has its own wording; every other language falls back to the
             // English suffix.
             if (string.Compare("CN_SIMPLIFIED", DMResourceInterface.GetCurrentLanguage()) == 0)
