@@ -112,9 +112,9 @@ public class uiSingleLevelTemplete : MonoBehaviour
             
             if(_yu == 1)
             {
-                // With an odd gap, awards move one full gap from the slots starting at _Row; 2
-                // awards from slots 1 and 2 end up at slots 2 and 3.
-                GiftList[i].transform.localPosition = new Vector3(GiftList[i].transform.localPosition.x + everyLength, GiftList[i].transform.localPosition.y, GiftList[i].transform.localPosition.z);
+                // With an odd gap, awards move half a gap from the slots starting at _Row; 2
+                // awards from slots 1 and 2 end up centred around slot 2.
+                GiftList[i].transform.localPosition = new Vector3(GiftList[i].transform.localPosition.x + everyLength / 2, GiftList[i].transform.localPosition.y, GiftList[i].transform.localPosition.z);
             }
             CAwardItem AwardTmp = m_CurrentActivityInfo.AwardPackage.AwardList.GetItemByIndex(i);
             GiftList[i].GetComponent<uiAwardcell>().InitPage(AwardTmp.ConfigId, AwardTmp.Amount);
