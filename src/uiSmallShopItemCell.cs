@@ -94,6 +94,7 @@ public class uiSmallShopItemCell : MonoBehaviour
             return;
         }
         this.m_curData = data;
+        this.m_bTextureDone = false;
         this.m_LabelName.text = CShopConfig.GetInstance().GetName(data.modelID);
         CMiscHelp.SetActive(this.m_ActiveRoot, false);
         CMiscHelp.SetActive(this.m_LabelCount, false);
@@ -103,6 +104,13 @@ public class uiSmallShopItemCell : MonoBehaviour
         // b picks which of the two particle prefabs is placed under the background. The prefab
         // folder and the object are both named after it.
         string text = (!b) ? "1269" : "1268";
+        foreach (Transform child in this.m_texiaoRoot)
+        {
+            if (child.name == "1268" || child.name == "1269")
+            {
+                UnityEngine.Object.Destroy(child.gameObject);
+            }
+        }
         GameObject gameObject = CMiscHelp.Instantiate("ui/particle/" + text + "/" + text) as GameObject;
         if (null != gameObject)
         {
@@ -137,6 +145,7 @@ public class uiSmallShopItemCell : MonoBehaviour
         }
         else
         {
+            CMiscHelp.SetActive(this.m_BtnShopCart, true);
             CMiscHelp.SetActive(this.m_FashionTag, false);
             CMiscHelp.SetActive(this.m_IfOwned, false);
             CMiscHelp.SetActive(this.m_OwnedLabel, false);
@@ -271,11 +280,10 @@ public class uiSmallShopItemCell : MonoBehaviour
         {
             CMiscHelp.SetActive(this.m_saleRoot, true);
             float num = 0f;
-            // Reads back the price text written above, so this must run after the price branch. If
-            // the formatted text does not parse, num stays 0 and both prices show 0. Example: a
-            // label of 200 with DisCount 0.8 shows 200 as the original price and 160 as the new
-            // one.
-            float.TryParse(this.m_LabelPrice.text, out num);
+            // Takes the price from the item data: gold, or diamonds when the gold price is 0.
+            // Example: a price of 200 with DisCount 0.8 shows 200 as the original price and 160
+            // as the new one.
+            num = (this.m_curData.itemPrice == 0) ? this.m_curData.itemDiamond : this.m_curData.itemPrice;
             float num2 = num * this.m_curData.DisCount;
             // The casts truncate, so 0.75 × 199 = 149.25 is shown as 149.
             this.m_orginalPrice.text = CMiscHelp.ToCacheFormatFull((int)num);
