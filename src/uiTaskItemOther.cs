@@ -121,11 +121,13 @@ public class uiTaskItemOther : MonoBehaviour
             CMiscHelp.SetActive(m_btnGo, false);
             CMiscHelp.SetActive(m_btnCanGet, false);
             CMiscHelp.SetActive(m_btnGetted, true);
+            CMiscHelp.SetActive(m_btnUnDo, false);
         }
         else if (enumTaskState.enumTaskState_GetAward == state)
         {
             CMiscHelp.SetActive(m_btnGo, false);
             CMiscHelp.SetActive(m_btnCanGet, true);
+            CMiscHelp.SetActive(m_btnUnDo, false);
             CMiscHelp.SetActive(m_btnGetted, false);
         }
         else
