@@ -212,6 +212,9 @@ public class uiTopListItem : MonoBehaviour
             _Name.gameObject.SetActive(false);
             _VIPLevel.gameObject.SetActive(false);
 
+            _guild_name.gameObject.SetActive(true);
+            _guild_level.gameObject.SetActive(true);
+            _user_name.gameObject.SetActive(true);
             _guild_name.text = m_item._guildName;
             _user_name.text = m_item._name;
             _user_name.color = ZaldaDor.Framework.Misc.CMiscHelp.GetRoleNameColor(m_item._member_level, m_item._userID, m_item._sex);
@@ -241,6 +244,7 @@ public class uiTopListItem : MonoBehaviour
                 m_HeadBox.spriteName = PersonaliseConfig.GetInstance().GetUserHeadBoxInfoByID(m_item._headBoxID).headBoxName;
             }
 
+            _Name.gameObject.SetActive(true);
             _Name.text = m_item._name;
             _Name.color = ZaldaDor.Framework.Misc.CMiscHelp.GetRoleNameColor(m_item._member_level, m_item._userID, m_item._sex);
             if (CVipManager.GetInstance().IsValid(m_item._vipLevel))
