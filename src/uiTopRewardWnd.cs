@@ -10,6 +10,7 @@ public class uiTopRewardWnd : MonoBehaviour
     private UILabel m_RewardTitle;
     private UILabel m_RewardWeekContent;
     private ZaldaDor.Logic.enumTopListType _current_rank_type;
+    private bool _reward_content_pending;
 
     public void OnPageInit()
     {
@@ -34,12 +35,13 @@ public class uiTopRewardWnd : MonoBehaviour
         if (_current_rank_type != ZaldaDor.Logic.CTopListItemManager.GetInstance().TopListType)
         {
             _current_rank_type = ZaldaDor.Logic.CTopListItemManager.GetInstance().TopListType;
-            // If reward data is not ready when the type changes, the list is not refilled until
-            // the type changes again.
-            if (CTopRewardManager.GetInstance().IsRewardsDataReady)
-            {
-                SetRewardContent();
-            }
+            // If reward data is not ready when the type changes, the list is refilled once it is.
+            _reward_content_pending = true;
+        }
+        if (_reward_content_pending && CTopRewardManager.GetInstance().IsRewardsDataReady)
+        {
+            _reward_content_pending = false;
+            SetRewardContent();
         }
         // Titles are refreshed every frame, even before a type is known.
         SetRewardTitle();
