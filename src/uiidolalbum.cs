@@ -67,6 +67,7 @@ public class uiIdolAlbum : MonoBehaviour
 		{
 			totalPageSize = Mathf.CeilToInt(info._nPhotoCount / 5f);
 		}
+		currentPhotoIndex = Mathf.Clamp(currentPhotoIndex, 0, Mathf.Max(0, totalPageSize - 1));
 		InitShowPhotoBtn(currentPhotoIndex,totalPageSize);
 		InitNoPhotoPic();
 	}
