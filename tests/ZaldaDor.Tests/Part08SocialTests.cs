@@ -553,6 +553,7 @@ public class Part08SocialTests : IDisposable
         Assert.Equal("p08professA cheers for p08professB and p08professC.", Find("wnd_Profess/Panel/Buttom/PanelList/Controler/item1/Label").GetComponent<UILabel>().text);
         // The onlooker leaves the room (the stand-in has taken it once the role is back in the lobby's net
         // state): B's gift reaches C, and opens no window on the role.
+        UILabel countdown = Find(Room + "Center/NR1").GetComponent<UILabel>();
         Click(Room + "uiRoot/btn_close");
         Accept();
         Assert.True(Frames(1, () => enumNetState.enumNetStateLogonLobby == m_Harness.m_Net.GetNetState()));
@@ -560,6 +561,10 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => c.Got(CustomServer.CustomServer_LOVERS_DECLARATION_ACK, u => "p08professB gives p08professC a rose.".Equals(u[1]))));
         Frames(20);
         Assert.False(true == EngineHost.Find(Cam + "/wnd_Profess")?.activeSelf);
+        // The room left is gone and its countdown with it: the timers' tick (the game controller's, in the game) leaves it be.
+        string left = countdown.text;
+        CTimerManager.GetInstance().RefreshTimer(1f);
+        Assert.Equal(left, countdown.text);
     }
 
     // The membership window shows the role is no member and each level's rights by its tab; the
