@@ -41,6 +41,8 @@ public class MarryListCellItem : MonoBehaviour
     public void Init(MarryListItemData item)
     {
         mItem = item;
+        mPhotoReadyMale = false;
+        mPhotoReadyFemale = false;
         mTime = mItem.time;
         // Room number is drawn as four digit sprites with leading zeros.
         NumToString(mItem.roomNo);
@@ -229,8 +231,8 @@ public class MarryListCellItem : MonoBehaviour
             return;
         }
 
-        // Photos retry each frame until loaded; OnEnable resets the flags so a reused cell loads
-        // again.
+        // Photos retry each frame until loaded; Init and OnEnable reset the flags so a reused cell
+        // loads again.
         if (!mPhotoReadyMale) 
         {
             mPhotoReadyMale = CMiscHelp.GetCustomUserPhoto(mTexture1, mItem.userId1, mItem.userPhoto1, mItem.sex1, 
