@@ -237,7 +237,8 @@ public class Part08SocialTests : IDisposable
     }
 
     // A red bag sent from the chat window (only members send one: the test makes the role one)
-    // reaches the other role in public chat, and it grabs its share; the chat's red bag tab lists it.
+    // reaches the other role in public chat, and it grabs its share; the chat's red bag tab lists it,
+    // and the other's bag, which the role claims.
     [Fact]
     public void RedBagSentAndGrabbed()
     {
@@ -254,6 +255,15 @@ public class Part08SocialTests : IDisposable
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/wnd_Chat/anchorCenter/ChatContentList/Controler/item0/wnd_ChatMe/ChatBubble/Redbag(Clone)")));
         b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_RED_PKT_GET, 1);
         Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_RED_PKT_RESULT, u => 2 == (int)u[2] && 10 == (int)u[3])));
+        // The other's bag, opened from its bubble, is claimed by a tap on the open page's background: the coins page shows the share.
+        new GameObject("GameController").AddComponent<CGameController>();
+        b.Custom((int)CustomClient.CLIENT_CUSTOMMSG_RED_PKT_SEND, 1, 200, 10, "from b");
+        const string Bubble = "wnd_Chat/anchorCenter/ChatContentList/Controler/item1/wnd_ChatOther/ChatBubble/Redbag(Clone)";
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Bubble)));
+        Click(Bubble);
+        Assert.True(Frames(1, () => 1 == CRedBagManager.GetInstance().GetRedBagResultByID(2)?.Result));
+        Click("wnd_RedbagOpen/uiRootBoth/bk");
+        Assert.True(Frames(1, () => "20" == EngineHost.Find(Cam + "/wnd_RedbagGet/hongbao/text/text 2")?.GetComponent<UILabel>().text));
     }
 
     // A friend is searched by name and followed; following back makes both friends, and the
