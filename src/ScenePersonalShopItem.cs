@@ -614,6 +614,7 @@ public class ScenePersonalShopItem : MonoBehaviour
 		}
 		else
 		{
+			m_BtnShopCart.SetActive(true);
 			m_FashionTag.SetActive(false);
 			CMiscHelp.SetActive(m_magicTag, false);
 			CDataProperty localProperty = CPropManager.GetLocalProperty(item.modelID);
@@ -627,15 +628,14 @@ public class ScenePersonalShopItem : MonoBehaviour
 				m_BtnShopCart.SetActive(true);
 			}
 		}
-		// The discount applies only when it is strictly between 0 and 1. The price label text is
-		// parsed back into a number, so this must run after the price is written. If it does not
-		// parse, the original price becomes 0. For example, 200 with a discount of 0.8 gives 160.
+		// The discount applies only when it is strictly between 0 and 1. The original price is the
+		// one the branches above show, taken from the item data (the permanent prices but for type
+		// 71 and 7-day items). For example, 200 with a discount of 0.8 gives 160.
 		if (item.DisCount > 0f && item.DisCount < 1f)
 		{
 			CMiscHelp.SetActive(m_discountroot, false);
 			CMiscHelp.SetActive(m_saleRoot, true);
-			float result = 0f;
-			float.TryParse(m_LabePrice.text, out result);
+			float result = (71 == m_Type || 7 == item.itemLife) ? ((item.itemPrice == 0) ? item.itemDiamond : item.itemPrice) : ((item.permanentCoinPrise == 0) ? item.permanentDiamondPrise : item.permanentCoinPrise);
 			float num5 = result * item.DisCount;
 			m_orginalPrice.text = CMiscHelp.ToCacheFormatFull((int)result);
 			string arg = CMiscHelp.ToCacheFormatFull((int)num5);
