@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using ZaldaDor;
@@ -72,6 +73,8 @@ public class Part07LobbyTests : IDisposable
         Click("wnd_Balance/uiRootMin/btn_ok");
         Assert.True(Frames(3, () => 840 == Gold()));
         Assert.True(Frames(3, () => EngineHost.Tree(Cam + "/wnd_SmallShop/LimitRoot").Contains("Label_Remaining \"3 left\"")));
+        // The offer, shown again after the sale, keeps one effect under its background.
+        Assert.Equal(1, EngineHost.Find(Cam + "/" + offer + "/root/Background").transform.Cast<Transform>().Count(t => "1268" == t.name));
         Click("wnd_SmallShop/Panel/uiRootMin/closebutton/btn");
         Assert.True(Frames(3, () => enumPersonPage.PersonPage_Shop == wnd.ActivePage));
         Click("wnd_Shop/anchorRight/WndListShop/PageGroup/Head_Mark_activity");
