@@ -384,6 +384,12 @@ public class Part09RoomsTests : IDisposable
         Click("wnd_TopList/RankWindowPanel/anchorRight/Buttons/New1-week/child_button_root/score");
         Click("wnd_TopList/RankWindowPanel/anchorRight/btn_tips");
         Assert.True(Frames(1, () => 2 == EngineHost.Find(Cam + "/wnd_TopList/RewardWindow/ItemListRoot/PanelListItem").GetComponent<DMListView>().GetCount()));
+        // Opened again before the reward list is in (as on the first show): the list fills when it comes.
+        Click("wnd_TopList/RewardWindow/btn_close");
+        CTopRewardManager.GetInstance().IsRewardsDataReady = false;
+        Click("wnd_TopList/RankWindowPanel/anchorRight/btn_tips");
+        CTopRewardManager.GetInstance().RequestRewardList();
+        Assert.True(Frames(1, () => 2 == EngineHost.Find(Cam + "/wnd_TopList/RewardWindow/ItemListRoot/PanelListItem").GetComponent<DMListView>().GetCount()));
 
         // Two others become a couple (one confesses, the other agrees): the couple board lists them.
         COtherRole lover = Other("p09lover");
