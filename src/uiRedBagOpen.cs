@@ -105,10 +105,9 @@ public class uiRedBagOpen : IMonoBase
                 m_redbagOpen.spriteName = "kong";
                 CMiscHelp.SetActive(m_redbagText, true);
             }
+            // Result 2: the claim sent above is the coin request, so only the page changes.
             if (redbagResult.Result == 2)
             {
-                CRedBagManager.GetInstance().RequestGetRedBag(redbagResult.RedbagID);
-                CRedBagManager.GetInstance().RedBagID = redbagResult.RedbagID;
                 CWndController.GetInstance().HideUI(enumPersonPage.PersonPage_RedbagOpen);
                 CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_RedbagGet);
             }
