@@ -103,7 +103,7 @@ public static class CScenes
             CamButton("topShared/uiRootMin/anchorRT/diamond/btn_add", "ShowRechargeWnd"),
             CamButton("topShared/uiRootMin/anchorRT/heart/btn_add", "ShowEnergyValueWnd"),
             CamButton("btn_openChat", "OnClkToChatPage"),
-            // The pop-up of a new world line or private message (Part 08).
+            // The pop-up of a new world line or private message.
             Scripts(Cam + "/chatShortcut", "uiChatShortcut"),
             MainButtons("btn_start:OnClkBeginGame", "btn_createRoom:OnClkToCreateRoom", "btn_shop:OnClkToShop",
                 "btn_package:OnClkToMyPackage", "btn_friends:OnClkToFriends", "btn_message:OnClkToMessage",
@@ -198,7 +198,7 @@ public static class CScenes
                 Renew + "Information/GameObject/icon1:UISprite", Renew + "Pic/goods_icon:UITexture" },
             Buttons("Wnd_RenewBox", "uiRootMin/uiRoot/Button/btnOK:OnConfirm", "uiRootMin/uiRoot/Button/btnClose:OnCancel")));
         EngineHost.RegisterInactivePrefab("wnd_SystemSet", Join(Scripts("wnd_SystemSet", "ScenePersonalWndSystemSet"),
-            Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept"), CScenesPart10.ContactCustomer("wnd_SystemSet"),
+            Check("cb_Vibrator", "OnClkVibrator"), Check("cb_Midi", "OnClkMidi"), Check("cb_DownMode", "OnClkDownMode"), Check("cb_Accept", "OnClkAccept"), CScenesActivities.ContactCustomer("wnd_SystemSet"),
             // The question pages are hidden until the contact button opens them.
             new string[] { "wnd_SystemSet/ContactCustomer:GameObject.activeSelf=false" },
             Buttons("wnd_SystemSet", "Root/anchorRB/btn_ChangeAccout:OnClickChangeAccout", "Root/anchorRB/btn_LanguageSelect:OnClkLanguageSelect",
@@ -257,20 +257,20 @@ public static class CScenes
             Scripts(Root + "/Camera", "UICamera"),
             Scripts("MainCamera/Audio", "AudioSource"),
             Scripts(Root + "/Camera/GameStage", "CGameDancing"),
-            CScenesPart05.ModePanels(Root + "/Camera/GameStage"), CScenesPart05.TopRight(Root + "/Camera/GameStage"),
+            CScenesStage.ModePanels(Root + "/Camera/GameStage"), CScenesStage.TopRight(Root + "/Camera/GameStage"),
             Scripts(Root, "DMUIContainer"),
             Scripts("LogicRoot", "CGameMain", "m_GameStage=" + Root + "/Camera/GameStage"),
             // The PVE overlay updates after the stage's tick (the net's answers with it), so that it sees the lobby reached in
             // the frame the result window's return does.
-            CScenesPart05.PveOverlay(Root + "/Camera/GameStage")));
-        CScenesPart05.Register();
-        CScenesPart07a.Register();
-        CScenesPart10.Register();
-        CScenesPart10.RegisterPetsWishesLevels();
-        CScenesPart09.Register();
-        CScenesPart08.Register();
-        CScenesPart07Trade.Register();
-        CScenesPart07Lobby.Register();
+            CScenesStage.PveOverlay(Root + "/Camera/GameStage")));
+        CScenesStage.Register();
+        CScenesWorkshop.Register();
+        CScenesActivities.Register();
+        CScenesActivities.RegisterPetsWishesLevels();
+        CScenesRooms.Register();
+        CScenesSocial.Register();
+        CScenesTrade.Register();
+        CScenesLobbyPages.Register();
     }
 
     // The start, login, loading, create-role and introduction scenes' root is "UI Root (2D)", as their scripts find it;

@@ -1,9 +1,9 @@
-// Part 07's lobby pages (first recharge, day recharge, small shop): what their prefabs hold, as a scene's
+// The lobby pages (first recharge, day recharge, small shop): what their prefabs hold, as a scene's
 // scripts ("object path:script type", paths from the prefab's name; "path:type.field=value").
 using System.Linq;
 using UnityEngine;
 
-public static class CScenesPart07Lobby
+public static class CScenesLobbyPages
 {
     const string Fst = "wnd_FstRecharge", Day = "wnd_DayRecharge", Small = "wnd_SmallShop", Cell = "smallShopItemCell", Energy = "wnd_EnergyValue";
 

@@ -1,10 +1,10 @@
-// Part 10's windows (activities, lottery, sign-in, tasks...): what their prefabs hold, as a scene's
+// The activity windows (activities, lottery, sign-in, tasks...): what their prefabs hold, as a scene's
 // scripts ("object path:script type", paths from the prefab's name, in lower case as the game loads
 // it; "path:type.field=value").
 using System.Linq;
 using UnityEngine;
 
-public static partial class CScenesPart10
+public static partial class CScenesActivities
 {
     public static void Register()
     {
@@ -150,7 +150,7 @@ public static partial class CScenesPart10
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_Gift", "OnClkGift"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/ButtonAnchor/Btn_Focus", "OnClkFocus"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel0/bg/shareBtn", "OnShareClick"),
-            CScenesPart09.PasswordBox("wnd_card/SubWnd_Main/viewCard/uiPasswordCheck"),
+            CScenesRooms.PasswordBox("wnd_card/SubWnd_Main/viewCard/uiPasswordCheck"),
             Button("wnd_card/SubWnd_Main/viewCard", "panel1/wnd/subWndOther/Btn_Prise", "OnClkPrise"),
             // The edit page's name opens the rename box; its eight photo slots upload or show a photo.
             Button("wnd_card/SubWnd_Main/editCard", "panel1/wndRoot/info/label(nickname)", "OnClkShowChangeName"),

@@ -1,10 +1,10 @@
-// Part 09's scene and windows: the waiting room (`waitingroom`), the room hall, the room's
+// The rooms scene and windows: the waiting room (`waitingroom`), the room hall, the room's
 // setting windows, the play modes, the PVE sections, qualifying, the idol show and its gift window, the top lists, the fashion stars' effect and the big winners; what their prefabs hold, as a scene's scripts ("object path:script type",
 // "path:type.field=value"; a prefab's paths start with its name).
 using System.Linq;
 using UnityEngine;
 
-public static class CScenesPart09
+public static class CScenesRooms
 {
     const string Cam = "UI Root/Camera", Room = Cam + "/Wnd_WaitingRoom", Main = Room + "/MainUI/uiRootMin", Chat = Main + "/anchorLB/quickChat";
 
@@ -33,7 +33,7 @@ public static class CScenesPart09
             new string[] { Room + "/ShopBagPanel:GameObject.activeSelf=false" },
             Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback", Chat + "/root/Btn_ChooseMsg:OnClickCallback", Chat + "/root/Btn_Emoticons:OnClickCallback",
                 Chat + "/root/Btn_Chat:OnClickCallback"),
-            new string[] { Cam + "/chatShortcut:uiChatShortcut" }, // the pop-up of a new world line or private message (Part 08)
+            new string[] { Cam + "/chatShortcut:uiChatShortcut" }, // the pop-up of a new world line or private message
             List(Room + "/anchorLB/ChatContentListView", "roomChatCell"), List(Room + "/anchorLB/MessageListView", "roomMessageCell"),
             new string[] { Room + "/anchorLB/MessageListView:UIPanel.clipRange=0,0,200,240", Room + "/anchorLB/MessageListView:GameObject.activeSelf=false",
                 Room + "/anchorLB/ChatContentListView:UIPanel.clipRange=0,0,200,240" }));
@@ -239,8 +239,8 @@ public static class CScenesPart09
         // the others) opens the players' menu for it.
         EngineHost.RegisterPrefab("topListPage", Join(new string[] { "topListPage:uiTopListOnePage", "topListPage:DMListViewItem" },
             Join(System.Array.ConvertAll(new string[] { "Special/RankItem0", "Special/RankItem1", "Special/RankItem2", "Common/RankItem0", "Common/RankItem1",
-                "Common/RankItem2", "Common/RankItem3" }, r => Join(CScenesPart10.Press("topListPage/root/RankItem" + r, "OnPress", "OnPressButton", "topListPage"),
-                    CScenesPart10.Press("topListPage/root/RankItem" + r, "OnRelease", "OnReleaseButton", "topListPage"))))));
+                "Common/RankItem2", "Common/RankItem3" }, r => Join(CScenesActivities.Press("topListPage/root/RankItem" + r, "OnPress", "OnPressButton", "topListPage"),
+                    CScenesActivities.Press("topListPage/root/RankItem" + r, "OnRelease", "OnReleaseButton", "topListPage"))))));
         // A couple's row: a lover's photo opens the players' menu for that lover.
         const string Couple = "topListCoupleItem";
         EngineHost.RegisterPrefab(Couple, Join(new string[] { Couple + ":uiTopListCoupleItem", Couple + ":DMListViewItem" }, Buttons(Couple,

@@ -1,8 +1,8 @@
-// Part 05's windows on the stage: what their prefabs hold, as a scene's scripts (a prefab's paths start with its name).
+// The windows on the stage: what their prefabs hold, as a scene's scripts (a prefab's paths start with its name).
 using System.Linq;
 using UnityEngine;
 
-public static class CScenesPart05
+public static class CScenesStage
 {
     const string Classic = "wnd_BeatKeyClassical", Center = Classic + "/rootOther/anchorCenter/", Result = "DanceScoreRoot";
 
@@ -24,8 +24,8 @@ public static class CScenesPart05
         // share and continue buttons.
         EngineHost.RegisterInactivePrefab(Result, new string[] { Result + "/score:uiDanceScoreMyScore", Result + "/score/earnings:uiDanceRevenue", Result + "/score/btn_Return:uiDanceScoreReturn" }
             .Concat(Enumerable.Range(0, 4).SelectMany(i => new string[] { Result + "/score/role" + i + ":uiDanceScorePlayerScore" }
-                .Concat(CScenesPart09.Buttons(Result + "/score/role" + i, Result + "/score/role" + i + "/root/Btn_Focus:OnClkFocus"))))
-            .Concat(CScenesPart09.Buttons(Result + "/score", Result + "/score/shareButton:OnClkShareMyScore", Result + "/score/continueButton:OnClkContinue")).ToArray());
+                .Concat(CScenesRooms.Buttons(Result + "/score/role" + i, Result + "/score/role" + i + "/root/Btn_Focus:OnClkFocus"))))
+            .Concat(CScenesRooms.Buttons(Result + "/score", Result + "/score/shareButton:OnClkShareMyScore", Result + "/score/continueButton:OnClkContinue")).ToArray());
         // The song banner at a song's start (page 73).
         EngineHost.RegisterPrefab("wnd_MusicInfo", "wnd_MusicInfo:uiMusicInfo");
         // The props bar of a dance (CGameMain.OnStartDanceGame makes it): three prop slots and four emotes, each sent to the room.
@@ -33,7 +33,7 @@ public static class CScenesPart05
         const string Props = "UIprops", Face = Props + "/Panel/uiRootMin/anchorRB/root/faceRoot/face";
         EngineHost.RegisterInactivePrefab(Props, new string[] { Props + ":uiPropEquipInDance" }
             .Concat(new string[] { "icon1", "icon11", "icon111" }.Select(i => Props + "/Panel/uiRootMin/anchorLB/root/props/" + i + ":uiEquipItemInDance"))
-            .Concat(CScenesPart09.Buttons(Props, Face + "0:OnClkFace0", Face + "1:OnClkFace1", Face + "2:OnClkFace2", Face + "3:OnClkFace3")).ToArray());
+            .Concat(CScenesRooms.Buttons(Props, Face + "0:OnClkFace0", Face + "1:OnClkFace1", Face + "2:OnClkFace2", Face + "3:OnClkFace3")).ToArray());
     }
 
     // The stage's mode panels under GameStage/Panel, saved hidden, one shown by play mode (a guild challenge shows the boss's): the
@@ -61,7 +61,7 @@ public static class CScenesPart05
     public static string[] TopRight(string stage)
     {
         string root = stage + "/Panel/shared/uiRootMin/anchorTopRight/root/";
-        return CScenesPart09.Buttons(stage, root + "btn_Return:OnReturnToLobbyBtClick")
+        return CScenesRooms.Buttons(stage, root + "btn_Return:OnReturnToLobbyBtClick")
             .Concat(new string[] { "btn_Camera:OnClkEnableCamera", "btn_HideScene:OnClkEnableScene" }.Select(b => b.Split(':')).SelectMany(b => new string[] { "",
                 ".eventReceiver=" + stage, ".functionName=" + b[1], ".isChecked=true" }.Select(f => root + b[0] + ":UICheckButton" + f))).ToArray();
     }
@@ -72,7 +72,7 @@ public static class CScenesPart05
     {
         string pve = stage + "/Panel/GameStagePVE", pause = pve + "/pauseWnd/uiRootMain/";
         return new string[] { pve + ":GameStagePVE", pve + ":GameObject.activeSelf=false", pve + "/pauseWnd:GameObject.activeSelf=false" }
-            .Concat(CScenesPart09.Buttons(pve, pve + "/anchorTopRight/uiRootMin/btn_Pause:OnClkShowPauseWnd", pause + "btn_Restart:OnClkRestartPVE",
+            .Concat(CScenesRooms.Buttons(pve, pve + "/anchorTopRight/uiRootMin/btn_Pause:OnClkShowPauseWnd", pause + "btn_Restart:OnClkRestartPVE",
                 pause + "btn_Resume:OnClkResumePVE", pause + "btn_Quit:OnClkQuitPVE"))
             .ToArray();
     }

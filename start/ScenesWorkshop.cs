@@ -1,8 +1,8 @@
-// Part 07's magic workshop and title windows: what their prefabs hold, as a scene's scripts (a prefab's paths start with its name).
+// The magic workshop and title windows: what their prefabs hold, as a scene's scripts (a prefab's paths start with its name).
 using System.Linq;
 using UnityEngine;
 
-public static class CScenesPart07a
+public static class CScenesWorkshop
 {
     const string Book = "wnd_MagicWorkShopHandBook", Choose = "wnd_MagicChooseItem", Row = "magicChooseRow", Title = "TileList",
         Wear = Title + "/TitleMenu/leftPanel/peidaiPanel/btn",

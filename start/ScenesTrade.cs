@@ -1,9 +1,9 @@
-// Part 07's trading windows (exchange, contribution shop, integral mall): what their prefabs hold, as a
+// The trading windows (exchange, contribution shop, integral mall): what their prefabs hold, as a
 // scene's scripts ("object path:script type", paths from the prefab's name; "path:type.field=value").
 using System.Linq;
 using UnityEngine;
 
-public static class CScenesPart07Trade
+public static class CScenesTrade
 {
     public static void Register()
     {
@@ -13,9 +13,9 @@ public static class CScenesPart07Trade
             Ex + "btnExchange0:OnBtnClickCallback", "wnd_Exchange/uiRootMin/btnClose:OnBtnClickCallback", Ex + "btnAdd:OnAdd",
             Ex + "btnSubtract:OnSubtract", Ex + "btnMax:OnClickMaxButton", Ex + "btn100:OnClickOneButton",
             Ex + "btn200:OnClickTwoButton", Ex + "btn500:OnClickFiveButton"))
-            .Concat(CScenesPart10.Press(Ex + "btnAdd", "OnPress", "OnPressAdd", "wnd_Exchange")).Concat(CScenesPart10.Press(Ex + "btnAdd", "OnRelease", "OnReleaseAdd", "wnd_Exchange"))
-            .Concat(CScenesPart10.Press(Ex + "btnSubtract", "OnPress", "OnPressSubtract", "wnd_Exchange"))
-            .Concat(CScenesPart10.Press(Ex + "btnSubtract", "OnRelease", "OnReleaseSubtract", "wnd_Exchange")).ToArray());
+            .Concat(CScenesActivities.Press(Ex + "btnAdd", "OnPress", "OnPressAdd", "wnd_Exchange")).Concat(CScenesActivities.Press(Ex + "btnAdd", "OnRelease", "OnReleaseAdd", "wnd_Exchange"))
+            .Concat(CScenesActivities.Press(Ex + "btnSubtract", "OnPress", "OnPressSubtract", "wnd_Exchange"))
+            .Concat(CScenesActivities.Press(Ex + "btnSubtract", "OnRelease", "OnReleaseSubtract", "wnd_Exchange")).ToArray());
         // The guild's contribution shop (from the guild's shop button): goods two to a row, each bought with its buy
         // button through the amount window (props) or the window's own confirm (clothes).
         const string Contri = "wnd_ContriShop", Row = "contriShopCell";

@@ -1,8 +1,8 @@
-// Part 08's windows (chat, messages, friends, guilds, couples, marriage): what their prefabs hold,
+// The social windows (chat, messages, friends, guilds, couples, marriage): what their prefabs hold,
 // as a scene's scripts ("object path:script type", paths from the prefab's name; "path:type.field=value").
 using UnityEngine;
 
-public static class CScenesPart08
+public static class CScenesSocial
 {
     const string Chat = "wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/";
 

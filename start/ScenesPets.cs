@@ -1,9 +1,9 @@
-// Part 10's pet, wish fountain, level-up award and login award windows: what their prefabs hold
-// (as in ScenesPart10.cs).
+// The pet, wish fountain, level-up award and login award windows: what their prefabs hold
+// (as in ScenesActivities.cs).
 using System.Linq;
 using UnityEngine;
 
-public static partial class CScenesPart10
+public static partial class CScenesActivities
 {
     public static void RegisterPetsWishesLevels()
     {
