@@ -125,7 +125,7 @@ public partial class CGameServer
         RegisterCouples();
         RegisterRedBags();
         RegisterMail();
-        RegisterPart10();
+        RegisterCards();
         RegisterPhotos();
         RegisterWishes();
         RegisterPets();

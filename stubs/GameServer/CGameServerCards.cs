@@ -1,5 +1,5 @@
-// Stand-in for the game's servers: part 10's requests (the role's card, the treasure wheel's
-// config, draws, chests and shop) (see CGameServer).
+// Stand-in for the game's servers: the requests of the role's card and the treasure wheel's
+// config, draws, chests and shop (see CGameServer).
 using System.Collections.Generic;
 using ZaldaDor.Net;
 using ZaldaDor.Net.Protocol;
@@ -22,7 +22,7 @@ public partial class CGameServer
     const int DUOBAO_CRYSTALS = 5;
     Dictionary<long, Dictionary<int, int>> m_DuobaoCrystals = new Dictionary<long, Dictionary<int, int>>();
 
-    void RegisterPart10()
+    void RegisterCards()
     {
         m_CustomHandlers[1011] = OnCardInfo;
         m_CustomHandlers[(int)CustomClient.CustomClient_Request_User_Card_RoomInfo] = OnCardRoomInfo;
