@@ -22,7 +22,7 @@ namespace ZaldaDor.Tests
         public CNetHarness()
         {
             EngineHost.Reset();
-            // The lobby's activity posters count as shown (closed), so no test's lobby opens on them (Part 06 asserts them).
+            // The lobby's activity posters count as shown (closed), so no test's lobby opens on them (the login tests assert them).
             CActivityManager.HasActivityBillShowOver = true;
             // The other roles a former test left on its stage go, as the stage's return takes them (a room's stage waits for each),
             // and so does its song: the lobby's ticks would play it on, its sections' results sent into this test's room.

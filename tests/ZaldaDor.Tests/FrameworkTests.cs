@@ -8,9 +8,9 @@ using ZaldaDor.Framework.Resource;
 namespace ZaldaDor.Tests
 {
     [Collection("Engine")]
-    public class Part02FrameworkTests
+    public class FrameworkTests
     {
-        public Part02FrameworkTests()
+        public FrameworkTests()
         {
             EngineHost.Reset();
         }
@@ -79,10 +79,10 @@ namespace ZaldaDor.Tests
         [Fact]
         public void ListViewIsFilledWithRowsAndScrolled()
         {
-            GameObject go = new GameObject("part02List");
+            GameObject go = new GameObject("testList");
             go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
             DMListView list = go.AddComponent<DMListView>();
-            list.m_childPath = "Prefab/part02Row";
+            list.m_childPath = "Prefab/testRow";
             list.SetEnumInfo(DMListView.Type.Vertical, DMListView.Allign.Min);
             list.SetCount(10);
 

@@ -7,9 +7,9 @@ namespace ZaldaDor.Tests
     /// The root's tick from the start scene (the core managers' jobs are walked from the windows in later parts).
     /// </summary>
     [Collection("Engine")]
-    public class Part04aCoreTests
+    public class CoreTests
     {
-        public Part04aCoreTests()
+        public CoreTests()
         {
             EngineHost.Reset();
         }

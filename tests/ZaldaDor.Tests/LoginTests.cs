@@ -20,12 +20,12 @@ using ZaldaDor.Tests;
 /// the game-server stand-in on free ports.
 /// </summary>
 [Collection("Engine")]
-public class Part06LoginTests : IDisposable
+public class LoginTests : IDisposable
 {
     const string Cam = "UI Root/Camera", Panel = "UI Root (2D)/Camera/Panel";
     CGameServer m_Server = new CGameServer();
 
-    public Part06LoginTests()
+    public LoginTests()
     {
         m_Server.Start(0, 0);
         Net.Close();

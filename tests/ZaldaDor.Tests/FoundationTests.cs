@@ -4,7 +4,7 @@ using Xunit;
 namespace ZaldaDor.Tests
 {
     [Collection("Engine")]
-    public class Part01FoundationTests
+    public class FoundationTests
     {
         // A scrolling background moves its texture's UV by speed * time each frame and wraps at 1.
         [Fact]

@@ -9,16 +9,16 @@ using ZaldaDor.Tests;
 using static ZaldaDor.Tests.CNetHarness;
 
 /// <summary>
-/// Part 07's jobs: the lobby scene and the windows its buttons open, clicked as the start clicks
+/// The lobby jobs: the lobby scene and the windows its buttons open, clicked as the start clicks
 /// them, against the game-server stand-in run in-process on free ports.
 /// </summary>
 [Collection("Engine")]
-public class Part07LobbyTests : IDisposable
+public class LobbyTests : IDisposable
 {
     const string Cam = "UI Root/Camera";
     CNetHarness m_Harness;
 
-    public Part07LobbyTests()
+    public LobbyTests()
     {
         // Each test's stand-in numbers its items and counts its sales afresh, so the bag and the shop
         // pages the client kept go.

@@ -10,11 +10,11 @@ using ZaldaDor.Tests;
 /// The net jobs against the game-server stand-in, run in-process on free ports.
 /// </summary>
 [Collection("Engine")]
-public class Part03NetTests : IDisposable
+public class NetTests : IDisposable
 {
     CNetHarness m_Host = new CNetHarness();
 
-    public Part03NetTests()
+    public NetTests()
     {
         CScenes.Register();
         new GameObject("Camera").AddComponent<UICamera>();

@@ -12,17 +12,17 @@ using ZaldaDor.Tests;
 using static ZaldaDor.Tests.CNetHarness;
 
 /// <summary>
-/// Part 08's jobs: chat, messages, friends, guilds, couples and marriage, each through the windows
+/// The social jobs: chat, messages, friends, guilds, couples and marriage, each through the windows
 /// the lobby opens, against the game-server stand-in; the other role is a second player's link.
 /// </summary>
 [Collection("Engine")]
-public class Part08SocialTests : IDisposable
+public class SocialTests : IDisposable
 {
     const string Cam = "UI Root/Camera";
     CNetHarness m_Harness;
     List<COtherRole> m_Others = new List<COtherRole>();
 
-    public Part08SocialTests()
+    public SocialTests()
     {
         m_Harness = new CNetHarness();
         CScenes.Register();
@@ -669,7 +669,7 @@ public class Part08SocialTests : IDisposable
         // The loading back to the lobby waits on the fruit machine's state, which the start scene's game controller brings.
         CFruitMachineCtrllor.GetInstance().OnReset();
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
-        Part05DanceTests.DanceToTheResult(m_Harness);
+        DanceTests.DanceToTheResult(m_Harness);
         UICamera.Click(EngineHost.Find("DanceScoreRoot/score/btn_Return"));
         Accept();
         Assert.True(Frames(1, () => "1/1" == EngineHost.Find(Cam + "/" + Boss + "ChallengeButton/jindu")?.GetComponent<UILabel>().text));

@@ -8,18 +8,18 @@ using ZaldaDor.Net;
 using ZaldaDor.Tests;
 
 /// <summary>
-/// Part 10's jobs through their windows: activities, lottery, fruit machine, sign-in, tasks,
+/// The activity jobs through their windows: activities, lottery, fruit machine, sign-in, tasks,
 /// achievements, VIP, recharge, cards, pets, guide and questions, against the server stand-in.
 /// </summary>
 [Collection("Engine")]
-public class Part10ActivitiesTests : IDisposable
+public class ActivitiesTests : IDisposable
 {
     const string Cam = "UI Root/Camera";
     // The lobby's top-right icons, under its main page.
     const string Icons = "uiRootMin/anchorRT/root/";
     CNetHarness m_Harness;
 
-    public Part10ActivitiesTests()
+    public ActivitiesTests()
     {
         m_Harness = new CNetHarness();
         CScenes.Register();

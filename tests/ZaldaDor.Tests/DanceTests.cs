@@ -13,7 +13,7 @@ using ZaldaDor.Net;
 namespace ZaldaDor.Tests
 {
     [Collection("Engine")]
-    public class Part05DanceTests
+    public class DanceTests
     {
         // data/SoundInfo/101.xml: four sections of 4 s, eight bubble keys at these judge times
         static readonly float[] s_KeyTimes = { 2f, 3f, 4.5f, 5f, 10f, 11f, 12.5f, 13f };

@@ -13,18 +13,18 @@ using ZaldaDor.Tests;
 using static ZaldaDor.Tests.CNetHarness;
 
 /// <summary>
-/// Part 09's jobs through the windows, clicked as the start clicks them: the room hall, the
+/// The room jobs through the windows, clicked as the start clicks them: the room hall, the
 /// waiting room and its windows, against the stand-in run in-process; another player is a plain
 /// link of its own.
 /// </summary>
 [Collection("Engine")]
-public class Part09RoomsTests : IDisposable
+public class RoomsTests : IDisposable
 {
     const string Cam = "UI Root/Camera", Hall = "wnd_CreateRoom/Panel/", Room = "Wnd_WaitingRoom/MainUI/uiRootMin/";
     CNetHarness m_Harness;
     List<COtherRole> m_Others = new List<COtherRole>();
 
-    public Part09RoomsTests()
+    public RoomsTests()
     {
         m_Harness = new CNetHarness();
         CScenes.Register();
@@ -161,7 +161,7 @@ public class Part09RoomsTests : IDisposable
         Assert.True(Frames(1, () => guest.Got(CustomServer.CustomServer_CUSTOMMSG_BROADCAST_MSG, u => "p09host" == (string)u[2])));
         // The guest wins each section: the blue team's first row (role2) shows the guest, ranked first, and follows it.
         DanceSections(guest, 100);
-        Part05DanceTests.DanceToTheResult(m_Harness);
+        DanceTests.DanceToTheResult(m_Harness);
         Tap(EngineHost.Find("DanceScoreRoot/score/role2/root/Btn_Focus"));
         Assert.True(guest.Has((int)CustomServer.CustomServer_PUSH_ADD_FRIEND));
 
@@ -267,7 +267,7 @@ public class Part09RoomsTests : IDisposable
         m_Harness.EnterLobbyScene("p09scorer");
         OpenRoomsSongs("btn_common");
         Click(Room + "anchorRB/Btn_Start");
-        Part05DanceTests.DanceToTheResult(m_Harness);
+        DanceTests.DanceToTheResult(m_Harness);
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameController").AddComponent<CGameController>().gameObject);
         CDataArray next = new CDataArray();
         next.Push(101);
