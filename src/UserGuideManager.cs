@@ -91,14 +91,14 @@ public class UserGuideManager : MonoBehaviour
 			if (null != this.mBtnPre)
 			{
 				this.mBtnPre.SetActive(false);
-				UIEventListener uIEventListener = UIEventListener.Get(this.mBtnPre);
-				uIEventListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener.onClick, new UIEventListener.VoidDelegate(this.OnClickPreText));
+				UIEventListener preListener = UIEventListener.Get(this.mBtnPre);
+				preListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(preListener.onClick, new UIEventListener.VoidDelegate(this.OnClickPreText));
 			}
 			if (null != this.mBtnNext)
 			{
 				this.mBtnNext.SetActive(false);
-				UIEventListener uIEventListener2 = UIEventListener.Get(this.mBtnNext);
-				uIEventListener2.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener2.onClick, new UIEventListener.VoidDelegate(this.OnClickNextText));
+				UIEventListener nextListener = UIEventListener.Get(this.mBtnNext);
+				nextListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(nextListener.onClick, new UIEventListener.VoidDelegate(this.OnClickNextText));
 			}
 		}
 	}
@@ -180,14 +180,14 @@ public class UserGuideManager : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = UserGuideManager.FindClkTarget(this.mData.clickPath);
-		if (null == gameObject)
+		GameObject target = UserGuideManager.FindClkTarget(this.mData.clickPath);
+		if (null == target)
 		{
-			gameObject = UserGuideManager.FindClkTarget(this.mData.clickPath2);
+			target = UserGuideManager.FindClkTarget(this.mData.clickPath2);
 		}
-		if (null != gameObject && gameObject.activeInHierarchy)
+		if (null != target && target.activeInHierarchy)
 		{
-			this.mClickUI = gameObject;
+			this.mClickUI = target;
 			this._BeginHookBtnMsg();
 		}
 	}
@@ -203,29 +203,29 @@ public class UserGuideManager : MonoBehaviour
 		{
 			return null;
 		}
-		GameObject gameObject = GameObject.Find(strClickPath);
-		if (null == gameObject)
+		GameObject target = GameObject.Find(strClickPath);
+		if (null == target)
 		{
 			Camera uICamera = IHelp.GetUICamera();
 			if (null != uICamera)
 			{
-				string text = string.Empty;
+				string pathUnderCamera = string.Empty;
 				if (strClickPath.StartsWith(UserGuideManager.PATH_UI_CAMERA_0))
 				{
-					text = strClickPath.Substring(UserGuideManager.PATH_UI_CAMERA_0.Length, strClickPath.Length - UserGuideManager.PATH_UI_CAMERA_0.Length).TrimStart('/');
+					pathUnderCamera = strClickPath.Substring(UserGuideManager.PATH_UI_CAMERA_0.Length, strClickPath.Length - UserGuideManager.PATH_UI_CAMERA_0.Length).TrimStart('/');
 				}
 				else if (strClickPath.StartsWith(UserGuideManager.PATH_UI_CAMERA_1))
 				{
-					text = strClickPath.Substring(UserGuideManager.PATH_UI_CAMERA_1.Length, strClickPath.Length - UserGuideManager.PATH_UI_CAMERA_1.Length);
+					pathUnderCamera = strClickPath.Substring(UserGuideManager.PATH_UI_CAMERA_1.Length, strClickPath.Length - UserGuideManager.PATH_UI_CAMERA_1.Length);
 				}
-				Transform transform = string.IsNullOrEmpty(text) ? null : uICamera.transform.Find(text);
-				if (null != transform)
+				Transform found = string.IsNullOrEmpty(pathUnderCamera) ? null : uICamera.transform.Find(pathUnderCamera);
+				if (null != found)
 				{
-					gameObject = transform.gameObject;
+					target = found.gameObject;
 				}
 			}
 		}
-		return gameObject;
+		return target;
 	}
 
 	private void Update()
@@ -262,31 +262,31 @@ public class UserGuideManager : MonoBehaviour
 	/// </summary>
 	public void CheckLevelOpenData()
 	{
-		int num = IHelp.GetMainRole().GetNetProperty().GetInt("Level", -1);
-		Transform transform = IHelp.GetUICamera().transform;
+		int level = IHelp.GetMainRole().GetNetProperty().GetInt("Level", -1);
+		Transform uiCameraTrans = IHelp.GetUICamera().transform;
 		for (int i = 0; i < CUserGuideHelp.GetInstance().GetLevelLimitCount(); i++)
 		{
 			CUserLevelLimit levelLimitData = CUserGuideHelp.GetInstance().GetLevelLimitData(i);
-			Transform transform2 = transform.FindChild(levelLimitData.UIPath);
-			if (!(null == transform2))
+			Transform entry = uiCameraTrans.FindChild(levelLimitData.UIPath);
+			if (!(null == entry))
 			{
-				Transform transform3 = transform2.Find("root/label 1");
-				Transform transform4 = transform2.Find("root/label 2");
-				transform2.Find("root/GameObjectIcon");
+				Transform openLabel = entry.Find("root/label 1");
+				Transform lockedLabel = entry.Find("root/label 2");
+				entry.Find("root/GameObjectIcon");
 				// Level comes from GetInt with default -1, so a missing level keeps every gated
 				// entry with Level >= 0 locked.
-				bool flag = levelLimitData.Level <= num;
-				if (flag)
+				bool isOpen = levelLimitData.Level <= level;
+				if (isOpen)
 				{
-					CMiscHelp.SetActive(transform2, true);
+					CMiscHelp.SetActive(entry, true);
 				}
-				BoxCollider component = transform2.GetComponent<BoxCollider>();
-				if (null != component)
+				BoxCollider collider = entry.GetComponent<BoxCollider>();
+				if (null != collider)
 				{
-					component.enabled = flag;
+					collider.enabled = isOpen;
 				}
-				CMiscHelp.SetActive(transform3, flag);
-				CMiscHelp.SetActive(transform4, !flag);
+				CMiscHelp.SetActive(openLabel, isOpen);
+				CMiscHelp.SetActive(lockedLabel, !isOpen);
 			}
 		}
 		this.mLevelSet = -1;
@@ -300,11 +300,11 @@ public class UserGuideManager : MonoBehaviour
 
 	private void onMoveComplete(ArrayList arr)
 	{
-		Transform transform = IHelp.GetUICamera().transform;
-		GameObject gameObject = arr[0] as GameObject;
-		string text = (string)arr[1];
-		CMiscHelp.Destroy(gameObject);
-		transform.FindChild(text).gameObject.SetActive(true);
+		Transform uiCameraTrans = IHelp.GetUICamera().transform;
+		GameObject movedObject = arr[0] as GameObject;
+		string path = (string)arr[1];
+		CMiscHelp.Destroy(movedObject);
+		uiCameraTrans.FindChild(path).gameObject.SetActive(true);
 		CUserGuideHelp.GetInstance().IsNeedRearrangeIcon = true;
 	}
 
@@ -472,10 +472,10 @@ public class UserGuideManager : MonoBehaviour
 	{
 		if (!(null == this.mClickUI))
 		{
-			UIPanel component = this.mAddedPanel;
-			if (null != component)
+			UIPanel addedPanel = this.mAddedPanel;
+			if (null != addedPanel)
 			{
-				UnityEngine.Object.Destroy(component);
+				UnityEngine.Object.Destroy(addedPanel);
 				this.mAddedPanel = null;
 			}
 			if (null != this.mOldParent)
