@@ -314,8 +314,7 @@ public class UserGuideManager : MonoBehaviour
 		if (this.mTextIndex > 0)
 		{
 			this.mTextIndex--;
-			string text = this.mTextArr[this.mTextIndex];
-			this.mTextLabel.text = text;
+			this.mTextLabel.text = this.mTextArr[this.mTextIndex];
 			if (0 >= this.mTextIndex)
 			{
 				this.mBtnPre.SetActive(false);
@@ -332,8 +331,7 @@ public class UserGuideManager : MonoBehaviour
 		if (this.mTextIndex < this.mTextArr.Length)
 		{
 			this.mTextIndex++;
-			string text = this.mTextArr[this.mTextIndex];
-			this.mTextLabel.text = text;
+			this.mTextLabel.text = this.mTextArr[this.mTextIndex];
 			// The next button hides on the last page. The increment is bounded by Length, not
 			// Length - 1, so it relies on the button being hidden there.
 			if (this.mTextIndex >= this.mTextArr.Length - 1)
