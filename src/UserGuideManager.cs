@@ -131,21 +131,21 @@ public class UserGuideManager : MonoBehaviour
 		CMiscHelp.SetActive(this.mArrowBak, false);
 		CMiscHelp.SetLayer(go, "ui");
 		// Captured first because _EndHookBtnMsg clears m_btnMsgCached.
-		UIButtonMessage uIButtonMessage = this.m_btnMsgCached;
+		UIButtonMessage btnMsg = this.m_btnMsgCached;
 		this._EndHookBtnMsg();
 		// Read after the restore, so this invokes the control's original handlers rather than
 		// OnClickFocusBtn.
-		UIEventListener uIEventListener = UIEventListener.Get(this.mClickUI);
+		UIEventListener listener = UIEventListener.Get(this.mClickUI);
 		this.mArrowBak.transform.parent = this.m_transParent;
 		this.mClickUI = null;
-		if (uIEventListener.onClick != null)
+		if (listener.onClick != null)
 		{
-			uIEventListener.onClick(go);
+			listener.onClick(go);
 		}
-		if (null != uIButtonMessage)
+		if (null != btnMsg)
 		{
-			uIButtonMessage.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-			uIButtonMessage = null;
+			btnMsg.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			btnMsg = null;
 		}
 		// Advance only after the control's own click has run, so the next step sees the state that
 		// click produced.
@@ -398,12 +398,12 @@ public class UserGuideManager : MonoBehaviour
 			this.mTextIndex = 0;
 			this.mTextLabel.text = this.mTextArr[this.mTextIndex];
 		}
-		DMListView componentInParent = this.mClickUI.GetComponentInParent<DMListView>();
-		if (null != componentInParent)
+		DMListView parentList = this.mClickUI.GetComponentInParent<DMListView>();
+		if (null != parentList)
 		{
 			// Stops a parent list from scrolling the hooked control away. _EndHookBtnMsg turns
 			// dragging back on.
-			componentInParent.EnableDrag(false);
+			parentList.EnableDrag(false);
 		}
 		this.mMMD.localPosition = this.mData.textPos;
 		if (string.IsNullOrEmpty(this.mData.textAnchor))
@@ -442,11 +442,11 @@ public class UserGuideManager : MonoBehaviour
 		{
 			Debug.LogWarning("[Warning] => Exist Not None Of UserGuideManager Btn Msg!");
 		}
-		UIEventListener uIEventListener = UIEventListener.Get(this.mClickUI);
+		UIEventListener listener = UIEventListener.Get(this.mClickUI);
 		this.m_listCachedDelegate = null;
-		if (uIEventListener.onClick != null)
+		if (listener.onClick != null)
 		{
-			this.m_listCachedDelegate = uIEventListener.onClick.GetInvocationList();
+			this.m_listCachedDelegate = listener.onClick.GetInvocationList();
 		}
 		this.m_btnMsgCached = this.mClickUI.GetComponent<UIButtonMessage>();
 		if (null != this.m_btnMsgCached)
@@ -454,7 +454,7 @@ public class UserGuideManager : MonoBehaviour
 			this.m_btnMsgCached.enabled = false;
 		}
 		// Assigned rather than combined, so only the guide handler runs until the hook ends.
-		uIEventListener.onClick = new UIEventListener.VoidDelegate(this.OnClickFocusBtn);
+		listener.onClick = new UIEventListener.VoidDelegate(this.OnClickFocusBtn);
 		BoxCollider boxCollider = this.mClickUI.GetComponent<BoxCollider>();
 		if (null == boxCollider)
 		{
@@ -482,10 +482,10 @@ public class UserGuideManager : MonoBehaviour
 				this.mClickUI.transform.localPosition = this.mClickOldPos;
 				CMiscHelp.SetLayer(this.mClickUI, "ui");
 			}
-			DMListView componentInParent = this.mClickUI.GetComponentInParent<DMListView>();
-			if (null != componentInParent)
+			DMListView parentList = this.mClickUI.GetComponentInParent<DMListView>();
+			if (null != parentList)
 			{
-				componentInParent.EnableDrag(true);
+				parentList.EnableDrag(true);
 			}
 			CMiscHelp.SetActive(this.mMMD, false);
 			CMiscHelp.SetActive(this.m_transBG, false);
@@ -494,10 +494,10 @@ public class UserGuideManager : MonoBehaviour
 				this.mArrowBak.SetActive(false);
 				this.mArrowBak.transform.parent = this.m_transParent.parent;
 			}
-			UIEventListener uIEventListener = UIEventListener.Get(this.mClickUI);
+			UIEventListener listener = UIEventListener.Get(this.mClickUI);
 			// Cleared and rebuilt from the cached invocation list, which drops OnClickFocusBtn and
 			// restores the original handlers in order.
-			uIEventListener.onClick = null;
+			listener.onClick = null;
 			if (this.m_listCachedDelegate != null)
 			{
 				for (int i = 0; i < this.m_listCachedDelegate.Length; i++)
@@ -505,7 +505,7 @@ public class UserGuideManager : MonoBehaviour
 					UIEventListener.VoidDelegate voidDelegate = this.m_listCachedDelegate[i] as UIEventListener.VoidDelegate;
 					if (voidDelegate != null)
 					{
-						uIEventListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener.onClick, voidDelegate);
+						listener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(listener.onClick, voidDelegate);
 					}
 				}
 				this.m_listCachedDelegate = null;
