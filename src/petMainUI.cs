@@ -570,13 +570,13 @@ public class petMainUI : MonoBehaviour
 
     private bool SetMedicineImage()
     {
-        bool flag1 = CMiscHelp.SetTextureIcon(m_ExpLittleImg, CShopManager.GetIconPath(this.primConfig) ,m_goldScale);
-        bool flag2 = CMiscHelp.SetTextureIcon(m_ExpMoreImg, CShopManager.GetIconPath(this.littleConfig) ,m_littleScale);
-        bool flag3 = CMiscHelp.SetTextureIcon(m_ExpMostImg, CShopManager.GetIconPath(this.bigConfig) ,m_bigScale);
+        bool littleIconSet = CMiscHelp.SetTextureIcon(m_ExpLittleImg, CShopManager.GetIconPath(this.primConfig) ,m_goldScale);
+        bool moreIconSet = CMiscHelp.SetTextureIcon(m_ExpMoreImg, CShopManager.GetIconPath(this.littleConfig) ,m_littleScale);
+        bool mostIconSet = CMiscHelp.SetTextureIcon(m_ExpMostImg, CShopManager.GetIconPath(this.bigConfig) ,m_bigScale);
 
-        if (flag1
-            && flag2
-            && flag3)
+        if (littleIconSet
+            && moreIconSet
+            && mostIconSet)
         {
             return true;
         }
@@ -607,13 +607,13 @@ public class petMainUI : MonoBehaviour
         studyConfigId = unit.studyMaterialID;
         drillConfigId = unit.drillMaterialID;
 
-        bool flag1 = CMiscHelp.SetTextureIcon(m_EatImag, CShopManager.GetIconPath(eatConfigId), m_eatScale);
-        bool flag2 = CMiscHelp.SetTextureIcon(m_StudyImag, CShopManager.GetIconPath(studyConfigId), m_studyScale);
-        bool flag3 = CMiscHelp.SetTextureIcon(m_DrillImag, CShopManager.GetIconPath(drillConfigId), m_drillScale);
+        bool eatIconSet = CMiscHelp.SetTextureIcon(m_EatImag, CShopManager.GetIconPath(eatConfigId), m_eatScale);
+        bool studyIconSet = CMiscHelp.SetTextureIcon(m_StudyImag, CShopManager.GetIconPath(studyConfigId), m_studyScale);
+        bool drillIconSet = CMiscHelp.SetTextureIcon(m_DrillImag, CShopManager.GetIconPath(drillConfigId), m_drillScale);
 
-        if (flag1
-            && flag2
-            && flag3)
+        if (eatIconSet
+            && studyIconSet
+            && drillIconSet)
         {
             return true;
         }
@@ -1250,8 +1250,8 @@ public class petMainUI : MonoBehaviour
     /// </summary>
     private void OnClickBuyEnergy()
     {
-        int num = CPetManager.GetInstance().GetPetListCount();
-        if (num <= 0)
+        int petCount = CPetManager.GetInstance().GetPetListCount();
+        if (petCount <= 0)
         {
             CMiscHelp.ShowMessageHint("NonePet", false);
             return;
@@ -1631,8 +1631,8 @@ public class petMainUI : MonoBehaviour
         }
         // Middle and big potions draw from inventory only, so none owned stops here and the box
         // opens preset to the owned count.
-        int num = CPropManager.GetInstance().GetPropAmount(this.littleConfig);
-        if (num <= 0)
+        int ownedCount = CPropManager.GetInstance().GetPropAmount(this.littleConfig);
+        if (ownedCount <= 0)
         {
             CMiscHelp.ShowMessageHint("PetExpMedNotEnough");
             CPetManager.GetInstance().SetPetModelVisable(true);
@@ -1648,7 +1648,7 @@ public class petMainUI : MonoBehaviour
         wform.Titlename = "selectnum";
         wform.Configid = this.littleConfig;
         wform.Price = 0;
-        wform.Count = num;
+        wform.Count = ownedCount;
         wform.Name = CPropManager.GetName(this.littleConfig);
         wform.IconPath = CShopManager.GetIconPath(this.littleConfig);
         wform.isDiamond = false;
@@ -1679,8 +1679,8 @@ public class petMainUI : MonoBehaviour
             CPetManager.GetInstance().SetPetModelVisable(true);
             return;
         }
-        int num = CPropManager.GetInstance().GetPropAmount(this.bigConfig);
-        if (num <= 0)
+        int ownedCount = CPropManager.GetInstance().GetPropAmount(this.bigConfig);
+        if (ownedCount <= 0)
         {
             CMiscHelp.ShowMessageHint("PetExpMedNotEnough");
             CPetManager.GetInstance().SetPetModelVisable(true);
@@ -1696,7 +1696,7 @@ public class petMainUI : MonoBehaviour
         wform.Titlename = "selectnum";
         wform.Configid = this.bigConfig;
         wform.Price = 0;
-        wform.Count = num;
+        wform.Count = ownedCount;
         wform.Name = CPropManager.GetName(this.bigConfig);
         wform.IconPath = CShopManager.GetIconPath(this.bigConfig);
         wform.isDiamond = false;
