@@ -176,7 +176,7 @@ public class uiAchievementMuseum : MonoBehaviour
     void OnGrowBtnClick(GameObject obj)
     {
         m_pageType = 1;
-        if ((GameObject)obj == m_btnGrowthLeft.gameObject)
+        if (obj == m_btnGrowthLeft.gameObject)
         {
 			ChangePage(false);
         }
@@ -191,7 +191,7 @@ public class uiAchievementMuseum : MonoBehaviour
     void OnSpecialBtnClick(GameObject obj)
     {
         m_pageType = 2;
-        if ((GameObject)obj == m_btnSpecialLeft.gameObject)
+        if (obj == m_btnSpecialLeft.gameObject)
         {
 			ChangePage(false);
         }
