@@ -273,7 +273,7 @@ public class uiDoubleAward : MonoBehaviour {
             string[] splitTmp1 = splitTmp[1].Split(':');
             if (splitTmp1.Length == 3)
             {
-                return (string)(splitTmp1[0] + ":" + splitTmp1[1]);
+                return splitTmp1[0] + ":" + splitTmp1[1];
             }
         }
         return null;
