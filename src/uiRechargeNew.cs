@@ -194,7 +194,7 @@ public class uiRechargeNew : MonoBehaviour
 
             int count = CRechargeConfig.GetEnabledUnitCount();
             // Rows = ceil(count / 2). For example, 5 packs make 3 rows.
-            int count2 = Mathf.CeilToInt((float)count / (float)s_RowCellCount);
+            int count2 = Mathf.CeilToInt((float)count / s_RowCellCount);
             m_RechargeUnitList.SetCount(count2, "Prefab/ui/Dualcurrency/NewRechargeRow");
             int i = 0, j = 0;
             while (i < count)
@@ -227,7 +227,7 @@ public class uiRechargeNew : MonoBehaviour
 		// A zero target or level 0 is treated as the maxed-out display.
 		if (nextVIPLevel > 0 && nextVipNeedRmb > 0.0f)
 		{
-			float displayProgress = Mathf.Round((float)((float)rmbInvested / (float)nextVipNeedRmb)
+			float displayProgress = Mathf.Round((rmbInvested / nextVipNeedRmb)
 					* s_ProgressBarLength);
 			// Bar lengths under 5 hide the sprite, and lengths within 20 of full snap to full. For
 			// example, with length 250, 235 becomes 250.
