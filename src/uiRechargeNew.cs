@@ -194,8 +194,8 @@ public class uiRechargeNew : MonoBehaviour
 
             int count = CRechargeConfig.GetEnabledUnitCount();
             // Rows = ceil(count / 2). For example, 5 packs make 3 rows.
-            int count2 = Mathf.CeilToInt((float)count / s_RowCellCount);
-            m_RechargeUnitList.SetCount(count2, "Prefab/ui/Dualcurrency/NewRechargeRow");
+            int rowCount = Mathf.CeilToInt((float)count / s_RowCellCount);
+            m_RechargeUnitList.SetCount(rowCount, "Prefab/ui/Dualcurrency/NewRechargeRow");
             int i = 0, j = 0;
             while (i < count)
             {
