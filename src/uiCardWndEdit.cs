@@ -173,7 +173,7 @@ public class uiCardWndEdit : MonoBehaviour
 		// which clamps to a width of 1.
 		if (0 != totalUpLevelExp)
 		{
-			prgValue = (float)curExpThisLevel / (float)totalUpLevelExp;
+			prgValue = (float)curExpThisLevel / totalUpLevelExp;
 		}
 		
 		// The bar's full width is 216 units, and the clamp keeps it between 1 and 216. For
