@@ -558,7 +558,7 @@ public class uiCardWndView : MonoBehaviour
             int curexp = card.GetInt(enumCardParams.enumCardParam_CurExp, 0);
             // Defaults to 1 so a missing value does not divide by zero.
             int levelupExp = card.GetInt(enumCardParams.enumCardParam_LevelUpExp, 1);
-            float pregress = levelupExp != 0 ? ((float)curexp) / ((float)levelupExp) : 0.001f;
+            float pregress = levelupExp != 0 ? ((float)curexp) / levelupExp : 0.001f;
             // The bar is 216 units at full and never under 1; e.g. 50 of 200 exp gives 54.
             myCurLevelProgressScale.x = Mathf.Clamp(216f * pregress, 1f, 216f);
             m_MyCurLevelProgress.transform.localScale = myCurLevelProgressScale;
