@@ -178,7 +178,7 @@ public class uiRechargeCell : MonoBehaviour
                 degree = 360.0f - 360.0f * (degree - Mathf.Floor(degree));
                 m_RechargeIcon.transform.localEulerAngles = new Vector3(0.0f, 0.0f, degree);
                 m_RechargeIcon.transform.localScale = new Vector3(
-                    (float)loadingImage.width, (float)loadingImage.height, 1.0f);
+                    loadingImage.width, loadingImage.height, 1.0f);
             }
         }
         else
