@@ -87,8 +87,8 @@ public class uiLotteryAward : MonoBehaviour
             m_btn1Label.text = CTextHelp.GetInstance().GetText("LotteryGetAward2");
         }
 
-        // Cost type 0 uses the "bangzuan" currency sprite, any other value "lezuan".
-        if (0 == (int)ZaldaDor.Logic.CLotteryNew.GetInstance().costType)
+        // The bind-diamond cost type uses the "bangzuan" currency sprite, any other value "lezuan".
+        if (ZaldaDor.Logic.CLotteryNew.enumLotteryCostType.enumLotteryCostType_BindDiammond == ZaldaDor.Logic.CLotteryNew.GetInstance().costType)
         {
             m_btn2.spriteName = "bangzuan";
         }
