@@ -74,7 +74,7 @@ public class uiLotteryResult : MonoBehaviour
             }
         }
 
-        if (0 == (int)ZaldaDor.Logic.CLotteryNew.GetInstance().costType)
+        if (ZaldaDor.Logic.CLotteryNew.enumLotteryCostType.enumLotteryCostType_BindDiammond == ZaldaDor.Logic.CLotteryNew.GetInstance().costType)
         {
             m_title.text = CTextHelp.GetInstance().GetText("bindDiammondTitle");
         }
