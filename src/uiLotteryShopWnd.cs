@@ -81,8 +81,8 @@ public class uiLotteryShopWnd : IMonoBase
 
     void OnClkClose(GameObject go)
     {
-        // Closing is blocked while the draw state is above 2.
-        if (2 < (int)CLotteryNew.GetInstance().curState)
+        // Closing is blocked while the draw state is past Waiting (the wheel is turning or ending).
+        if (CLotteryNew.enumLotteryState.enumLotteryState_Waiting < CLotteryNew.GetInstance().curState)
         {
             return;
         }
