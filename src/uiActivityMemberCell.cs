@@ -123,13 +123,11 @@ public class uiActivityMemberCell : MonoBehaviour
                 // hours. Text keys end in the tier number, e.g. member_left_time2_3 for tier 3.
                 if (MemberManager.GetInstance().LeftTime > MemberManager.ONE_DAY_SECOND)
                 {
-                    string text = "member_left_time1_" + (m_index + 1);
-                    mLeftTime = CTextHelp.GetInstance().GetText(text) + MemberManager.GetInstance().LeftDay;
+                    mLeftTime = CTextHelp.GetInstance().GetText("member_left_time1_" + (m_index + 1)) + MemberManager.GetInstance().LeftDay;
                 }
                 else
                 {
-                    string text = "member_left_time2_" + (m_index + 1);
-                    mLeftTime = CTextHelp.GetInstance().GetText(text) + MemberManager.GetInstance().LeftHour;
+                    mLeftTime = CTextHelp.GetInstance().GetText("member_left_time2_" + (m_index + 1)) + MemberManager.GetInstance().LeftHour;
                 }
                 
                 // Only a non-empty text replaces the label and shows it.
@@ -144,8 +142,7 @@ public class uiActivityMemberCell : MonoBehaviour
                 CMiscHelp.SetActive(CurGetBtnRoot, false);
                 CMiscHelp.SetActive(CurAlreadyGetBtnRoot, false);
                 CMiscHelp.SetActive(CurGrayBtnRoot, true);
-                string text = "member_left_time1_" + index;
-                m_timeLabel.text = CTextHelp.GetInstance().GetText(text);
+                m_timeLabel.text = CTextHelp.GetInstance().GetText("member_left_time1_" + index);
                 CMiscHelp.SetActive(m_timeLabel, true);
             }
         }
@@ -154,8 +151,7 @@ public class uiActivityMemberCell : MonoBehaviour
             CMiscHelp.SetActive(CurGetBtnRoot, false);
             CMiscHelp.SetActive(CurAlreadyGetBtnRoot, false);
             CMiscHelp.SetActive(CurGrayBtnRoot, true);
-            string text = "member_left_time1_" + index;
-            m_timeLabel.text = CTextHelp.GetInstance().GetText(text);
+            m_timeLabel.text = CTextHelp.GetInstance().GetText("member_left_time1_" + index);
             CMiscHelp.SetActive(m_timeLabel, true);
         }
     }
