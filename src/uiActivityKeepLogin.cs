@@ -45,8 +45,8 @@ public class uiActivityKeepLogin : MonoBehaviour
 
         // The row count rounds up: 11 awards give (11-1)/5+1 = 3 rows; 0 awards give (−1)/5+1 = 1
         // row, since integer division truncates toward zero.
-        int num = (amount - 1) / 5 + 1;
-        m_DMListView.GenerateItemList(num);
+        int rowCount = (amount - 1) / 5 + 1;
+        m_DMListView.GenerateItemList(rowCount);
         info.IsNewUpdate = false;
     }
     void OnEnable()
