@@ -91,16 +91,16 @@ public class uiActivityAward : MonoBehaviour
                 if (m_awardArr != null && i < m_awardArr.Count && null != m_awardArr.GetItemByIndex(i))
                 {
                     m_uiGifts[i].gameObject.SetActive(true);
-                    Transform trans1 = m_uiGifts[i].FindChild("icon");
-                    UITexture icon = null == trans1 ? null : trans1.gameObject.GetComponent<UITexture>();
+                    Transform iconTrans = m_uiGifts[i].FindChild("icon");
+                    UITexture icon = null == iconTrans ? null : iconTrans.gameObject.GetComponent<UITexture>();
                     if (null != icon)
                     {
                         // Icons stay hidden until OnFreshIcon finds their texture, so an old icon
                         // is never shown with a new amount.
                         icon.gameObject.SetActive(false);
                     }
-                    Transform trans2 = m_uiGifts[i].FindChild("Label");
-                    UILabel lable = null == trans2 ? null : trans2.gameObject.GetComponent<UILabel>();
+                    Transform labelTrans = m_uiGifts[i].FindChild("Label");
+                    UILabel lable = null == labelTrans ? null : labelTrans.gameObject.GetComponent<UILabel>();
                     if (null != lable)
                     {
                         lable.text = m_awardArr.GetItemByIndex(i).Amount.ToString();
@@ -127,8 +127,8 @@ public class uiActivityAward : MonoBehaviour
             CAwardItem item = (m_awardArr != null && iGift < m_awardArr.Count) ? m_awardArr.GetItemByIndex(iGift) : null;
             if (m_awardArr != null && iGift < m_awardArr.Count && null != item  && m_uiGifts[iGift].gameObject.activeSelf)
             {
-                Transform trans1 = m_uiGifts[iGift].FindChild("icon");
-                UITexture icon = null == trans1 ? null : trans1.gameObject.GetComponent<UITexture>();
+                Transform iconTrans = m_uiGifts[iGift].FindChild("icon");
+                UITexture icon = null == iconTrans ? null : iconTrans.gameObject.GetComponent<UITexture>();
                 if (null != icon)
                 {
                     int shopID = item.ConfigId;
@@ -193,8 +193,8 @@ public class uiActivityAward : MonoBehaviour
     private int GetConfigID(int id)
     {
         CAwardItem item = m_awardArr.GetItemByIndex(id);
-        Transform trans1 = m_uiGifts[id].FindChild("icon");
-        UITexture icon = null == trans1 ? null : trans1.gameObject.GetComponent<UITexture>();
+        Transform iconTrans = m_uiGifts[id].FindChild("icon");
+        UITexture icon = null == iconTrans ? null : iconTrans.gameObject.GetComponent<UITexture>();
         if (null != icon)
         {
             return item.ConfigId;
