@@ -427,8 +427,8 @@ public class uiCardWndView : MonoBehaviour
         {
             return;
         }
-        Transform parent2 = parent.parent;
-        if (null == parent2 || 0 != string.Compare("Wnd_Card", parent2.gameObject.name))
+        Transform grandParent = parent.parent;
+        if (null == grandParent || 0 != string.Compare("Wnd_Card", grandParent.gameObject.name))
         {
             return;
         }
@@ -443,7 +443,7 @@ public class uiCardWndView : MonoBehaviour
             return;
         }
 
-        parent2.SendMessage("OnChangePagePhotoViewAtIndex", activeIndex, SendMessageOptions.DontRequireReceiver);
+        grandParent.SendMessage("OnChangePagePhotoViewAtIndex", activeIndex, SendMessageOptions.DontRequireReceiver);
     }
 
     void OnClkPrise()
