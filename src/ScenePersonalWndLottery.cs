@@ -478,12 +478,12 @@ public class ScenePersonalWndLottery : IMonoBase
         m_actrestTime -= (long)(Time.deltaTime * 1000.0f);
         if (m_actrestTime > 0)
         {
-            long leftTime1 = m_actrestTime / 1000;
+            long discountLeftTime = m_actrestTime / 1000;
             string msg = CTextHelp.GetInstance().GetText("discount_time");
-            long day = leftTime1 / (3600 * 24);
-            long hour = leftTime1 / 3600 % 24;
-            long minute = leftTime1 / 60 % 60;
-            long second = leftTime1 % 60;
+            long day = discountLeftTime / (3600 * 24);
+            long hour = discountLeftTime / 3600 % 24;
+            long minute = discountLeftTime / 60 % 60;
+            long second = discountLeftTime % 60;
             msg = string.Format(msg, day, hour, minute, second);
             m_resttimeshow.text = msg;
         }
