@@ -16,7 +16,7 @@ public class uiFstRechargeAwardCell : MonoBehaviour
         m_resIcon = CMiscHelp.GetChildComponent<UITexture>(transform, "icon");
         m_resName = CMiscHelp.GetChildComponent<UILabel>(transform, "Label");
         m_resValidation = CMiscHelp.GetChildComponent<UILabel>(transform, "time");
-        m_orignalSize = ((Component)m_resIcon).transform.localScale;
+        m_orignalSize = m_resIcon.transform.localScale;
     }
 
     public void OnPageShow()
