@@ -203,13 +203,13 @@ public class ScenePersonalWndSignIn : MonoBehaviour
                 uiSignInGroup item = itemTransform != null ? itemTransform.GetComponent<uiSignInGroup>() : null;
                 if (item != null)
                 {
-                    uiSignInItem item1 = item.GetItem(nSignInDay - group * 5);
-                    if (item1 != null)
+                    uiSignInItem dayItem = item.GetItem(nSignInDay - group * 5);
+                    if (dayItem != null)
                     {
                         // Scrolls to the row above the stamped one; for row 0 this passes -1 to
                         // MoveToIndex.
                         m_Viewlist.MoveToIndex(group - 1);
-                        item1.OnSignIn();
+                        dayItem.OnSignIn();
                     }
                 }
             }
@@ -267,13 +267,13 @@ public class ScenePersonalWndSignIn : MonoBehaviour
             uiSignInGroup item = itemTransform != null ? itemTransform.GetComponent<uiSignInGroup>() : null;
             if (item != null)
             {
-                uiSignInItem item1 = item.GetItem(nSignInDay - group * 5);
-                if (item1 != null)
+                uiSignInItem dayItem = item.GetItem(nSignInDay - group * 5);
+                if (dayItem != null)
                 {
                     // Cleared before the stamp so a later refresh does not play it a second time.
                     m_bIsRequestSignIn = false;
                     m_Viewlist.MoveToIndex(group - 1);
-                    item1.OnSignIn();
+                    dayItem.OnSignIn();
                 }
             }
         }
