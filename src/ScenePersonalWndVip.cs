@@ -266,15 +266,15 @@ public class ScenePersonalWndVip : MonoBehaviour {
             if (nextLevel > 0 && nextLevelRmb > 0) {
                 // The bar is 396 units wide at full. For example, 300 recharged toward a 1000
                 // threshold gives round(0.3 * 396) = 119.
-                float ppp = Mathf.Round((targetValue / nextLevelRmb) * 396.0f);
+                float barLength = Mathf.Round((targetValue / nextLevelRmb) * 396.0f);
                 // The lower bound stays above zero so the X scale is never exactly zero.
-                ppp = Mathf.Clamp(ppp, 0.0001f, 396.0f);
+                barLength = Mathf.Clamp(barLength, 0.0001f, 396.0f);
                 m_TargetCount.gameObject.SetActive(true);
-                float result = nextLevelRmb - targetValue;
+                float remainingRmb = nextLevelRmb - targetValue;
                 // The text is chosen by whether the player holds any VIP tier yet. Both formats
                 // take the remaining amount, the colour and the tier number.
                 string format = CTextHelp.GetInstance().GetText((currentSelfVip <= 0) ? "vip_recharge_progress_desc_non" : "vip_recharge_progress_desc");
-                format = string.Format(format, CMiscHelp.ToMoneyFormat(result.ToString()), ColorMap.GetColorValue("VIP" + nextLevel), nextLevel.ToString());
+                format = string.Format(format, CMiscHelp.ToMoneyFormat(remainingRmb.ToString()), ColorMap.GetColorValue("VIP" + nextLevel), nextLevel.ToString());
                 m_RechargeDesc.text = format;
 
                 CVipManager.GetInstance().SetVipIcon(m_ProgressVipNum, currentSelfVip);
@@ -282,14 +282,14 @@ public class ScenePersonalWndVip : MonoBehaviour {
 
                 // Bars shorter than 5 units are hidden. Bars longer than 390 snap to full so no
                 // small gap is left at the end.
-                if (ppp < 5) {
+                if (barLength < 5) {
                     m_RechargeProgress.gameObject.SetActive(false);
                 } else {
                     m_RechargeProgress.gameObject.SetActive(true);
-                    if (ppp > 390) {
-                        ppp = 396;
+                    if (barLength > 390) {
+                        barLength = 396;
                     }
-                    CMiscHelp.SetObjectScaleX(m_RechargeProgress.gameObject, ppp);
+                    CMiscHelp.SetObjectScaleX(m_RechargeProgress.gameObject, barLength);
                 }
 
                 m_TargetCount.text = targetValue + "/" + nextLevelRmb;
