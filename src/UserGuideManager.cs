@@ -91,14 +91,14 @@ public class UserGuideManager : MonoBehaviour
 			if (null != this.mBtnPre)
 			{
 				this.mBtnPre.SetActive(false);
-				UIEventListener uIEventListener = UIEventListener.Get(this.mBtnPre);
-				uIEventListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener.onClick, new UIEventListener.VoidDelegate(this.OnClickPreText));
+				UIEventListener preListener = UIEventListener.Get(this.mBtnPre);
+				preListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(preListener.onClick, new UIEventListener.VoidDelegate(this.OnClickPreText));
 			}
 			if (null != this.mBtnNext)
 			{
 				this.mBtnNext.SetActive(false);
-				UIEventListener uIEventListener2 = UIEventListener.Get(this.mBtnNext);
-				uIEventListener2.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener2.onClick, new UIEventListener.VoidDelegate(this.OnClickNextText));
+				UIEventListener nextListener = UIEventListener.Get(this.mBtnNext);
+				nextListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(nextListener.onClick, new UIEventListener.VoidDelegate(this.OnClickNextText));
 			}
 		}
 	}
@@ -131,21 +131,21 @@ public class UserGuideManager : MonoBehaviour
 		CMiscHelp.SetActive(this.mArrowBak, false);
 		CMiscHelp.SetLayer(go, "ui");
 		// Captured first because _EndHookBtnMsg clears m_btnMsgCached.
-		UIButtonMessage uIButtonMessage = this.m_btnMsgCached;
+		UIButtonMessage btnMsg = this.m_btnMsgCached;
 		this._EndHookBtnMsg();
 		// Read after the restore, so this invokes the control's original handlers rather than
 		// OnClickFocusBtn.
-		UIEventListener uIEventListener = UIEventListener.Get(this.mClickUI);
+		UIEventListener listener = UIEventListener.Get(this.mClickUI);
 		this.mArrowBak.transform.parent = this.m_transParent;
 		this.mClickUI = null;
-		if (uIEventListener.onClick != null)
+		if (listener.onClick != null)
 		{
-			uIEventListener.onClick(go);
+			listener.onClick(go);
 		}
-		if (null != uIButtonMessage)
+		if (null != btnMsg)
 		{
-			uIButtonMessage.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-			uIButtonMessage = null;
+			btnMsg.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			btnMsg = null;
 		}
 		// Advance only after the control's own click has run, so the next step sees the state that
 		// click produced.
@@ -180,14 +180,14 @@ public class UserGuideManager : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = UserGuideManager.FindClkTarget(this.mData.clickPath);
-		if (null == gameObject)
+		GameObject target = UserGuideManager.FindClkTarget(this.mData.clickPath);
+		if (null == target)
 		{
-			gameObject = UserGuideManager.FindClkTarget(this.mData.clickPath2);
+			target = UserGuideManager.FindClkTarget(this.mData.clickPath2);
 		}
-		if (null != gameObject && gameObject.activeInHierarchy)
+		if (null != target && target.activeInHierarchy)
 		{
-			this.mClickUI = gameObject;
+			this.mClickUI = target;
 			this._BeginHookBtnMsg();
 		}
 	}
@@ -203,29 +203,29 @@ public class UserGuideManager : MonoBehaviour
 		{
 			return null;
 		}
-		GameObject gameObject = GameObject.Find(strClickPath);
-		if (null == gameObject)
+		GameObject target = GameObject.Find(strClickPath);
+		if (null == target)
 		{
 			Camera uICamera = IHelp.GetUICamera();
 			if (null != uICamera)
 			{
-				string text = string.Empty;
+				string pathUnderCamera = string.Empty;
 				if (strClickPath.StartsWith(UserGuideManager.PATH_UI_CAMERA_0))
 				{
-					text = strClickPath.Substring(UserGuideManager.PATH_UI_CAMERA_0.Length, strClickPath.Length - UserGuideManager.PATH_UI_CAMERA_0.Length).TrimStart('/');
+					pathUnderCamera = strClickPath.Substring(UserGuideManager.PATH_UI_CAMERA_0.Length, strClickPath.Length - UserGuideManager.PATH_UI_CAMERA_0.Length).TrimStart('/');
 				}
 				else if (strClickPath.StartsWith(UserGuideManager.PATH_UI_CAMERA_1))
 				{
-					text = strClickPath.Substring(UserGuideManager.PATH_UI_CAMERA_1.Length, strClickPath.Length - UserGuideManager.PATH_UI_CAMERA_1.Length);
+					pathUnderCamera = strClickPath.Substring(UserGuideManager.PATH_UI_CAMERA_1.Length, strClickPath.Length - UserGuideManager.PATH_UI_CAMERA_1.Length);
 				}
-				Transform transform = string.IsNullOrEmpty(text) ? null : uICamera.transform.Find(text);
-				if (null != transform)
+				Transform found = string.IsNullOrEmpty(pathUnderCamera) ? null : uICamera.transform.Find(pathUnderCamera);
+				if (null != found)
 				{
-					gameObject = transform.gameObject;
+					target = found.gameObject;
 				}
 			}
 		}
-		return gameObject;
+		return target;
 	}
 
 	private void Update()
@@ -262,31 +262,31 @@ public class UserGuideManager : MonoBehaviour
 	/// </summary>
 	public void CheckLevelOpenData()
 	{
-		int num = IHelp.GetMainRole().GetNetProperty().GetInt("Level", -1);
-		Transform transform = IHelp.GetUICamera().transform;
+		int level = IHelp.GetMainRole().GetNetProperty().GetInt("Level", -1);
+		Transform uiCameraTrans = IHelp.GetUICamera().transform;
 		for (int i = 0; i < CUserGuideHelp.GetInstance().GetLevelLimitCount(); i++)
 		{
 			CUserLevelLimit levelLimitData = CUserGuideHelp.GetInstance().GetLevelLimitData(i);
-			Transform transform2 = transform.FindChild(levelLimitData.UIPath);
-			if (!(null == transform2))
+			Transform entry = uiCameraTrans.FindChild(levelLimitData.UIPath);
+			if (!(null == entry))
 			{
-				Transform transform3 = transform2.Find("root/label 1");
-				Transform transform4 = transform2.Find("root/label 2");
-				transform2.Find("root/GameObjectIcon");
+				Transform openLabel = entry.Find("root/label 1");
+				Transform lockedLabel = entry.Find("root/label 2");
+				entry.Find("root/GameObjectIcon");
 				// Level comes from GetInt with default -1, so a missing level keeps every gated
 				// entry with Level >= 0 locked.
-				bool flag = levelLimitData.Level <= num;
-				if (flag)
+				bool isOpen = levelLimitData.Level <= level;
+				if (isOpen)
 				{
-					CMiscHelp.SetActive(transform2, true);
+					CMiscHelp.SetActive(entry, true);
 				}
-				BoxCollider component = transform2.GetComponent<BoxCollider>();
-				if (null != component)
+				BoxCollider collider = entry.GetComponent<BoxCollider>();
+				if (null != collider)
 				{
-					component.enabled = flag;
+					collider.enabled = isOpen;
 				}
-				CMiscHelp.SetActive(transform3, flag);
-				CMiscHelp.SetActive(transform4, !flag);
+				CMiscHelp.SetActive(openLabel, isOpen);
+				CMiscHelp.SetActive(lockedLabel, !isOpen);
 			}
 		}
 		this.mLevelSet = -1;
@@ -300,11 +300,11 @@ public class UserGuideManager : MonoBehaviour
 
 	private void onMoveComplete(ArrayList arr)
 	{
-		Transform transform = IHelp.GetUICamera().transform;
-		GameObject gameObject = arr[0] as GameObject;
-		string text = (string)arr[1];
-		CMiscHelp.Destroy(gameObject);
-		transform.FindChild(text).gameObject.SetActive(true);
+		Transform uiCameraTrans = IHelp.GetUICamera().transform;
+		GameObject movedObject = arr[0] as GameObject;
+		string path = (string)arr[1];
+		CMiscHelp.Destroy(movedObject);
+		uiCameraTrans.FindChild(path).gameObject.SetActive(true);
 		CUserGuideHelp.GetInstance().IsNeedRearrangeIcon = true;
 	}
 
@@ -314,8 +314,7 @@ public class UserGuideManager : MonoBehaviour
 		if (this.mTextIndex > 0)
 		{
 			this.mTextIndex--;
-			string text = this.mTextArr[this.mTextIndex];
-			this.mTextLabel.text = text;
+			this.mTextLabel.text = this.mTextArr[this.mTextIndex];
 			if (0 >= this.mTextIndex)
 			{
 				this.mBtnPre.SetActive(false);
@@ -332,8 +331,7 @@ public class UserGuideManager : MonoBehaviour
 		if (this.mTextIndex < this.mTextArr.Length)
 		{
 			this.mTextIndex++;
-			string text = this.mTextArr[this.mTextIndex];
-			this.mTextLabel.text = text;
+			this.mTextLabel.text = this.mTextArr[this.mTextIndex];
 			// The next button hides on the last page. The increment is bounded by Length, not
 			// Length - 1, so it relies on the button being hidden there.
 			if (this.mTextIndex >= this.mTextArr.Length - 1)
@@ -400,12 +398,12 @@ public class UserGuideManager : MonoBehaviour
 			this.mTextIndex = 0;
 			this.mTextLabel.text = this.mTextArr[this.mTextIndex];
 		}
-		DMListView componentInParent = this.mClickUI.GetComponentInParent<DMListView>();
-		if (null != componentInParent)
+		DMListView parentList = this.mClickUI.GetComponentInParent<DMListView>();
+		if (null != parentList)
 		{
 			// Stops a parent list from scrolling the hooked control away. _EndHookBtnMsg turns
 			// dragging back on.
-			componentInParent.EnableDrag(false);
+			parentList.EnableDrag(false);
 		}
 		this.mMMD.localPosition = this.mData.textPos;
 		if (string.IsNullOrEmpty(this.mData.textAnchor))
@@ -444,11 +442,11 @@ public class UserGuideManager : MonoBehaviour
 		{
 			Debug.LogWarning("[Warning] => Exist Not None Of UserGuideManager Btn Msg!");
 		}
-		UIEventListener uIEventListener = UIEventListener.Get(this.mClickUI);
+		UIEventListener listener = UIEventListener.Get(this.mClickUI);
 		this.m_listCachedDelegate = null;
-		if (uIEventListener.onClick != null)
+		if (listener.onClick != null)
 		{
-			this.m_listCachedDelegate = uIEventListener.onClick.GetInvocationList();
+			this.m_listCachedDelegate = listener.onClick.GetInvocationList();
 		}
 		this.m_btnMsgCached = this.mClickUI.GetComponent<UIButtonMessage>();
 		if (null != this.m_btnMsgCached)
@@ -456,7 +454,7 @@ public class UserGuideManager : MonoBehaviour
 			this.m_btnMsgCached.enabled = false;
 		}
 		// Assigned rather than combined, so only the guide handler runs until the hook ends.
-		uIEventListener.onClick = new UIEventListener.VoidDelegate(this.OnClickFocusBtn);
+		listener.onClick = new UIEventListener.VoidDelegate(this.OnClickFocusBtn);
 		BoxCollider boxCollider = this.mClickUI.GetComponent<BoxCollider>();
 		if (null == boxCollider)
 		{
@@ -472,10 +470,10 @@ public class UserGuideManager : MonoBehaviour
 	{
 		if (!(null == this.mClickUI))
 		{
-			UIPanel component = this.mAddedPanel;
-			if (null != component)
+			UIPanel addedPanel = this.mAddedPanel;
+			if (null != addedPanel)
 			{
-				UnityEngine.Object.Destroy(component);
+				UnityEngine.Object.Destroy(addedPanel);
 				this.mAddedPanel = null;
 			}
 			if (null != this.mOldParent)
@@ -484,10 +482,10 @@ public class UserGuideManager : MonoBehaviour
 				this.mClickUI.transform.localPosition = this.mClickOldPos;
 				CMiscHelp.SetLayer(this.mClickUI, "ui");
 			}
-			DMListView componentInParent = this.mClickUI.GetComponentInParent<DMListView>();
-			if (null != componentInParent)
+			DMListView parentList = this.mClickUI.GetComponentInParent<DMListView>();
+			if (null != parentList)
 			{
-				componentInParent.EnableDrag(true);
+				parentList.EnableDrag(true);
 			}
 			CMiscHelp.SetActive(this.mMMD, false);
 			CMiscHelp.SetActive(this.m_transBG, false);
@@ -496,10 +494,10 @@ public class UserGuideManager : MonoBehaviour
 				this.mArrowBak.SetActive(false);
 				this.mArrowBak.transform.parent = this.m_transParent.parent;
 			}
-			UIEventListener uIEventListener = UIEventListener.Get(this.mClickUI);
+			UIEventListener listener = UIEventListener.Get(this.mClickUI);
 			// Cleared and rebuilt from the cached invocation list, which drops OnClickFocusBtn and
 			// restores the original handlers in order.
-			uIEventListener.onClick = null;
+			listener.onClick = null;
 			if (this.m_listCachedDelegate != null)
 			{
 				for (int i = 0; i < this.m_listCachedDelegate.Length; i++)
@@ -507,7 +505,7 @@ public class UserGuideManager : MonoBehaviour
 					UIEventListener.VoidDelegate voidDelegate = this.m_listCachedDelegate[i] as UIEventListener.VoidDelegate;
 					if (voidDelegate != null)
 					{
-						uIEventListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener.onClick, voidDelegate);
+						listener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(listener.onClick, voidDelegate);
 					}
 				}
 				this.m_listCachedDelegate = null;
