@@ -195,15 +195,15 @@ namespace ZaldaDor.Logic
             int rthEquipped = (rth.equipState != 1) ? 0 : 1;
             int lthQuality = (int)lth.quality;
             int rthQuality = (int)rth.quality;
-            int fashionStarValue = lth.fashionStarValue;
-            int fashionStarValue2 = rth.fashionStarValue;
-            int configID = lth.configID;
-            int configID2 = rth.configID;
-            int validation = lth.validation;
-            int validation2 = rth.validation;
+            int lthFashionStarValue = lth.fashionStarValue;
+            int rthFashionStarValue = rth.fashionStarValue;
+            int lthConfigID = lth.configID;
+            int rthConfigID = rth.configID;
+            int lthValidation = lth.validation;
+            int rthValidation = rth.validation;
             // equipState is compared only against 1, so any other state sorts the same as
             // unequipped.
-            return CSortTemplete.SortFunctor5<int>(new SortKeyInfo<int>(lthEquipped, rthEquipped, false), new SortKeyInfo<int>(lthQuality, rthQuality, false), new SortKeyInfo<int>(fashionStarValue, fashionStarValue2, false), new SortKeyInfo<int>(configID, configID2, false), new SortKeyInfo<int>(validation, validation2, true));
+            return CSortTemplete.SortFunctor5<int>(new SortKeyInfo<int>(lthEquipped, rthEquipped, false), new SortKeyInfo<int>(lthQuality, rthQuality, false), new SortKeyInfo<int>(lthFashionStarValue, rthFashionStarValue, false), new SortKeyInfo<int>(lthConfigID, rthConfigID, false), new SortKeyInfo<int>(lthValidation, rthValidation, true));
         }
         /// <summary>
         /// Always returns true. Adding an item whose serverID is already in a group merges its
