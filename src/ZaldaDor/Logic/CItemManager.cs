@@ -146,10 +146,10 @@ namespace ZaldaDor.Logic
         public int GetPartIDByClothConfigID(int configID)
         {
             int modelSex = 0;
-            int result = 0;
+            int subCategory = 0;
             int subModelIndex = 0;
-            CItemManager.GetSubModelInfo(configID, ref modelSex, ref result, ref subModelIndex);
-            return result;
+            CItemManager.GetSubModelInfo(configID, ref modelSex, ref subCategory, ref subModelIndex);
+            return subCategory;
         }
         /// <summary>
         /// Returns true for every category except 2, 7, 13 and 15, including out-of-range values.
