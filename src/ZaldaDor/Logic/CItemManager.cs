@@ -409,8 +409,8 @@ namespace ZaldaDor.Logic
             {
                 return null;
             }
-            int count2 = group.listDatas.Count;
-            for (int j = 0; j < count2; j++)
+            int ornamentCount = group.listDatas.Count;
+            for (int j = 0; j < ornamentCount; j++)
             {
                 if (group.listDatas[j].serverID == serverId)
                 {
@@ -464,8 +464,8 @@ namespace ZaldaDor.Logic
             {
                 return null;
             }
-            int count2 = items.Count;
-            for (int j = 0; j < count2; j++)
+            int ornamentCount = items.Count;
+            for (int j = 0; j < ornamentCount; j++)
             {
                 if (items[j].configID == configID)
                 {
@@ -494,8 +494,8 @@ namespace ZaldaDor.Logic
             {
                 return null;
             }
-            int count2 = items.Count;
-            for (int j = 0; j < count2; j++)
+            int ornamentCount = items.Count;
+            for (int j = 0; j < ornamentCount; j++)
             {
                 if (items[j].configID == configID && items[j].equipState == 1)
                 {
