@@ -112,8 +112,7 @@ namespace ZaldaDor.Logic
         /// </summary>
         public static enumShopClothingType SubCategoryToEquipType(int category)
         {
-            ZaldaDor.Framework.Scene.enumModelCategory enumModelCategory = (ZaldaDor.Framework.Scene.enumModelCategory)category;
-            switch (enumModelCategory)
+            switch ((ZaldaDor.Framework.Scene.enumModelCategory)category)
             {
                 case ZaldaDor.Framework.Scene.enumModelCategory.CategoryHair:
                     return enumShopClothingType.EquipHair;
