@@ -56,7 +56,7 @@ namespace ZaldaDor.Logic
             this.m_uiActiveItem = -1;
             // Must stay at least as large as the highest enumShopClothingType value used as a
             // group index; GetGroup returns null for anything outside the array.
-            this.m_listItemGroup = new CItemManager.CItemGroup[17];
+            this.m_listItemGroup = new CItemManager.CItemGroup[(int)enumShopClothingType.Equip_Max];
             this.m_DicActiveModel = new System.Collections.Generic.Dictionary<int, CItemData>();
             for (int i = 0; i < this.m_listItemGroup.Length; i++)
             {
@@ -219,7 +219,7 @@ namespace ZaldaDor.Logic
             // read the equipState field.
             bool isEquipped = itemValue.property.GetInt("EquipState", 0) != 0;
             // Equip types above 10 go into group 10, all others into group 0.
-            CItemManager.CItemGroup group = this.GetGroup(((int)equipType > 10) ? 10 : 0);
+            CItemManager.CItemGroup group = this.GetGroup((equipType > enumShopClothingType.EquipOrnament) ? (int)enumShopClothingType.EquipOrnament : (int)enumShopClothingType.EquipAll);
             if (isEquipped)
             {
                 // A newly equipped item replaces whatever was recorded for that sub-category
@@ -249,7 +249,7 @@ namespace ZaldaDor.Logic
                         result = true;
                         // The worn-slot check runs for groups 0 and 10, which together hold every
                         // item.
-                        if (i == 0 || i == 10)
+                        if (i == (int)enumShopClothingType.EquipAll || i == (int)enumShopClothingType.EquipOrnament)
                         {
                             int modelSex = 0;
                             int subCategory = 0;
@@ -290,7 +290,7 @@ namespace ZaldaDor.Logic
                     if (nItemServerID == group.listDatas[j].serverID)
                     {
                         // A match in group 0 or group 10 is used to update the worn slot.
-                        if (i == 0 || i == 10)
+                        if (i == (int)enumShopClothingType.EquipAll || i == (int)enumShopClothingType.EquipOrnament)
                         {
                             mainItem = group.listDatas[j];
                         }
@@ -391,7 +391,7 @@ namespace ZaldaDor.Logic
         public CItemData GetItemByServerId(int serverId)
         {
             CItemManager.CItemGroup group;
-            group = this.GetGroup(0);
+            group = this.GetGroup((int)enumShopClothingType.EquipAll);
             if (group != null)
             {
                 int count = group.listDatas.Count;
@@ -403,7 +403,7 @@ namespace ZaldaDor.Logic
                     }
                 }
             }
-            group = this.GetGroup(10);
+            group = this.GetGroup((int)enumShopClothingType.EquipOrnament);
             if (group == null)
             {
                 return null;
