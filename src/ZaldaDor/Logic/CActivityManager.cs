@@ -715,8 +715,7 @@ namespace ZaldaDor.Logic
 		{
             IActivityDetail detail = GetActivityDetail(activityID);
             // Throws if the activity is unknown, because detail is not checked for null.
-            string str = detail.ActivityDescription;
-			return str;
+			return detail.ActivityDescription;
 		}
 		
 		//获取活动时间范围，没有配置时间格式则返回空串
