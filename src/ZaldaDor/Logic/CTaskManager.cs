@@ -149,8 +149,7 @@ namespace ZaldaDor.Logic
             if (!m_TaskDataList.ContainsKey(key))
                 return 0;
 
-            int taskcnt = m_TaskDataList[key].Count;
-            return taskcnt;
+            return m_TaskDataList[key].Count;
         }
 
         //按照分类和ID删除对应的项
