@@ -142,8 +142,7 @@ namespace ZaldaDor.Logic
 				return unit;
 			
 			// When no purchase count matches, the caller gets a new zeroed unit, never null.
-			PetBuyEnergyDataConfigUnit buydata = new PetBuyEnergyDataConfigUnit();
-			return buydata;
+			return new PetBuyEnergyDataConfigUnit();
 		}
 		
 		public PetQualityDataUnit GetQualityconfig(int quality)
