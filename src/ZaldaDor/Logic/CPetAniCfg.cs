@@ -80,7 +80,7 @@ namespace ZaldaDor.Logic
 						return false;
 					}
 					m_PetAniList.Clear();
-					for(int i = 0; i < (int)root.ChildNodes.Count; i++)
+					for(int i = 0; i < root.ChildNodes.Count; i++)
 					{
 						if (root.ChildNodes[i].NodeType == XmlNodeType.Element)
 						{
