@@ -65,7 +65,7 @@ namespace ZaldaDor.Logic
 						return false;
 					}
 					m_LevelData.Clear();
-					for(int i = 0; i < (int)root.ChildNodes.Count; i++)
+					for(int i = 0; i < root.ChildNodes.Count; i++)
 					{
 						if (root.ChildNodes[i].NodeType == XmlNodeType.Element)
 						{
