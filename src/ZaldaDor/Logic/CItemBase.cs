@@ -58,9 +58,9 @@ namespace ZaldaDor.Logic
                 if (property == null)
                 {
                     // -1 means there is no property set or no BuyTime entry.
-                    return (long)-1;
+                    return -1;
                 }
-                return property.GetLong("BuyTime", (long)(-1));
+                return property.GetLong("BuyTime", -1);
             }
         }
 
