@@ -123,7 +123,7 @@ namespace ZaldaDor.Logic
         {
             CDataArray data = new CDataArray();
             data.Push((int)1011);
-            data.Push((Int64)targetUserID);
+            data.Push(targetUserID);
             data.Flush();
             if (needRoomInfo && targetUserID != IHelp.GetMainRole().GetUserId())
             {//查看自己的信息不用获取房间信息 
@@ -135,7 +135,7 @@ namespace ZaldaDor.Logic
         {
             CDataArray data = new CDataArray();
             data.Push((int)957);
-            data.Push((Int64)targetUserID);
+            data.Push(targetUserID);
             data.Flush();
         }
 
