@@ -122,7 +122,7 @@ namespace ZaldaDor.Logic
         public void RequestCardInfo(Int64 targetUserID, bool needRoomInfo)
         {
             CDataArray data = new CDataArray();
-            data.Push((int)1011);
+            data.Push(1011);
             data.Push(targetUserID);
             data.Flush();
             if (needRoomInfo && targetUserID != IHelp.GetMainRole().GetUserId())
@@ -134,7 +134,7 @@ namespace ZaldaDor.Logic
         public void RequestCardRoomInfo(Int64 targetUserID)
         {
             CDataArray data = new CDataArray();
-            data.Push((int)957);
+            data.Push(957);
             data.Push(targetUserID);
             data.Flush();
         }
@@ -230,7 +230,7 @@ namespace ZaldaDor.Logic
             CDataArray changeNamePrarms = new CDataArray();
             // The request sends protocol 944, the new name and the card ID taken from
             // CustomParams.
-            changeNamePrarms.Push((int)944);//cs-sc协议编号
+            changeNamePrarms.Push(944);//cs-sc协议编号
             changeNamePrarms.Push(CChangeNameManager.GetInstance().NewName);
             changeNamePrarms.Push(data.GetInt(0, 0));
             changeNamePrarms.Flush();
