@@ -155,7 +155,7 @@ namespace ZaldaDor.Logic
                 CDataArray send_array = new CDataArray();
                 send_array.Push((int)NetCmdType.CMDTYPE_PROP_EQUIP);
                 send_array.Push(serverID);
-                send_array.Push((int)1);
+                send_array.Push(1);
                 send_array.Flush();
                 return true;
             }
@@ -169,7 +169,7 @@ namespace ZaldaDor.Logic
                 CDataArray send_array = new CDataArray();
                 send_array.Push((int)NetCmdType.CMDTYPE_PROP_EQUIP);
                 send_array.Push(_server_id_list[0]);
-                send_array.Push((int)1);
+                send_array.Push(1);
                 send_array.Flush();
                 return true;
             }
@@ -179,7 +179,7 @@ namespace ZaldaDor.Logic
                 CDataArray send_array = new CDataArray();
                 send_array.Push((int)NetCmdType.CMDTYPE_PROP_EQUIP);
                 send_array.Push(serverID);
-                send_array.Push((int)2);
+                send_array.Push(2);
                 send_array.Flush();
                 return true;
             }
@@ -194,7 +194,7 @@ namespace ZaldaDor.Logic
                 CDataArray send_array = new CDataArray();
                 send_array.Push((int)NetCmdType.CMDTYPE_PROP_EQUIP);
                 send_array.Push(_server_id_list[0]);
-                send_array.Push((int)2);
+                send_array.Push(2);
                 send_array.Flush();
                 return true;
             }
