@@ -360,7 +360,7 @@ namespace ZaldaDor.Logic
             CDataArray send_array = new CDataArray();
             send_array.Push((int)NetCmdType.CMDTYPE_COMPOSE_CLOTHES);
             send_array.Push(configID);
-            send_array.Push((int)1);
+            send_array.Push(1);
             send_array.Flush();
         }
 
