@@ -361,7 +361,7 @@ namespace ZaldaDor.Logic
                 }
             }
 
-            this.m_AnnounceClothInfo = string.Format(CTextHelp.GetInstance().GetText("announce_cloth_info", string.Empty), (object)strCloth);
+            this.m_AnnounceClothInfo = string.Format(CTextHelp.GetInstance().GetText("announce_cloth_info", string.Empty), strCloth);
         }
 
         public int AnnounceClothCount()
