@@ -624,7 +624,7 @@ namespace ZaldaDor.Logic
         {
             // Quality is clamped to the DEFAULT..SPECIAL range so that an out-of-range value still
             // produces an existing frame sprite name.
-            int qualityT = (int)Mathf.Clamp((int)quality, (int)ItemQuality.DEFAULT, (int)ItemQuality.SPECIAL);
+            int qualityT = Mathf.Clamp((int)quality, (int)ItemQuality.DEFAULT, (int)ItemQuality.SPECIAL);
             return "dengjikuang0" + qualityT;
         }
 
