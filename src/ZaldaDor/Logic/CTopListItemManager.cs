@@ -67,8 +67,8 @@ namespace ZaldaDor.Logic
             GameObject ObjParent = ObjZero.gameObject;
             UISprite uisprite = ObjParent.GetComponent<UISprite>();
             // The sprite scale comes from the atlas texture size times the sprite's UV share.
-            float x = (float)(uisprite.mainTexture.width);
-            float y = (float)(uisprite.mainTexture.height);
+            float x = uisprite.mainTexture.width;
+            float y = uisprite.mainTexture.height;
             int i = 0;
             for (; i < strNum.Length; i++)
             {
@@ -129,8 +129,8 @@ namespace ZaldaDor.Logic
             string strNum = nSocreShow.ToString();
             GameObject ObjParent = ObjZero.gameObject;
             UISprite uisprite = ObjParent.GetComponent<UISprite>();
-            float x = (float)(uisprite.mainTexture.width);
-            float y = (float)(uisprite.mainTexture.height);
+            float x = uisprite.mainTexture.width;
+            float y = uisprite.mainTexture.height;
             float fXLabor = 0f;
             for (int i = 0; i < strNum.Length; i++)
             {
