@@ -99,8 +99,8 @@ namespace ZaldaDor.Logic
         /// </summary>
         public void FreshAchItemList(CDataArray msg)
         {
-            int num = 0;
-            long userID = msg.GetLong(++num, 0L);
+            int index = 0;
+            long userID = msg.GetLong(++index, 0L);
             CAchItemList list = GetAchItemList(userID);
             if (null == list)
             {
@@ -111,7 +111,7 @@ namespace ZaldaDor.Logic
             {
                 list.Clear();
             }
-            int listCount = msg.GetInt(++num, 0);
+            int listCount = msg.GetInt(++index, 0);
 
             if (listCount <= 0)
             { 
@@ -121,10 +121,10 @@ namespace ZaldaDor.Logic
             for (int i = 0; i < listCount; i++)
             {
                 CAchItem item = new CAchItem();
-                item.AchID = msg.GetInt(++num, 0);
-                enumGroupType group = (enumGroupType)msg.GetInt(++num, 0);
-                item.isComp = (msg.GetInt(++num, 0) == 0) ? false : true;
-                item.IsGot = (msg.GetInt(++num, 0) == 0) ? false : true;
+                item.AchID = msg.GetInt(++index, 0);
+                enumGroupType group = (enumGroupType)msg.GetInt(++index, 0);
+                item.isComp = (msg.GetInt(++index, 0) == 0) ? false : true;
+                item.IsGot = (msg.GetInt(++index, 0) == 0) ? false : true;
                 list.AddItem(group, item);
                 
                 isChanged = true;
@@ -138,8 +138,8 @@ namespace ZaldaDor.Logic
         /// </summary>
         public void FreshAchDetailData(CDataArray msg)
         {
-            int num = 0;
-            int achID = msg.GetInt(++num, 0);
+            int index = 0;
+            int achID = msg.GetInt(++index, 0);
             CAchDetail item = null;
             if (!m_AchDetailList.TryGetValue(achID, out item))
             {
@@ -147,18 +147,18 @@ namespace ZaldaDor.Logic
                 m_AchDetailList.Add(achID, item);
             }
             item.achID = achID;
-            item.curStep = msg.GetInt(++num, 0);
-            item.totalStep = msg.GetInt(++num, 0);
-            item.isDraw = (msg.GetInt(++num, 0) == 0) ? false : true;
-            item.titleID = msg.GetInt(++num, 0);
+            item.curStep = msg.GetInt(++index, 0);
+            item.totalStep = msg.GetInt(++index, 0);
+            item.isDraw = (msg.GetInt(++index, 0) == 0) ? false : true;
+            item.titleID = msg.GetInt(++index, 0);
             
-            int awardCount = msg.GetInt(++num, 0);
+            int awardCount = msg.GetInt(++index, 0);
             item.awardList.Clear();
             for (int i = 0; i < awardCount; ++i)
             {
-                int types = msg.GetInt(++num, 0);
-                int arg1 = msg.GetInt(++num, 0);
-                int arg2 = msg.GetInt(++num, 0);
+                int types = msg.GetInt(++index, 0);
+                int arg1 = msg.GetInt(++index, 0);
+                int arg2 = msg.GetInt(++index, 0);
                 CAwardItem award = new CAwardItem(types, arg1, arg2);
                 item.awardList.Add(award);
             }
@@ -175,11 +175,11 @@ namespace ZaldaDor.Logic
             {
                 return;
             }
-            int num = 0;
-            int achID = msg.GetInt(++num, 0);
-            int nCond = msg.GetInt(++num, 0);
-            int nComp = msg.GetInt(++num, 0);
-            int nDraw = msg.GetInt(++num, 0);
+            int index = 0;
+            int achID = msg.GetInt(++index, 0);
+            int nCond = msg.GetInt(++index, 0);
+            int nComp = msg.GetInt(++index, 0);
+            int nDraw = msg.GetInt(++index, 0);
             CAchItem item = list.FindItemByID(achID);
             if (item != null)
             {
