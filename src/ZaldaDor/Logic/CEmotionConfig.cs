@@ -97,8 +97,7 @@ public class CEmotionConfig
         Dictionary<string, EmotionUnit>.Enumerator it = m_emotionConfig.GetEnumerator();
         while (it.MoveNext())
         {
-            KeyValuePair<string, EmotionUnit> temp = it.Current;
-            EmotionUnit item = temp.Value;
+            EmotionUnit item = it.Current.Value;
             if (item != null && (emotion_name.CompareTo(item.EmotionName) == 0) && this.IsEnable(item, memberLevel))
             {
                 return it.Current.Key;
@@ -113,8 +112,7 @@ public class CEmotionConfig
         Dictionary<string, EmotionUnit>.Enumerator it = m_emotionConfig.GetEnumerator();
         while (it.MoveNext())
         {
-            KeyValuePair<string, EmotionUnit> temp = it.Current;
-            EmotionUnit item = temp.Value;
+            EmotionUnit item = it.Current.Value;
             if (item != null && emotion_name.StartsWith(item.EmotionName) && this.IsEnable(item, memberLevel))
             {
                 emotion_TextLen = it.Current.Value.EmotionName.Length;
