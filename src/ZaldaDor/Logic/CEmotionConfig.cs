@@ -228,16 +228,16 @@ public class CEmotionConfig
                 return;
             for (int i = 0; i < rootList.Count; ++i)
             {
-                XmlElement temp = rootList.Item(i) as XmlElement;
-                string _index = CMiscHelp.GetXmlElemString(temp, "index");
-                string _name = CMiscHelp.GetXmlElemString(temp, "name");
+                XmlElement emotionElem = rootList.Item(i) as XmlElement;
+                string _index = CMiscHelp.GetXmlElemString(emotionElem, "index");
+                string _name = CMiscHelp.GetXmlElemString(emotionElem, "name");
                 // int.Parse throws on a missing or non-numeric level; the catch then stops the
                 // load, keeping the entries added so far.
-                int _emotionLevel = int.Parse(CMiscHelp.GetXmlElemString(temp, "emotionLevel"));
+                int _emotionLevel = int.Parse(CMiscHelp.GetXmlElemString(emotionElem, "emotionLevel"));
 
                 this.emotionUnit = new EmotionUnit();
                 this.emotionUnit.Init(_emotionLevel, _index, _name);
-                XmlNodeList animNodelist = temp.ChildNodes;
+                XmlNodeList animNodelist = emotionElem.ChildNodes;
                 if (null != animNodelist)
                 {
                     this.emotionUnit.ParseAnimList(animNodelist);
