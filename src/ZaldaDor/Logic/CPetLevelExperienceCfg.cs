@@ -71,13 +71,13 @@ namespace ZaldaDor.Logic
 						{
 							XmlElement ele = (XmlElement)root.ChildNodes[i];
 							int tempLevel = CMiscHelp.GetXmlElemInt(ele, "level", 0);
-							levelEffect temp = new levelEffect();
-							temp.needTotalExperience = CMiscHelp.GetXmlElemInt(ele, "needTotalExperience", 0); 
-							temp.needNextLevelExperience = CMiscHelp.GetXmlElemInt(ele, "needExperience", 0);
-							temp.effectExp = CMiscHelp.GetXmlElemInt(ele, "canEffectExp", 0);
-							temp.effectGold = CMiscHelp.GetXmlElemInt(ele, "canEffectGold", 0);
+							levelEffect levelData = new levelEffect();
+							levelData.needTotalExperience = CMiscHelp.GetXmlElemInt(ele, "needTotalExperience", 0); 
+							levelData.needNextLevelExperience = CMiscHelp.GetXmlElemInt(ele, "needExperience", 0);
+							levelData.effectExp = CMiscHelp.GetXmlElemInt(ele, "canEffectExp", 0);
+							levelData.effectGold = CMiscHelp.GetXmlElemInt(ele, "canEffectGold", 0);
 							// A repeated level overwrites the earlier row.
-							m_LevelData[tempLevel] = temp;
+							m_LevelData[tempLevel] = levelData;
 						}
 					}
 					return true;
