@@ -86,13 +86,13 @@ namespace ZaldaDor.Logic
                         List<MemberAwardUnit> singleVIPAwardList = new List<MemberAwardUnit>();
                         for (int j = 0; j < singleVIPAwardNode.Count; ++j)
                         {
-                            var temp = singleVIPAwardNode[j] as XmlElement;
+                            var awardElem = singleVIPAwardNode[j] as XmlElement;
                             MemberAwardUnit memberAwardUnit = new MemberAwardUnit();
                             //加载每一种vip对应的四种奖励
                             string configIDTag = "award" + (j + 1) + "ConfigID";
                             string configgCountTag = "award" + (j + 1) + "Count";
-                            memberAwardUnit.AwardConfigID = CMiscHelp.GetXmlElemInt(temp, configIDTag, -1);
-                            memberAwardUnit.AwardCount = CMiscHelp.GetXmlElemInt(temp, configgCountTag, -1);
+                            memberAwardUnit.AwardConfigID = CMiscHelp.GetXmlElemInt(awardElem, configIDTag, -1);
+                            memberAwardUnit.AwardCount = CMiscHelp.GetXmlElemInt(awardElem, configgCountTag, -1);
                             singleVIPAwardList.Add(memberAwardUnit);
                         }
                         // A duplicate MemberLevel throws and stops the load, which then returns
