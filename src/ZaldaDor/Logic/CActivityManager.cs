@@ -680,7 +680,7 @@ namespace ZaldaDor.Logic
 						{
                             // Activity 22 reports its state as a float accumulated value. All
                             // other activities report an int state.
-                            if (activity_id == 22)
+                            if (activity_id == (int)enumActivity.Activity_ComulRecharge)
                             {
                                 //cumulativeMonthCost
                                 float accumulateValue = msg.GetFloat(3, 0);
