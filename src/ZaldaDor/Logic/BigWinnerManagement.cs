@@ -1,5 +1,6 @@
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Level;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -61,7 +62,7 @@ namespace ZaldaDor.Logic
 
                 CDataArray msg = new CDataArray();
 
-                msg.Push(1598);
+                msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_FRUIT_GET_LUCKY_WINNER_LIST);
 
                 msg.Flush();
             }
