@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -74,7 +75,7 @@ namespace ZaldaDor.Logic
                 return;
             }
             CDataArray bw = new CDataArray();
-            bw.Push(945);
+            bw.Push((int)CustomClient.CustomClient_GET_ACHIEVEMENT);
             bw.Push(userID);
             bw.Flush();
         }
@@ -87,7 +88,7 @@ namespace ZaldaDor.Logic
                 return;
             }
             CDataArray bw = new CDataArray();
-            bw.Push(947);
+            bw.Push((int)CustomClient.CustomClient_GET_ACHIEVEMENT_DATA);
             bw.Push(achID);
             bw.Flush();
         }
