@@ -1,3 +1,5 @@
+using ZaldaDor.Net;
+
 namespace ZaldaDor.Logic
 {
     /// <summary>
@@ -103,7 +105,7 @@ namespace ZaldaDor.Logic
             if (item != null)
             {
                 CDataArray bw = new CDataArray();
-                bw.Push(946);
+                bw.Push((int)CustomClient.CustomClient_RECV_ACHIEVEMENT_AWARD);
                 bw.Push(item.AchID);
                 bw.Flush();
             }
