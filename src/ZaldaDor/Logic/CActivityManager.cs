@@ -6,6 +6,7 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Net;
 namespace ZaldaDor.Logic
 {
 	/// <summary>
@@ -334,7 +335,7 @@ namespace ZaldaDor.Logic
 			m_ActivityDataDictionary.Clear();
 			
 			CDataArray msg = new CDataArray();
-			msg.Push(935);
+			msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_GET_ACTIVITY_LIST);
 			msg.Flush();
 		}
 
@@ -540,7 +541,7 @@ namespace ZaldaDor.Logic
 		public void RequestActivityDetail(int activity_id)
 		{
 			CDataArray msg = new CDataArray();
-			msg.Push(936);
+			msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_GET_ACTIVITY_DATA);
 			msg.Push(activity_id);
 			msg.Flush();
 		}
@@ -549,7 +550,7 @@ namespace ZaldaDor.Logic
 		public void RequestActivityGiftInfo( int activityId,string giftKey )
 		{
 			CDataArray msg = new CDataArray();
-			msg.Push( 936 );
+			msg.Push( (int)CustomClient.CLIENT_CUSTOMMSG_GET_ACTIVITY_DATA );
 			msg.Push( activityId );
 			
 			msg.Push( giftKey );
@@ -582,7 +583,7 @@ namespace ZaldaDor.Logic
                 return;
 
             CDataArray msg = new CDataArray();
-            msg.Push(937);
+            msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD);
             msg.Push(CActivityManager.CurrentActivityID);
             msg.Flush();
 
@@ -602,7 +603,7 @@ namespace ZaldaDor.Logic
                 return;
 
             CDataArray msg = new CDataArray();
-            msg.Push(937);
+            msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD);
             msg.Push(CActivityManager.CurrentActivityID);
 
             msg.Push(extMsg);
@@ -622,7 +623,7 @@ namespace ZaldaDor.Logic
                 return;
 
             CDataArray msg = new CDataArray();
-            msg.Push(937);
+            msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD);
             msg.Push(CActivityManager.CurrentActivityID);
 
             msg.Push(extMsg);
@@ -642,7 +643,7 @@ namespace ZaldaDor.Logic
                 return;
 
             CDataArray msg = new CDataArray();
-            msg.Push(937);
+            msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD);
             msg.Push(CActivityManager.CurrentActivityID);
 
             msg.Push(extMsg);
