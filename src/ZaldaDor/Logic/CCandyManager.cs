@@ -1,5 +1,6 @@
 using ZaldaDor;
 using UnityEngine;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -37,7 +38,7 @@ namespace ZaldaDor.Logic
         public void GetCandy()
         {
             var Buffer = new CDataArray();
-            Buffer.Push(1515);
+            Buffer.Push((int)CustomClient.CustomClient_REQUEST_GET_CANDIES);
             Debug.Log("send request get candy");
             Buffer.Flush();
         }
