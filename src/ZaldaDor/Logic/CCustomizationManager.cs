@@ -1,4 +1,5 @@
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {    
@@ -55,7 +56,7 @@ namespace ZaldaDor.Logic
 
             CDataArray msg = new CDataArray();
 
-            msg.Push(965);                                                  //GetCustomizationList					
+            msg.Push((int)CustomClient.CustomClient_Request_Customization_Data);                                                  //GetCustomizationList					
             msg.Push(IHelp.GetMainRole().GetSex());
             msg.Push((int)type);
             msg.Push(0);                                                    //从第0页开始取
@@ -138,7 +139,7 @@ namespace ZaldaDor.Logic
 
             CDataArray msg = new CDataArray();
 
-            msg.Push(1220);			
+            msg.Push((int)CustomClient.CustomClient_Request_Customization_Buy);			
             msg.Push(ID);
             msg.Push((int)type);
 
@@ -184,7 +185,7 @@ namespace ZaldaDor.Logic
         {
             CDataArray msg = new CDataArray();
 
-            msg.Push(1221);
+            msg.Push((int)CustomClient.CustomClient_Request_Customization_Equip);
             // isEquipAlready flips the action: an item already equipped is sent as Unequip.
             msg.Push(isEquipAlready ? (int)enumCustomizationOption.Unequip : (int)enumCustomizationOption.Equip);
             msg.Push((int)type);
