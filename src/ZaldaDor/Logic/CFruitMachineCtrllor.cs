@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -211,7 +212,7 @@ namespace ZaldaDor.Logic
 
 					msg = new CDataArray();
 					// Message 1581 carries one flag: 1 means join, 0 means leave.
-					msg.Push( 1581 );
+					msg.Push( (int)CustomClient.CustomClient_FRUIT_SET_ENABLE );
 					msg.Push( 1 );
 					msg.Flush();
 
@@ -230,7 +231,7 @@ namespace ZaldaDor.Logic
 			GetFruitMachineState().Data = enumFruitMachineState.State_SendServerLeave;
 
 			msg = new CDataArray();
-			msg.Push( 1581 );
+			msg.Push( (int)CustomClient.CustomClient_FRUIT_SET_ENABLE );
 			msg.Push( 0 );
 			msg.Flush();
 
@@ -243,7 +244,7 @@ namespace ZaldaDor.Logic
 		public void CallServerForceOut()
 		{
 			CDataArray msg = new CDataArray();
-			msg.Push( 1583 );
+			msg.Push( (int)CustomClient.CustomClient_FRUIT_CLOSE_FORCE );
 			msg.Flush();
 		}
 
@@ -274,7 +275,7 @@ namespace ZaldaDor.Logic
 			GetFruitMachineState().Data = enumFruitMachineState.State_SendRun;
 
 			CDataArray msg = new CDataArray();
-			msg.Push( 1582 );
+			msg.Push( (int)CustomClient.CustomClient_FRUIT_LOTTERY_DRAW );
 			for( int i = 0; i < listVal.Count; i++ )
 			{
 				msg.Push( listVal[ i ] );
@@ -297,7 +298,7 @@ namespace ZaldaDor.Logic
 				case enumQueryState.enumQueryState_None:
 					m_eQueryState = enumQueryState.enumQueryState_Send;
 					CDataArray msg = new CDataArray();
-					msg.Push( 1580 );
+					msg.Push( (int)CustomClient.CustomClient_FRUIT_IS_OPEN );
 					msg.Flush();
 
 					break;
