@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ZaldaDor.Framework;
 using UnityEngine;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -153,7 +154,7 @@ namespace ZaldaDor.Logic
 
 			m_HistoryAll.Clear();
 			CDataArray data = new CDataArray();
-			data.Push( 1595 );
+			data.Push( (int)CustomClient.CUSTOMCLIENT_FRUIT_REQUEST_HISTORY_ALL );
 			data.Flush();
 		}
 
@@ -199,7 +200,7 @@ namespace ZaldaDor.Logic
 
 			m_HistorySelf.Clear();
 			CDataArray data = new CDataArray();
-			data.Push( 1596 );
+			data.Push( (int)CustomClient.CUSTOMCLIENT_FRUIT_REQUEST_HISTORY_SELF );
 			data.Flush();
 		}
 
