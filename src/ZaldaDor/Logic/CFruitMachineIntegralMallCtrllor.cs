@@ -1,6 +1,7 @@
 using System;
 using ZaldaDor.Framework;
 using ZaldaDor.Logic;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -41,7 +42,7 @@ namespace ZaldaDor.Logic
 		public void RequestFruitMachineShop()
 		{
 			CDataArray data = new CDataArray();
-			data.Push( 1590 );
+			data.Push( (int)CustomClient.CustomClient_FRUIT_GET_STORE_ITEMS );
 			data.Flush();
 		}
 
@@ -53,7 +54,7 @@ namespace ZaldaDor.Logic
 		public void RequestFruitMachineBuy( int id, string name = "", string phone = "", string email = "", string address = "" )
 		{
 			CDataArray data = new CDataArray();
-			data.Push( 1591 );
+			data.Push( (int)CustomClient.CustomClient_FRUIT_BUY_ITEM );
 			data.Push( id );
 
 			HandleInfo( name, data );
@@ -67,7 +68,7 @@ namespace ZaldaDor.Logic
 		public void RequestFMPopularityPrizeList()
 		{
 			CDataArray data = new CDataArray();
-			data.Push( 1599 );
+			data.Push( (int)CustomClient.CustomClient_FRUIT_GET_HOT_ITEM_LIST );
 			data.Flush();
 		}
 
