@@ -1,6 +1,7 @@
 using ZaldaDor;
 using UnityEngine;
 using System.Collections.Generic;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -357,7 +358,7 @@ namespace ZaldaDor.Logic
         {
             m_curState = enumLotteryState.enumLotteryState_WaitAwardList;
             var info = new CDataArray();
-            info.Push(1525);
+            info.Push((int)CustomClient.CustomClient_OPEN_LOTTERY_UI);
             info.Flush();
         }
 
@@ -465,14 +466,14 @@ namespace ZaldaDor.Logic
         public void RequestResetAwardState()
         {
             var info = new CDataArray();
-            info.Push(1527);
+            info.Push((int)CustomClient.CustomClient_RESET_AWARD_LIST);
             info.Flush();
         }
 
         public void RequestLotteryResult()
         {
             var info = new CDataArray();
-            info.Push(1526);
+            info.Push((int)CustomClient.CustomClient_BEGEN_LOTTERY);
             info.Flush();
         }
 
@@ -497,7 +498,7 @@ namespace ZaldaDor.Logic
         {
             var info = new CDataArray();
             if (null == info) return;
-            info.Push(1528);
+            info.Push((int)CustomClient.CustomClient_REQUSET_LOTTERY_AWARD_GET_INFO);
             info.Flush();
         }
         /// <summary>
