@@ -1,6 +1,7 @@
 using ZaldaDor;
 using UnityEngine;
 using System.Collections.Generic;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -370,7 +371,7 @@ namespace ZaldaDor.Logic
         public void RequestJackpotData(int type)
         {
             var info = new CDataArray();
-            info.Push(1613);
+            info.Push((int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_CONFIG);
             info.Push(type);
             info.Flush();
         }
@@ -381,7 +382,7 @@ namespace ZaldaDor.Logic
         public void RequestStartClottery(int num)
         {
             var info = new CDataArray();
-            info.Push(1614);
+            info.Push((int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO);
             info.Push((int)m_costType);
             info.Push(num);
             info.Flush();
@@ -390,7 +391,7 @@ namespace ZaldaDor.Logic
         public void ReceiveReward(int num)
         {
             var info = new CDataArray();
-            info.Push(1617);
+            info.Push((int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_EXTRAITEM_GET);
             info.Push((int)m_costType);
             info.Push(num);
             info.Flush();
@@ -399,7 +400,7 @@ namespace ZaldaDor.Logic
         public void RequestLotteryShopData()
         {
             var info = new CDataArray();
-            info.Push(1616);
+            info.Push((int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_STORE_OPEN);
             info.Flush();
         }
 
@@ -409,7 +410,7 @@ namespace ZaldaDor.Logic
         public void RequestExchange(int type, int configid)
         {
             var info = new CDataArray();
-            info.Push(1615);
+            info.Push((int)CustomClient.CLIENT_CUSTOMMSG_DUOBAO_STORE_BUY);
             info.Push(type);
             info.Push(configid);
             info.Push(1);
