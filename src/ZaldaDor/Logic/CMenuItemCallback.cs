@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -145,7 +146,7 @@ namespace ZaldaDor.Logic
             // Sends request 1000 followed by the target id. In the waiting room it is sent only if
             // the target is still in the scene.
             CDataArray dataUI = new CDataArray();
-            dataUI.Push(1000);
+            dataUI.Push((int)CustomClient.CustomClient_Add_Player_Focus);
             dataUI.Push(CMenuManager.GetInstance().userID);
             dataUI.Flush();
         }
@@ -162,7 +163,7 @@ namespace ZaldaDor.Logic
             // Request 1002 carries the current friend list type, converted for the server, and
             // then the target id. The delete-friend item reuses this handler.
             CDataArray dataUI = new CDataArray();
-            dataUI.Push(1002);
+            dataUI.Push((int)CustomClient.CustomClient_Delete_Friend);
             dataUI.Push(CFriendManager.ToServerType(CFriendManager.GetInstance().CurrentFriendType));
             dataUI.Push(CMenuManager.GetInstance().userID);
             dataUI.Flush();
@@ -185,7 +186,7 @@ namespace ZaldaDor.Logic
             }
 
             CDataArray dataMsg = new CDataArray();
-            dataMsg.Push(1091);
+            dataMsg.Push((int)CustomClient.CustomClient_KICKOUT_PLAYER);
             dataMsg.Push(CMenuManager.GetInstance().userID);
             dataMsg.Flush();
         }
@@ -306,7 +307,7 @@ namespace ZaldaDor.Logic
             {
                 CProfessManager.GetInstance().SetToUserId(CMenuManager.GetInstance().userID);
                 CDataArray dataMsg = new CDataArray();
-                dataMsg.Push(1506);
+                dataMsg.Push((int)CustomClient.CustomClient_REQUEST_PROFESS);
                 // The second field is 1, the probation stage, as the existing note marks it.
                 dataMsg.Push(1);                // 试探期
                 dataMsg.Push(CMenuManager.GetInstance().userID);
@@ -337,7 +338,7 @@ namespace ZaldaDor.Logic
             CDataArray dataMsg = new CDataArray();
             // Request 1090 with sub-code 7 and the target id. The handler checks only for a
             // non-zero id.
-            dataMsg.Push(1090);
+            dataMsg.Push((int)CustomClient.CustomClient_CHANGE_ROOM_INFO);
             dataMsg.Push(7);
             dataMsg.Push(CMenuManager.GetInstance().userID);
             dataMsg.Flush();
