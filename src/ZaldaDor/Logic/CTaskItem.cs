@@ -70,7 +70,7 @@ namespace ZaldaDor.Logic
             CDataArray packedData = new CDataArray();
             // The first value pushed is the message ID the server reads; selectId names the chosen
             // award.
-            packedData.Push(1020);
+            packedData.Push((int)CustomClient.CustomClient_QUERY_TASK_AWARD);
             packedData.Push(m_TaskID);
             packedData.Push(selectId);
             packedData.Flush();
