@@ -271,7 +271,7 @@ namespace ZaldaDor.Logic
         public void AcceptDailyAward(int awardLevel)
         {
             CDataArray packData = new CDataArray();
-            packData.Push(956);
+            packData.Push((int)CustomClient.CustomClient_GET_VITALITY_AWARD);
             packData.Push(awardLevel);
             packData.Flush();
             m_isWaitingResult = true;
@@ -281,7 +281,7 @@ namespace ZaldaDor.Logic
         public void RequestDailyAwardInfo()
         {
             CDataArray packData = new CDataArray();
-            packData.Push(955);
+            packData.Push((int)CustomClient.CustomClient_GET_VITALITY_DATA);
             packData.Flush();
             m_isWaitingResult = true;
 
