@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ZaldaDor.Framework.Level;
 using UnityEngine;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -87,7 +88,7 @@ namespace ZaldaDor.Logic
         {
             // Message 1210 takes no arguments; the reply is read by PushRewardsList.
             CDataArray request = new CDataArray();
-            request.Push(1210);
+            request.Push((int)CustomClient.CustomClient_Get_Reward_List_From_Server);
             request.Flush();
         }
         /*!
