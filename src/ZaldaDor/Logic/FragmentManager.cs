@@ -3,6 +3,7 @@ using UnityEngine;
 using ZaldaDor.Framework.Misc;
 using ZaldaDor.Framework.Task;
 using System;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -733,7 +734,7 @@ namespace ZaldaDor.Logic
             }
 
             CDataArray message = new CDataArray();
-            message.Push(974);
+            message.Push((int)CustomClient.CustomClient_REQUEST_COMPOSE_MULTI_FORMULA);
 
             for (int i = 0; i < fragmentList.Count; ++i)
             {
@@ -767,7 +768,7 @@ namespace ZaldaDor.Logic
             }
 
             CDataArray message = new CDataArray();
-            message.Push(975);
+            message.Push((int)CustomClient.CustomClient_REQUEST_COMPOSE_FORMULA);
             message.Push(blueprintID);
             message.Flush();
             m_TaskController.AddTask(blueprintID);
@@ -820,7 +821,7 @@ namespace ZaldaDor.Logic
 
             CDataArray message = new CDataArray();
 
-            message.Push(977);
+            message.Push((int)CustomClient.CustomClient_REQUEST_COMPOSE);
             message.Push(blueprintID);
             message.Push(count);
 
@@ -839,7 +840,7 @@ namespace ZaldaDor.Logic
             }
 
             CDataArray message = new CDataArray();
-            message.Push(976);
+            message.Push((int)CustomClient.CustomClient_REQUEST_DECOMPOSE_FORMULA);
             message.Push(itemBarID);
             message.Flush();
             m_TaskController.AddTask(itemBarID);
@@ -852,7 +853,7 @@ namespace ZaldaDor.Logic
         public void RequestDecompose(int itemBarID)
         {
             CDataArray message = new CDataArray();
-            message.Push(978);
+            message.Push((int)CustomClient.CustomClient_REQUEST_DECOMPOSE);
             message.Push(itemBarID);
             message.Flush();
         }
