@@ -58,7 +58,7 @@ public class GiftPreviewManager : IMonoCtrllor {
     {
         CDataArray array = new CDataArray();
         // Protocol 896 followed by the package's config id.
-        array.Push(896);
+        array.Push((int)CustomClient.CLIENT_CUSTOMMSG_GET_GIFTBAG_ALLITEM);
         array.Push(giftConfigID);
         array.Flush();
     }
