@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Net;
 
 namespace ZaldaDor.Logic
 {
@@ -122,7 +123,7 @@ namespace ZaldaDor.Logic
         public void RequestCardInfo(Int64 targetUserID, bool needRoomInfo)
         {
             CDataArray data = new CDataArray();
-            data.Push(1011);
+            data.Push((int)CustomClient.CustomClient_Request_User_Card);
             data.Push(targetUserID);
             data.Flush();
             if (needRoomInfo && targetUserID != IHelp.GetMainRole().GetUserId())
@@ -134,7 +135,7 @@ namespace ZaldaDor.Logic
         public void RequestCardRoomInfo(Int64 targetUserID)
         {
             CDataArray data = new CDataArray();
-            data.Push(957);
+            data.Push((int)CustomClient.CustomClient_Request_User_Card_RoomInfo);
             data.Push(targetUserID);
             data.Flush();
         }
@@ -230,7 +231,7 @@ namespace ZaldaDor.Logic
             CDataArray changeNamePrarms = new CDataArray();
             // The request sends protocol 944, the new name and the card ID taken from
             // CustomParams.
-            changeNamePrarms.Push(944);//cs-sc协议编号
+            changeNamePrarms.Push((int)CustomClient.CustomClient_Change_Name);//cs-sc协议编号
             changeNamePrarms.Push(CChangeNameManager.GetInstance().NewName);
             changeNamePrarms.Push(data.GetInt(0, 0));
             changeNamePrarms.Flush();
