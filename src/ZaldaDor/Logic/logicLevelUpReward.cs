@@ -114,7 +114,7 @@ namespace ZaldaDor.Logic
         public void RequestAwardInfo()
         {
             CDataArray args = new CDataArray();
-            args.Push(1567);
+            args.Push((int)CustomClient.CustomClient_LeveLUp_Award_List);
             args.Flush();
         }
 
