@@ -390,7 +390,7 @@ namespace ZaldaDor.Logic
 			IActivityDetail detail = null;
 			// Header entry with id 1000. It must be first so that the Insert(1) calls for
 			// activities 2 and 14 have a slot to insert at.
-			detail = IActivityDetail.Create(1000, m_activity_detail_list.Count);
+			detail = IActivityDetail.Create((int)enumActivity.Activity_Member, m_activity_detail_list.Count);
 			if (detail != null)
 			{
 				detail.ActivityType = 0;//这个活动为活动界面头部的活动，放在第一类
