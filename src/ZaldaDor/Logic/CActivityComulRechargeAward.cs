@@ -62,11 +62,11 @@ namespace ZaldaDor.Logic
                     {
                         if (!string.IsNullOrEmpty(sitems[j]))
                         {
-                            var item = sitems[j].Split(';');
+                            var pair = sitems[j].Split(';');
                             // A pair without ';' or with a non-numeric part throws and aborts the
                             // whole parse.
-                            int id = System.Convert.ToInt32(item[0]);
-                            int num = System.Convert.ToInt32(item[1]);
+                            int id = System.Convert.ToInt32(pair[0]);
+                            int num = System.Convert.ToInt32(pair[1]);
                             ainfo.SetAwardItem(id, num, 999);
                         }
                     }
