@@ -47,19 +47,19 @@ namespace ZaldaDor.Logic
         /// <summary>
         /// Registers any newly cloned digit objects in the clone list.
         /// </summary>
-        public void AdjustNumberLocation(Transform ObjZero, long nSocreShow, string flag, ref float fXLabor)
+        public void AdjustNumberLocation(Transform ObjZero, long nSocreShow, string spritePrefix, ref float fXLabor)
         {
-            AdjustNumberLocation(ObjZero, nSocreShow, flag, ref fXLabor, true);
+            AdjustNumberLocation(ObjZero, nSocreShow, spritePrefix, ref fXLabor, true);
         }
         /// <summary>
         /// Lays out the digits of a score right to left from ObjZero, which holds the ones digit.
         /// Sibling sprites named "Number0", "Number1" and so on are reused or cloned, and fXLabor
         /// returns the next free x to the left.
         /// </summary>
-        public void AdjustNumberLocation(Transform ObjZero, long nSocreShow, string flag, ref float fXLabor, bool bAutoPush)
+        public void AdjustNumberLocation(Transform ObjZero, long nSocreShow, string spritePrefix, ref float fXLabor, bool bAutoPush)
         {
             // With no prefix the sprite names could not be built, so nothing is laid out.
-            if (ObjZero == null || flag == "")
+            if (ObjZero == null || spritePrefix == "")
             {
                 return;
             }
@@ -87,7 +87,7 @@ namespace ZaldaDor.Logic
                 string numKey = strNum.Substring(strNum.Length - i - 1, 1);
                 UISprite spriteTmp = sp.GetComponent<UISprite>();
                 spriteTmp.atlas = uisprite.atlas;
-                spriteTmp.spriteName = flag + numKey;
+                spriteTmp.spriteName = spritePrefix + numKey;
                 float xTmp = x * spriteTmp.innerUV.width;
                 sp.localScale = new Vector3(xTmp, y * spriteTmp.innerUV.height, 1f);
                 // Digit 0 keeps its own x; each later digit goes at fXLabor, then fXLabor moves
