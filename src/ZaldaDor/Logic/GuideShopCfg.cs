@@ -45,11 +45,11 @@ namespace ZaldaDor.Logic
 
             try
             {
-                XmlElement xe = ((XmlNode)rootNode).SelectSingleNode("Limit_Time_Goods") as XmlElement;
-                if ((XmlElement)null == xe)
+                XmlElement xe = rootNode.SelectSingleNode("Limit_Time_Goods") as XmlElement;
+                if (null == xe)
                     return false;
                 XmlNodeList xnl = xe.ChildNodes;
-                if ((XmlNodeList)null == xnl)
+                if (null == xnl)
                     return false;
                 //服装
                 for (int i = 0; i < xnl.Count; ++i)
@@ -66,11 +66,11 @@ namespace ZaldaDor.Logic
 
                 // If For_Sale_Goods is missing the method returns false, but the limited list
                 // filled above is kept.
-                XmlElement xeTemp = ((XmlNode)rootNode).SelectSingleNode("For_Sale_Goods") as XmlElement;
-                if ((XmlElement)null == xeTemp)
+                XmlElement xeTemp = rootNode.SelectSingleNode("For_Sale_Goods") as XmlElement;
+                if (null == xeTemp)
                     return false;
                 XmlNodeList xnlTemp = xeTemp.ChildNodes;
-                if ((XmlNodeList)null == xnlTemp)
+                if (null == xnlTemp)
                     return false;
                 //服装
                 for (int i = 0; i < xnlTemp.Count; ++i)
