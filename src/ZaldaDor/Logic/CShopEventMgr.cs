@@ -969,8 +969,7 @@ namespace ZaldaDor.Logic
 
         private static int GetPriority(ItemTag tag)
         {
-            ItemTag eTag = (ItemTag)tag;
-            switch (eTag)
+            switch (tag)
             {
                 case ItemTag.NEW:
                     return 0;
