@@ -28,7 +28,7 @@ namespace ZaldaDor.Logic
                 return false;
 
             m_awardInfo = new CAwardInfo<int>();
-            m_awardInfo.AwardState = (enumAwardState)((state == 1) ? (int)enumAwardState.EnableAccept : (int)enumAwardState.Accepted);
+            m_awardInfo.AwardState = (state == 1) ? enumAwardState.EnableAccept : enumAwardState.Accepted;
             for ( int i = 0; i < cnt; i++ )
             {
                 m_awardInfo.SetAwardItem(
