@@ -63,8 +63,8 @@ namespace ZaldaDor.Logic
             }
             else
             {
-                int type1 = configId / 10000;
-                switch (type1)
+                int configCategory = configId / 10000;
+                switch (configCategory)
                 {
                     case 0:
                     case 9:
