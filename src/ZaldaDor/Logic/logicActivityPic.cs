@@ -391,12 +391,12 @@ namespace ZaldaDor.Logic
                 // 0, or no list is requested.
                 if (0 < index)
                 {
-                    int index2 = url.LastIndexOf(".html");
-                    if (0 < index2)
+                    int htmlIndex = url.LastIndexOf(".html");
+                    if (0 < htmlIndex)
                     {
                         try
                         {
-                            string urlfname = url.Substring(index + g_prefix.Length, index2 - index - g_prefix.Length);
+                            string urlfname = url.Substring(index + g_prefix.Length, htmlIndex - index - g_prefix.Length);
                             string tmpWebGet = CNetServerConfig.GetInstance().GetConfigString("webServerGet", "");
 
                             tmpWebGet = tmpWebGet.Replace("photo", "activity");//修改了url
