@@ -46,8 +46,8 @@ namespace ZaldaDor.Logic
 
             // System.Timers fires on a thread-pool thread, so each tick is posted to the main
             // thread context captured in Deserial before SetTime runs.
-            t1 = new System.Timers.Timer(1000);
-            t1.Elapsed += (s, e) => { var ctx = m_mainContext; if (ctx != null) ctx.Post(_ => SetTime(s, e), null); else SetTime(s, e); };
+            m_secondTimer = new System.Timers.Timer(1000);
+            m_secondTimer.Elapsed += (s, e) => { var ctx = m_mainContext; if (ctx != null) ctx.Post(_ => SetTime(s, e), null); else SetTime(s, e); };
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace ZaldaDor.Logic
 
         private int m_LocalTimeAfterRequest;
 
-        private Timer t1;
+        private Timer m_secondTimer;
         private System.Threading.SynchronizationContext m_mainContext;
         /// <summary>
         /// Stops once the award is claimed or the countdown has passed -1; every 300 ticks (about 5
@@ -118,7 +118,7 @@ namespace ZaldaDor.Logic
             m_LocalTimeAfterRequest++;
             if (m_state == 1 || m_leftSecond < -1)
             {
-                t1.Stop();
+                m_secondTimer.Stop();
                 return;
             }
 
@@ -139,10 +139,10 @@ namespace ZaldaDor.Logic
             m_leftSecond = msg.GetLong(++index, 0);
             // Started on the first parse and left running on later parses; a stopped timer
             // restarts on the next parse.
-            if (!t1.Enabled)
+            if (!m_secondTimer.Enabled)
             {
                 m_mainContext = System.Threading.SynchronizationContext.Current;
-                t1.Start();
+                m_secondTimer.Start();
             }
             // The claimed flag is passed when state is 1, which the state field calls the claim
             // stage.
