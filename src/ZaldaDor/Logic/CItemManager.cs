@@ -157,10 +157,10 @@ namespace ZaldaDor.Logic
         {
             switch (category)
             {
-                case 2:
-                case 7:
-                case 13:
-                case 15:
+                case (int)ZaldaDor.Framework.Scene.enumModelCategory.CategoryHair:
+                case (int)ZaldaDor.Framework.Scene.enumModelCategory.CategoryCoat:
+                case (int)ZaldaDor.Framework.Scene.enumModelCategory.CategoryUnderwear:
+                case (int)ZaldaDor.Framework.Scene.enumModelCategory.CategoryShoes:
                     return false;
             }
             return true;
