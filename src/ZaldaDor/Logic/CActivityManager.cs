@@ -6,6 +6,7 @@ using UnityEngine;
 using ZaldaDor;
 using ZaldaDor.Framework;
 using ZaldaDor.Framework.Misc;
+using ZaldaDor.Net;
 namespace ZaldaDor.Logic
 {
 	/// <summary>
@@ -334,7 +335,7 @@ namespace ZaldaDor.Logic
 			m_ActivityDataDictionary.Clear();
 			
 			CDataArray msg = new CDataArray();
-			msg.Push(935);
+			msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_GET_ACTIVITY_LIST);
 			msg.Flush();
 		}
 
@@ -361,7 +362,7 @@ namespace ZaldaDor.Logic
                 }
             }
 
-            this.m_AnnounceClothInfo = string.Format(CTextHelp.GetInstance().GetText("announce_cloth_info", string.Empty), (object)strCloth);
+            this.m_AnnounceClothInfo = string.Format(CTextHelp.GetInstance().GetText("announce_cloth_info", string.Empty), strCloth);
         }
 
         public int AnnounceClothCount()
@@ -389,7 +390,7 @@ namespace ZaldaDor.Logic
 			IActivityDetail detail = null;
 			// Header entry with id 1000. It must be first so that the Insert(1) calls for
 			// activities 2 and 14 have a slot to insert at.
-			detail = IActivityDetail.Create(1000, m_activity_detail_list.Count);
+			detail = IActivityDetail.Create((int)enumActivity.Activity_Member, m_activity_detail_list.Count);
 			if (detail != null)
 			{
 				detail.ActivityType = 0;//这个活动为活动界面头部的活动，放在第一类
@@ -540,7 +541,7 @@ namespace ZaldaDor.Logic
 		public void RequestActivityDetail(int activity_id)
 		{
 			CDataArray msg = new CDataArray();
-			msg.Push(936);
+			msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_GET_ACTIVITY_DATA);
 			msg.Push(activity_id);
 			msg.Flush();
 		}
@@ -549,7 +550,7 @@ namespace ZaldaDor.Logic
 		public void RequestActivityGiftInfo( int activityId,string giftKey )
 		{
 			CDataArray msg = new CDataArray();
-			msg.Push( 936 );
+			msg.Push( (int)CustomClient.CLIENT_CUSTOMMSG_GET_ACTIVITY_DATA );
 			msg.Push( activityId );
 			
 			msg.Push( giftKey );
@@ -582,7 +583,7 @@ namespace ZaldaDor.Logic
                 return;
 
             CDataArray msg = new CDataArray();
-            msg.Push(937);
+            msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD);
             msg.Push(CActivityManager.CurrentActivityID);
             msg.Flush();
 
@@ -602,7 +603,7 @@ namespace ZaldaDor.Logic
                 return;
 
             CDataArray msg = new CDataArray();
-            msg.Push(937);
+            msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD);
             msg.Push(CActivityManager.CurrentActivityID);
 
             msg.Push(extMsg);
@@ -622,7 +623,7 @@ namespace ZaldaDor.Logic
                 return;
 
             CDataArray msg = new CDataArray();
-            msg.Push(937);
+            msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD);
             msg.Push(CActivityManager.CurrentActivityID);
 
             msg.Push(extMsg);
@@ -642,7 +643,7 @@ namespace ZaldaDor.Logic
                 return;
 
             CDataArray msg = new CDataArray();
-            msg.Push(937);
+            msg.Push((int)CustomClient.CLIENT_CUSTOMMSG_RECEIVE_ACTIVITY_AWARD);
             msg.Push(CActivityManager.CurrentActivityID);
 
             msg.Push(extMsg);
@@ -680,7 +681,7 @@ namespace ZaldaDor.Logic
 						{
                             // Activity 22 reports its state as a float accumulated value. All
                             // other activities report an int state.
-                            if (activity_id == 22)
+                            if (activity_id == (int)enumActivity.Activity_ComulRecharge)
                             {
                                 //cumulativeMonthCost
                                 float accumulateValue = msg.GetFloat(3, 0);
@@ -715,8 +716,7 @@ namespace ZaldaDor.Logic
 		{
             IActivityDetail detail = GetActivityDetail(activityID);
             // Throws if the activity is unknown, because detail is not checked for null.
-            string str = detail.ActivityDescription;
-			return str;
+			return detail.ActivityDescription;
 		}
 		
 		//获取活动时间范围，没有配置时间格式则返回空串

@@ -56,7 +56,7 @@ namespace ZaldaDor.Logic
             this.m_uiActiveItem = -1;
             // Must stay at least as large as the highest enumShopClothingType value used as a
             // group index; GetGroup returns null for anything outside the array.
-            this.m_listItemGroup = new CItemManager.CItemGroup[17];
+            this.m_listItemGroup = new CItemManager.CItemGroup[(int)enumShopClothingType.Equip_Max];
             this.m_DicActiveModel = new System.Collections.Generic.Dictionary<int, CItemData>();
             for (int i = 0; i < this.m_listItemGroup.Length; i++)
             {
@@ -112,8 +112,7 @@ namespace ZaldaDor.Logic
         /// </summary>
         public static enumShopClothingType SubCategoryToEquipType(int category)
         {
-            ZaldaDor.Framework.Scene.enumModelCategory enumModelCategory = (ZaldaDor.Framework.Scene.enumModelCategory)category;
-            switch (enumModelCategory)
+            switch ((ZaldaDor.Framework.Scene.enumModelCategory)category)
             {
                 case ZaldaDor.Framework.Scene.enumModelCategory.CategoryHair:
                     return enumShopClothingType.EquipHair;
@@ -146,10 +145,10 @@ namespace ZaldaDor.Logic
         public int GetPartIDByClothConfigID(int configID)
         {
             int modelSex = 0;
-            int result = 0;
+            int subCategory = 0;
             int subModelIndex = 0;
-            CItemManager.GetSubModelInfo(configID, ref modelSex, ref result, ref subModelIndex);
-            return result;
+            CItemManager.GetSubModelInfo(configID, ref modelSex, ref subCategory, ref subModelIndex);
+            return subCategory;
         }
         /// <summary>
         /// Returns true for every category except 2, 7, 13 and 15, including out-of-range values.
@@ -158,10 +157,10 @@ namespace ZaldaDor.Logic
         {
             switch (category)
             {
-                case 2:
-                case 7:
-                case 13:
-                case 15:
+                case (int)ZaldaDor.Framework.Scene.enumModelCategory.CategoryHair:
+                case (int)ZaldaDor.Framework.Scene.enumModelCategory.CategoryCoat:
+                case (int)ZaldaDor.Framework.Scene.enumModelCategory.CategoryUnderwear:
+                case (int)ZaldaDor.Framework.Scene.enumModelCategory.CategoryShoes:
                     return false;
             }
             return true;
@@ -195,15 +194,15 @@ namespace ZaldaDor.Logic
             int rthEquipped = (rth.equipState != 1) ? 0 : 1;
             int lthQuality = (int)lth.quality;
             int rthQuality = (int)rth.quality;
-            int fashionStarValue = lth.fashionStarValue;
-            int fashionStarValue2 = rth.fashionStarValue;
-            int configID = lth.configID;
-            int configID2 = rth.configID;
-            int validation = lth.validation;
-            int validation2 = rth.validation;
+            int lthFashionStarValue = lth.fashionStarValue;
+            int rthFashionStarValue = rth.fashionStarValue;
+            int lthConfigID = lth.configID;
+            int rthConfigID = rth.configID;
+            int lthValidation = lth.validation;
+            int rthValidation = rth.validation;
             // equipState is compared only against 1, so any other state sorts the same as
             // unequipped.
-            return CSortTemplete.SortFunctor5<int>(new SortKeyInfo<int>(lthEquipped, rthEquipped, false), new SortKeyInfo<int>(lthQuality, rthQuality, false), new SortKeyInfo<int>(fashionStarValue, fashionStarValue2, false), new SortKeyInfo<int>(configID, configID2, false), new SortKeyInfo<int>(validation, validation2, true));
+            return CSortTemplete.SortFunctor5<int>(new SortKeyInfo<int>(lthEquipped, rthEquipped, false), new SortKeyInfo<int>(lthQuality, rthQuality, false), new SortKeyInfo<int>(lthFashionStarValue, rthFashionStarValue, false), new SortKeyInfo<int>(lthConfigID, rthConfigID, false), new SortKeyInfo<int>(lthValidation, rthValidation, true));
         }
         /// <summary>
         /// Always returns true. Adding an item whose serverID is already in a group merges its
@@ -220,7 +219,7 @@ namespace ZaldaDor.Logic
             // read the equipState field.
             bool isEquipped = itemValue.property.GetInt("EquipState", 0) != 0;
             // Equip types above 10 go into group 10, all others into group 0.
-            CItemManager.CItemGroup group = this.GetGroup(((int)equipType > 10) ? 10 : 0);
+            CItemManager.CItemGroup group = this.GetGroup((equipType > enumShopClothingType.EquipOrnament) ? (int)enumShopClothingType.EquipOrnament : (int)enumShopClothingType.EquipAll);
             if (isEquipped)
             {
                 // A newly equipped item replaces whatever was recorded for that sub-category
@@ -250,7 +249,7 @@ namespace ZaldaDor.Logic
                         result = true;
                         // The worn-slot check runs for groups 0 and 10, which together hold every
                         // item.
-                        if (i == 0 || i == 10)
+                        if (i == (int)enumShopClothingType.EquipAll || i == (int)enumShopClothingType.EquipOrnament)
                         {
                             int modelSex = 0;
                             int subCategory = 0;
@@ -291,7 +290,7 @@ namespace ZaldaDor.Logic
                     if (nItemServerID == group.listDatas[j].serverID)
                     {
                         // A match in group 0 or group 10 is used to update the worn slot.
-                        if (i == 0 || i == 10)
+                        if (i == (int)enumShopClothingType.EquipAll || i == (int)enumShopClothingType.EquipOrnament)
                         {
                             mainItem = group.listDatas[j];
                         }
@@ -392,7 +391,7 @@ namespace ZaldaDor.Logic
         public CItemData GetItemByServerId(int serverId)
         {
             CItemManager.CItemGroup group;
-            group = this.GetGroup(0);
+            group = this.GetGroup((int)enumShopClothingType.EquipAll);
             if (group != null)
             {
                 int count = group.listDatas.Count;
@@ -404,13 +403,13 @@ namespace ZaldaDor.Logic
                     }
                 }
             }
-            group = this.GetGroup(10);
+            group = this.GetGroup((int)enumShopClothingType.EquipOrnament);
             if (group == null)
             {
                 return null;
             }
-            int count2 = group.listDatas.Count;
-            for (int j = 0; j < count2; j++)
+            int ornamentCount = group.listDatas.Count;
+            for (int j = 0; j < ornamentCount; j++)
             {
                 if (group.listDatas[j].serverID == serverId)
                 {
@@ -464,8 +463,8 @@ namespace ZaldaDor.Logic
             {
                 return null;
             }
-            int count2 = items.Count;
-            for (int j = 0; j < count2; j++)
+            int ornamentCount = items.Count;
+            for (int j = 0; j < ornamentCount; j++)
             {
                 if (items[j].configID == configID)
                 {
@@ -494,8 +493,8 @@ namespace ZaldaDor.Logic
             {
                 return null;
             }
-            int count2 = items.Count;
-            for (int j = 0; j < count2; j++)
+            int ornamentCount = items.Count;
+            for (int j = 0; j < ornamentCount; j++)
             {
                 if (items[j].configID == configID && items[j].equipState == 1)
                 {
