@@ -298,7 +298,7 @@ namespace ZaldaDor.Framework.Resource
                             // over the path lookup, while a record of any other type leaves the
                             // first registered guid in place. Every record still gets its own
                             // entry in m_resMap.
-                            if ( 101 == iType )
+                            if ( (int)enumResType.enumResType_uiPrefab == iType )
                             {
                                 this.m_mapPathToGUID[basePath] = guid;
                             }
