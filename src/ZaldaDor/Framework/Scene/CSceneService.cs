@@ -132,8 +132,8 @@ namespace ZaldaDor.Framework.Scene
         /// </summary>
         public int GetRoleNum()
         {
-            int num = (this.m_MainRole != null) ? 1 : 0;
-            return (this.m_SceneObjArrayRole.Count + num);
+            int mainRoleCount = (this.m_MainRole != null) ? 1 : 0;
+            return (this.m_SceneObjArrayRole.Count + mainRoleCount);
         }
 
         /// <summary>
@@ -142,18 +142,18 @@ namespace ZaldaDor.Framework.Scene
         /// </summary>
         public ISceneBaseObj GetRoleObj(int nIndex)
         {
-            int num = nIndex;
+            int listIndex = nIndex;
             if (this.m_MainRole != null)
             {
                 if (nIndex == 0)
                 {
                     return this.m_MainRole;
                 }
-                num = nIndex - 1;
+                listIndex = nIndex - 1;
             }
-            if ((0 <= num) && (this.m_SceneObjArrayRole.Count > num))
+            if ((0 <= listIndex) && (this.m_SceneObjArrayRole.Count > listIndex))
             {
-                ISceneBaseObj roleObj = this.m_SceneObjArrayRole[num];
+                ISceneBaseObj roleObj = this.m_SceneObjArrayRole[listIndex];
                 return roleObj;
             }
             return null;
@@ -161,36 +161,36 @@ namespace ZaldaDor.Framework.Scene
 
         public int GetRoleReadyNum()
         {
-            int num = 0;
+            int readyCount = 0;
             if ((this.m_MainRole != null) && this.m_MainRole.IsReady())
             {
-                num++;
+                readyCount++;
             }
             for (int i = 0; i < this.m_SceneObjArrayRole.Count; i++)
             {
                 if ((this.m_SceneObjArrayRole[i] != null) && this.m_SceneObjArrayRole[i].IsReady())
                 {
-                    num++;
+                    readyCount++;
                 }
             }
-            return num;
+            return readyCount;
         }
 
         public int GetRoleValidNum()
         {
-            int num = 0;
+            int validCount = 0;
             if ((this.m_MainRole != null) && this.m_MainRole.IsValid())
             {
-                num++;
+                validCount++;
             }
             for (int i = 0; i < this.m_SceneObjArrayRole.Count; i++)
             {
                 if ((this.m_SceneObjArrayRole[i] != null) && this.m_SceneObjArrayRole[i].IsValid())
                 {
-                    num++;
+                    validCount++;
                 }
             }
-            return num;
+            return validCount;
         }
 
         public CProperty GetSceneNetProperty()
@@ -722,10 +722,10 @@ namespace ZaldaDor.Framework.Scene
             }
             for (int i = 0; i < this.m_SceneObjArrayRole.Count; i++)
             {
-                ISceneBaseObj obj2 = this.m_SceneObjArrayRole[i];
-                if (obj2 != null)
+                ISceneBaseObj roleObj = this.m_SceneObjArrayRole[i];
+                if (roleObj != null)
                 {
-                    obj2.OnReady();
+                    roleObj.OnReady();
                 }
             }
             if (this.m_MainRole != null)
@@ -766,12 +766,12 @@ namespace ZaldaDor.Framework.Scene
 
         private ISceneBaseObj FindSceneOtherObj(string strName)
         {
-            int num = this.FindRoleObjIndex(strName);
-            if (-1 == num)
+            int index = this.FindRoleObjIndex(strName);
+            if (-1 == index)
             {
                 return null;
             }
-            return this.m_SceneObjArrayRole[num];
+            return this.m_SceneObjArrayRole[index];
         }
 
         private CScenePropModel FindPropItemByName(string strName)
@@ -832,9 +832,9 @@ namespace ZaldaDor.Framework.Scene
             }
             if (null != GameObject.Find(strName))
             {
-                ISceneBaseObj obj2 = new ISceneBaseObj();
-                obj2.AttacheSceneObj(strName);
-                this.m_SceneObjArrayRole.Add(obj2);
+                ISceneBaseObj newObj = new ISceneBaseObj();
+                newObj.AttacheSceneObj(strName);
+                this.m_SceneObjArrayRole.Add(newObj);
                 return (this.m_SceneObjArrayRole.Count - 1);
             }
             return -1;
