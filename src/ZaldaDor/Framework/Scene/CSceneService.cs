@@ -153,8 +153,7 @@ namespace ZaldaDor.Framework.Scene
             }
             if ((0 <= listIndex) && (this.m_SceneObjArrayRole.Count > listIndex))
             {
-                ISceneBaseObj roleObj = this.m_SceneObjArrayRole[listIndex];
-                return roleObj;
+                return this.m_SceneObjArrayRole[listIndex];
             }
             return null;
         }
