@@ -338,7 +338,7 @@ namespace ZaldaDor.Framework.Scene
         /// </summary>
         public ISceneBaseObj GetSceneBaseObj(long userID)
         {
-            if ((this.m_MainRole != null) && (((long)userID) == this.m_MainRole.GetUserId()))
+            if ((this.m_MainRole != null) && (userID == this.m_MainRole.GetUserId()))
             {
                 return this.m_MainRole;
             }
@@ -502,7 +502,7 @@ namespace ZaldaDor.Framework.Scene
         /// </summary>
         public ISceneRole FindRoleByUserID(long userID)
         {
-            if ((this.m_MainRole != null) && (((long)userID) == this.m_MainRole.GetUserId()))
+            if ((this.m_MainRole != null) && (userID == this.m_MainRole.GetUserId()))
             {
                 return this.m_MainRole;
             }
@@ -512,7 +512,7 @@ namespace ZaldaDor.Framework.Scene
                 if (enumSceneObjType.SCENE_OBJ_ROLE == EntityObj.GetObjType())
                 {
                     ISceneRole role = (ISceneRole)EntityObj;
-                    if (((long)userID) == role.GetUserId())
+                    if (userID == role.GetUserId())
                     {
                         return role;
                     }
