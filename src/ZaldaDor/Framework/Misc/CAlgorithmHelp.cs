@@ -41,7 +41,7 @@ namespace ZaldaDor.Framework.Misc
             {
                 // Any code unit above 127 fails, so surrogate pairs and all non-ASCII text return
                 // false; null or empty counts as passing.
-                if (127 < (int)strVal[i])
+                if (127 < strVal[i])
                 {
                     return false;
                 }
