@@ -69,8 +69,8 @@ namespace ZaldaDor
 		public override bool ToStream(ref BetterList<byte> buffer)
 		{
 			// The length is cast to short, so payloads over 32767 bytes give a wrong prefix.
-			byte[] array = BitConverter.GetBytes((short)(Data.Length));
-			foreach (byte i in array)
+			byte[] lengthBytes = BitConverter.GetBytes((short)(Data.Length));
+			foreach (byte i in lengthBytes)
 			{
 				buffer.Add(i);
 			}
