@@ -24,10 +24,10 @@ public class uiPageTips : IMonoBase
             return;
         }
         titleLabel.text = tipsData.title;
-        int num = tipsData.tipContent.Count;
+        int tipCount = tipsData.tipContent.Count;
         // One row per tip line; each row needs a child named "label".
-        mDMListView.SetCount(num);
-        for(int i = 0 ; i < num; i++)
+        mDMListView.SetCount(tipCount);
+        for(int i = 0 ; i < tipCount; i++)
         {
             mDMListView.GetChild(i).FindChild("label").GetComponent<UILabel>().text = tipsData.tipContent[i];
         }
