@@ -170,14 +170,14 @@ namespace ZaldaDor.Framework.XML
         /// </summary>
         public int GetAttributeInt(string key, int defaultVal)
         {
-            string text = GetAttribute(key);
-            if (string.IsNullOrEmpty(text))
+            string attrValue = GetAttribute(key);
+            if (string.IsNullOrEmpty(attrValue))
             {
                 return defaultVal;
             }
             try
             {
-                return Convert.ToInt32(text);
+                return Convert.ToInt32(attrValue);
             }
             catch
             {
@@ -187,14 +187,14 @@ namespace ZaldaDor.Framework.XML
 
         public long GetAttributeLong(string key, long defaultVal)
         {
-            string text = GetAttribute(key);
-            if (string.IsNullOrEmpty(text))
+            string attrValue = GetAttribute(key);
+            if (string.IsNullOrEmpty(attrValue))
             {
                 return defaultVal;
             }
             try
             {
-                return Convert.ToInt64(text);
+                return Convert.ToInt64(attrValue);
             }
             catch
             {
@@ -204,14 +204,14 @@ namespace ZaldaDor.Framework.XML
 
         public float GetAttributeFloat(string key, float defaultVal)
         {
-            string text = GetAttribute(key);
-            if (string.IsNullOrEmpty(text))
+            string attrValue = GetAttribute(key);
+            if (string.IsNullOrEmpty(attrValue))
             {
                 return defaultVal;
             }
             try
             {
-                return Convert.ToSingle(text, System.Globalization.CultureInfo.InvariantCulture);
+                return Convert.ToSingle(attrValue, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -221,14 +221,14 @@ namespace ZaldaDor.Framework.XML
 
         public double GetAttributeDouble(string key, double defaultVal)
         {
-            string text = GetAttribute(key);
-            if (string.IsNullOrEmpty(text))
+            string attrValue = GetAttribute(key);
+            if (string.IsNullOrEmpty(attrValue))
             {
                 return defaultVal;
             }
             try
             {
-                return Convert.ToDouble(text, System.Globalization.CultureInfo.InvariantCulture);
+                return Convert.ToDouble(attrValue, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -242,14 +242,14 @@ namespace ZaldaDor.Framework.XML
         /// </summary>
         public Vector3 GetAttributeVector3(string key, Vector3 defaultVal)
         {
-            string text = GetAttribute(key);
-            if (string.IsNullOrEmpty(text))
+            string attrValue = GetAttribute(key);
+            if (string.IsNullOrEmpty(attrValue))
             {
                 return defaultVal;
             }
             try
             {
-                string[] parts = text.Split(new char[] { ',' });
+                string[] parts = attrValue.Split(new char[] { ',' });
                 if (3 != parts.Length)
                 {
                     return defaultVal;
