@@ -144,13 +144,13 @@ namespace ZaldaDor.Framework.Scene
                 role.GetTransform().position = m_posTarget + pTansform.localPosition;
                 // The facing is flattened to the horizontal plane; if start and target coincide,
                 // Normalize returns zero.
-                Vector3 vector = m_posTarget - m_posBeginReal;
-                vector.y = 0.0f;
+                Vector3 facing = m_posTarget - m_posBeginReal;
+                facing.y = 0.0f;
                 try
                 {
                     // 兼容早期版本：不安全
-                    vector = Vector3.Normalize(vector);
-                    role.GetTransform().forward = vector;
+                    facing = Vector3.Normalize(facing);
+                    role.GetTransform().forward = facing;
                 }
                 catch
                 {
@@ -187,10 +187,10 @@ namespace ZaldaDor.Framework.Scene
                 // end branch.
                 m_timeTotal = distance * GetMoveSpeedInv();
 
-                Vector3 vector = m_posTarget - m_posBeginReal;
-                vector.y = 0.0f;
-                vector = Vector3.Normalize(vector);
-                sceneRole.GetTransform().forward = vector;
+                Vector3 facing = m_posTarget - m_posBeginReal;
+                facing.y = 0.0f;
+                facing = Vector3.Normalize(facing);
+                sceneRole.GetTransform().forward = facing;
 
                 sceneRole.AddRoleState(enumRoleState.enumWalkRole_Moving);
                 // 播放角色移动动画
