@@ -2563,17 +2563,17 @@ namespace ZaldaDor.Framework.Misc {
 			if( null == input )
 				return false;
 			
-			Vector2 vector2 = ParseVector2(configInfo);
-			if( vector2.x >= 0)
+			Vector2 limits = ParseVector2(configInfo);
+			if( limits.x >= 0)
 			{
                 // The config string's x value is the maximum character count and y is the label
                 // line width; a negative or missing value leaves that setting as it is.
-                input.maxChars = (int)vector2.x;
+                input.maxChars = (int)limits.x;
 			}
 			
-			if( null != input.label && vector2.y >= 0)
+			if( null != input.label && limits.y >= 0)
 			{
-				input.label.lineWidth = (int)vector2.y;
+				input.label.lineWidth = (int)limits.y;
 			}
 			
 			return true;
