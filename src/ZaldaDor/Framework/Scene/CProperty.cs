@@ -479,7 +479,7 @@ namespace ZaldaDor.Framework.Scene
             if (!CPropDictionary.FindIndex(propname, ref index)) return sDefault;
             if (CPropDictionary.GetType(index) != emUnitType.UNIT_TYPE_WORD) return sDefault;
             if (!m_DicPropData.ContainsKey(index)) return sDefault;
-            return (short)m_DicPropData[index].GetShort();
+            return m_DicPropData[index].GetShort();
         }
         public int GetInt(string propname, int nDefault = 0)
         {
