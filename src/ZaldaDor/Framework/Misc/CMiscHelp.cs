@@ -2541,7 +2541,7 @@ namespace ZaldaDor.Framework.Misc {
 			
 			while(nOffsetVal > 0)
 			{
-                realNumVal = (int)(realNumVal / 10);
+                realNumVal = realNumVal / 10;
 				-- nOffsetVal;
 			}
 			
