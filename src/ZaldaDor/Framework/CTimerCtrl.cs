@@ -33,7 +33,7 @@ namespace ZaldaDor.Framework
             ++m_iTimeTick;
             if (1.0F < m_fTimeLabor)
             {
-                m_fLastFps = (float)m_iTimeTick / m_fTimeLabor;
+                m_fLastFps = m_iTimeTick / m_fTimeLabor;
                 m_fTimeLabor = 0.0F;
                 m_iTimeTick = 0;
             }
