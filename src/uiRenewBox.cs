@@ -147,7 +147,7 @@ public class uiRenewBox : MonoBehaviour
                 m_uiGoodsIcon.transform.localEulerAngles = new Vector3(0.0f, 0.0f, fCurrTime);
                 // Sized to the wait texture's pixels. Once the real icon loads, the scale is
                 // restored from m_iconScale.
-                m_uiGoodsIcon.transform.localScale = new Vector3((float)waitTexture.width, (float)waitTexture.height, 1.0f);
+                m_uiGoodsIcon.transform.localScale = new Vector3(waitTexture.width, waitTexture.height, 1.0f);
 			}
 			return false;
 		}
