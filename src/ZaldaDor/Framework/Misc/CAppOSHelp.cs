@@ -48,8 +48,8 @@ namespace ZaldaDor.Framework.Misc
                 return m_fScaleCached;
             }
 
-            float nWidth = Mathf.Floor((float)(Screen.width) / 95.0f) * 0.1f;
-            float nHeight = Mathf.Floor((float)(Screen.height) / 63.0f) * 0.1f;
+            float nWidth = Mathf.Floor(Screen.width / 95.0f) * 0.1f;
+            float nHeight = Mathf.Floor(Screen.height / 63.0f) * 0.1f;
 
             m_fScaleCached = Mathf.Max(0.2f, Mathf.Min(nWidth, nHeight));
 
@@ -61,13 +61,13 @@ namespace ZaldaDor.Framework.Misc
         /// </summary>
         public static float GetRealScaleX()
         {
-            float nScaleX = ((float)(Screen.width)) / 960.0f;
+            float nScaleX = Screen.width / 960.0f;
             return nScaleX;
         }
 
         public static float GetRealScaleY()
         {
-            float nScaleY = ((float)(Screen.height)) / 640.0f;
+            float nScaleY = Screen.height / 640.0f;
             return nScaleY;
         }
 
