@@ -16,7 +16,7 @@ namespace ZaldaDor.Framework.Misc
             public const int LogLevel_Error = 2; //错误数据
         }
 
-        private static byte[] s_EndLine = new byte[] { (byte)(char)'\r', (byte)(char)'\n' };
+        private static byte[] s_EndLine = new byte[] { (byte)'\r', (byte)'\n' };
 
         private static int m_logLevel;
         /// <summary>
