@@ -61,14 +61,12 @@ namespace ZaldaDor.Framework.Misc
         /// </summary>
         public static float GetRealScaleX()
         {
-            float nScaleX = Screen.width / 960.0f;
-            return nScaleX;
+            return Screen.width / 960.0f;
         }
 
         public static float GetRealScaleY()
         {
-            float nScaleY = Screen.height / 640.0f;
-            return nScaleY;
+            return Screen.height / 640.0f;
         }
 
         /// <summary>
