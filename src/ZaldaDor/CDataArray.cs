@@ -485,7 +485,7 @@ namespace ZaldaDor
             {
                 // Each unit is one type byte followed by its payload; the type byte is consumed
                 // before the unit reads its own bytes.
-                int nTempType = (int)(bytesIn[ptPos++]);
+                int nTempType = bytesIn[ptPos++];
 
                 IDataUnit dataUnit = CreateUnitByType(nTempType);
                 if (null == dataUnit)
