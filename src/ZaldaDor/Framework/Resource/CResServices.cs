@@ -86,8 +86,7 @@ namespace ZaldaDor.Framework.Resource
         public CResDependenceItem CreateDepdenceItem(CGUID nAlias)
         {
             // Check
-            bool bRet = ZaldaDor.Framework.Resource.CResInfoService.GetInstance().Check(nAlias);
-            if (!bRet)
+            if (!ZaldaDor.Framework.Resource.CResInfoService.GetInstance().Check(nAlias))
             {
                 ZaldaDor.IHelp.GetLogManager().LogError("[Error]: CResDependenceService.GetDepdenceItem Unknow Alias" + nAlias.ToString());
                 return null;
@@ -114,8 +113,7 @@ namespace ZaldaDor.Framework.Resource
         public CResDependenceItem FindDepdenceItem(CGUID nAlias)
         {
             // Check
-            bool bRet = ZaldaDor.Framework.Resource.CResInfoService.GetInstance().Check(nAlias);
-            if ( !bRet )
+            if ( !ZaldaDor.Framework.Resource.CResInfoService.GetInstance().Check(nAlias) )
             {
                 return null;
             }
