@@ -100,8 +100,7 @@ public class uiSubItem : MonoBehaviour
         {
             return null;
         }
-        uiSubItem script = item.GetComponent<uiSubItem>();
-        return script;
+        return item.GetComponent<uiSubItem>();
     }
 
     /// <summary>
