@@ -138,38 +138,38 @@ public class uiAnimationTips : MonoBehaviour {
 			
 		case 2:
 				{
-					// gewei holds the tens digit and shiwei the ones digit. For 42, m_LevelNum10
-					// shows "4" at (-17.5, -14) and m_LevelNum1 shows "2" at (17.5, -14).
-					int gewei = levelNumber / 10;
-					int shiwei = levelNumber % 10;
+					// For 42, m_LevelNum10 shows the tens digit "4" at (-17.5, -14) and m_LevelNum1
+					// the ones digit "2" at (17.5, -14).
+					int tens = levelNumber / 10;
+					int ones = levelNumber % 10;
 					m_LevelNum1.gameObject.SetActive(true);
 					m_LevelNum10.gameObject.SetActive(true);
 					m_LevelNum100.gameObject.SetActive(false);
-					m_LevelNum1.spriteName = shiwei.ToString();
+					m_LevelNum1.spriteName = ones.ToString();
 					m_LevelNum1.transform.localPosition = Vector3.Lerp(m_LevelTip1, m_LevelTip10, 0.5f);
-					m_LevelNum10.spriteName = gewei.ToString();
+					m_LevelNum10.spriteName = tens.ToString();
 					m_LevelNum10.transform.localPosition = Vector3.Lerp(m_LevelTip10, m_LevelTip100, 0.5f);
 
 				}break;
 
 		case 3:
 				{
-					// For 123: bainwei = 1, gewei = 23 / 10 = 2, shiwei = 23 % 10 = 3.
-					int bainwei = levelNumber / 100;
-					int gewei = (levelNumber % 100) / 10;
-					int shiwei = (levelNumber % 100) % 10;
+					// For 123: hundreds = 1, tens = 23 / 10 = 2, ones = 23 % 10 = 3.
+					int hundreds = levelNumber / 100;
+					int tens = (levelNumber % 100) / 10;
+					int ones = (levelNumber % 100) % 10;
 
 					m_LevelNum1.gameObject.SetActive(true);
 					m_LevelNum10.gameObject.SetActive(true);
 					m_LevelNum100.gameObject.SetActive(true);
 
-					m_LevelNum1.spriteName = shiwei.ToString();
+					m_LevelNum1.spriteName = ones.ToString();
 					m_LevelNum1.transform.localPosition = m_LevelTip1;
 
-					m_LevelNum10.spriteName = gewei.ToString();
+					m_LevelNum10.spriteName = tens.ToString();
 					m_LevelNum10.transform.localPosition = m_LevelTip10;
 
-					m_LevelNum100.spriteName = bainwei.ToString();
+					m_LevelNum100.spriteName = hundreds.ToString();
 					m_LevelNum100.transform.localPosition = m_LevelTip100;
 				}break;
 
