@@ -245,7 +245,7 @@ public class DMCDScrollView : MonoBehaviour
         if (m_bClkingInside && !bHasTouch)
         {
             m_bClkingInside = bHasTouch;
-            float fMaxLength = (int)m_ScrollType == 0 ? m_MaxOffset.x : m_MaxOffset.y;
+            float fMaxLength = m_ScrollType == enumCDScrollType.enumCDScrollType_Horizontal ? m_MaxOffset.x : m_MaxOffset.y;
             if (30.0f <= Mathf.Abs(fMaxLength))
             {
                 MoveOneTick(0.0f < fMaxLength ? true : false);
