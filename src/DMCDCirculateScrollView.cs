@@ -313,7 +313,7 @@ public class DMCDCirculateScrollView : MonoBehaviour
             m_bClkingInside = bHasTouch;
             // Only the axis matching m_ScrollType decides the swipe. A peak drag of at least 30
             // units triggers one step; a positive offset moves lower.
-            float fMaxLength = (int)m_ScrollType == 0 ? m_MaxOffset.x : m_MaxOffset.y;
+            float fMaxLength = m_ScrollType == enumCDScrollType.enumCDScrollType_Horizontal ? m_MaxOffset.x : m_MaxOffset.y;
             if (30.0f <= Mathf.Abs(fMaxLength))
             {
                 MoveOneTick(0.0f < fMaxLength ? true : false);
