@@ -422,23 +422,23 @@ namespace ZaldaDor
         {
             IDataUnit dataReturn = null;
 
-            if (0 == unitType)
+            if ((int)DataTypes.DATA_BYTE == unitType)
             {
                 dataReturn = new CDataByte();
             }
-            else if (1 == unitType)
+            else if ((int)DataTypes.DATA_SHORT == unitType)
             {
                 dataReturn = new CDataShort();
             }
-            else if (2 == unitType)
+            else if ((int)DataTypes.DATA_INT == unitType)
             {
                 dataReturn = new CDataInt();
             }
-            else if (3 == unitType)
+            else if ((int)DataTypes.DATA_FLOAT == unitType)
             {
                 dataReturn = new CDataFloat();
             }
-            else if (5 == unitType)
+            else if ((int)DataTypes.DATA_WIDESTR == unitType)
             {
                 dataReturn = new CDataWideStr();
             }
@@ -450,7 +450,7 @@ namespace ZaldaDor
             {
                 dataReturn = new CDataDouble();
             }
-            else if (4 == unitType)
+            else if ((int)DataTypes.DATA_CSTRING == unitType)
             {
                 dataReturn = new CDataString();
             }
@@ -590,13 +590,13 @@ namespace ZaldaDor
         }
 
         // GetItem 操作
-        public byte GetByte(int nIndex, byte defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 0) { return defaultVal; } return ((CDataByte)m_dataList[nIndex]).Data; }
-        public short GetShort(int nIndex, short defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 1) { return defaultVal; } return ((CDataShort)m_dataList[nIndex]).Data; }
-        public int GetInt(int nIndex, int defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 2) { return defaultVal; } return ((CDataInt)m_dataList[nIndex]).Data; }
-        public float GetFloat(int nIndex, float defaultVal = 0f) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 3) { return defaultVal; } return ((CDataFloat)m_dataList[nIndex]).Data; }
+        public byte GetByte(int nIndex, byte defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)DataTypes.DATA_BYTE) { return defaultVal; } return ((CDataByte)m_dataList[nIndex]).Data; }
+        public short GetShort(int nIndex, short defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)DataTypes.DATA_SHORT) { return defaultVal; } return ((CDataShort)m_dataList[nIndex]).Data; }
+        public int GetInt(int nIndex, int defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)DataTypes.DATA_INT) { return defaultVal; } return ((CDataInt)m_dataList[nIndex]).Data; }
+        public float GetFloat(int nIndex, float defaultVal = 0f) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)DataTypes.DATA_FLOAT) { return defaultVal; } return ((CDataFloat)m_dataList[nIndex]).Data; }
         public long GetLong(int nIndex, long defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 6) { return defaultVal; } return ((CDataLong)m_dataList[nIndex]).Data; }
-        public byte[] GetString(int nIndex, byte[] defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 4) { return defaultVal; } return ((CDataString)m_dataList[nIndex]).Data; }
-        public string GetWideStr(int nIndex, string defaultVal = "") { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 5) { return defaultVal; } return ((CDataWideStr)m_dataList[nIndex]).Data; }
+        public byte[] GetString(int nIndex, byte[] defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)DataTypes.DATA_CSTRING) { return defaultVal; } return ((CDataString)m_dataList[nIndex]).Data; }
+        public string GetWideStr(int nIndex, string defaultVal = "") { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)DataTypes.DATA_WIDESTR) { return defaultVal; } return ((CDataWideStr)m_dataList[nIndex]).Data; }
         public double GetDouble(int nIndex, double dDefault) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 7) { return dDefault; } return ((CDataDouble)m_dataList[nIndex]).Data; }
         public Vector3 GetVector(int nIndex, Vector3 defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 8) { return defaultVal; } return ((CDataVector)m_dataList[nIndex]).Data; }
         public Quaternion GetQuaternion(int nIndex, Quaternion defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 9) { return defaultVal; } return ((CDataQuaternion)m_dataList[nIndex]).Data; }
@@ -923,11 +923,11 @@ namespace ZaldaDor
         }
 
         // GetItem 操作
-        public int GetInt(string key, int nDefault = 0) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 2) { return nDefault; } return ((CDataInt)var).Data; }
+        public int GetInt(string key, int nDefault = 0) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != (int)DataTypes.DATA_INT) { return nDefault; } return ((CDataInt)var).Data; }
         public long GetLong(string key, long lDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 6) { return lDefault; } return ((CDataLong)var).Data; }
         public double GetDouble(string key, double dDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 7) { return dDefault; } return ((CDataDouble)var).Data; }
-        public float GetFloat(string key, float fDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 3) { return fDefault; } return ((CDataFloat)var).Data; }
-        public string GetWideStr(string key, string strDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 5) { return strDefault; } return ((CDataWideStr)var).Data; }
+        public float GetFloat(string key, float fDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != (int)DataTypes.DATA_FLOAT) { return fDefault; } return ((CDataFloat)var).Data; }
+        public string GetWideStr(string key, string strDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != (int)DataTypes.DATA_WIDESTR) { return strDefault; } return ((CDataWideStr)var).Data; }
         public Vector3 GetVector(string key, Vector3 v3Default) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 8) { return v3Default; } return ((CDataVector)var).Data; }
         public Quaternion GetQuaternion(string key, Quaternion qtDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 9) { return qtDefault; } return ((CDataQuaternion)var).Data; }
 
