@@ -145,7 +145,7 @@ namespace ZaldaDor.Framework.Scene
         /// </summary>
         public bool SetByte(byte val)
         {
-            if (m_nType != 0) {
+            if (m_nType != (int)emUnitType.UNIT_TYPE_BYTE) {
                 UnityEngine.Debug.Log("SetByte type error!");
                 ZaldaDor.CRoot.GetInstance().GetLogService().LogFile("SetByte type error!");
                 return false;
@@ -156,7 +156,7 @@ namespace ZaldaDor.Framework.Scene
 
         public bool SetShort(short val)
         {
-            if (m_nType != 1) {
+            if (m_nType != (int)emUnitType.UNIT_TYPE_WORD) {
                 UnityEngine.Debug.Log("SetShort type error!");
                 ZaldaDor.CRoot.GetInstance().GetLogService().LogFile("SetShort type error!");
                 return false;
@@ -167,7 +167,7 @@ namespace ZaldaDor.Framework.Scene
 
         public bool SetInt(int val)
         {
-            if (m_nType != 2) {
+            if (m_nType != (int)emUnitType.UNIT_TYPE_DWORD) {
                 UnityEngine.Debug.Log("SetInt type error!");
                 ZaldaDor.CRoot.GetInstance().GetLogService().LogFile("SetInt type error!");
                 return false;
@@ -178,7 +178,7 @@ namespace ZaldaDor.Framework.Scene
 
         public bool SetFloat(float val)
         {
-            if (m_nType != 3) {
+            if (m_nType != (int)emUnitType.UNIT_TYPE_FLOAT) {
                 UnityEngine.Debug.Log("SetFloat type error!");
                 ZaldaDor.CRoot.GetInstance().GetLogService().LogFile("SetFloat type error!");
                 return false;
@@ -189,7 +189,7 @@ namespace ZaldaDor.Framework.Scene
 
         public bool SetLong(long val)
         {
-            if (m_nType != 6) {
+            if (m_nType != (int)emUnitType.UNIT_TYPE_LONG) {
                 ZaldaDor.CRoot.GetInstance().GetLogService().LogFile("SetLong type error!");
                 return false;
             }
@@ -199,7 +199,7 @@ namespace ZaldaDor.Framework.Scene
 
         public bool SetWideStr(string val)
         {
-            if (m_nType != 5) {
+            if (m_nType != (int)emUnitType.UNIT_TYPE_WIDESTR) {
                 UnityEngine.Debug.Log("SetWideStr type error!");
                 ZaldaDor.CRoot.GetInstance().GetLogService().LogFile("SetWideStr type error!");
                 return false;
@@ -216,7 +216,7 @@ namespace ZaldaDor.Framework.Scene
 
         public bool SetDouble(double val)
         {
-            if (m_nType != 7) {
+            if (m_nType != (int)emUnitType.UNIT_TYPE_DOUBLE) {
                 UnityEngine.Debug.Log("SetDouble type error!");
                 ZaldaDor.CRoot.GetInstance().GetLogService().LogFile("SetDouble type error!");
                 return false;
