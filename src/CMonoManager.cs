@@ -29,10 +29,10 @@ public static class CMonoManager
         // RemoveFrame then do nothing.
         switch (frame)
         {
-            case 1:
+            case EMonoFrame.F_UPDATE:
                 frameData = s_frameUpdate;
                 break;
-            case 2:
+            case EMonoFrame.F_LATE_UPDATE:
                 frameData = s_frameLateUpdate;
                 break;
             default:
