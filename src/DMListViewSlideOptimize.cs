@@ -45,14 +45,14 @@ public class DMListViewSlideOptimize : MonoBehaviour {
 		collider.isTrigger = true;
 		collider.center = m_ColliderCenter;
 		collider.size = m_ColliderSize;
-		UIButtonMessage message = m_Controller.AddComponent<UIButtonMessage>();
-		message.trigger = UIButtonMessage.Trigger.OnPress;
-		message.target = m_Controller.transform.parent.gameObject;
-		message.functionName = "_OnPressProc";
-		UIButtonMessage message2 = m_Controller.AddComponent<UIButtonMessage>();
-		message2.trigger = UIButtonMessage.Trigger.OnRelease;
-		message2.target = m_Controller.transform.parent.gameObject;
-		message2.functionName = "_OnReleaseProc";
+		UIButtonMessage pressMessage = m_Controller.AddComponent<UIButtonMessage>();
+		pressMessage.trigger = UIButtonMessage.Trigger.OnPress;
+		pressMessage.target = m_Controller.transform.parent.gameObject;
+		pressMessage.functionName = "_OnPressProc";
+		UIButtonMessage releaseMessage = m_Controller.AddComponent<UIButtonMessage>();
+		releaseMessage.trigger = UIButtonMessage.Trigger.OnRelease;
+		releaseMessage.target = m_Controller.transform.parent.gameObject;
+		releaseMessage.functionName = "_OnReleaseProc";
 	}
 	
 	// Update is called once per frame
