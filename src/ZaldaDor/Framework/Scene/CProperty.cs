@@ -108,11 +108,11 @@ namespace ZaldaDor.Framework.Scene
             // If the count read is zero or negative, the loop does not run and nothing changes.
             for (short i = 0; i < wCount; ++i)
             {
-                short nIndex2 = 0;
+                short propIndex = 0;
                 CPropData hashData = null;
 
-                Help.Pop(buffer, ref nIndex, ref nIndex2);
-                emUnitType theType = CPropDictionary.GetType(nIndex2);
+                Help.Pop(buffer, ref nIndex, ref propIndex);
+                emUnitType theType = CPropDictionary.GetType(propIndex);
                 // An index whose type has no case here produces no entry. Its value bytes are not
                 // consumed, so nIndex stays right after the index, and the next loop pass reads
                 // from that point. A double value is read as its 8-byte bit pattern.
@@ -190,7 +190,7 @@ namespace ZaldaDor.Framework.Scene
 
                 if (null != hashData)
                 {
-                    string key = GetKeyName(nIndex2);
+                    string key = GetKeyName(propIndex);
                     // Listeners run before the dictionary write, so from a before-callback the old
                     // value is still readable through the getters while newData shows what will
                     // replace it.
@@ -198,7 +198,7 @@ namespace ZaldaDor.Framework.Scene
                     // The indexer write replaces any earlier value under the same index. A
                     // duplicate index in one packet keeps the last value and fires the events once
                     // for each occurrence.
-                    m_DicPropData[nIndex2] = hashData;
+                    m_DicPropData[propIndex] = hashData;
                     _OnPropChangeEnd(key);
                 }
             }
