@@ -140,9 +140,9 @@ namespace ZaldaDor.Framework.Scene
         /// </summary>
         public int GetSubType(int modelID)
         {
-            int bitValue = ZaldaDor.Framework.Misc.CMiscHelp.GetBitValue(modelID, 4u, 0);
-            int bitValue2 = ZaldaDor.Framework.Misc.CMiscHelp.GetBitValue(modelID, 5u, 0);
-            return bitValue * 10 + bitValue2;
+            int fourthDigit = ZaldaDor.Framework.Misc.CMiscHelp.GetBitValue(modelID, 4u, 0);
+            int fifthDigit = ZaldaDor.Framework.Misc.CMiscHelp.GetBitValue(modelID, 5u, 0);
+            return fourthDigit * 10 + fifthDigit;
         }
 
         /// <summary>
