@@ -196,11 +196,11 @@ public class CMonoWWW : MonoBehaviour
 		{
 			byte[] bigImage = www.bytes;
 			string uploadFileSmall = url + "_s";
-			WWW www2 = new WWW("file://" + CIOVar.GetUserRootPath() + "/" + uploadFileSmall);
-			yield return www2;
-			if (www2.bytes != null)
+			WWW wwwSmall = new WWW("file://" + CIOVar.GetUserRootPath() + "/" + uploadFileSmall);
+			yield return wwwSmall;
+			if (wwwSmall.bytes != null)
 			{
-				byte[] smallImage = www2.bytes;
+				byte[] smallImage = wwwSmall.bytes;
 
 				string fileExpendName = CURLManager.GetInstance().GetPostTaskExpendName(url);
 
