@@ -213,24 +213,24 @@ public class CResourceWWW : MonoBehaviour
         }
         else
         {
-            AssetBundleCreateRequest ress = AssetBundle.CreateFromMemory(res);
-            yield return ress;
+            AssetBundleCreateRequest bundleRequest = AssetBundle.CreateFromMemory(res);
+            yield return bundleRequest;
 
-            if (ress.isDone && ress.assetBundle != null)
+            if (bundleRequest.isDone && bundleRequest.assetBundle != null)
             {
-                ress.assetBundle.LoadAllAssets();
-                UnityEngine.Object result = ress.assetBundle.mainAsset;
+                bundleRequest.assetBundle.LoadAllAssets();
+                UnityEngine.Object result = bundleRequest.assetBundle.mainAsset;
                 CPackageManager.GetInstance().OnTaskEnd(resName, result);
                 // Unload(false) frees the bundle but keeps the loaded assets, so the object handed
                 // to OnTaskEnd stays usable.
-                ress.assetBundle.Unload(false);
+                bundleRequest.assetBundle.Unload(false);
             }
             else
             {
                 CPackageManager.GetInstance().OnTaskEnd(resName, null);
             }
 
-            ress = null;
+            bundleRequest = null;
 
 
         }
