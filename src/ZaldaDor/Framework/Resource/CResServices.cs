@@ -418,7 +418,7 @@ namespace ZaldaDor.Framework.Resource
 
         protected override void OnAddRef()
         {
-            Debug.Log(this.m_guid.ToString()+"=> ".ToString()+this.GetRefVal().ToString());
+            Debug.Log(this.m_guid.ToString()+"=> "+this.GetRefVal().ToString());
             // Loads only on the 0 -> 1 transition. Later AddRefs just count.
             if ( 1 == this.GetRefVal() && CResInfoService.GetInstance().Check(this.m_guid) )
             {
@@ -427,7 +427,7 @@ namespace ZaldaDor.Framework.Resource
         }
         protected override void OnRelease()
         {
-            Debug.Log(this.m_guid.ToString() + "=> ".ToString() + this.GetRefVal().ToString());
+            Debug.Log(this.m_guid.ToString() + "=> " + this.GetRefVal().ToString());
             // Unloads only when the count reaches 0, pairing with the single Load in OnAddRef.
             if ( 0 == this.GetRefVal() && CResInfoService.GetInstance().Check(this.m_guid) )
             {
