@@ -400,7 +400,7 @@ namespace ZaldaDor
             {
                 // 200 is returned for an out-of-range index and must not be used as a real type
                 // code.
-                return 200;
+                return (int)emUnitType.UNIT_TYPE_MAX;
             }
             return ((IDataUnit)m_dataList[nIndex]).GetUnitType();
         }
