@@ -69,7 +69,7 @@ namespace ZaldaDor
             get { return _Value; }
             set { _Value = value; }
         }
-        public override int GetUnitType() { return 8; }
+        public override int GetUnitType() { return (int)emUnitType.UNIT_TYPE_VECTOR; }
         public override int GetBytesSize() { return sizeof(float) * 3; }
         public override bool FromStream(byte[] buffer, ref int nStartIndex)
         {
@@ -180,7 +180,7 @@ namespace ZaldaDor
             get { return _Value; }
             set { _Value = value; }
         }
-        public override int GetUnitType() { return 9; }
+        public override int GetUnitType() { return (int)emUnitType.UNIT_TYPE_QUATERNION; }
         public override int GetBytesSize() { return sizeof(float) * 4; }
         public override bool FromStream(byte[] buffer, ref int nStartIndex)
         {
@@ -263,7 +263,7 @@ namespace ZaldaDor
             Data = CMiscHelp.GetXmlElemLong(element, "value", 0);
         }
 
-        public override int GetUnitType() { return 6; }
+        public override int GetUnitType() { return (int)emUnitType.UNIT_TYPE_LONG; }
         public override int GetBytesSize() { return sizeof(long); }
         public override bool FromStream(byte[] buffer, ref int nStartIndex)
         {
@@ -332,7 +332,7 @@ namespace ZaldaDor
             Data = CMiscHelp.GetXmlElemDouble(element, "value", 0);
         }
 
-        public override int GetUnitType() { return 7; }
+        public override int GetUnitType() { return (int)emUnitType.UNIT_TYPE_DOUBLE; }
         public override int GetBytesSize() { return sizeof(double); }
         public override bool FromStream(byte[] buffer, ref int nStartIndex)
         {
@@ -442,11 +442,11 @@ namespace ZaldaDor
             {
                 dataReturn = new CDataWideStr();
             }
-            else if (6 == unitType)
+            else if ((int)emUnitType.UNIT_TYPE_LONG == unitType)
             {
                 dataReturn = new CDataLong();
             }
-            else if (7 == unitType)
+            else if ((int)emUnitType.UNIT_TYPE_DOUBLE == unitType)
             {
                 dataReturn = new CDataDouble();
             }
@@ -454,11 +454,11 @@ namespace ZaldaDor
             {
                 dataReturn = new CDataString();
             }
-            else if (8 == unitType)
+            else if ((int)emUnitType.UNIT_TYPE_VECTOR == unitType)
             {
                 dataReturn = new CDataVector();
             }
-            else if (9 == unitType)
+            else if ((int)emUnitType.UNIT_TYPE_QUATERNION == unitType)
             {
                 dataReturn = new CDataQuaternion();
             }
@@ -594,12 +594,12 @@ namespace ZaldaDor
         public short GetShort(int nIndex, short defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)DataTypes.DATA_SHORT) { return defaultVal; } return ((CDataShort)m_dataList[nIndex]).Data; }
         public int GetInt(int nIndex, int defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)DataTypes.DATA_INT) { return defaultVal; } return ((CDataInt)m_dataList[nIndex]).Data; }
         public float GetFloat(int nIndex, float defaultVal = 0f) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)DataTypes.DATA_FLOAT) { return defaultVal; } return ((CDataFloat)m_dataList[nIndex]).Data; }
-        public long GetLong(int nIndex, long defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 6) { return defaultVal; } return ((CDataLong)m_dataList[nIndex]).Data; }
+        public long GetLong(int nIndex, long defaultVal = 0) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)emUnitType.UNIT_TYPE_LONG) { return defaultVal; } return ((CDataLong)m_dataList[nIndex]).Data; }
         public byte[] GetString(int nIndex, byte[] defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)DataTypes.DATA_CSTRING) { return defaultVal; } return ((CDataString)m_dataList[nIndex]).Data; }
         public string GetWideStr(int nIndex, string defaultVal = "") { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)DataTypes.DATA_WIDESTR) { return defaultVal; } return ((CDataWideStr)m_dataList[nIndex]).Data; }
-        public double GetDouble(int nIndex, double dDefault) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 7) { return dDefault; } return ((CDataDouble)m_dataList[nIndex]).Data; }
-        public Vector3 GetVector(int nIndex, Vector3 defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 8) { return defaultVal; } return ((CDataVector)m_dataList[nIndex]).Data; }
-        public Quaternion GetQuaternion(int nIndex, Quaternion defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != 9) { return defaultVal; } return ((CDataQuaternion)m_dataList[nIndex]).Data; }
+        public double GetDouble(int nIndex, double dDefault) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)emUnitType.UNIT_TYPE_DOUBLE) { return dDefault; } return ((CDataDouble)m_dataList[nIndex]).Data; }
+        public Vector3 GetVector(int nIndex, Vector3 defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)emUnitType.UNIT_TYPE_VECTOR) { return defaultVal; } return ((CDataVector)m_dataList[nIndex]).Data; }
+        public Quaternion GetQuaternion(int nIndex, Quaternion defaultVal) { if (0 > nIndex || GetCount() <= nIndex || ((IDataUnit)m_dataList[nIndex]).GetUnitType() != (int)emUnitType.UNIT_TYPE_QUATERNION) { return defaultVal; } return ((CDataQuaternion)m_dataList[nIndex]).Data; }
 
         // 对象属性版本 Flush 操作
         public void Flush()
@@ -924,12 +924,12 @@ namespace ZaldaDor
 
         // GetItem 操作
         public int GetInt(string key, int nDefault = 0) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != (int)DataTypes.DATA_INT) { return nDefault; } return ((CDataInt)var).Data; }
-        public long GetLong(string key, long lDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 6) { return lDefault; } return ((CDataLong)var).Data; }
-        public double GetDouble(string key, double dDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 7) { return dDefault; } return ((CDataDouble)var).Data; }
+        public long GetLong(string key, long lDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != (int)emUnitType.UNIT_TYPE_LONG) { return lDefault; } return ((CDataLong)var).Data; }
+        public double GetDouble(string key, double dDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != (int)emUnitType.UNIT_TYPE_DOUBLE) { return dDefault; } return ((CDataDouble)var).Data; }
         public float GetFloat(string key, float fDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != (int)DataTypes.DATA_FLOAT) { return fDefault; } return ((CDataFloat)var).Data; }
         public string GetWideStr(string key, string strDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != (int)DataTypes.DATA_WIDESTR) { return strDefault; } return ((CDataWideStr)var).Data; }
-        public Vector3 GetVector(string key, Vector3 v3Default) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 8) { return v3Default; } return ((CDataVector)var).Data; }
-        public Quaternion GetQuaternion(string key, Quaternion qtDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != 9) { return qtDefault; } return ((CDataQuaternion)var).Data; }
+        public Vector3 GetVector(string key, Vector3 v3Default) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != (int)emUnitType.UNIT_TYPE_VECTOR) { return v3Default; } return ((CDataVector)var).Data; }
+        public Quaternion GetQuaternion(string key, Quaternion qtDefault) { IDataUnit var = GetItem(key); if (null == var || var.GetUnitType() != (int)emUnitType.UNIT_TYPE_QUATERNION) { return qtDefault; } return ((CDataQuaternion)var).Data; }
 
         private void BeforeChange(string key, IDataUnit newData)
         {
