@@ -71,7 +71,7 @@ public class ItemPageGroup : MonoBehaviour
     /// Maps a clicked button object back to its index; a click on an object not in the group
     /// changes nothing.
     /// </summary>
-    private void OnClickPage(GameObject gameObject)
+    private void OnClickPage(GameObject clickedBtn)
     {
         if (m_btnGroup == null)
         {
@@ -80,7 +80,7 @@ public class ItemPageGroup : MonoBehaviour
 
         for (int i = 0; i < m_btnGroup.Length; ++i)
         {
-            if (gameObject.Equals(m_btnGroup[i]))
+            if (clickedBtn.Equals(m_btnGroup[i]))
             { 
                 ChangeMainType(i);
             }
