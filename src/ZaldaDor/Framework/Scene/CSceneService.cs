@@ -63,8 +63,8 @@ namespace ZaldaDor.Framework.Scene
         /// </summary>
         public Transform GetScenePointTrans(int posIndex)
         {
-            Transform transform = (m_Scene != null) ? m_Scene.GetTransform() : null;
-            return ((null != transform) ? transform.Find("stagePos/pos" + posIndex.ToString()) : null);
+            Transform sceneTrans = (m_Scene != null) ? m_Scene.GetTransform() : null;
+            return ((null != sceneTrans) ? sceneTrans.Find("stagePos/pos" + posIndex.ToString()) : null);
         }
 
         public int GetSceneID()
