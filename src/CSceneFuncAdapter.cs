@@ -67,20 +67,20 @@ public static class CSceneFuncAdapter
         {
             return null;
         }
-        var obj = IHelp.GetSceneManager().FindGameObj(roleRoot.gameObject);
-        if (null == obj)
+        var sceneObj = IHelp.GetSceneManager().FindGameObj(roleRoot.gameObject);
+        if (null == sceneObj)
         {
             return null;
         }
         // Normal models return their own transform and ignore boneName.
-        if (enumSceneObjType.SCENE_OBJ_BASE == obj.GetObjType())
+        if (enumSceneObjType.SCENE_OBJ_BASE == sceneObj.GetObjType())
         {
-            return obj.GetTransform();
+            return sceneObj.GetTransform();
         }
 
         // The bone's scale and rotation outputs are not used.
         Vector3 vecScale = new Vector3();
         Quaternion myQua = new Quaternion();
-        return obj.GetChildBoneTrans(boneName, ref vecScale, ref myQua);
+        return sceneObj.GetChildBoneTrans(boneName, ref vecScale, ref myQua);
     }
 }
