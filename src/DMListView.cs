@@ -618,20 +618,20 @@ public class DMListView : MonoBehaviour
 		}
 		for (int i = 0; i < createCount; i++)
 		{
-			GameObject obj = CMiscHelp.Instantiate(org) as GameObject;
+			GameObject itemObj = CMiscHelp.Instantiate(org) as GameObject;
 			string path = string.IsNullOrEmpty(ChildResPath) ? m_childPath : ChildResPath;
-			CUITextConfig.GetInstance().InitPageTextByPath(path, obj);
-			obj.name = "item" + i.ToString();
-			obj.transform.parent = m_controler.transform;
-			obj.transform.localPosition = new Vector3(0f, 0f, -0.1f);
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localRotation = Quaternion.identity;
-			DMListViewItem item = obj.GetComponent<DMListViewItem>();
+			CUITextConfig.GetInstance().InitPageTextByPath(path, itemObj);
+			itemObj.name = "item" + i.ToString();
+			itemObj.transform.parent = m_controler.transform;
+			itemObj.transform.localPosition = new Vector3(0f, 0f, -0.1f);
+			itemObj.transform.localScale = Vector3.one;
+			itemObj.transform.localRotation = Quaternion.identity;
+			DMListViewItem item = itemObj.GetComponent<DMListViewItem>();
 			if (null != item && createCount <= _count)
 			{
 				item.SetIndex(i);
 			}
-			m_listChildren.Add(obj.transform);
+			m_listChildren.Add(itemObj.transform);
 		}
 		ReCalculate();
 	}
@@ -652,20 +652,20 @@ public class DMListView : MonoBehaviour
 		GameObject org = GetChildItemOrg(ChildResPath);
 		for (int i = 0; i < AddCount; i++)
 		{
-			GameObject obj = CMiscHelp.Instantiate(org) as GameObject;
+			GameObject itemObj = CMiscHelp.Instantiate(org) as GameObject;
 			string path = string.IsNullOrEmpty(ChildResPath) ? m_childPath : ChildResPath;
-			CUITextConfig.GetInstance().InitPageTextByPath(path, obj);
-			obj.name = "item" + (i + oldCount).ToString();
-			obj.transform.parent = m_controler.transform;
-			obj.transform.localPosition = new Vector3(0f, 0f, -0.1f);
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localRotation = Quaternion.identity;
-			DMListViewItem item = obj.GetComponent<DMListViewItem>();
+			CUITextConfig.GetInstance().InitPageTextByPath(path, itemObj);
+			itemObj.name = "item" + (i + oldCount).ToString();
+			itemObj.transform.parent = m_controler.transform;
+			itemObj.transform.localPosition = new Vector3(0f, 0f, -0.1f);
+			itemObj.transform.localScale = Vector3.one;
+			itemObj.transform.localRotation = Quaternion.identity;
+			DMListViewItem item = itemObj.GetComponent<DMListViewItem>();
 			if (null != item)
 			{
 				item.SetIndex(i + oldCount);
 			}
-			m_listChildren.Add(obj.transform);
+			m_listChildren.Add(itemObj.transform);
 		}
 		ReCalculate();
 	}
