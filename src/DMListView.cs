@@ -428,7 +428,7 @@ public class DMListView : MonoBehaviour
 	{
 		if (null != m_ActiveReceiver && !string.IsNullOrEmpty(m_ActiveReceiverName))
 		{
-			m_ActiveReceiver.SendMessage(m_ActiveReceiverName, new Vector3(m_ClkPos.x, m_ClkPos.y, (float)m_nActiveIndex), SendMessageOptions.DontRequireReceiver);
+			m_ActiveReceiver.SendMessage(m_ActiveReceiverName, new Vector3(m_ClkPos.x, m_ClkPos.y, m_nActiveIndex), SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -1237,7 +1237,7 @@ public class DMListView : MonoBehaviour
 				m_fMoveTimeLabor = Time.timeSinceLevelLoad;
 				if (null != m_ClickReceiver && !string.IsNullOrEmpty(m_ClickProcName))
 				{
-					m_ClickReceiver.SendMessage(m_ClickProcName, new Vector3(m_ClkPos.x, m_ClkPos.y, (float)m_ClkedIndex), SendMessageOptions.DontRequireReceiver);
+					m_ClickReceiver.SendMessage(m_ClickProcName, new Vector3(m_ClkPos.x, m_ClkPos.y, m_ClkedIndex), SendMessageOptions.DontRequireReceiver);
 				}
 				return true;
 			}
