@@ -58,8 +58,7 @@ namespace ZaldaDor.Framework.Misc
         {
             var now = System.DateTime.Now;
             var span = now - m_start;
-            var delta = (float)span.TotalSeconds;
-            return delta;
+            return (float)span.TotalSeconds;
         }
 
         private System.DateTime m_start;
