@@ -22,7 +22,7 @@ public class uiNewMessageBox : IMonoBase
         BindBtnClk("uiRootBoth/Sprite (bg)", OnClkClosePage);
 
         // Registers this page with CMonoManager so the Update override is called.
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     }
 
     public override void Update()
