@@ -4,7 +4,7 @@ public class CDataModelNetMsg : IDataModel
 
     public void Attach(ZaldaDor.CDataArray msg)
     {
-        if ((object)msg == (object)m_msgVal) return;
+        if (msg == m_msgVal) return;
 
         m_msgVal = msg;
 
@@ -45,7 +45,7 @@ public class CDataModelNetProperty : IDataModel
 
     public void Bind(ZaldaDor.Framework.Scene.CProperty netProperty)
     {
-        if ((object)m_netProperty == (object)netProperty) return;
+        if (m_netProperty == netProperty) return;
 
         if (m_netProperty != null)
         {
@@ -105,7 +105,7 @@ public class CDataModelProperty : IDataModel
 
     public void Attach( ZaldaDor.CDataProperty usrProperty)
     {
-        if ((object)m_usrProperty == (object)usrProperty) return;
+        if (m_usrProperty == usrProperty) return;
 
         if(m_usrProperty != null)
         {
