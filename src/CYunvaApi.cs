@@ -127,7 +127,7 @@ public class CYunvaApi : MonoBehaviour
         // Fields in order: file URL, message type, voice length, SDK type, channel. Missing
         // trailing fields keep the defaults above, e.g. "url|IMAGE" gives length 0. A non-numeric
         // number field throws FormatException.
-        string[] split = (msg as string).Split('|');
+        string[] split = msg.Split('|');
         if (split.Length > 0)
         {
             result = (split[0]);
@@ -163,7 +163,7 @@ public class CYunvaApi : MonoBehaviour
             return;
 
         // Needs four fields: duration as an integer, file path, web URL and recognized text.
-        string[] split = (msg as string).Split('|');
+        string[] split = msg.Split('|');
         if (split.Length < 4)
             return;
 
@@ -181,7 +181,7 @@ public class CYunvaApi : MonoBehaviour
             return;
 
         // Needs two fields: record time and file path.
-        string[] split = (msg as string).Split('|');
+        string[] split = msg.Split('|');
         if (split.Length < 2)
             return;
 
