@@ -2211,7 +2211,7 @@ namespace ZaldaDor.Framework.Misc {
 		/// <returns></returns>
 		public static bool IsContainBit( int srcType, int dstBitValue )
 		{
-			if( 0 == (int)(srcType & dstBitValue))
+			if( 0 == (srcType & dstBitValue))
 				return false;
 			
 			return true;
