@@ -57,7 +57,7 @@ namespace ZaldaDor.Framework.Package
                 // Decoded with the platform default encoding, not an explicit UTF-8.
                 string fileContext = Encoding.Default.GetString(wwwTarget.bytes);
                 docXml.LoadXml(fileContext);
-                XmlNode nodeList = (XmlNode)docXml.DocumentElement;       
+                XmlNode nodeList = docXml.DocumentElement;       
                 XmlNodeList elemList = nodeList != null ? nodeList.ChildNodes : null;
 				if (null == elemList)
 					return null;
