@@ -529,7 +529,7 @@ namespace ZaldaDor.Framework.Resource
                 DoLoadAB();
                 if (null != m_ab)
                 {
-                    m_object = m_ab.mainAsset as UnityEngine.Object;
+                    m_object = m_ab.mainAsset;
                     return m_object;
                 }
                 
