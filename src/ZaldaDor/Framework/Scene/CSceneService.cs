@@ -307,7 +307,7 @@ namespace ZaldaDor.Framework.Scene
             // gets its name and parent.
             EntityObj.OnCreate();
             EntityObj.SetName(strName);
-            this.AddChild((ILogicBase)EntityObj);
+            this.AddChild(EntityObj);
             return EntityObj;
         }
 
