@@ -184,8 +184,7 @@ namespace ZaldaDor.Framework.Misc
         {
             get
             {
-                string tmInfo = "[" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + "]";
-                return tmInfo;
+                return "[" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + "]";
             }
         }
     }
