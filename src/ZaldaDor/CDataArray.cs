@@ -112,8 +112,7 @@ namespace ZaldaDor
         }
         public override string ToWString()
         {
-            string strResult = "[Vector]:" + "x:" + Data.x + ",y:" + Data.y + ",z:" + Data.z;
-            return strResult;
+            return "[Vector]:" + "x:" + Data.x + ",y:" + Data.y + ",z:" + Data.z;
         }
     }
     /// <summary>
@@ -226,8 +225,7 @@ namespace ZaldaDor
         }
         public override string ToWString()
         {
-            string strResult = "Quaternion:" + Data.x + "," + Data.y + "," + Data.z + "," + Data.w;
-            return strResult;
+            return "Quaternion:" + Data.x + "," + Data.y + "," + Data.z + "," + Data.w;
         }
     }
 
