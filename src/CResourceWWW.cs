@@ -350,7 +350,6 @@ public class CResourceWWW : MonoBehaviour
             return "";
         string fileName = wwwInfo.m_resName.Path;
         fileName = fileName.Replace(" ", "%20");
-        string url = baseUrl + wwwInfo.m_remoteVer.ToString() + "/" + fileName;
-        return url;
+        return baseUrl + wwwInfo.m_remoteVer.ToString() + "/" + fileName;
     }
 }
