@@ -48,8 +48,8 @@ namespace ZaldaDor.Framework.Misc
                 return m_fScaleCached;
             }
 
-            float nWidth = Mathf.Floor((float)(Screen.width) / 95.0f) * 0.1f;
-            float nHeight = Mathf.Floor((float)(Screen.height) / 63.0f) * 0.1f;
+            float nWidth = Mathf.Floor(Screen.width / 95.0f) * 0.1f;
+            float nHeight = Mathf.Floor(Screen.height / 63.0f) * 0.1f;
 
             m_fScaleCached = Mathf.Max(0.2f, Mathf.Min(nWidth, nHeight));
 
@@ -61,14 +61,12 @@ namespace ZaldaDor.Framework.Misc
         /// </summary>
         public static float GetRealScaleX()
         {
-            float nScaleX = ((float)(Screen.width)) / 960.0f;
-            return nScaleX;
+            return Screen.width / 960.0f;
         }
 
         public static float GetRealScaleY()
         {
-            float nScaleY = ((float)(Screen.height)) / 640.0f;
-            return nScaleY;
+            return Screen.height / 640.0f;
         }
 
         /// <summary>

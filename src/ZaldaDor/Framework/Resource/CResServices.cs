@@ -86,8 +86,7 @@ namespace ZaldaDor.Framework.Resource
         public CResDependenceItem CreateDepdenceItem(CGUID nAlias)
         {
             // Check
-            bool bRet = ZaldaDor.Framework.Resource.CResInfoService.GetInstance().Check(nAlias);
-            if (!bRet)
+            if (!ZaldaDor.Framework.Resource.CResInfoService.GetInstance().Check(nAlias))
             {
                 ZaldaDor.IHelp.GetLogManager().LogError("[Error]: CResDependenceService.GetDepdenceItem Unknow Alias" + nAlias.ToString());
                 return null;
@@ -114,8 +113,7 @@ namespace ZaldaDor.Framework.Resource
         public CResDependenceItem FindDepdenceItem(CGUID nAlias)
         {
             // Check
-            bool bRet = ZaldaDor.Framework.Resource.CResInfoService.GetInstance().Check(nAlias);
-            if ( !bRet )
+            if ( !ZaldaDor.Framework.Resource.CResInfoService.GetInstance().Check(nAlias) )
             {
                 return null;
             }
@@ -298,7 +296,7 @@ namespace ZaldaDor.Framework.Resource
                             // over the path lookup, while a record of any other type leaves the
                             // first registered guid in place. Every record still gets its own
                             // entry in m_resMap.
-                            if ( 101 == iType )
+                            if ( (int)enumResType.enumResType_uiPrefab == iType )
                             {
                                 this.m_mapPathToGUID[basePath] = guid;
                             }
@@ -420,7 +418,7 @@ namespace ZaldaDor.Framework.Resource
 
         protected override void OnAddRef()
         {
-            Debug.Log(this.m_guid.ToString()+"=> ".ToString()+this.GetRefVal().ToString());
+            Debug.Log(this.m_guid.ToString()+"=> "+this.GetRefVal().ToString());
             // Loads only on the 0 -> 1 transition. Later AddRefs just count.
             if ( 1 == this.GetRefVal() && CResInfoService.GetInstance().Check(this.m_guid) )
             {
@@ -429,7 +427,7 @@ namespace ZaldaDor.Framework.Resource
         }
         protected override void OnRelease()
         {
-            Debug.Log(this.m_guid.ToString() + "=> ".ToString() + this.GetRefVal().ToString());
+            Debug.Log(this.m_guid.ToString() + "=> " + this.GetRefVal().ToString());
             // Unloads only when the count reaches 0, pairing with the single Load in OnAddRef.
             if ( 0 == this.GetRefVal() && CResInfoService.GetInstance().Check(this.m_guid) )
             {
