@@ -285,12 +285,12 @@ public class ScenePersonalShopItem : MonoBehaviour
 			m_leftTime -= (long)(Time.deltaTime * 1000f);
 			if (m_leftTime > 0)
 			{
-				long num = m_leftTime / 1000;
-				long num2 = num / 3600;
-				long num3 = num / 60 % 60;
-				long num4 = num % 60;
+				long totalSeconds = m_leftTime / 1000;
+				long hours = totalSeconds / 3600;
+				long minutes = totalSeconds / 60 % 60;
+				long seconds = totalSeconds % 60;
 				string text = CTextHelp.GetInstance().GetText("RightTime");
-				text = string.Format(text, num2, num3, num4);
+				text = string.Format(text, hours, minutes, seconds);
 				m_Labeltime.text = text;
 			}
 			else
@@ -573,8 +573,8 @@ public class ScenePersonalShopItem : MonoBehaviour
 		{
 			CMiscHelp.SetActive(m_couponlabel, false);
 		}
-		bool flag = CShopManager.IsClothing(item.modelID);
-		if (flag)
+		bool isClothing = CShopManager.IsClothing(item.modelID);
+		if (isClothing)
 		{
 			// Clothing shows the cart button only when the item is not owned.
 			m_BtnShopCart.SetActive(!item.itemOwnd);
@@ -636,9 +636,9 @@ public class ScenePersonalShopItem : MonoBehaviour
 			CMiscHelp.SetActive(m_discountroot, false);
 			CMiscHelp.SetActive(m_saleRoot, true);
 			float result = (71 == m_Type || 7 == item.itemLife) ? ((item.itemPrice == 0) ? item.itemDiamond : item.itemPrice) : ((item.permanentCoinPrise == 0) ? item.permanentDiamondPrise : item.permanentCoinPrise);
-			float num5 = result * item.DisCount;
+			float discountedPrice = result * item.DisCount;
 			m_orginalPrice.text = CMiscHelp.ToCacheFormatFull((int)result);
-			string arg = CMiscHelp.ToCacheFormatFull((int)num5);
+			string arg = CMiscHelp.ToCacheFormatFull((int)discountedPrice);
 			m_LabePrice.text = string.Format(CMiscConfig.GetInstance().GetValue("DiscountPirce", string.Empty), arg);
 			// The discount format comes from config. With "minusdiscount", 0.8 shows as 20
 			// (percent off). Otherwise it shows as 8 (tenths kept).
@@ -662,7 +662,7 @@ public class ScenePersonalShopItem : MonoBehaviour
 		// The name is filled from local properties only if it was blank at bind time.
 		if (string.IsNullOrEmpty(m_LabelName.text))
 		{
-			if (!flag)
+			if (!isClothing)
 			{
 				CDataProperty localProperty3 = CPropManager.GetLocalProperty(item.modelID);
 				m_LabelName.text = ((localProperty3 != null) ? localProperty3.GetWideStr("name", " ") : "");
@@ -701,10 +701,10 @@ public class ScenePersonalShopItem : MonoBehaviour
 		m_leftTime = nStartTime * 1000L;
 		if (nStartTime > 0)
 		{
-			int num = nStartTime / 3600 / 24;
-			if (num > 0)
+			int days = nStartTime / 3600 / 24;
+			if (days > 0)
 			{
-				m_Labeltime.text = string.Format(CTextHelp.GetInstance().GetText("RightTime1"), num);
+				m_Labeltime.text = string.Format(CTextHelp.GetInstance().GetText("RightTime1"), days);
 				return;
 			}
 			m_bChangeTime = true;
@@ -715,15 +715,15 @@ public class ScenePersonalShopItem : MonoBehaviour
 			{
 				return;
 			}
-			int num2 = nEndTime / 3600 / 24;
-			int num3 = nEndTime / 3600;
-			if (num2 > 0)
+			int endDays = nEndTime / 3600 / 24;
+			int endHours = nEndTime / 3600;
+			if (endDays > 0)
 			{
-				m_Labeltime.text = string.Format(CTextHelp.GetInstance().GetText("OverDay"), num2);
+				m_Labeltime.text = string.Format(CTextHelp.GetInstance().GetText("OverDay"), endDays);
 			}
-			else if (num3 > 0)
+			else if (endHours > 0)
 			{
-				m_Labeltime.text = string.Format(CTextHelp.GetInstance().GetText("OverHour"), num3);
+				m_Labeltime.text = string.Format(CTextHelp.GetInstance().GetText("OverHour"), endHours);
 			}
 			else
 			{
@@ -742,10 +742,10 @@ public class ScenePersonalShopItem : MonoBehaviour
 		{
 			CMiscHelp.SetActive(m_QualitySign[i].gameObject, false);
 		}
-		int num2 = (int)destLevel;
-		if (num2 > 1 && num2 < 6)
+		int level = (int)destLevel;
+		if (level > 1 && level < 6)
 		{
-			CMiscHelp.SetActive(m_QualitySign[num2 - 2].gameObject, true);
+			CMiscHelp.SetActive(m_QualitySign[level - 2].gameObject, true);
 		}
 	}
 
@@ -923,12 +923,12 @@ public class ScenePersonalShopItem : MonoBehaviour
 		else
 		{
 			// On cancel, the amount window reopens unless index 5 exists and is 0.
-			bool flag = true;
+			bool reopenAmountWnd = true;
 			if (userData.GetCount() > 5 && userData.GetInt(5) == 0)
 			{
-				flag = false;
+				reopenAmountWnd = false;
 			}
-			if (flag)
+			if (reopenAmountWnd)
 			{
 				ScenePersonalWndShop instance = ScenePersonalWndShop.GetInstance();
 				if (null != instance)
@@ -1027,35 +1027,35 @@ public class ScenePersonalShopItem : MonoBehaviour
 		CShopItemData item = CShopManager.GetInstance().GetItem(m_Type, m_Index, shopModel.GetInstance().IsActiveMale());
 		if (item != null)
 		{
-			int num = item.modelID;
-			if (!CShopManager.IsClothing(num))
+			int itemId = item.modelID;
+			if (!CShopManager.IsClothing(itemId))
 			{
-				if (num / 10000 == 6)
+				if (itemId / 10000 == 6)
 				{
-					if (num % 10000 / 1000 == 1)
+					if (itemId % 10000 / 1000 == 1)
 					{
-						PersonaliseConfig.GetInstance().PlayEnterRoomAnim(shopModel.GetInstance().GetCurShopModel(), num);
+						PersonaliseConfig.GetInstance().PlayEnterRoomAnim(shopModel.GetInstance().GetCurShopModel(), itemId);
 					}
 					else
 					{
 						CMiscHelp.SetAvatarVisible(false);
 						ScenePersonalWndShop.GetInstance().SetYulanActive(true);
-						ScenePersonalWndShop.GetInstance().ShowYulan(num);
+						ScenePersonalWndShop.GetInstance().ShowYulan(itemId);
 					}
 				}
-				if (8 != num / 10000)
+				if (8 != itemId / 10000)
 				{
 					return;
 				}
-				CFormula formula = CFragmentManager.GetInstance().GetFormula(num);
+				CFormula formula = CFragmentManager.GetInstance().GetFormula(itemId);
 				if (formula == null)
 				{
 					return;
 				}
-				num = formula.TargetItemID;
+				itemId = formula.TargetItemID;
 			}
-			CShopManager.GetInstance().TryOn(num);
-			shopModel.GetInstance().AutoPushAndClearUnused(num);
+			CShopManager.GetInstance().TryOn(itemId);
+			shopModel.GetInstance().AutoPushAndClearUnused(itemId);
 		}
 	}
 
@@ -1111,26 +1111,26 @@ public class ScenePersonalShopItem : MonoBehaviour
 			{
 				m_BtnDetail.SetActive(true);
 				m_btnBuyInEntityShop.SetActive(false);
-				bool flag = false;
+				bool canSendInShop = false;
 				CDataProperty localProperty = CPropManager.GetLocalProperty(item.modelID);
 				if (localProperty != null)
 				{
-					flag = localProperty.GetInt("enableSendInShop", 0) != 0;
+					canSendInShop = localProperty.GetInt("enableSendInShop", 0) != 0;
 				}
 				// Gifting needs the enableSendInShop property and a buyLimited value other than 1.
-				bool flag2 = 1 != item.buyLimited;
-				m_BtnSendGift.SetActive(flag && flag2);
+				bool notBuyLimited = 1 != item.buyLimited;
+				m_BtnSendGift.SetActive(canSendInShop && notBuyLimited);
 			}
 			int activeItem = CShopManager.GetInstance().GetActiveItem();
 			// Only one tile may be active. The previous one is found through the group two parents
 			// up and deselected.
 			if (-1 != activeItem && activeItem != m_Index)
 			{
-				ScenePersonalShopItemGroup component = base.transform.parent.parent.GetComponent<ScenePersonalShopItemGroup>();
-				ScenePersonalShopItem item2 = component.GetItem(activeItem);
-				if (null != item2)
+				ScenePersonalShopItemGroup group = base.transform.parent.parent.GetComponent<ScenePersonalShopItemGroup>();
+				ScenePersonalShopItem activeTile = group.GetItem(activeItem);
+				if (null != activeTile)
 				{
-					item2.OnMouseOut();
+					activeTile.OnMouseOut();
 				}
 			}
 			CMiscHelp.SetActive(m_ItemAcitveLight, true);
