@@ -103,7 +103,7 @@ public class uiSmallShopItemCell : MonoBehaviour
         this.OnMouseOut();
         // b picks which of the two particle prefabs is placed under the background. The prefab
         // folder and the object are both named after it.
-        string text = (!b) ? "1269" : "1268";
+        string effectName = (!b) ? "1269" : "1268";
         foreach (Transform child in this.m_texiaoRoot)
         {
             if (child.name == "1268" || child.name == "1269")
@@ -111,14 +111,14 @@ public class uiSmallShopItemCell : MonoBehaviour
                 UnityEngine.Object.Destroy(child.gameObject);
             }
         }
-        GameObject gameObject = CMiscHelp.Instantiate("ui/particle/" + text + "/" + text) as GameObject;
-        if (null != gameObject)
+        GameObject effect = CMiscHelp.Instantiate("ui/particle/" + effectName + "/" + effectName) as GameObject;
+        if (null != effect)
         {
-            gameObject.transform.name = text;
-            gameObject.transform.parent = this.m_texiaoRoot.transform;
+            effect.transform.name = effectName;
+            effect.transform.parent = this.m_texiaoRoot.transform;
             // Fixed offset and scale that fit the effect to the background frame.
-            gameObject.transform.localPosition = new Vector3(0.85f, -0.48f, 0f);
-            gameObject.transform.localScale = new Vector3(2.35f, 2.4f, 1f);
+            effect.transform.localPosition = new Vector3(0.85f, -0.48f, 0f);
+            effect.transform.localScale = new Vector3(2.35f, 2.4f, 1f);
         }
     }
 
@@ -279,15 +279,15 @@ public class uiSmallShopItemCell : MonoBehaviour
         if (0f < this.m_curData.DisCount && 1f > this.m_curData.DisCount)
         {
             CMiscHelp.SetActive(this.m_saleRoot, true);
-            float num = 0f;
+            float originalPrice = 0f;
             // Takes the price from the item data: gold, or diamonds when the gold price is 0.
             // Example: a price of 200 with DisCount 0.8 shows 200 as the original price and 160
             // as the new one.
-            num = (this.m_curData.itemPrice == 0) ? this.m_curData.itemDiamond : this.m_curData.itemPrice;
-            float num2 = num * this.m_curData.DisCount;
+            originalPrice = (this.m_curData.itemPrice == 0) ? this.m_curData.itemDiamond : this.m_curData.itemPrice;
+            float discountedPrice = originalPrice * this.m_curData.DisCount;
             // The casts truncate, so 0.75 × 199 = 149.25 is shown as 149.
-            this.m_orginalPrice.text = CMiscHelp.ToCacheFormatFull((int)num);
-            string arg = CMiscHelp.ToCacheFormatFull((int)num2);
+            this.m_orginalPrice.text = CMiscHelp.ToCacheFormatFull((int)originalPrice);
+            string arg = CMiscHelp.ToCacheFormatFull((int)discountedPrice);
             this.m_LabelPrice.text = string.Format(CMiscConfig.GetInstance().GetValue("DiscountPirce", string.Empty), arg);
             // The config chooses the wording. For DisCount 0.8, minusdiscount shows 20 (the
             // percentage taken off); otherwise it shows 8 (DisCount × 10).
@@ -356,17 +356,17 @@ public class uiSmallShopItemCell : MonoBehaviour
         Transform parent = base.transform.parent.parent.parent;
         for (int i = 0; i < 3; i++)
         {
-            Transform transform = parent.Find("LimitRoot/Controler/item" + i + "/root/itemUIRoot/activeRoot");
-            Transform transform2 = parent.Find("LimitRoot/Controler/item" + i + "/root/itemUIRoot/CornerIconList");
-            CMiscHelp.SetActive(transform, false);
-            CMiscHelp.SetActive(transform2, true);
+            Transform limitActiveRoot = parent.Find("LimitRoot/Controler/item" + i + "/root/itemUIRoot/activeRoot");
+            Transform limitCornerIcons = parent.Find("LimitRoot/Controler/item" + i + "/root/itemUIRoot/CornerIconList");
+            CMiscHelp.SetActive(limitActiveRoot, false);
+            CMiscHelp.SetActive(limitCornerIcons, true);
         }
         for (int j = 0; j < 3; j++)
         {
-            Transform transform3 = parent.Find("ForsaleRoot/Controler/item" + j + "/root/itemUIRoot/activeRoot");
-            Transform transform4 = parent.Find("ForsaleRoot/Controler/item" + j + "/root/itemUIRoot/CornerIconList");
-            CMiscHelp.SetActive(transform3, false);
-            CMiscHelp.SetActive(transform4, true);
+            Transform saleActiveRoot = parent.Find("ForsaleRoot/Controler/item" + j + "/root/itemUIRoot/activeRoot");
+            Transform saleCornerIcons = parent.Find("ForsaleRoot/Controler/item" + j + "/root/itemUIRoot/CornerIconList");
+            CMiscHelp.SetActive(saleActiveRoot, false);
+            CMiscHelp.SetActive(saleCornerIcons, true);
         }
     }
 
@@ -604,17 +604,17 @@ public class uiSmallShopItemCell : MonoBehaviour
         else
         {
             CMiscHelp.SetActive(this.m_BtnDetail, true);
-            bool flag = false;
+            bool canSendInShop = false;
             CDataProperty localProperty = CPropManager.GetLocalProperty(cshopItemData.modelID);
             if (localProperty != null)
             {
                 // A non-clothing item can be sent as a gift only if its local property
                 // enableSendInShop is nonzero and buyLimited is not 1.
-                flag = (localProperty.GetInt("enableSendInShop", 0) != 0);
+                canSendInShop = (localProperty.GetInt("enableSendInShop", 0) != 0);
             }
             bool flag2 = true;
             flag2 = (1 != cshopItemData.buyLimited);
-            CMiscHelp.SetActive(this.m_BtnSendGift, flag && flag2);
+            CMiscHelp.SetActive(this.m_BtnSendGift, canSendInShop && flag2);
         }
         // The corner badges are hidden while the buttons are shown, and restored when an action
         // closes the buttons.
