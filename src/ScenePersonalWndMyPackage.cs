@@ -117,12 +117,12 @@ public class ScenePersonalWndMyPackage : MonoBehaviour
 			this.m_Daojishi = base.transform.Find("Panel/Wnd_PkgRoot/anchorLT/Daojishi").gameObject;
 			this.m_time = base.transform.Find("Panel/Wnd_PkgRoot/anchorLT/Daojishi/day").GetComponent<UILabel>();
 			this.m_time.text = "";
-			uiMonoMenuArrow component = base.transform.GetComponent<uiMonoMenuArrow>();
-			if (component != null)
+			uiMonoMenuArrow menuArrow = base.transform.GetComponent<uiMonoMenuArrow>();
+			if (menuArrow != null)
 			{
-				List<string> list2 = new List<string>();
-				list2.Add("anchorRight/PanelBtnList");
-				base.transform.GetComponent<uiMonoMenuArrow>().OnPageInit(list2);
+				List<string> arrowPaths = new List<string>();
+				arrowPaths.Add("anchorRight/PanelBtnList");
+				base.transform.GetComponent<uiMonoMenuArrow>().OnPageInit(arrowPaths);
 			}
 		}
 	}
@@ -262,10 +262,10 @@ public class ScenePersonalWndMyPackage : MonoBehaviour
 		// The window is shown before it is fetched through CreateDelayBindWnd; BalanceWnd is
 		// looked up only after that.
 		CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_Blance);
-		BalanceWnd component = CWndController.GetInstance().CreateDelayBindWnd(enumPersonPage.PersonPage_Blance).GetComponent<BalanceWnd>();
-		if (null != component)
+		BalanceWnd balanceWnd = CWndController.GetInstance().CreateDelayBindWnd(enumPersonPage.PersonPage_Blance).GetComponent<BalanceWnd>();
+		if (null != balanceWnd)
 		{
-			component.OpenRecycleWnd(userData, callBack);
+			balanceWnd.OpenRecycleWnd(userData, callBack);
 		}
 	}
 
