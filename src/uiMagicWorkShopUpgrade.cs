@@ -86,8 +86,8 @@ public class uiMagicWorkShopUpgrade : IMonoBase
     MagicWorkShopMainManager.GetInstance().GetCurrentClothConfigId().AddWatcher(new IEventDispatcher.OnEventCallBack(this.OnWearCloth));
     CShopManager.GetInstance().RequestMultiItemInfo(MagicWorkShopConfig.GetInstance().upstepMaterials);
     CMiscHelp.SetAvatarVisible(true);
-    int num = IHelp.GetMainRole().GetSex();
-    this.model_Role = shopModel.GetInstance().SwitchShowModel(num == 0, true);
+    int sex = IHelp.GetMainRole().GetSex();
+    this.model_Role = shopModel.GetInstance().SwitchShowModel(sex == 0, true);
     shopModel.GetInstance().SetShowAvatarTarget(this.model_Role.GetUserId());
     this.model_Role.SetEnable(true);
     if (this.model_Role.IsReady())
@@ -188,10 +188,10 @@ public class uiMagicWorkShopUpgrade : IMonoBase
       CMyPackageManager.GetInstance().SubType = -1;
     AudioClip audioClip = IResourceManager.GetInstance().GetAudioClip("midi/belterio-button01");
     CRoot.GetInstance().GetSoundManager().PlayOnce(audioClip);
-    int num = CMyPackageManager.GetInstance().GetTotalCount(2, 0, new CItemManager.CheckItemByProperty(MagicWorkShopMainManager.GetInstance().FiltrateItemData), this.cd);
+    int choosableCount = CMyPackageManager.GetInstance().GetTotalCount(2, 0, new CItemManager.CheckItemByProperty(MagicWorkShopMainManager.GetInstance().FiltrateItemData), this.cd);
     // The chooser opens only if at least one owned piece passes FiltrateItemData; otherwise a
     // message box explains that none is available.
-    if (num > 0)
+    if (choosableCount > 0)
     {
       CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_MagicWorkShopChooseItem);
     }
