@@ -81,17 +81,17 @@ public class ScenePersonalPkgList : MonoBehaviour
 		if (CMyPackageManager.GetInstance().MainType == 4 || nPageIndex == 30)
 		{
 			int totalCount = CMyPackageManager.GetInstance().GetTotalCount(4, 30);
-			List<int> list = new List<int>();
+			List<int> composeIds = new List<int>();
 			for (int i = 0; i < totalCount; i++)
 			{
 				CPropItem cPropItem = (CPropItem)CMyPackageManager.GetInstance().GetItemData(4, 30, i);
 				CDataProperty localProperty = CPropManager.GetLocalProperty(cPropItem.configID);
-				if (localProperty.GetInt("compose", 0) == 1 && !list.Contains(cPropItem.configID))
+				if (localProperty.GetInt("compose", 0) == 1 && !composeIds.Contains(cPropItem.configID))
 				{
-					list.Add(cPropItem.configID);
+					composeIds.Add(cPropItem.configID);
 				}
 			}
-			CFragmentManager.GetInstance().RequestComposeMultiFormula(list);
+			CFragmentManager.GetInstance().RequestComposeMultiFormula(composeIds);
 		}
 		// Builds at once instead of waiting for the next frame.
 		this.Update();
