@@ -1118,8 +1118,7 @@ public class ScenePersonalShopItem : MonoBehaviour
 					canSendInShop = localProperty.GetInt("enableSendInShop", 0) != 0;
 				}
 				// Gifting needs the enableSendInShop property and a buyLimited value other than 1.
-				bool notBuyLimited = 1 != item.buyLimited;
-				m_BtnSendGift.SetActive(canSendInShop && notBuyLimited);
+				m_BtnSendGift.SetActive(canSendInShop && 1 != item.buyLimited);
 			}
 			int activeItem = CShopManager.GetInstance().GetActiveItem();
 			// Only one tile may be active. The previous one is found through the group two parents
