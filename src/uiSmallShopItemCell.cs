@@ -612,9 +612,7 @@ public class uiSmallShopItemCell : MonoBehaviour
                 // enableSendInShop is nonzero and buyLimited is not 1.
                 canSendInShop = (localProperty.GetInt("enableSendInShop", 0) != 0);
             }
-            bool flag2 = true;
-            flag2 = (1 != cshopItemData.buyLimited);
-            CMiscHelp.SetActive(this.m_BtnSendGift, canSendInShop && flag2);
+            CMiscHelp.SetActive(this.m_BtnSendGift, canSendInShop && 1 != cshopItemData.buyLimited);
         }
         // The corner badges are hidden while the buttons are shown, and restored when an action
         // closes the buttons.
