@@ -276,7 +276,7 @@ public class CAutoUpdate : MonoBehaviour
 			return;
 		}
 		// Bytes to megabytes for the prompt text, for example 15728640 bytes gives 15.0.
-		float fSize = (float)((float)fileSize / (float)(1024.0f*1024.0f));
+		float fSize = fileSize / (1024.0f*1024.0f);
 		string str = CTextHelp.GetInstance().GetText("auto_update_please_check_net_state");
 		str = string.Format(str, fSize);
 		CMsgBoxControl.GetInstance().Push(enumMsgBoxType.enumMsgBox_ConfirmCancel, str, OnContinueUpdate, data);
