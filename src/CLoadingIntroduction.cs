@@ -117,7 +117,7 @@ public class CLoadingIntroduction : MonoBehaviour
                         int nRef = CPackageManager.GetInstance().GetDoneResTaskRef();
                         // A count of zero gives a fraction of 0 instead of a division by zero. For
                         // example, 3 of 6 done gives 0.4 + 0.4 * 0.5 = 0.6.
-                        float fVal = nCount != 0 ? (float)nRef / (float)nCount : 0f;
+                        float fVal = nCount != 0 ? (float)nRef / nCount : 0f;
                         fPro = 0.4f + 0.4f * fVal;
                     }
 
