@@ -56,7 +56,7 @@ public class CLoadingPersonalDownLoad : MonoBehaviour
                         int nReal = nBas - nTotalCount;
                         nCurCount = nCurCount + nReal;
                         string wsTip = CMiscHelp.ToBytesFormat(nCurCount) + "/" + CMiscHelp.ToBytesFormat(nBas);
-                        double lfVal = (double)nCurCount / (double)nBas;
+                        double lfVal = (double)nCurCount / nBas;
                         watch.SetStep((float)lfVal);
                         watch.ShowTotalProcessTips(wsTip);
                     }
