@@ -219,7 +219,7 @@ public class ScenePersonalPkgItem : MonoBehaviour {
 			#endregion
 
 			// Tag value 8 drives the corner new tag for clothing; non-clothing always hides it.
-			if((int)itemData.Tag == 8)
+			if(itemData.Tag == 8)
 				CMiscHelp.SetActive(m_CornerNewRoot, true);
 			else
 				CMiscHelp.SetActive(m_CornerNewRoot, false);
@@ -429,7 +429,7 @@ public class ScenePersonalPkgItem : MonoBehaviour {
                 CMiscHelp.SetActive(jewelLevel, false);
             }
 
-            if ((int)itemData.Tag == 8)
+            if (itemData.Tag == 8)
                 CMiscHelp.SetActive(m_CornerNewRoot, true);
             else
                 CMiscHelp.SetActive(m_CornerNewRoot, false);
