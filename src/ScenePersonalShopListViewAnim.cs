@@ -78,8 +78,8 @@ public class ScenePersonalShopListViewAnim : MonoBehaviour
 
     void Update()
     {
-        float fsclaeX = (float)Screen.width / 960.0f;
-        float fScaleY = (float)Screen.height / 640.0f;
+        float fsclaeX = Screen.width / 960.0f;
+        float fScaleY = Screen.height / 640.0f;
 
         float ct = Time.timeSinceLevelLoad;
         int index = 0;
