@@ -366,7 +366,7 @@ public class uiMagicWorkShopUpgrade : IMonoBase
           else
             str = str + this.costDesc[index] + ",";
         }
-        string descr = string.Format(text, (object) str, (object) this.totalPrice.ToString());
+        string descr = string.Format(text, str, this.totalPrice.ToString());
         CMiscHelp.SetAvatarVisible(false);
         CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_ConfirmCancel, descr, new OnMsgBoxClkCallBack(this.QuickPay));
       }
@@ -413,7 +413,7 @@ public class uiMagicWorkShopUpgrade : IMonoBase
       }
       else
       {
-        string descr = string.Format(CTextHelp.GetInstance().GetText("905"), (object) this.totalPrice);
+        string descr = string.Format(CTextHelp.GetInstance().GetText("905"), this.totalPrice);
         CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_ConfirmCancel, descr, new OnMsgBoxClkCallBack(this.Recharge));
       }
     }
@@ -453,7 +453,7 @@ public class uiMagicWorkShopUpgrade : IMonoBase
       return;
     // Opens the shop at the special type given as "4|33". DontRequireReceiver keeps a missing
     // handler from logging an error.
-    uiCamera.SendMessage("OnClkToShopToSpecialType", (object) (4.ToString() + "|" + 33.ToString()), SendMessageOptions.DontRequireReceiver);
+    uiCamera.SendMessage("OnClkToShopToSpecialType", 4.ToString() + "|" + 33.ToString(), SendMessageOptions.DontRequireReceiver);
   }
 
   private void OnUpSetMaterialListChange(IEventBase et)
