@@ -111,7 +111,7 @@ public class uiPhotoEdit : MonoBehaviour
             if (bCurTextureChanged)
             {
                 Vector3 size = m_TextureTarget.transform.localScale;
-                float texRatio = (float)curTexture.width / (float)curTexture.height;
+                float texRatio = (float)curTexture.width / curTexture.height;
                 // Fits the photo into 640 on its longer side: a 480x960 picture gives ratio 0.5,
                 // vertical, 320 by 640.
                 m_bTypeVertical = (1f > texRatio);
