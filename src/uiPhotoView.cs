@@ -272,8 +272,8 @@ public class uiPhotoView : MonoBehaviour
 
 		// Scale the 640x640 touch area from the 960x640 layout to the real screen. Example: on a
 		// 1920x1080 screen the width is 1280 and the height 1080.
-		float ftimes = (float)Screen.width/960.0f ;
-		float ftimes1 = (float)Screen.height/640.0f ;
+		float ftimes = Screen.width/960.0f ;
+		float ftimes1 = Screen.height/640.0f ;
 		Rect showBound = new Rect(0, 0, 640, 640) ;
 		showBound.x *= ftimes ;
 		showBound.width *= ftimes ;
@@ -487,7 +487,7 @@ public class uiPhotoView : MonoBehaviour
 
 		// The request is sent only when the shown photo differs from the current head photo, which
 		// avoids a redundant set.
-		long headPhotoID = (long)ucParam.GetLong( enumCardParams.enumCardParam_HeadPhotoID, 0);
+		long headPhotoID = ucParam.GetLong( enumCardParams.enumCardParam_HeadPhotoID, 0);
 		if ( toPhotoID != headPhotoID )
 		{
 			CDataArray setphoto = new CDataArray() ;
@@ -527,7 +527,7 @@ public class uiPhotoView : MonoBehaviour
         CUserCardParams ucParam = logicCardManager.GetInstance().AllocUserCard(MainUserID);
 
 
-        long headPhotoID = (long)ucParam.GetLong(enumCardParams.enumCardParam_HeadPhotoID, 0);
+        long headPhotoID = ucParam.GetLong(enumCardParams.enumCardParam_HeadPhotoID, 0);
 		if ( toPhotoID != headPhotoID )
 		{
 			m_btnAsHead.SetActive(true) ;
