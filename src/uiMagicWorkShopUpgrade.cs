@@ -322,8 +322,8 @@ public class uiMagicWorkShopUpgrade : IMonoBase
       int jevelLevelById = MagicWorkShopConfig.GetInstance().GetJevelLevelById(this.m_CurShowCloth.property.GetInt("EmbedGemId", 0));
       // The maximum level comes from localized text with a default of "8". A value that is not an
       // integer makes int.Parse throw.
-      int int32 = int.Parse(CTextHelp.GetInstance().GetText("MaxUpgradeLevel", "8"));
-      if (jevelLevelById >= int32)
+      int maxLevel = int.Parse(CTextHelp.GetInstance().GetText("MaxUpgradeLevel", "8"));
+      if (jevelLevelById >= maxLevel)
       {
         string text = CTextHelp.GetInstance().GetText("NotNeedUpgrade", "");
         CMiscHelp.SetAvatarVisible(false);
