@@ -332,19 +332,19 @@ public class RewardWnd : MonoBehaviour {
         // Reward data starts at message index 4. Each item then takes four ints in order: type,
         // id, count, attr.
         int pos = 4;
-        int num = msg.GetInt(pos++,0);                  // 物品的数量
+        int itemCount = msg.GetInt(pos++,0);                  // 物品的数量
         // A zero or negative count leaves both roots as they were, so nothing is shown.
-        if (num < 1)
+        if (itemCount < 1)
         {
             return;
         }
-        if (num == 1)
+        if (itemCount == 1)
         {
             int type = msg.GetInt(pos++,0);
             int id = msg.GetInt(pos++,0);
-            int num2 = msg.GetInt(pos++,0);
+            int count = msg.GetInt(pos++,0);
             int attr = msg.GetInt(pos++,0);
-            m_rewardItem.OnInitData(type, id, num2, attr);
+            m_rewardItem.OnInitData(type, id, count, attr);
             m_uiOneRoot.gameObject.SetActive(true);
 
             // 更新物品的提示状态
@@ -353,18 +353,18 @@ public class RewardWnd : MonoBehaviour {
         }
         // A count above the slot count is dropped and the ten root stays hidden. A null slot skips
         // its four ints, so later items shift down.
-        if ((num <= m_rewardItemList.Length))
+        if ((itemCount <= m_rewardItemList.Length))
         {
             
-            for (int i = 0; i < num; ++i)
+            for (int i = 0; i < itemCount; ++i)
             {
                 if ((m_rewardItemList[i] != null))
                 {
                     int type = msg.GetInt(pos++,0);
                     int id = msg.GetInt(pos++,0);
-                    int num2 = msg.GetInt(pos++,0);
+                    int count = msg.GetInt(pos++,0);
                     int attr = msg.GetInt(pos++,0);
-                    m_rewardItemList[i].OnInitData(type, id, num2, attr);
+                    m_rewardItemList[i].OnInitData(type, id, count, attr);
 
                     // 更新物品的提示状态
                     CShopManager.GetInstance().UpdataShopItemState(type, true);
