@@ -272,7 +272,7 @@ public class ScenePersonalShopItem : MonoBehaviour
 			m_TimeForever.gameObject.SetActive(false);
 			m_CashIcon.gameObject.SetActive(false);
 			int i = 0;
-			for (int num = m_QualitySign.Length; i < num; i++)
+			for (int count = m_QualitySign.Length; i < count; i++)
 			{
 				CMiscHelp.SetActive(m_QualitySign[i].gameObject, false);
 			}
@@ -738,7 +738,7 @@ public class ScenePersonalShopItem : MonoBehaviour
 	private void SetQuality(ItemQuality destLevel)
 	{
 		int i = 0;
-		for (int num = m_QualitySign.Length; i < num; i++)
+		for (int count = m_QualitySign.Length; i < count; i++)
 		{
 			CMiscHelp.SetActive(m_QualitySign[i].gameObject, false);
 		}
