@@ -133,16 +133,16 @@ public class uiMonoItem : MonoBehaviour
         }
 
         int tempCount = ItemCounts;
-        int num = 0;
+        int digit = 0;
         int i = 0;
         // Writes digits from the lowest one: 123 puts 3 in slot 0, 2 in slot 1, 1 in slot 2, then
         // "x" in slot 3.
         while (tempCount != 0)
         {
-            num = tempCount % 10;
+            digit = tempCount % 10;
 
             UISprite itemSprite = m_itemCount[i].gameObject.GetComponent<UISprite>();
-            itemSprite.spriteName = num.ToString();
+            itemSprite.spriteName = digit.ToString();
 
             m_itemCount[i].gameObject.SetActive(true);
 
