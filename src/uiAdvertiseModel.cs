@@ -80,11 +80,11 @@ public class uiAdvertiseModel : MonoBehaviour
         // Cells beyond the shorter of the two lists are created but left without an image or link.
         for (int i = 0; i < Mathf.Min(_FileList.Length, _UrlList.Length); ++i )
         {
-            uiAdvertiseModelCell component = m_PanelList.GetChild(i).GetComponent<uiAdvertiseModelCell>();
-            if (component != null)
+            uiAdvertiseModelCell cell = m_PanelList.GetChild(i).GetComponent<uiAdvertiseModelCell>();
+            if (cell != null)
             {
-                component.gameObject.SetActive(true);
-                component.OnInitUI(_FileList[i], _UrlList[i]);
+                cell.gameObject.SetActive(true);
+                cell.OnInitUI(_FileList[i], _UrlList[i]);
             }
         }
         
