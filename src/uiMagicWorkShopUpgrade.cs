@@ -70,14 +70,14 @@ public class uiMagicWorkShopUpgrade : IMonoBase
     this.cd.Push(1);
     this.m_AvatarCenter = CMiscHelp.GetChildComponent<Transform>(this.transform, "uiRootMin/AvatarCenter");
     Camera uiCamera = IHelp.GetUICamera();
-    this.m_MainAvatarCenter = !((Object) null != (Object) uiCamera) ? (Transform) null : uiCamera.transform.Find("AvatarCenter");
+    this.m_MainAvatarCenter = !(null != uiCamera) ? (Transform) null : uiCamera.transform.Find("AvatarCenter");
     this.RoleRootPos = Vector3.zero;
     DanceScoreRole danceScoreRole = Object.FindObjectOfType<DanceScoreRole>();
-    if ((Object) danceScoreRole != (Object) null)
-      this.RoleRootPos = ((Component) danceScoreRole).transform.position;
+    if (danceScoreRole != null)
+      this.RoleRootPos = danceScoreRole.transform.position;
     // The original icon scales are kept so that each SetTextureIcon call can restore them.
-    this.org_m_SelectCloth = ((Component) this.m_SelectCloth).transform.localScale;
-    this.org_m_JewelTag = ((Component) this.m_JewelTag).transform.localScale;
+    this.org_m_SelectCloth = this.m_SelectCloth.transform.localScale;
+    this.org_m_JewelTag = this.m_JewelTag.transform.localScale;
   }
 
   public override void OnPageShow()
@@ -95,12 +95,12 @@ public class uiMagicWorkShopUpgrade : IMonoBase
       this.model_Role.SubmitToScene();
       this.model_Role.SetName(shopModel.GetInstance().IsMainRoleActive() ? "mainRole" : "roleModel");
       Transform transform = this.model_Role.GetTransform();
-      if ((Object) transform != (Object) null)
+      if (transform != null)
       {
         ScenePersonalMainRole personalMainRole = Object.FindObjectOfType<ScenePersonalMainRole>();
         // The model is parented under the scene's personal main role when one exists, otherwise
         // under this page, then hidden until a piece is previewed.
-        transform.parent = (Object) personalMainRole != (Object) null ? ((Component) personalMainRole).transform : this.transform;
+        transform.parent = personalMainRole != null ? personalMainRole.transform : this.transform;
         transform.localPosition = Vector3.zero;
         transform.localRotation = Quaternion.identity;
         transform.Rotate(new Vector3(0.0f, 10f, 0.0f));
@@ -120,11 +120,11 @@ public class uiMagicWorkShopUpgrade : IMonoBase
     MagicWorkShopMainManager.GetInstance().bNeedGetMaterialCfg.RemoveWatcher(new IEventDispatcher.OnEventCallBack(this.OnRequestGetMaterialCfg));
     MagicWorkShopMainManager.GetInstance().RestoreMainRoleEffect();
     DanceScoreRole danceScoreRole = Object.FindObjectOfType<DanceScoreRole>();
-    if ((Object) danceScoreRole != (Object) null)
+    if (danceScoreRole != null)
     {
-      ((Component) danceScoreRole).transform.position = this.RoleRootPos;
+      danceScoreRole.transform.position = this.RoleRootPos;
       danceScoreRole.ShowAvatarInPos(this.m_MainAvatarCenter);
-      CMiscHelp.SetActive((Component) this.m_MainAvatarCenter, true);
+      CMiscHelp.SetActive(this.m_MainAvatarCenter, true);
     }
     IdleActionManager.GetInstance().IsRandomAinEnable = true;
     MagicWorkShopMainManager.GetInstance().GetCurrentClothConfigId().RemoveWatcher(new IEventDispatcher.OnEventCallBack(this.OnWearCloth));
@@ -133,9 +133,9 @@ public class uiMagicWorkShopUpgrade : IMonoBase
     MagicWorkShopMainManager.GetInstance().GetCurrentClothConfigId().Data = 0;
     if (this.model_Role != null)
       this.model_Role.ResumeSubModels();
-    if (!((Object) danceScoreRole != (Object) null))
+    if (!(danceScoreRole != null))
       return;
-    ((Component) danceScoreRole).transform.localRotation = Quaternion.Euler(0.0f, 180f, 0.0f);
+    danceScoreRole.transform.localRotation = Quaternion.Euler(0.0f, 180f, 0.0f);
   }
 
   public override void Update()
@@ -152,12 +152,12 @@ public class uiMagicWorkShopUpgrade : IMonoBase
         this.m_JewelLevel.text = MagicWorkShopConfig.GetInstance().GetJewelDataByJewId(this.m_CurShowCloth.property.GetInt("EmbedGemId", 0)).Level.ToString();
       }
     }
-    if (!this.isNeedRotate || !((Object) this.dsRole != (Object) null))
+    if (!this.isNeedRotate || !(this.dsRole != null))
       return;
     // The avatar turns a full 360 degrees every 5 seconds: 72 degrees per second times the elapsed
     // time modulo 5, so 2.5 s after the start gives 180 degrees.
     this.m_Rotation = 72f * ((Time.timeSinceLevelLoad - this.m_StartTime) % 5f);
-    ((Component) this.dsRole).transform.localRotation = Quaternion.Euler(0.0f, this.m_Rotation, 0.0f);
+    this.dsRole.transform.localRotation = Quaternion.Euler(0.0f, this.m_Rotation, 0.0f);
   }
 
   private void OnCloseBtn(GameObject go)
@@ -219,20 +219,20 @@ public class uiMagicWorkShopUpgrade : IMonoBase
       if (this.m_CurShowCloth != null)
       {
         this.m_ClothTextureDone = CMiscHelp.SetTextureIcon(this.m_SelectCloth, CShopManager.GetIconPath(itemByServerId.configID), this.org_m_SelectCloth);
-        CMiscHelp.SetActive((Component) this.m_label, false);
-        CMiscHelp.SetActive((Component) this.m_SelectCloth, true);
+        CMiscHelp.SetActive(this.m_label, false);
+        CMiscHelp.SetActive(this.m_SelectCloth, true);
         MagicWorkShopConfig.GetInstance().RequestUpstepMaterial(this.m_CurShowCloth.serverID);
-        CMiscHelp.SetActive((Component) this.m_DisactiveUpgradeBtn, false);
-        CMiscHelp.SetActive((Component) this.m_ActiveUpgradeBtn, true);
+        CMiscHelp.SetActive(this.m_DisactiveUpgradeBtn, false);
+        CMiscHelp.SetActive(this.m_ActiveUpgradeBtn, true);
         if (this.m_CurShowCloth.property.GetInt("EmbedGemId", 0) != 0)
         {
-          CMiscHelp.SetActive((Component) this.m_JewelTag, true);
-          CMiscHelp.SetActive((Component) this.m_JewelLevel, true);
+          CMiscHelp.SetActive(this.m_JewelTag, true);
+          CMiscHelp.SetActive(this.m_JewelLevel, true);
         }
         else
         {
-          CMiscHelp.SetActive((Component) this.m_JewelTag, false);
-          CMiscHelp.SetActive((Component) this.m_JewelLevel, false);
+          CMiscHelp.SetActive(this.m_JewelTag, false);
+          CMiscHelp.SetActive(this.m_JewelLevel, false);
         }
         if (this.model_Role != null)
         {
@@ -240,9 +240,9 @@ public class uiMagicWorkShopUpgrade : IMonoBase
           this.model_Role.GetRoleEffect().ClearAll();
         }
         this.dsRole = Object.FindObjectOfType<DanceScoreRole>();
-        if ((Object) this.dsRole != (Object) null)
+        if (this.dsRole != null)
         {
-          ((Component) this.dsRole).transform.localRotation = Quaternion.identity;
+          this.dsRole.transform.localRotation = Quaternion.identity;
           int partIdByClothConfigId = CItemManager.GetInstance().GetPartIDByClothConfigID(this.m_CurShowCloth.configID);
           // The avatar is repositioned and the rotation restarted only when the part category
           // differs from the previous preview. Picking another piece of the same category keeps
@@ -256,15 +256,15 @@ public class uiMagicWorkShopUpgrade : IMonoBase
             {
               this.lastPreviewCateGory = partIdByClothConfigId;
               if (partIdByClothConfigId != 80 && partIdByClothConfigId != 81)
-                ((Component) this.dsRole).transform.position = this.RoleRootPos;
+                this.dsRole.transform.position = this.RoleRootPos;
             }
             else
             {
               this.lastPreviewCateGory = partIdByClothConfigId;
               if (partIdByClothConfigId == 80 || partIdByClothConfigId == 81)
-                ((Component) this.dsRole).transform.Translate(new Vector3(0.0f, 0.0f, 10f));
+                this.dsRole.transform.Translate(new Vector3(0.0f, 0.0f, 10f));
               else
-                ((Component) this.dsRole).transform.position = this.RoleRootPos;
+                this.dsRole.transform.position = this.RoleRootPos;
             }
             this.dsRole.ShowAvatarInPos(this.m_AvatarCenter, partIdByClothConfigId);
             this.m_StartTime = Time.timeSinceLevelLoad;
@@ -276,12 +276,12 @@ public class uiMagicWorkShopUpgrade : IMonoBase
     }
     else
     {
-      CMiscHelp.SetActive((Component) this.m_DisactiveUpgradeBtn, true);
-      CMiscHelp.SetActive((Component) this.m_ActiveUpgradeBtn, false);
-      CMiscHelp.SetActive((Component) this.m_SelectCloth, false);
-      CMiscHelp.SetActive((Component) this.m_label, true);
-      CMiscHelp.SetActive((Component) this.m_JewelTag, false);
-      CMiscHelp.SetActive((Component) this.m_JewelLevel, false);
+      CMiscHelp.SetActive(this.m_DisactiveUpgradeBtn, true);
+      CMiscHelp.SetActive(this.m_ActiveUpgradeBtn, false);
+      CMiscHelp.SetActive(this.m_SelectCloth, false);
+      CMiscHelp.SetActive(this.m_label, true);
+      CMiscHelp.SetActive(this.m_JewelTag, false);
+      CMiscHelp.SetActive(this.m_JewelLevel, false);
       for (int index = 0; index < this.m_UpgradeMaterial.Length; ++index)
         this.m_UpgradeMaterial[index].Clear();
       MagicWorkShopMainManager.GetInstance().RestoreMainRoleEffect();
@@ -344,7 +344,7 @@ public class uiMagicWorkShopUpgrade : IMonoBase
       {
         if (!this.m_UpgradeMaterial[index].material_Enough)
         {
-          string objname = ((Object) ((Component) this.m_UpgradeMaterial[index]).gameObject).name;
+          string objname = this.m_UpgradeMaterial[index].gameObject.name;
           int materialLackNum = this.m_UpgradeMaterial[index].material_LackNum;
           string curLackMaterialDes = this.GetCurLackMaterialDes(objname, materialLackNum);
           // The price of each lacking material is its unit price times the number missing; for
@@ -445,11 +445,11 @@ public class uiMagicWorkShopUpgrade : IMonoBase
   {
     if (!bConfirmed)
       return;
-    if ((Object) this.dsRole != (Object) null)
-      ((Component) this.dsRole).transform.localRotation = Quaternion.Euler(0.0f, 180f, 0.0f);
+    if (this.dsRole != null)
+      this.dsRole.transform.localRotation = Quaternion.Euler(0.0f, 180f, 0.0f);
     this.Clear();
     Camera uiCamera = IHelp.GetUICamera();
-    if (!((Object) null != (Object) uiCamera))
+    if (!(null != uiCamera))
       return;
     // Opens the shop at the special type given as "4|33". DontRequireReceiver keeps a missing
     // handler from logging an error.
