@@ -94,18 +94,18 @@ public class uiMagicWorkShopUpgrade : IMonoBase
     {
       this.model_Role.SubmitToScene();
       this.model_Role.SetName(shopModel.GetInstance().IsMainRoleActive() ? "mainRole" : "roleModel");
-      Transform transform = this.model_Role.GetTransform();
-      if (transform != null)
+      Transform roleTransform = this.model_Role.GetTransform();
+      if (roleTransform != null)
       {
         ScenePersonalMainRole personalMainRole = Object.FindObjectOfType<ScenePersonalMainRole>();
         // The model is parented under the scene's personal main role when one exists, otherwise
         // under this page, then hidden until a piece is previewed.
-        transform.parent = personalMainRole != null ? personalMainRole.transform : this.transform;
-        transform.localPosition = Vector3.zero;
-        transform.localRotation = Quaternion.identity;
-        transform.Rotate(new Vector3(0.0f, 10f, 0.0f));
+        roleTransform.parent = personalMainRole != null ? personalMainRole.transform : this.transform;
+        roleTransform.localPosition = Vector3.zero;
+        roleTransform.localRotation = Quaternion.identity;
+        roleTransform.Rotate(new Vector3(0.0f, 10f, 0.0f));
         this.model_Role.ResetIdleAnim();
-        CMiscHelp.SetActive(transform, false);
+        CMiscHelp.SetActive(roleTransform, false);
       }
     }
     MagicWorkShopMainManager.GetInstance().SetMagicWorkShopModel(this.model_Role);
