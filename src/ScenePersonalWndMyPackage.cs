@@ -353,11 +353,11 @@ public class ScenePersonalWndMyPackage : MonoBehaviour
 		{
 			// Other kinds clear the preview's child objects, which removes any earlier frame
 			// effect, and hide the head.
-			foreach (Transform transform in this.m_Yulanbg.transform)
+			foreach (Transform child in this.m_Yulanbg.transform)
 			{
-				if (null != transform)
+				if (null != child)
 				{
-					UnityEngine.Object.Destroy(transform.gameObject);
+					UnityEngine.Object.Destroy(child.gameObject);
 				}
 			}
 			CMiscHelp.SetActive(this.m_Head.gameObject, false);
