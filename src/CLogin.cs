@@ -366,7 +366,7 @@ public class CLogin : MonoBehaviour
 
         {   // Start Link process.
             string ip = CNetServerConfig.GetInstance().GetConfigString("logicServerIP", "203.0.113.10");
-            int port = (int)CNetServerConfig.GetInstance().GetConfigInt("logicServerPort", 2001);
+            int port = CNetServerConfig.GetInstance().GetConfigInt("logicServerPort", 2001);
             // Any non-zero "logicServerDNS" means the configured address is a host name that has
             // to be resolved first.
             bool bResolve = (CNetServerConfig.GetInstance().GetConfigInt("logicServerDNS", 0) == 0) ? false : true;
