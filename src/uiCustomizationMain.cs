@@ -44,7 +44,7 @@ public class uiCustomizationMain : MonoBehaviour
             int itemCount = itemList.GetItemCount();
             // Two items per row, rounded up: 5 items give 3 rows, the last holding item 4 and a
             // null right cell.
-            int rowCount = (int)Mathf.CeilToInt(itemCount * 0.5f);
+            int rowCount = Mathf.CeilToInt(itemCount * 0.5f);
             m_CustomizationItemList.SetCount(rowCount);
             for (int i = 0; i < rowCount; i++)
             {
