@@ -309,6 +309,6 @@ public class uiFragmentCompose : MonoBehaviour
 
     private void OnClickItem()
     {
-        CShopManager.GetInstance().ItemPreview((int)m_Data.TargetItemID);// 时装图鉴入口
+        CShopManager.GetInstance().ItemPreview(m_Data.TargetItemID);// 时装图鉴入口
     }
 }
