@@ -95,8 +95,8 @@ public class ScenePersonalShopGroupbuying : MonoBehaviour
             // 剩余份数
             m_labelLeftNum.text = string.Format(CTextHelp.GetInstance().GetText("GroupBuyingNum"), data.nLeftNum, data.joinNum);
             // 剩余时间
-            int leftDay = (int)data.nLeftTime / (24 * 3600);
-            int leftHour = (int)data.nLeftTime / 3600;
+            int leftDay = data.nLeftTime / (24 * 3600);
+            int leftHour = data.nLeftTime / 3600;
             if (leftDay > 0)
             {
                 m_labelTime.text = string.Format(CTextHelp.GetInstance().GetText("RightTime1"), leftDay);
