@@ -327,11 +327,11 @@ public class uiSmallShopItemCell : MonoBehaviour
                 if (null != texture)
                 {
                     this.m_TextureIcon.mainTexture = texture;
-                    float num = Time.timeSinceLevelLoad;
+                    float degree = Time.timeSinceLevelLoad;
                     // Spins the wait texture one full turn per second, based on the fractional
                     // part of the time. For example, 3.25 s gives 360 − 90 = 270 degrees.
-                    num = 360f - 360f * (num - Mathf.Floor(num));
-                    this.m_TextureIcon.transform.localEulerAngles = new Vector3(0f, 0f, num);
+                    degree = 360f - 360f * (degree - Mathf.Floor(degree));
+                    this.m_TextureIcon.transform.localEulerAngles = new Vector3(0f, 0f, degree);
                     this.m_TextureIcon.gameObject.SetActive(true);
                 }
             }
