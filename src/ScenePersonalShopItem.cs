@@ -772,9 +772,9 @@ public class ScenePersonalShopItem : MonoBehaviour
 				if (null != texture)
 				{
 					m_TextureIcon.mainTexture = texture;
-					float num = Time.timeSinceLevelLoad;
-					num = 360f - 360f * (num - Mathf.Floor(num));
-					m_TextureIcon.transform.localEulerAngles = new Vector3(0f, 0f, num);
+					float degree = Time.timeSinceLevelLoad;
+					degree = 360f - 360f * (degree - Mathf.Floor(degree));
+					m_TextureIcon.transform.localEulerAngles = new Vector3(0f, 0f, degree);
 					m_TextureIcon.gameObject.SetActive(true);
 				}
 			}
