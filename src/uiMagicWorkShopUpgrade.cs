@@ -453,7 +453,7 @@ public class uiMagicWorkShopUpgrade : IMonoBase
       return;
     // Opens the shop at the special type given as "4|33". DontRequireReceiver keeps a missing
     // handler from logging an error.
-    uiCamera.SendMessage("OnClkToShopToSpecialType", 4.ToString() + "|" + 33.ToString(), SendMessageOptions.DontRequireReceiver);
+    uiCamera.SendMessage("OnClkToShopToSpecialType", ((int)enumMajorCategory.GEM_SUIT).ToString() + "|" + ((int)enumSubCategory.GEMSUIT).ToString(), SendMessageOptions.DontRequireReceiver);
   }
 
   private void OnUpSetMaterialListChange(IEventBase et)
