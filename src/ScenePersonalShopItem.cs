@@ -635,9 +635,9 @@ public class ScenePersonalShopItem : MonoBehaviour
 		{
 			CMiscHelp.SetActive(m_discountroot, false);
 			CMiscHelp.SetActive(m_saleRoot, true);
-			float result = (71 == m_Type || 7 == item.itemLife) ? ((item.itemPrice == 0) ? item.itemDiamond : item.itemPrice) : ((item.permanentCoinPrise == 0) ? item.permanentDiamondPrise : item.permanentCoinPrise);
-			float discountedPrice = result * item.DisCount;
-			m_orginalPrice.text = CMiscHelp.ToCacheFormatFull((int)result);
+			float originalPrice = (71 == m_Type || 7 == item.itemLife) ? ((item.itemPrice == 0) ? item.itemDiamond : item.itemPrice) : ((item.permanentCoinPrise == 0) ? item.permanentDiamondPrise : item.permanentCoinPrise);
+			float discountedPrice = originalPrice * item.DisCount;
+			m_orginalPrice.text = CMiscHelp.ToCacheFormatFull((int)originalPrice);
 			string arg = CMiscHelp.ToCacheFormatFull((int)discountedPrice);
 			m_LabePrice.text = string.Format(CMiscConfig.GetInstance().GetValue("DiscountPirce", string.Empty), arg);
 			// The discount format comes from config. With "minusdiscount", 0.8 shows as 20
@@ -844,8 +844,8 @@ public class ScenePersonalShopItem : MonoBehaviour
 		{
 			if (item.itemOwnd)
 			{
-				string text2 = CTextHelp.GetInstance().GetText("shop_hasOwndInBag");
-				CMsgManager.GetInstance().PushHint(text2);
+				string text = CTextHelp.GetInstance().GetText("shop_hasOwndInBag");
+				CMsgManager.GetInstance().PushHint(text);
 				return;
 			}
 			instance.OpenBuyingWnd(OnBuyToolResult);
