@@ -405,8 +405,8 @@ public class uiSmallShopItemCell : MonoBehaviour
         {
             if (cshopItemData.itemOwnd)
             {
-                string text2 = CTextHelp.GetInstance().GetText("shop_hasOwndInBag");
-                CMsgManager.GetInstance().PushHint(text2, true);
+                string text = CTextHelp.GetInstance().GetText("shop_hasOwndInBag");
+                CMsgManager.GetInstance().PushHint(text, true);
                 return;
             }
             instance.OpenBuyingWnd(new ScenePersonalWndShop.OnClickMsgCallBack(uiSmallShopItemCell.OnBuyToolResult), cshopItemData);
