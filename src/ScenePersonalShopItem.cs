@@ -448,7 +448,7 @@ public class ScenePersonalShopItem : MonoBehaviour
 			m_TimeForever.gameObject.SetActive(true);
 			// Type 71 takes its price from itemPrice and itemDiamond, like 7-day items, and not
 			// from the permanent prices. A gold price of 0 means the item is priced in diamonds.
-			if (71 == m_Type)
+			if ((int)enumShopClothingType.enumShopClothingType_activity == m_Type)
 			{
 				if (item.itemPrice == 0)
 				{
@@ -491,7 +491,7 @@ public class ScenePersonalShopItem : MonoBehaviour
 			m_TimeSeven.gameObject.SetActive(false);
 			m_TimeThirty.gameObject.SetActive(true);
 			m_TimeForever.gameObject.SetActive(false);
-			if (71 == m_Type)
+			if ((int)enumShopClothingType.enumShopClothingType_activity == m_Type)
 			{
 				if (item.itemPrice == 0)
 				{
@@ -635,7 +635,7 @@ public class ScenePersonalShopItem : MonoBehaviour
 		{
 			CMiscHelp.SetActive(m_discountroot, false);
 			CMiscHelp.SetActive(m_saleRoot, true);
-			float originalPrice = (71 == m_Type || 7 == item.itemLife) ? ((item.itemPrice == 0) ? item.itemDiamond : item.itemPrice) : ((item.permanentCoinPrise == 0) ? item.permanentDiamondPrise : item.permanentCoinPrise);
+			float originalPrice = ((int)enumShopClothingType.enumShopClothingType_activity == m_Type || 7 == item.itemLife) ? ((item.itemPrice == 0) ? item.itemDiamond : item.itemPrice) : ((item.permanentCoinPrise == 0) ? item.permanentDiamondPrise : item.permanentCoinPrise);
 			float discountedPrice = originalPrice * item.DisCount;
 			m_orginalPrice.text = CMiscHelp.ToCacheFormatFull((int)originalPrice);
 			string arg = CMiscHelp.ToCacheFormatFull((int)discountedPrice);
