@@ -81,7 +81,7 @@ public class ScenePersonalShopList : MonoBehaviour
 		bool bMale = shopModel.GetInstance().IsActiveMale();
 
 		//玩家商店
-		if (m_CurActivePage == 71)
+		if (m_CurActivePage == (int)enumShopClothingType.enumShopClothingType_activity)
 		{
 			shop.SendRequestActivityStoreItem(bMale);	
 		}else
