@@ -154,12 +154,12 @@ namespace ZaldaDor.DanceMode
 
         public int GetTotalMaxScore()
         {
-            int num = 0;
+            int total = 0;
             for (int i = 0; i < this.m_SectionMaxScore.Count; i++)
             {
-                num += this.m_SectionMaxScore[i];
+                total += this.m_SectionMaxScore[i];
             }
-            return num;
+            return total;
         }
 
         public int GetBpm()
@@ -213,16 +213,16 @@ namespace ZaldaDor.DanceMode
             {
                 if (this.m_ptrClassicalKeyInfo != null)
                 {
-                    int num2 = 0;
-                    for (int num3 = 0; num3 < this.m_ptrClassicalKeyInfo.GetNodeCount(); num3++)
+                    int levelledQueueCount = 0;
+                    for (int i = 0; i < this.m_ptrClassicalKeyInfo.GetNodeCount(); i++)
                     {
-                        ClassicalKeyQueue queue = this.m_ptrClassicalKeyInfo.GetNode(num3) as ClassicalKeyQueue;
+                        ClassicalKeyQueue queue = this.m_ptrClassicalKeyInfo.GetNode(i) as ClassicalKeyQueue;
                         if ((queue != null) && (queue.KeyLevel > 0))
                         {
-                            num2++;
+                            levelledQueueCount++;
                         }
                     }
-                    totalKeyCount = num2;
+                    totalKeyCount = levelledQueueCount;
                 }
                 else
                 {
@@ -237,27 +237,27 @@ namespace ZaldaDor.DanceMode
             }
             // A total of 0 makes these ratios infinite or NaN. With hits > 0 that yields SS, and
             // with no hits at all the NaN fails every test and yields D.
-            double num4 = ((double)hitCount) / ((double)totalKeyCount);
-            double num5 = ((double)perfectCount) / ((double)totalKeyCount);
+            double hitRatio = ((double)hitCount) / ((double)totalKeyCount);
+            double perfectRatio = ((double)perfectCount) / ((double)totalKeyCount);
             // Order matters: each grade assumes the stricter ones above failed. For example 97
             // hits and 60 perfects out of 100 give S, while 97 hits and 59 perfects give A.
-            if (num5 >= 1.0)
+            if (perfectRatio >= 1.0)
             {
                 return enumBeatKeyLevel.BEATKEY_LEVEL_SS;
             }
-            if ((num4 >= 0.96) && (num5 >= 0.6))
+            if ((hitRatio >= 0.96) && (perfectRatio >= 0.6))
             {
                 return enumBeatKeyLevel.BEATKEY_LEVEL_S;
             }
-            if (num4 >= 0.81)
+            if (hitRatio >= 0.81)
             {
                 return enumBeatKeyLevel.BEATKEY_LEVEL_A;
             }
-            if (num4 >= 0.6)
+            if (hitRatio >= 0.6)
             {
                 return enumBeatKeyLevel.BEATKEY_LEVEL_B;
             }
-            if (num4 >= 0.15)
+            if (hitRatio >= 0.15)
             {
                 return enumBeatKeyLevel.BEATKEY_LEVEL_C;
             }
@@ -331,36 +331,36 @@ namespace ZaldaDor.DanceMode
                 {
                     CNewGuildChallengeManager.GetInstance().SendRatToServer(IHelp.GetBeatKeyManager().GetCtrlNode().GetScore());
                 }
-                CDataArray obj2 = new CDataArray();
+                CDataArray msg = new CDataArray();
                 // The EN client sends a different message id plus one extra trailing value, so the
                 // field order must match what the server expects for each language.
                 if (string.Compare("EN", DMResourceInterface.GetCurrentLanguage()) == 0)
                 {
                     int num = 0x3e5;
-                    obj2.Push(0x76);
-                    obj2.Push(nIndex);
-                    obj2.Push(beatkeySectionResult.m_Score);
-                    obj2.Push(beatkeySectionResult.m_PerfectCnt);
-                    obj2.Push(beatkeySectionResult.m_CoolCnt);
-                    obj2.Push(beatkeySectionResult.m_NiceCnt);
-                    obj2.Push(beatkeySectionResult.m_MissCnt);
-                    obj2.Push(this.GetCtrlNode().GetCombo());
-                    obj2.Push(this.GetCtrlNode().GetComboMax());
-                    obj2.Push(num);
-                    obj2.Flush();
+                    msg.Push(0x76);
+                    msg.Push(nIndex);
+                    msg.Push(beatkeySectionResult.m_Score);
+                    msg.Push(beatkeySectionResult.m_PerfectCnt);
+                    msg.Push(beatkeySectionResult.m_CoolCnt);
+                    msg.Push(beatkeySectionResult.m_NiceCnt);
+                    msg.Push(beatkeySectionResult.m_MissCnt);
+                    msg.Push(this.GetCtrlNode().GetCombo());
+                    msg.Push(this.GetCtrlNode().GetComboMax());
+                    msg.Push(num);
+                    msg.Flush();
                 }
                 else
                 {
-                    obj2.Push(0x66);
-                    obj2.Push(nIndex);
-                    obj2.Push(beatkeySectionResult.m_Score);
-                    obj2.Push(beatkeySectionResult.m_PerfectCnt);
-                    obj2.Push(beatkeySectionResult.m_CoolCnt);
-                    obj2.Push(beatkeySectionResult.m_NiceCnt);
-                    obj2.Push(beatkeySectionResult.m_MissCnt);
-                    obj2.Push(this.GetCtrlNode().GetCombo());
-                    obj2.Push(this.GetCtrlNode().GetComboMax());
-                    obj2.Flush();
+                    msg.Push(0x66);
+                    msg.Push(nIndex);
+                    msg.Push(beatkeySectionResult.m_Score);
+                    msg.Push(beatkeySectionResult.m_PerfectCnt);
+                    msg.Push(beatkeySectionResult.m_CoolCnt);
+                    msg.Push(beatkeySectionResult.m_NiceCnt);
+                    msg.Push(beatkeySectionResult.m_MissCnt);
+                    msg.Push(this.GetCtrlNode().GetCombo());
+                    msg.Push(this.GetCtrlNode().GetComboMax());
+                    msg.Flush();
                 }
             }
         }
@@ -387,16 +387,16 @@ namespace ZaldaDor.DanceMode
                 CBeatKeySequenceInfo info = new CBeatKeySequenceInfo();
                 // The combo counter is shared across all keys, so combo bonuses build up as they
                 // would in a flawless play.
-                int num = 0;
+                int combo = 0;
                 info.beatKeyCount = beatKeySeq.GetNodeCount();
                 for (int i = 0; i < beatKeySeq.GetNodeCount(); i++)
                 {
                     IBeatKeys node = beatKeySeq.GetNode(i) as IBeatKeys;
-                    int num3 = node.GetBeatKeyNodeJudgeCount();
-                    info.judgeCount += num3;
-                    for (int j = 0; j < num3; j++)
+                    int nodeJudgeCount = node.GetBeatKeyNodeJudgeCount();
+                    info.judgeCount += nodeJudgeCount;
+                    for (int j = 0; j < nodeJudgeCount; j++)
                     {
-                        info.maxScore += CBeatKeyCtrlNode.GetBeatKeyResultScore(enumJudgeResult.KEY_PERFECT, true, ref num);
+                        info.maxScore += CBeatKeyCtrlNode.GetBeatKeyResultScore(enumJudgeResult.KEY_PERFECT, true, ref combo);
                     }
                     switch (node.GetBeatKeyType())
                     {
@@ -433,24 +433,24 @@ namespace ZaldaDor.DanceMode
         /// </summary>
         public void OnPreImplementMusicCfg()
         {
-            int num = 0;
+            int sectionCount = 0;
             CAnimSequence sequence = null;
             if (CRoot.GetInstance().GetMovieSystem().IsSequenceExist("musicSection"))
             {
                 sequence = CRoot.GetInstance().GetMovieSystem().GetSequence("musicSection");
                 sequence.SortByTime();
-                num = sequence.GetNodeCount();
+                sectionCount = sequence.GetNodeCount();
             }
             else
             {
-                num = 0;
+                sectionCount = 0;
             }
-            CDanceModeManager.GetDanceModeIns().SetSectionCount(num);
+            CDanceModeManager.GetDanceModeIns().SetSectionCount(sectionCount);
             // One zero entry per section, so every section index read by GetSetionMaxScore is
             // valid even when no keys fall into it.
-            this.GetCtrlNode().SetSectionCnt(num);
+            this.GetCtrlNode().SetSectionCnt(sectionCount);
             this.m_SectionMaxScore.Clear();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < sectionCount; i++)
             {
                 this.m_SectionMaxScore.Add(0);
             }
@@ -466,8 +466,8 @@ namespace ZaldaDor.DanceMode
                 if (beatKeySequenceByLevel != null)
                 {
                     beatKeySequenceByLevel.SortByTime();
-                    bool flag = CPveManager.GetInstance().IsPveMode();
-                    int num3 = 0;
+                    bool isPveMode = CPveManager.GetInstance().IsPveMode();
+                    int combo = 0;
                     if (ENUM_KEY_MODE.KEY_MODE_CLASSICS == CDanceModeManager.KeyMode)
                     {
                         this.m_ptrClassicalKeyInfo = beatKeySequenceByLevel;
@@ -475,31 +475,31 @@ namespace ZaldaDor.DanceMode
                         // inside it, so a queue touching a section edge counts nowhere.
                         for (int j = 0; j < sequence.GetNodeCount(); j++)
                         {
-                            int num5 = 0;
-                            List<int> list = new List<int>();
+                            int queueCount = 0;
+                            List<int> keyLevels = new List<int>();
                             CAnimMusicSection section = sequence.GetNode(j) as CAnimMusicSection;
-                            Vector2 vector = (section != null) ? section.GetTimeRange() : Vector2.zero;
+                            Vector2 sectionRange = (section != null) ? section.GetTimeRange() : Vector2.zero;
                             for (int k = 0; k < beatKeySequenceByLevel.GetNodeCount(); k++)
                             {
                                 ClassicalKeyQueue queue = beatKeySequenceByLevel.GetNode(k) as ClassicalKeyQueue;
                                 if (queue != null)
                                 {
                                     Vector2 timeRange = queue.GetTimeRange();
-                                    if ((timeRange.x > vector.x) && (timeRange.y < vector.y))
+                                    if ((timeRange.x > sectionRange.x) && (timeRange.y < sectionRange.y))
                                     {
-                                        num5++;
-                                        list.Add(queue.KeyLevel);
+                                        queueCount++;
+                                        keyLevels.Add(queue.KeyLevel);
                                     }
                                 }
                             }
-                            int num7 = 0;
-                            for (int m = 0; m < num5; m++)
+                            int sectionMaxScore = 0;
+                            for (int m = 0; m < queueCount; m++)
                             {
-                                // num3 carries combo across sections, matching a flawless run
+                                // The combo carries across sections, matching a flawless run
                                 // through the whole song.
-                                num7 += CBeatKeyCtrlNode.GetClassicalKeyResultScore(enumJudgeResult.KEY_PERFECT, list[m], !flag, ref num3);
+                                sectionMaxScore += CBeatKeyCtrlNode.GetClassicalKeyResultScore(enumJudgeResult.KEY_PERFECT, keyLevels[m], !isPveMode, ref combo);
                             }
-                            this.m_SectionMaxScore[j] = num7;
+                            this.m_SectionMaxScore[j] = sectionMaxScore;
                         }
                     }
                     else
@@ -513,26 +513,26 @@ namespace ZaldaDor.DanceMode
                             float judgeTime = keys.GetJudgeTime();
                             int beatKeyNodeJudgeCount = keys.GetBeatKeyNodeJudgeCount();
                             int index = -1;
-                            for (int num12 = 0; num12 < sequence.GetNodeCount(); num12++)
+                            for (int s = 0; s < sequence.GetNodeCount(); s++)
                             {
-                                float a = 0f;
-                                float num14 = 0f;
-                                sequence.GetNode(num12).GetTimeRange(ref a, ref num14);
-                                if ((a <= judgeTime) && (num14 >= judgeTime))
+                                float timeBegin = 0f;
+                                float timeEnd = 0f;
+                                sequence.GetNode(s).GetTimeRange(ref timeBegin, ref timeEnd);
+                                if ((timeBegin <= judgeTime) && (timeEnd >= judgeTime))
                                 {
-                                    index = num12;
+                                    index = s;
                                     break;
                                 }
                             }
                             // Keys outside every section add no score and are only logged.
                             if (0 <= index)
                             {
-                                int num15 = 0;
-                                for (int num16 = 0; num16 < beatKeyNodeJudgeCount; num16++)
+                                int keyScore = 0;
+                                for (int judge = 0; judge < beatKeyNodeJudgeCount; judge++)
                                 {
-                                    num15 += CBeatKeyCtrlNode.GetBeatKeyResultScore(enumJudgeResult.KEY_PERFECT, !flag, ref num3);
+                                    keyScore += CBeatKeyCtrlNode.GetBeatKeyResultScore(enumJudgeResult.KEY_PERFECT, !isPveMode, ref combo);
                                 }
-                                this.m_SectionMaxScore[index] += num15;
+                                this.m_SectionMaxScore[index] += keyScore;
                             }
                             else
                             {
@@ -559,9 +559,9 @@ namespace ZaldaDor.DanceMode
                 return 0;
             }
             beatKeySequenceByLevel.SortByTime();
-            bool flag = CPveManager.GetInstance().IsPveMode();
+            bool isPveMode = CPveManager.GetInstance().IsPveMode();
             this.m_ptrCurBeatKeyInfo = GetBeatKeyInfo(beatKeySequenceByLevel);
-            int num3 = 0;
+            int remainScore = 0;
             for (int i = 0; i < beatKeySequenceByLevel.GetNodeCount(); i++)
             {
                 IBeatKeys keys = beatKeySequenceByLevel.GetNode(i) as IBeatKeys;
@@ -581,12 +581,12 @@ namespace ZaldaDor.DanceMode
                     continue;
                 }
                 int beatKeyNodeJudgeCount = keys.GetBeatKeyNodeJudgeCount();
-                for (int num9 = 0; num9 < beatKeyNodeJudgeCount; num9++)
+                for (int judge = 0; judge < beatKeyNodeJudgeCount; judge++)
                 {
-                    num3 += CBeatKeyCtrlNode.GetBeatKeyResultScore(enumJudgeResult.KEY_PERFECT, !flag, ref combo);
+                    remainScore += CBeatKeyCtrlNode.GetBeatKeyResultScore(enumJudgeResult.KEY_PERFECT, !isPveMode, ref combo);
                 }
             }
-            return num3;
+            return remainScore;
         }
 
         protected override void OnReset()
@@ -607,8 +607,8 @@ namespace ZaldaDor.DanceMode
                 {
                     IHelp.GetLogManager().LogError("[Error]:NONE of ui/beatkey/beatkey_items");
                 }
-                UIAtlas component = (null != this.m_beatkeyAtlas) ? this.m_beatkeyAtlas.GetComponent<UIAtlas>() : null;
-                Material spriteMaterial = (null != component) ? component.spriteMaterial : null;
+                UIAtlas atlas = (null != this.m_beatkeyAtlas) ? this.m_beatkeyAtlas.GetComponent<UIAtlas>() : null;
+                Material spriteMaterial = (null != atlas) ? atlas.spriteMaterial : null;
                 if (null != spriteMaterial)
                 {
                     this.m_beatkeyTexture = spriteMaterial.mainTexture as Texture2D;
@@ -646,24 +646,24 @@ namespace ZaldaDor.DanceMode
         public void PushHelpDrawCommand(enumBeatKeyType beatKeyType, Vector2 center, float radius, float step)
         {
             step = Mathf.Clamp(step, 0f, 1f);
-            float num = Mathf.Sqrt(Mathf.Lerp(12.25f, 1f, step));
+            float ringScale = Mathf.Sqrt(Mathf.Lerp(12.25f, 1f, step));
             float scale = CAppOSHelp.GetScale();
             string itemName = string.Empty;
             if (IBeatKeys.IsHighCombo())
             {
                 // At high combo the ring cycles through crit1, crit2 and crit3, each frame lasting
                 // 1/12 s, in a slightly smaller radius.
-                float num3 = Time.timeSinceLevelLoad - Mathf.Floor(Time.timeSinceLevelLoad);
-                int num4 = Mathf.FloorToInt((num3 * 12f) % 3f);
-                num4 = Mathf.Clamp(num4, 0, 2);
-                itemName = "crit" + (num4 + 1).ToString();
+                float secondFraction = Time.timeSinceLevelLoad - Mathf.Floor(Time.timeSinceLevelLoad);
+                int frame = Mathf.FloorToInt((secondFraction * 12f) % 3f);
+                frame = Mathf.Clamp(frame, 0, 2);
+                itemName = "crit" + (frame + 1).ToString();
                 radius -= 6f;
             }
             else
             {
                 itemName = GetHelpImageName(beatKeyType, false);
             }
-            this.PushDrawCommandRing(GetImageRect(itemName), new Vector2(center.x, center.y), (num * radius) * 1f, (scale * 1f) * Vector2.one, 1f, 2, 180f, 360f);
+            this.PushDrawCommandRing(GetImageRect(itemName), new Vector2(center.x, center.y), (ringScale * radius) * 1f, (scale * 1f) * Vector2.one, 1f, 2, 180f, 360f);
         }
 
         /// <summary>
@@ -826,17 +826,17 @@ namespace ZaldaDor.DanceMode
         /// </summary>
         public static float GetHelpImageWidth(enumBeatKeyType beatKeyType)
         {
-            int num = 7;
+            int typeCount = 7;
             if (s_HelpImageWidth == null)
             {
-                s_HelpImageWidth = new float[num];
-                for (int j = 0; j < num; j++)
+                s_HelpImageWidth = new float[typeCount];
+                for (int j = 0; j < typeCount; j++)
                 {
                     s_HelpImageWidth[j] = -1f;
                 }
             }
             int index = (int) beatKeyType;
-            if ((0 > index) || (num <= index))
+            if ((0 > index) || (typeCount <= index))
             {
                 return 1f;
             }
