@@ -178,7 +178,7 @@ namespace ZaldaDor.DanceMode
                 return this.m_fTimeJudgeAnimTime;
             }
             // A BPM of 0 would give infinity here.
-            this.m_fTimeJudgeAnimTime = 30f / ((float)this.GetBpm());
+            this.m_fTimeJudgeAnimTime = 30f / this.GetBpm();
             return this.m_fTimeJudgeAnimTime;
         }
 
@@ -237,8 +237,8 @@ namespace ZaldaDor.DanceMode
             }
             // A total of 0 makes these ratios infinite or NaN. With hits > 0 that yields SS, and
             // with no hits at all the NaN fails every test and yields D.
-            double hitRatio = ((double)hitCount) / ((double)totalKeyCount);
-            double perfectRatio = ((double)perfectCount) / ((double)totalKeyCount);
+            double hitRatio = ((double)hitCount) / totalKeyCount;
+            double perfectRatio = ((double)perfectCount) / totalKeyCount;
             // Order matters: each grade assumes the stricter ones above failed. For example 97
             // hits and 60 perfects out of 100 give S, while 97 hits and 59 perfects give A.
             if (perfectRatio >= 1.0)
