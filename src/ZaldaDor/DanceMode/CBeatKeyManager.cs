@@ -336,7 +336,6 @@ namespace ZaldaDor.DanceMode
                 // field order must match what the server expects for each language.
                 if (string.Compare("EN", DMResourceInterface.GetCurrentLanguage()) == 0)
                 {
-                    int num = 0x3e5;
                     msg.Push(0x76);
                     msg.Push(nIndex);
                     msg.Push(beatkeySectionResult.m_Score);
@@ -346,7 +345,7 @@ namespace ZaldaDor.DanceMode
                     msg.Push(beatkeySectionResult.m_MissCnt);
                     msg.Push(this.GetCtrlNode().GetCombo());
                     msg.Push(this.GetCtrlNode().GetComboMax());
-                    msg.Push(num);
+                    msg.Push(0x3e5);
                     msg.Flush();
                 }
                 else
