@@ -825,7 +825,7 @@ namespace ZaldaDor.DanceMode
         /// </summary>
         public static float GetHelpImageWidth(enumBeatKeyType beatKeyType)
         {
-            int typeCount = 7;
+            int typeCount = (int)enumBeatKeyType.BEAT_KEY_TYPE_MAX;
             if (s_HelpImageWidth == null)
             {
                 s_HelpImageWidth = new float[typeCount];
