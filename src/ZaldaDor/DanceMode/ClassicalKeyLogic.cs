@@ -51,27 +51,27 @@ namespace ZaldaDor.DanceMode
         {
             // Timing windows scale inversely with tempo: BPMScale is 1 at 120 bpm, so at 160 bpm
             // (scale 1.333) the cool band adds 0.14 * 0.75 = 0.105 s instead of 0.14 s.
-            float num = 1f / BPMScale;
+            float tempoFactor = 1f / BPMScale;
             // Half the perfect range is used because the press may be early or late; the sign is
             // dropped next so both sides share one window.
-            float num2 = 0.5f * fPerfectRange;
+            float windowEnd = 0.5f * fPerfectRange;
             if (deltaTime < 0f)
             {
                 deltaTime = 0f - deltaTime;
             }
-            if (deltaTime < num2)
+            if (deltaTime < windowEnd)
             {
                 return enumJudgeResult.KEY_PERFECT;
             }
             // Windows are cumulative: with fPerfectRange 0.1 at 120 bpm, perfect is under 0.05 s,
             // cool under 0.19 s, hit under 0.49 s, anything later is a miss.
-            num2 += 0.14f * num;
-            if (deltaTime < num2)
+            windowEnd += 0.14f * tempoFactor;
+            if (deltaTime < windowEnd)
             {
                 return enumJudgeResult.KEY_COOL;
             }
-            num2 += 0.3f * num;
-            if (deltaTime < num2)
+            windowEnd += 0.3f * tempoFactor;
+            if (deltaTime < windowEnd)
             {
                 return enumJudgeResult.KEY_HIT;
             }
@@ -165,9 +165,9 @@ namespace ZaldaDor.DanceMode
             // returns the time since the previous read; call it once per frame.
             get
             {
-                float num = IHelp.GetMovieSystem().Tell();
-                float result = num - m_LastFrameTime;
-                m_LastFrameTime = num;
+                float now = IHelp.GetMovieSystem().Tell();
+                float result = now - m_LastFrameTime;
+                m_LastFrameTime = now;
                 return result;
             }
         }
@@ -246,13 +246,13 @@ namespace ZaldaDor.DanceMode
                 // Normally looks one queue ahead; in score mode the first call after a part start
                 // reads the current queue instead and clears IsPartStart, so this getter is not
                 // free of side effects.
-                int num = ActiveQueueIndex + 1;
+                int queueIndex = ActiveQueueIndex + 1;
                 if (ENUM_PLAY_MODE.PLAY_MODE_SCORE == CDanceModeManager.PlayMode && IsPartStart)
                 {
                     IsPartStart = false;
-                    num = ActiveQueueIndex;
+                    queueIndex = ActiveQueueIndex;
                 }
-                ClassicalKeyQueue classicalKeyQueue = _GetDestKeyQueue(num);
+                ClassicalKeyQueue classicalKeyQueue = _GetDestKeyQueue(queueIndex);
                 if (classicalKeyQueue == null)
                 {
                     return -1;
@@ -472,13 +472,13 @@ namespace ZaldaDor.DanceMode
             // change.
             m_ActiveQueueIndex = -1;
             m_ActiveKeyIndex = -1;
-            ClassicalKeyQueue classicalKeyQueue = _GetDestKeyQueue(0);
+            ClassicalKeyQueue firstQueue = _GetDestKeyQueue(0);
             // Clock starts at the first queue's start time, or -1 when there are no queues.
-            m_LastFrameTime = ((classicalKeyQueue != null) ? classicalKeyQueue.GetTimeRange().x : (-1f));
-            ClassicalKeyQueue classicalKeyQueue2 = _GetDestKeyQueue(GetQueueCount() - 1);
+            m_LastFrameTime = ((firstQueue != null) ? firstQueue.GetTimeRange().x : (-1f));
+            ClassicalKeyQueue lastQueue = _GetDestKeyQueue(GetQueueCount() - 1);
             // With no queues the final end time is float.MaxValue, so the final state is never
             // reached by time.
-            m_FinalQueueEndTime = ((classicalKeyQueue2 != null) ? classicalKeyQueue2.GetTimeRange().y : float.MaxValue);
+            m_FinalQueueEndTime = ((lastQueue != null) ? lastQueue.GetTimeRange().y : float.MaxValue);
             m_IsMusicSectionChanged = false;
             m_IsFirstQueueOfThisSection = false;
             m_IsJudgeAlready = false;
