@@ -32,19 +32,19 @@ namespace ZaldaDor.DanceMode
             // distinct values.
             if (flag)
             {
-                int num2 = 0;
+                int keyId = 0;
                 int exceptValue = 0;
                 for (int i = 0; i < this.KeyLevel; i++)
                 {
                     ClassicalKeyUnit item = new ClassicalKeyUnit();
-                    item.KeyID = ++num2;
-                    int num4 = CMathHelp.RandomRange(1, 3);
-                    while (num4 == exceptValue)
+                    item.KeyID = ++keyId;
+                    int keyValue = CMathHelp.RandomRange(1, 3);
+                    while (keyValue == exceptValue)
                     {
-                        num4 = CMathHelp.RandomRange(1, 3);
+                        keyValue = CMathHelp.RandomRange(1, 3);
                     }
-                    item.KeyValue = (enumClassicalKeyValue) num4;
-                    exceptValue = num4;
+                    item.KeyValue = (enumClassicalKeyValue) keyValue;
+                    exceptValue = keyValue;
                     this.KeyData.Add(item);
                 }
             }
@@ -56,9 +56,9 @@ namespace ZaldaDor.DanceMode
                     XmlElement node = queueKeys[j] as XmlElement;
                     if (node != null)
                     {
-                        ClassicalKeyUnit unit2 = new ClassicalKeyUnit();
-                        unit2.DeserialFromXml(node);
-                        this.KeyData.Add(unit2);
+                        ClassicalKeyUnit unit = new ClassicalKeyUnit();
+                        unit.DeserialFromXml(node);
+                        this.KeyData.Add(unit);
                     }
                 }
             }
