@@ -25,12 +25,10 @@ namespace ZaldaDor.DanceMode
             // SerialToXml.
             this.JudgeTime = CMiscHelp.GetXmlElemFloat(element, "judegTime", 0f);
             this.KeyLevel = CMiscHelp.GetXmlElemInt(element, "keyCount", 0);
-            int num = (0 == Common.CLASSICAL_USER_RANDOM_KEY) ? 0 : 1;
-            bool flag = 0 != num;
             // In random mode the stored keys are ignored and KeyLevel keys are generated. No two
             // neighbouring keys get the same value, assuming RandomRange gives at least two
             // distinct values.
-            if (flag)
+            if (0 != Common.CLASSICAL_USER_RANDOM_KEY)
             {
                 int keyId = 0;
                 int exceptValue = 0;
