@@ -31,9 +31,9 @@ namespace ZaldaDor.DanceMode
                 return result;
             }
             enumJudgeResult result3 = result;
-            bool flag2 = CPropEquipManager.GetInstance().UseEquipedProp(0x2712);
+            bool propUsed = CPropEquipManager.GetInstance().UseEquipedProp(0x2712);
             enumJudgeResult result4 = result3;
-            if (flag2)
+            if (propUsed)
             {
                 result4 = enumJudgeResult.KEY_PERFECT;
             }
