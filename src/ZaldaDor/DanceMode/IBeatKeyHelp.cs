@@ -30,9 +30,8 @@ namespace ZaldaDor.DanceMode
             {
                 return result;
             }
-            enumJudgeResult result3 = result;
             bool propUsed = CPropEquipManager.GetInstance().UseEquipedProp(0x2712);
-            enumJudgeResult result4 = result3;
+            enumJudgeResult result4 = result;
             if (propUsed)
             {
                 result4 = enumJudgeResult.KEY_PERFECT;
