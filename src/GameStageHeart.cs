@@ -98,7 +98,7 @@ public class GameStageHeart : MonoBehaviour
 		// The maximum is twice the per-section maximum, so two full-scoring team members fill the
 		// bar; for example 300 points against a 200 section maximum gives 300/400 = 75%.
 		int maxScore = IHelp.GetBeatKeyManager() != null ? 2 * IHelp.GetBeatKeyManager().GetSetionMaxScore(section) : 0;
-		float fPercent = maxScore != 0 ? ((float)myScore / (float)maxScore) : 0.0f;
+		float fPercent = maxScore != 0 ? ((float)myScore / maxScore) : 0.0f;
 		SetStep(fPercent);
 	}
 	
