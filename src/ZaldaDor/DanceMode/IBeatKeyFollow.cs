@@ -96,7 +96,7 @@ namespace ZaldaDor.DanceMode
         {
             // Spreads the judge points evenly, so 3 points give steps 0, 0.5 and 1. This needs at
             // least 2 points.
-            float fStep = ((float)nJudgePointIndex) / ((float)(GetJudgePointCount () - 1));
+            float fStep = ((float)nJudgePointIndex) / (GetJudgePointCount () - 1);
             return GetJudgeCenterByStep ( fStep );
         }
         public float GetStepByTime ( float fTime )
