@@ -101,7 +101,7 @@ namespace ZaldaDor.DanceMode
                     {
                         CAppOSHelp.Vibrator();
                         CDataArray pak = CMiscHelp.CreateBroadCastMsg();
-                        pak.Push((int)1);
+                        pak.Push(1);
                         pak.Push(IHelp.GetMainRole().GetUserId());
                         pak.Flush();
                     }
