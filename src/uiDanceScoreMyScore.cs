@@ -151,7 +151,7 @@ public class uiDanceScoreMyScore : MonoBehaviour
 
                 // In heart mode m_MyLevel shows win, lose or draw instead of a letter grade. The
                 // grade block below skips heart mode, so this value stays.
-                if ((int)enumTEAM_ID.TEAM_ID_UNKNOWN == (int)win_teamId)
+                if (enumTEAM_ID.TEAM_ID_UNKNOWN == win_teamId)
                 {
                     m_MyLevel.spriteName = "draw";
                 }
@@ -214,7 +214,7 @@ public class uiDanceScoreMyScore : MonoBehaviour
         }
         if(ENUM_PLAY_MODE.PLAY_MODE_HEART != CDanceModeManager.PlayMode)
         {
-            if ((int)enumBeatKeyLevel.BEATKEY_LEVEL_SS == (int)lvl)
+            if (enumBeatKeyLevel.BEATKEY_LEVEL_SS == lvl)
             {
                 m_MyLevel.spriteName = "SS";
             }
@@ -588,7 +588,7 @@ public class uiDanceScoreMyScore : MonoBehaviour
         float fAnimScale = Mathf.Clamp(m_TimeLabor / c_iAnimTime, 0.0f, 1.0f);
 
         // Linear count-up, e.g. 40% through the clip with a score of 12345 shows 4938.
-        int my_score = (int)Math.Round((double)fAnimScale * (double)m_MyScore);
+        int my_score = (int)Math.Round((double)fAnimScale * m_MyScore);
 
         // On the final tick the exact score is shown, so rounding cannot leave it short. The -1
         // also stops further updates.
