@@ -72,10 +72,10 @@ public class uiDanceModeBOSS : MonoBehaviour {
         if (null != section)
         {
             // A total of zero leaves the bar at its minimum instead of dividing by zero.
-            int fTotal = IHelp.GetBeatKeyManager().GetTotalMaxScore();
-            if (0 != fTotal)
+            int totalMaxScore = IHelp.GetBeatKeyManager().GetTotalMaxScore();
+            if (0 != totalMaxScore)
             {
-                fBarVal = (float)(IHelp.GetBeatKeyManager().GetCtrlNode().GetScore()) / fTotal;
+                fBarVal = (float)(IHelp.GetBeatKeyManager().GetCtrlNode().GetScore()) / totalMaxScore;
             }
             m_totalScore.text = IHelp.GetBeatKeyManager().GetCtrlNode().GetScore().ToString();
         }
@@ -91,15 +91,15 @@ public class uiDanceModeBOSS : MonoBehaviour {
             m_scoreStep.transform.localScale = vecBar;
         }
         // 计算当前在step段数
-        int sectionIndexPos2;
+        int curSectionIndex;
         if (null != m_spriteSection)
         {
-            sectionIndexPos2 = CDanceModeManager.GetDanceModeIns().GetSectionIndex();
-            if (sectionIndexPos2 != m_sectionOld)
+            curSectionIndex = CDanceModeManager.GetDanceModeIns().GetSectionIndex();
+            if (curSectionIndex != m_sectionOld)
             {
-                m_sectionOld = sectionIndexPos2;
+                m_sectionOld = curSectionIndex;
                 // Sprite names are 1-based, so section 0 shows "round1".
-                m_spriteSection.spriteName = "round" + (sectionIndexPos2 + 1);
+                m_spriteSection.spriteName = "round" + (curSectionIndex + 1);
             }
         }
         if (!m_bTextureDone)
