@@ -163,9 +163,9 @@ public class CUISwingBeatKeyMain : MonoBehaviour
 
     void Start()
     {
-        m_keyRangeBegin = new Vector2[6];
-        m_keyRangeEnd = new Vector2[6];
-        m_keyGroupState = new int[6];
+        m_keyRangeBegin = new Vector2[CBeatKeySwingCtrollor.MAX_GROUP];
+        m_keyRangeEnd = new Vector2[CBeatKeySwingCtrollor.MAX_GROUP];
+        m_keyGroupState = new int[CBeatKeySwingCtrollor.MAX_GROUP];
 
         // uiList
         m_listAll = new BetterList<CBeatKeySwingUI>[(int)enumSwingType.SWING_TYPE_MAX];
@@ -213,7 +213,7 @@ public class CUISwingBeatKeyMain : MonoBehaviour
     {
         CRoot.GetInstance().GetMovieSystem().Update(Time.deltaTime);
 
-        for (int i1 = 0; i1 < 6; ++i1)
+        for (int i1 = 0; i1 < CBeatKeySwingCtrollor.MAX_GROUP; ++i1)
         {
             int state = m_keyGroupState[i1];
             if (state > CLK_NONE)
