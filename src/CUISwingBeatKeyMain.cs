@@ -220,7 +220,7 @@ public class CUISwingBeatKeyMain : MonoBehaviour
             {
                 // Only state 1 counts as the first press. The state then changes to HOLD so later
                 // frames are not first presses.
-                CBeatKeySwingCtrollor.GetInstance().CallCmd_HitGroup(i1 + 1, ( 1 == state) );
+                CBeatKeySwingCtrollor.GetInstance().CallCmd_HitGroup(i1 + 1, ( CLK_FIRST == state) );
                 m_keyGroupState[i1] = CLK_HOLD;
             }
         }
