@@ -279,12 +279,12 @@ namespace ZaldaDor.DanceMode
                 {
                     return false;
                 }
-                float a = 0f;
-                float b = 0f;
-                section.GetTimeRange(ref a, ref b);
-                fTotal = b - a;
+                float timeBegin = 0f;
+                float timeEnd = 0f;
+                section.GetTimeRange(ref timeBegin, ref timeEnd);
+                fTotal = timeEnd - timeBegin;
                 // Negative while playback is still before the section start.
-                fCurSectionElapsed = CRoot.GetInstance().GetMovieSystem().Tell() - a;
+                fCurSectionElapsed = CRoot.GetInstance().GetMovieSystem().Tell() - timeBegin;
                 return true;
             }
             return false;
@@ -569,13 +569,13 @@ namespace ZaldaDor.DanceMode
                     continue;
                 }
                 float judgeTime = keys.GetJudgeTime();
-                float a = 0f;
-                float b = 0f;
-                IHelp.GetMovieSystem().GetSequenceTimeRange("musicSection", ref a, ref b);
+                float timeBegin = 0f;
+                float timeEnd = 0f;
+                IHelp.GetMovieSystem().GetSequenceTimeRange("musicSection", ref timeBegin, ref timeEnd);
                 // The start of the range is replaced by the current time, so only keys still to
                 // come are counted.
-                a = IHelp.GetMovieSystem().Tell();
-                if ((a > judgeTime) || (b < judgeTime))
+                timeBegin = IHelp.GetMovieSystem().Tell();
+                if ((timeBegin > judgeTime) || (timeEnd < judgeTime))
                 {
                     continue;
                 }
