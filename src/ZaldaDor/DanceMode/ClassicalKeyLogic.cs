@@ -92,8 +92,7 @@ namespace ZaldaDor.DanceMode
                     {
                         IsNeedSendSectionData = true;
                     }
-                    float f = IHelp.GetMovieSystem().Tell();
-                    if (f >= m_FinalQueueEndTime)
+                    if (IHelp.GetMovieSystem().Tell() >= m_FinalQueueEndTime)
                     {
                         return enumTriggerState.Trigger_Final;
                     }
