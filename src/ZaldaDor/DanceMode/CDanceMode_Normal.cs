@@ -290,8 +290,8 @@ namespace ZaldaDor.DanceMode
                     {
                         if (nMidID == roleObj.GetNetProperty().GetInt("PosPoint", -1))
                         {
-                            ISceneRole roleObj2 = roleObj as ISceneRole;
-                            m_PVPRoleArray.Add(roleObj2.GetUserId());
+                            ISceneRole sceneRole = roleObj as ISceneRole;
+                            m_PVPRoleArray.Add(sceneRole.GetUserId());
                             break;
                         }
                     }
@@ -332,9 +332,9 @@ namespace ZaldaDor.DanceMode
                         {
                             if (nMidID == roleObj.GetNetProperty().GetInt("PosPoint", -1))
                             {
-                                ISceneRole roleObj2 = roleObj as ISceneRole;
-                                int nFashion = roleObj2.GetNetProperty().GetInt("Fashion", (int)0);
-                                long userId = roleObj2.GetUserId();
+                                ISceneRole sceneRole = roleObj as ISceneRole;
+                                int nFashion = sceneRole.GetNetProperty().GetInt("Fashion", (int)0);
+                                long userId = sceneRole.GetUserId();
 
                                 if (nRoleFashion >= nFashion || m_PVPRoleArray.Contains(userId))  
                                 {
@@ -352,8 +352,8 @@ namespace ZaldaDor.DanceMode
 
             // 统一取消
             ISceneBaseObj roleObjUnique = null;
-            int index2 = 0;
-            while (null != (roleObjUnique = IHelp.GetSceneManager().GetRoleObj(index2++)))
+            int roleIndex = 0;
+            while (null != (roleObjUnique = IHelp.GetSceneManager().GetRoleObj(roleIndex++)))
             {
                 roleObjUnique.SetEnable(false);
             }
@@ -401,11 +401,11 @@ namespace ZaldaDor.DanceMode
             }
 
             // 单人显示
-            ISceneRole roleObj2 = null;
+            ISceneRole sceneRole = null;
             int idx = 0;
-            while (null != (roleObj2 = IHelp.GetSceneManager().GetRoleObj(idx++) as ISceneRole))
+            while (null != (sceneRole = IHelp.GetSceneManager().GetRoleObj(idx++) as ISceneRole))
             {
-                roleObj2.SetEnable(m_PVPRoleArray[userData] == roleObj2.GetUserId());
+                sceneRole.SetEnable(m_PVPRoleArray[userData] == sceneRole.GetUserId());
             }
 
             // 播放结果动作
