@@ -193,7 +193,7 @@ public class PVEScore : MonoBehaviour
         string strInfo = ("BPM: " + nBPM.ToString() + " ");
         // Level 0 is EASY, 1 is NORMAL, and any other value, including the fallback of 1 with no
         // dance manager, takes the matching branch below or HARD.
-        int nLevel = (null != danceMgr) ? danceMgr.GetCurMusicLevel() : (int)1;
+        int nLevel = (null != danceMgr) ? danceMgr.GetCurMusicLevel() : 1;
         if (0 == nLevel)
         {
             strInfo += CTextHelp.GetInstance().GetText("pve_soundEasy", "EASY");
@@ -354,12 +354,12 @@ public class PVEScore : MonoBehaviour
             IHelp.GetSoundManager().PlayOnce(m_AudioStep1);
             // Success is passed through the event as 1 or 0, and OnCallBackMyResult hands it on
             // unchanged.
-            IHelp.GetEventManager().PushOnce(m_AudioStep1.length, OnCallBackMyResult, (issuccess) ? (int)1 : (int)0);
+            IHelp.GetEventManager().PushOnce(m_AudioStep1.length, OnCallBackMyResult, (issuccess) ? 1 : 0);
         }
         else
         {
             IHelp.GetSoundManager().PlayOnce(m_AudioStep1);
-            IHelp.GetEventManager().PushOnce(m_AudioStep1.length, OnCallBackShowStarBegin, (int)0);
+            IHelp.GetEventManager().PushOnce(m_AudioStep1.length, OnCallBackShowStarBegin, 0);
         }
 
         IHelp.GetMainRole().SetIdleAnim(null);
