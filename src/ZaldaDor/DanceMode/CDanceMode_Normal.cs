@@ -111,8 +111,8 @@ namespace ZaldaDor.DanceMode
                     ISceneRole roleObj = CRoot.GetInstance().GetSceneService().FindRoleByUserID(roleData.userId);
                     if (null != roleObj && roleObj.IsValid())
                     {
-                        roleObj.GetUserProperty().Add("IsMaster", (int)0);
-                        roleObj.GetUserProperty().Add("IsChallenger", (int)0);
+                        roleObj.GetUserProperty().Add("IsMaster", 0);
+                        roleObj.GetUserProperty().Add("IsChallenger", 0);
                         roleObj.ClearAnimCached();
                         AnimationClip clip;
 
@@ -333,7 +333,7 @@ namespace ZaldaDor.DanceMode
                             if (nMidID == roleObj.GetNetProperty().GetInt("PosPoint", -1))
                             {
                                 ISceneRole sceneRole = roleObj as ISceneRole;
-                                int nFashion = sceneRole.GetNetProperty().GetInt("Fashion", (int)0);
+                                int nFashion = sceneRole.GetNetProperty().GetInt("Fashion", 0);
                                 long userId = sceneRole.GetUserId();
 
                                 if (nRoleFashion >= nFashion || m_PVPRoleArray.Contains(userId))  
@@ -409,7 +409,7 @@ namespace ZaldaDor.DanceMode
             }
 
             // 播放结果动作
-            int nSex = roleObj.GetNetProperty().GetInt("Sex", (int)0);
+            int nSex = roleObj.GetNetProperty().GetInt("Sex", 0);
             string animSubPath = string.Empty;
             if (roleObj.IfModelItemEnable(enumModelCategory.CategoryVehicle))
             {
@@ -498,7 +498,7 @@ namespace ZaldaDor.DanceMode
             while (null != (roleObj = CRoot.GetInstance().GetSceneService().GetRoleObj(idx++) as ISceneRole))
             {
                 // 前一段
-                int nRolePos = roleObj.GetNetProperty().GetInt("PosPoint", (int)0);
+                int nRolePos = roleObj.GetNetProperty().GetInt("PosPoint", 0);
 
                 // 前面的段的PointPos
                 int nCurPoint = roleObj.GetUserProperty().GetInt("CurPosPoint", -1);
@@ -510,25 +510,25 @@ namespace ZaldaDor.DanceMode
                 {
                     if (false == bPause)
                     {
-                        roleObj.GetUserProperty().Add("IsMaster", (int)0);
-                        roleObj.GetUserProperty().Add("IsChallenger", (int)0);
+                        roleObj.GetUserProperty().Add("IsMaster", 0);
+                        roleObj.GetUserProperty().Add("IsChallenger", 0);
                     }
                 }
                 else
                 {
-                    bool bMaster = roleObj.GetUserProperty().GetInt("IsMaster", (int)0) != 0 || 0 != roleObj.GetUserProperty().GetInt("IsChallenger", (int)0);
+                    bool bMaster = roleObj.GetUserProperty().GetInt("IsMaster", 0) != 0 || 0 != roleObj.GetUserProperty().GetInt("IsChallenger", 0);
                     // Everyone on a centre spot in the first server section, or anyone already
                     // holding either flag, becomes master; any other centre role becomes
                     // challenger.
                     if (0 == nServerIndex || bMaster)
                     {
-                        roleObj.GetUserProperty().Add("IsMaster", (int)1);
-                        roleObj.GetUserProperty().Add("IsChallenger", (int)0);
+                        roleObj.GetUserProperty().Add("IsMaster", 1);
+                        roleObj.GetUserProperty().Add("IsChallenger", 0);
                     }
                     else
                     {
-                        roleObj.GetUserProperty().Add("IsMaster", (int)0);
-                        roleObj.GetUserProperty().Add("IsChallenger", (int)1);
+                        roleObj.GetUserProperty().Add("IsMaster", 0);
+                        roleObj.GetUserProperty().Add("IsChallenger", 1);
                     }
                 }
 
@@ -552,7 +552,7 @@ namespace ZaldaDor.DanceMode
                         }
                         else
                         {
-                            nPosPos = roleObj.GetUserProperty().GetInt("IsMaster", (int)0) != 0 ? 1001 : 1000;
+                            nPosPos = roleObj.GetUserProperty().GetInt("IsMaster", 0) != 0 ? 1001 : 1000;
                         }
                     }
                     else
@@ -715,7 +715,7 @@ namespace ZaldaDor.DanceMode
             int idx = 0;
             while (null != (roleObj = CRoot.GetInstance().GetSceneService().GetRoleObj(idx++) as ISceneRole))
             {
-                int nPointPos = roleObj.GetNetProperty().GetInt("PosPoint", (int)0);
+                int nPointPos = roleObj.GetNetProperty().GetInt("PosPoint", 0);
                 // Only the first role on a centre spot gets the effect.
                 if (1000 <= nPointPos)
                 {
