@@ -149,8 +149,7 @@ namespace ZaldaDor.DanceMode
         }
         public bool IsJudgeTime ( float fTime )
         {
-            bool bJudge = GetJudgeTime () <= fTime && GetJudgeTime () + GetPingPongCount () * GetTimePerCircle () >= fTime;
-            return bJudge;
+            return GetJudgeTime () <= fTime && GetJudgeTime () + GetPingPongCount () * GetTimePerCircle () >= fTime;
         }
         public int GetPingPongCount ( )
         {
