@@ -36,7 +36,6 @@ public class uiCutSceneAnim : MonoBehaviour
 
     GameObject _GetMoviePlayer()
     {
-        GameObject pGameObject = GameObject.Find("UI Root/Camera/Wnd_MoviePlayer");
-        return pGameObject;
+        return GameObject.Find("UI Root/Camera/Wnd_MoviePlayer");
     }
 }
