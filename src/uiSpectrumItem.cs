@@ -13,8 +13,8 @@ public class uiSpectrumItem : MonoBehaviour
 			return;
 		}
 		this.isPageInit = true;
-		this.label1 = base.transform.GetChildComponent<UILabel>("root/active/label");
-		this.label2 = base.transform.GetChildComponent<UILabel>("root/disactive/label");
+		this.m_activeLabel = base.transform.GetChildComponent<UILabel>("root/active/label");
+		this.m_disActiveLabel = base.transform.GetChildComponent<UILabel>("root/disactive/label");
 		this.m_activeRoot = base.transform.GetChildComponent<Transform>("root/active");
 		this.m_disActiveRoot = base.transform.GetChildComponent<Transform>("root/disactive");
 		this.m_activeRoot.SetActive(false);
@@ -29,13 +29,13 @@ public class uiSpectrumItem : MonoBehaviour
 	public void InitUi(int i)
 	{
 		this.spectrumId = i;
-		if (this.label1 != null)
+		if (this.m_activeLabel != null)
 		{
-			this.label1.text = CTextHelp.GetInstance().GetText("MagicWorkShop_Spectrum_" + i.ToString(), string.Empty);
+			this.m_activeLabel.text = CTextHelp.GetInstance().GetText("MagicWorkShop_Spectrum_" + i.ToString(), string.Empty);
 		}
-		if (this.label2 != null)
+		if (this.m_disActiveLabel != null)
 		{
-			this.label2.text = CTextHelp.GetInstance().GetText("MagicWorkShop_Spectrum_" + i.ToString(), string.Empty);
+			this.m_disActiveLabel.text = CTextHelp.GetInstance().GetText("MagicWorkShop_Spectrum_" + i.ToString(), string.Empty);
 		}
 	}
 
@@ -59,9 +59,9 @@ public class uiSpectrumItem : MonoBehaviour
 	{
 	}
 
-	private UILabel label1;
+	private UILabel m_activeLabel;
 
-	private UILabel label2;
+	private UILabel m_disActiveLabel;
 
 	private Transform m_activeRoot;
 
