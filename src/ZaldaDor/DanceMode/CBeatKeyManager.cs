@@ -67,13 +67,12 @@ namespace ZaldaDor.DanceMode
             {
                 mAtlasSpriteName = null;
             }
-            UIAtlas atlasSpriteName = mAtlasSpriteName;
-            if (null == atlasSpriteName)
+            if (null == mAtlasSpriteName)
             {
                 return new Rect(0f, 0f, 1f, 1f);
             }
             rect = new Rect();
-            sprite = atlasSpriteName.GetSprite(spriteName);
+            sprite = mAtlasSpriteName.GetSprite(spriteName);
             if (sprite != null)
             {
                 rect.x = sprite.inner.x;
