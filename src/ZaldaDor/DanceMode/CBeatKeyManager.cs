@@ -57,22 +57,22 @@ namespace ZaldaDor.DanceMode
         public Rect GetBeatKeySpriteRect(string spriteName)
         {
             Rect rect;
-            UIAtlas mAtlasSpriteName;
+            UIAtlas atlas;
             UIAtlas.Sprite sprite;
             if (null != this.m_beatkeyAtlas)
             {
-                mAtlasSpriteName = this.m_beatkeyAtlas.GetComponent<UIAtlas>();
+                atlas = this.m_beatkeyAtlas.GetComponent<UIAtlas>();
             }
             else
             {
-                mAtlasSpriteName = null;
+                atlas = null;
             }
-            if (null == mAtlasSpriteName)
+            if (null == atlas)
             {
                 return new Rect(0f, 0f, 1f, 1f);
             }
             rect = new Rect();
-            sprite = mAtlasSpriteName.GetSprite(spriteName);
+            sprite = atlas.GetSprite(spriteName);
             if (sprite != null)
             {
                 rect.x = sprite.inner.x;
