@@ -144,8 +144,8 @@ public class uiReadyItem : MonoBehaviour
                 m_resLocal.ChangePath("ui/waitingroom/ready");
 
                 int roomMainType = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RoomMainType", 0);
-                // Room main type 5 never shows the ready marker.
-                if (5 != roomMainType)
+                // A chat room (main type 5) never shows the ready marker.
+                if ((int)CRoomMananger.RoomMainType.RoomType_ChatRoom != roomMainType)
                 {
                     CMiscHelp.SetActive(m_resLocal.gameObject, (0 != m_Role.GetNetProperty().GetInt("ReadyState", 0)));
                 }
