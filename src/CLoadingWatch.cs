@@ -262,7 +262,7 @@ public class CLoadingWatch : MonoBehaviour
 
                     // A total of 0 gives NaN or infinity here, and zero downloaded gives infinity
                     // in the next line.
-                    float fScale = (float)((double)nCurrDonwSize / (double)nTotalSize);
+                    float fScale = (float)((double)nCurrDonwSize / nTotalSize);
                     float fTimeLabor = fTimeCurr - m_fTimeBegin;
                     // Linear extrapolation: 60 s elapsed at 25% gives 60 / 0.25 * 0.75 = 180 s
                     // remaining.
