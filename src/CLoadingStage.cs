@@ -155,7 +155,7 @@ public class CLoadingStage : MonoBehaviour
             {
                 int nCount = CPackageManager.GetInstance().GetTotalResTaskCount();
                 int nRef   = CPackageManager.GetInstance().GetDoneResTaskRef();
-                float fVal = nCount != 0 ? (float)nRef / (float)nCount : 0f;
+                float fVal = nCount != 0 ? (float)nRef / nCount : 0f;
                 // The dance config stage covers 0.2 to 0.9 in proportion to the package tasks
                 // completed.
                 m_fLoadingStep += 0.7f * fVal;
