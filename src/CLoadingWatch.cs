@@ -85,7 +85,7 @@ public class CLoadingWatch : MonoBehaviour
                     case ImageShowType.Random:
                         // Range(int, int) excludes its max, so every index 0..m_WidgetCount-1 can
                         // be picked.
-                        targetIndex = (int)UnityEngine.Random.Range(0, m_WidgetCount);
+                        targetIndex = UnityEngine.Random.Range(0, m_WidgetCount);
                         break;
                     case ImageShowType.ShowAll:
                         for (int i = 0; i < m_WidgetCount; ++i)
