@@ -173,7 +173,7 @@ public class GameStageRole : MonoBehaviour
             // A zero section maximum leaves the ratio at 0 instead of dividing by zero.
             if( 0 != iSectionMaxScore )
             {
-                fScoreStep = (float)pSection._score / (float)iSectionMaxScore;
+                fScoreStep = (float)pSection._score / iSectionMaxScore;
             }
         }
         if (null != m_ScoreStep1)
