@@ -390,8 +390,8 @@ public class PVEScore : MonoBehaviour
 
         Texture texture = uihandle.GetComponent<UITexture>().mainTexture;
 
-        float iniWidth = (float)texture.width;
-        float iniHeight = (float)texture.height;
+        float iniWidth = texture.width;
+        float iniHeight = texture.height;
 
         // The title is scaled to the texture's pixel size, so a texture of 256x64 gives a scale of
         // (256, 64, 1).
