@@ -210,8 +210,8 @@ public class uiReadyItem : MonoBehaviour
         // Converts screen pixels to coordinates centred on the screen with y up, e.g. on a
         // 1280x720 screen the centre pixel maps to 0,0.
         screenPos.y = Screen.height - screenPos.y;
-        screenPos.x = screenPos.x - 0.5f * (float)Screen.width;
-        screenPos.y = 0.5f * (float)Screen.height - screenPos.y;
+        screenPos.x = screenPos.x - 0.5f * Screen.width;
+        screenPos.y = 0.5f * Screen.height - screenPos.y;
 
         //修正缩放比
         float kx = CAppOSHelp.GetRealScaleX();
