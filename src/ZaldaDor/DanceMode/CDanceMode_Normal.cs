@@ -637,7 +637,7 @@ namespace ZaldaDor.DanceMode
                             int nBPM = IHelp.GetBeatKeyManager().GetBpm();
                             // The clip speed is scaled so that 120 BPM plays at normal speed; at
                             // 150 BPM it plays at 1.25x.
-                            float animSpeed = (float)nBPM / 120.0f;
+                            float animSpeed = nBPM / 120.0f;
 
                             // 固定时长
                             roleObj.PlayAnimClip(clip, "misc/ParterDance", animSpeed, fClipLen, animClipElipse, true, 0.0f);
