@@ -154,7 +154,7 @@ namespace ZaldaDor.DanceMode
                 // Bpm is clamped to 80..160, so the scale stays within 0.667..1.333 and judging
                 // windows never widen past 1.5x or shrink below 0.75x.
                 int val = Mathf.Clamp(IHelp.GetBeatKeyManager().GetBpm(), 80, 160);
-                return (float)val / 120f;
+                return val / 120f;
             }
         }
 
