@@ -82,11 +82,11 @@ namespace ZaldaDor.DanceMode
         {
             if (ENUM_PLAY_MODE.PLAY_MODE_SCORE == CDanceModeManager.PlayMode)
             {
-                int val = GetQueueCount();
+                int queueCount = GetQueueCount();
                 // In score mode, the last queue is reached when the index is one short of the
                 // count; from then on section data must be sent, and once movie time passes that
                 // queue's end the section is final.
-                if (val > 0 && ActiveQueueIndex + 1 >= GetQueueCount())
+                if (queueCount > 0 && ActiveQueueIndex + 1 >= GetQueueCount())
                 {
                     if (!IsNeedSendSectionData)
                     {
