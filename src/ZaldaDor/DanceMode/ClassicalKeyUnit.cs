@@ -20,8 +20,8 @@ namespace ZaldaDor.DanceMode
         public void DeserialFromXml(XmlElement element)
         {
             this.KeyID = CMiscHelp.GetXmlElemInt(element, "index", 0);
-            // A missing "value" attribute falls back to 4.
-            this.KeyValue = (enumClassicalKeyValue) CMiscHelp.GetXmlElemInt(element, "value", 4);
+            // A missing "value" attribute falls back to COUNT (4), the not-loaded value.
+            this.KeyValue = (enumClassicalKeyValue) CMiscHelp.GetXmlElemInt(element, "value", (int)enumClassicalKeyValue.COUNT);
         }
 
         public void SerialToXml(XmlDocument document, XmlElement root)
