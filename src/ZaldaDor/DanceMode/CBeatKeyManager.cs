@@ -791,31 +791,31 @@ namespace ZaldaDor.DanceMode
 
         public static string GetHelpImageName(enumBeatKeyType beatKeyType, bool bFullName)
         {
-            string str = string.Empty;
+            string imageName = string.Empty;
             switch (beatKeyType)
             {
                 case enumBeatKeyType.BEAT_KEY_SIMPLE:
-                    str = "help_G0";
+                    imageName = "help_G0";
                     break;
 
                 case enumBeatKeyType.BEAT_KEY_COUPLE:
-                    str = "help_P0";
+                    imageName = "help_P0";
                     break;
 
                 case enumBeatKeyType.BEAT_KEY_FOLLOW_SPHERE:
                 case enumBeatKeyType.BEAT_KEY_FOLLOW_DIRECT:
-                    str = "help_B0";
+                    imageName = "help_B0";
                     break;
 
                 case enumBeatKeyType.BEAT_KEY_HOLD:
-                    str = "help_H0";
+                    imageName = "help_H0";
                     break;
             }
             if (bFullName)
             {
-                str = "ui/beatkey/beatKeyItems/" + str;
+                imageName = "ui/beatkey/beatKeyItems/" + imageName;
             }
-            return str;
+            return imageName;
         }
 
         /// <summary>
