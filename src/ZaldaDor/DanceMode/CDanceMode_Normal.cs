@@ -111,8 +111,8 @@ namespace ZaldaDor.DanceMode
                     ISceneRole roleObj = CRoot.GetInstance().GetSceneService().FindRoleByUserID(roleData.userId);
                     if (null != roleObj && roleObj.IsValid())
                     {
-                        roleObj.GetUserProperty().Add("IsMaster", (int)0);
-                        roleObj.GetUserProperty().Add("IsChallenger", (int)0);
+                        roleObj.GetUserProperty().Add("IsMaster", 0);
+                        roleObj.GetUserProperty().Add("IsChallenger", 0);
                         roleObj.ClearAnimCached();
                         AnimationClip clip;
 
@@ -290,8 +290,8 @@ namespace ZaldaDor.DanceMode
                     {
                         if (nMidID == roleObj.GetNetProperty().GetInt("PosPoint", -1))
                         {
-                            ISceneRole roleObj2 = roleObj as ISceneRole;
-                            m_PVPRoleArray.Add(roleObj2.GetUserId());
+                            ISceneRole sceneRole = roleObj as ISceneRole;
+                            m_PVPRoleArray.Add(sceneRole.GetUserId());
                             break;
                         }
                     }
@@ -332,9 +332,9 @@ namespace ZaldaDor.DanceMode
                         {
                             if (nMidID == roleObj.GetNetProperty().GetInt("PosPoint", -1))
                             {
-                                ISceneRole roleObj2 = roleObj as ISceneRole;
-                                int nFashion = roleObj2.GetNetProperty().GetInt("Fashion", (int)0);
-                                long userId = roleObj2.GetUserId();
+                                ISceneRole sceneRole = roleObj as ISceneRole;
+                                int nFashion = sceneRole.GetNetProperty().GetInt("Fashion", 0);
+                                long userId = sceneRole.GetUserId();
 
                                 if (nRoleFashion >= nFashion || m_PVPRoleArray.Contains(userId))  
                                 {
@@ -352,8 +352,8 @@ namespace ZaldaDor.DanceMode
 
             // 统一取消
             ISceneBaseObj roleObjUnique = null;
-            int index2 = 0;
-            while (null != (roleObjUnique = IHelp.GetSceneManager().GetRoleObj(index2++)))
+            int roleIndex = 0;
+            while (null != (roleObjUnique = IHelp.GetSceneManager().GetRoleObj(roleIndex++)))
             {
                 roleObjUnique.SetEnable(false);
             }
@@ -401,15 +401,15 @@ namespace ZaldaDor.DanceMode
             }
 
             // 单人显示
-            ISceneRole roleObj2 = null;
+            ISceneRole sceneRole = null;
             int idx = 0;
-            while (null != (roleObj2 = IHelp.GetSceneManager().GetRoleObj(idx++) as ISceneRole))
+            while (null != (sceneRole = IHelp.GetSceneManager().GetRoleObj(idx++) as ISceneRole))
             {
-                roleObj2.SetEnable(m_PVPRoleArray[userData] == roleObj2.GetUserId());
+                sceneRole.SetEnable(m_PVPRoleArray[userData] == sceneRole.GetUserId());
             }
 
             // 播放结果动作
-            int nSex = roleObj.GetNetProperty().GetInt("Sex", (int)0);
+            int nSex = roleObj.GetNetProperty().GetInt("Sex", 0);
             string animSubPath = string.Empty;
             if (roleObj.IfModelItemEnable(enumModelCategory.CategoryVehicle))
             {
@@ -498,7 +498,7 @@ namespace ZaldaDor.DanceMode
             while (null != (roleObj = CRoot.GetInstance().GetSceneService().GetRoleObj(idx++) as ISceneRole))
             {
                 // 前一段
-                int nRolePos = roleObj.GetNetProperty().GetInt("PosPoint", (int)0);
+                int nRolePos = roleObj.GetNetProperty().GetInt("PosPoint", 0);
 
                 // 前面的段的PointPos
                 int nCurPoint = roleObj.GetUserProperty().GetInt("CurPosPoint", -1);
@@ -510,25 +510,25 @@ namespace ZaldaDor.DanceMode
                 {
                     if (false == bPause)
                     {
-                        roleObj.GetUserProperty().Add("IsMaster", (int)0);
-                        roleObj.GetUserProperty().Add("IsChallenger", (int)0);
+                        roleObj.GetUserProperty().Add("IsMaster", 0);
+                        roleObj.GetUserProperty().Add("IsChallenger", 0);
                     }
                 }
                 else
                 {
-                    bool bMaster = roleObj.GetUserProperty().GetInt("IsMaster", (int)0) != 0 || 0 != roleObj.GetUserProperty().GetInt("IsChallenger", (int)0);
+                    bool bMaster = roleObj.GetUserProperty().GetInt("IsMaster", 0) != 0 || 0 != roleObj.GetUserProperty().GetInt("IsChallenger", 0);
                     // Everyone on a centre spot in the first server section, or anyone already
                     // holding either flag, becomes master; any other centre role becomes
                     // challenger.
                     if (0 == nServerIndex || bMaster)
                     {
-                        roleObj.GetUserProperty().Add("IsMaster", (int)1);
-                        roleObj.GetUserProperty().Add("IsChallenger", (int)0);
+                        roleObj.GetUserProperty().Add("IsMaster", 1);
+                        roleObj.GetUserProperty().Add("IsChallenger", 0);
                     }
                     else
                     {
-                        roleObj.GetUserProperty().Add("IsMaster", (int)0);
-                        roleObj.GetUserProperty().Add("IsChallenger", (int)1);
+                        roleObj.GetUserProperty().Add("IsMaster", 0);
+                        roleObj.GetUserProperty().Add("IsChallenger", 1);
                     }
                 }
 
@@ -552,7 +552,7 @@ namespace ZaldaDor.DanceMode
                         }
                         else
                         {
-                            nPosPos = roleObj.GetUserProperty().GetInt("IsMaster", (int)0) != 0 ? 1001 : 1000;
+                            nPosPos = roleObj.GetUserProperty().GetInt("IsMaster", 0) != 0 ? 1001 : 1000;
                         }
                     }
                     else
@@ -637,7 +637,7 @@ namespace ZaldaDor.DanceMode
                             int nBPM = IHelp.GetBeatKeyManager().GetBpm();
                             // The clip speed is scaled so that 120 BPM plays at normal speed; at
                             // 150 BPM it plays at 1.25x.
-                            float animSpeed = (float)nBPM / 120.0f;
+                            float animSpeed = nBPM / 120.0f;
 
                             // 固定时长
                             roleObj.PlayAnimClip(clip, "misc/ParterDance", animSpeed, fClipLen, animClipElipse, true, 0.0f);
@@ -715,7 +715,7 @@ namespace ZaldaDor.DanceMode
             int idx = 0;
             while (null != (roleObj = CRoot.GetInstance().GetSceneService().GetRoleObj(idx++) as ISceneRole))
             {
-                int nPointPos = roleObj.GetNetProperty().GetInt("PosPoint", (int)0);
+                int nPointPos = roleObj.GetNetProperty().GetInt("PosPoint", 0);
                 // Only the first role on a centre spot gets the effect.
                 if (1000 <= nPointPos)
                 {

@@ -25,26 +25,24 @@ namespace ZaldaDor.DanceMode
             // SerialToXml.
             this.JudgeTime = CMiscHelp.GetXmlElemFloat(element, "judegTime", 0f);
             this.KeyLevel = CMiscHelp.GetXmlElemInt(element, "keyCount", 0);
-            int num = (0 == Common.CLASSICAL_USER_RANDOM_KEY) ? 0 : 1;
-            bool flag = 0 != num;
             // In random mode the stored keys are ignored and KeyLevel keys are generated. No two
             // neighbouring keys get the same value, assuming RandomRange gives at least two
             // distinct values.
-            if (flag)
+            if (0 != Common.CLASSICAL_USER_RANDOM_KEY)
             {
-                int num2 = 0;
+                int keyId = 0;
                 int exceptValue = 0;
                 for (int i = 0; i < this.KeyLevel; i++)
                 {
                     ClassicalKeyUnit item = new ClassicalKeyUnit();
-                    item.KeyID = ++num2;
-                    int num4 = CMathHelp.RandomRange(1, 3);
-                    while (num4 == exceptValue)
+                    item.KeyID = ++keyId;
+                    int keyValue = CMathHelp.RandomRange(1, 3);
+                    while (keyValue == exceptValue)
                     {
-                        num4 = CMathHelp.RandomRange(1, 3);
+                        keyValue = CMathHelp.RandomRange(1, 3);
                     }
-                    item.KeyValue = (enumClassicalKeyValue) num4;
-                    exceptValue = num4;
+                    item.KeyValue = (enumClassicalKeyValue) keyValue;
+                    exceptValue = keyValue;
                     this.KeyData.Add(item);
                 }
             }
@@ -56,9 +54,9 @@ namespace ZaldaDor.DanceMode
                     XmlElement node = queueKeys[j] as XmlElement;
                     if (node != null)
                     {
-                        ClassicalKeyUnit unit2 = new ClassicalKeyUnit();
-                        unit2.DeserialFromXml(node);
-                        this.KeyData.Add(unit2);
+                        ClassicalKeyUnit unit = new ClassicalKeyUnit();
+                        unit.DeserialFromXml(node);
+                        this.KeyData.Add(unit);
                     }
                 }
             }
