@@ -89,8 +89,8 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
             float timeSinceLevelLoad = UnityEngine.Time.timeSinceLevelLoad;
             // Spins the wait icon one full turn per second. For example, at 2.25 s the fraction is
             // 0.25, so the angle is 360 - 90 = 270 degrees.
-            float num = 360f - 360f * (timeSinceLevelLoad - UnityEngine.Mathf.Floor(timeSinceLevelLoad));
-            m_objWait.transform.localEulerAngles = new UnityEngine.Vector3(0f, 0f, num);
+            float angle = 360f - 360f * (timeSinceLevelLoad - UnityEngine.Mathf.Floor(timeSinceLevelLoad));
+            m_objWait.transform.localEulerAngles = new UnityEngine.Vector3(0f, 0f, angle);
         } else {
             m_objWait.SetActive(false);
             if (m_active0) {
@@ -104,11 +104,11 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         // Shows the outgoing photo on the inactive slot only while its index is still valid. Once
         // a slide ends or a delete shrinks the list, the inactive slot is hidden.
         if (0 <= m_OldFadeOut && cPlayerPhotoLib.GetPhotoCount() > m_OldFadeOut) {
-            UnityEngine.Texture2D texture2D2 = cPlayerPhotoLib.GetTexture(m_OldFadeOut, true);
-            if (null == texture2D2) {
-                texture2D2 = cPlayerPhotoLib.GetTexture(m_OldFadeOut, false);
+            UnityEngine.Texture2D fadeOutTexture = cPlayerPhotoLib.GetTexture(m_OldFadeOut, true);
+            if (null == fadeOutTexture) {
+                fadeOutTexture = cPlayerPhotoLib.GetTexture(m_OldFadeOut, false);
             }
-            if (null == texture2D2) {
+            if (null == fadeOutTexture) {
                 if (m_active0) {
                     m_Texture1.gameObject.SetActive(false);
                     return;
@@ -117,11 +117,11 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
                 return;
             } else {
                 if (m_active0) {
-                    m_Texture1.mainTexture = texture2D2;
+                    m_Texture1.mainTexture = fadeOutTexture;
                     m_Texture1.gameObject.SetActive(true);
                     return;
                 }
-                m_Texture0.mainTexture = texture2D2;
+                m_Texture0.mainTexture = fadeOutTexture;
                 m_Texture0.gameObject.SetActive(true);
                 return;
             }
@@ -194,39 +194,39 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         if (1 >= cPlayerPhotoLib.GetPhotoCount()) {
             return;
         }
-        float num = (float)UnityEngine.Screen.width / 960f;
-        float num2 = (float)UnityEngine.Screen.height / 640f;
+        float scaleX = UnityEngine.Screen.width / 960f;
+        float scaleY = UnityEngine.Screen.height / 640f;
 
         UnityEngine.Rect rect = new UnityEngine.Rect((float)0, (float)0, (float)640, (float)640);
-        rect.x *= num;
-        rect.width *= num;
-        rect.y *= num2;
-        rect.height *= num2;
+        rect.x *= scaleX;
+        rect.width *= scaleX;
+        rect.y *= scaleY;
+        rect.height *= scaleY;
         UnityEngine.Vector2 zero = UnityEngine.Vector2.zero;
-        bool mousePosition = 0 <= ZaldaDor.Framework.Misc.CInputHelp.GetMousePosition(false, ref zero);
-        bool flag = mousePosition && rect.Contains(zero);
+        bool isPressed = 0 <= ZaldaDor.Framework.Misc.CInputHelp.GetMousePosition(false, ref zero);
+        bool pressedInside = isPressed && rect.Contains(zero);
         // Release is detected as a press that has ended while m_bClkingInside is still set. The
         // sign of the horizontal offset picks the direction: a positive x moves to the lower
         // index.
-        if (m_bClkingInside && !mousePosition) {
-            m_bClkingInside = mousePosition;
+        if (m_bClkingInside && !isPressed) {
+            m_bClkingInside = isPressed;
             float x = m_MaxOffset.x;
-            // For example, on a 1920-wide screen num is 2, so the swipe needs at least 40 pixels.
-            if (20f * num <= UnityEngine.Mathf.Abs(x)) {
+            // For example, on a 1920-wide screen scaleX is 2, so the swipe needs at least 40 pixels.
+            if (20f * scaleX <= UnityEngine.Mathf.Abs(x)) {
                 MoveOneTick(0f < x);
             }
             m_MaxOffset.x = (float)0;
             m_MaxOffset.y = (float)0;
         } else {
-            if (mousePosition) {
+            if (isPressed) {
                 if (m_bClkingInside) {
-                    float x2 = zero.x - m_ClkPos.x;
-                    float y = zero.y - m_ClkPos.y;
-                    m_MaxOffset.x = ((!(UnityEngine.Mathf.Abs(m_MaxOffset.x) < UnityEngine.Mathf.Abs(x2))) ? m_MaxOffset.x : x2);
-                    m_MaxOffset.y = ((!(UnityEngine.Mathf.Abs(m_MaxOffset.y) < UnityEngine.Mathf.Abs(y))) ? m_MaxOffset.y : y);
+                    float offsetX = zero.x - m_ClkPos.x;
+                    float offsetY = zero.y - m_ClkPos.y;
+                    m_MaxOffset.x = ((!(UnityEngine.Mathf.Abs(m_MaxOffset.x) < UnityEngine.Mathf.Abs(offsetX))) ? m_MaxOffset.x : offsetX);
+                    m_MaxOffset.y = ((!(UnityEngine.Mathf.Abs(m_MaxOffset.y) < UnityEngine.Mathf.Abs(offsetY))) ? m_MaxOffset.y : offsetY);
                     return;
                 }
-                if (flag && !m_bClkingInside) {
+                if (pressedInside && !m_bClkingInside) {
                     m_bClkingInside = true;
                     m_ClkPos = zero;
                     m_MaxOffset = UnityEngine.Vector2.zero;
@@ -281,23 +281,22 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         m_Texture0.transform.localPosition = UnityEngine.Vector3.zero;
         float realScaleX = ZaldaDor.Framework.Misc.CAppOSHelp.GetRealScaleX();
         float realScaleY = ZaldaDor.Framework.Misc.CAppOSHelp.GetRealScaleY();
-        float num = UnityEngine.Mathf.Min(realScaleX, realScaleY);
+        float scale = UnityEngine.Mathf.Min(realScaleX, realScaleY);
         UnityEngine.Vector4 clipRange = m_PanelImage.clipRange;
         clipRange.x = 0f;
         clipRange.y = 0f;
-        clipRange.z = 640f * num;
-        clipRange.w = 640f * num;
+        clipRange.z = 640f * scale;
+        clipRange.w = 640f * scale;
         m_PanelImage.clipRange = clipRange;
         // m_DefaultLocal is reassigned first so the scale is applied once to -160, not repeatedly
         // across opens.
         UnityEngine.Vector3 localPosition = m_PanelImage.transform.localPosition;
-        localPosition.x *= num;
+        localPosition.x *= scale;
         m_PanelImage.transform.localPosition = localPosition;
         m_btnDelete.SetActive(m_IsTargetSelf);
     }
     private void OnSetActiveIndex(int index) {
-        int num = UnityEngine.Mathf.Clamp(index, 0, 19);
-        m_curPicIndex = num;
+        m_curPicIndex = UnityEngine.Mathf.Clamp(index, 0, 19);
         m_OldFadeOut = -1;
         m_active0 = true;
     }
@@ -321,14 +320,14 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         if (0 > m_curPicIndex || cPlayerPhotoLib.GetPhotoCount() <= m_curPicIndex) {
             return;
         }
-        long num = cPlayerPhotoLib.GetPhotoID(m_curPicIndex);
+        long photoId = cPlayerPhotoLib.GetPhotoID(m_curPicIndex);
         ZaldaDor.Logic.CUserCardParams cUserCardParams = ZaldaDor.Logic.logicCardManager.GetInstance().AllocUserCard(ZaldaDor.Logic.CIdolShowManager.GetInstance().M_TargetUserId);
         long headPhotoId = cUserCardParams.GetLong(ZaldaDor.Logic.enumCardParams.enumCardParam_HeadPhotoID, 0L);
-        if (num != headPhotoId) {
+        if (photoId != headPhotoId) {
             ZaldaDor.CDataArray dataArray = new ZaldaDor.CDataArray();
             dataArray.Push(1012);
             dataArray.Push(16);
-            dataArray.Push(num);
+            dataArray.Push(photoId);
             dataArray.Flush();
         }
     }
@@ -349,10 +348,10 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
             m_btnAsHead.SetActive(false);
             return;
         }
-        long num = cPlayerPhotoLib.GetPhotoID(m_curPicIndex);
+        long photoId = cPlayerPhotoLib.GetPhotoID(m_curPicIndex);
         ZaldaDor.Logic.CUserCardParams cUserCardParams = ZaldaDor.Logic.logicCardManager.GetInstance().AllocUserCard(userId);
         long headPhotoId = cUserCardParams.GetLong(ZaldaDor.Logic.enumCardParams.enumCardParam_HeadPhotoID, 0L);
-        if (num != headPhotoId) {
+        if (photoId != headPhotoId) {
             m_btnAsHead.SetActive(true);
         } else {
             m_btnAsHead.SetActive(false);
