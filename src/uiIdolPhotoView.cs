@@ -29,7 +29,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         m_bClkingInside = false;
         m_MaxOffset = UnityEngine.Vector2.zero;
         m_ClkPos = UnityEngine.Vector2.zero;
-        m_fTime = (float)-1.0;
+        m_fTime = -1f;
     }
     /// <summary>
     /// Must run before OnOpen or Update, since every cached reference below is looked up here and
@@ -45,7 +45,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         m_PanelImage = this.transform.Find("Panel").GetComponent<UIPanel>();
         m_CurPhotoNum = this.transform.Find("PanelRight/anchorBottom/rootMin/photoNum").GetComponent<UILabel>();
         m_TotalPhotoNum = this.transform.Find("PanelRight/anchorBottom/rootMin/NumTotal").GetComponent<UILabel>();
-        m_DefaultLocal = new UnityEngine.Vector3((float)-160, (float)0, (float)0);
+        m_DefaultLocal = new UnityEngine.Vector3(-160f, 0f, 0f);
     }
     public void SetDelteObjActive(bool IsShow) {
         m_btnDelete.SetActive(IsShow);
@@ -139,7 +139,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
     /// = 0.99), and the final frame snaps both textures exactly into place.
     /// </summary>
     private void OnUIMoving() {
-        if (m_fTime < (float)-0.5) {
+        if (m_fTime < -0.5f) {
             return;
         }
         m_fTime += UnityEngine.Time.deltaTime;
@@ -148,38 +148,38 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
                 m_Texture0.transform.localPosition = UnityEngine.Vector3.zero;
                 // Parks the hidden texture one full width (640) off-screen on the side it left
                 // through, so the next slide starts from a clean position.
-                m_Texture1.transform.localPosition = new UnityEngine.Vector3((!m_bToLower) ? ((float)-640) : ((float)640), (float)0, (float)0);
+                m_Texture1.transform.localPosition = new UnityEngine.Vector3((!m_bToLower) ? -640f : 640f, 0f, 0f);
                 m_Texture1.gameObject.SetActive(false);
             } else {
                 m_Texture1.transform.localPosition = UnityEngine.Vector3.zero;
-                m_Texture0.transform.localPosition = new UnityEngine.Vector3((!m_bToLower) ? ((float)-640) : ((float)640), (float)0, (float)0);
+                m_Texture0.transform.localPosition = new UnityEngine.Vector3((!m_bToLower) ? -640f : 640f, 0f, 0f);
                 m_Texture0.gameObject.SetActive(false);
             }
-            m_fTime = (float)-1;
+            m_fTime = -1f;
             return;
         }
         float t = 3.3f * m_fTime;
         if (m_bToLower) {
-            float x = UnityEngine.Mathf.Lerp((float)-640, 0f, t);
-            float x2 = UnityEngine.Mathf.Lerp(0f, (float)640, t);
+            float x = UnityEngine.Mathf.Lerp(-640f, 0f, t);
+            float x2 = UnityEngine.Mathf.Lerp(0f, 640f, t);
             if (m_active0) {
-                m_Texture0.transform.localPosition = new UnityEngine.Vector3(x, (float)0, (float)0);
-                m_Texture1.transform.localPosition = new UnityEngine.Vector3(x2, (float)0, (float)0);
+                m_Texture0.transform.localPosition = new UnityEngine.Vector3(x, 0f, 0f);
+                m_Texture1.transform.localPosition = new UnityEngine.Vector3(x2, 0f, 0f);
                 return;
             }
-            m_Texture1.transform.localPosition = new UnityEngine.Vector3(x, (float)0, (float)0);
-            m_Texture0.transform.localPosition = new UnityEngine.Vector3(x2, (float)0, (float)0);
+            m_Texture1.transform.localPosition = new UnityEngine.Vector3(x, 0f, 0f);
+            m_Texture0.transform.localPosition = new UnityEngine.Vector3(x2, 0f, 0f);
             return;
         } else {
-            float x3 = UnityEngine.Mathf.Lerp((float)640, 0f, t);
-            float x4 = UnityEngine.Mathf.Lerp(0f, (float)-640, t);
+            float x3 = UnityEngine.Mathf.Lerp(640f, 0f, t);
+            float x4 = UnityEngine.Mathf.Lerp(0f, -640f, t);
             if (m_active0) {
-                m_Texture0.transform.localPosition = new UnityEngine.Vector3(x3, (float)0, (float)0);
-                m_Texture1.transform.localPosition = new UnityEngine.Vector3(x4, (float)0, (float)0);
+                m_Texture0.transform.localPosition = new UnityEngine.Vector3(x3, 0f, 0f);
+                m_Texture1.transform.localPosition = new UnityEngine.Vector3(x4, 0f, 0f);
                 return;
             }
-            m_Texture1.transform.localPosition = new UnityEngine.Vector3(x3, (float)0, (float)0);
-            m_Texture0.transform.localPosition = new UnityEngine.Vector3(x4, (float)0, (float)0);
+            m_Texture1.transform.localPosition = new UnityEngine.Vector3(x3, 0f, 0f);
+            m_Texture0.transform.localPosition = new UnityEngine.Vector3(x4, 0f, 0f);
             return;
         }
     }
@@ -197,7 +197,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         float scaleX = UnityEngine.Screen.width / 960f;
         float scaleY = UnityEngine.Screen.height / 640f;
 
-        UnityEngine.Rect rect = new UnityEngine.Rect((float)0, (float)0, (float)640, (float)640);
+        UnityEngine.Rect rect = new UnityEngine.Rect(0f, 0f, 640f, 640f);
         rect.x *= scaleX;
         rect.width *= scaleX;
         rect.y *= scaleY;
@@ -215,8 +215,8 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
             if (20f * scaleX <= UnityEngine.Mathf.Abs(x)) {
                 MoveOneTick(0f < x);
             }
-            m_MaxOffset.x = (float)0;
-            m_MaxOffset.y = (float)0;
+            m_MaxOffset.x = 0f;
+            m_MaxOffset.y = 0f;
         } else {
             if (isPressed) {
                 if (m_bClkingInside) {
@@ -247,7 +247,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
             return;
         }
         m_bToLower = bToLower;
-        m_fTime = (float)0;
+        m_fTime = 0f;
         m_active0 = !m_active0;
         if (bToLower) {
             // Adding photoCount before subtracting keeps the modulo non-negative when the index is
@@ -313,7 +313,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         if (!m_IsTargetSelf) {
             return;
         }
-        if (m_fTime > (float)-0.5) {
+        if (m_fTime > -0.5f) {
             return;
         }
         ZaldaDor.Logic.CPlayerPhotoLib cPlayerPhotoLib = ZaldaDor.Logic.CPhotoManager.GetInstance().GetPlayerPhotoLib(ZaldaDor.Logic.EPhotoType.EPhotoType_Idol, ZaldaDor.Logic.CIdolShowManager.GetInstance().M_TargetUserId);
@@ -367,7 +367,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
             m_btnDelete.SetActive(false);
             return;
         }
-        if (m_fTime > (float)-0.5) {
+        if (m_fTime > -0.5f) {
             return;
         }
         long userId = ZaldaDor.IHelp.GetMainRole().GetUserId();
