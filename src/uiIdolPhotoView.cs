@@ -160,26 +160,26 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         }
         float t = 3.3f * m_fTime;
         if (m_bToLower) {
-            float x = UnityEngine.Mathf.Lerp(-640f, 0f, t);
-            float x2 = UnityEngine.Mathf.Lerp(0f, 640f, t);
+            float incomingX = UnityEngine.Mathf.Lerp(-640f, 0f, t);
+            float outgoingX = UnityEngine.Mathf.Lerp(0f, 640f, t);
             if (m_active0) {
-                m_Texture0.transform.localPosition = new UnityEngine.Vector3(x, 0f, 0f);
-                m_Texture1.transform.localPosition = new UnityEngine.Vector3(x2, 0f, 0f);
+                m_Texture0.transform.localPosition = new UnityEngine.Vector3(incomingX, 0f, 0f);
+                m_Texture1.transform.localPosition = new UnityEngine.Vector3(outgoingX, 0f, 0f);
                 return;
             }
-            m_Texture1.transform.localPosition = new UnityEngine.Vector3(x, 0f, 0f);
-            m_Texture0.transform.localPosition = new UnityEngine.Vector3(x2, 0f, 0f);
+            m_Texture1.transform.localPosition = new UnityEngine.Vector3(incomingX, 0f, 0f);
+            m_Texture0.transform.localPosition = new UnityEngine.Vector3(outgoingX, 0f, 0f);
             return;
         } else {
-            float x3 = UnityEngine.Mathf.Lerp(640f, 0f, t);
-            float x4 = UnityEngine.Mathf.Lerp(0f, -640f, t);
+            float incomingX = UnityEngine.Mathf.Lerp(640f, 0f, t);
+            float outgoingX = UnityEngine.Mathf.Lerp(0f, -640f, t);
             if (m_active0) {
-                m_Texture0.transform.localPosition = new UnityEngine.Vector3(x3, 0f, 0f);
-                m_Texture1.transform.localPosition = new UnityEngine.Vector3(x4, 0f, 0f);
+                m_Texture0.transform.localPosition = new UnityEngine.Vector3(incomingX, 0f, 0f);
+                m_Texture1.transform.localPosition = new UnityEngine.Vector3(outgoingX, 0f, 0f);
                 return;
             }
-            m_Texture1.transform.localPosition = new UnityEngine.Vector3(x3, 0f, 0f);
-            m_Texture0.transform.localPosition = new UnityEngine.Vector3(x4, 0f, 0f);
+            m_Texture1.transform.localPosition = new UnityEngine.Vector3(incomingX, 0f, 0f);
+            m_Texture0.transform.localPosition = new UnityEngine.Vector3(outgoingX, 0f, 0f);
             return;
         }
     }
