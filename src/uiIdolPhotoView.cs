@@ -397,7 +397,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         m_Texture1.gameObject.SetActive(false);
         m_objWait.gameObject.SetActive(false);
         ZaldaDor.CDataArray dataArray = new ZaldaDor.CDataArray();
-        dataArray.Push(1051);
+        dataArray.Push((int)ZaldaDor.Net.CustomClient.CustomClient_DELETE_PHOTO);
         dataArray.Push(photoID);
         // The final flag tells the request whether the idol-show page is the one currently active.
         if (ZaldaDor.Logic.CWndController.GetInstance().ActivePage == ZaldaDor.Logic.enumPersonPage.PersonPage_IdolShow) {
