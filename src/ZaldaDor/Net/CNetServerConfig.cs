@@ -242,8 +242,7 @@ namespace ZaldaDor.Net
             {
                 return CServerChoice.GetInstance().GetConfigInfo(key, defaultVal);
             }
-            string val = CPluginConfig.getInstance().GetConfigString(key, m_prop.GetWideStr(key, defaultVal));
-            return val;
+            return CPluginConfig.getInstance().GetConfigString(key, m_prop.GetWideStr(key, defaultVal));
         }
 
         /// <summary>
