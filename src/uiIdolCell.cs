@@ -136,7 +136,7 @@ public class uiIdolCell : MonoBehaviour
         int nType = cdata.GetInt(i++, 0);
         long nUserId = cdata.GetLong(i++, 0);
         int nTargetId = cdata.GetInt(i++, 0);
-        int num = cdata.GetInt(i++, 0);
+        int nCount = cdata.GetInt(i++, 0);
         // Only the event for the user this card shows changes it. A null selfInfo is not checked
         // here.
         if (nUserId == selfInfo._userID) //己方设置数值
@@ -161,10 +161,10 @@ public class uiIdolCell : MonoBehaviour
                     zkGivePraiseBt.Find("IdolShow_LabelItem_014").gameObject.SetActive(false);
                     zkGivePraiseBt.Find("IdolShow_LabelItem_015").gameObject.SetActive(true);
 
-                    zkPraiseCurNum.text = num.ToString();
-                    // Example: num 30 with MaxPraiseNum 50 gives 0.6. Counts above the maximum are
+                    zkPraiseCurNum.text = nCount.ToString();
+                    // Example: nCount 30 with MaxPraiseNum 50 gives 0.6. Counts above the maximum are
                     // clamped to 1, so the bar never grows past its full scale.
-                    float ratio = (float)num / (float)CIdolShowManager.GetInstance().MaxPraiseNum;
+                    float ratio = (float)nCount / (float)CIdolShowManager.GetInstance().MaxPraiseNum;
                     if (ratio > 1)
                     {
                         ratio = 1.0f;
@@ -186,8 +186,8 @@ public class uiIdolCell : MonoBehaviour
             {
                 if (zkGiftCurNum != null)
                 {
-                    zkGiftCurNum.text = num.ToString();
-                    float ratio = (float)num / (float)CIdolShowManager.GetInstance().MaxGiftNum;
+                    zkGiftCurNum.text = nCount.ToString();
+                    float ratio = (float)nCount / (float)CIdolShowManager.GetInstance().MaxGiftNum;
                     if (ratio > 1)
                     {
                         ratio = 1.0f;
@@ -204,8 +204,8 @@ public class uiIdolCell : MonoBehaviour
             {
                 if (zkClothCurNum != null)
                 {
-                    zkClothCurNum.text = num.ToString();
-                    float ratio = (float)num / (float)CIdolShowManager.GetInstance().MaxClothNum;
+                    zkClothCurNum.text = nCount.ToString();
+                    float ratio = (float)nCount / (float)CIdolShowManager.GetInstance().MaxClothNum;
                     if (ratio > 1)
                     {
                         ratio = 1.0f;
@@ -609,9 +609,9 @@ public class uiIdolCell : MonoBehaviour
             // count at 3, then count photo ids.
             int i = 1;
             long idolId = cd.GetLong(++i, 0);
-            int num = cd.GetInt(++i, 0);
-            List<long> vect = new List<long>(num);
-            for (int j = 0; j < num; j++)
+            int nPhotoCount = cd.GetInt(++i, 0);
+            List<long> vect = new List<long>(nPhotoCount);
+            for (int j = 0; j < nPhotoCount; j++)
             {
                 vect.Add(cd.GetLong(++i, 0));
             }
@@ -620,7 +620,7 @@ public class uiIdolCell : MonoBehaviour
             // user.
             if (idolId != selfInfo._userID)
                 return;
-            selfInfo._nPhotoCount = num;
+            selfInfo._nPhotoCount = nPhotoCount;
             selfInfo._photoIds = vect;
 
             if (selfInfo._userID == IHelp.GetMainRole().GetUserId())//自己的相册
