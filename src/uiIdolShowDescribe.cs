@@ -62,28 +62,28 @@ public class uiIdolShowDescribe : UnityEngine.MonoBehaviour {
         System.Collections.Generic.List<ZaldaDor.Logic.IdolAwardListItem> top10AwardtemList = ZaldaDor.Logic.CIdolConfig.GetInstance().idolRule.top10AwardtemList;
         for (int i = 0; i < top10AwardtemList.Count; i++) {
             UnityEngine.Transform child = this.top10ItemList.GetChild(i);
-            UILabel component = child.Find("content").GetComponent<UILabel>();
-            if (component != null) {
-                component.text = top10AwardtemList[i].title;
+            UILabel contentLabel = child.Find("content").GetComponent<UILabel>();
+            if (contentLabel != null) {
+                contentLabel.text = top10AwardtemList[i].title;
             }
             // All three gift slots are hidden first, and only slots with a non-zero configId are
             // shown again.
             for (int j = 0; j < 3; j++) {
                 ZaldaDor.Framework.Misc.CMiscHelp.SetActive(child.Find("gift" + j), false);
-                UILabel component2 = child.Find("gift" + j).Find("num").GetComponent<UILabel>();
-                if (component2 != null) {
-                    component2.text = top10AwardtemList[i].numList[j];
+                UILabel numLabel = child.Find("gift" + j).Find("num").GetComponent<UILabel>();
+                if (numLabel != null) {
+                    numLabel.text = top10AwardtemList[i].numList[j];
                 }
             }
             for (int k = 0; k < top10AwardtemList[i].configId.Count; k++) {
                 if (top10AwardtemList[i].configId[k] != 0) {
                     ZaldaDor.Framework.Misc.CMiscHelp.SetActive(child.Find("gift" + k), true);
-                    UITexture component3 = child.Find("gift" + k + "/icon").GetComponent<UITexture>();
+                    UITexture iconTexture = child.Find("gift" + k + "/icon").GetComponent<UITexture>();
                     // textureList, iconPath and itemLoadingList must be added to together so their
                     // indices stay aligned.
-                    this.textureList.Add(component3);
+                    this.textureList.Add(iconTexture);
                     this.iconPath.Add(ZaldaDor.Logic.CShopManager.GetIconPath(top10AwardtemList[i].configId[k]));
-                    this.textureSize = component3.transform.localScale;
+                    this.textureSize = iconTexture.transform.localScale;
                     this.itemLoadingList.Add(false);
                 }
             }
@@ -98,23 +98,23 @@ public class uiIdolShowDescribe : UnityEngine.MonoBehaviour {
         System.Collections.Generic.List<ZaldaDor.Logic.IdolAwardListItem> everydayAwardList = ZaldaDor.Logic.CIdolConfig.GetInstance().idolRule.everydayAwardList;
         for (int i = 0; i < everydayAwardList.Count; i++) {
             UnityEngine.Transform child = this.everyDayAwardItemList.GetChild(i);
-            UILabel component = child.Find("content").GetComponent<UILabel>();
-            if (component != null) {
-                component.text = everydayAwardList[i].title;
+            UILabel contentLabel = child.Find("content").GetComponent<UILabel>();
+            if (contentLabel != null) {
+                contentLabel.text = everydayAwardList[i].title;
             }
             for (int j = 0; j < 3; j++) {
                 ZaldaDor.Framework.Misc.CMiscHelp.SetActive(child.Find("gift" + j), false);
-                UILabel component2 = child.Find("gift" + j).Find("num").GetComponent<UILabel>();
-                if (component2 != null) {
-                    component2.text = everydayAwardList[i].numList[j];
+                UILabel numLabel = child.Find("gift" + j).Find("num").GetComponent<UILabel>();
+                if (numLabel != null) {
+                    numLabel.text = everydayAwardList[i].numList[j];
                 }
             }
             for (int k = 0; k < everydayAwardList[i].configId.Count; k++) {
                 if (everydayAwardList[i].configId[k] != 0) {
                     ZaldaDor.Framework.Misc.CMiscHelp.SetActive(child.Find("gift" + k), true);
-                    UITexture component3 = child.Find("gift" + k + "/icon").GetComponent<UITexture>();
-                    this.textureSize = component3.transform.localScale;
-                    this.textureList.Add(component3);
+                    UITexture iconTexture = child.Find("gift" + k + "/icon").GetComponent<UITexture>();
+                    this.textureSize = iconTexture.transform.localScale;
+                    this.textureList.Add(iconTexture);
                     this.iconPath.Add(ZaldaDor.Logic.CShopManager.GetIconPath(everydayAwardList[i].configId[k]));
                     this.itemLoadingList.Add(false);
                 }
