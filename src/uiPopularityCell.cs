@@ -35,12 +35,12 @@ public class uiPopularityCell : MonoBehaviour
     }
 
     /// <summary>
-    /// num is the sender whose row this is; num2 is the owner of the screen that was viewed.
+    /// userId is the sender whose row this is; ownerId is the owner of the screen that was viewed.
     /// </summary>
-    public void SetCurrentUserId(long num, long num2)
+    public void SetCurrentUserId(long userId, long ownerId)
     {
-        currentUserId = num;
-        currentOwnerId = num2;
+        currentUserId = userId;
+        currentOwnerId = ownerId;
     }
 
     /// <summary>
