@@ -11,12 +11,12 @@ public class ScenePersonalWndPlayMode : MonoBehaviour
 	private void Awake()
 	{
 		// Adds the level-lock toggle only to the child named "Btn_Laddr".
-		Transform transform = base.transform.FindChild("root/BTList");
-		foreach (Transform transform2 in transform)
+		Transform btList = base.transform.FindChild("root/BTList");
+		foreach (Transform child in btList)
 		{
-			if (transform2.name == "Btn_Laddr")
+			if (child.name == "Btn_Laddr")
 			{
-				transform2.gameObject.AddComponent<LabberBT>();
+				child.gameObject.AddComponent<LabberBT>();
 			}
 		}
 	}
