@@ -46,11 +46,11 @@ public class uiIdolAlbum : MonoBehaviour
 		for (int i = 0; i < itemCount; ++i)
 		{
 			Transform itemTransform = transform.GetChild(i);
-			Transform transform2 = null != itemTransform ? itemTransform.GetChild(0) : null;
-			if(null == transform2)continue;
+			Transform itemContent = null != itemTransform ? itemTransform.GetChild(0) : null;
+			if(null == itemContent)continue;
 
-			m_PhotoItems[i] = transform2.Find("texture").GetComponent<UITexture>();
-			m_noPhotoPic[i] = transform2.Find("Sprite0").transform;
+			m_PhotoItems[i] = itemContent.Find("texture").GetComponent<UITexture>();
+			m_noPhotoPic[i] = itemContent.Find("Sprite0").transform;
 		}
 	}
 	//显示 偶像相册 的 相片 最大数
