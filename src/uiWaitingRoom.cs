@@ -874,8 +874,8 @@ public class uiWaitingRoom : MonoBehaviour
     {
         // A negative RandomStageModel means the stage is random, so the text key random_music_name
         // is shown and ActiveIndex is left as it was.
-        int num = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RandomStageModel", 0);
-        if (num < 0)
+        int randomStageModel = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RandomStageModel", 0);
+        if (randomStageModel < 0)
         {
             m_DanceSceneName.text = CTextHelp.GetInstance().GetText("random_music_name");
             return;
