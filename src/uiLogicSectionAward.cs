@@ -224,8 +224,8 @@ public class uiLogicSectionAward : MonoBehaviour
             CMiscHelp.SetActive(icon, true);
         }
 
-        Transform num = slotRoot.Find("Label_Num");
-        UILabel label = null != num ? num.GetComponent<UILabel>() : null;
+        Transform numNode = slotRoot.Find("Label_Num");
+        UILabel label = null != numNode ? numNode.GetComponent<UILabel>() : null;
         if (null != label)
         {
             label.text = countText;
