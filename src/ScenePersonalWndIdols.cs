@@ -1413,9 +1413,9 @@ public class ScenePersonalWndIdols : MonoBehaviour
 
     void ReFreshCollectTitle(CDataArray data)
     {
-        int num = data.GetInt(0);
+        int collectNum = data.GetInt(0);
         m_uiLoading.gameObject.SetActive(false);
-        curColNum.text = num.ToString();
+        curColNum.text = collectNum.ToString();
     }
 
     private void Refresh()
