@@ -29,7 +29,7 @@ namespace ZaldaDor.Net
                 int cost = msg.GetInt(++index, 0);
                 msg.GetInt(++index, 0);
                 int tag = msg.GetInt(++index, 0);
-                int num = msg.GetInt(++index, 0);
+                int leftNum = msg.GetInt(++index, 0);
                 string update = msg.GetWideStr(++index, "");
 
                 ContriShopItemData item = new ContriShopItemData();
@@ -38,7 +38,7 @@ namespace ZaldaDor.Net
                 item.needLevel = conLimit;
                 item.needContri = cost;
                 item.tag = tag;
-                item.leftNum = num;
+                item.leftNum = leftNum;
                 item.time = update;
 
                 ContriShopManager.GetInstance().SetData(item);
