@@ -83,9 +83,7 @@ public class uiChooseMode : MonoBehaviour
 	{
 		if (!(null == destObj))
 		{
-			string name = destObj.name;
-			string text = name;
-			switch (text)
+			switch (destObj.name)
 			{
 			case "paopaoBtn":
 				this._OnChangeDanceMode(ENUM_KEY_MODE.KEY_MODE_PAOPAO, ENUM_PLAY_MODE.PLAY_MODE_MAX);
