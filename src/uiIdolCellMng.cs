@@ -19,13 +19,13 @@ public class uiIdolCellMng : UnityEngine.MonoBehaviour {
             prefabName = "LBB";
         }
         this.m_prefabPath = "Prefab/ui/IdolShow/" + prefabName;
-        UnityEngine.GameObject gameObject = ZaldaDor.Framework.Misc.CMiscHelp.Instantiate(this.m_prefabPath) as UnityEngine.GameObject;
-        gameObject.transform.parent = this.transform;
-        gameObject.transform.localPosition = UnityEngine.Vector3.zero;
-        gameObject.transform.localScale = UnityEngine.Vector3.one;
-        gameObject.transform.localRotation = UnityEngine.Quaternion.identity;
-        gameObject.name = prefabName;
-        this.m_Child = gameObject.transform;
+        UnityEngine.GameObject entryObject = ZaldaDor.Framework.Misc.CMiscHelp.Instantiate(this.m_prefabPath) as UnityEngine.GameObject;
+        entryObject.transform.parent = this.transform;
+        entryObject.transform.localPosition = UnityEngine.Vector3.zero;
+        entryObject.transform.localScale = UnityEngine.Vector3.one;
+        entryObject.transform.localRotation = UnityEngine.Quaternion.identity;
+        entryObject.name = prefabName;
+        this.m_Child = entryObject.transform;
         this.m_Child.GetChild(0).GetComponent<uiIdolCell>().SetIdolInfo(info);
         if (needHighLight == 1) {
             this.m_Child.GetChild(0).GetComponent<uiIdolCell>().SetHighLightBg(true);
@@ -47,17 +47,17 @@ public class uiIdolCellMng : UnityEngine.MonoBehaviour {
             prefabName = "LBB";
         }
         this.m_prefabPath = "Prefab/ui/IdolShow/" + prefabName;
-        UnityEngine.GameObject gameObject = ZaldaDor.Framework.Misc.CMiscHelp.Instantiate(this.m_prefabPath) as UnityEngine.GameObject;
-        gameObject.transform.parent = this.transform;
-        gameObject.transform.localPosition = UnityEngine.Vector3.zero;
-        gameObject.transform.localScale = UnityEngine.Vector3.one;
-        gameObject.transform.localRotation = UnityEngine.Quaternion.identity;
-        gameObject.name = prefabName;
-        this.m_Child = gameObject.transform;
+        UnityEngine.GameObject entryObject = ZaldaDor.Framework.Misc.CMiscHelp.Instantiate(this.m_prefabPath) as UnityEngine.GameObject;
+        entryObject.transform.parent = this.transform;
+        entryObject.transform.localPosition = UnityEngine.Vector3.zero;
+        entryObject.transform.localScale = UnityEngine.Vector3.one;
+        entryObject.transform.localRotation = UnityEngine.Quaternion.identity;
+        entryObject.name = prefabName;
+        this.m_Child = entryObject.transform;
         this.m_Child.GetChild(0).GetComponent<uiIdolCell>().SetIdolInfo(info);
         this.m_Child.GetChild(0).GetComponent<uiIdolCell>().CloseBg();
         if (prefabName == "LBZ") {
-            iTween.ScaleFrom(gameObject, iTween.Hash(new object[]
+            iTween.ScaleFrom(entryObject, iTween.Hash(new object[]
             {
             "y",
             0.5f,
