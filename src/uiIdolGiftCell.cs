@@ -44,7 +44,7 @@ public class uiIdolGiftCell : UnityEngine.MonoBehaviour {
         if (null != resource) {
             UnityEngine.Texture2D texture2D = (UnityEngine.Texture2D)resource;
             icon.mainTexture = texture2D;
-            icon.transform.localEulerAngles = new UnityEngine.Vector3((float)0, (float)0, (float)0);
+            icon.transform.localEulerAngles = new UnityEngine.Vector3(0f, 0f, 0f);
             return true;
         }
         UnityEngine.Texture2D texture = ZaldaDor.Framework.Resource.IResourceManager.GetInstance().GetTexture("ui/personal/wait");
@@ -52,7 +52,7 @@ public class uiIdolGiftCell : UnityEngine.MonoBehaviour {
             icon.mainTexture = texture;
             float num = UnityEngine.Time.timeSinceLevelLoad;
             num = 360f - 360f * (num - UnityEngine.Mathf.Floor(num));
-            icon.transform.localEulerAngles = new UnityEngine.Vector3((float)0, (float)0, num);
+            icon.transform.localEulerAngles = new UnityEngine.Vector3(0f, 0f, num);
         }
         return false;
     }
