@@ -42,8 +42,7 @@ public class uiIdolGiftCell : UnityEngine.MonoBehaviour {
         string iconPath = ZaldaDor.Logic.CShopManager.GetIconPath(configId);
         UnityEngine.Object resource = ZaldaDor.Framework.Resource.IResourceManager.GetInstance().CreateResource(iconPath, true);
         if (null != resource) {
-            UnityEngine.Texture2D texture2D = (UnityEngine.Texture2D)resource;
-            icon.mainTexture = texture2D;
+            icon.mainTexture = (UnityEngine.Texture2D)resource;
             icon.transform.localEulerAngles = new UnityEngine.Vector3(0f, 0f, 0f);
             return true;
         }
