@@ -183,8 +183,7 @@ public class uiChooseMode : MonoBehaviour
 			{
 				this.m_cellClassicalHeart.OnUnselected();
 			}
-			ENUM_KEY_MODE eNUM_KEY_MODE = destKeyMode;
-			switch (eNUM_KEY_MODE)
+			switch (destKeyMode)
 			{
 			case ENUM_KEY_MODE.KEY_MODE_PAOPAO:
 				CMiscHelp.SetActive(this.m_rootPaopaoMode, true);
