@@ -139,9 +139,9 @@ public class uiChooseMode : MonoBehaviour
 		{
 			if (ENUM_PLAY_MODE.PLAY_MODE_MAX == destPlayMode)
 			{
-				// Switching to a different key mode than the room's picks play mode 4; staying on
-				// the room's key mode keeps the room's play mode.
-				destPlayMode = (ENUM_PLAY_MODE)((destKeyMode != CDanceModeManager.KeyMode) ? 4 : (int)CDanceModeManager.PlayMode);
+				// Switching to a different key mode than the room's picks PLAY_MODE_BATTLE; staying
+				// on the room's key mode keeps the room's play mode.
+				destPlayMode = (ENUM_PLAY_MODE)((destKeyMode != CDanceModeManager.KeyMode) ? (int)ENUM_PLAY_MODE.PLAY_MODE_BATTLE : (int)CDanceModeManager.PlayMode);
 			}
 			CDanceModeManager.LocalKeyMode = destKeyMode;
 			CDanceModeManager.LocalPlayMode = destPlayMode;
