@@ -122,11 +122,11 @@ namespace ZaldaDor.Net
             switch (chatType)
             {
                 case "guild"://family
-                    msg.Push(922);
+                    msg.Push((int)CustomClient.CustomClient_CHAT_GUILD);
                     msg.Push(chatContent.Serialize());
                     break;
                 case "room":
-                    msg.Push(1041);
+                    msg.Push((int)CustomClient.CustomClient_CHAT_SCENE);
                     msg.Push(chatContent.Serialize());
                     break;
                 case "personal":
@@ -135,7 +135,7 @@ namespace ZaldaDor.Net
                     long recvId = 0;
                     if (!long.TryParse(chatContent.GetReceiveId(), out recvId))
                         return;
-                    msg.Push(1022);
+                    msg.Push((int)CustomClient.CustomClient_CHAT_PRIVATE);
                     msg.Push(recvId);
                     msg.Push(chatContent.GetReceiveId());
                     msg.Push(chatContent.Serialize());
