@@ -367,7 +367,7 @@ public class CQualifyingManager
     public void RequestMatch(int mode, int clearCd, int index)
     {
         var data = new CDataArray();
-        data.Push(1552);
+        data.Push((int)CustomClient.CLIENT_CUSTOMMSG_START_RANKEDMATCH);
         data.Push(mode);
         data.Push(clearCd);
         data.Push(index);
@@ -377,7 +377,7 @@ public class CQualifyingManager
     public void RequestStopMatch()
     {
         var data = new CDataArray();
-        data.Push(1553);
+        data.Push((int)CustomClient.CLIENT_CUSTOMMSG_STOP_RANKEDMATCH);
         data.Flush();
     }
 
@@ -387,7 +387,7 @@ public class CQualifyingManager
         // RefreshPlayerQualifyInfo.
         ClearDestPlayerQulifyInfo(userId);
         var data = new CDataArray();
-        data.Push(979);
+        data.Push((int)CustomClient.CLIENT_CUSTOMMSG_GET_PLAYER_RANKEDMATCH_DATA);
         data.Push(userId);
         data.Push(mode);
         data.Flush();
@@ -405,7 +405,7 @@ public class CQualifyingManager
     public void RequestQualifyingRankList(int nMode, int nlndex)
     {
         var data = new CDataArray();
-        data.Push(1550);
+        data.Push((int)CustomClient.CLIENT_CUSTOMMSG_GET_MATCH_RANKLIST);
         data.Push(nMode);
         data.Push(nlndex);
         data.Flush();
@@ -414,7 +414,7 @@ public class CQualifyingManager
     public void RequestQualifyingCfg()
     {
         var data = new CDataArray();
-        data.Push(1554);
+        data.Push((int)CustomClient.CLIENT_CUSTOMMSG_GET_RANKEDMATCH_CONFIG);
         data.Flush();
     }
 
