@@ -238,7 +238,7 @@ public class uiLogicSectionAward : MonoBehaviour
     {
         CDataArray data = new CDataArray();
         // The message is an id followed by the chapter number.
-        data.Push(1058);
+        data.Push((int)ZaldaDor.Net.CustomClient.CustomClient_GET_PVE_AWARD);
         data.Push(m_SectionVal);
         data.Flush();
     }
