@@ -199,7 +199,7 @@ public class uiQualifyingMatching : MonoBehaviour
                 if (enumNetState.enumNetStateWaittingLoginLobby != CRoot.GetInstance().GetNetControl().GetNetState())
                 {
                     CDataArray userData = new CDataArray();
-                    userData.Push(100);
+                    userData.Push((int)CustomClient.CustomClient_ReturnLobby);
                     userData.Flush();
                     AvoidQuitWithNoScene();
                     return;
@@ -690,7 +690,7 @@ public class uiQualifyingMatching : MonoBehaviour
                 leftCaption.text = string.Format(CTextHelp.GetInstance().GetText("qualifying_loading"), 100);
             }
             CDataArray userData = new CDataArray();
-            userData.Push(1092);
+            userData.Push((int)CustomClient.CustomClient_PROGRESS_OF_LOADING);
             userData.Push(step);
             userData.Flush();
         }
