@@ -89,7 +89,7 @@ public class uiWaitingRoomBtnGroup : MonoBehaviour
         }
 
         ZaldaDor.CDataArray data = new ZaldaDor.CDataArray();
-        data.Push(1000);
+        data.Push((int)ZaldaDor.Net.CustomClient.CustomClient_Add_Player_Focus);
         data.Push(((ISceneRole)target).GetUserId());
         data.Flush();
 
@@ -127,7 +127,7 @@ public class uiWaitingRoomBtnGroup : MonoBehaviour
         }
 
         ZaldaDor.CDataArray data = new ZaldaDor.CDataArray();
-        data.Push(1091);
+        data.Push((int)ZaldaDor.Net.CustomClient.CustomClient_KICKOUT_PLAYER);
         data.Push(m_userID);
         data.Flush();
     }
@@ -178,7 +178,7 @@ public class uiWaitingRoomBtnGroup : MonoBehaviour
 
 
         ZaldaDor.CDataArray data = new ZaldaDor.CDataArray();
-        data.Push(1080);
+        data.Push((int)ZaldaDor.Net.CustomClient.CustomClient_START_INTERACTIVE_ACTIONS);
         data.Push(m_userID);
         data.Push(iActionID);
         data.Push(is_single);
