@@ -701,14 +701,14 @@ public class uiWaitingRoom : MonoBehaviour
         CDataArray send = new CDataArray();
         // The team colour request uses message id 1094 followed by the colour; the shown TeamId is
         // updated only when IsNeedRefreshTeamID is set again.
-        send.Push(1094);
+        send.Push((int)ZaldaDor.Net.CustomClient.CustomClient_SELECT_TEAM);
         send.Push((int)enumTEAM_ID.TEAM_ID_RED);
         send.Flush();
     }
     private void OnClkChooseHeartBlue()
     {
         CDataArray send = new CDataArray();
-        send.Push(1094);
+        send.Push((int)ZaldaDor.Net.CustomClient.CustomClient_SELECT_TEAM);
         send.Push((int)enumTEAM_ID.TEAM_ID_BLUE);
         send.Flush();
     }
