@@ -155,7 +155,7 @@ public class uiWaitingRoomInvite : MonoBehaviour
         // (system entries before friends), then a scene code. The code is 5 for waiting-room type
         // 5, 0 for other waiting rooms and 1 for the marriage level; no code is pushed on any
         // other level.
-        dataSend.Push(1005);
+        dataSend.Push((int)ZaldaDor.Net.CustomClient.CustomClient_InviteRolePlayGame);
 
         int totalCount = CPlayerInviteTable.GetInstance().GetCount();
         for (int i = 0; i < totalCount; i++)
