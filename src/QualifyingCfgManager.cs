@@ -180,8 +180,7 @@ public class QualifyingCfgManager : ITextBase
     public Texture2D GetQualifyingGradeIcon(int type, int no, bool isBig)
     {
         var path = GetQualifyingGradeIconPath(type, no, isBig);
-        var res = IResourceManager.GetInstance().GetTexture(path);
-        return res;
+        return IResourceManager.GetInstance().GetTexture(path);
     }
 
     /// <summary>
