@@ -187,7 +187,7 @@ public class uiMultiLevelTemplete : MonoBehaviour
     private string GetTitleRes()
     {
         return CActivityConfig.GetInstance().GetString(
-            (int)CActivityManager.CurrentActivityID,
+            CActivityManager.CurrentActivityID,
             "name_full",
             "name_full_" + CActivityManager.CurrentActivityID);
     }
@@ -207,13 +207,13 @@ public class uiMultiLevelTemplete : MonoBehaviour
     private string GetDescText()
     {
         return CActivityManager.GetInstance().GetCommonDescText(
-            (int)CActivityManager.CurrentActivityID);
+            CActivityManager.CurrentActivityID);
     }
 
     private string GetItemName()
     {
         return CActivityConfig.GetInstance().GetString(
-            (int)CActivityManager.CurrentActivityID,
+            CActivityManager.CurrentActivityID,
             "description_cell",
             "description_cell_" + CActivityManager.CurrentActivityID);
     }
