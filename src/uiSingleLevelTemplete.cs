@@ -100,7 +100,7 @@ public class uiSingleLevelTemplete : MonoBehaviour
             GiftList[i].gameObject.SetActive(false);
         }
         //取奖励的个数
-        int _AwardCount = (int)m_CurrentActivityInfo.AwardPackage.AwardCount;
+        int _AwardCount = m_CurrentActivityInfo.AwardPackage.AwardCount;
         // Centres the awards: with 2 awards, _Row is 1 and _yu is 1, so slots 1-2 are used and
         // shifted half a slot each way. More than five awards would overrun both arrays.
         int _Row = (max - _AwardCount) / 2;
@@ -192,7 +192,7 @@ public class uiSingleLevelTemplete : MonoBehaviour
     private string GetTitleRes()
     {
         return CActivityConfig.GetInstance().GetString(
-            (int)CActivityManager.CurrentActivityID,
+            CActivityManager.CurrentActivityID,
             "name_full",
             "");
     }
@@ -212,13 +212,13 @@ public class uiSingleLevelTemplete : MonoBehaviour
     private string GetDescText()
     {
         return CActivityManager.GetInstance().GetCommonDescText(
-            (int)CActivityManager.CurrentActivityID);
+            CActivityManager.CurrentActivityID);
     }
 
     private string GetItemName()
     {
         return CActivityConfig.GetInstance().GetString(
-            (int)CActivityManager.CurrentActivityID,
+            CActivityManager.CurrentActivityID,
             "description_cell",
             "description_cell_" + CActivityManager.CurrentActivityID);
     }
