@@ -139,7 +139,7 @@ public class ScenePersonalWndPVE : MonoBehaviour
         // The index is clamped and turned into a 1-based chapter before use, so an unset page of
         // -1 opens chapter 1.
         int sectionIndex = Mathf.Clamp(m_CurSectionPage, 0, MaxSectionIndex);
-        m_WndStageGetAllStar.InitSection(sectionIndex + 1, CPveManager.GetInstance().GetSubLevelCount((int)sectionIndex+1));
+        m_WndStageGetAllStar.InitSection(sectionIndex + 1, CPveManager.GetInstance().GetSubLevelCount(sectionIndex+1));
 
         Camera uiCamera1 = CRoot.GetInstance().GetCamera().GetUICamera();
         if (null != uiCamera1)
