@@ -83,9 +83,7 @@ public class uiChooseMode : MonoBehaviour
 	{
 		if (!(null == destObj))
 		{
-			string name = destObj.name;
-			string text = name;
-			switch (text)
+			switch (destObj.name)
 			{
 			case "paopaoBtn":
 				this._OnChangeDanceMode(ENUM_KEY_MODE.KEY_MODE_PAOPAO, ENUM_PLAY_MODE.PLAY_MODE_MAX);
@@ -141,9 +139,9 @@ public class uiChooseMode : MonoBehaviour
 		{
 			if (ENUM_PLAY_MODE.PLAY_MODE_MAX == destPlayMode)
 			{
-				// Switching to a different key mode than the room's picks play mode 4; staying on
-				// the room's key mode keeps the room's play mode.
-				destPlayMode = (ENUM_PLAY_MODE)((destKeyMode != CDanceModeManager.KeyMode) ? 4 : (int)CDanceModeManager.PlayMode);
+				// Switching to a different key mode than the room's picks PLAY_MODE_BATTLE; staying
+				// on the room's key mode keeps the room's play mode.
+				destPlayMode = (ENUM_PLAY_MODE)((destKeyMode != CDanceModeManager.KeyMode) ? (int)ENUM_PLAY_MODE.PLAY_MODE_BATTLE : (int)CDanceModeManager.PlayMode);
 			}
 			CDanceModeManager.LocalKeyMode = destKeyMode;
 			CDanceModeManager.LocalPlayMode = destPlayMode;
@@ -185,8 +183,7 @@ public class uiChooseMode : MonoBehaviour
 			{
 				this.m_cellClassicalHeart.OnUnselected();
 			}
-			ENUM_KEY_MODE eNUM_KEY_MODE = destKeyMode;
-			switch (eNUM_KEY_MODE)
+			switch (destKeyMode)
 			{
 			case ENUM_KEY_MODE.KEY_MODE_PAOPAO:
 				CMiscHelp.SetActive(this.m_rootPaopaoMode, true);

@@ -29,7 +29,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         m_bClkingInside = false;
         m_MaxOffset = UnityEngine.Vector2.zero;
         m_ClkPos = UnityEngine.Vector2.zero;
-        m_fTime = (float)-1.0;
+        m_fTime = -1f;
     }
     /// <summary>
     /// Must run before OnOpen or Update, since every cached reference below is looked up here and
@@ -45,7 +45,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         m_PanelImage = this.transform.Find("Panel").GetComponent<UIPanel>();
         m_CurPhotoNum = this.transform.Find("PanelRight/anchorBottom/rootMin/photoNum").GetComponent<UILabel>();
         m_TotalPhotoNum = this.transform.Find("PanelRight/anchorBottom/rootMin/NumTotal").GetComponent<UILabel>();
-        m_DefaultLocal = new UnityEngine.Vector3((float)-160, (float)0, (float)0);
+        m_DefaultLocal = new UnityEngine.Vector3(-160f, 0f, 0f);
     }
     public void SetDelteObjActive(bool IsShow) {
         m_btnDelete.SetActive(IsShow);
@@ -89,8 +89,8 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
             float timeSinceLevelLoad = UnityEngine.Time.timeSinceLevelLoad;
             // Spins the wait icon one full turn per second. For example, at 2.25 s the fraction is
             // 0.25, so the angle is 360 - 90 = 270 degrees.
-            float num = 360f - 360f * (timeSinceLevelLoad - UnityEngine.Mathf.Floor(timeSinceLevelLoad));
-            m_objWait.transform.localEulerAngles = new UnityEngine.Vector3(0f, 0f, num);
+            float angle = 360f - 360f * (timeSinceLevelLoad - UnityEngine.Mathf.Floor(timeSinceLevelLoad));
+            m_objWait.transform.localEulerAngles = new UnityEngine.Vector3(0f, 0f, angle);
         } else {
             m_objWait.SetActive(false);
             if (m_active0) {
@@ -104,11 +104,11 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         // Shows the outgoing photo on the inactive slot only while its index is still valid. Once
         // a slide ends or a delete shrinks the list, the inactive slot is hidden.
         if (0 <= m_OldFadeOut && cPlayerPhotoLib.GetPhotoCount() > m_OldFadeOut) {
-            UnityEngine.Texture2D texture2D2 = cPlayerPhotoLib.GetTexture(m_OldFadeOut, true);
-            if (null == texture2D2) {
-                texture2D2 = cPlayerPhotoLib.GetTexture(m_OldFadeOut, false);
+            UnityEngine.Texture2D fadeOutTexture = cPlayerPhotoLib.GetTexture(m_OldFadeOut, true);
+            if (null == fadeOutTexture) {
+                fadeOutTexture = cPlayerPhotoLib.GetTexture(m_OldFadeOut, false);
             }
-            if (null == texture2D2) {
+            if (null == fadeOutTexture) {
                 if (m_active0) {
                     m_Texture1.gameObject.SetActive(false);
                     return;
@@ -117,11 +117,11 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
                 return;
             } else {
                 if (m_active0) {
-                    m_Texture1.mainTexture = texture2D2;
+                    m_Texture1.mainTexture = fadeOutTexture;
                     m_Texture1.gameObject.SetActive(true);
                     return;
                 }
-                m_Texture0.mainTexture = texture2D2;
+                m_Texture0.mainTexture = fadeOutTexture;
                 m_Texture0.gameObject.SetActive(true);
                 return;
             }
@@ -139,7 +139,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
     /// = 0.99), and the final frame snaps both textures exactly into place.
     /// </summary>
     private void OnUIMoving() {
-        if (m_fTime < (float)-0.5) {
+        if (m_fTime < -0.5f) {
             return;
         }
         m_fTime += UnityEngine.Time.deltaTime;
@@ -148,38 +148,38 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
                 m_Texture0.transform.localPosition = UnityEngine.Vector3.zero;
                 // Parks the hidden texture one full width (640) off-screen on the side it left
                 // through, so the next slide starts from a clean position.
-                m_Texture1.transform.localPosition = new UnityEngine.Vector3((!m_bToLower) ? ((float)-640) : ((float)640), (float)0, (float)0);
+                m_Texture1.transform.localPosition = new UnityEngine.Vector3((!m_bToLower) ? -640f : 640f, 0f, 0f);
                 m_Texture1.gameObject.SetActive(false);
             } else {
                 m_Texture1.transform.localPosition = UnityEngine.Vector3.zero;
-                m_Texture0.transform.localPosition = new UnityEngine.Vector3((!m_bToLower) ? ((float)-640) : ((float)640), (float)0, (float)0);
+                m_Texture0.transform.localPosition = new UnityEngine.Vector3((!m_bToLower) ? -640f : 640f, 0f, 0f);
                 m_Texture0.gameObject.SetActive(false);
             }
-            m_fTime = (float)-1;
+            m_fTime = -1f;
             return;
         }
         float t = 3.3f * m_fTime;
         if (m_bToLower) {
-            float x = UnityEngine.Mathf.Lerp((float)-640, 0f, t);
-            float x2 = UnityEngine.Mathf.Lerp(0f, (float)640, t);
+            float incomingX = UnityEngine.Mathf.Lerp(-640f, 0f, t);
+            float outgoingX = UnityEngine.Mathf.Lerp(0f, 640f, t);
             if (m_active0) {
-                m_Texture0.transform.localPosition = new UnityEngine.Vector3(x, (float)0, (float)0);
-                m_Texture1.transform.localPosition = new UnityEngine.Vector3(x2, (float)0, (float)0);
+                m_Texture0.transform.localPosition = new UnityEngine.Vector3(incomingX, 0f, 0f);
+                m_Texture1.transform.localPosition = new UnityEngine.Vector3(outgoingX, 0f, 0f);
                 return;
             }
-            m_Texture1.transform.localPosition = new UnityEngine.Vector3(x, (float)0, (float)0);
-            m_Texture0.transform.localPosition = new UnityEngine.Vector3(x2, (float)0, (float)0);
+            m_Texture1.transform.localPosition = new UnityEngine.Vector3(incomingX, 0f, 0f);
+            m_Texture0.transform.localPosition = new UnityEngine.Vector3(outgoingX, 0f, 0f);
             return;
         } else {
-            float x3 = UnityEngine.Mathf.Lerp((float)640, 0f, t);
-            float x4 = UnityEngine.Mathf.Lerp(0f, (float)-640, t);
+            float incomingX = UnityEngine.Mathf.Lerp(640f, 0f, t);
+            float outgoingX = UnityEngine.Mathf.Lerp(0f, -640f, t);
             if (m_active0) {
-                m_Texture0.transform.localPosition = new UnityEngine.Vector3(x3, (float)0, (float)0);
-                m_Texture1.transform.localPosition = new UnityEngine.Vector3(x4, (float)0, (float)0);
+                m_Texture0.transform.localPosition = new UnityEngine.Vector3(incomingX, 0f, 0f);
+                m_Texture1.transform.localPosition = new UnityEngine.Vector3(outgoingX, 0f, 0f);
                 return;
             }
-            m_Texture1.transform.localPosition = new UnityEngine.Vector3(x3, (float)0, (float)0);
-            m_Texture0.transform.localPosition = new UnityEngine.Vector3(x4, (float)0, (float)0);
+            m_Texture1.transform.localPosition = new UnityEngine.Vector3(incomingX, 0f, 0f);
+            m_Texture0.transform.localPosition = new UnityEngine.Vector3(outgoingX, 0f, 0f);
             return;
         }
     }
@@ -194,39 +194,39 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         if (1 >= cPlayerPhotoLib.GetPhotoCount()) {
             return;
         }
-        float num = (float)UnityEngine.Screen.width / 960f;
-        float num2 = (float)UnityEngine.Screen.height / 640f;
+        float scaleX = UnityEngine.Screen.width / 960f;
+        float scaleY = UnityEngine.Screen.height / 640f;
 
-        UnityEngine.Rect rect = new UnityEngine.Rect((float)0, (float)0, (float)640, (float)640);
-        rect.x *= num;
-        rect.width *= num;
-        rect.y *= num2;
-        rect.height *= num2;
+        UnityEngine.Rect rect = new UnityEngine.Rect(0f, 0f, 640f, 640f);
+        rect.x *= scaleX;
+        rect.width *= scaleX;
+        rect.y *= scaleY;
+        rect.height *= scaleY;
         UnityEngine.Vector2 zero = UnityEngine.Vector2.zero;
-        bool mousePosition = 0 <= ZaldaDor.Framework.Misc.CInputHelp.GetMousePosition(false, ref zero);
-        bool flag = mousePosition && rect.Contains(zero);
+        bool isPressed = 0 <= ZaldaDor.Framework.Misc.CInputHelp.GetMousePosition(false, ref zero);
+        bool pressedInside = isPressed && rect.Contains(zero);
         // Release is detected as a press that has ended while m_bClkingInside is still set. The
         // sign of the horizontal offset picks the direction: a positive x moves to the lower
         // index.
-        if (m_bClkingInside && !mousePosition) {
-            m_bClkingInside = mousePosition;
+        if (m_bClkingInside && !isPressed) {
+            m_bClkingInside = isPressed;
             float x = m_MaxOffset.x;
-            // For example, on a 1920-wide screen num is 2, so the swipe needs at least 40 pixels.
-            if (20f * num <= UnityEngine.Mathf.Abs(x)) {
+            // For example, on a 1920-wide screen scaleX is 2, so the swipe needs at least 40 pixels.
+            if (20f * scaleX <= UnityEngine.Mathf.Abs(x)) {
                 MoveOneTick(0f < x);
             }
-            m_MaxOffset.x = (float)0;
-            m_MaxOffset.y = (float)0;
+            m_MaxOffset.x = 0f;
+            m_MaxOffset.y = 0f;
         } else {
-            if (mousePosition) {
+            if (isPressed) {
                 if (m_bClkingInside) {
-                    float x2 = zero.x - m_ClkPos.x;
-                    float y = zero.y - m_ClkPos.y;
-                    m_MaxOffset.x = ((!(UnityEngine.Mathf.Abs(m_MaxOffset.x) < UnityEngine.Mathf.Abs(x2))) ? m_MaxOffset.x : x2);
-                    m_MaxOffset.y = ((!(UnityEngine.Mathf.Abs(m_MaxOffset.y) < UnityEngine.Mathf.Abs(y))) ? m_MaxOffset.y : y);
+                    float offsetX = zero.x - m_ClkPos.x;
+                    float offsetY = zero.y - m_ClkPos.y;
+                    m_MaxOffset.x = ((!(UnityEngine.Mathf.Abs(m_MaxOffset.x) < UnityEngine.Mathf.Abs(offsetX))) ? m_MaxOffset.x : offsetX);
+                    m_MaxOffset.y = ((!(UnityEngine.Mathf.Abs(m_MaxOffset.y) < UnityEngine.Mathf.Abs(offsetY))) ? m_MaxOffset.y : offsetY);
                     return;
                 }
-                if (flag && !m_bClkingInside) {
+                if (pressedInside && !m_bClkingInside) {
                     m_bClkingInside = true;
                     m_ClkPos = zero;
                     m_MaxOffset = UnityEngine.Vector2.zero;
@@ -247,7 +247,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
             return;
         }
         m_bToLower = bToLower;
-        m_fTime = (float)0;
+        m_fTime = 0f;
         m_active0 = !m_active0;
         if (bToLower) {
             // Adding photoCount before subtracting keeps the modulo non-negative when the index is
@@ -281,23 +281,22 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         m_Texture0.transform.localPosition = UnityEngine.Vector3.zero;
         float realScaleX = ZaldaDor.Framework.Misc.CAppOSHelp.GetRealScaleX();
         float realScaleY = ZaldaDor.Framework.Misc.CAppOSHelp.GetRealScaleY();
-        float num = UnityEngine.Mathf.Min(realScaleX, realScaleY);
+        float scale = UnityEngine.Mathf.Min(realScaleX, realScaleY);
         UnityEngine.Vector4 clipRange = m_PanelImage.clipRange;
         clipRange.x = 0f;
         clipRange.y = 0f;
-        clipRange.z = 640f * num;
-        clipRange.w = 640f * num;
+        clipRange.z = 640f * scale;
+        clipRange.w = 640f * scale;
         m_PanelImage.clipRange = clipRange;
         // m_DefaultLocal is reassigned first so the scale is applied once to -160, not repeatedly
         // across opens.
         UnityEngine.Vector3 localPosition = m_PanelImage.transform.localPosition;
-        localPosition.x *= num;
+        localPosition.x *= scale;
         m_PanelImage.transform.localPosition = localPosition;
         m_btnDelete.SetActive(m_IsTargetSelf);
     }
     private void OnSetActiveIndex(int index) {
-        int num = UnityEngine.Mathf.Clamp(index, 0, 19);
-        m_curPicIndex = num;
+        m_curPicIndex = UnityEngine.Mathf.Clamp(index, 0, 19);
         m_OldFadeOut = -1;
         m_active0 = true;
     }
@@ -314,21 +313,21 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         if (!m_IsTargetSelf) {
             return;
         }
-        if (m_fTime > (float)-0.5) {
+        if (m_fTime > -0.5f) {
             return;
         }
         ZaldaDor.Logic.CPlayerPhotoLib cPlayerPhotoLib = ZaldaDor.Logic.CPhotoManager.GetInstance().GetPlayerPhotoLib(ZaldaDor.Logic.EPhotoType.EPhotoType_Idol, ZaldaDor.Logic.CIdolShowManager.GetInstance().M_TargetUserId);
         if (0 > m_curPicIndex || cPlayerPhotoLib.GetPhotoCount() <= m_curPicIndex) {
             return;
         }
-        long num = cPlayerPhotoLib.GetPhotoID(m_curPicIndex);
+        long photoId = cPlayerPhotoLib.GetPhotoID(m_curPicIndex);
         ZaldaDor.Logic.CUserCardParams cUserCardParams = ZaldaDor.Logic.logicCardManager.GetInstance().AllocUserCard(ZaldaDor.Logic.CIdolShowManager.GetInstance().M_TargetUserId);
         long headPhotoId = cUserCardParams.GetLong(ZaldaDor.Logic.enumCardParams.enumCardParam_HeadPhotoID, 0L);
-        if (num != headPhotoId) {
+        if (photoId != headPhotoId) {
             ZaldaDor.CDataArray dataArray = new ZaldaDor.CDataArray();
             dataArray.Push(1012);
             dataArray.Push(16);
-            dataArray.Push(num);
+            dataArray.Push(photoId);
             dataArray.Flush();
         }
     }
@@ -349,10 +348,10 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
             m_btnAsHead.SetActive(false);
             return;
         }
-        long num = cPlayerPhotoLib.GetPhotoID(m_curPicIndex);
+        long photoId = cPlayerPhotoLib.GetPhotoID(m_curPicIndex);
         ZaldaDor.Logic.CUserCardParams cUserCardParams = ZaldaDor.Logic.logicCardManager.GetInstance().AllocUserCard(userId);
         long headPhotoId = cUserCardParams.GetLong(ZaldaDor.Logic.enumCardParams.enumCardParam_HeadPhotoID, 0L);
-        if (num != headPhotoId) {
+        if (photoId != headPhotoId) {
             m_btnAsHead.SetActive(true);
         } else {
             m_btnAsHead.SetActive(false);
@@ -368,7 +367,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
             m_btnDelete.SetActive(false);
             return;
         }
-        if (m_fTime > (float)-0.5) {
+        if (m_fTime > -0.5f) {
             return;
         }
         long userId = ZaldaDor.IHelp.GetMainRole().GetUserId();
@@ -398,7 +397,7 @@ public class uiIdolPhotoView : UnityEngine.MonoBehaviour {
         m_Texture1.gameObject.SetActive(false);
         m_objWait.gameObject.SetActive(false);
         ZaldaDor.CDataArray dataArray = new ZaldaDor.CDataArray();
-        dataArray.Push(1051);
+        dataArray.Push((int)ZaldaDor.Net.CustomClient.CustomClient_DELETE_PHOTO);
         dataArray.Push(photoID);
         // The final flag tells the request whether the idol-show page is the one currently active.
         if (ZaldaDor.Logic.CWndController.GetInstance().ActivePage == ZaldaDor.Logic.enumPersonPage.PersonPage_IdolShow) {

@@ -701,14 +701,14 @@ public class uiWaitingRoom : MonoBehaviour
         CDataArray send = new CDataArray();
         // The team colour request uses message id 1094 followed by the colour; the shown TeamId is
         // updated only when IsNeedRefreshTeamID is set again.
-        send.Push(1094);
+        send.Push((int)ZaldaDor.Net.CustomClient.CustomClient_SELECT_TEAM);
         send.Push((int)enumTEAM_ID.TEAM_ID_RED);
         send.Flush();
     }
     private void OnClkChooseHeartBlue()
     {
         CDataArray send = new CDataArray();
-        send.Push(1094);
+        send.Push((int)ZaldaDor.Net.CustomClient.CustomClient_SELECT_TEAM);
         send.Push((int)enumTEAM_ID.TEAM_ID_BLUE);
         send.Flush();
     }
@@ -874,8 +874,8 @@ public class uiWaitingRoom : MonoBehaviour
     {
         // A negative RandomStageModel means the stage is random, so the text key random_music_name
         // is shown and ActiveIndex is left as it was.
-        int num = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RandomStageModel", 0);
-        if (num < 0)
+        int randomStageModel = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("RandomStageModel", 0);
+        if (randomStageModel < 0)
         {
             m_DanceSceneName.text = CTextHelp.GetInstance().GetText("random_music_name");
             return;
