@@ -47,29 +47,29 @@ namespace ZaldaDor.Logic
             }
             // Grades are cumulative: HIT counts nice, cool and perfect, COOL counts cool and
             // perfect, and any other result counts perfect only.
-            int num = 0;
+            int count = 0;
             if (ZaldaDor.DanceMode.enumJudgeResult.KEY_HIT == m_Result)
             {
-                num += result.m_NiceCnt;
-                num += result.m_CoolCnt;
-                num += result.m_PerfectCnt;
+                count += result.m_NiceCnt;
+                count += result.m_CoolCnt;
+                count += result.m_PerfectCnt;
             }
             else if (ZaldaDor.DanceMode.enumJudgeResult.KEY_COOL == m_Result)
             {
-                num += result.m_CoolCnt;
-                num += result.m_PerfectCnt;
+                count += result.m_CoolCnt;
+                count += result.m_PerfectCnt;
             }
             else
             {
-                num += result.m_PerfectCnt;
+                count += result.m_PerfectCnt;
             }
-            return num;
+            return count;
         }
         public override bool Pass()
         {
-            int num = GetCurValue();
+            int count = GetCurValue();
             // A negative value means no beat key data, which never counts as passing.
-            if (0 > num)
+            if (0 > count)
 			{
 				return false;
 			}
@@ -77,13 +77,13 @@ namespace ZaldaDor.Logic
 			// below m_Count. Every other result is a floor of at least m_Count.
 			if ((int)m_Result == 0)
 			{
-				if (m_Count > num)
+				if (m_Count > count)
 				{
 					return true;
 				}
 				return false;
 			}
-			if (m_Count <= num)
+			if (m_Count <= count)
 			{
 				return true;
 			}
@@ -93,23 +93,23 @@ namespace ZaldaDor.Logic
         {
             if ((int)m_Result == 0)
 			{
-				int num = GetCurValue();
-				if (0 > num)
+				int count = GetCurValue();
+				if (0 > count)
 				{
 					return false;
 				}
 				// Stands in for the remaining keys when no sequence info exists, so a ceiling
 				// condition is never settled early.
-				int num2 = 1000;
+				int keysLeft = 1000;
 				ZaldaDor.DanceMode.CBeatKeySequenceInfo cBeatKeySequenceInfo = IHelp.GetBeatKeyManager().GetCurBeatKeyTotalInfo();
 				if (null != cBeatKeySequenceInfo)
 				{
-					num2 = cBeatKeySequenceInfo.judgeCount - IHelp.GetBeatKeyManager().GetJudgedBeatKeyCnt();
-					num2 = Mathf.Max(0, num2);
+					keysLeft = cBeatKeySequenceInfo.judgeCount - IHelp.GetBeatKeyManager().GetJudgedBeatKeyCnt();
+					keysLeft = Mathf.Max(0, keysLeft);
 				}
 				// A ceiling is settled only when even missing every remaining key keeps it under.
 				// For example m_Count 5, 2 now and 2 left gives 4, so it is already passed.
-				if (m_Count <= num + num2)
+				if (m_Count <= count + keysLeft)
 				{
 					return false;
 				}
@@ -119,8 +119,8 @@ namespace ZaldaDor.Logic
         }
         public override bool IsFailed()
         {
-            int num = GetCurValue();
-			if (0 > num)
+            int count = GetCurValue();
+			if (0 > count)
 			{
 				return false;
 			}
@@ -132,22 +132,22 @@ namespace ZaldaDor.Logic
 			// A ceiling fails once the count reaches m_Count, because counts only grow.
 			if ((int)m_Result == 0)
 			{
-				if (m_Count > num)
+				if (m_Count > count)
 				{
 					return false;
 				}
 				return true;
 			}
-			int num2 = 1000;
+			int keysLeft = 1000;
 			ZaldaDor.DanceMode.CBeatKeySequenceInfo cBeatKeySequenceInfo = IHelp.GetBeatKeyManager().GetCurBeatKeyTotalInfo();
 			if (null != cBeatKeySequenceInfo)
 			{
-				num2 = cBeatKeySequenceInfo.judgeCount - IHelp.GetBeatKeyManager().GetJudgedBeatKeyCnt();
-				num2 = Mathf.Max(0, num2);
+				keysLeft = cBeatKeySequenceInfo.judgeCount - IHelp.GetBeatKeyManager().GetJudgedBeatKeyCnt();
+				keysLeft = Mathf.Max(0, keysLeft);
 			}
 			// A floor fails only when the current count plus every remaining key still falls
 			// short. For example 10 needed, 3 now and 6 left gives 9, so it fails.
-			if (m_Count <= num + num2)
+			if (m_Count <= count + keysLeft)
 			{
 				return false;
 			}
@@ -220,10 +220,10 @@ namespace ZaldaDor.Logic
                 return -1;
             }
             long userId = IHelp.GetMainRole().GetUserId();
-			int num = 0;
+			int rank = 0;
 			// winCount comes from the dance mode per-user totals, not from the beat key manager; a
 			// missing entry gives -1.
-			ZaldaDor.DanceMode.CRoleBeatKeyData_Total data_TotalByUserID = ZaldaDor.DanceMode.CDanceModeManager.GetDanceModeIns().GetData_TotalByUserID(userId, ref num);
+			ZaldaDor.DanceMode.CRoleBeatKeyData_Total data_TotalByUserID = ZaldaDor.DanceMode.CDanceModeManager.GetDanceModeIns().GetData_TotalByUserID(userId, ref rank);
 			if (null == data_TotalByUserID)
 			{
 				return -1;
@@ -232,12 +232,12 @@ namespace ZaldaDor.Logic
         }
         public override bool Pass()
         {
-            int num = GetCurValue();
-			if (0 > num)
+            int winCount = GetCurValue();
+			if (0 > winCount)
 			{
 				return false;
 			}
-			if (m_WinCount > num)
+			if (m_WinCount > winCount)
 			{
 				return false;
 			}
@@ -254,30 +254,30 @@ namespace ZaldaDor.Logic
 				return false;
 			}
 			long userId = IHelp.GetMainRole().GetUserId();
-			int num = 0;
-			int num2 = 0;
+			int myWins = 0;
+			int othersWins = 0;
 			// Splits win totals into the main role's and everyone else's.
 			for (int i = 0; i < ZaldaDor.DanceMode.CDanceModeManager.GetDanceModeIns().GetData_TotalCount(); i++)
 			{
 				ZaldaDor.DanceMode.CRoleBeatKeyData_Total data_TotalByIndex = ZaldaDor.DanceMode.CDanceModeManager.GetDanceModeIns().GetData_TotalByIndex(i);
 				if (userId == data_TotalByIndex.userId)
 				{
-					num += data_TotalByIndex.winCount;
+					myWins += data_TotalByIndex.winCount;
 				}
 				else
 				{
-					num2 += data_TotalByIndex.winCount;
+					othersWins += data_TotalByIndex.winCount;
 				}
 			}
 			ZaldaDor.Framework.Movie.CAnimSequence cAnimSequence = IHelp.GetMovieSystem().GetSequence("musicSection");
 			// The node count of "musicSection" serves as the total rounds, with 7 when that
 			// sequence is missing. Rounds won by others are taken out, and what is left counts as
 			// still winnable.
-			int num3 = (null == cAnimSequence) ? 7 : cAnimSequence.GetNodeCount();
-			int num5 = Mathf.Max(0, num3 - num2);
+			int totalRounds = (null == cAnimSequence) ? 7 : cAnimSequence.GetNodeCount();
+			int roundsLeft = Mathf.Max(0, totalRounds - othersWins);
 			// For example 7 rounds with 2 taken by others leaves 5, own wins included; any
 			// m_WinCount of 5 or less is still reachable.
-			if (m_WinCount <= num5)
+			if (m_WinCount <= roundsLeft)
 			{
 				return false;
 			}
@@ -328,8 +328,8 @@ namespace ZaldaDor.Logic
 				return false;
 			}
 			long userId = IHelp.GetMainRole().GetUserId();
-			int num = 0;
-			ZaldaDor.DanceMode.CRoleBeatKeyData_Total data_TotalByUserID = ZaldaDor.DanceMode.CDanceModeManager.GetDanceModeIns().GetData_TotalByUserID(userId, ref num);
+			int rank = 0;
+			ZaldaDor.DanceMode.CRoleBeatKeyData_Total data_TotalByUserID = ZaldaDor.DanceMode.CDanceModeManager.GetDanceModeIns().GetData_TotalByUserID(userId, ref rank);
 			if (null == data_TotalByUserID || m_Score > data_TotalByUserID.score)
 			{
 				return false;
@@ -338,12 +338,12 @@ namespace ZaldaDor.Logic
         }
         public override bool IsAlreadyPass()
         {
-            int num = GetCurValue();
-			if (0 > num)
+            int score = GetCurValue();
+			if (0 > score)
 			{
 				return false;
 			}
-			if (m_Score > num)
+			if (m_Score > score)
 			{
 				return false;
 			}
@@ -351,19 +351,19 @@ namespace ZaldaDor.Logic
         }
         public override bool IsFailed()
         {
-            int num = GetCurValue();
-			if (0 > num)
+            int score = GetCurValue();
+			if (0 > score)
 			{
 				return false;
 			}
 			ZaldaDor.DanceMode.CBeatKeySequenceInfo cBeatKeySequenceInfo = IHelp.GetBeatKeyManager().GetCurBeatKeyTotalInfo();
 			// Like the hit result factor, 1000 stands in for the remaining keys when no sequence
 			// info exists.
-			int num2 = (null == cBeatKeySequenceInfo) ? 1000 : Mathf.Max(0, cBeatKeySequenceInfo.judgeCount - IHelp.GetBeatKeyManager().GetJudgedBeatKeyCnt());
+			int keysLeft = (null == cBeatKeySequenceInfo) ? 1000 : Mathf.Max(0, cBeatKeySequenceInfo.judgeCount - IHelp.GetBeatKeyManager().GetJudgedBeatKeyCnt());
 			// The best score the remaining keys could add from the current combo decides whether
 			// the target can still be reached.
-			int shouldGetMaxScore = ZaldaDor.DanceMode.CBeatKeyCtrlNode.GetShouldGetMaxScore(IHelp.GetBeatKeyManager().GetCombo(), num2);
-			if (m_Score <= num + shouldGetMaxScore)
+			int shouldGetMaxScore = ZaldaDor.DanceMode.CBeatKeyCtrlNode.GetShouldGetMaxScore(IHelp.GetBeatKeyManager().GetCombo(), keysLeft);
+			if (m_Score <= score + shouldGetMaxScore)
 			{
 				return false;
 			}
@@ -405,12 +405,12 @@ namespace ZaldaDor.Logic
         }
         public override bool Pass()
         {
-            int num = GetCurValue();
-			if (0 > num)
+            int maxCombo = GetCurValue();
+			if (0 > maxCombo)
 			{
 				return false;
 			}
-			if (m_Combo > num)
+			if (m_Combo > maxCombo)
 			{
 				return false;
 			}
@@ -422,21 +422,21 @@ namespace ZaldaDor.Logic
         }
         public override bool IsFailed()
         {
-            int num = GetCurValue();
-			if (0 > num)
+            int maxCombo = GetCurValue();
+			if (0 > maxCombo)
 			{
 				return false;
 			}
 			// Max combo never drops, so once met the condition can never fail.
-			if (m_Combo <= num)
+			if (m_Combo <= maxCombo)
 			{
 				return false;
 			}
 			ZaldaDor.DanceMode.CBeatKeySequenceInfo cBeatKeySequenceInfo = IHelp.GetBeatKeyManager().GetCurBeatKeyTotalInfo();
-			int num2 = (null == cBeatKeySequenceInfo) ? 1000 : Mathf.Max(0, cBeatKeySequenceInfo.judgeCount - IHelp.GetBeatKeyManager().GetJudgedBeatKeyCnt());
+			int keysLeft = (null == cBeatKeySequenceInfo) ? 1000 : Mathf.Max(0, cBeatKeySequenceInfo.judgeCount - IHelp.GetBeatKeyManager().GetJudgedBeatKeyCnt());
 			// The only way left is to extend the current combo through every remaining key; if
 			// that still falls short, it fails.
-			if (m_Combo <= IHelp.GetBeatKeyManager().GetCombo() + num2)
+			if (m_Combo <= IHelp.GetBeatKeyManager().GetCombo() + keysLeft)
 			{
 				return false;
 			}
