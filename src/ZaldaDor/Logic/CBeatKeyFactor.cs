@@ -75,7 +75,7 @@ namespace ZaldaDor.Logic
 			}
 			// A result of 0 is read as a ceiling, passing only while the count stays strictly
 			// below m_Count. Every other result is a floor of at least m_Count.
-			if ((int)m_Result == 0)
+			if (ZaldaDor.DanceMode.enumJudgeResult.KEY_INIT == m_Result)
 			{
 				if (m_Count > count)
 				{
@@ -91,7 +91,7 @@ namespace ZaldaDor.Logic
         }
         public override bool IsAlreadyPass()
         {
-            if ((int)m_Result == 0)
+            if (ZaldaDor.DanceMode.enumJudgeResult.KEY_INIT == m_Result)
 			{
 				int count = GetCurValue();
 				if (0 > count)
@@ -130,7 +130,7 @@ namespace ZaldaDor.Logic
 				return false;
 			}
 			// A ceiling fails once the count reaches m_Count, because counts only grow.
-			if ((int)m_Result == 0)
+			if (ZaldaDor.DanceMode.enumJudgeResult.KEY_INIT == m_Result)
 			{
 				if (m_Count > count)
 				{
