@@ -142,8 +142,8 @@ namespace ZaldaDor.Logic
         public string GetTimeDescByCashTypeAndRestTime(int cashType, long restTime)
         {
             string str = "";
-            long num2 = ((cashType == 0) ? ((long) 0x7080) : 0x15180L) - restTime;
-            if (num2 < 60L)
+            long elapsed = ((cashType == 0) ? ((long) 0x7080) : 0x15180L) - restTime;
+            if (elapsed < 60L)
             {
                 if (string.Compare("CN_SIMPLIFIED", DMResourceInterface.GetCurrentLanguage()) == 0)
                 {
@@ -156,26 +156,26 @@ namespace ZaldaDor.Logic
                 return str;
             }
             // Exactly 60 seconds fails both tests and falls through to the hours branch, giving 0.
-            if ((num2 > 60L) && (num2 < 0xe10L))
+            if ((elapsed > 60L) && (elapsed < 0xe10L))
             {
-                int num = ((int) num2) / 60;
+                int minutes = ((int) elapsed) / 60;
                 if (string.Compare("CN_SIMPLIFIED", DMResourceInterface.GetCurrentLanguage()) == 0)
                 {
-                    str = string.Format("{0}分钟前", num);
+                    str = string.Format("{0}分钟前", minutes);
                 }
                 else
                 {
-                    str = string.Format("{0}minute", num);
+                    str = string.Format("{0}minute", minutes);
                 }
                 return str;
             }
             // Hours are computed and shown with hour wording.
-            int num3 = (((int) num2) / 60) / 60;
+            int hours = (((int) elapsed) / 60) / 60;
             if (string.Compare("CN_SIMPLIFIED", DMResourceInterface.GetCurrentLanguage()) == 0)
             {
-                return string.Format("{0}小时前", num3);
+                return string.Format("{0}小时前", hours);
             }
-            return string.Format("{0}hour", num3);
+            return string.Format("{0}hour", hours);
         }
 
         /// <summary>
@@ -183,9 +183,9 @@ namespace ZaldaDor.Logic
         /// </summary>
         public string GetVoiceLengthDescByVoiceLength(int voiceLength)
         {
-            int num = Mathf.FloorToInt(voiceLength / 60);
-            int num2 = voiceLength - (num * 60);
-            string str = string.Format(CTextHelp.GetInstance().GetText("voiceLength", "{0}m{1}s"), num, num2);
+            int minutes = Mathf.FloorToInt(voiceLength / 60);
+            int seconds = voiceLength - (minutes * 60);
+            string str = string.Format(CTextHelp.GetInstance().GetText("voiceLength", "{0}m{1}s"), minutes, seconds);
             return str;
         }
 
