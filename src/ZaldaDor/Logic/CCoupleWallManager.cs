@@ -185,8 +185,7 @@ namespace ZaldaDor.Logic
         {
             int minutes = Mathf.FloorToInt(voiceLength / 60);
             int seconds = voiceLength - (minutes * 60);
-            string str = string.Format(CTextHelp.GetInstance().GetText("voiceLength", "{0}m{1}s"), minutes, seconds);
-            return str;
+            return string.Format(CTextHelp.GetInstance().GetText("voiceLength", "{0}m{1}s"), minutes, seconds);
         }
 
         /// <summary>
