@@ -32,9 +32,8 @@ namespace ZaldaDor.Logic
 
         private CPhotoManager()
         {
-            // One dictionary per EPhotoType value. GetPhotoContainer accepts only indices 0 and 1,
-            // so this size and that bound must change together.
-            int arrayLen = 2;
+            // One dictionary per EPhotoType value; GetPhotoContainer accepts the same indices.
+            int arrayLen = (int)EPhotoType.EPhotoType_MAX;
             m_rolePhotoLibArray = new Dictionary<long, CPlayerPhotoLib>[arrayLen];
             for (int i = 0; i < arrayLen; i++)
                 m_rolePhotoLibArray[i] = new Dictionary<long, CPlayerPhotoLib>();
@@ -161,7 +160,7 @@ namespace ZaldaDor.Logic
         private Dictionary<long, CPlayerPhotoLib> GetPhotoContainer(EPhotoType photoType)
         {
             int indexArray = (int)(photoType);
-            if (0 <= indexArray && indexArray < 2)
+            if (0 <= indexArray && indexArray < (int)EPhotoType.EPhotoType_MAX)
             {
                 return m_rolePhotoLibArray[indexArray];
             }
