@@ -71,7 +71,7 @@ namespace ZaldaDor.Logic
 
             // A busy role keeps the timer restarted, so the idle animation plays only after a full
             // quiet period.
-            if ((int)role.GetRoleState() != 0)
+            if (role.GetRoleState() != enumRoleState.enumWalkRole_None)
             {
                 if (!rid.m_playingRandomIdle)
                 {
@@ -127,9 +127,9 @@ namespace ZaldaDor.Logic
 
             int iObjType = (int)destRole.GetObjType();
 
-            // Object type 5 is always stopped. Any other type is cast to ISceneRole and is stopped
+            // A pet (object type 5) is always stopped. Any other type is cast to ISceneRole and is stopped
             // only when it is not playing its enter-room animation.
-            if (5 == iObjType)
+            if ((int)enumSceneObjType.SCENE_OBJ_PET == iObjType)
             {
                 destRole.StopAnim();
             }
