@@ -137,12 +137,12 @@ namespace ZaldaDor.Logic
         public void ResponseIntegralRankInfo(CDataArray msg) {
             int index = 0;
             int whichday         = msg.GetInt(++index, 0);
-            int num = msg.GetInt(++index, 0);
+            int count = msg.GetInt(++index, 0);
             int itemLength = msg.GetInt(++index, 0);
             if (whichday == 0) {
                 // Cleared before refilling, so a count of 0 leaves an empty board.
                 mTodayList.Clear();
-                for (int i = 0; i < num; ++i) {
+                for (int i = 0; i < count; ++i) {
                     Fruit_IntegralRankItem p       = new Fruit_IntegralRankItem();
                     // Entry offset comes from the server's slots-per-entry value, so any extra
                     // trailing fields per entry are skipped. Example: index 3, itemLength 7 puts
@@ -161,7 +161,7 @@ namespace ZaldaDor.Logic
             }
             else if (whichday == 1) {
                 mYesterdayList.Clear();
-                for (int i = 0; i < num; ++i) {
+                for (int i = 0; i < count; ++i) {
                     Fruit_IntegralRankItem p       = new Fruit_IntegralRankItem();
                     int gets = i * itemLength + index;
                     p.Ranking                      = msg.GetInt(++gets, 0);
@@ -176,7 +176,7 @@ namespace ZaldaDor.Logic
             }
             else if (whichday == 2) {
                 mHistoriesList.Clear();
-                for (int i = 0; i < num; ++i) {
+                for (int i = 0; i < count; ++i) {
                     Fruit_IntegralRankItem p       = new Fruit_IntegralRankItem();
                     int gets = i * itemLength + index;
                     p.Ranking                      = msg.GetInt(++gets, 0);
