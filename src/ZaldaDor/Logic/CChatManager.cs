@@ -456,16 +456,16 @@ namespace ZaldaDor.Logic
                 s_InterativeList = new List<KeyValuePair<long, InteractiveObjInfo>>();
                 _Load();
             }
-            int num = 0;
+            int matchCount = 0;
             int count = s_InterativeList.Count;
             for (int i = 0; i < count; i++)
             {
                 if (state == s_InterativeList[i].Value.State)
                 {
-                    num++;
+                    matchCount++;
                 }
             }
-            return num;
+            return matchCount;
         }
 
         public static long GetRecentInteractiveID(int index)
@@ -500,14 +500,14 @@ namespace ZaldaDor.Logic
             {
                 return -1L;
             }
-            int num2 = -1;
+            int matchIndex = -1;
             for (int i = 0; i < count; i++)
             {
                 if (state == s_InterativeList[i].Value.State)
                 {
-                    num2++;
+                    matchIndex++;
                 }
-                if (num2 == index)
+                if (matchIndex == index)
                 {
                     return s_InterativeList[i].Key;
                 }
@@ -564,12 +564,12 @@ namespace ZaldaDor.Logic
             if (doc != null)
             {
                 int count = s_InterativeList.Count;
-                for (int num = 0; num < count; num++)
+                for (int i = 0; i < count; i++)
                 {
                     KeyValuePair<string, string>[] parameters = new KeyValuePair<string, string>[2];
-                    parameters[0] = new KeyValuePair<string, string>("userID", s_InterativeList[num].Key.ToString());
+                    parameters[0] = new KeyValuePair<string, string>("userID", s_InterativeList[i].Key.ToString());
                     // Written with the same format _Load parses, and the two must stay in step.
-                    parameters[1] = new KeyValuePair<string, string>("dateTime", s_InterativeList[num].Value.Time.ToString(CChatManager.s_ChatTimeFormat));
+                    parameters[1] = new KeyValuePair<string, string>("dateTime", s_InterativeList[i].Value.Time.ToString(CChatManager.s_ChatTimeFormat));
                     CXMLHelper.CreateXmlNodeByXPath(doc, "root", "data", "", parameters);
                 }
                 doc.Save(FILENAME);
@@ -607,19 +607,19 @@ namespace ZaldaDor.Logic
             {
                 DMXmlNodeList childNodes = firstChild.ChildNodes;
                 int count = childNodes.Count;
-                for (int num = 0; num < count; num++)
+                for (int i = 0; i < count; i++)
                 {
-                    DMXmlNode node2 = childNodes.Item(num);
-                    if (node2 != null)
+                    DMXmlNode node = childNodes.Item(i);
+                    if (node != null)
                     {
-                        string xmlElemString = CMiscHelp.GetXmlElemString(node2, "dateTime", "");
-                        if (!string.IsNullOrEmpty(xmlElemString))
+                        string dateText = CMiscHelp.GetXmlElemString(node, "dateTime", "");
+                        if (!string.IsNullOrEmpty(dateText))
                         {
-                            long xmlElemLong = CMiscHelp.GetXmlElemLong(node2, "userID", 0L);
+                            long userID = CMiscHelp.GetXmlElemLong(node, "userID", 0L);
                             // ParseExact throws on text that does not match the chat format, and
                             // it parses with the current culture.
-                            DateTime time = DateTime.ParseExact(xmlElemString, CChatManager.s_ChatTimeFormat, System.Globalization.CultureInfo.CurrentCulture);
-                            AddToRecentInteractive(xmlElemLong, time);
+                            DateTime time = DateTime.ParseExact(dateText, CChatManager.s_ChatTimeFormat, System.Globalization.CultureInfo.CurrentCulture);
+                            AddToRecentInteractive(userID, time);
                         }
                     }
                 }
