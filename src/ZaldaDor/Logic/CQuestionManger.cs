@@ -275,11 +275,11 @@ namespace ZaldaDor.Logic
                         {
                             JsonData o = jd[i];
                             CQuestionDetail cqd = new CQuestionDetail();
-                            int num = -1;
+                            int questionNumber = -1;
                             // A non-numeric id leaves the question number at 0, since TryParse
                             // writes 0 on failure.
-                            int.TryParse(o["id"].ToString(), out num);
-                            cqd.QuestionNumber = num;
+                            int.TryParse(o["id"].ToString(), out questionNumber);
+                            cqd.QuestionNumber = questionNumber;
                             cqd.QuestionContent = o["content"].ToString();
                             cqd.QuestionSendTime = o["createTime"].ToString();
                             // status, type and isRead use int.Parse, so a non-numeric value throws
@@ -366,10 +366,10 @@ namespace ZaldaDor.Logic
                         {
                             JsonData jdc = jd[i];
                             CQuestionChat chat = new CQuestionChat();
-                            int num = -1;
+                            int sender = -1;
                             // fUser marks who sent the line; a non-numeric value becomes 0.
-                            int.TryParse(jdc["fUser"].ToString(), out num);
-                            chat.RoleSendChat = num;
+                            int.TryParse(jdc["fUser"].ToString(), out sender);
+                            chat.RoleSendChat = sender;
                             chat.ChatContent = jdc["content"].ToString();
                             chat.ChatTime = jdc["createTime"].ToString();
                             currentQuestionDetail.AddChatList(chat);
