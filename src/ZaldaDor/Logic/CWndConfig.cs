@@ -88,14 +88,14 @@ namespace ZaldaDor.Logic
             {
                 return "";
             }
-            string text = cDataProperty.GetWideStr("resPath", "");
+            string resPath = cDataProperty.GetWideStr("resPath", "");
             // resPath is mapped through localization only when needLocalization is non-zero and
             // the path is not empty.
-            if (0 != cDataProperty.GetInt("needLocalization", 0) && !string.IsNullOrEmpty(text))
+            if (0 != cDataProperty.GetInt("needLocalization", 0) && !string.IsNullOrEmpty(resPath))
             {
-                text = CLocalizationManager.GetLocalizePath(text);
+                resPath = CLocalizationManager.GetLocalizePath(resPath);
             }
-            return text;
+            return resPath;
         }
 
         public string GetScriptName(enumPersonPage pageID)
