@@ -480,10 +480,10 @@ namespace ZaldaDor.Logic
       m_curPingData._userID = msg.GetLong(++i);
       m_curPingData._sex = msg.GetInt(++i);
       m_curPingData._name = msg.GetWideStr(++i);
-      int num = msg.GetInt(++i);
+      int count = msg.GetInt(++i);
       // The old list is cleared on every refresh, so a count of 0 leaves no options.
       m_curPingData._pingList.Clear();
-      for (int pos = 0; pos < num; pos++)
+      for (int pos = 0; pos < count; pos++)
       {
         m_curPingData._pingList.Add((enumFamilyType)msg.GetInt(++i));
       }
