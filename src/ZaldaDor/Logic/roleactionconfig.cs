@@ -88,9 +88,9 @@ namespace ZaldaDor.Logic
         /// </summary>
         public string GetActionName(bool isBoy)
         {
-            int num = GetActionNum();
-            int random = UnityEngine.Random.Range(1, num + 1);
-            if (num != 0 && random<num+1)
+            int actionNum = GetActionNum();
+            int random = UnityEngine.Random.Range(1, actionNum + 1);
+            if (actionNum != 0 && random<actionNum+1)
             {
                 if (isBoy)
                 {
@@ -108,12 +108,12 @@ namespace ZaldaDor.Logic
         {
             string value = "";
             m_configList.TryGetValue("actionNum", out value);
-            int num = 0;
+            int actionNum = 0;
             if (!string.IsNullOrEmpty(value))
             {
-                num = int.Parse(value);
+                actionNum = int.Parse(value);
             }
-            return num;
+            return actionNum;
         }
     }
 }
