@@ -142,7 +142,7 @@ namespace ZaldaDor.Logic
         public string GetTimeDescByCashTypeAndRestTime(int cashType, long restTime)
         {
             string str = "";
-            long elapsed = ((cashType == 0) ? ((long) 0x7080) : 0x15180L) - restTime;
+            long elapsed = ((cashType == 0) ? 0x7080 : 0x15180L) - restTime;
             if (elapsed < 60L)
             {
                 if (string.Compare("CN_SIMPLIFIED", DMResourceInterface.GetCurrentLanguage()) == 0)
