@@ -38,8 +38,7 @@ public class uiCoupleWallPublicDetail : IMonoBase
 		this.m_dataUnit = CoupleWallManager.GetInstance().CurCheckedPublicDetail;
 		// A reader cannot send a confession card to their own post, so the express button is
 		// hidden for the author.
-		bool isOwnPost = this.m_dataUnit.userID == IHelp.GetMainRole().GetUserId();
-		if (isOwnPost)
+		if (this.m_dataUnit.userID == IHelp.GetMainRole().GetUserId())
 		{
 			CMiscHelp.SetActive(this.m_expressBtn, false);
 		}
@@ -50,8 +49,7 @@ public class uiCoupleWallPublicDetail : IMonoBase
 		string voiceUrl = this.m_dataUnit.voice_url;
 		// An empty voice_url marks a text post. Any other value is treated as a voice post, and
 		// its text is not shown.
-		bool isTextPost = voiceUrl == "";
-		if (isTextPost)
+		if (voiceUrl == "")
 		{
 			CMiscHelp.SetActive(this.textContentTrans, true);
 			CMiscHelp.SetActive(this.voiceTrans, false);
@@ -81,8 +79,7 @@ public class uiCoupleWallPublicDetail : IMonoBase
 		// Prop 20004 is the confession card this button spends. The lock prompt is shown only
 		// while at least one is held.
 		int cardAmount = CPropManager.GetInstance().GetPropAmount(20004);
-		bool hasCard = cardAmount > 0;
-		if (hasCard)
+		if (cardAmount > 0)
 		{
 			string confirmText = CTextHelp.GetInstance().GetText("lockExpressCard", "lockExpressCard");
 			CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_ConfirmCancel, confirmText, new OnMsgBoxClkCallBack(this.AgreeLockLoveLetter));
@@ -96,8 +93,7 @@ public class uiCoupleWallPublicDetail : IMonoBase
 
 	private void AgreeLockLoveLetter(bool bConfirmed, CDataArray cd)
 	{
-		bool confirmed = bConfirmed;
-		if (confirmed)
+		if (bConfirmed)
 		{
 			// The target is copied into the manager before the express page opens, because that
 			// page reads curExpressTargetUserID rather than any argument.
@@ -112,8 +108,7 @@ public class uiCoupleWallPublicDetail : IMonoBase
 		string curVoice = CYunvaSDK.GetInstance().getCurVoice();
 		// The SDK's current voice doubles as the play state. Clicking the post that is already
 		// playing stops it, and clicking any other post starts this one.
-		bool isPlaying = this.m_dataUnit.voice_url == curVoice;
-		if (isPlaying)
+		if (this.m_dataUnit.voice_url == curVoice)
 		{
 			this.m_voiceSprite.spriteName = "previousButton";
 			CYunvaSDK.GetInstance().StopPlay();
