@@ -96,27 +96,23 @@ public class uiPublishCoupleWallInfo : MonoBehaviour
 
 	private void Update()
 	{
-		bool isRecording = this.m_IsVoiceInputNow;
-		if (isRecording)
+		if (this.m_IsVoiceInputNow)
 		{
 			// Screen y grows upward. Starting at y=200 with a distance of 100, moving to y=300 or
 			// higher switches the tip to Stop. Moving back below 300 switches it to Start again.
 			float mouseY = Input.mousePosition.y;
 			float slideDistance = mouseY - this.m_VPosVoiceInputStart;
 			enumVoiceInputTip curTip = this.m_VoiceInputTips.GetComponent<uiVoiceInputTips>().GetVoiceInputTipType();
-			bool isCancelSlide = slideDistance >= this.c_SlideDistanceForCancelVoiceInput;
-			if (isCancelSlide)
+			if (slideDistance >= this.c_SlideDistanceForCancelVoiceInput)
 			{
-				bool needStopTip = curTip != enumVoiceInputTip.enumVoiceInputTip_Stop;
-				if (needStopTip)
+				if (curTip != enumVoiceInputTip.enumVoiceInputTip_Stop)
 				{
 					this.m_VoiceInputTips.GetComponent<uiVoiceInputTips>().SetVoiceInputTip(enumVoiceInputTip.enumVoiceInputTip_Stop);
 				}
 			}
 			else
 			{
-				bool needStartTip = curTip != enumVoiceInputTip.enumVoiceInputTip_Start;
-				if (needStartTip)
+				if (curTip != enumVoiceInputTip.enumVoiceInputTip_Start)
 				{
 					this.m_VoiceInputTips.GetComponent<uiVoiceInputTips>().SetVoiceInputTip(enumVoiceInputTip.enumVoiceInputTip_Start);
 				}
@@ -131,8 +127,7 @@ public class uiPublishCoupleWallInfo : MonoBehaviour
 	private void OnClickGoldPublishBtn(GameObject go)
 	{
 		this.m_publishCashType = 0;
-		bool isEmpty = this.m_Input.label.text == "";
-		if (isEmpty)
+		if (this.m_Input.label.text == "")
 		{
 			string emptyText = CTextHelp.GetInstance().GetText("context_empty", "context_empty");
 			CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_Confirm, emptyText, (OnMsgBoxClkCallBack)null);
@@ -147,8 +142,7 @@ public class uiPublishCoupleWallInfo : MonoBehaviour
 	private void OnClickDiamondPublishBtn()
 	{
 		this.m_publishCashType = 1;
-		bool isEmpty = this.m_Input.label.text == "";
-		if (isEmpty)
+		if (this.m_Input.label.text == "")
 		{
 			string emptyText = CTextHelp.GetInstance().GetText("context_empty", "context_empty");
 			CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_Confirm, emptyText, (OnMsgBoxClkCallBack)null);
@@ -162,8 +156,7 @@ public class uiPublishCoupleWallInfo : MonoBehaviour
 
 	private void PublishConfirm(bool bConfirmed, CDataArray cd)
 	{
-		bool confirmed = bConfirmed;
-		if (confirmed)
+		if (bConfirmed)
 		{
 			// A text post sends an empty voice field and the typed text as content. A voice post
 			// does the reverse.
@@ -181,8 +174,7 @@ public class uiPublishCoupleWallInfo : MonoBehaviour
 	{
 		// m_pageID starts at -1, so the first call always applies the text layout. Repeat clicks
 		// on the active mode do nothing.
-		bool isOtherPage = this.m_pageID != 0;
-		if (isOtherPage)
+		if (this.m_pageID != 0)
 		{
 			this.m_pageID = 0;
 			uiPublishCoupleWallInfo.s_CurrentInputType = uiPublishCoupleWallInfo.enumInputType.enumInputType_Text;
@@ -197,8 +189,7 @@ public class uiPublishCoupleWallInfo : MonoBehaviour
 
 	private void OnClickVoiceModeBtn(GameObject go)
 	{
-		bool isOtherPage = this.m_pageID != 1;
-		if (isOtherPage)
+		if (this.m_pageID != 1)
 		{
 			this.m_pageID = 1;
 			uiPublishCoupleWallInfo.s_CurrentInputType = uiPublishCoupleWallInfo.enumInputType.enumInputType_Voice;
@@ -222,8 +213,7 @@ public class uiPublishCoupleWallInfo : MonoBehaviour
 
 	private void OnVoiceStartProc()
 	{
-		bool isNotVoiceMode = uiPublishCoupleWallInfo.s_CurrentInputType != uiPublishCoupleWallInfo.enumInputType.enumInputType_Voice;
-		if (!isNotVoiceMode)
+		if (uiPublishCoupleWallInfo.s_CurrentInputType == uiPublishCoupleWallInfo.enumInputType.enumInputType_Voice)
 		{
 			CMiscHelp.SetActive(this.m_readyToRecord, false);
 			CMiscHelp.SetActive(this.m_RecordingTrans, true);
@@ -234,8 +224,7 @@ public class uiPublishCoupleWallInfo : MonoBehaviour
 			// player id.
 			int channel = (int)CChatManager.GetInstance().ActiveChannel;
 			string recordTag = channel.ToString();
-			bool isCoupleWallChannel = enumChatChannel.enumChatChannel_CoupleWall_Public == CChatManager.GetInstance().ActiveChannel;
-			if (isCoupleWallChannel)
+			if (enumChatChannel.enumChatChannel_CoupleWall_Public == CChatManager.GetInstance().ActiveChannel)
 			{
 				recordTag = recordTag + "|" + IHelp.GetMainRole().GetUserId().ToString();
 			}
@@ -245,8 +234,7 @@ public class uiPublishCoupleWallInfo : MonoBehaviour
 
 	private void OnVoiceStopProc()
 	{
-		bool isNotVoiceMode = uiPublishCoupleWallInfo.s_CurrentInputType != uiPublishCoupleWallInfo.enumInputType.enumInputType_Voice;
-		if (!isNotVoiceMode)
+		if (uiPublishCoupleWallInfo.s_CurrentInputType == uiPublishCoupleWallInfo.enumInputType.enumInputType_Voice)
 		{
 			CMiscHelp.SetActive(this.m_readyToRecord, true);
 			CMiscHelp.SetActive(this.m_RecordingTrans, false);
@@ -256,8 +244,7 @@ public class uiPublishCoupleWallInfo : MonoBehaviour
 			this.m_VoiceInputTips.GetComponent<uiVoiceInputTips>().SetVoiceInputTip(enumVoiceInputTip.enumVoiceInputTip_Count);
 			this.m_IsVoiceInputNow = false;
 			this.m_VPosVoiceInputStart = 0f;
-			bool isConfirmed = lastTip == enumVoiceInputTip.enumVoiceInputTip_Start;
-			if (isConfirmed)
+			if (lastTip == enumVoiceInputTip.enumVoiceInputTip_Start)
 			{
 				CChatManager.GetInstance().SetbUpLoadAudio(true);
 				CYunvaSDK.GetInstance().StopRecord();
@@ -275,8 +262,7 @@ public class uiPublishCoupleWallInfo : MonoBehaviour
 
 	private void SetWaitState(bool bWait)
 	{
-		bool wait = bWait;
-		if (wait)
+		if (bWait)
 		{
 			CMiscHelp.SetActive(this.m_waitRoot, true);
 			CMiscHelp.SetActive(this.m_voiceBtnTrans, false);
@@ -302,8 +288,7 @@ public class uiPublishCoupleWallInfo : MonoBehaviour
 
 	private void ConfirmDiamondCost(bool bConfirmed, CDataArray cd)
 	{
-		bool confirmed = bConfirmed;
-		if (confirmed)
+		if (bConfirmed)
 		{
 			// Voice posts are always charged in diamonds (cash type 1), whatever button set
 			// m_publishCashType.
