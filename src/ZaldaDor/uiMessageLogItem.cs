@@ -90,13 +90,11 @@ public class uiMessageLogItem : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		bool needPhoto1 = !this.isPhoto1Done;
-		if (needPhoto1)
+		if (!this.isPhoto1Done)
 		{
 			this.isPhoto1Done = CMiscHelp.GetCustomUserPhoto(this.m_photo1, this.m_dataUnit.userID, this.m_dataUnit.photoID, this.m_dataUnit.sexID, this.m_org_photo1_size);
 		}
-		bool needPhoto2 = this.m_dataUnit.process == 2 && !this.isPhoto2Done;
-		if (needPhoto2)
+		if (this.m_dataUnit.process == 2 && !this.isPhoto2Done)
 		{
 			// The second person in an accepted message is always the local player, so the player's
 			// own id, head photo and sex are used here.
@@ -112,8 +110,7 @@ public class uiMessageLogItem : MonoBehaviour
 		// This resets the done flag for the new data, so a recycled row stops showing the previous
 		// entry's photo.
 		this.isPhoto1Done = CMiscHelp.GetCustomUserPhoto(this.m_photo1, this.m_dataUnit.userID, this.m_dataUnit.photoID, this.m_dataUnit.sexID, this.m_org_photo1_size);
-		bool isTextMessage = this.m_dataUnit.voice_url == "";
-		if (isTextMessage)
+		if (this.m_dataUnit.voice_url == "")
 		{
 			CMiscHelp.SetActive(this.m_context, true);
 			CMiscHelp.SetActive(this.m_voiceRootTrans, false);
@@ -126,8 +123,7 @@ public class uiMessageLogItem : MonoBehaviour
 		// process holds the message state: 0 is new, 1 is read, 2 is accepted, and 3 is refused.
 		// Any other value leaves the widgets as they were, which can show a recycled row's old
 		// state.
-		bool isNew = this.m_dataUnit.process == 0;
-		if (isNew)
+		if (this.m_dataUnit.process == 0)
 		{
 			CMiscHelp.SetActive(this.newSign, true);
 			CMiscHelp.SetActive(this.alreadyRead, false);
@@ -138,8 +134,7 @@ public class uiMessageLogItem : MonoBehaviour
 		}
 		else
 		{
-			bool isRead = this.m_dataUnit.process == 1;
-			if (isRead)
+			if (this.m_dataUnit.process == 1)
 			{
 				CMiscHelp.SetActive(this.newSign, false);
 				CMiscHelp.SetActive(this.alreadyRead, true);
@@ -150,8 +145,7 @@ public class uiMessageLogItem : MonoBehaviour
 			}
 			else
 			{
-				bool isAccepted = this.m_dataUnit.process == 2;
-				if (isAccepted)
+				if (this.m_dataUnit.process == 2)
 				{
 					CMiscHelp.SetActive(this.newSign, false);
 					CMiscHelp.SetActive(this.alreadyRead, true);
@@ -169,8 +163,7 @@ public class uiMessageLogItem : MonoBehaviour
 				}
 				else
 				{
-					bool isRefused = this.m_dataUnit.process == 3;
-					if (isRefused)
+					if (this.m_dataUnit.process == 3)
 					{
 						CMiscHelp.SetActive(this.newSign, false);
 						CMiscHelp.SetActive(this.alreadyRead, true);
@@ -195,8 +188,7 @@ public class uiMessageLogItem : MonoBehaviour
 		// Clicking one's own photo opens the player's own card page. Clicking anyone else's opens
 		// the couple wall menu with their id and name, pushed in that order. Both paths return to
 		// the couple wall page.
-		bool isSelf = this.m_dataUnit.userID == IHelp.GetMainRole().GetUserId();
-		if (isSelf)
+		if (this.m_dataUnit.userID == IHelp.GetMainRole().GetUserId())
 		{
 			logicCardManager.GetInstance().SetTarget(this.m_dataUnit.userID);
 			CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_Card);
