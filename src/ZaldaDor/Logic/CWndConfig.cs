@@ -26,19 +26,19 @@ namespace ZaldaDor.Logic
 
         public bool GetWndDescription(enumPersonPage pageID, ref CWndDescription pageDesc)
         {
-            CDataProperty cDataProperty = this._GetPageInfo(pageID);
-            if (cDataProperty == null)
+            CDataProperty pageInfo = this._GetPageInfo(pageID);
+            if (pageInfo == null)
             {
                 return false;
             }
             // The defaults used here when a key is missing differ from the CWndDescription
             // constructor defaults only in name; both give a main page with a return button and
             // the "normal" mask.
-            pageDesc.pageType = (EnumWndType)cDataProperty.GetInt("wndType", 1);
-            pageDesc.isShow3DModel = cDataProperty.GetInt("show3DModel", 0);
-            pageDesc.isShowReturnBtn = (cDataProperty.GetInt("showReturnButton", 1) != 0);
-            pageDesc.maskType = (EnumMaskType)cDataProperty.GetInt("maskType", 0);
-            pageDesc.maskName = cDataProperty.GetWideStr("maskRes", "normal");
+            pageDesc.pageType = (EnumWndType)pageInfo.GetInt("wndType", 1);
+            pageDesc.isShow3DModel = pageInfo.GetInt("show3DModel", 0);
+            pageDesc.isShowReturnBtn = (pageInfo.GetInt("showReturnButton", 1) != 0);
+            pageDesc.maskType = (EnumMaskType)pageInfo.GetInt("maskType", 0);
+            pageDesc.maskName = pageInfo.GetWideStr("maskRes", "normal");
             // Set by page ID and not read from settings, so only PersonPage_Main gets this flag.
             pageDesc.NeedHoldType = (enumPersonPage.PersonPage_Main == pageID);
             return true;
@@ -46,12 +46,12 @@ namespace ZaldaDor.Logic
 
         public string GetWndName(enumPersonPage pageID)
         {
-            CDataProperty cDataProperty = this._GetPageInfo(pageID);
-            if (cDataProperty == null)
+            CDataProperty pageInfo = this._GetPageInfo(pageID);
+            if (pageInfo == null)
             {
                 return "";
             }
-            return cDataProperty.GetWideStr("pageName", "");
+            return pageInfo.GetWideStr("pageName", "");
         }
 
         /// <summary>
@@ -83,15 +83,15 @@ namespace ZaldaDor.Logic
 
         public string GetPrefabName(enumPersonPage pageID)
         {
-            CDataProperty cDataProperty = this._GetPageInfo(pageID);
-            if (cDataProperty == null)
+            CDataProperty pageInfo = this._GetPageInfo(pageID);
+            if (pageInfo == null)
             {
                 return "";
             }
-            string resPath = cDataProperty.GetWideStr("resPath", "");
+            string resPath = pageInfo.GetWideStr("resPath", "");
             // resPath is mapped through localization only when needLocalization is non-zero and
             // the path is not empty.
-            if (0 != cDataProperty.GetInt("needLocalization", 0) && !string.IsNullOrEmpty(resPath))
+            if (0 != pageInfo.GetInt("needLocalization", 0) && !string.IsNullOrEmpty(resPath))
             {
                 resPath = CLocalizationManager.GetLocalizePath(resPath);
             }
@@ -100,12 +100,12 @@ namespace ZaldaDor.Logic
 
         public string GetScriptName(enumPersonPage pageID)
         {
-            CDataProperty cDataProperty = this._GetPageInfo(pageID);
-            if (cDataProperty == null)
+            CDataProperty pageInfo = this._GetPageInfo(pageID);
+            if (pageInfo == null)
             {
                 return "";
             }
-            return cDataProperty.GetWideStr("scriptName", "");
+            return pageInfo.GetWideStr("scriptName", "");
         }
 
         /// <summary>
@@ -187,9 +187,9 @@ namespace ZaldaDor.Logic
                             // Entries without an ID share key 0, and a repeated ID replaces the
                             // earlier entry.
                             int pageId = CMiscHelp.GetXmlElemInt(pageElement, "ID", 0);
-                            CDataProperty cDataProperty = new CDataProperty();
-                            cDataProperty.DeserialFromXml(pageElement);
-                            this.m_ConfigLib[pageId] = cDataProperty;
+                            CDataProperty pageInfo = new CDataProperty();
+                            pageInfo.DeserialFromXml(pageElement);
+                            this.m_ConfigLib[pageId] = pageInfo;
                         }
                     }
                 }
