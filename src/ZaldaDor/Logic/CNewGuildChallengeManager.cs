@@ -438,7 +438,7 @@ namespace ZaldaDor.Logic
             //计算积分
             int Rank = 0;
             int totalScore = IHelp.GetBeatKeyManager().GetTotalMaxScore();
-            float keycoefficient = (float)score / (float)totalScore;
+            float keycoefficient = (float)score / totalScore;
             if (0.0f >= keycoefficient)
             {
                 Rank = 0;
