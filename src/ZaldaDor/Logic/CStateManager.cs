@@ -111,7 +111,7 @@ namespace ZaldaDor.Logic
             m_bWaitResult = false;
             m_callback = null;
             // A placeholder state used while no change is pending.
-            m_opState = 1048575;
+            m_opState = (int)enumState.enumState_Max;
             m_operation = 0;
             m_data = null;
         }
