@@ -254,8 +254,7 @@ namespace ZaldaDor.Logic
         {
             get
             {
-                string str = CMiscConfig.GetInstance().GetValue("defaultServerName", "全民乐舞送审服");
-                return str;
+                return CMiscConfig.GetInstance().GetValue("defaultServerName", "全民乐舞送审服");
             }
         }
 
