@@ -38,8 +38,7 @@ public class CUserGuideHelp : ITextBase
     {
         get
         {
-            string values = CMiscConfig.GetInstance().GetValue("Scene_BGM_Intruduction", "Sound/00002");
-            return values;
+            return CMiscConfig.GetInstance().GetValue("Scene_BGM_Intruduction", "Sound/00002");
         }
 
         private set { }
