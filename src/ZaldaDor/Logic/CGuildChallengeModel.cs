@@ -54,8 +54,7 @@ namespace ZaldaDor.Logic
         /// <returns></returns>
         public ChallengeBossData GetChallengeBossDataByBossId(int bossId)
         {
-            ChallengeBossData container = this.challengeBossData.Find(d => d.bossID == bossId);
-            return container;
+            return this.challengeBossData.Find(d => d.bossID == bossId);
         }
 
         /// <summary>
