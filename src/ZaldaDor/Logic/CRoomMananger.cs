@@ -510,8 +510,7 @@ namespace ZaldaDor.Logic
         }
         public RoomInfo GetRoomInfoByRoomId(int roomId)
         {
-            RoomInfo _info = m_roomArr.Find(ri => roomId == ri._nRoomId);
-            return _info;
+            return m_roomArr.Find(ri => roomId == ri._nRoomId);
         }
 
         public List<RoomInfo> GetRoomInfoList()
