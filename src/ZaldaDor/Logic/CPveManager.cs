@@ -567,9 +567,7 @@ namespace ZaldaDor.Logic
         }
         public int GetPassedLevel()
         {
-            int cnt = m_DictionPassedStar.Count;
-
-            return cnt;
+            return m_DictionPassedStar.Count;
         }
 
         public int GetLevelResult(int mainLevel, int subLevel, ref int maxScore)
