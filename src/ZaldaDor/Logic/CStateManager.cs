@@ -36,9 +36,7 @@ namespace ZaldaDor.Logic
                 return 0;
             }
 
-            int state = sceneRole.GetNetProperty().GetInt("BusyState", 0);
-
-            return state;
+            return sceneRole.GetNetProperty().GetInt("BusyState", 0);
         }
 
         //设置主角进入新状态
