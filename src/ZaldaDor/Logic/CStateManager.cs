@@ -36,9 +36,7 @@ namespace ZaldaDor.Logic
                 return 0;
             }
 
-            int state = sceneRole.GetNetProperty().GetInt("BusyState", 0);
-
-            return state;
+            return sceneRole.GetNetProperty().GetInt("BusyState", 0);
         }
 
         //设置主角进入新状态
@@ -111,7 +109,7 @@ namespace ZaldaDor.Logic
             m_bWaitResult = false;
             m_callback = null;
             // A placeholder state used while no change is pending.
-            m_opState = 1048575;
+            m_opState = (int)enumState.enumState_Max;
             m_operation = 0;
             m_data = null;
         }
