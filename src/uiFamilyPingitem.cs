@@ -16,13 +16,13 @@ public class uiFamilyPingitem : MonoBehaviour
     int m_index;
     public void OnPageInit()
     {
-        m_name = (UILabel)base.transform.Find("label").GetComponent<UILabel>();
+        m_name = base.transform.Find("label").GetComponent<UILabel>();
 
         m_stateWnd = new GameObject[2];
-        m_stateWnd[0] = (GameObject)base.transform.Find("bgSprite").gameObject;
-        m_stateWnd[1] = (GameObject)base.transform.Find("SelectedSprite").gameObject;
+        m_stateWnd[0] = base.transform.Find("bgSprite").gameObject;
+        m_stateWnd[1] = base.transform.Find("SelectedSprite").gameObject;
 
-        m_icon = (UISprite)base.transform.Find("headSprite").GetComponent<UISprite>();
+        m_icon = base.transform.Find("headSprite").GetComponent<UISprite>();
     }
 
     public void SetIndex(int index)
