@@ -243,12 +243,12 @@ public class uiDrawItem : MonoBehaviour
         {
             // The first show slides from y 420 down to 0; each toggle in OnClickCallBack reverses
             // the direction.
-            pos = Mathf.Lerp((float)420, (float)(0), tt);
+            pos = Mathf.Lerp(420f, 0f, tt);
 
         }
         else            // 向下
         {
-            pos = Mathf.Lerp((float)(0), (float)420, tt);
+            pos = Mathf.Lerp(0f, 420f, tt);
         }
 
 
