@@ -316,14 +316,14 @@ public class uiChatCell : MonoBehaviour
 
         // The cell height follows the loaded image, so the list item length must be updated once
         // the texture arrives.
-        Vector2 bubbleSize = _SetBubblePRS(_ChooseBubbleRes(m_Data.UserInfo.UserSex, is_sended_by_myself), (float)texture.width * temp, (float)texture.height * temp, is_sended_by_myself);
+        Vector2 bubbleSize = _SetBubblePRS(_ChooseBubbleRes(m_Data.UserInfo.UserSex, is_sended_by_myself), texture.width * temp, texture.height * temp, is_sended_by_myself);
         m_CellHeight = bubbleSize.y;
         if (null != list_view_item)
         {
             list_view_item.SetLength(m_CellHeight, m_CellHeight);
         }
-        width = (float)texture.width * temp;
-        height = (float)texture.height * temp;
+        width = texture.width * temp;
+        height = texture.height * temp;
         return true;
     }
 
@@ -510,7 +510,7 @@ public class uiChatCell : MonoBehaviour
                         else
                         {
                             // With no transcription, the bubble is a fixed 50 by 25.
-                            bubbleSize.x = ((float)ratio / MAX_VOICE_LENGTH) * MAX_VOICE_LENGTH_UI;
+                            bubbleSize.x = (ratio / MAX_VOICE_LENGTH) * MAX_VOICE_LENGTH_UI;
                             bubbleSize.y = bubbleSize.x / 2;
                         }
                         Vector3 size = collider.size;
