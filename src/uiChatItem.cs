@@ -105,7 +105,7 @@ public class uiChatItem : MonoBehaviour
 			}
 			// Example: 3 lines at a line height of 24 give a height of 3 * 24.5 + 4 = 77.5 and a
 			// width of 457.
-			BGsize = new Vector3 (maxWidth + 7, OrderByLabel.maxLineCount * ((int)oneLineHeight + 0.5f) + 4, targetObj.transform.localScale.z);
+			BGsize = new Vector3 (maxWidth + 7, OrderByLabel.maxLineCount * (oneLineHeight + 0.5f) + 4, targetObj.transform.localScale.z);
 			targetObj.transform.localScale = BGsize;
 		} else {
 			OrderByLabel.maxLineCount = trueMaxLine;
