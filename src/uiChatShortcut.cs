@@ -121,7 +121,7 @@ public class uiChatShortcut:MonoBehaviour
 			CChatManager.GetInstance().LastShortcutIndexOfWC = refIndex;
 			// Shows only the newest entry, so several lines arriving in one frame collapse into
 			// one.
-			CChatInfo info = chatGroup.GetInfo((int)(chatGroup.GetCount() - 1));
+			CChatInfo info = chatGroup.GetInfo(chatGroup.GetCount() - 1);
 			_SetChatMsgProc(info, "PublicChat");
 		}
 	}
