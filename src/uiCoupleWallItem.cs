@@ -197,7 +197,7 @@ public class uiCoupleWallItem : MonoBehaviour {
         }
         else {
             CDataArray cd = new CDataArray();
-            cd.Push((long)m_dataUnit.userID);
+            cd.Push(m_dataUnit.userID);
             cd.Push(m_dataUnit.userName);
             CMenuManager.GetInstance().OnShowMenu(MainMenuType.MAIN_MENU_TYPE_COUPLEWALL, MenuLevel.Menu_List_First, cd);
             CWndController.GetInstance().CustomReturnPage = enumPersonPage.PersonPage_CoupleWall;
