@@ -162,7 +162,7 @@ public class uiSysBroadcast : MonoBehaviour {
         // plus a 500 px strip at speed 100 and scale 1 gives 8 s.
         m_fTimeLabor = (m_drawSize.x + fPanelDistance) / Common.SYSTEMBROAD_ROLL_SPEED / fScale;
 
-        CMiscHelp.SetObjectPositionX(m_UICtrlorRoot, (float)(m_fPosStart - Common.SYSTEMBROAD_ROLL_SPEED * m_ElapsedTime));
+        CMiscHelp.SetObjectPositionX(m_UICtrlorRoot, m_fPosStart - Common.SYSTEMBROAD_ROLL_SPEED * m_ElapsedTime);
         
         if (m_bUsBG)
         {
@@ -212,7 +212,7 @@ public class uiSysBroadcast : MonoBehaviour {
 		}
 		else
 		{	// move label left
-            CMiscHelp.SetObjectPositionX(m_UICtrlorRoot, (float)(m_fPosStart - Common.SYSTEMBROAD_ROLL_SPEED * m_ElapsedTime));
+            CMiscHelp.SetObjectPositionX(m_UICtrlorRoot, m_fPosStart - Common.SYSTEMBROAD_ROLL_SPEED * m_ElapsedTime);
 		}
 	}
 	#endregion
