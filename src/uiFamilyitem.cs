@@ -127,7 +127,7 @@ public class uiFamilyitem : MonoBehaviour
                 int value = getLoveLevel(m_data._loveValue);
                 if (value > 1)
                 {
-                    m_touxiang.spriteName = "rt" + (int)value;
+                    m_touxiang.spriteName = "rt" + value;
                     CMiscHelp.SetActive(m_touxiang, true);
                 }
 
