@@ -321,7 +321,7 @@ public class uiNewGuildChallenge : IMonoBase
         {
             CMiscHelp.SetActive(m_bossHP, true);
             // Example: 30 of 120 gives 0.25, so the bar is 85 wide.
-            float percent = (float)curHP / (float)totalHP;
+            float percent = curHP / totalHP;
             m_bossHP.transform.localScale = new Vector3(340 * percent, m_bossHP.transform.localScale.y, m_bossHP.transform.localScale.z);
         }
 
