@@ -200,14 +200,14 @@ public class uiProfess : MonoBehaviour
         string temp = CTextHelp.GetInstance().GetText("prodess_info4");
         // The remaining time is formatted before mTimeElapsed is incremented, so the first tick
         // shows the full 30 and the label lags the bar by one step.
-        string str = string.Format(temp, ((float)mWaitTime - mTimeElapsed));
+        string str = string.Format(temp, (mWaitTime - mTimeElapsed));
         mLabelTimer.text = str;
         // progress
         float width = 0;
         mTimeElapsed++;
         // Bar width grows linearly to a full 530 units; with mWaitTime 30 and 15 ticks done, width
         // is 530 * 15 / 30 = 265.
-        width = 530 * (mTimeElapsed / (float)mWaitTime);
+        width = 530 * (mTimeElapsed / mWaitTime);
         // The lower bound keeps the x scale above zero on the first tick, and the upper bound
         // holds it at 530 on the extra tick past mWaitTime.
         width = Mathf.Clamp(width, 0.001f, 530);
