@@ -80,10 +80,10 @@ public class uiProfess : MonoBehaviour
 
         // Gift icon ids 30001 to 30004 pair in order with the buttons named 1001 to 1004 and with
         // Gift(1) to Gift(4).
-        path1 = CShopManager.GetIconPath(30001);
-        path2 = CShopManager.GetIconPath(30002);
-        path3 = CShopManager.GetIconPath(30003);
-        path4 = CShopManager.GetIconPath(30004);
+        path1 = CShopManager.GetIconPath((int)enumGift.GIFT_ROSE);
+        path2 = CShopManager.GetIconPath((int)enumGift.GIFT_LILY);
+        path3 = CShopManager.GetIconPath((int)enumGift.GIFT_PERFUME);
+        path4 = CShopManager.GetIconPath((int)enumGift.GIFT_CRYSTAL);
         mLoaded1 = CMiscHelp.SetTextureIcon(mTexture1, path1, new Vector3(75, 75, 1));
         mLoaded2 = CMiscHelp.SetTextureIcon(mTexture2, path2, new Vector3(75, 75, 1));
         mLoaded3 = CMiscHelp.SetTextureIcon(mTexture3, path3, new Vector3(75, 75, 1));
