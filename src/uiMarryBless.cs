@@ -69,8 +69,8 @@ public class uiMarryBless : MonoBehaviour
 	public void Init(int roomId)
 	{
 		mRoomId = roomId;
-		path1 = CShopManager.GetIconPath(30006);
-		path2 = CShopManager.GetIconPath(30007);
+		path1 = CShopManager.GetIconPath((int)enumBless.Small_Red);
+		path2 = CShopManager.GetIconPath((int)enumBless.Big_Red);
 		mLoaded1 = CMiscHelp.SetTextureIcon(mTexture1, path1, new Vector3(110f, 110f, 1f));
 		mLoaded2 = CMiscHelp.SetTextureIcon(mTexture2, path2, new Vector3(110f, 110f, 1f));
 		mLabelName1.text = CTextHelp.GetInstance().GetText("small_red");
@@ -228,8 +228,8 @@ public class uiMarryBless : MonoBehaviour
 	/// </summary>
 	void Update ()
 	{
-		int num1 = CPropManager.GetInstance().GetPropAmount(30006);
-		int num2 = CPropManager.GetInstance().GetPropAmount(30007);
+		int num1 = CPropManager.GetInstance().GetPropAmount((int)enumBless.Small_Red);
+		int num2 = CPropManager.GetInstance().GetPropAmount((int)enumBless.Big_Red);
 		if (num1 != mOldNum1)
 		{
 			mOldNum1 = num1;
