@@ -127,13 +127,13 @@ public class uiMarryRoom : MonoBehaviour
         CMarryListManager.GetInstance().MarryStart = false;
         CMarryListManager.GetInstance().MarryEnd = false;
 
-        mNumCandy = CPropManager.GetInstance().GetPropAmount(30005);
+        mNumCandy = CPropManager.GetInstance().GetPropAmount((int)enumGift.GIFT_CANDY);
 
         mGiveNum = 1;
 
         // Without a local property for the candy item the rest of setup is skipped, so the room id
         // refresh and music never start.
-        CDataProperty tmpMoneyProperty = CPropManager.GetLocalProperty(30005);
+        CDataProperty tmpMoneyProperty = CPropManager.GetLocalProperty((int)enumGift.GIFT_CANDY);
         if (tmpMoneyProperty == null)
         {
             return;
@@ -605,12 +605,12 @@ public class uiMarryRoom : MonoBehaviour
             OnMarryEnd();
         }
 
-        mNumCandy = CPropManager.GetInstance().GetPropAmount(30005);
+        mNumCandy = CPropManager.GetInstance().GetPropAmount((int)enumGift.GIFT_CANDY);
 
         // Retries the candy icon every frame until the texture is set successfully.
         if (!mLoaded)
         {
-            string iconPath = CShopManager.GetIconPath(30005);
+            string iconPath = CShopManager.GetIconPath((int)enumGift.GIFT_CANDY);
             mLoaded = CMiscHelp.SetTextureIcon(mTexture, iconPath, new Vector3(66, 66, 1));
         }
 
