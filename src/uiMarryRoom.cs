@@ -13,8 +13,8 @@ public class uiMarryRoom : MonoBehaviour
     private UILabel mLabelName1;
     private UILabel mLabelName2;
     private UILabel mLabelLookNum;
-    private int max = 50;
-    private int num = 50;
+    private int mLookNumMax = 50;
+    private int mLookNum = 50;
     private GameObject mCandy;
     private GameObject m_uiShortCut;
     private GameObject m_uiBagAndShop;
@@ -614,10 +614,10 @@ public class uiMarryRoom : MonoBehaviour
             mLoaded = CMiscHelp.SetTextureIcon(mTexture, iconPath, new Vector3(66, 66, 1));
         }
 
-        max = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("WatchNumMax", 0);
-        num = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("WatchNum", 0);
+        mLookNumMax = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("WatchNumMax", 0);
+        mLookNum = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("WatchNum", 0);
 
-        mLabelLookNum.text = string.Format(CTextHelp.GetInstance().GetText("Wnd_WaittingMarriage_LookNum"), num + "/" + max);
+        mLabelLookNum.text = string.Format(CTextHelp.GetInstance().GetText("Wnd_WaittingMarriage_LookNum"), mLookNum + "/" + mLookNumMax);
 
         // Names and button roles are resolved once, as soon as both names are non-empty; until
         // then they are re-read every frame.
