@@ -82,15 +82,15 @@ public class MarryListCell : MonoBehaviour
     /// Shows buttons on the chosen cell and hides the others; any value other than 0 or 1 selects
     /// the third cell.
     /// </summary>
-    public void SetClicked(int num)
+    public void SetClicked(int slotIndex)
     {
-        if (num == 0)
+        if (slotIndex == 0)
         {
             mCell1.GetComponent<MarryListCellItem>().ShowBtn();
             mCell2.GetComponent<MarryListCellItem>().HideAllBtns();
             mCell3.GetComponent<MarryListCellItem>().HideAllBtns();
         }
-        else if (num == 1)
+        else if (slotIndex == 1)
         {
             mCell1.GetComponent<MarryListCellItem>().HideAllBtns();
             mCell2.GetComponent<MarryListCellItem>().ShowBtn();
