@@ -112,14 +112,14 @@ public class uiMarryList : MonoBehaviour {
 	/// Only one room stays highlighted: the clicked row marks its slot and every other row is
 	/// cleared.
 	/// </summary>
-	public void OnClickCellItem(int index1, int index2)
+	public void OnClickCellItem(int rowIndex, int slotIndex)
 	{
 		int count = mDMListViewMarry.GetCount();
 		for (int i = 0; i < count; i++)
 		{
-			if (i == index1)
+			if (i == rowIndex)
 			{
-				mDMListViewMarry.GetChild(i).GetComponent<MarryListCell>().SetClicked(index2);
+				mDMListViewMarry.GetChild(i).GetComponent<MarryListCell>().SetClicked(slotIndex);
 			}
 			else
 			{
