@@ -40,9 +40,9 @@ public class uiChatEmotionAnim : MonoBehaviour
         // frame.
         int nCnt = m_listEmotion.Count;
         stEmotionData data;
-        for (int num = 0; num < nCnt; num++)
+        for (int i = 0; i < nCnt; i++)
         {
-            data = m_listEmotion[num];
+            data = m_listEmotion[i];
             data.m_unitVal.OnTick(data.m_state, data.m_transVal, curTime - data.m_startTime);
         }
     }
