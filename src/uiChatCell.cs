@@ -285,18 +285,18 @@ public class uiChatCell : MonoBehaviour
         m_uiImageContainer.transform.localScale = m_image_container_local_scale;
         m_uiImageContainer.transform.localPosition = m_image_container_lcoal_position;
         m_uiImageContainer.transform.localEulerAngles = Vector3.zero;
-        // Scales the longer side to 128 and keeps the aspect ratio. For example, 256x64 gives temp
+        // Scales the longer side to 128 and keeps the aspect ratio. For example, 256x64 gives scale
         // 0.5 and a 128x32 display size.
-        float temp = 1.0f;
+        float scale = 1.0f;
         if (texture.width > texture.height)
         {
-            temp = 128.0f / texture.width;
+            scale = 128.0f / texture.width;
         }
         else
         {
-            temp = 128.0f / texture.height;
+            scale = 128.0f / texture.height;
         }
-        CMiscHelp.SetObjectScale(m_uiImageContainer.gameObject, texture.width * temp, texture.height * temp);
+        CMiscHelp.SetObjectScale(m_uiImageContainer.gameObject, texture.width * scale, texture.height * scale);
         m_uiImageContainer.gameObject.SetActive(true);
 
         BoxCollider collider = m_uiImageContainer.GetComponent<BoxCollider>();
@@ -316,14 +316,14 @@ public class uiChatCell : MonoBehaviour
 
         // The cell height follows the loaded image, so the list item length must be updated once
         // the texture arrives.
-        Vector2 bubbleSize = _SetBubblePRS(_ChooseBubbleRes(m_Data.UserInfo.UserSex, is_sended_by_myself), texture.width * temp, texture.height * temp, is_sended_by_myself);
+        Vector2 bubbleSize = _SetBubblePRS(_ChooseBubbleRes(m_Data.UserInfo.UserSex, is_sended_by_myself), texture.width * scale, texture.height * scale, is_sended_by_myself);
         m_CellHeight = bubbleSize.y;
         if (null != list_view_item)
         {
             list_view_item.SetLength(m_CellHeight, m_CellHeight);
         }
-        width = texture.width * temp;
-        height = texture.height * temp;
+        width = texture.width * scale;
+        height = texture.height * scale;
         return true;
     }
 
