@@ -227,14 +227,14 @@ public class uiDrawItem : MonoBehaviour
         }
         float ainmtime = 0.2f;
         m_bChangeTimeLabor = m_bChangeTimeLabor + Time.deltaTime;
-        float tt = m_bChangeTimeLabor / ainmtime;
-        if (1 <= tt)
+        float progress = m_bChangeTimeLabor / ainmtime;
+        if (1 <= progress)
         {
             m_bAnim = false;
-            // Clamping tt to 1 puts the panel exactly at its end point on the last frame.
+            // Clamping progress to 1 puts the panel exactly at its end point on the last frame.
             m_bChangeTimeLabor = -1f;
             // 规范到1
-            tt = 1;
+            progress = 1;
         }
         float pos = -250f;
 
@@ -243,19 +243,19 @@ public class uiDrawItem : MonoBehaviour
         {
             // The first show slides from y 420 down to 0; each toggle in OnClickCallBack reverses
             // the direction.
-            pos = Mathf.Lerp(420f, 0f, tt);
+            pos = Mathf.Lerp(420f, 0f, progress);
 
         }
         else            // 向下
         {
-            pos = Mathf.Lerp(0f, 420f, tt);
+            pos = Mathf.Lerp(0f, 420f, progress);
         }
 
 
 
-        Vector3 vv = m_uiRoot.localPosition;
-        vv.y = pos;
-        m_uiRoot.localPosition = vv;
+        Vector3 rootPos = m_uiRoot.localPosition;
+        rootPos.y = pos;
+        m_uiRoot.localPosition = rootPos;
 
     }
 
