@@ -123,14 +123,14 @@ public class uiGuildChallenge : IMonoBase
     {
         bool bRet = false;
 
-        Texture t = IResourceManager.GetInstance().CreateResource("Texture/NPC/Challenge/" + bossModelNo, true) as Texture;
-        if (null == t)
+        Texture tex = IResourceManager.GetInstance().CreateResource("Texture/NPC/Challenge/" + bossModelNo, true) as Texture;
+        if (null == tex)
         {
             // add wait texture
-            Texture t1 = IResourceManager.GetInstance().GetTexture("ui/personal/wait");
-            if (null != t1)
+            Texture waitTex = IResourceManager.GetInstance().GetTexture("ui/personal/wait");
+            if (null != waitTex)
             {
-                m_bossPic.mainTexture = t1;
+                m_bossPic.mainTexture = waitTex;
 
                 float passTime = Time.timeSinceLevelLoad;
                 // Uses the fractional second to set the angle, counting down: 0.25 s gives 360 -
@@ -142,7 +142,7 @@ public class uiGuildChallenge : IMonoBase
         else
         {
             bRet = true;
-            m_bossPic.mainTexture = t;
+            m_bossPic.mainTexture = tex;
             // Resets the spin left over from the wait icon.
             m_bossPic.transform.localRotation = Quaternion.identity;
         }
