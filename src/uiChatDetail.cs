@@ -143,11 +143,11 @@ public class uiChatDetail : MonoBehaviour
 	}
 	private void OnTextInputChanged ()
 	{
-		float w = CFontHelp.GetDrawPixelWidth (m_InputText.label);
-        float x = m_BGPanel.clipRange.z;
+		float textWidth = CFontHelp.GetDrawPixelWidth (m_InputText.label);
+        float clipWidth = m_BGPanel.clipRange.z;
         // Short text is left aligned. Once it is wider than the clip area it is right aligned, so
         // the caret end of the text stays visible.
-        if (w <= x) {
+        if (textWidth <= clipWidth) {
 				m_InputText.label.pivot = UIWidget.Pivot.Left;
 				m_InputText.label.transform.localPosition = IfLeftAlign;
 			} else {
