@@ -159,11 +159,9 @@ public class uiCoupleWallItem : MonoBehaviour {
         // Expressing needs at least one of prop 20004. The user confirms first, and only then does
         // the express page open.
         if (CPropManager.GetInstance().GetPropAmount(20004) > 0) {
-            string text = CTextHelp.GetInstance().GetText("lockExpressCard", "lockExpressCard");
-            CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_ConfirmCancel, text, AgreeLockLoveLetter);
+            CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_ConfirmCancel, CTextHelp.GetInstance().GetText("lockExpressCard", "lockExpressCard"), AgreeLockLoveLetter);
         } else {
-            string text1 = CTextHelp.GetInstance().GetText("LackExpressCard", "LackExpressCard");
-            CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_Confirm, text1, null);
+            CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_Confirm, CTextHelp.GetInstance().GetText("LackExpressCard", "LackExpressCard"), null);
         }
     }
 
