@@ -281,9 +281,7 @@ public class uiCouples : MonoBehaviour
 		// The day total grows by the amount that was just animated. This method must therefore run
 		// once per RefreshInfo or InitLoveValueAdd call, or the day total is counted twice.
 		mCoupleInfo.QinmiduDay += targetAddLoveValue;
-		string text = CTextHelp.GetInstance().GetText("love_qinmi_des");
-		string display  = string.Format(text, mCoupleInfo.canMarriage);
-		mLabelDayLimit.text = display;
+		mLabelDayLimit.text = string.Format(CTextHelp.GetInstance().GetText("love_qinmi_des"), mCoupleInfo.canMarriage);
 
 		// The love item button sits right after the drawn text of the closeness number, offset by
 		// half its own scale. The day limit label then starts at the button's right edge, so the
@@ -562,9 +560,7 @@ public class uiCouples : MonoBehaviour
 		}
 				
 		mLabelQinmidu.text = coupleInfo.Qinmidu.ToString();
-		string text = CTextHelp.GetInstance().GetText("love_qinmi_des");
-		string display  = string.Format(text, mCoupleInfo.canMarriage);
-		mLabelDayLimit.text = display;
+		mLabelDayLimit.text = string.Format(CTextHelp.GetInstance().GetText("love_qinmi_des"), mCoupleInfo.canMarriage);
 		
 
 		mBtnUseLoveFruit.transform.localPosition = new Vector3(mLabelQinmidu.transform.localPosition.x + CFontHelp.GetDrawPixelWidth(mLabelQinmidu) + mBtnUseLoveFruit.transform.localScale.x / 2f, 
@@ -892,8 +888,7 @@ public class uiCouples : MonoBehaviour
             }
 
             shopModel.GetInstance().DestroyCoupleModels();
-            string str = CTextHelp.GetInstance().GetText("remove_partner_success");
-            CMsgManager.GetInstance().PushHint(str, true);
+            CMsgManager.GetInstance().PushHint(CTextHelp.GetInstance().GetText("remove_partner_success"), true);
 			CWndController.GetInstance().ShowUI(enumPersonPage.PersonPage_Card);
         }
         else if (1 == type)
@@ -1042,8 +1037,7 @@ public class uiCouples : MonoBehaviour
 				CoupleCardManager.GetInstance().GetGift();
 				return;
 			}
-            string str = CTextHelp.GetInstance().GetText("couple_gift_enable");
-            CMsgManager.GetInstance().PushHint(str, true);
+            CMsgManager.GetInstance().PushHint(CTextHelp.GetInstance().GetText("couple_gift_enable"), true);
 		}
 	}
 	
@@ -1060,8 +1054,7 @@ public class uiCouples : MonoBehaviour
                 mGift.SetActive(false);
             }
 			mGiftLabel.SetActive(false);
-			string str = CTextHelp.GetInstance().GetText("couple_gift");
-			CMsgManager.GetInstance().PushHint(str, true);
+			CMsgManager.GetInstance().PushHint(CTextHelp.GetInstance().GetText("couple_gift"), true);
 
 			mGiftDetail.SetActive(false);
 		}
@@ -1086,8 +1079,7 @@ public class uiCouples : MonoBehaviour
 		}
 		else
 		{
-			string str = CTextHelp.GetInstance().GetText("couple_tree_disable");
-			CMsgManager.GetInstance().PushHint(str, true);
+			CMsgManager.GetInstance().PushHint(CTextHelp.GetInstance().GetText("couple_tree_disable"), true);
 		}
 	}
 
