@@ -160,10 +160,7 @@ public class uiProfess : MonoBehaviour
             mBtnAccept.SetActive(false);
             mBtnRefuse.SetActive(false);
             mBtnClose.SetActive(false);
-            string temp = CTextHelp.GetInstance().GetText("prodess_info1");
-            string str = string.Format(temp, mToName);
-
-            mLabelProfessInfo.text = str;
+            mLabelProfessInfo.text = string.Format(CTextHelp.GetInstance().GetText("prodess_info1"), mToName);
         }
         else if (toId == id)
         {
@@ -172,9 +169,7 @@ public class uiProfess : MonoBehaviour
             mBtnAccept.SetActive(true);
             mBtnRefuse.SetActive(true);
             mBtnClose.SetActive(false);
-            string temp = CTextHelp.GetInstance().GetText("prodess_info2");
-            string str = string.Format(temp, mFromName);
-            mLabelProfessInfo.text = str;
+            mLabelProfessInfo.text = string.Format(CTextHelp.GetInstance().GetText("prodess_info2"), mFromName);
         }
         else
         {
@@ -183,9 +178,7 @@ public class uiProfess : MonoBehaviour
             mBtnAccept.SetActive(false);
             mBtnRefuse.SetActive(false);
             mBtnClose.SetActive(true);
-            string temp = CTextHelp.GetInstance().GetText("prodess_info3");
-            string str = string.Format(temp, mToName, mFromName);
-            mLabelProfessInfo.text = str;
+            mLabelProfessInfo.text = string.Format(CTextHelp.GetInstance().GetText("prodess_info3"), mToName, mFromName);
         }
         // Started only after mWaitTime is reset, so the tick count and Timer's arithmetic both use
         // 30; the one tick more is the one that closes the page. A countdown still running from an
@@ -197,11 +190,9 @@ public class uiProfess : MonoBehaviour
     void Timer()
     {
         // text
-        string temp = CTextHelp.GetInstance().GetText("prodess_info4");
         // The remaining time is formatted before mTimeElapsed is incremented, so the first tick
         // shows the full 30 and the label lags the bar by one step.
-        string str = string.Format(temp, (mWaitTime - mTimeElapsed));
-        mLabelTimer.text = str;
+        mLabelTimer.text = string.Format(CTextHelp.GetInstance().GetText("prodess_info4"), (mWaitTime - mTimeElapsed));
         // progress
         float width = 0;
         mTimeElapsed++;
