@@ -113,11 +113,9 @@ public class CoupleCardManager
     public void WaterTree()
     {
         float time = Time.realtimeSinceStartup;
-        string str;
         if (time - mTimerIndex < 2.0f)
         {
-            str = CTextHelp.GetInstance().GetText("click_too_fast_to_response");
-            CMsgManager.GetInstance().PushHint(str, true);
+            CMsgManager.GetInstance().PushHint(CTextHelp.GetInstance().GetText("click_too_fast_to_response"), true);
             return;
         }
         mTimerIndex = time;
