@@ -218,8 +218,7 @@ public class uiRedBag : IMonoBase
             }
             if (m_inputNum.text == "" || m_inputSum.text == "" || m_inputNum.text == "0")
             {
-                string str = CTextHelp.GetInstance().GetText("redbag_data_error");
-                CMsgManager.GetInstance().PushHintUseTextHelp(str, true);
+                CMsgManager.GetInstance().PushHintUseTextHelp(CTextHelp.GetInstance().GetText("redbag_data_error"), true);
                 return;
             }
             if (m_redbagSum < 100 || Convert.ToInt32(m_inputSum.text) < 100)
