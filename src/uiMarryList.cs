@@ -130,9 +130,7 @@ public class uiMarryList : MonoBehaviour {
 	
 	void OnClickApply()
 	{
-		string str = CTextHelp.GetInstance().GetText("marry_apply_success");
-		
-		CMsgManager.GetInstance().PushHint(str);
+		CMsgManager.GetInstance().PushHint(CTextHelp.GetInstance().GetText("marry_apply_success"));
 		
 		// The hint shows at once, and the apply request goes out 2 seconds later. If the object is
 		// disabled or destroyed first, the coroutine stops and no request is sent.
