@@ -835,7 +835,7 @@ public class uiChatCell : MonoBehaviour
 
         CMiscHelp.SetObjectPositionX(goUnreadSign, bubbleSize.x);
         // The unread mark shows only for voice messages that have not been read.
-        bool isActive = (m_Data.MessageInfo.State == enumChatMessageState.enumChatMessageState_Read);
-        goUnreadSign.SetActive(!isActive);
+        bool isRead = (m_Data.MessageInfo.State == enumChatMessageState.enumChatMessageState_Read);
+        goUnreadSign.SetActive(!isRead);
     }
 }
