@@ -173,7 +173,7 @@ public class ScenePersonalWndMessage : MonoBehaviour
     {
         // Only System and Player, values 0 and 1, have message lists. Other values such as Count
         // are ignored.
-        if (message_type < 0 || (int)message_type >= 2) 
+        if (message_type < 0 || message_type >= enumMessageType.enumMessageType_Count) 
         {
             return;
         }
