@@ -527,7 +527,7 @@ public class uiMyGuild : MonoBehaviour
             CMiscHelp.SetActive(m_BtnEditMode, true);
             // Only Duty values below 3 may edit the signature and notice. For others the input
             // colliders stay disabled.
-            if ((int)myDuty < 3)
+            if (myDuty < enumGuildIndentity.enumGuildIndentity_Member)
             {
                 m_InputSignature.GetComponent<BoxCollider>().enabled = true;
                 CMiscHelp.SetActive(m_bgSignatureNormal, false);
