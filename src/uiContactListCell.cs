@@ -173,7 +173,7 @@ public class uiContactListCell : MonoBehaviour
                 if (CVipManager.GetInstance().IsValid(m_Data.VipLevel))
                 {
                     CMiscHelp.SetActive(m_uiVipNumber.gameObject, true);
-                    CVipManager.SetVipLevel(m_uiVipNumber, (int)m_Data.VipLevel);
+                    CVipManager.SetVipLevel(m_uiVipNumber, m_Data.VipLevel);
                 }
                 else
                 { CMiscHelp.SetActive(m_uiVipNumber.gameObject, false); }
