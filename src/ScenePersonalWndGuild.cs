@@ -97,8 +97,8 @@ public class ScenePersonalWndGuild : MonoBehaviour
             // time; e.g. a 3 s delay takes about 180 frames at 60 fps.
             if (m_DelayTime <= 0.0f)
             {
-                GameObject uiGuildlistGo = CMiscHelp.Instantiate(s_strPathMyGuild) as GameObject;
-                m_WndSelfGuildMain = uiGuildlistGo.transform;
+                GameObject uiMyGuildGo = CMiscHelp.Instantiate(s_strPathMyGuild) as GameObject;
+                m_WndSelfGuildMain = uiMyGuildGo.transform;
                 m_WndSelfGuildMain.SetParent(transform);
                 m_WndSelfGuildMain.localScale = Vector3.one;
                 m_WndSelfGuildMain.localPosition = Vector3.zero;
