@@ -159,11 +159,9 @@ public class uiCoupleWallItem : MonoBehaviour {
         // Expressing needs at least one of prop 20004. The user confirms first, and only then does
         // the express page open.
         if (CPropManager.GetInstance().GetPropAmount(20004) > 0) {
-            string text = CTextHelp.GetInstance().GetText("lockExpressCard", "lockExpressCard");
-            CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_ConfirmCancel, text, AgreeLockLoveLetter);
+            CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_ConfirmCancel, CTextHelp.GetInstance().GetText("lockExpressCard", "lockExpressCard"), AgreeLockLoveLetter);
         } else {
-            string text1 = CTextHelp.GetInstance().GetText("LackExpressCard", "LackExpressCard");
-            CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_Confirm, text1, null);
+            CMiscHelp.ShowMessageBox(enumMsgBoxType.enumMsgBox_Confirm, CTextHelp.GetInstance().GetText("LackExpressCard", "LackExpressCard"), null);
         }
     }
 
@@ -197,7 +195,7 @@ public class uiCoupleWallItem : MonoBehaviour {
         }
         else {
             CDataArray cd = new CDataArray();
-            cd.Push((long)m_dataUnit.userID);
+            cd.Push(m_dataUnit.userID);
             cd.Push(m_dataUnit.userName);
             CMenuManager.GetInstance().OnShowMenu(MainMenuType.MAIN_MENU_TYPE_COUPLEWALL, MenuLevel.Menu_List_First, cd);
             CWndController.GetInstance().CustomReturnPage = enumPersonPage.PersonPage_CoupleWall;

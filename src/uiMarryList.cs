@@ -112,14 +112,14 @@ public class uiMarryList : MonoBehaviour {
 	/// Only one room stays highlighted: the clicked row marks its slot and every other row is
 	/// cleared.
 	/// </summary>
-	public void OnClickCellItem(int index1, int index2)
+	public void OnClickCellItem(int rowIndex, int slotIndex)
 	{
 		int count = mDMListViewMarry.GetCount();
 		for (int i = 0; i < count; i++)
 		{
-			if (i == index1)
+			if (i == rowIndex)
 			{
-				mDMListViewMarry.GetChild(i).GetComponent<MarryListCell>().SetClicked(index2);
+				mDMListViewMarry.GetChild(i).GetComponent<MarryListCell>().SetClicked(slotIndex);
 			}
 			else
 			{
@@ -130,9 +130,7 @@ public class uiMarryList : MonoBehaviour {
 	
 	void OnClickApply()
 	{
-		string str = CTextHelp.GetInstance().GetText("marry_apply_success");
-		
-		CMsgManager.GetInstance().PushHint(str);
+		CMsgManager.GetInstance().PushHint(CTextHelp.GetInstance().GetText("marry_apply_success"));
 		
 		// The hint shows at once, and the apply request goes out 2 seconds later. If the object is
 		// disabled or destroyed first, the coroutine stops and no request is sent.

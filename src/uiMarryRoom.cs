@@ -13,8 +13,8 @@ public class uiMarryRoom : MonoBehaviour
     private UILabel mLabelName1;
     private UILabel mLabelName2;
     private UILabel mLabelLookNum;
-    private int max = 50;
-    private int num = 50;
+    private int mLookNumMax = 50;
+    private int mLookNum = 50;
     private GameObject mCandy;
     private GameObject m_uiShortCut;
     private GameObject m_uiBagAndShop;
@@ -127,13 +127,13 @@ public class uiMarryRoom : MonoBehaviour
         CMarryListManager.GetInstance().MarryStart = false;
         CMarryListManager.GetInstance().MarryEnd = false;
 
-        mNumCandy = CPropManager.GetInstance().GetPropAmount(30005);
+        mNumCandy = CPropManager.GetInstance().GetPropAmount((int)enumGift.GIFT_CANDY);
 
         mGiveNum = 1;
 
         // Without a local property for the candy item the rest of setup is skipped, so the room id
         // refresh and music never start.
-        CDataProperty tmpMoneyProperty = CPropManager.GetLocalProperty(30005);
+        CDataProperty tmpMoneyProperty = CPropManager.GetLocalProperty((int)enumGift.GIFT_CANDY);
         if (tmpMoneyProperty == null)
         {
             return;
@@ -605,19 +605,19 @@ public class uiMarryRoom : MonoBehaviour
             OnMarryEnd();
         }
 
-        mNumCandy = CPropManager.GetInstance().GetPropAmount(30005);
+        mNumCandy = CPropManager.GetInstance().GetPropAmount((int)enumGift.GIFT_CANDY);
 
         // Retries the candy icon every frame until the texture is set successfully.
         if (!mLoaded)
         {
-            string iconPath = CShopManager.GetIconPath(30005);
+            string iconPath = CShopManager.GetIconPath((int)enumGift.GIFT_CANDY);
             mLoaded = CMiscHelp.SetTextureIcon(mTexture, iconPath, new Vector3(66, 66, 1));
         }
 
-        max = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("WatchNumMax", 0);
-        num = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("WatchNum", 0);
+        mLookNumMax = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("WatchNumMax", 0);
+        mLookNum = IHelp.GetSceneManager().GetSceneNetProperty().GetInt("WatchNum", 0);
 
-        mLabelLookNum.text = string.Format(CTextHelp.GetInstance().GetText("Wnd_WaittingMarriage_LookNum"), num + "/" + max);
+        mLabelLookNum.text = string.Format(CTextHelp.GetInstance().GetText("Wnd_WaittingMarriage_LookNum"), mLookNum + "/" + mLookNumMax);
 
         // Names and button roles are resolved once, as soon as both names are non-empty; until
         // then they are re-read every frame.

@@ -80,10 +80,10 @@ public class uiProfess : MonoBehaviour
 
         // Gift icon ids 30001 to 30004 pair in order with the buttons named 1001 to 1004 and with
         // Gift(1) to Gift(4).
-        path1 = CShopManager.GetIconPath(30001);
-        path2 = CShopManager.GetIconPath(30002);
-        path3 = CShopManager.GetIconPath(30003);
-        path4 = CShopManager.GetIconPath(30004);
+        path1 = CShopManager.GetIconPath((int)enumGift.GIFT_ROSE);
+        path2 = CShopManager.GetIconPath((int)enumGift.GIFT_LILY);
+        path3 = CShopManager.GetIconPath((int)enumGift.GIFT_PERFUME);
+        path4 = CShopManager.GetIconPath((int)enumGift.GIFT_CRYSTAL);
         mLoaded1 = CMiscHelp.SetTextureIcon(mTexture1, path1, new Vector3(75, 75, 1));
         mLoaded2 = CMiscHelp.SetTextureIcon(mTexture2, path2, new Vector3(75, 75, 1));
         mLoaded3 = CMiscHelp.SetTextureIcon(mTexture3, path3, new Vector3(75, 75, 1));
@@ -160,10 +160,7 @@ public class uiProfess : MonoBehaviour
             mBtnAccept.SetActive(false);
             mBtnRefuse.SetActive(false);
             mBtnClose.SetActive(false);
-            string temp = CTextHelp.GetInstance().GetText("prodess_info1");
-            string str = string.Format(temp, mToName);
-
-            mLabelProfessInfo.text = str;
+            mLabelProfessInfo.text = string.Format(CTextHelp.GetInstance().GetText("prodess_info1"), mToName);
         }
         else if (toId == id)
         {
@@ -172,9 +169,7 @@ public class uiProfess : MonoBehaviour
             mBtnAccept.SetActive(true);
             mBtnRefuse.SetActive(true);
             mBtnClose.SetActive(false);
-            string temp = CTextHelp.GetInstance().GetText("prodess_info2");
-            string str = string.Format(temp, mFromName);
-            mLabelProfessInfo.text = str;
+            mLabelProfessInfo.text = string.Format(CTextHelp.GetInstance().GetText("prodess_info2"), mFromName);
         }
         else
         {
@@ -183,9 +178,7 @@ public class uiProfess : MonoBehaviour
             mBtnAccept.SetActive(false);
             mBtnRefuse.SetActive(false);
             mBtnClose.SetActive(true);
-            string temp = CTextHelp.GetInstance().GetText("prodess_info3");
-            string str = string.Format(temp, mToName, mFromName);
-            mLabelProfessInfo.text = str;
+            mLabelProfessInfo.text = string.Format(CTextHelp.GetInstance().GetText("prodess_info3"), mToName, mFromName);
         }
         // Started only after mWaitTime is reset, so the tick count and Timer's arithmetic both use
         // 30; the one tick more is the one that closes the page. A countdown still running from an
@@ -197,17 +190,15 @@ public class uiProfess : MonoBehaviour
     void Timer()
     {
         // text
-        string temp = CTextHelp.GetInstance().GetText("prodess_info4");
         // The remaining time is formatted before mTimeElapsed is incremented, so the first tick
         // shows the full 30 and the label lags the bar by one step.
-        string str = string.Format(temp, ((float)mWaitTime - mTimeElapsed));
-        mLabelTimer.text = str;
+        mLabelTimer.text = string.Format(CTextHelp.GetInstance().GetText("prodess_info4"), (mWaitTime - mTimeElapsed));
         // progress
         float width = 0;
         mTimeElapsed++;
         // Bar width grows linearly to a full 530 units; with mWaitTime 30 and 15 ticks done, width
         // is 530 * 15 / 30 = 265.
-        width = 530 * (mTimeElapsed / (float)mWaitTime);
+        width = 530 * (mTimeElapsed / mWaitTime);
         // The lower bound keeps the x scale above zero on the first tick, and the upper bound
         // holds it at 530 on the extra tick past mWaitTime.
         width = Mathf.Clamp(width, 0.001f, 530);
