@@ -36,7 +36,7 @@ public class UIFruitMachWriteOrder : IMonoBase
         m_address = FindLabel("uiRootMin/list/popularityrankingItem/addr/input/Label");
         m_ItemIcon = FindUITexture("uiRootMin/list/popularityrankingItem/jiangpin");
 
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     }
 
     //LogicCode

@@ -104,7 +104,7 @@ public class UIFruitMachineMain : IMonoBase
         m_firstGetGold = false;
         m_returnPage = enumPersonPage.PersonPage_Main;
 
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
 
         //Init
         //1. 初始化所有Ticket

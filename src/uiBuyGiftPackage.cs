@@ -23,7 +23,7 @@ public class uiBuyGiftPackage : IMonoBase
         BindBtnClk("uiRootMin/root/closeBtn", OnCloseBtn);
         // Registers this page with CMonoManager, which presumably drives the Update override
         // below.
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     }
 
     public override void OnPageShow()

@@ -147,7 +147,7 @@ public class uiChooseBuyUseNumBox : IMonoBase
         
         // Registers this page for per-frame updates, which drive press-and-hold stepping and the
         // icon retry.
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
 
 
         // These handlers take a pressed flag: true on press, false on release.

@@ -41,7 +41,7 @@ public class uiCoupleWallExpressDetail : IMonoBase
         BindBtnClk("uiRootMin/uiRoot/voice_Btn", OnClickPlayAudio);
 
         // Registers this page with CMonoManager so that its Update override gets called.
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     }
     public override void OnPageShow() {
         m_dataUnit = CoupleWallManager.GetInstance().CurCheckedMessageLogDetail;

@@ -46,7 +46,7 @@ public class uiFamilyConclude : IMonoBase
     {
         m_leftPhoteReady = false;
         m_rightPhoteReady = false;
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
         CMiscHelp.PlayUIFadeInAnim(m_root);
     }
 

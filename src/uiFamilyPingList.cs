@@ -22,7 +22,7 @@ public class uiFamilyPingList : IMonoBase
     public override void OnPageShow()
     {
         // Registered for per-frame updates each time the page is shown.
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
         m_pingList.SetEnumInfo(DMListView.Type.Horizontal, DMListView.Allign.Min);
     }
 

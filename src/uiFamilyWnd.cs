@@ -38,7 +38,7 @@ public class uiFamilyWnd : IMonoBase
 
     public override void OnPageShow()
     {
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
 
         // Rebuilt on every show, so items bound on a previous show of another group are dropped
         // and never get OnMouseOut calls.

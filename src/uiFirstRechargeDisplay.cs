@@ -27,7 +27,7 @@ public class uiFirstRechargeDisplay  : IMonoBase
 		BindBtnClk("uiRootBoth/uiRootBoth-BG/bg", OnClkBG);
 
 		// Registers this page with CMonoManager for one frame.
-		CMonoManager.AddFrame(1, this);
+		CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
 	}
 
 	public override void OnPageShow()

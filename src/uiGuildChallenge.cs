@@ -59,7 +59,7 @@ public class uiGuildChallenge : IMonoBase
 
         // Registers the page for per-frame Update calls, which keep retrying the boss picture
         // until it loads.
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     }
 
     public override void OnPageShow()

@@ -20,7 +20,7 @@ public class uiGuildEnergy : IMonoBase
         BindBtnClk("root/Panel/neirong/btnOK", OnClkSubmit);
         BindBtnClk("root/Panel/btnClose", OnClkClosePage);
 
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     }
 
     /// <summary>

@@ -18,7 +18,7 @@ public class uiLotteryShopWnd : IMonoBase
     {
         m_curType = 0;
         // Registers for per-frame Update through the window manager.
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
         m_List                                      = transform.Find("BAO/List").GetComponent<DMListView>();
         m_List.SetEnumInfo(DMListView.Type.Horizontal, DMListView.Allign.Min);
         m_AShopBg                                   = transform.Find("uiRootMin/neirong/yeqian/bgbtm 3").GetComponent<UISprite>();

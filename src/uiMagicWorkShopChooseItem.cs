@@ -32,7 +32,7 @@ public class uiMagicWorkShopChooseItem : IMonoBase
 
             m_MagicItemList = CMiscHelp.GetChildComponent<DMListView>(transform, "PanelListView");
             m_MagicItemList.SetEnumInfo(DMListView.Type.Vertical, DMListView.Allign.Min);
-            CMonoManager.AddFrame(1, this);
+            CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
 
             // Filter arrays passed to GetTotalCount: flood uses one value, upgrade adds a second
             // one.

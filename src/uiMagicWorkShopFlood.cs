@@ -92,7 +92,7 @@ public class uiMagicWorkShopFlood : IMonoBase
 		// counted.
 		cd.Push(999);
 
-		CMonoManager.AddFrame(1, this);
+		CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
 
 		m_AvatarCenter = CMiscHelp.GetChildComponent<Transform>(this.transform, "uiRootMin/AvatarCenter");
 

@@ -27,7 +27,7 @@ public class uiMagicWorkShopHandBook : IMonoBase
         m_title = FindLabel("uiRootMin/TopMiddle/title/hong");
 
         // Registers this page for per-frame Update, which drives the scroll arrows.
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
         MagicWorkShopMainManager.GetInstance().HandBookJewelId.AddWatcher(OnChangeTitle);
         MagicWorkShopMainManager.GetInstance().HandBookJewelType.AddWatcher(OnInitLevelItem);
 

@@ -122,7 +122,7 @@ public class uiNewGuildChallenge : IMonoBase
         // is removed in OnDestroy.
         CNewGuildChallengeManager.GetInstance().CDataBossID.AddWatcher(OnUpdateData);
 
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     }
 
     public override void OnPageShow()

@@ -22,7 +22,7 @@ public class uiPropsDetail : IMonoBase {
 
         BindBtnClk("uiRootBoth/bg", new UIEventListener.VoidDelegate(OnClickBG));
         // Registers this page with the frame manager so Update is called.
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     }
 
     public override void OnPageShow() {

@@ -35,7 +35,7 @@ public class uiRedBag : IMonoBase
         BindBtnClk("panel/jinrubtn", OnClkSubmit);
         BindBtnClk("panel/closeBtn", OnClkClose);
         // Registers this window for per-frame updates, so Update runs the count clamp.
-        CMonoManager.AddFrame(1, this);                
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);                
     }
 
     public override void OnPageShow()

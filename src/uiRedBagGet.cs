@@ -38,7 +38,7 @@ public class uiRedBagGet : IMonoBase
         BindBtnClk(@"hongbao/text", OnClkInfo);
         BindBtnClk(@"uiRootBoth/bk", OnClkClose);
         // Registers this page with the frame loop so Update keeps running while it is shown.
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
         s_Instance = this;
     }
     public override void Update()

@@ -40,7 +40,7 @@ public class uiRedBagMine : IMonoBase
         // Only the "off" buttons are bound, because a tab that is already on needs no click.
         BindBtnClk("uiRootMin/button/1/btnoff", OnClkGetBtnOff);
         BindBtnClk("uiRootMin/button/2/btnoff", OnClkSendBtnOff);
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     }
     public override void Update()
     {

@@ -30,7 +30,7 @@ public class uiRedBagOpen : IMonoBase
         BindBtnClk("uiRootBoth/bk", OnClkClose);
         BindBtnClk("hongbao/kaihongbao", OnClkOpenRedBag);
         BindBtnClk("hongbao/text", OnClkRedBagInfo);
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     }
 
     public override void Update()

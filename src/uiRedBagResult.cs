@@ -41,7 +41,7 @@ public class uiRedBagResult : IMonoBase
 
         m_ListRedbagInfo.SetEnumInfo(DMListView.Type.Vertical, DMListView.Allign.Min);
 
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     }
 
     public override void OnPageShow()

@@ -47,7 +47,7 @@ public class uiSmallShop:IMonoBase
         CShopManager.GetInstance().m_isNeedRefreshUI.AddWatcher(RefreshUI);
         m_LimitList.SetEnumInfo(DMListView.Type.Horizontal, DMListView.Allign.Min);
         m_ForsaleList.SetEnumInfo(DMListView.Type.Horizontal, DMListView.Allign.Min);
-        CMonoManager.AddFrame(1, this);
+        CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     }
 
 
