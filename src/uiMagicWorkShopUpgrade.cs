@@ -59,7 +59,7 @@ public class uiMagicWorkShopUpgrade : IMonoBase
     this.effectDesc1 = CMiscHelp.GetChildComponent<UILabel>(this.transform, "uiRootMin/icon/title/label");
     this.effectDesc2 = CMiscHelp.GetChildComponent<UILabel>(this.transform, "uiRootMin/icon/title/label 1");
     this.upgradeMaterial_List = new List<MagicWSMaterialItem>();
-    CMonoManager.AddFrame(EMonoFrame.F_UPDATE, (IMonoBase) this);
+    CMonoManager.AddFrame(EMonoFrame.F_UPDATE, this);
     MagicWorkShopMainManager.GetInstance().GetMaterialCfg().AddWatcher(new IEventDispatcher.OnEventCallBack(this.OnUpSetMaterialListChange));
     MagicWorkShopMainManager.GetInstance().bNeedGetMaterialCfg.AddWatcher(new IEventDispatcher.OnEventCallBack(this.OnRequestGetMaterialCfg));
     MagicWorkShopMainManager.GetInstance().IsAlreadyMaxLevel.AddWatcher(new IEventDispatcher.OnEventCallBack(this.CurChooseClothIsMaxLevel));
