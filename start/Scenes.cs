@@ -278,7 +278,7 @@ public static class CScenes
     const string Login = "UI Root (2D)", Panel = Login + "/Camera/Panel", Root = "UI Root", Cam = Root + "/Camera", Top = Cam + "/topShared";
 
     // A script on an object, then its fields as the scene sets them ("field=object path or text").
-    static string[] Scripts(string path, string type, params string[] fields)
+    internal static string[] Scripts(string path, string type, params string[] fields)
     {
         string[] list = new string[fields.Length + 1];
         list[0] = path + ":" + type;

@@ -346,7 +346,7 @@ public static partial class CScenesActivities
     }
 
     // A list view whose items are made from the prefab ITEM, in its panel's clip (rows outside it are hidden).
-    static string[] List(string path, string item)
+    internal static string[] List(string path, string item)
     {
         return new string[] { path + ":DMListView", path + ":UIPanel.clipRange=0,0,900,600", path + ":DMListView.m_childPath=Prefab/ui/" + item };
     }

@@ -34,7 +34,7 @@ public static class CScenesRooms
             Buttons(Chat, Chat + "/root/Btn_Send:OnClickCallback", Chat + "/root/Btn_ChooseMsg:OnClickCallback", Chat + "/root/Btn_Emoticons:OnClickCallback",
                 Chat + "/root/Btn_Chat:OnClickCallback"),
             new string[] { Cam + "/chatShortcut:uiChatShortcut" }, // the pop-up of a new world line or private message
-            List(Room + "/anchorLB/ChatContentListView", "roomChatCell"), List(Room + "/anchorLB/MessageListView", "roomMessageCell"),
+            CScenesActivities.List(Room + "/anchorLB/ChatContentListView", "roomChatCell"), CScenesActivities.List(Room + "/anchorLB/MessageListView", "roomMessageCell"),
             new string[] { Room + "/anchorLB/MessageListView:UIPanel.clipRange=0,0,200,240", Room + "/anchorLB/MessageListView:GameObject.activeSelf=false",
                 Room + "/anchorLB/ChatContentListView:UIPanel.clipRange=0,0,200,240" }));
         // The role models' bones that the room finds: the feet (a tap's hit box) and the head (its marker).
@@ -58,7 +58,7 @@ public static class CScenesRooms
                 "wnd_CreateRoom/Panel/searchRoom/uiRootMin/searchBox/input_SearchKey:UIInput",
                 "wnd_CreateRoom/Panel/searchRoom:GameObject.activeSelf=false", "wnd_CreateRoom/Panel/createRoom:GameObject.activeSelf=false",
                 Sel + ":uiDanceModeSelect", Sel + ":GameObject.activeSelf=false" },
-            List("wnd_CreateRoom/GameObject/anchorRight/roomListView", "roomRow"),
+            CScenesActivities.List("wnd_CreateRoom/GameObject/anchorRight/roomListView", "roomRow"),
             // The room list tells the page where it was scrolled to and where a drag let it go (a page up or down).
             CScenes.Scrolled("wnd_CreateRoom/GameObject/anchorRight/roomListView", "wnd_CreateRoom"),
             Buttons("wnd_CreateRoom", "wnd_CreateRoom/Panel/rommList/btn_create:OnCreateRoom", "wnd_CreateRoom/Panel/rommList/btn_search:OnSearchRoom",
@@ -67,7 +67,7 @@ public static class CScenesRooms
             // The newcomer, common and chat room tabs.
             Buttons(Tabs, Tabs + "/btn_newplayer:OnClickPage", Tabs + "/btn_common:OnClickPage", Tabs + "/btn_chat:OnClickPage"),
             // The mode filter: its pages of six modes, the free-rooms check, confirm and close.
-            List(Sel + "/uiRootMin/ShownModeList", "danceModeRow"),
+            CScenesActivities.List(Sel + "/uiRootMin/ShownModeList", "danceModeRow"),
             Buttons(Sel, Sel + "/uiRootMin/root/checkBox/kong:OnIsShowFree", Sel + "/uiRootMin/root/btn_ok:OnConfirm", Sel + "/uiRootMin/root/btn_close:OnClkClose"),
             Buttons("wnd_CreateRoom/Panel/createRoom", "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_ok:OnConfirm",
                 "wnd_CreateRoom/Panel/createRoom/uiRootMin/createBox/btn_close:OnClose",
@@ -97,11 +97,11 @@ public static class CScenesRooms
                 View + "/panel0/bg/ButtonAnchor/Btn_Focus:OnClkFocus", View + "/panel0/bg/ButtonAnchor/Btn_Gift:OnClkGift", View + "/panel0/bg/shareBtn:OnShareClick"),
             PasswordBox(View + "/uiPasswordCheck")));
         // The interactions (page 126): the free ones and the members' ones, each a click to ask the role for it.
-        EngineHost.RegisterInactivePrefab("wnd_InterActive", Join(List("wnd_InterActive/List1", "activeItem"), List("wnd_InterActive/List2", "activeItem")));
+        EngineHost.RegisterInactivePrefab("wnd_InterActive", Join(CScenesActivities.List("wnd_InterActive/List1", "activeItem"), CScenesActivities.List("wnd_InterActive/List2", "activeItem")));
         EngineHost.RegisterInactivePrefab("activeItem", Join(new string[] { "activeItem:uiActiveItem", "activeItem:DMListViewItem" },
             Buttons("activeItem", "activeItem/Item:OnClickItem")));
         EngineHost.RegisterInactivePrefab("wnd_ChooseSong", Join(new string[] { "wnd_ChooseSong:uiSongList", "wnd_ChooseSong/details:uiSongDetail" },
-            List("wnd_ChooseSong/chooseSongs/listPanel/songList", "songRow"),
+            CScenesActivities.List("wnd_ChooseSong/chooseSongs/listPanel/songList", "songRow"),
             // The song tabs (all, hot, new, the three areas) and the song's levels (easy, normal, hard).
             Buttons("wnd_ChooseSong", System.Array.ConvertAll(new int[] { 0, 1, 2, 3, 4, 5 }, i => "wnd_ChooseSong/chooseSongs/listPanel/panelItem/root/catalogue_" + i + ":OnSelectMainType")),
             Buttons("wnd_ChooseSong/details", System.Array.ConvertAll(new string[] { "Easy", "Normal", "Hard" }, l => "wnd_ChooseSong/details/uiRootMin/root/rootDifficulty/" + l + ":OnSwitchDiffcult")),
@@ -126,7 +126,7 @@ public static class CScenesRooms
                 Scene + "/Panel/btnLastScene:OnButtonClicked", Scene + "/Panel/btnNextScene:OnButtonClicked")));
         // The invite window: its system and friend tabs, rows of invitees, select all and invite.
         const string Invite = "wnd_WaitingRoomInvite";
-        EngineHost.RegisterPrefab(Invite, Join(new string[] { Invite + ":uiWaitingRoomInvite" }, List(Invite + "/InviteeListView", "inviteeRow"),
+        EngineHost.RegisterPrefab(Invite, Join(new string[] { Invite + ":uiWaitingRoomInvite" }, CScenesActivities.List(Invite + "/InviteeListView", "inviteeRow"),
             Buttons(Invite, Invite + "/uiRootMin/lblSystem:OnClkInviteLabel", Invite + "/uiRootMin/lblFriend:OnClkInviteLabel",
                 Invite + "/uiRootMin/btnSelectAll:OnClkSelectAll", Invite + "/uiRootMin/btnInvite:OnClkInvite", Invite + "/uiRootMin/btnClose:OnClkHideInvite")));
         // An invitee row: a tap (press and release) on its unselected face selects it, on its selected face unselects it.
@@ -141,9 +141,9 @@ public static class CScenesRooms
             "inviteeRow/root/subWndSelected:UIButtonMessage.trigger=OnRelease", "inviteeRow/root/subWndSelected:UIButtonMessage.functionName=OnReleaseItemUnSel");
         const string Top = "wnd_TopList/RankWindowPanel/anchorRight/Buttons/";
         EngineHost.RegisterPrefab("wnd_TopList", Join(new string[] { "wnd_TopList:uiTopListWnd", "wnd_TopList/RewardWindow:uiTopRewardWnd" },
-            List("wnd_TopList/RewardWindow/ItemListRoot/PanelListItem", "topRewardItem"),
+            CScenesActivities.List("wnd_TopList/RewardWindow/ItemListRoot/PanelListItem", "topRewardItem"),
             Join(System.Array.ConvertAll(new string[] { "Level", "Fashion", "Charm", "Music", "Money", "Score", "WeekWin", "Fans", "Guild", "Magnate",
-                "WeekConsume", "GuildWeek", "WeekCouple", "WeekHorn", "WeekRecharge" }, l => List("wnd_TopList/AnchorRight/PanelList" + l, "WeekCouple" == l ? "topListCoupleItem" : "topListPage"))),
+                "WeekConsume", "GuildWeek", "WeekCouple", "WeekHorn", "WeekRecharge" }, l => CScenesActivities.List("wnd_TopList/AnchorRight/PanelList" + l, "WeekCouple" == l ? "topListCoupleItem" : "topListPage"))),
             Buttons("wnd_TopList", Top + "btn_growth:OnClickGrowth", Top + "btn_power:OnClickPower", Top + "btn_interactivity:OnClickInteractivity",
                 Top + "New1-week/child_button_root/score:OnClkShowWeekScore", Top + "New1-week/child_button_root/charm:OnClkShowWeekCharm",
                 Top + "New1-week/child_button_root/consume:OnClkShowWeekConsume", Top + "New1-week/child_button_root/guild_contribution:OnClkShowWeekGuildContribution",
@@ -179,7 +179,7 @@ public static class CScenesRooms
                 Match + "matchsuccess/left/LeftMatchInfoItem:uiQuailfyMatchSucessInfoCell", Match + "matchsuccess/right/RightMatchInfoItem:uiQuailfyMatchSucessInfoCell" },
             // The awards' twenty rows (the page shows those the data fills).
             Enumerable.Range(0, 20).Select(i => Qf + "help/uiRootMin/Wnd/ItemList/Item" + i + ":GameObject.activeSelf=true").ToArray(),
-            List(Qf + "modeList", "qualifyingMode"), List(Qf + "rankingList/rankList", "qualifyingRank"),
+            CScenesActivities.List(Qf + "modeList", "qualifyingMode"), CScenesActivities.List(Qf + "rankingList/rankList", "qualifyingRank"),
             Buttons("wnd_Qualifying", Qf + "select/uiRootMin/btn_rank:OpenRankListPanel", Qf + "select/uiRootMin/btn_rule:OpenRulerPanel",
                 Qf + "help/btn_close:CloseRulerPanel", Qf + "rankingList/btn_close:OnPressCloseRankPanelBt"),
             Buttons(Qf + "rankingList", Rank + "classicTap:OnPressClassicTap", Rank + "bubbleTap:OnPressBubbleTap", Rank + "btn_Now:RequestLastOrThisRankList"),
@@ -201,8 +201,8 @@ public static class CScenesRooms
                 "Wnd_IdolShow/Pop_Describe:uiIdolShowDescribe.everyDayAwardItemList=" + Rules + "everyday/list", Rules + "everyday/list/award0/content:UILabel",
                 "Wnd_IdolShow/Pop_Describe:GameObject.activeSelf=false" },
             // A row tapped in the list unfolds its card.
-            List("Wnd_IdolShow/LB", "idolRow"), new string[] { "Wnd_IdolShow/LB:DMListView.m_ActiveReceiver=Wnd_IdolShow", "Wnd_IdolShow/LB:DMListView.m_ActiveReceiverName=OnUnfold" },
-            List("Wnd_IdolShow/Search/LB", "idolRow"),
+            CScenesActivities.List("Wnd_IdolShow/LB", "idolRow"), new string[] { "Wnd_IdolShow/LB:DMListView.m_ActiveReceiver=Wnd_IdolShow", "Wnd_IdolShow/LB:DMListView.m_ActiveReceiverName=OnUnfold" },
+            CScenesActivities.List("Wnd_IdolShow/Search/LB", "idolRow"),
             // The sex tab shown switches to the other sex; the own card's upload opens the camera/album choice, whose photo is cropped and sent.
             // The tabs (popularity, the week's top ten with its weeks before and after, favourites), the refresh, the search
             // and its confirm, the rules and their close.
@@ -250,7 +250,7 @@ public static class CScenesRooms
         EngineHost.RegisterPrefab("topRewardItem", Join(new string[] { "topRewardItem:uiTopRewardItem", "topRewardItem:DMListViewItem" }, Buttons("topRewardItem",
             "topRewardItem/root/rankitems/icons/BtnLeft:OnClickLRBtn", "topRewardItem/root/rankitems/icons/BtnRight:OnClickLRBtn")));
         EngineHost.RegisterInactivePrefab("wnd_FashionStars", "wnd_FashionStars:uiFashionStar");
-        EngineHost.RegisterPrefab("wnd_BigWinners", List("wnd_BigWinners/Panelist", "bigWinnerRow"));
+        EngineHost.RegisterPrefab("wnd_BigWinners", CScenesActivities.List("wnd_BigWinners/Panelist", "bigWinnerRow"));
         EngineHost.RegisterPrefab("bigWinnerRow", "bigWinnerRow:DMListViewItem");
     }
 
@@ -283,12 +283,6 @@ public static class CScenesRooms
     {
         return Join(new string[] { pwd + ":uiPassWordCheck", pwd + "/uiRootMin/checkBox/input_SearchKey:UIInput", pwd + ":GameObject.activeSelf=false" },
             Buttons(pwd, pwd + "/uiRootMin/checkBox/btn_ok:OnConfirm", pwd + "/uiRootMin/checkBox/btn_close:OnClose"));
-    }
-
-    // A list view whose items are made from the prefab ITEM, in its panel's clip (rows outside it are hidden).
-    static string[] List(string path, string item)
-    {
-        return new string[] { path + ":DMListView", path + ":UIPanel.clipRange=0,0,900,600", path + ":DMListView.m_childPath=Prefab/ui/" + item };
     }
 
     // A room cell of the hall's list; a click asks for the room's detail.
