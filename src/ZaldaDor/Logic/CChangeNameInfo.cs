@@ -67,8 +67,8 @@ namespace ZaldaDor.Logic
         }
 
         /// <summary>
-        /// A card ID other than Count means the fee is paid with an item; with no card ID set, the
-        /// result stays Free.
+        /// A card ID other than Count means the fee is paid with an item; with no card ID set, a
+        /// positive gold count means GOLD, else a positive diamond count DIAMOND, else Free.
         /// </summary>
         public enumFeeType FeeType
         {
@@ -79,7 +79,7 @@ namespace ZaldaDor.Logic
                 {
                     curType = enumFeeType.ITEM;
                 }
-                else if (enumFeeType.COUNT == curType)
+                else if (enumFeeType.Free == curType)
                 {
                     if (0 < GoldCount)
                     {
