@@ -100,9 +100,12 @@ namespace ZaldaDor.Logic
                 return;
             }
 
-            CWndController.GetInstance().HideUI(enumPersonPage.PersonPage_Profess);
             Camera uiCamera = CRoot.GetInstance().GetCamera().GetUICamera();
             Transform viewCardTransform = null != uiCamera ? uiCamera.transform.Find("SubWnd_ViewCard") : null;
+            if (null == viewCardTransform)
+            {
+                CWndController.GetInstance().HideUI(enumPersonPage.PersonPage_Profess);
+            }
             if (null != viewCardTransform)
             {
                 CMiscHelp.Destroy(viewCardTransform.gameObject);
