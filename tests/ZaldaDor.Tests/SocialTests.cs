@@ -564,6 +564,12 @@ public class SocialTests : IDisposable
         // The onlooker leaves the room (the stand-in has taken it once the role is back in the lobby's net
         // state): B's gift reaches C, and opens no window on the role.
         UILabel countdown = Find(Room + "Center/NR1").GetComponent<UILabel>();
+        // With a card open over the page, the quit confirmed closes the card alone.
+        CWndController.GetInstance().CreateDelayBindWnd(enumPersonPage.PersonPage_SubViewCard);
+        Click(Room + "uiRoot/btn_close");
+        Accept();
+        Assert.True(Frames(1, () => null == EngineHost.Find(Cam + "/SubWnd_ViewCard")));
+        Assert.True(true == EngineHost.Find(Cam + "/wnd_Profess")?.activeSelf);
         Click(Room + "uiRoot/btn_close");
         Accept();
         Assert.True(Frames(1, () => enumNetState.enumNetStateLogonLobby == m_Harness.m_Net.GetNetState()));
