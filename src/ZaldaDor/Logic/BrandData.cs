@@ -73,7 +73,7 @@ namespace ZaldaDor.Logic
             List<string> deleteList = new List<string>();
             foreach (var item in m_DicImage.Keys)
             {
-                if (!Introduce.Contains(item))
+                if (!Introduce.Contains(item) && item != Logo)
                 {
                     deleteList.Add(item);
                 }
@@ -84,7 +84,7 @@ namespace ZaldaDor.Logic
             }
         }
         /// <summary>
-        /// Same rule for URLs: only intro file names listed in Introduce keep their store link.
+        /// For URLs: only intro file names listed in Introduce keep their store link.
         /// </summary>
         public void ClearALLResidueUrl()
         {

@@ -87,8 +87,8 @@ namespace ZaldaDor.Logic
                                     ShopBrandRegion.GetInstance().RequestDownLoadImage(introItem, data.ID);
                                 }
                             }
-                            // Afterwards, only images and URLs keyed by a name in Introduce
-                            // remain. The logo key is kept only if it also appears there.
+                            // Afterwards, only the logo's image and the images and URLs keyed by
+                            // a name in Introduce remain.
                             data.ClearALLResidueImage();
                             data.ClearALLResidueUrl();
                         }
