@@ -460,8 +460,9 @@ namespace ZaldaDor.Logic
             for (int i = 0; i < msg.nRoomNum; ++i)
             {
                 // Each room appends a "{0}->" placeholder that the Format call below fills with
-                // the room name, building a log line such as "A->B->".
-                temp += "{0}->";
+                // the room name, building a log line such as "A->B->". The names already in the
+                // line have their braces doubled, so a "{" in one does not break the next Format.
+                temp = temp.Replace("{", "{{").Replace("}", "}}") + "{0}->";
                 RoomInfo one = new RoomInfo();
 
                 one._nRoomId = msg.arrRoomInfo[i]._nRoomId;
