@@ -1099,7 +1099,8 @@ public class uiChatManager : MonoBehaviour
                     {
                         CDataArray inputData = new CDataArray();
 
-                        if (m_MessageNumInput == null || Convert.ToInt32(m_MessageNumInput.text) <= 0)
+                        // Text that is not a number counts as 1 here, so the parse below shows its hint.
+                        if (m_MessageNumInput == null || CMiscHelp.ToInt(m_MessageNumInput.text, 1) <= 0)
                         {
                             return;
                         }
