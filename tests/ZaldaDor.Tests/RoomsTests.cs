@@ -337,6 +337,20 @@ public class RoomsTests : IDisposable
         Assert.True(Frames(1, () => InLevel("loading") && "stage" == CRoot.GetInstance().GetLoadingSceneName()));
     }
 
+    // A room list whose first room's name has braces keeps every room.
+    [Fact]
+    public void RoomListKeepsARoomNamedWithBraces()
+    {
+        SMsgRoomList list = new SMsgRoomList();
+        list.nCurPage = 1;
+        list.nRoomNum = 2;
+        list.arrRoomInfo = new SMsgRoomList.RoomInfo[2];
+        list.arrRoomInfo[0]._strRoomName = "{Brace} Hall";
+        list.arrRoomInfo[1]._strRoomName = "Plain Hall";
+        CRoomMananger.GetInstance().OnFreshRoomList(list);
+        Assert.Equal(2, CRoomMananger.GetInstance().GetRoomInfoList().Count);
+    }
+
     // A locked room's host is followed from its card: the card's password box enters with the password.
     [Fact]
     public void LockedRoomIsFollowedFromItsHostsCard()
