@@ -177,6 +177,21 @@ public class SocialTests : IDisposable
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/wnd_Chat/anchorCenter/ChatContentList").Contains("/smile/yes")));
     }
 
+    // A speaker quantity that is not a number is not sent: its hint shows and the box is 1 again.
+    [Fact]
+    public void SpeakerQuantityNotANumberShowsItsHint()
+    {
+        m_Harness.EnterLobbyScene("p08qtyA");
+        const string Root = "wnd_Chat/Panel/anchorCenter/SubWnd_Main/root/";
+        Click("btn_openChat");
+        Type(Root + "1/Input/input_Other/Label", "hello");
+        Type(Root + "MsgNum/input_Num", "x");
+        Frames(60);
+        Click(Root + "btn_Send");
+        Assert.True(Frames(1, () => "Enter a number." == EngineHost.Find(Cam + "/wnd_MessageHint/Panel/bg/Label_Text")?.GetComponent<UILabel>().text));
+        Assert.Equal("1", Find(Root + "MsgNum/input_Num").GetComponent<UIInput>().text);
+    }
+
     // Another role's speaker message shows in the lobby's speaker box under its name; the chat closed
     // under the box returns to the lobby.
     [Fact]
