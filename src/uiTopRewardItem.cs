@@ -39,7 +39,7 @@ public class uiTopRewardItem : MonoBehaviour
     private Dictionary<int, List<ItemInformation>> _item_information;
     private int _rank_type;
     private int _grade;
-    private bool _is_ready;
+    private bool _is_ready = true;
     private int _max_page;
     private int _cur_page;
 
@@ -113,7 +113,7 @@ public class uiTopRewardItem : MonoBehaviour
     public void InitItem()
     {
         // Resets the row to a hidden, empty state; rows are reused by the list, so stale badges or
-        // slots must not carry over.
+        // slots must not carry over. An empty row has no icons to load.
         _grade = 0;
         _rank_type = 0;
         _max_page = 0;
@@ -130,7 +130,7 @@ public class uiTopRewardItem : MonoBehaviour
         {
             m_RankIcons[i].gameObject.SetActive(false);
         }
-        _is_ready = false;
+        _is_ready = true;
     }
 
     public void SetItem(int rank_type, int grade)
@@ -215,7 +215,7 @@ public class uiTopRewardItem : MonoBehaviour
         }
         // Page data must be built before LoadIcon, which reads _item_information[_cur_page].
         ProcessItemInformation();
-        LoadIcon();
+        _is_ready = LoadIcon();
     }
 
     //返回false表示有图片加载失败
