@@ -410,6 +410,34 @@ public class RoomsTests : IDisposable
         Assert.Equal(("p09second", 1L), (fans._name, fans._value));
     }
 
+    // A reward row before its data, or set to a grade without goods after one with goods, loads nothing and shows
+    // none of the old goods.
+    [Fact]
+    public void TopRewardRowWithoutGoodsShowsNone()
+    {
+        uiTopRewardItem row = TopRewardRow(1, 1, 2, 1, 1, 1, 30001, 3, 7, 2, 2, 0, 0);
+        typeof(uiTopRewardItem).GetMethod("Update", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(row, null);
+        row.SetItem(0, 0);
+        row.SetItem(0, 1);
+        Frames(1);
+        Assert.False(row.transform.Find("root/rankitems/icons/neikuang01").gameObject.activeSelf);
+        UnityEngine.Object.Destroy(row.gameObject);
+    }
+
+    // A row of the top lists' rewards, the list given as the units of the server's answer after its message.
+    static uiTopRewardItem TopRewardRow(params int[] units)
+    {
+        CDataArray msg = new CDataArray();
+        msg.Push(0);
+        Array.ForEach(units, u => msg.Push(u));
+        CTopRewardManager.GetInstance().PushRewardsList(msg);
+        // The top lists' test waits for the server's list.
+        CTopRewardManager.GetInstance().IsRewardsDataReady = false;
+        uiTopRewardItem row = new GameObject("p09rewardrow").AddComponent<uiTopRewardItem>();
+        row.OnPageInit();
+        return row;
+    }
+
     // The room's bag opens over the room (its UI hidden) once the stand-in allows the bag state; the panel's return brings the
     // room back.
     [Fact]
