@@ -152,7 +152,10 @@ public class uiTopRewardItem : MonoBehaviour
         _max_page = _cur_page = 0;
 		m_RewardRoot.gameObject.SetActive (true);
         int total_page = 0;
-        // Ceiling division, e.g. 5 items / 4 per page = 2 pages; this only decides whether
+        // The honour title, when the grade has one, takes a slot on page 0 as in
+        // ProcessItemInformation.
+        count += (CTopRewardManager.GetInstance().GetTitlesByGrade(rank_type, grade) != null) ? 1 : 0;
+        // Ceiling division, e.g. 5 slots / 4 per page = 2 pages; this only decides whether
         // BtnRight shows.
         if( count % MAX_ITEMS_ONE_COLUMN == 0)
         {
