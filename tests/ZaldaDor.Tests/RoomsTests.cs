@@ -424,6 +424,16 @@ public class RoomsTests : IDisposable
         UnityEngine.Object.Destroy(row.gameObject);
     }
 
+    // A grade with a title and four goods takes two pages (the title takes a slot of the first): the right button shows.
+    [Fact]
+    public void TopRewardRowWithATitleAndFourGoodsPagesRight()
+    {
+        uiTopRewardItem row = TopRewardRow(1, 1, 1, 1, 1, 4, 30001, 1, 7, 30005, 1, 7, 30006, 1, 7, 30007, 1, 7, 1, 1, 101);
+        row.SetItem(0, 0);
+        Assert.True(row.transform.Find("root/rankitems/icons/BtnRight").gameObject.activeSelf);
+        UnityEngine.Object.Destroy(row.gameObject);
+    }
+
     // A row of the top lists' rewards, the list given as the units of the server's answer after its message.
     static uiTopRewardItem TopRewardRow(params int[] units)
     {
