@@ -364,9 +364,9 @@ public class uiTopRewardItem : MonoBehaviour
     private void ProcessItemInformation()
     {
         _item_information = new Dictionary<int, List<ItemInformation>>();
-		// The +1 reserves a slot for the honour title on page 0, e.g. 7 items + 1 = 8 gives 2
-		// pages.
-		int total = CTopRewardManager.GetInstance().GetRewardsCountByGrade(_rank_type, _grade) + 1;
+		// A grade with an honour title reserves a slot for it on page 0, e.g. 7 items + 1 = 8
+		// gives 2 pages.
+		int total = CTopRewardManager.GetInstance().GetRewardsCountByGrade(_rank_type, _grade) + ((CTopRewardManager.GetInstance().GetTitlesByGrade(_rank_type, _grade) != null) ? 1 : 0);
         if (total % MAX_ITEMS_ONE_COLUMN == 0)
         {
             _max_page = total / MAX_ITEMS_ONE_COLUMN;
