@@ -434,6 +434,19 @@ public class RoomsTests : IDisposable
         UnityEngine.Object.Destroy(row.gameObject);
     }
 
+    // A grade of eight goods without a title takes two pages: the right button, tapped twice, stays on the second.
+    [Fact]
+    public void TopRewardRowOfEightGoodsEndsOnItsSecondPage()
+    {
+        uiTopRewardItem row = TopRewardRow(1, 1, 1, 1, 1, 8, 30001, 1, 7, 30005, 1, 7, 30006, 1, 7, 30007, 1, 7, 30001, 2, 7, 30005, 2, 7, 30006, 2, 7, 30007, 2, 7, 0);
+        row.SetItem(0, 0);
+        GameObject right = row.transform.Find("root/rankitems/icons/BtnRight").gameObject;
+        row.SendMessage("OnClickLRBtn", right);
+        row.SendMessage("OnClickLRBtn", right);
+        Assert.True(row.transform.Find("root/rankitems/icons/neikuang01").gameObject.activeSelf);
+        UnityEngine.Object.Destroy(row.gameObject);
+    }
+
     // A row of the top lists' rewards, the list given as the units of the server's answer after its message.
     static uiTopRewardItem TopRewardRow(params int[] units)
     {
