@@ -45,13 +45,14 @@ public class QuailfingAwardItem : MonoBehaviour
         }       
         uiLabel.text = itemData.ItemContext;
 
-        for (int i = 0; i < itemData.CellListData.Count; i++)
+        List<QuailfingAwardCellData> cells = new List<QuailfingAwardCellData>(itemData.CellListData);
+        for (int i = 0; i < cells.Count; i++)
         {
-            // Sex 2 is kept for everyone. Any other value must match the player, and rewards that
-            // do not match are removed from the shared data list itself.
-            if (itemData.CellListData[i] != null && itemData.CellListData[i].Sex != 2 && IHelp.GetMainRole().GetSex() != itemData.CellListData[i].Sex)
+            // Sex 2 is kept for everyone. Any other value must match the player; rewards that do not
+            // match are removed from a copy, so the shared data keeps them for a role of that sex.
+            if (cells[i] != null && cells[i].Sex != 2 && IHelp.GetMainRole().GetSex() != cells[i].Sex)
             {
-                itemData.CellListData.RemoveAt(i);
+                cells.RemoveAt(i);
                 // The index is stepped back after RemoveAt, so the entry that moves into this slot
                 // is still checked.
                 i--;
@@ -59,9 +60,9 @@ public class QuailfingAwardItem : MonoBehaviour
         }
 
         // Only three cells exist, so more than three rewards left after filtering will throw.
-        for (int i = 0; i < itemData.CellListData.Count; ++i)
+        for (int i = 0; i < cells.Count; ++i)
         {
-            m_awardItemList[i].OnInit(itemData.CellListData[i]);
+            m_awardItemList[i].OnInit(cells[i]);
             CMiscHelp.SetActive(m_awardItemList[i], true); ;
         }
     }
