@@ -493,6 +493,20 @@ public class RoomsTests : IDisposable
         Assert.Equal(enumPersonPage.PersonPage_Main, CWndController.GetInstance().ActivePage);
     }
 
+    // An award row shows the role's own sex's rewards and leaves the other sex's in the awards data, for a role of that sex.
+    [Fact]
+    public void QualifyingAwardRowKeepsTheOtherSexsRewardsInItsData()
+    {
+        m_Harness.EnterLobbyScene("p09qfsex");
+        QuailfingAwardItemData data = new QuailfingAwardItemData { ItemContext = "Rank 1 to 3" };
+        data.CellListData.Add(new QuailfingAwardCellData { CellID = 30001, Amount = 1, Sex = 0 });
+        data.CellListData.Add(new QuailfingAwardCellData { CellID = 30001, Amount = 2, Sex = 1 });
+        GameObject row = new GameObject("p09awardrow");
+        row.AddComponent<QuailfingAwardItem>().OnInit(data);
+        Assert.Equal(2, data.CellListData.Count);
+        UnityEngine.Object.Destroy(row);
+    }
+
     // The play modes page is left by its own return and opened again; there a role of the open level finds the
     // rank list (its own rank among the roles) and the awards by rank in the rules; its match waits until a rival
     // seeks one too, then both are matched, play the song on the stage and get the ladder result, each its own.
