@@ -410,10 +410,12 @@ public class RoomsTests : IDisposable
         Assert.Equal(("p09second", 1L), (fans._name, fans._value));
     }
 
-    // A reward row before its data, or set to a grade without goods after one with goods, loads nothing and shows
-    // none of the old goods.
+    // The top lists' reward rows: a row before its data, or set to a grade without goods after one with goods, loads
+    // nothing and shows none of the old goods; a grade with a title and four goods takes two pages (the title takes a
+    // slot of the first), so the right button shows; one of eight goods without a title takes two pages, and the right
+    // button, tapped twice, stays on the second.
     [Fact]
-    public void TopRewardRowWithoutGoodsShowsNone()
+    public void TopRewardRowsPageTheirGoods()
     {
         uiTopRewardItem row = TopRewardRow(1, 1, 2, 1, 1, 1, 30001, 3, 7, 2, 2, 0, 0);
         typeof(uiTopRewardItem).GetMethod("Update", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(row, null);
@@ -422,23 +424,13 @@ public class RoomsTests : IDisposable
         Frames(1);
         Assert.False(row.transform.Find("root/rankitems/icons/neikuang01").gameObject.activeSelf);
         UnityEngine.Object.Destroy(row.gameObject);
-    }
 
-    // A grade with a title and four goods takes two pages (the title takes a slot of the first): the right button shows.
-    [Fact]
-    public void TopRewardRowWithATitleAndFourGoodsPagesRight()
-    {
-        uiTopRewardItem row = TopRewardRow(1, 1, 1, 1, 1, 4, 30001, 1, 7, 30005, 1, 7, 30006, 1, 7, 30007, 1, 7, 1, 1, 101);
+        row = TopRewardRow(1, 1, 1, 1, 1, 4, 30001, 1, 7, 30005, 1, 7, 30006, 1, 7, 30007, 1, 7, 1, 1, 101);
         row.SetItem(0, 0);
         Assert.True(row.transform.Find("root/rankitems/icons/BtnRight").gameObject.activeSelf);
         UnityEngine.Object.Destroy(row.gameObject);
-    }
 
-    // A grade of eight goods without a title takes two pages: the right button, tapped twice, stays on the second.
-    [Fact]
-    public void TopRewardRowOfEightGoodsEndsOnItsSecondPage()
-    {
-        uiTopRewardItem row = TopRewardRow(1, 1, 1, 1, 1, 8, 30001, 1, 7, 30005, 1, 7, 30006, 1, 7, 30007, 1, 7, 30001, 2, 7, 30005, 2, 7, 30006, 2, 7, 30007, 2, 7, 0);
+        row = TopRewardRow(1, 1, 1, 1, 1, 8, 30001, 1, 7, 30005, 1, 7, 30006, 1, 7, 30007, 1, 7, 30001, 2, 7, 30005, 2, 7, 30006, 2, 7, 30007, 2, 7, 0);
         row.SetItem(0, 0);
         GameObject right = row.transform.Find("root/rankitems/icons/BtnRight").gameObject;
         row.SendMessage("OnClickLRBtn", right);
