@@ -39,7 +39,7 @@ public class uiTopRewardItem : MonoBehaviour
     private Dictionary<int, List<ItemInformation>> _item_information;
     private int _rank_type;
     private int _grade;
-    private bool _is_ready;
+    private bool _is_ready = true;
     private int _max_page;
     private int _cur_page;
 
@@ -113,7 +113,7 @@ public class uiTopRewardItem : MonoBehaviour
     public void InitItem()
     {
         // Resets the row to a hidden, empty state; rows are reused by the list, so stale badges or
-        // slots must not carry over.
+        // slots must not carry over. An empty row has no icons to load.
         _grade = 0;
         _rank_type = 0;
         _max_page = 0;
@@ -130,7 +130,7 @@ public class uiTopRewardItem : MonoBehaviour
         {
             m_RankIcons[i].gameObject.SetActive(false);
         }
-        _is_ready = false;
+        _is_ready = true;
     }
 
     public void SetItem(int rank_type, int grade)
@@ -152,7 +152,10 @@ public class uiTopRewardItem : MonoBehaviour
         _max_page = _cur_page = 0;
 		m_RewardRoot.gameObject.SetActive (true);
         int total_page = 0;
-        // Ceiling division, e.g. 5 items / 4 per page = 2 pages; this only decides whether
+        // The honour title, when the grade has one, takes a slot on page 0 as in
+        // ProcessItemInformation.
+        count += (CTopRewardManager.GetInstance().GetTitlesByGrade(rank_type, grade) != null) ? 1 : 0;
+        // Ceiling division, e.g. 5 slots / 4 per page = 2 pages; this only decides whether
         // BtnRight shows.
         if( count % MAX_ITEMS_ONE_COLUMN == 0)
         {
@@ -215,7 +218,7 @@ public class uiTopRewardItem : MonoBehaviour
         }
         // Page data must be built before LoadIcon, which reads _item_information[_cur_page].
         ProcessItemInformation();
-        LoadIcon();
+        _is_ready = LoadIcon();
     }
 
     //返回false表示有图片加载失败
@@ -361,9 +364,9 @@ public class uiTopRewardItem : MonoBehaviour
     private void ProcessItemInformation()
     {
         _item_information = new Dictionary<int, List<ItemInformation>>();
-		// The +1 reserves a slot for the honour title on page 0, e.g. 7 items + 1 = 8 gives 2
-		// pages.
-		int total = CTopRewardManager.GetInstance().GetRewardsCountByGrade(_rank_type, _grade) + 1;
+		// A grade with an honour title reserves a slot for it on page 0, e.g. 7 items + 1 = 8
+		// gives 2 pages.
+		int total = CTopRewardManager.GetInstance().GetRewardsCountByGrade(_rank_type, _grade) + ((CTopRewardManager.GetInstance().GetTitlesByGrade(_rank_type, _grade) != null) ? 1 : 0);
         if (total % MAX_ITEMS_ONE_COLUMN == 0)
         {
             _max_page = total / MAX_ITEMS_ONE_COLUMN;

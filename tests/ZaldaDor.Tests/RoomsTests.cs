@@ -424,6 +424,49 @@ public class RoomsTests : IDisposable
         Assert.Equal(("p09second", 1L), (fans._name, fans._value));
     }
 
+    // The top lists' reward rows: a row before its data, or set to a grade without goods after one with goods, loads
+    // nothing and shows none of the old goods; a grade with a title and four goods takes two pages (the title takes a
+    // slot of the first), so the right button shows; one of eight goods without a title takes two pages, and the right
+    // button, tapped twice, stays on the second.
+    [Fact]
+    public void TopRewardRowsPageTheirGoods()
+    {
+        uiTopRewardItem row = TopRewardRow(1, 1, 2, 1, 1, 1, 30001, 3, 7, 2, 2, 0, 0);
+        typeof(uiTopRewardItem).GetMethod("Update", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(row, null);
+        row.SetItem(0, 0);
+        row.SetItem(0, 1);
+        Frames(1);
+        Assert.False(row.transform.Find("root/rankitems/icons/neikuang01").gameObject.activeSelf);
+        UnityEngine.Object.Destroy(row.gameObject);
+
+        row = TopRewardRow(1, 1, 1, 1, 1, 4, 30001, 1, 7, 30005, 1, 7, 30006, 1, 7, 30007, 1, 7, 1, 1, 101);
+        row.SetItem(0, 0);
+        Assert.True(row.transform.Find("root/rankitems/icons/BtnRight").gameObject.activeSelf);
+        UnityEngine.Object.Destroy(row.gameObject);
+
+        row = TopRewardRow(1, 1, 1, 1, 1, 8, 30001, 1, 7, 30005, 1, 7, 30006, 1, 7, 30007, 1, 7, 30001, 2, 7, 30005, 2, 7, 30006, 2, 7, 30007, 2, 7, 0);
+        row.SetItem(0, 0);
+        GameObject right = row.transform.Find("root/rankitems/icons/BtnRight").gameObject;
+        row.SendMessage("OnClickLRBtn", right);
+        row.SendMessage("OnClickLRBtn", right);
+        Assert.True(row.transform.Find("root/rankitems/icons/neikuang01").gameObject.activeSelf);
+        UnityEngine.Object.Destroy(row.gameObject);
+    }
+
+    // A row of the top lists' rewards, the list given as the units of the server's answer after its message.
+    static uiTopRewardItem TopRewardRow(params int[] units)
+    {
+        CDataArray msg = new CDataArray();
+        msg.Push(0);
+        Array.ForEach(units, u => msg.Push(u));
+        CTopRewardManager.GetInstance().PushRewardsList(msg);
+        // The top lists' test waits for the server's list.
+        CTopRewardManager.GetInstance().IsRewardsDataReady = false;
+        uiTopRewardItem row = new GameObject("p09rewardrow").AddComponent<uiTopRewardItem>();
+        row.OnPageInit();
+        return row;
+    }
+
     // The room's bag opens over the room (its UI hidden) once the stand-in allows the bag state; the panel's return brings the
     // room back.
     [Fact]
@@ -454,6 +497,20 @@ public class RoomsTests : IDisposable
         Click("wnd_SmallShop/Panel/uiRootMin/closebutton/btn");
         Click("topShared/uiRootMin/anchorLT/btn_return");
         Assert.Equal(enumPersonPage.PersonPage_Main, CWndController.GetInstance().ActivePage);
+    }
+
+    // An award row shows the role's own sex's rewards and leaves the other sex's in the awards data, for a role of that sex.
+    [Fact]
+    public void QualifyingAwardRowKeepsTheOtherSexsRewardsInItsData()
+    {
+        m_Harness.EnterLobbyScene("p09qfsex");
+        QuailfingAwardItemData data = new QuailfingAwardItemData { ItemContext = "Rank 1 to 3" };
+        data.CellListData.Add(new QuailfingAwardCellData { CellID = 30001, Amount = 1, Sex = 0 });
+        data.CellListData.Add(new QuailfingAwardCellData { CellID = 30001, Amount = 2, Sex = 1 });
+        GameObject row = new GameObject("p09awardrow");
+        row.AddComponent<QuailfingAwardItem>().OnInit(data);
+        Assert.Equal(2, data.CellListData.Count);
+        UnityEngine.Object.Destroy(row);
     }
 
     // The play modes page is left by its own return and opened again; there a role of the open level finds the
