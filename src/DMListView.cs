@@ -582,13 +582,13 @@ public class DMListView : MonoBehaviour
 		{
 			itemLength = 1f;
 		}
-		UIMonoInvoker invoker = org.GetComponent<UIMonoInvoker>();
+		UIMonoInvoker invoker = null != org ? org.GetComponent<UIMonoInvoker>() : null;
 		if (null != invoker)
 		{
 			object val = invoker.GetParamVal("DMListViewItem", "m_DisactiveLength");
 			itemLength = val != null ? (float)val : 1f;
 		}
-		else
+		else if (null != org)
 		{
 			DMListViewItem orgItem = org.GetComponent<DMListViewItem>();
 			if (null != orgItem)
