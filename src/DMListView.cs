@@ -616,7 +616,7 @@ public class DMListView : MonoBehaviour
 		{
 			createCount = _count;
 		}
-		for (int i = 0; i < createCount; i++)
+		for (int i = 0; null != org && i < createCount; i++)
 		{
 			GameObject itemObj = CMiscHelp.Instantiate(org) as GameObject;
 			string path = string.IsNullOrEmpty(ChildResPath) ? m_childPath : ChildResPath;
