@@ -256,7 +256,7 @@ public class DMListView : MonoBehaviour
 	{
 		if (m_controler == null)
 		{
-			CreateControler();
+			OnInitSubUI();
 		}
 		if (m_Type == DMListView.Type.Vertical)
 		{
@@ -270,7 +270,7 @@ public class DMListView : MonoBehaviour
 	{
 		if (m_controler == null)
 		{
-			CreateControler();
+			OnInitSubUI();
 		}
 		if (m_Type == DMListView.Type.Vertical)
 		{
@@ -310,7 +310,7 @@ public class DMListView : MonoBehaviour
 	{
 		if (m_controler == null)
 		{
-			CreateControler();
+			OnInitSubUI();
 		}
 		if (null == m_controler)
 		{
