@@ -327,11 +327,12 @@ public class DMListView : MonoBehaviour
 			return;
 		}
 		// The offset is the sum of the lengths of the preceding entries, scaled, and clamped to
-		// the limits.
+		// the limits. A pooled list holds only a few entries, all of one length, so it counts the
+		// first one's length once per preceding data index.
 		float length = 0f;
 		for (int i = 0; i < idx; i++)
 		{
-			DMListViewItem item = m_listChildren[i].GetComponent<DMListViewItem>();
+			DMListViewItem item = m_listChildren[isCommonItemList ? 0 : i].GetComponent<DMListViewItem>();
 			length += item.GetLength();
 		}
 		float target;
