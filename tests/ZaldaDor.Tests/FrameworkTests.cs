@@ -92,5 +92,51 @@ namespace ZaldaDor.Tests
             Assert.Equal(550f, list.transform.Find("Controler").localPosition.y);
             UnityEngine.Object.Destroy(go);
         }
+
+        // A list scrolled before its Start still lays out the rows it gets later.
+        [Fact]
+        public void ListViewScrolledBeforeStartLaysOutItsRows()
+        {
+            GameObject go = new GameObject("testList");
+            go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
+            DMListView list = go.AddComponent<DMListView>();
+            list.m_childPath = "Prefab/testRow";
+            list.MoveToBegin();
+            list.SetCount(10);
+            list.MoveToIndex(5);
+            Assert.Equal(550f, list.transform.Find("Controler").localPosition.y);
+            UnityEngine.Object.Destroy(go);
+        }
+
+        // A pooled list makes only the rows in sight, yet scrolls to any row of its data.
+        [Fact]
+        public void PooledListViewScrollsToARowPastItsPool()
+        {
+            EngineHost.RegisterPrefab("testPooledRow", "testPooledRow:UIMonoInvoker",
+                "testPooledRow:UIMonoInvoker.m_ParamNames=DMListViewItem.m_DisactiveLength", "testPooledRow:UIMonoInvoker.m_ParamVals=100");
+            GameObject go = new GameObject("testList");
+            go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
+            DMListView list = go.AddComponent<DMListView>();
+            list.m_childPath = "Prefab/testPooledRow";
+            list.isCommonItemList = true;
+            list.GenerateItemList(20);
+            Assert.Equal(5, list.transform.Find("Controler").childCount);
+            list.MoveToIndex(10);
+            Assert.Equal(1050f, list.transform.Find("Controler").localPosition.y);
+            UnityEngine.Object.Destroy(go);
+        }
+
+        // A list without a row template makes no rows.
+        [Fact]
+        public void PooledListViewWithoutRowTemplateStaysEmpty()
+        {
+            GameObject go = new GameObject("testList");
+            go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
+            DMListView list = go.AddComponent<DMListView>();
+            list.isCommonItemList = true;
+            list.GenerateItemList(3);
+            Assert.Equal(0, list.GetCount());
+            UnityEngine.Object.Destroy(go);
+        }
     }
 }
