@@ -651,7 +651,7 @@ public class DMListView : MonoBehaviour
 		OnInitSubUI();
 		int oldCount = m_listChildren.Count;
 		GameObject org = GetChildItemOrg(ChildResPath);
-		for (int i = 0; i < AddCount; i++)
+		for (int i = 0; null != org && i < AddCount; i++)
 		{
 			GameObject itemObj = CMiscHelp.Instantiate(org) as GameObject;
 			string path = string.IsNullOrEmpty(ChildResPath) ? m_childPath : ChildResPath;
