@@ -126,15 +126,18 @@ namespace ZaldaDor.Tests
             UnityEngine.Object.Destroy(go);
         }
 
-        // A list without a row template makes no rows.
+        // A list without a row template makes no rows, pooled or not.
         [Fact]
-        public void PooledListViewWithoutRowTemplateStaysEmpty()
+        public void ListViewWithoutRowTemplateStaysEmpty()
         {
             GameObject go = new GameObject("testList");
             go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
             DMListView list = go.AddComponent<DMListView>();
             list.isCommonItemList = true;
             list.GenerateItemList(3);
+            Assert.Equal(0, list.GetCount());
+            list.isCommonItemList = false;
+            list.SetCount(3);
             Assert.Equal(0, list.GetCount());
             UnityEngine.Object.Destroy(go);
         }
