@@ -93,9 +93,10 @@ namespace ZaldaDor.Tests
             UnityEngine.Object.Destroy(go);
         }
 
-        // A list scrolled before its Start still lays out the rows it gets later.
+        // A list scrolled before its Start still lays out the rows it gets later; a pooled list makes only the rows in
+        // sight, yet scrolls to any row of its data; a list without a row template makes no rows, pooled or not.
         [Fact]
-        public void ListViewScrolledBeforeStartLaysOutItsRows()
+        public void ListViewScrollsBeforeStartAndPastItsPool()
         {
             GameObject go = new GameObject("testList");
             go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
@@ -106,17 +107,12 @@ namespace ZaldaDor.Tests
             list.MoveToIndex(5);
             Assert.Equal(550f, list.transform.Find("Controler").localPosition.y);
             UnityEngine.Object.Destroy(go);
-        }
 
-        // A pooled list makes only the rows in sight, yet scrolls to any row of its data.
-        [Fact]
-        public void PooledListViewScrollsToARowPastItsPool()
-        {
             EngineHost.RegisterPrefab("testPooledRow", "testPooledRow:UIMonoInvoker",
                 "testPooledRow:UIMonoInvoker.m_ParamNames=DMListViewItem.m_DisactiveLength", "testPooledRow:UIMonoInvoker.m_ParamVals=100");
-            GameObject go = new GameObject("testList");
+            go = new GameObject("testList");
             go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
-            DMListView list = go.AddComponent<DMListView>();
+            list = go.AddComponent<DMListView>();
             list.m_childPath = "Prefab/testPooledRow";
             list.isCommonItemList = true;
             list.GenerateItemList(20);
@@ -124,15 +120,10 @@ namespace ZaldaDor.Tests
             list.MoveToIndex(10);
             Assert.Equal(1050f, list.transform.Find("Controler").localPosition.y);
             UnityEngine.Object.Destroy(go);
-        }
 
-        // A list without a row template makes no rows, pooled or not.
-        [Fact]
-        public void ListViewWithoutRowTemplateStaysEmpty()
-        {
-            GameObject go = new GameObject("testList");
+            go = new GameObject("testList");
             go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
-            DMListView list = go.AddComponent<DMListView>();
+            list = go.AddComponent<DMListView>();
             list.isCommonItemList = true;
             list.GenerateItemList(3);
             Assert.Equal(0, list.GetCount());
