@@ -256,7 +256,7 @@ public class DMListView : MonoBehaviour
 	{
 		if (m_controler == null)
 		{
-			CreateControler();
+			OnInitSubUI();
 		}
 		if (m_Type == DMListView.Type.Vertical)
 		{
@@ -270,7 +270,7 @@ public class DMListView : MonoBehaviour
 	{
 		if (m_controler == null)
 		{
-			CreateControler();
+			OnInitSubUI();
 		}
 		if (m_Type == DMListView.Type.Vertical)
 		{
@@ -310,7 +310,7 @@ public class DMListView : MonoBehaviour
 	{
 		if (m_controler == null)
 		{
-			CreateControler();
+			OnInitSubUI();
 		}
 		if (null == m_controler)
 		{
@@ -327,11 +327,12 @@ public class DMListView : MonoBehaviour
 			return;
 		}
 		// The offset is the sum of the lengths of the preceding entries, scaled, and clamped to
-		// the limits.
+		// the limits. A pooled list holds only a few entries, all of one length, so it counts the
+		// first one's length once per preceding data index.
 		float length = 0f;
 		for (int i = 0; i < idx; i++)
 		{
-			DMListViewItem item = m_listChildren[i].GetComponent<DMListViewItem>();
+			DMListViewItem item = m_listChildren[isCommonItemList ? 0 : i].GetComponent<DMListViewItem>();
 			length += item.GetLength();
 		}
 		float target;
@@ -582,13 +583,13 @@ public class DMListView : MonoBehaviour
 		{
 			itemLength = 1f;
 		}
-		UIMonoInvoker invoker = org.GetComponent<UIMonoInvoker>();
+		UIMonoInvoker invoker = null != org ? org.GetComponent<UIMonoInvoker>() : null;
 		if (null != invoker)
 		{
 			object val = invoker.GetParamVal("DMListViewItem", "m_DisactiveLength");
 			itemLength = val != null ? (float)val : 1f;
 		}
-		else
+		else if (null != org)
 		{
 			DMListViewItem orgItem = org.GetComponent<DMListViewItem>();
 			if (null != orgItem)
@@ -616,7 +617,7 @@ public class DMListView : MonoBehaviour
 		{
 			createCount = _count;
 		}
-		for (int i = 0; i < createCount; i++)
+		for (int i = 0; null != org && i < createCount; i++)
 		{
 			GameObject itemObj = CMiscHelp.Instantiate(org) as GameObject;
 			string path = string.IsNullOrEmpty(ChildResPath) ? m_childPath : ChildResPath;
@@ -650,7 +651,7 @@ public class DMListView : MonoBehaviour
 		OnInitSubUI();
 		int oldCount = m_listChildren.Count;
 		GameObject org = GetChildItemOrg(ChildResPath);
-		for (int i = 0; i < AddCount; i++)
+		for (int i = 0; null != org && i < AddCount; i++)
 		{
 			GameObject itemObj = CMiscHelp.Instantiate(org) as GameObject;
 			string path = string.IsNullOrEmpty(ChildResPath) ? m_childPath : ChildResPath;

@@ -92,5 +92,45 @@ namespace ZaldaDor.Tests
             Assert.Equal(550f, list.transform.Find("Controler").localPosition.y);
             UnityEngine.Object.Destroy(go);
         }
+
+        // A list scrolled before its Start still lays out the rows it gets later; a pooled list makes only the rows in
+        // sight, yet scrolls to any row of its data; a list without a row template makes no rows, pooled or not.
+        [Fact]
+        public void ListViewScrollsBeforeStartAndPastItsPool()
+        {
+            GameObject go = new GameObject("testList");
+            go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
+            DMListView list = go.AddComponent<DMListView>();
+            list.m_childPath = "Prefab/testRow";
+            list.MoveToBegin();
+            list.SetCount(10);
+            list.MoveToIndex(5);
+            Assert.Equal(550f, list.transform.Find("Controler").localPosition.y);
+            UnityEngine.Object.Destroy(go);
+
+            EngineHost.RegisterPrefab("testPooledRow", "testPooledRow:UIMonoInvoker",
+                "testPooledRow:UIMonoInvoker.m_ParamNames=DMListViewItem.m_DisactiveLength", "testPooledRow:UIMonoInvoker.m_ParamVals=100");
+            go = new GameObject("testList");
+            go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
+            list = go.AddComponent<DMListView>();
+            list.m_childPath = "Prefab/testPooledRow";
+            list.isCommonItemList = true;
+            list.GenerateItemList(20);
+            Assert.Equal(5, list.transform.Find("Controler").childCount);
+            list.MoveToIndex(10);
+            Assert.Equal(1050f, list.transform.Find("Controler").localPosition.y);
+            UnityEngine.Object.Destroy(go);
+
+            go = new GameObject("testList");
+            go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
+            list = go.AddComponent<DMListView>();
+            list.isCommonItemList = true;
+            list.GenerateItemList(3);
+            Assert.Equal(0, list.GetCount());
+            list.isCommonItemList = false;
+            list.SetCount(3);
+            Assert.Equal(0, list.GetCount());
+            UnityEngine.Object.Destroy(go);
+        }
     }
 }
