@@ -627,6 +627,7 @@ public class uiCardWndView : MonoBehaviour
         enumFamilyType ftype = CFamilyManager.GetInstance().GetUserDataType(lNewTargetID);
         if (enumFamilyType.enumFamilyType_none != ftype)
         {
+            CMiscHelp.SetActive(this.m_familySprite, true);
             if (enumFamilyType.enumFamilyType_lovers == ftype)
             {
                 // Lover type picks the sprite by the target's sex, 0 giving the male one.
@@ -646,7 +647,7 @@ public class uiCardWndView : MonoBehaviour
         }
         else
         {
-            // The sprite is hidden for no family type but never shown again here.
+            // Hidden for no family type; a later card with a family type shows it again above.
             CMiscHelp.SetActive(this.m_familySprite, false);
         }
 
