@@ -432,7 +432,8 @@ public class uiChatCell : MonoBehaviour
 
         Vector2 bubbleSize = Vector2.zero;
 
-        m_small_image_name = System.String.Empty;
+        // An image message's small picture is loaded in Update; other types have no image name.
+        m_small_image_name = (chatInfo.MessageInfo.Type == enumChatMessageType.enumChatMessageType_Image) ? chatInfo.MessageInfo.SmallPic : System.String.Empty;
         m_is_sended_by_myself = bSelf;
         // Only image messages need the per-frame load in Update. All other types start out as
         // ready.
