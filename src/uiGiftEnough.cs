@@ -48,7 +48,7 @@ public class uiGiftEnough : MonoBehaviour {
 		
 		//拥有
 		m_NumName.text = CTextHelp.GetInstance().GetText("Wnd_Gift_NumName");
-		// First format argument here is the owned amount, where the buy page passes the gift name.
-		m_SendLabel.text = string.Format(CTextHelp.GetInstance().GetText("Wnd_Gift_Label_SendTarget"),CPropManager.GetInstance().GetPropAmount((int)curGift).ToString(), CGiftManager.GetInstance().GetTargetName());
+		// Format arguments are the gift name then the target player's name, as on the buy page.
+		m_SendLabel.text = string.Format(CTextHelp.GetInstance().GetText("Wnd_Gift_Label_SendTarget"),CGiftManager.GetGiftTextName(curGift), CGiftManager.GetInstance().GetTargetName());
 	}
 }
