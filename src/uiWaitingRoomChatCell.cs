@@ -67,9 +67,11 @@ public class uiWaitingRoomChatCell : MonoBehaviour
 
         m_ChatContent.supportEncoding = true;
 
-        Vector2 newScreenSize = CChatManager.GetInstance().SelectEmoticons(content, m_ChatContent, null);
+        // The content is placed past the bubble before its wrap width and size are worked out.
+        CMiscHelp.SetObjectPositionX(m_ChatContent.gameObject, m_BubbleRoot.transform.localPosition.x + m_Bubble.transform.localScale.x + ITEM_SPAN);
         // Content wraps at 240 minus its x offset, e.g. at x 90 the width is 150.
         m_ChatContent.lineWidth = 240 - (int)m_ChatContent.transform.localPosition.x;
+        Vector2 newScreenSize = CChatManager.GetInstance().SelectEmoticons(content, m_ChatContent, null);
 
         if (null != this.GetComponent<DMListViewItem>())
         {
@@ -78,7 +80,6 @@ public class uiWaitingRoomChatCell : MonoBehaviour
         }
 
         m_ChatContent.color = new Color(235 / 255.0f, 166 / 255.0f, 0 / 255.0f);
-        CMiscHelp.SetObjectPositionX(m_ChatContent.gameObject, m_BubbleRoot.transform.localPosition.x + m_Bubble.transform.localScale.x + ITEM_SPAN);
     }
 
     /// <summary>
