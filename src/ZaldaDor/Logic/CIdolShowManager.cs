@@ -432,9 +432,8 @@ namespace ZaldaDor.Logic
                     selfInfo._photoIds.Add(data.GetLong(++index));
                 }
             }
-            // The page passed here is HitRankList, which the overload above does not handle, so
-            // indexInHitRank is always -1 and the hit-rank branch below never runs.
-            int indexInHitRank = GetIdolIndex(userId, enumIdolShowPage.enumIdolShowPageHitRankList);
+            // The overload above takes the HitRank page and searches its HitRankList list.
+            int indexInHitRank = GetIdolIndex(userId, enumIdolShowPage.enumIdowShowPageHitRank);
             int indexInCollect = GetIdolIndex(userId, enumIdolShowPage.enumIdolShowPageCollect);
             if (indexInHitRank != -1 && nCount > 0)
             {
