@@ -413,9 +413,8 @@ namespace ZaldaDor.Logic
             }
         }
         /// <summary>
-        /// Payload layout: count first, then count photo ids. Each update below reads the ids with
-        /// the same running index, so when more than one copy is refreshed the later ones read past
-        /// the first set of ids.
+        /// Payload layout: count first, then count photo ids from index 2; every copy refreshed
+        /// below reads those same ids.
         /// </summary>
         public void SetIdolPhoto(long userId, CDataArray data)
         {
@@ -441,7 +440,7 @@ namespace ZaldaDor.Logic
                 s_listIdols[enumIdolShowPage.enumIdolShowPageHitRankList][indexInHitRank]._photoIds = new List<long>(nCount);
                 for (int i = 0; i < nCount; ++i)
                 {
-                    s_listIdols[enumIdolShowPage.enumIdolShowPageHitRankList][indexInHitRank]._photoIds.Add(data.GetLong(++index));
+                    s_listIdols[enumIdolShowPage.enumIdolShowPageHitRankList][indexInHitRank]._photoIds.Add(data.GetLong(2 + i));
                 }
                 this.SetRankListChanged(true);
             }
@@ -451,7 +450,7 @@ namespace ZaldaDor.Logic
                 s_listIdols[enumIdolShowPage.enumIdolShowPageCollect][indexInCollect]._photoIds = new List<long>(nCount);
                 for (int i = 0; i < nCount; ++i)
                 {
-                    s_listIdols[enumIdolShowPage.enumIdolShowPageCollect][indexInCollect]._photoIds.Add(data.GetLong(++index));
+                    s_listIdols[enumIdolShowPage.enumIdolShowPageCollect][indexInCollect]._photoIds.Add(data.GetLong(2 + i));
                 }
                 this.SetRankListChanged(true);
             }
