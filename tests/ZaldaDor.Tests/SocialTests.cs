@@ -760,6 +760,9 @@ public class SocialTests : IDisposable
         Assert.True(Frames(1, () => b.UserID == CFamilyManager.GetInstance().GetFamilyDataItem(a, enumFamilyType.enumFamilyType_younger_sister)?._userID));
         Assert.True(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_FamilyConclude));
         Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_FAMILY_INFO_ACK, u => a == (long)u[4])));
+        // The other role's card, still open, filled again shows the family mark that its first filling hid.
+        logicCardManager.GetInstance().RequestCardInfo(b.UserID, true);
+        Assert.True(Frames(1, () => Find("Wnd_Card/SubWnd_Main/viewCard/panel1/wnd/infomation/SpriteFamily").activeSelf));
         // Back on the main page, the family window shows the other role in its place.
         Click("wnd_FamilyConclude/uiRootBoth/bgClider/bg");
         Click("topShared/uiRootMin/anchorLT/btn_return");
