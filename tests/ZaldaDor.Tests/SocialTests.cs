@@ -156,6 +156,13 @@ public class SocialTests : IDisposable
         Type(Input + "input_Private/Label", "just you");
         Click(Root + "btn_Send");
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PRIVATE_CALL, u => ((string)u[2]).Contains("just you"))));
+        // A picture from the partner (its small picture a file here) is loaded into its line's image.
+        long a = IHelp.GetMainRole().GetUserId();
+        string info = "1&0&0&0&0&" + b.UserID + "&p08chatB", pic = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p08chatpic" + b.UserID);
+        System.IO.File.WriteAllBytes(pic, new byte[64]);
+        b.Custom(1022, a, a.ToString(), "false|" + a + "|IMAGE|2026-12-13 18:00:00|" + b.UserID + "|" + pic + "|" + info.Length + "|" + info + "|");
+        Assert.True(Frames(1, () => Find("wnd_Chat/anchorCenter/ChatContentList/Controler").transform.Cast<Transform>()
+            .Select(r => r.GetChild(0).Find("ChatBubble/imageContainer")).Any(i => i.gameObject.activeSelf && null != i.GetComponent<UITexture>().mainTexture)));
     }
 
     // Emoticons chosen in the emoticon window the chat window opens (the first and the page's last) go
