@@ -134,6 +134,11 @@ public class RoomsTests : IDisposable
         Type(Room + "anchorLB/quickChat/root/Input_Other/Label", "hello room");
         Click(Room + "anchorLB/quickChat/root/Btn_Send");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_WaitingRoom/anchorLB/ChatContentListView").Contains("hello room")));
+        // A notice shown in that line's cell wraps at the width left where its content is placed.
+        uiWaitingRoomChatCell cell = EngineHost.Find(Cam + "/Wnd_WaitingRoom/anchorLB/ChatContentListView").GetComponent<DMListView>().GetChild(0).GetComponent<uiWaitingRoomChatCell>();
+        cell.AddSystemInfo(enumSystemNoticeType.enumSystemNoticeType_Notice, "room notice");
+        UILabel content = cell.transform.Find("content").GetComponent<UILabel>();
+        Assert.Equal(240 - (int)content.transform.localPosition.x, content.lineWidth);
         Assert.True(guest.Has((int)CustomServer.CustomServer_CHAT_SCENE));
 
         // A start while the guest is not ready is refused with a hint.
