@@ -679,5 +679,14 @@ public class RoomsTests : IDisposable
         Click("Wnd_IdolShow/anchoCenter/main/YQ/wodsc");
         Assert.True(Frames(1, () => 1 == CIdolShowManager.GetInstance().GetIdolCount(enumIdolShowPage.enumIdolShowPageCollect)
             && EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09star\"")));
+        // The idol's photos updated (a count, then the ids): its popularity and its collected copies both take them.
+        CDataArray photos = new CDataArray();
+        photos.Push(0);
+        photos.Push(2);
+        photos.Push(21L);
+        photos.Push(22L);
+        CIdolShowManager.GetInstance().SetIdolPhoto(star.UserID, photos);
+        Assert.Equal(new long[] { 21, 22 }, CIdolShowManager.GetInstance().GetIdol(enumIdolShowPage.enumIdolShowPageHitRankList, 0)._photoIds);
+        Assert.Equal(new long[] { 21, 22 }, CIdolShowManager.GetInstance().GetIdol(enumIdolShowPage.enumIdolShowPageCollect, 0)._photoIds);
     }
 }
