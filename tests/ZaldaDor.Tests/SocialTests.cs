@@ -326,6 +326,9 @@ public class SocialTests : IDisposable
         Assert.True(Frames(1, () => 0 < CPropManager.GetInstance().GetPropAmount(30001)));
         Click("wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0/btn_gift");
         Click("wnd_Gift/Panel/btn_Rose");
+        // The enough box, filled (as its OnInit fills it), names the gift chosen and its receiver.
+        Find("wnd_Gift/Panel/uiRootMin/Wnd_Enough").SendMessage("OnInit");
+        Assert.Equal("Send Rose to p08friendB?", Find("wnd_Gift/Panel/uiRootMin/Wnd_Enough/text/Label_SendTarget").GetComponent<UILabel>().text);
         Click("wnd_Amount/uiRootMin/confirmButton");
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_GIVE_ITEM_GLAMOUR)));
     }
