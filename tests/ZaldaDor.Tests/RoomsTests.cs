@@ -134,6 +134,11 @@ public class RoomsTests : IDisposable
         Type(Room + "anchorLB/quickChat/root/Input_Other/Label", "hello room");
         Click(Room + "anchorLB/quickChat/root/Btn_Send");
         Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_WaitingRoom/anchorLB/ChatContentListView").Contains("hello room")));
+        // A notice shown in that line's cell wraps at the width left where its content is placed.
+        uiWaitingRoomChatCell cell = EngineHost.Find(Cam + "/Wnd_WaitingRoom/anchorLB/ChatContentListView").GetComponent<DMListView>().GetChild(0).GetComponent<uiWaitingRoomChatCell>();
+        cell.AddSystemInfo(enumSystemNoticeType.enumSystemNoticeType_Notice, "room notice");
+        UILabel content = cell.transform.Find("content").GetComponent<UILabel>();
+        Assert.Equal(240 - (int)content.transform.localPosition.x, content.lineWidth);
         Assert.True(guest.Has((int)CustomServer.CustomServer_CHAT_SCENE));
 
         // A start while the guest is not ready is refused with a hint.
@@ -674,5 +679,14 @@ public class RoomsTests : IDisposable
         Click("Wnd_IdolShow/anchoCenter/main/YQ/wodsc");
         Assert.True(Frames(1, () => 1 == CIdolShowManager.GetInstance().GetIdolCount(enumIdolShowPage.enumIdolShowPageCollect)
             && EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09star\"")));
+        // The idol's photos updated (a count, then the ids): its popularity and its collected copies both take them.
+        CDataArray photos = new CDataArray();
+        photos.Push(0);
+        photos.Push(2);
+        photos.Push(21L);
+        photos.Push(22L);
+        CIdolShowManager.GetInstance().SetIdolPhoto(star.UserID, photos);
+        Assert.Equal(new long[] { 21, 22 }, CIdolShowManager.GetInstance().GetIdol(enumIdolShowPage.enumIdolShowPageHitRankList, 0)._photoIds);
+        Assert.Equal(new long[] { 21, 22 }, CIdolShowManager.GetInstance().GetIdol(enumIdolShowPage.enumIdolShowPageCollect, 0)._photoIds);
     }
 }

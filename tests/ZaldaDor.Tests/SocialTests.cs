@@ -156,6 +156,13 @@ public class SocialTests : IDisposable
         Type(Input + "input_Private/Label", "just you");
         Click(Root + "btn_Send");
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_CHAT_PRIVATE_CALL, u => ((string)u[2]).Contains("just you"))));
+        // A picture from the partner (its small picture a file here) is loaded into its line's image.
+        long a = IHelp.GetMainRole().GetUserId();
+        string info = "1&0&0&0&0&" + b.UserID + "&p08chatB", pic = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p08chatpic" + b.UserID);
+        System.IO.File.WriteAllBytes(pic, new byte[64]);
+        b.Custom(1022, a, a.ToString(), "false|" + a + "|IMAGE|2026-12-13 18:00:00|" + b.UserID + "|" + pic + "|" + info.Length + "|" + info + "|");
+        Assert.True(Frames(1, () => Find("wnd_Chat/anchorCenter/ChatContentList/Controler").transform.Cast<Transform>()
+            .Select(r => r.GetChild(0).Find("ChatBubble/imageContainer")).Any(i => i.gameObject.activeSelf && null != i.GetComponent<UITexture>().mainTexture)));
     }
 
     // Emoticons chosen in the emoticon window the chat window opens (the first and the page's last) go
@@ -319,6 +326,9 @@ public class SocialTests : IDisposable
         Assert.True(Frames(1, () => 0 < CPropManager.GetInstance().GetPropAmount(30001)));
         Click("wnd_Friend/anchorRight/PanelListViewFriends/Controler/item0/btn_gift");
         Click("wnd_Gift/Panel/btn_Rose");
+        // The enough box, filled (as its OnInit fills it), names the gift chosen and its receiver.
+        Find("wnd_Gift/Panel/uiRootMin/Wnd_Enough").SendMessage("OnInit");
+        Assert.Equal("Send Rose to p08friendB?", Find("wnd_Gift/Panel/uiRootMin/Wnd_Enough/text/Label_SendTarget").GetComponent<UILabel>().text);
         Click("wnd_Amount/uiRootMin/confirmButton");
         Assert.True(Frames(1, () => b.Got(CustomServer.CustomServer_GIVE_ITEM_GLAMOUR)));
     }
@@ -760,6 +770,9 @@ public class SocialTests : IDisposable
         Assert.True(Frames(1, () => b.UserID == CFamilyManager.GetInstance().GetFamilyDataItem(a, enumFamilyType.enumFamilyType_younger_sister)?._userID));
         Assert.True(CWndController.GetInstance().IsExist(enumPersonPage.PersonPage_FamilyConclude));
         Assert.True(Frames(1, () => b.Got(CustomServer.SERVER_CUSTOMMSG_FAMILY_INFO_ACK, u => a == (long)u[4])));
+        // The other role's card, still open, filled again shows the family mark that its first filling hid.
+        logicCardManager.GetInstance().RequestCardInfo(b.UserID, true);
+        Assert.True(Frames(1, () => Find("Wnd_Card/SubWnd_Main/viewCard/panel1/wnd/infomation/SpriteFamily").activeSelf));
         // Back on the main page, the family window shows the other role in its place.
         Click("wnd_FamilyConclude/uiRootBoth/bgClider/bg");
         Click("topShared/uiRootMin/anchorLT/btn_return");
