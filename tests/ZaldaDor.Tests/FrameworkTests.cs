@@ -79,10 +79,7 @@ namespace ZaldaDor.Tests
         [Fact]
         public void ListViewIsFilledWithRowsAndScrolled()
         {
-            GameObject go = new GameObject("testList");
-            go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
-            DMListView list = go.AddComponent<DMListView>();
-            list.m_childPath = "Prefab/testRow";
+            DMListView list = ClippedList("Prefab/testRow");
             list.SetEnumInfo(DMListView.Type.Vertical, DMListView.Allign.Min);
             list.SetCount(10);
 
@@ -90,7 +87,7 @@ namespace ZaldaDor.Tests
             // The clip's top (50) plus the five rows of 100 above row 5.
             list.MoveToIndex(5);
             Assert.Equal(550f, list.transform.Find("Controler").localPosition.y);
-            UnityEngine.Object.Destroy(go);
+            UnityEngine.Object.Destroy(list.gameObject);
         }
 
         // A list scrolled before its Start still lays out the rows it gets later; a pooled list makes only the rows in
@@ -98,39 +95,41 @@ namespace ZaldaDor.Tests
         [Fact]
         public void ListViewScrollsBeforeStartAndPastItsPool()
         {
-            GameObject go = new GameObject("testList");
-            go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
-            DMListView list = go.AddComponent<DMListView>();
-            list.m_childPath = "Prefab/testRow";
+            DMListView list = ClippedList("Prefab/testRow");
             list.MoveToBegin();
             list.SetCount(10);
             list.MoveToIndex(5);
             Assert.Equal(550f, list.transform.Find("Controler").localPosition.y);
-            UnityEngine.Object.Destroy(go);
+            UnityEngine.Object.Destroy(list.gameObject);
 
             EngineHost.RegisterPrefab("testPooledRow", "testPooledRow:UIMonoInvoker",
                 "testPooledRow:UIMonoInvoker.m_ParamNames=DMListViewItem.m_DisactiveLength", "testPooledRow:UIMonoInvoker.m_ParamVals=100");
-            go = new GameObject("testList");
-            go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
-            list = go.AddComponent<DMListView>();
-            list.m_childPath = "Prefab/testPooledRow";
+            list = ClippedList("Prefab/testPooledRow");
             list.isCommonItemList = true;
             list.GenerateItemList(20);
             Assert.Equal(5, list.transform.Find("Controler").childCount);
             list.MoveToIndex(10);
             Assert.Equal(1050f, list.transform.Find("Controler").localPosition.y);
-            UnityEngine.Object.Destroy(go);
+            UnityEngine.Object.Destroy(list.gameObject);
 
-            go = new GameObject("testList");
-            go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
-            list = go.AddComponent<DMListView>();
+            list = ClippedList(null);
             list.isCommonItemList = true;
             list.GenerateItemList(3);
             Assert.Equal(0, list.GetCount());
             list.isCommonItemList = false;
             list.SetCount(3);
             Assert.Equal(0, list.GetCount());
-            UnityEngine.Object.Destroy(go);
+            UnityEngine.Object.Destroy(list.gameObject);
+        }
+
+        // A list view on a panel clipped to 960 x 100, its rows made from the prefab at the path.
+        static DMListView ClippedList(string childPath)
+        {
+            GameObject go = new GameObject("testList");
+            go.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 960f, 100f);
+            DMListView list = go.AddComponent<DMListView>();
+            list.m_childPath = childPath;
+            return list;
         }
     }
 }
