@@ -726,6 +726,15 @@ public class DMListView : MonoBehaviour
 		}
 		// The tail slots now hold duplicates or nulls and are dropped.
 		m_listChildren.RemoveRange(count - removeCount, removeCount);
+		// Pressed and active entries after the range moved down with it.
+		if (m_ClkedIndex >= indexStart + removeCount)
+		{
+			m_ClkedIndex -= removeCount;
+		}
+		if (m_nActiveIndex >= indexStart + removeCount)
+		{
+			m_nActiveIndex -= removeCount;
+		}
 		ReCalculate();
 	}
 
@@ -773,10 +782,18 @@ public class DMListView : MonoBehaviour
 		{
 			m_ClkedIndex = -1;
 		}
+		else if (m_ClkedIndex > nIndex)
+		{
+			m_ClkedIndex--;
+		}
 		if (m_nActiveIndex == nIndex)
 		{
 			m_nActiveIndex = -1;
 			SendActiveChanged();
+		}
+		else if (m_nActiveIndex > nIndex)
+		{
+			m_nActiveIndex--;
 		}
 		ReCalculate();
 		return true;

@@ -87,6 +87,13 @@ namespace ZaldaDor.Tests
             // The clip's top (50) plus the five rows of 100 above row 5.
             list.MoveToIndex(5);
             Assert.Equal(550f, list.transform.Find("Controler").localPosition.y);
+            // Rows deleted or removed above the chosen one leave that one chosen: choosing none turns it off.
+            Transform chosen = list.GetChild(5);
+            list.SetActive(5);
+            Assert.True(list.Delete(0));
+            list.RemoveRange(0, 2);
+            list.SetActive(-1);
+            Assert.False(chosen.GetComponent<DMListViewItem>().IsActive());
             UnityEngine.Object.Destroy(list.gameObject);
         }
 
