@@ -600,14 +600,13 @@ public class DMListView : MonoBehaviour
 		float viewLength;
 		if (m_Type == DMListView.Type.Vertical)
 		{
-			// The scale axis is crossed relative to the type: X for vertical and Y for horizontal.
-			// This is unlike ReCalculate, which uses the axis of travel.
-			perItemLength = itemLength * GetLocalScaleX();
+			// The entry length is scaled on the axis of travel, as ReCalculate lays it out.
+			perItemLength = itemLength * GetLocalScaleY();
 			viewLength = m_panel.clipRange.w;
 		}
 		else
 		{
-			perItemLength = itemLength * GetLocalScaleY();
+			perItemLength = itemLength * GetLocalScaleX();
 			viewLength = m_panel.clipRange.z;
 		}
 		// The pool size is the number of entries that fit in the view plus preloadNumb spares,

@@ -98,7 +98,7 @@ namespace ZaldaDor.Tests
         }
 
         // A list scrolled before its Start still lays out the rows it gets later; a pooled list makes only the rows in
-        // sight, yet scrolls to any row of its data; a list without a row template makes no rows, pooled or not.
+        // sight, on any screen, yet scrolls to any row of its data; a list without a row template makes no rows, pooled or not.
         [Fact]
         public void ListViewScrollsBeforeStartAndPastItsPool()
         {
@@ -118,6 +118,24 @@ namespace ZaldaDor.Tests
             list.MoveToIndex(10);
             Assert.Equal(1050f, list.transform.Find("Controler").localPosition.y);
             UnityEngine.Object.Destroy(list.gameObject);
+            // On a screen twice as tall, a list stretched on both axes makes rows twice as high: one in sight, and
+            // the scroll reaches row 10 (the clip's top, 100, plus ten rows of 200).
+            Screen.height = 1280;
+            try
+            {
+                list = ClippedList("Prefab/testPooledRow");
+                list.isCommonItemList = true;
+                list.SetEnumInfo(DMListView.Type.Vertical, DMListView.Allign.Both);
+                list.GenerateItemList(20);
+                Assert.Equal(5, list.transform.Find("Controler").childCount);
+                list.MoveToIndex(10);
+                Assert.Equal(2100f, list.transform.Find("Controler").localPosition.y);
+                UnityEngine.Object.Destroy(list.gameObject);
+            }
+            finally
+            {
+                Screen.height = 640;
+            }
 
             list = ClippedList(null);
             list.isCommonItemList = true;
