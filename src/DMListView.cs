@@ -600,14 +600,13 @@ public class DMListView : MonoBehaviour
 		float viewLength;
 		if (m_Type == DMListView.Type.Vertical)
 		{
-			// The scale axis is crossed relative to the type: X for vertical and Y for horizontal.
-			// This is unlike ReCalculate, which uses the axis of travel.
-			perItemLength = itemLength * GetLocalScaleX();
+			// The entry length is scaled on the axis of travel, as ReCalculate lays it out.
+			perItemLength = itemLength * GetLocalScaleY();
 			viewLength = m_panel.clipRange.w;
 		}
 		else
 		{
-			perItemLength = itemLength * GetLocalScaleY();
+			perItemLength = itemLength * GetLocalScaleX();
 			viewLength = m_panel.clipRange.z;
 		}
 		// The pool size is the number of entries that fit in the view plus preloadNumb spares,
@@ -726,6 +725,15 @@ public class DMListView : MonoBehaviour
 		}
 		// The tail slots now hold duplicates or nulls and are dropped.
 		m_listChildren.RemoveRange(count - removeCount, removeCount);
+		// Pressed and active entries after the range moved down with it.
+		if (m_ClkedIndex >= indexStart + removeCount)
+		{
+			m_ClkedIndex -= removeCount;
+		}
+		if (m_nActiveIndex >= indexStart + removeCount)
+		{
+			m_nActiveIndex -= removeCount;
+		}
 		ReCalculate();
 	}
 
@@ -773,10 +781,18 @@ public class DMListView : MonoBehaviour
 		{
 			m_ClkedIndex = -1;
 		}
+		else if (m_ClkedIndex > nIndex)
+		{
+			m_ClkedIndex--;
+		}
 		if (m_nActiveIndex == nIndex)
 		{
 			m_nActiveIndex = -1;
 			SendActiveChanged();
+		}
+		else if (m_nActiveIndex > nIndex)
+		{
+			m_nActiveIndex--;
 		}
 		ReCalculate();
 		return true;

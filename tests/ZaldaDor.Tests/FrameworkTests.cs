@@ -87,11 +87,18 @@ namespace ZaldaDor.Tests
             // The clip's top (50) plus the five rows of 100 above row 5.
             list.MoveToIndex(5);
             Assert.Equal(550f, list.transform.Find("Controler").localPosition.y);
+            // Rows deleted or removed above the chosen one leave that one chosen: choosing none turns it off.
+            Transform chosen = list.GetChild(5);
+            list.SetActive(5);
+            Assert.True(list.Delete(0));
+            list.RemoveRange(0, 2);
+            list.SetActive(-1);
+            Assert.False(chosen.GetComponent<DMListViewItem>().IsActive());
             UnityEngine.Object.Destroy(list.gameObject);
         }
 
         // A list scrolled before its Start still lays out the rows it gets later; a pooled list makes only the rows in
-        // sight, yet scrolls to any row of its data; a list without a row template makes no rows, pooled or not.
+        // sight, on any screen, yet scrolls to any row of its data; a list without a row template makes no rows, pooled or not.
         [Fact]
         public void ListViewScrollsBeforeStartAndPastItsPool()
         {
@@ -111,6 +118,24 @@ namespace ZaldaDor.Tests
             list.MoveToIndex(10);
             Assert.Equal(1050f, list.transform.Find("Controler").localPosition.y);
             UnityEngine.Object.Destroy(list.gameObject);
+            // On a screen twice as tall, a list stretched on both axes makes rows twice as high: one in sight, and
+            // the scroll reaches row 10 (the clip's top, 100, plus ten rows of 200).
+            Screen.height = 1280;
+            try
+            {
+                list = ClippedList("Prefab/testPooledRow");
+                list.isCommonItemList = true;
+                list.SetEnumInfo(DMListView.Type.Vertical, DMListView.Allign.Both);
+                list.GenerateItemList(20);
+                Assert.Equal(5, list.transform.Find("Controler").childCount);
+                list.MoveToIndex(10);
+                Assert.Equal(2100f, list.transform.Find("Controler").localPosition.y);
+                UnityEngine.Object.Destroy(list.gameObject);
+            }
+            finally
+            {
+                Screen.height = 640;
+            }
 
             list = ClippedList(null);
             list.isCommonItemList = true;
