@@ -46,6 +46,12 @@ public class NetTests : IDisposable
         Assert.True(m_Host.Until(() => { CRoot.GetInstance().OnTick(0.1f); return enumNetState.enumNetStateLogonLobby == m_Host.m_Net.GetNetState(); }));
         Assert.True(m_Host.m_Net.IsLinkAlive());
         Assert.Equal(userID, IHelp.GetMainRole().GetUserId());
+        // The link keeps alive at 4 s, probing every 2 s.
+        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        object link = typeof(CNetService).GetField("m_pNetLink", flags).GetValue(CRoot.GetInstance().GetNetService());
+        var socket = ((System.Net.Sockets.TcpClient)typeof(CNetLink).GetField("m_TcpClient", flags).GetValue(link)).Client;
+        Assert.Equal(4, (int)socket.GetSocketOption(System.Net.Sockets.SocketOptionLevel.Tcp, System.Net.Sockets.SocketOptionName.TcpKeepAliveTime));
+        Assert.Equal(2, (int)socket.GetSocketOption(System.Net.Sockets.SocketOptionLevel.Tcp, System.Net.Sockets.SocketOptionName.TcpKeepAliveInterval));
     }
 
     // A message's payload is the bytes after its header, to the message's end: an object message

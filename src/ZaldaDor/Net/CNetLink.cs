@@ -62,6 +62,9 @@ namespace ZaldaDor.Net
             }
 
             socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, inOptionValues);
+            // The plain option reads only the on flag; the times (in ms) are set in seconds.
+            socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveTime, (int)(keepAliveTime / 1000));
+            socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveInterval, (int)(intervalTime / 1000));
         }
 
     }
