@@ -356,6 +356,19 @@ public class RoomsTests : IDisposable
         Assert.Equal(2, CRoomMananger.GetInstance().GetRoomInfoList().Count);
     }
 
+    // The details searched for a listed page reach each of its rooms.
+    [Fact]
+    public void RoomListDetailsReachEveryRoom()
+    {
+        m_Harness.EnterLobbyScene("p38seeker");
+        LockedRoomOf("p38first", "First Hall", "1");
+        LockedRoomOf("p38second", "Second Hall", "2");
+        Click("wnd_Main/btn_createRoom");
+        Assert.True(Frames(1, () => 2 == CRoomMananger.GetInstance().GetRoomInfoList().Count));
+        CRoomMananger.GetInstance().SearchRoomListDetail();
+        Assert.True(Frames(1, () => CRoomMananger.GetInstance().GetRoomInfoList().TrueForAll(r => null != r._roomDetail)));
+    }
+
     // A locked room's host is followed from its card: the card's password box enters with the password.
     [Fact]
     public void LockedRoomIsFollowedFromItsHostsCard()

@@ -521,10 +521,11 @@ namespace ZaldaDor.Logic
 
         public void SearchRoomListDetail()
         {
-            // Only the first search is sent; the rest are rejected by the waiting-detail check and
-            // each shows a waiting hint, unless replies arrive between calls.
+            // Each room's search is sent: the waiting-detail check, meant for one search at a time,
+            // is passed for every room of the list.
             for (int i = 0; i < m_roomArr.Count; ++i)
             {
+                m_waitingRoomDetail = false;
                 SearchRoom(m_roomArr[i]._nRoomId);
             }
         }
