@@ -107,6 +107,8 @@ public class uiTopRewardItem : MonoBehaviour
             UnityEngine.Debug.Log("Click Right Button");
             _cur_page++;
         }
+        m_BtnLeft.gameObject.SetActive(_cur_page > 0);
+        m_BtnRight.gameObject.SetActive(_cur_page < _max_page - 1);
         LoadIcon();
     }
 

@@ -432,7 +432,7 @@ public class RoomsTests : IDisposable
     // The top lists' reward rows: a row before its data, or set to a grade without goods after one with goods, loads
     // nothing and shows none of the old goods; a grade with a title and four goods takes two pages (the title takes a
     // slot of the first), so the right button shows; one of eight goods without a title takes two pages, and the right
-    // button, tapped twice, stays on the second.
+    // button, tapped twice, stays on the second, where the left button shows in its place and leads back to the first.
     [Fact]
     public void TopRewardRowsPageTheirGoods()
     {
@@ -455,6 +455,10 @@ public class RoomsTests : IDisposable
         row.SendMessage("OnClickLRBtn", right);
         row.SendMessage("OnClickLRBtn", right);
         Assert.True(row.transform.Find("root/rankitems/icons/neikuang01").gameObject.activeSelf);
+        GameObject left = row.transform.Find("root/rankitems/icons/BtnLeft").gameObject;
+        Assert.True(left.activeSelf && !right.activeSelf);
+        row.SendMessage("OnClickLRBtn", left);
+        Assert.True(!left.activeSelf && right.activeSelf);
         UnityEngine.Object.Destroy(row.gameObject);
     }
 
