@@ -109,7 +109,7 @@ public class uiTopRewardItem : MonoBehaviour
         }
         m_BtnLeft.gameObject.SetActive(_cur_page > 0);
         m_BtnRight.gameObject.SetActive(_cur_page < _max_page - 1);
-        LoadIcon();
+        _is_ready = LoadIcon();
     }
 
     public void InitItem()

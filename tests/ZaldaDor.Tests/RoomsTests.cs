@@ -432,7 +432,8 @@ public class RoomsTests : IDisposable
     // The top lists' reward rows: a row before its data, or set to a grade without goods after one with goods, loads
     // nothing and shows none of the old goods; a grade with a title and four goods takes two pages (the title takes a
     // slot of the first), so the right button shows; one of eight goods without a title takes two pages, and the right
-    // button, tapped twice, stays on the second, where the left button shows in its place and leads back to the first.
+    // button, tapped twice, stays on the second, where the left button shows in its place and leads back to the first;
+    // a good of the second page whose icon is missing there is asked for again on the frames that follow.
     [Fact]
     public void TopRewardRowsPageTheirGoods()
     {
@@ -449,12 +450,25 @@ public class RoomsTests : IDisposable
         Assert.True(row.transform.Find("root/rankitems/icons/BtnRight").gameObject.activeSelf);
         UnityEngine.Object.Destroy(row.gameObject);
 
-        row = TopRewardRow(1, 1, 1, 1, 1, 8, 30001, 1, 7, 30005, 1, 7, 30006, 1, 7, 30007, 1, 7, 30001, 2, 7, 30005, 2, 7, 30006, 2, 7, 30007, 2, 7, 0);
+        row = TopRewardRow(1, 1, 1, 1, 1, 8, 30001, 1, 7, 30005, 1, 7, 30006, 1, 7, 30007, 1, 7, 30001, 2, 7, 30005, 2, 7, 30006, 2, 7, 40001, 2, 7, 0);
         row.SetItem(0, 0);
         GameObject right = row.transform.Find("root/rankitems/icons/BtnRight").gameObject;
         row.SendMessage("OnClickLRBtn", right);
         row.SendMessage("OnClickLRBtn", right);
         Assert.True(row.transform.Find("root/rankitems/icons/neikuang01").gameObject.activeSelf);
+        // The second page's last good has no icon (no such prop): each frame asks for it again.
+        System.IO.TextWriter console = Console.Out;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            typeof(uiTopRewardItem).GetMethod("Update", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(row, null);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Contains("nGoodsId = 40001", log.ToString());
         GameObject left = row.transform.Find("root/rankitems/icons/BtnLeft").gameObject;
         Assert.True(left.activeSelf && !right.activeSelf);
         row.SendMessage("OnClickLRBtn", left);
