@@ -107,7 +107,9 @@ public class uiTopRewardItem : MonoBehaviour
             UnityEngine.Debug.Log("Click Right Button");
             _cur_page++;
         }
-        LoadIcon();
+        m_BtnLeft.gameObject.SetActive(_cur_page > 0);
+        m_BtnRight.gameObject.SetActive(_cur_page < _max_page - 1);
+        _is_ready = LoadIcon();
     }
 
     public void InitItem()
