@@ -688,5 +688,10 @@ public class RoomsTests : IDisposable
         CIdolShowManager.GetInstance().SetIdolPhoto(star.UserID, photos);
         Assert.Equal(new long[] { 21, 22 }, CIdolShowManager.GetInstance().GetIdol(enumIdolShowPage.enumIdolShowPageHitRankList, 0)._photoIds);
         Assert.Equal(new long[] { 21, 22 }, CIdolShowManager.GetInstance().GetIdol(enumIdolShowPage.enumIdolShowPageCollect, 0)._photoIds);
+        // On the popularity page (HitRank, whose idols are kept as HitRankList) a row's idol is the one listed.
+        enumIdolShowPage page = CIdolShowManager.GetInstance().CurrentPage;
+        CIdolShowManager.GetInstance().CurrentPage = enumIdolShowPage.enumIdowShowPageHitRank;
+        Assert.Equal(star.UserID, CIdolShowManager.GetInstance().GetIdolInfo(0)._userID);
+        CIdolShowManager.GetInstance().CurrentPage = page;
     }
 }

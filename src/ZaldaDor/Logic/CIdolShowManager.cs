@@ -561,10 +561,13 @@ namespace ZaldaDor.Logic
             {
                 idolInfoList = s_listIdols[enumIdolShowPage.enumIdolShowPageSearch];
             }
+            else if (CurrentPage == enumIdolShowPage.enumIdowShowPageHitRank)
+            {
+                // Add stores hit-rank idols under HitRankList.
+                idolInfoList = s_listIdols[enumIdolShowPage.enumIdolShowPageHitRankList];
+            }
             else
             {
-                // For HitRank this looks up the HitRank key, while Add stores hit-rank idols under
-                // HitRankList; the two keys hold separate lists.
                 idolInfoList = s_listIdols[CurrentPage];
             }
             CIdolInfo idolInfo = null;
