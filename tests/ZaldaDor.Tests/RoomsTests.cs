@@ -688,10 +688,14 @@ public class RoomsTests : IDisposable
         CIdolShowManager.GetInstance().SetIdolPhoto(star.UserID, photos);
         Assert.Equal(new long[] { 21, 22 }, CIdolShowManager.GetInstance().GetIdol(enumIdolShowPage.enumIdolShowPageHitRankList, 0)._photoIds);
         Assert.Equal(new long[] { 21, 22 }, CIdolShowManager.GetInstance().GetIdol(enumIdolShowPage.enumIdolShowPageCollect, 0)._photoIds);
-        // On the popularity page (HitRank, whose idols are kept as HitRankList) a row's idol is the one listed.
+        // On the popularity page (HitRank, whose idols are kept as HitRankList) a row's idol is the one listed,
+        // and a praise answer for it raises its praises there.
         enumIdolShowPage page = CIdolShowManager.GetInstance().CurrentPage;
         CIdolShowManager.GetInstance().CurrentPage = enumIdolShowPage.enumIdowShowPageHitRank;
         Assert.Equal(star.UserID, CIdolShowManager.GetInstance().GetIdolInfo(0)._userID);
+        int praises = CIdolShowManager.GetInstance().GetIdolInfo(0)._nPraise;
+        CIdolShowManager.GetInstance().GetPresent(1, star.UserID, 1, praises + 1);
+        Assert.Equal(praises + 1, CIdolShowManager.GetInstance().GetIdolInfo(0)._nPraise);
         CIdolShowManager.GetInstance().CurrentPage = page;
     }
 }

@@ -312,7 +312,8 @@ namespace ZaldaDor.Logic
             SetSearchTableChanged(true);
         }
         /// <summary>
-        /// Searches only the list of the current page; the card view is treated as the search page.
+        /// Searches only the list of the current page; the card view is treated as the search page,
+        /// and the HitRank page as its HitRankList list.
         /// Returns -1 when the page has no list or the user is absent.
         /// </summary>
         public int GetIdolIndex(long userId)
@@ -322,6 +323,10 @@ namespace ZaldaDor.Logic
             if (page == enumIdolShowPage.enumIdolShowFromCard)
             {
                 page = enumIdolShowPage.enumIdolShowPageSearch;
+            }
+            else if (page == enumIdolShowPage.enumIdowShowPageHitRank)
+            {
+                page = enumIdolShowPage.enumIdolShowPageHitRankList;
             }
             if (!s_listIdols.ContainsKey(page))
             {
@@ -591,6 +596,10 @@ namespace ZaldaDor.Logic
                 {
                     info = s_listIdols[enumIdolShowPage.enumIdolShowPageSearch][index];
                 }
+                else if (CurrentPage == enumIdolShowPage.enumIdowShowPageHitRank)
+                {
+                    info = s_listIdols[enumIdolShowPage.enumIdolShowPageHitRankList][index];
+                }
                 else
                 {
                     info = s_listIdols[CurrentPage][index];
@@ -752,6 +761,10 @@ namespace ZaldaDor.Logic
                 if (CurrentPage == enumIdolShowPage.enumIdolShowFromCard)
                 {
                     s_listIdols[enumIdolShowPage.enumIdolShowPageSearch][index] = idol;
+                }
+                else if (CurrentPage == enumIdolShowPage.enumIdowShowPageHitRank)
+                {
+                    s_listIdols[enumIdolShowPage.enumIdolShowPageHitRankList][index] = idol;
                 }
                 else
                 {
