@@ -697,5 +697,16 @@ public class RoomsTests : IDisposable
         CIdolShowManager.GetInstance().GetPresent(1, star.UserID, 1, praises + 1);
         Assert.Equal(praises + 1, CIdolShowManager.GetInstance().GetIdolInfo(0)._nPraise);
         CIdolShowManager.GetInstance().CurrentPage = page;
+        // The window left, an answer to a collect (added, the idol, one collected) still comes: the count is kept.
+        Click("topShared/uiRootMin/anchorLT/btn_return");
+        GameObject idols = EngineHost.Find(Cam + "/Wnd_IdolShow");
+        Assert.True(null == idols || !idols.activeSelf);
+        CDataArray collected = new CDataArray();
+        collected.Push(0);
+        collected.Push(1);
+        collected.Push(star.UserID);
+        collected.Push(1);
+        cbIdolShow.OnAddOrDeleteIdol(collected);
+        Assert.Equal(1, CIdolShowManager.GetInstance().CurrentCollectNum);
     }
 }

@@ -712,14 +712,14 @@ namespace ZaldaDor.Logic
         }
 
         /// <summary>
-        /// Unlike the other notifiers, this has no null check, so it throws if nothing subscribes
-        /// to refreshCollect.
+        /// Like the other notifiers, this does nothing when nothing subscribes to refreshCollect.
         /// </summary>
         public void SetCollectTitle(int collectNum)
         {
             CDataArray data = new CDataArray();
             data.Push(collectNum);
-            refreshCollect(data);
+            if (refreshCollect != null)
+                refreshCollect(data);
         }
         // 搜索提示
         public void GetSearchPrompt(int state, bool isSelf)
