@@ -655,6 +655,20 @@ public class RoomsTests : IDisposable
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Card + "NR/jdt/Gifts/curNum")));
         Assert.Contains("\"p09star\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));
         Assert.DoesNotContain("\"p09giver\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));
+        // The week's top ten of women is empty (no one has popularity yet): its sex switch asks the men's, where the fan
+        // stands once the idol praises him. The switch back and the popularity tab show the women again.
+        star.Custom((int)CustomClient.CustomClient_Prise_Player, IHelp.GetMainRole().GetUserId(), 1);
+        const string Main = "Wnd_IdolShow/anchoCenter/main/";
+        Frames(20);
+        Click(Main + "YQ/top10");
+        Frames(20);
+        Click(Main + "Title 1/ChooseSex/woman");
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09giver\"")));
+        Frames(20);
+        Click(Main + "Title 1/ChooseSex/man");
+        Frames(20);
+        Click(Main + "YQ/hitRank");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Card + "NR/jdt/Gifts/curNum") && EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09star\"")));
         Click(Card + "NR/jdt/Gifts/button");
         Click("wnd_IdolShowGift/list0/gift0");
         if (null != EngineHost.Find(Cam + "/wnd_MessageBox"))

@@ -535,7 +535,7 @@ namespace ZaldaDor.Logic
                 }
                 if (CurrentPage == enumIdolShowPage.enumIdolShowPageTop10)
                 {
-                    s_listIdols[enumIdolShowPage.enumIdolShowPageTop10].Clear();
+                    ClearPerList(enumIdolShowPage.enumIdolShowPageTop10);
                     RequestTop10RankList(0, (int)enumRankOrderSex.Woman);
                 }
             }
@@ -549,7 +549,7 @@ namespace ZaldaDor.Logic
                 if (CurrentPage == enumIdolShowPage.enumIdolShowPageTop10)
                 {
 
-                    s_listIdols[enumIdolShowPage.enumIdolShowPageTop10].Clear();
+                    ClearPerList(enumIdolShowPage.enumIdolShowPageTop10);
                     RequestTop10RankList(0, (int)enumRankOrderSex.Man);
                 }
             }
