@@ -686,6 +686,20 @@ public class RoomsTests : IDisposable
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Card + "NR/jdt/Gifts/curNum")));
         Assert.Contains("\"p09star\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));
         Assert.DoesNotContain("\"p09giver\"", EngineHost.Tree(Cam + "/Wnd_IdolShow/LB"));
+        // The week's top ten of women is empty (no one has popularity yet): its sex switch asks the men's, where the fan
+        // stands once the idol praises him. The switch back and the popularity tab show the women again.
+        star.Custom((int)CustomClient.CustomClient_Prise_Player, IHelp.GetMainRole().GetUserId(), 1);
+        const string Main = "Wnd_IdolShow/anchoCenter/main/";
+        Frames(20);
+        Click(Main + "YQ/top10");
+        Frames(20);
+        Click(Main + "Title 1/ChooseSex/woman");
+        Assert.True(Frames(1, () => EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09giver\"")));
+        Frames(20);
+        Click(Main + "Title 1/ChooseSex/man");
+        Frames(20);
+        Click(Main + "YQ/hitRank");
+        Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Card + "NR/jdt/Gifts/curNum") && EngineHost.Tree(Cam + "/Wnd_IdolShow/LB").Contains("\"p09star\"")));
         Click(Card + "NR/jdt/Gifts/button");
         Click("wnd_IdolShowGift/list0/gift0");
         if (null != EngineHost.Find(Cam + "/wnd_MessageBox"))
@@ -719,5 +733,25 @@ public class RoomsTests : IDisposable
         CIdolShowManager.GetInstance().SetIdolPhoto(star.UserID, photos);
         Assert.Equal(new long[] { 21, 22 }, CIdolShowManager.GetInstance().GetIdol(enumIdolShowPage.enumIdolShowPageHitRankList, 0)._photoIds);
         Assert.Equal(new long[] { 21, 22 }, CIdolShowManager.GetInstance().GetIdol(enumIdolShowPage.enumIdolShowPageCollect, 0)._photoIds);
+        // On the popularity page (HitRank, whose idols are kept as HitRankList) a row's idol is the one listed,
+        // and a praise answer for it raises its praises there.
+        enumIdolShowPage page = CIdolShowManager.GetInstance().CurrentPage;
+        CIdolShowManager.GetInstance().CurrentPage = enumIdolShowPage.enumIdowShowPageHitRank;
+        Assert.Equal(star.UserID, CIdolShowManager.GetInstance().GetIdolInfo(0)._userID);
+        int praises = CIdolShowManager.GetInstance().GetIdolInfo(0)._nPraise;
+        CIdolShowManager.GetInstance().GetPresent(1, star.UserID, 1, praises + 1);
+        Assert.Equal(praises + 1, CIdolShowManager.GetInstance().GetIdolInfo(0)._nPraise);
+        CIdolShowManager.GetInstance().CurrentPage = page;
+        // The window left, an answer to a collect (added, the idol, one collected) still comes: the count is kept.
+        Click("topShared/uiRootMin/anchorLT/btn_return");
+        GameObject idols = EngineHost.Find(Cam + "/Wnd_IdolShow");
+        Assert.True(null == idols || !idols.activeSelf);
+        CDataArray collected = new CDataArray();
+        collected.Push(0);
+        collected.Push(1);
+        collected.Push(star.UserID);
+        collected.Push(1);
+        cbIdolShow.OnAddOrDeleteIdol(collected);
+        Assert.Equal(1, CIdolShowManager.GetInstance().CurrentCollectNum);
     }
 }

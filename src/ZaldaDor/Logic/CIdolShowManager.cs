@@ -312,7 +312,8 @@ namespace ZaldaDor.Logic
             SetSearchTableChanged(true);
         }
         /// <summary>
-        /// Searches only the list of the current page; the card view is treated as the search page.
+        /// Searches only the list of the current page; the card view is treated as the search page,
+        /// and the HitRank page as its HitRankList list.
         /// Returns -1 when the page has no list or the user is absent.
         /// </summary>
         public int GetIdolIndex(long userId)
@@ -322,6 +323,10 @@ namespace ZaldaDor.Logic
             if (page == enumIdolShowPage.enumIdolShowFromCard)
             {
                 page = enumIdolShowPage.enumIdolShowPageSearch;
+            }
+            else if (page == enumIdolShowPage.enumIdowShowPageHitRank)
+            {
+                page = enumIdolShowPage.enumIdolShowPageHitRankList;
             }
             if (!s_listIdols.ContainsKey(page))
             {
@@ -530,7 +535,7 @@ namespace ZaldaDor.Logic
                 }
                 if (CurrentPage == enumIdolShowPage.enumIdolShowPageTop10)
                 {
-                    s_listIdols[enumIdolShowPage.enumIdolShowPageTop10].Clear();
+                    ClearPerList(enumIdolShowPage.enumIdolShowPageTop10);
                     RequestTop10RankList(0, (int)enumRankOrderSex.Woman);
                 }
             }
@@ -544,7 +549,7 @@ namespace ZaldaDor.Logic
                 if (CurrentPage == enumIdolShowPage.enumIdolShowPageTop10)
                 {
 
-                    s_listIdols[enumIdolShowPage.enumIdolShowPageTop10].Clear();
+                    ClearPerList(enumIdolShowPage.enumIdolShowPageTop10);
                     RequestTop10RankList(0, (int)enumRankOrderSex.Man);
                 }
             }
@@ -561,10 +566,13 @@ namespace ZaldaDor.Logic
             {
                 idolInfoList = s_listIdols[enumIdolShowPage.enumIdolShowPageSearch];
             }
+            else if (CurrentPage == enumIdolShowPage.enumIdowShowPageHitRank)
+            {
+                // Add stores hit-rank idols under HitRankList.
+                idolInfoList = s_listIdols[enumIdolShowPage.enumIdolShowPageHitRankList];
+            }
             else
             {
-                // For HitRank this looks up the HitRank key, while Add stores hit-rank idols under
-                // HitRankList; the two keys hold separate lists.
                 idolInfoList = s_listIdols[CurrentPage];
             }
             CIdolInfo idolInfo = null;
@@ -587,6 +595,10 @@ namespace ZaldaDor.Logic
                 if (CurrentPage == enumIdolShowPage.enumIdolShowFromCard)
                 {
                     info = s_listIdols[enumIdolShowPage.enumIdolShowPageSearch][index];
+                }
+                else if (CurrentPage == enumIdolShowPage.enumIdowShowPageHitRank)
+                {
+                    info = s_listIdols[enumIdolShowPage.enumIdolShowPageHitRankList][index];
                 }
                 else
                 {
@@ -700,14 +712,14 @@ namespace ZaldaDor.Logic
         }
 
         /// <summary>
-        /// Unlike the other notifiers, this has no null check, so it throws if nothing subscribes
-        /// to refreshCollect.
+        /// Like the other notifiers, this does nothing when nothing subscribes to refreshCollect.
         /// </summary>
         public void SetCollectTitle(int collectNum)
         {
             CDataArray data = new CDataArray();
             data.Push(collectNum);
-            refreshCollect(data);
+            if (refreshCollect != null)
+                refreshCollect(data);
         }
         // 搜索提示
         public void GetSearchPrompt(int state, bool isSelf)
@@ -749,6 +761,10 @@ namespace ZaldaDor.Logic
                 if (CurrentPage == enumIdolShowPage.enumIdolShowFromCard)
                 {
                     s_listIdols[enumIdolShowPage.enumIdolShowPageSearch][index] = idol;
+                }
+                else if (CurrentPage == enumIdolShowPage.enumIdowShowPageHitRank)
+                {
+                    s_listIdols[enumIdolShowPage.enumIdolShowPageHitRankList][index] = idol;
                 }
                 else
                 {
