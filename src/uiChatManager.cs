@@ -607,12 +607,12 @@ public class uiChatManager : MonoBehaviour
     void OnPageShow()
     {
         // 入口页处理
+        // Avatar visibility is saved so OnPageHide can restore it, in the marriage level too.
+        m_oldShowAvatar = shopModel.GetInstance().IfAvatarEnable();
         // 以下场景页不需要关闭主角特效
+        // In the waiting room and marriage levels the avatar is left as it is.
         if (!CLevelManager.GetInstance().IsLevel("waitingroom") && !CLevelManager.GetInstance().IsLevel("marriage"))
         {
-            // Avatar visibility is saved so OnPageHide can restore it. In the waiting room and
-            // marriage levels the avatar is left as it is.
-            m_oldShowAvatar = shopModel.GetInstance().IfAvatarEnable();
             CMiscHelp.SetAvatarVisible(false);
         }
 

@@ -543,6 +543,14 @@ public class SocialTests : IDisposable
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + Room + "LabelMale") && Find(Room + "LabelMale").GetComponent<UILabel>().text.Contains("p08wedding")));
         UICamera.Click(Find(Room + "bg"));
         Assert.True(Frames(1, () => null != EngineHost.Find(Cam + "/" + RB + "Btn_Start") && Find(RB + "Btn_Start").activeSelf));
+        // The room's shop left shows the avatar; the chat opened from the room (its chat button) and closed leaves it shown.
+        Click("Wnd_WaittingMarriage/ShortcutMenu/anchorTR/btn_Shop");
+        Assert.True(Frames(1, () => Find("Wnd_WaittingMarriage/bagAndShopPanel").activeSelf));
+        Click("Wnd_WaittingMarriage/bagAndShopPanel/uiRootMin/anchorLT/btn_return");
+        Assert.True(shopModel.GetInstance().IfAvatarEnable());
+        uiWaitingRoomChat.ChangeWaittingRoomChat();
+        Click("wnd_Chat/Panel/anchorCenter/btn_Close");
+        Assert.True(shopModel.GetInstance().IfAvatarEnable());
         COtherRole guest = Other("p08weddingG");
         // The guest enters the stand-in's first room.
         guest.Link.Send(new CWireWriter((short)enumC2S.CLIENT_ENTRY_MARRYROOM).Int(0).Int(0).Int(0).Int(1));
